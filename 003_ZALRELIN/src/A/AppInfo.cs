@@ -1,0 +1,1118 @@
+namespace A
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.IO;
+    using ZALRELIN.Device;
+    using ZALRELIN.Device.Android.Protocols.Packets;
+
+    /// <summary>
+    /// Wraps one app on the connected phone; app data lives in the QT params object, while
+    /// in-flight operation state is held in operationFlags, waitHandle, installPath and
+    /// installFile.
+    /// </summary>
+    internal class AppInfo : XKQ<AppInfo.AppInfoParams>, ENP, CNP, CXP, FXP, IKQ, WRN, XJP
+    {
+        private IO device;
+        private BNP operationFlags;
+        private AppStorageList storageList;
+        private YMN waitHandle;
+        private string installPath;
+        private KDN installFile;
+
+        public AppInfo(IO device, string path)
+        {
+            this.device = device;
+            this.storageList = new AppStorageList(this);
+            this.QT.Name = NKN.Z(path);
+            this.QT.FileName = NKN.I(path);
+            // The extension is stored without its leading dot, so "game.apk" gives "apk".
+            this.QT.Extension = NKN.QL(path).TrimStart(new char[1]
+            {
+        '.'
+            });
+            // A local package has no device install date, so the creation time stands in until a
+            // device refresh replaces it.
+            this.QT.InstallTime = DateTime.Now;
+            // Flag 8 marks an app known only from a local package file; it is cleared when an
+            // install completes or through ClearLocalFlag, and while set an uninstall removes the
+            // entry without contacting the phone.
+            this.operationFlags = (BNP)8;
+        }
+
+        /// <summary>
+        /// Builds the app from a device listing node; the params are loaded before the storage list
+        /// is created.
+        /// </summary>
+        public AppInfo(IO device, AppResponse.AppNode node)
+        {
+            this.device = device;
+            this.QT.Load(node, this);
+            this.storageList = new AppStorageList(this);
+        }
+
+        public IO Device
+        {
+            get
+            {
+                return this.device;
+            }
+        }
+
+        public AX FileSystem
+        {
+            get { return this.device.JU.JW; }
+        }
+
+        public XJN Move(DIP location, SyncCompletedHandler handler, object state)
+        {
+            // Flags 16 and 64 stay set until the move response or move completion clears them, so
+            // callers can see a move in progress.
+            this.operationFlags |= (BNP)16;
+            this.operationFlags |= (BNP)64;
+            VXP workQueue = this.device.JU.LW;
+            bool hasRootQueue = this.device.JU.AW.HasRoot && workQueue != null && workQueue.SS;
+            // The device protocol path is used when the VW link is unavailable, when a root work
+            // queue is ready, or for system apps; otherwise the move goes through the EW transfer
+            // with move mode 3.
+            if (!this.device.JU.VW.I || hasRootQueue || this.IsSystem)
+            {
+                // Created before the request goes out so WaitForOperation has a handle to block on
+                // while the move runs.
+                this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
+                return WR.QL(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnMoveResponse), handler, state);
+            }
+            SyncCompletedHandler func = new SyncCompletedHandler(this.OnMoveCompleted);
+            // OnMoveCompleted is combined ahead of the caller's handler so the flags are cleared
+            // and the app refreshed before the caller sees completion.
+            func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
+            return EW.I(((RUQ)this.device.JU.VW).DB.PY, this.SourceDir, location, (NW)3, func, state);
+        }
+
+        private void OnMoveResponse(object sender, IQResponseEventArgs e)
+        {
+            this.operationFlags &= (BNP)~16;
+            this.operationFlags &= (BNP)~64;
+            if (e.State == IQResponseType.response)
+            {
+                InstallAppResponse response = e.GetResponse<InstallAppResponse>();
+                // Status 1 is excluded so a stale response does not overwrite this item's data.
+                if (response.item != null && base.WY != (RKQ)1)
+                {
+                    this.QT.Load(response.item, this);
+                    if (response.item.icon != null)
+                    {
+                        // The icon is decoded only when the response carries one, so a response
+                        // without an icon keeps the old bytes.
+                        this.QT.Icon = Convert.FromBase64String(response.item.icon);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 安装应用(异步接口）
+        /// </summary>
+        public XJN Install(KDN file, DIP location, LIP mode, SyncCompletedHandler handler, object state)
+        {
+            // The size is taken from the local file up front so the app shows a size before the
+            // device reports its own.
+            this.QT.Size = ((EUX)file).JL;
+            this.operationFlags |= (BNP)16;
+            this.installFile = file;
+            // With the VW link available the package is handed to EW directly; otherwise it is
+            // first pushed into an install directory on the phone.
+            if (this.device.JU.VW.I)
+            {
+                SyncCompletedHandler func = new SyncCompletedHandler(this.OnInstallCompleted);
+                func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
+                return EW.I(this.device.JU.AW.PY, file, location, mode, func, state);
+            }
+
+            string watchPath = this.GetInstallDirectory(this.device.JU.LL);
+            string text = IDN.I(file);
+            Guid guid;
+            // With no name derived from the file, a fresh GUID-based name is used so concurrent
+            // pushes do not collide.
+            if (string.IsNullOrEmpty(text))
+            {
+                guid = Guid.NewGuid();
+                text = guid.ToString(IJ.I(769)) + IJ.I(772);
+            }
+
+            // Remembered so RemoveInstallFile can delete the pushed package after install or
+            // failure.
+            this.installPath = NKN.Z(watchPath, text);
+            SyncCompletedHandler func2 = (SyncCompletedHandler)SyncCompletedHandler.Combine(new SyncCompletedHandler(this.OnPushInstallCompleted), handler);
+            // Set before the push starts so a waiter cannot miss it; ReleaseWait releases it once
+            // installation is confirmed.
+            this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
+            return this.device.JU.JW.LL(this.installPath, file, location, func2, state);
+        }
+
+        private bool WaitForRefresh(YMN handle, object state)
+        {
+            return ((KMN)handle).VB();
+        }
+
+        private void OnMoveCompleted(object sender, SyncCompletedEventArgs e)
+        {
+            this.operationFlags &= (BNP)~16;
+            this.operationFlags &= (BNP)~64;
+            // Result 1 is success; the refresh is waited on synchronously so the new location is
+            // loaded before later handlers run.
+            if (e.Result == (PRN)1)
+            {
+                XJN refreshTask = this.Refresh(null, AJ.I);
+                refreshTask.VB();
+            }
+        }
+
+        private void OnInstallCompleted(object sender, SyncCompletedEventArgs e)
+        {
+            // Clears the local-only and busy flags whatever the result, so a failed install does
+            // not leave the app marked busy.
+            this.operationFlags &= (BNP)~8;
+            this.operationFlags &= (BNP)~16;
+            if (e.Result == (PRN)1)
+            {
+                if (base.JU)
+                {
+                    try
+                    {
+                        // The package name is read from the local package so the following refresh
+                        // queries the right app; a decode failure is only traced and the refresh
+                        // still goes ahead.
+                        using (Stream stream = this.installFile.HL(FileOptions.RandomAccess))
+                        {
+                            using (TK decoder = new TK(stream))
+                            {
+                                if (decoder.I())
+                                {
+                                    this.QT.PackageName = decoder.PackageName;
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Diagnostics.Trace.WriteLine(ex.Message);
+                    }
+
+                    this.QT.InstallTime = DateTime.Now;
+                    XJN refreshTask = this.Refresh(null, AJ.I);
+                    if (refreshTask != null)
+                    {
+                        // Waits at most 20000 ms so a silent device cannot hang the completion
+                        // callback.
+                        refreshTask.VB(20000);
+                    }
+
+                    this.DH();
+                }
+            }
+
+            // The file reference is dropped and waiters released on every path, success or
+            // failure.
+            this.installFile = TA.I;
+            this.ReleaseWait();
+        }
+
+        /// <summary>
+        /// The alternate directory is chosen only when asked for and its QA value exceeds the
+        /// default's NQ value; otherwise the default is used.
+        /// </summary>
+        private string GetInstallDirectory(bool preferAlternate)
+        {
+            string defaultDirectory = this.device.JU.QW.JU;
+            string alternateDirectory = this.device.JU.QW.AU;
+            if (preferAlternate && this.device.JU.QW.QA.Z > this.device.JU.QW.NQ.Z)
+            {
+                return alternateDirectory;
+            }
+
+            return defaultDirectory;
+        }
+
+        internal void RemoveInstallFile()
+        {
+            if (!string.IsNullOrEmpty(this.installPath))
+            {
+                this.device.JU.JW.OL(this.installPath);
+            }
+        }
+
+        private void OnPushInstallCompleted(object sender, SyncCompletedEventArgs e)
+        {
+            AI pushTask = AA.I(sender);
+            this.operationFlags &= (BNP)~8;
+            this.operationFlags &= (BNP)~16;
+            if (e.Result == (PRN)1)
+            {
+                // Prefers app data returned by the push task; without it the details come from
+                // decoding the pushed file itself.
+                if (pushTask.YV != null && pushTask.YV.item != null)
+                {
+                    this.QT.Load(pushTask.YV.item, this);
+                    this.DH();
+                }
+                else
+                {
+                    using (Stream stream = ((II)pushTask).YV.HL(FileOptions.RandomAccess))
+                    {
+                        this.QT.Load(stream);
+                        this.DH();
+                    }
+                }
+            }
+            else if (((AsyncTaskCompletedEventArgs)e).ErrorCode != 1)
+            {
+                base.KG();
+                this.RemoveInstallFile();
+            }
+
+            this.installFile = TA.I;
+        }
+
+        /// <summary>
+        /// Called when the device reports the install: the pushed file is deleted, data refreshed
+        /// with a 10000 ms limit, then waiters released before Installed is raised.
+        /// </summary>
+        internal void RaiseInstalled(EventArgs e)
+        {
+            this.DH();
+            this.RemoveInstallFile();
+            XJN refreshTask = this.Refresh(null, AJ.I);
+            refreshTask.VB(10000);
+            this.ReleaseWait();
+            EventHandler handler = this.Installed;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        internal void RaiseUninstalled(EventArgs e)
+        {
+            this.DH();
+            EventHandler handler = this.Uninstalled;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        public XJN Upgrade(KDN file, SyncCompletedHandler handler, object state)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Fetches the icon from the device and writes it to the file; the size argument is unused
+        /// and the bytes are written as received.
+        /// </summary>
+        public XJN SaveIcon(GDN file, Size size, SyncCompletedHandler handler, object state)
+        {
+            return WR.LL(this.device.JU, this.PackageName, delegate (object sender, IQResponseEventArgs e)
+            {
+                if (e.State == IQResponseType.response)
+                {
+                    InstallAppResponse response = e.GetResponse<InstallAppResponse>();
+                    // An icon that fails to decode is traced and the file left unwritten unless an
+                    // earlier icon is still held.
+                    if (response.item != null && this.WY != (RKQ)1 && response.item.icon != null)
+                    {
+                        try
+                        {
+                            this.QT.Icon = Convert.FromBase64String(response.item.icon);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Diagnostics.Trace.WriteLine(IJ.I(860) + ex.Message);
+                        }
+
+                        if (this.QT.Icon != null)
+                        {
+                            using (Stream stream = file.ZL(FileOptions.SequentialScan))
+                            {
+                                stream.Write(this.QT.Icon, 0, this.QT.Icon.Length);
+                            }
+                        }
+                    }
+                }
+            }, handler, state);
+        }
+
+        public XJN Refresh(SyncCompletedHandler handler, object state)
+        {
+            return WR.I(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnRefreshResponse), handler, state);
+        }
+
+        private void OnRefreshResponse(object sender, IQResponseEventArgs e)
+        {
+            if (e.State == IQResponseType.response)
+            {
+                InstallAppResponse response = e.GetResponse<InstallAppResponse>();
+                if (response.item != null && this.WY != (RKQ)1)
+                {
+                    this.QT.Load(response.item, this);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Only system apps send a details request; other apps get a task that is already complete.
+        /// </summary>
+        public XJN RequestDetails(SyncCompletedHandler handler, object state)
+        {
+            if (this.IsSystem)
+            {
+                return WR.Z(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnDetailsResponse), handler, state);
+            }
+            VJN completed = new VJN(true, handler, state);
+            return completed;
+        }
+
+        private void OnDetailsResponse(object sender, IQResponseEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// System apps are never stopped; for them null is returned instead of a task.
+        /// </summary>
+        public XJN Stop(SyncCompletedHandler handler, object state)
+        {
+            if (!this.IsSystem)
+            {
+                return WR.DL(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnStopResponse), handler, state);
+            }
+            return null;
+        }
+
+        private void OnStopResponse(object sender, IQResponseEventArgs e)
+        {
+        }
+
+        public XJN ExportPackage(GDN file, SyncCompletedHandler handler, object state)
+        {
+            return this.device.JU.JW.Z(this.SourceDir, file, handler, state);
+        }
+
+        public Stream OpenPackage(AKN filepath, FileOptions options)
+        {
+            return this.device.JU.JW.QL(this.SourceDir, filepath, options);
+        }
+
+        public XJN Install(KDN file, SyncCompletedHandler handler, object state)
+        {
+            return this.Install(file, (DIP)0, (LIP)0, handler, state);
+        }
+
+        internal void ClearLocalFlag()
+        {
+            this.operationFlags &= (BNP)~8;
+        }
+
+        /// <summary>
+        /// Returns null unless status is 8; a local-only app (flag 8) is just removed from the list
+        /// with no device call.
+        /// </summary>
+        public JN CreateUninstallTask(SyncItemCompletedHandler handler, object state)
+        {
+            RKQ status = base.WY;
+            JN result;
+            if (status != (RKQ)8)
+            {
+                result = null;
+            }
+            else
+            {
+                if ((this.operationFlags & (BNP)8) == (BNP)8)
+                {
+                    this.DH();
+                    result = null;
+                }
+                else
+                {
+                    VXP workQueue = this.device.JU.LW;
+                    bool hasRootQueue = this.device.JU.AW.HasRoot && workQueue != null && workQueue.SS;
+                    // Same path choice as Move: device protocol remove packet, otherwise an
+                    // AppUninstallTask through the AW link.
+                    if (!this.device.JU.VW.I || hasRootQueue || this.IsSystem)
+                    {
+                        IQPacket packet = new IQPacket(IQPacketType.@set, new AppInfoQuery(MediaAction.@remove, this.PackageName));
+                        result = new AN(packet, new IQResponseEventHandler(this.OnUninstallResponse), handler, state, this, (SRN)2);
+                    }
+                    else
+                    {
+                        result = new AppUninstallTask(this, this.device.JU.AW.PY, this.PackageName, (IW)0, handler, state);
+                    }
+                }
+            }
+            return result;
+        }
+
+        private void OnUninstallResponse(object sender, IQResponseEventArgs e)
+        {
+            IQResponseType state = e.State;
+            if (state == IQResponseType.response)
+            {
+                this.DH();
+            }
+            else if (state == IQResponseType.cancelled || (int)state == 0)
+            {
+                if (e.ErrorCode != 2)
+                {
+                    base.KG();
+                }
+            }
+        }
+
+        public XJN Uninstall(SyncItemCompletedHandler handler, object state)
+        {
+            JN task = this.CreateUninstallTask(handler, state);
+            if (task != null)
+            {
+                task.PL(this.device.JU);
+            }
+
+            return task;
+        }
+
+        /// <summary>
+        /// Returns true at once when no operation has created a wait handle; otherwise blocks up to
+        /// the timeout.
+        /// </summary>
+        public bool WaitForOperation(int timeout)
+        {
+            object syncRoot = this;
+            lock (syncRoot)
+            {
+                if (this.waitHandle != null)
+                {
+                    return ((KMN)this.waitHandle).VB(timeout);
+                }
+
+                return true;
+            }
+        }
+
+        private void ReleaseWait()
+        {
+            object syncRoot = this;
+            lock (syncRoot)
+            {
+                if (this.waitHandle != null)
+                {
+                    ((KMN)this.waitHandle).YB();
+                }
+            }
+        }
+
+        public string DisplayName
+        {
+            get
+            {
+                return this.QT.Name;
+            }
+            // The setter ignores its value; the display name always follows QT.Name.
+            set
+            {
+            }
+        }
+
+        public string PackageName
+        {
+            get
+            {
+                return this.QT.PackageName;
+            }
+        }
+
+        public string AppName
+        {
+            get
+            {
+                return this.QT.Name;
+            }
+        }
+
+        public string FileName
+        {
+            get
+            {
+                return this.QT.FileName;
+            }
+        }
+
+        public string Extension
+        {
+            get
+            {
+                return this.QT.Extension;
+            }
+        }
+
+        public byte[] Icon
+        {
+            get
+            {
+                return this.QT.Icon;
+            }
+        }
+
+        public string SourceDir
+        {
+            get
+            {
+                return this.QT.SourceDir;
+            }
+        }
+
+        public string DataDir
+        {
+            get
+            {
+                return this.QT.DataDir;
+            }
+        }
+
+        public DateTime InstallTime
+        {
+            get
+            {
+                return this.QT.InstallTime;
+            }
+        }
+
+        public string VersionName
+        {
+            get
+            {
+                return this.QT.VersionName;
+            }
+        }
+
+        public int VersionCode
+        {
+            get
+            {
+                return this.QT.VersionCode;
+            }
+        }
+
+        public long Size
+        {
+            get
+            {
+                return this.QT.Size;
+            }
+        }
+
+        public long CacheSize
+        {
+            get
+            {
+                return this.QT.CacheSize;
+            }
+        }
+
+        public long DataSize
+        {
+            get
+            {
+                return this.QT.DataSize;
+            }
+        }
+
+        public long MemorySize
+        {
+            get
+            {
+                return this.QT.MemorySize;
+            }
+        }
+
+        public int UserId
+        {
+            get
+            {
+                return this.QT.UserId;
+            }
+        }
+
+        public BNP OperationFlags
+        {
+            get
+            {
+                return this.operationFlags;
+            }
+        }
+
+        public UNP AppFlags
+        {
+            get
+            {
+                return this.QT.AppFlags;
+            }
+        }
+
+        public bool IsSystem
+        {
+            get
+            {
+                return ((int)this.AppFlags & 2) == 2;
+            }
+        }
+
+        public bool IsFixedLocation
+        {
+            get
+            {
+                return ((int)this.AppFlags & 16) == 16;
+            }
+        }
+
+        public bool IsBoot
+        {
+            get
+            {
+                return ((int)this.AppFlags & 32) == 32;
+            }
+            // Clearing the boot flag rebuilds the mask from the known bits (2, 4, 8, 16), so any
+            // other bits are dropped as well.
+            internal set
+            {
+                if (value)
+                {
+                    this.QT.AppFlags |= (UNP)32;
+                }
+                else
+                {
+                    UNP appFlags = (UNP)0;
+                    if (this.IsSystem)
+                    {
+                        appFlags |= (UNP)2;
+                    }
+
+                    if (this.IsProtected)
+                    {
+                        appFlags |= (UNP)4;
+                    }
+
+                    if (this.IsRunning)
+                    {
+                        appFlags |= (UNP)8;
+                    }
+
+                    if (this.IsFixedLocation)
+                    {
+                        appFlags |= (UNP)16;
+                    }
+
+                    this.QT.AppFlags = appFlags;
+                }
+            }
+        }
+
+        public bool IsProtected
+        {
+            get
+            {
+                return ((int)this.AppFlags & 4) == 4;
+            }
+        }
+
+        public bool IsRunning
+        {
+            get
+            {
+                return ((int)this.AppFlags & 8) == 8;
+            }
+        }
+
+        public MediaType MediaKind
+        {
+            get
+            {
+                return (MediaType)8;
+            }
+        }
+
+        public DateTime ModifiedTime
+        {
+            get
+            {
+                return this.QT.InstallTime;
+            }
+        }
+
+        /// <summary>
+        /// Maps location 1 to kind 1 and 2 to kind 2, with kind 0 for anything else;
+        /// InstallLocation yields only 1 or 2.
+        /// </summary>
+        public QNP StorageKind
+        {
+            get
+            {
+                DIP location = this.InstallLocation;
+                QNP result;
+                if (location != (DIP)1)
+                {
+                    if (location != (DIP)2)
+                    {
+                        result = (QNP)0;
+                    }
+                    else
+                    {
+                        result = (QNP)2;
+                    }
+                }
+                else
+                {
+                    result = (QNP)1;
+                }
+                return result;
+            }
+        }
+
+        public DIP InstallLocation
+        {
+            get
+            {
+                return this.QT.IsExternal ? ((DIP)2) : ((DIP)1);
+            }
+            private set
+            {
+                this.QT.IsExternal = (value == (DIP)2);
+            }
+        }
+
+        public string TypeName
+        {
+            get
+            {
+                return IJ.I(781);
+            }
+        }
+
+        public IDictionary<string, string> Permissions
+        {
+            get
+            {
+                return this.QT.Permissions;
+            }
+        }
+
+        public AppStorageList StorageList
+        {
+            get
+            {
+                return this.storageList;
+            }
+        }
+
+        KNP ENP.QU
+        {
+            get { return this.storageList; }
+        }
+
+        public event EventHandler Installed;
+
+        public event EventHandler Uninstalled;
+
+        internal class AppInfoParams : NKQ
+        {
+            public string PackageName;
+            public string Name;
+            public string FileName;
+            public byte[] Icon;
+            public string SourceDir;
+            public string DataDir;
+            public DateTime InstallTime;
+            public string VersionName;
+            public int VersionCode;
+            public long CacheSize;
+            public long DataSize;
+            public long Size;
+            public long MemorySize;
+            public UNP AppFlags;
+            public bool IsExternal;
+            public int UserId;
+            public string Extension = IJ.I(733);
+            public Dictionary<string, string> Permissions = new Dictionary<string, string>();
+
+            public AppInfoParams()
+            {
+            }
+
+            /// <summary>
+            /// Fills only the fields the package decoder provides; nothing changes if decoding
+            /// fails.
+            /// </summary>
+            public void Load(string path)
+            {
+                TK decoder = new TK(path);
+                if (decoder.Z())
+                {
+                    this.PackageName = decoder.PackageName;
+                    this.Name = decoder.I(string.Empty, string.Empty);
+                    this.Icon = decoder.I;
+                    this.VersionName = decoder.VersionName;
+                    this.VersionCode = decoder.VersionCode;
+                    this.Size = decoder.I;
+                }
+            }
+
+            public void Load(Stream stream)
+            {
+                TK decoder = new TK(stream);
+                if (decoder.Z())
+                {
+                    this.PackageName = decoder.PackageName;
+                    this.Name = decoder.I(string.Empty, string.Empty);
+                    this.Icon = decoder.I;
+                    this.VersionName = decoder.VersionName;
+                    this.VersionCode = decoder.VersionCode;
+                    this.Size = decoder.I;
+                }
+            }
+
+            public void Load(AppResponse.AppNode node, AppInfo owner)
+            {
+                try
+                {
+                    // Flags are reset first so bits from an earlier load do not linger.
+                    this.AppFlags = (UNP)0;
+                    this.Name = node.appname;
+                    this.PackageName = node.packagename;
+                    this.DataDir = string.Format(IJ.I(740), node.packagename);
+                    if (node.icon != null)
+                    {
+                        try
+                        {
+                            this.Icon = Convert.FromBase64String(node.icon);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Diagnostics.Trace.WriteLine(IJ.I(860) + ex.Message);
+                        }
+                    }
+
+                    this.SourceDir = node.sourcedir;
+                    this.FileName = NKN.I(node.sourcedir);
+                    if (string.IsNullOrEmpty(node.sourcedir))
+                    {
+                        this.Extension = string.Empty;
+                    }
+                    else
+                    {
+                        this.Extension = NKN.QL(node.sourcedir).TrimStart(new char[1]
+                        {
+                '.'
+                        });
+                    }
+                    this.VersionName = node.versionname;
+                    this.VersionCode = node.versioncode;
+                    this.Size = node.size;
+                    this.CacheSize = node.cachesize;
+                    this.DataSize = node.datasize;
+                    this.UserId = node.uid;
+                    // The node gives memory in thousands; for example 250 becomes 250000, and
+                    // ToNode divides by 1000 again.
+                    this.MemorySize = node.memory * 1000;
+                    this.InstallTime = UM.I((double)node.installdate);
+                    // The two listed package names are marked protected (flag 4) regardless of the
+                    // node.
+                    if (string.Equals(this.PackageName, IJ.I(915), StringComparison.OrdinalIgnoreCase))
+                    {
+                        this.AppFlags |= (UNP)4;
+                    }
+                    else if (string.Equals(this.PackageName, IJ.I(964), StringComparison.OrdinalIgnoreCase))
+                    {
+                        this.AppFlags |= (UNP)4;
+                    }
+
+                    if (node.issystem != 0)
+                    {
+                        this.AppFlags |= (UNP)2;
+                    }
+
+                    if (node.isrunning != 0)
+                    {
+                        this.AppFlags |= (UNP)8;
+                    }
+
+                    // The node's iscanmove of 0 sets fixed location (flag 16).
+                    if (node.iscanmove == 0)
+                    {
+                        this.AppFlags |= (UNP)16;
+                    }
+
+                    if (node.isbootapp != 0)
+                    {
+                        this.AppFlags |= (UNP)32;
+                    }
+
+                    this.IsExternal = (node.isextstorage != 0);
+                    // Permissions are ";"-separated; empty entries are skipped and duplicate names
+                    // are ignored, keeping the first label.
+                    this.Permissions.Clear();
+                    if (node.permissions != null)
+                    {
+                        string[] array = node.permissions.Split(new char[1]
+                        {
+              ';'
+                        });
+                        for (int i = 0; i < array.Length; i++)
+                        {
+                            string text = array[i];
+                            if (!string.IsNullOrEmpty(text))
+                            {
+                                string label = RCR.I(text);
+                                try
+                                {
+                                    this.Permissions.Add(text, label);
+                                }
+                                catch (ArgumentException)
+                                {
+                                }
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex2)
+                {
+                    // Any failure is logged and the load stops, leaving fields set so far in
+                    // place.
+                    JKN.I(IJ.I(1033), ex2);
+                }
+            }
+
+            public AppResponse.AppNode ToNode(RKQ type)
+            {
+                AppResponse.AppNode result;
+                try
+                {
+                    AppResponse.AppNode appNode = new AppResponse.AppNode();
+                    appNode.appname = this.Name;
+                    appNode.packagename = this.PackageName;
+                    if (this.Icon != null)
+                    {
+                        appNode.icon = Convert.ToBase64String(this.Icon);
+                    }
+
+                    appNode.sourcedir = this.SourceDir;
+                    appNode.versionname = this.VersionName;
+                    appNode.versioncode = this.VersionCode;
+                    appNode.size = this.Size;
+                    appNode.cachesize = this.CacheSize;
+                    appNode.datasize = this.DataSize;
+                    appNode.installdate = UM.I(this.InstallTime);
+                    // The cast binds before the division, so sizes above int range overflow before
+                    // being scaled down.
+                    appNode.memory = (int)this.MemorySize / 1000;
+                    appNode.isextstorage = (this.IsExternal ? 1 : 0);
+                    result = appNode;
+                }
+                catch (Exception ex)
+                {
+                    JKN.I(IJ.I(1072), ex);
+                    result = null;
+                }
+                return result;
+            }
+        }
+    }
+
+    internal class AppStorageList : DataItemList<AppStorageItem, FNP>, KNP, System.Collections.ICollection, System.Collections.IEnumerable, SKQ
+    {
+        private AppInfo app;
+        public AppStorageList(AppInfo app)
+        {
+            this.app = app;
+        }
+
+        /// <summary>
+        /// Clears the list before the request; the response handler adds nothing back.
+        /// </summary>
+        public XJN Reload(SyncCompletedHandler handler, object state)
+        {
+            base.ListClear();
+            return WR.Z(this.app.Device.JU, this.app.PackageName, new IQResponseEventHandler(this.OnReloadResponse), handler, state);
+        }
+
+        private void OnReloadResponse(object sender, IQResponseEventArgs e)
+        {
+        }
+
+        public FNP Create(string name, QNP kind)
+        {
+            AppStorageItem item = new AppStorageItem(this.app.FileSystem, kind, name);
+            this.Add(item);
+            return item;
+        }
+
+        bool KNP.UI(FNP item)
+        {
+            return base.Remove(item);
+        }
+
+        void KNP.RemoveAt(int index)
+        {
+            base.RemoveAt(index);
+        }
+
+        FNP KNP.get_DR(int index)
+        {
+            return base[index];
+        }
+    }
+
+    internal class AppStorageItem : XKQ<AppStorageItem.AppStorageParams>, FNP, IKQ
+    {
+        private TMP fileSystem;
+        internal AppStorageItem(TMP fileSystem, QNP kind, string name)
+        {
+            this.fileSystem = fileSystem;
+            this.QT.Kind = kind;
+            this.QT.Name = name;
+        }
+
+        public TMP FileSystem
+        {
+            get
+            {
+                return this.fileSystem;
+            }
+        }
+
+        public QNP Kind
+        {
+            get
+            {
+                return this.QT.Kind;
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return this.QT.Name;
+            }
+        }
+
+        internal class AppStorageParams : NKQ
+        {
+            public QNP Kind;
+
+            public string Name;
+
+            public AppStorageParams()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,385 @@
+using System.Collections.Generic;
+using System.Xml;
+using ZALRELIN.Device;
+using ZALRELIN.Device.Connection;
+using ZALRELIN.Device.Android.Protocols.Packets;
+
+namespace A
+{
+	/// <summary>
+	/// 文件管理
+	/// </summary>
+	class FileManager : MTP, HIN
+	{
+		internal string textPrefix;
+		private FV owner;
+		private UR connection;
+		private EIN syncState;
+		private int syncVersion;
+		private StorageDrive internalStorage;		//内置存储
+		private StorageDrive sdCardStorage;		//SD卡存储
+		private StorageDrive usbStorage;		//USB存储
+		private ATP sdCardState;		//标识SD的状态
+		private const string StorageInfoXPath = "/msg/body[@ns='storageinfo']";
+
+		public FileManager(FV device)
+		{
+			textPrefix = "FileManager";
+			owner = device;
+			internalStorage = new StorageDrive();
+			sdCardStorage = new StorageDrive();
+			usbStorage = new StorageDrive();
+			connection = device.ZW;
+			connection.VL.I("IQ_MSG_BODY_KEY", new DR(OnMessageBody));
+		}
+
+		private void OnMessageBody(object sender, XmlElement body)
+		{
+			if (body == null)
+			{
+				return;
+			}
+			MsgResponsePacket packet = new MsgResponsePacket(body, typeof(StorageInfoMsgBody));
+			StorageInfoMsgBody info = packet.Body as StorageInfoMsgBody;
+			if (info != null)
+			{
+				ATP newState = sdCardState;
+				MediaMountState mountState = info.media.state;
+				switch (mountState)
+				{
+				case MediaMountState.mounted:
+					newState = (ATP)2;
+					break;
+				case MediaMountState.shared:
+					newState = (ATP)3;
+					break;
+				default:
+					if ((int)mountState == 0)
+					{
+						newState = (ATP)1;
+					}
+					break;
+				}
+				if (sdCardState != newState && info.media.state != MediaMountState.shared)
+				{
+					if (sdCardStorage != null)
+					{
+						sdCardStorage.QL = newState;
+					}
+					if (usbStorage != null)
+					{
+						usbStorage.QL = newState;
+					}
+					OnStorageChanged();
+				}
+				sdCardState = newState;
+			}
+		}
+
+		private void OnStorageChanged()
+		{
+			System.EventHandler handler = storageChanged;
+			if (handler != null)
+			{
+				handler.Invoke(this, System.EventArgs.Empty);
+			}
+		}
+		private System.EventHandler storageChanged;
+
+		//声明事件
+		public event System.EventHandler StorageChanged
+		{
+			add
+			{
+				System.EventHandler v = storageChanged;
+				System.EventHandler x;
+				do
+				{
+					x = v;
+					v = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref storageChanged, (System.EventHandler)System.Delegate.Combine(x, value), v);
+				} while (v != x);
+			}
+			remove
+			{
+				System.EventHandler v = storageChanged;
+				System.EventHandler x;
+				do
+				{
+					x = v;
+					v = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref storageChanged, (System.EventHandler)System.Delegate.Remove(x, value), v);
+				} while (v != x);
+			}
+		}
+
+		internal void Reset()
+		{
+			syncState = (EIN)0;
+			syncVersion++;
+		}
+
+		public XJN SyncStorageInfo(SyncCompletedHandler handler, object state)
+		{
+			syncState = (EIN)1;
+			return PR.I(connection, new IQResponseEventHandler(OnStorageInfoResponse), handler, state);
+		}
+
+		public XJN GetStorageInfo(SyncCompletedHandler handler, object state)
+		{
+			XJN v = PR.WL(connection, null, handler, state);
+			return v;
+		}
+
+		public XJN OpenSDCard(SyncCompletedHandler handler, object state)
+		{
+			XJN v = PR.QL(connection, null, handler, state);
+			return v;
+		}
+
+		private void OnStorageInfoResponse(object sender, IQResponseEventArgs e)
+		{
+			if (e.State == IQResponseType.response)
+			{
+				StorageInfoResponse v = e.GetResponse<StorageInfoResponse>();
+				if (v.storageinfo != null)
+				{
+					if (v.storageinfo.sdtotal > 0L)
+					{
+						sdCardState = (ATP)2;
+					}
+					else
+					{
+						sdCardState = (ATP)1;
+					}
+					internalStorage.VL((QNP)1, v.storageinfo.memtotal, v.storageinfo.memavailable, "/sdcard", sdCardState, false);
+					StorageDrive x = new StorageDrive();
+					if (v.storageinfo.pathcanwrite)
+					{
+						if (v.storageinfo.sdextpathcanwrite)
+						{
+							x.VL((QNP)3, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+							sdCardStorage = x;
+							//外置总储存
+							usbStorage.VL((QNP)2, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+						}
+						else
+						{
+							x.VL((QNP)3, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+							sdCardStorage = x;
+							if (!string.IsNullOrEmpty(v.storageinfo.sdextpath))
+							{
+								usbStorage.VL((QNP)2, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+							}
+						}
+					}
+					else if (v.storageinfo.sdextpathcanwrite)
+					{
+						x.VL((QNP)3, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+						sdCardStorage = x;
+						if (!string.IsNullOrEmpty(v.storageinfo.path))
+						{
+							usbStorage.VL((QNP)2, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+						}
+					}
+					else
+					{
+						sdCardStorage = new StorageDrive((QNP)3, internalStorage);
+						sdCardStorage.WL = "/mnt/sdcard";
+						sdCardStorage.BL = true;
+						sdCardStorage.QL = (ATP)2;
+					}
+					textPrefix = LXP.I(this);
+				}
+				syncVersion++;
+				syncState = (EIN)2;
+			}
+			else
+			{
+				syncState = (EIN)4;
+			}
+		}
+
+		private bool TestWritable(JTP drive)
+		{
+			if (!string.IsNullOrEmpty(drive.WL))
+			{
+                string v;
+                System.Guid x = System.Guid.NewGuid();
+                v = x.ToString();
+
+				string y = owner.JW.KL.I(drive.WL, v);
+				if (owner.JW.AL(y))
+				{
+					bool @in = owner.JW.HL(y, true);
+					return true;
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public bool EnsureSynced()
+		{
+			if (syncState != (EIN)2)
+			{
+				XJN v = SyncStorageInfo(null, AJ.I);
+				bool y = v.VB();
+			}
+			return syncState == (EIN)2;
+		}
+
+		public JTP SelectStorage(long size)
+		{
+			if (sdCardStorage.Z >= size)
+			{
+				return sdCardStorage;
+			}
+			if (usbStorage.Z > size)
+			{
+				return usbStorage;
+			}
+			return internalStorage;
+		}
+		#region 公共属性
+
+		public EIN SyncState
+		{
+			get
+			{
+				return syncState;
+			}
+		}
+
+		public int SyncVersion
+		{
+			get
+			{
+				return syncVersion;
+			}
+		}
+
+
+		public KIN Kind
+		{
+			get
+			{
+				return (KIN)1;
+			}
+		}
+
+
+		public JTP InternalStorage
+		{
+			get
+			{
+				return internalStorage;
+			}
+		}
+
+
+		public JTP SDCardStorage
+		{
+			get
+			{
+				return sdCardStorage;
+			}
+		}
+
+
+		public JTP UsbStorage
+		{
+			get
+			{
+				return usbStorage;
+			}
+		}
+
+		public string InstallTitle
+		{
+			get
+			{
+				return string.Format("安装{0}", owner.LW.BQ);
+			}
+		}
+
+		public string InstallHint
+		{
+			get
+			{
+				return ZJ.I(textPrefix, string.Format("您需要安装{0}", owner.LW.BQ));
+			}
+		}
+
+		public string InternalStorageText
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "自身存储");
+			}
+		}
+
+		public string SDCardStorageText
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "SD 卡存储");
+			}
+		}
+
+		public string SDCardFormatErrorText
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "SD 卡格式错误");
+			}
+		}
+
+		public string UnmountSDCardHint
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "推荐使用系统菜单中的“卸载SD卡”");
+			}
+		}
+
+		public string MountSDCardHint
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "使用系统菜单中的“挂载SD卡”");
+			}
+		}
+
+		public string UnplugCableHint
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "拔掉数据线让SD卡正常加载");
+			}
+		}
+
+		public string SDCardLoadFailedText
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "SD卡加载失败，请尝试使用电脑修复SD卡");
+			}
+		}
+
+		public string UseInternalStorageText
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "使用内置存储");
+			}
+		}
+
+		public string BootWithVolumeDownHint
+		{
+			get
+			{
+				return ZJ.I(textPrefix, "开机按住音量下的同时插入USB数据线");
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,40 @@
+namespace A
+{
+    using ZALRELIN.Device.Android.Protocols.Packets;
+
+    internal class HN : TN
+    {
+        public HN(VI folder, IQPacket packet, ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler responseHandler, ZALRELIN.Device.SyncItemCompletedHandler completedHandler, object userState) : base(folder, packet, responseHandler, completedHandler, userState)
+        {
+        }
+
+        /// <summary>
+        /// After a folder rename succeeds, each child's old and new paths are handled through OR.I,
+        /// and a child's path is updated only if the new path is accepted.
+        /// </summary>
+        protected internal override void SL(object sender, IQResponseEventArgs e)
+        {
+            if (e.State == IQResponseType.response)
+            {
+                VI folder = OY.I(YV);
+                if (folder != null)
+                {
+                    foreach (NAP node in folder.IG)
+                    {
+                        PI item = PY.I(node);
+                        base.BB(OR.I(folder.JU.JU.ZW, item.TL, null, AJ.I));
+                        string newPath = KEN.DL(folder.TL, item.AL);
+                        if (base.BB(OR.I(folder.JU.JU.ZW, newPath, null, AJ.I)))
+                        {
+                            item.GG();
+                            item.TL = newPath;
+                            item.YG();
+                            item.DH();
+                        }
+                    }
+                }
+            }
+            base.SL(sender, e);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+namespace A {
+    using ZALRELIN.Device;
+    using ZALRELIN.Device.Android.Protocols.Packets;
+
+    internal partial class TP : ZSP<TP.AP>, FIP, IKQ, NJP, WRN {
+        private JP device;
+
+        public TP(JP device) {
+            this.device = device;
+        }
+
+        public TP(JP device, CallLogNode node) {
+            this.device = device;
+            this.QT.BL(node);
+        }
+
+        /// <summary>
+        /// Builds the request for this entry's pending change and sends it at once over the device
+        /// connection. Returns null when the entry needs nothing sent.
+        /// </summary>
+        public override XJN LL(SyncItemCompletedHandler callback, object state) {
+            var request = JU(callback, state);
+            if (null != request) {
+                request.PL(this.device.JU);
+            }
+
+            return request;
+        }
+
+        public JN JU(SyncItemCompletedHandler callback, object state) {
+            switch (this.WY) {
+                case RKQ.New:
+                    // Only an add passes JU as its response handler, so the phone's reply to the
+                    // add is handled by this same entry.
+                    return CreateRequest(MediaAction.add, JU, callback, state);
+                case RKQ.Removed:
+                    // An NL of zero means the phone never gave this entry an id, so there is
+                    // nothing to delete there. The entry is finished locally with DH and the
+                    // callback reports success without a round trip.
+                    if (this.NL != 0) {
+                        return CreateRequest(MediaAction.remove, null, callback, state);
+                    }
+                    else {
+                        this.DH();
+                        if (null != callback) {
+                            callback(this, new SyncItemCompletedEventArgs(state, this, PRN.Successful, 0, string.Empty, SRN.PhoneTreat));
+                        }
+                    }
+                    // Falls through to return null, because the removal has already completed
+                    // locally.
+                    break;
+                case RKQ.Changed:
+                    return CreateRequest(MediaAction.update, null, callback, state);
+            }
+
+            return null;
+        }
+
+        private JN CreateRequest(MediaAction action, IQResponseEventHandler responseHandler, SyncItemCompletedHandler callback, object state) {
+            // The packet body is built from the entry's current state, so the same node data
+            // serves add, update and remove.
+            var packet = new IQPacket(IQPacketType.set, new CalllogQuery(action, this.QT.BL(this.WY)));
+            return new TN(this, packet, responseHandler, callback, state);
+        }
+
+        /// <summary>
+        /// The name comes from the cached value, then from a contact found by id, then from a
+        /// contact found by number (CM). If none of these gives a name, the number itself is
+        /// returned.
+        /// </summary>
+        public override string GB {
+            get {
+                if (string.IsNullOrEmpty(base.GB)) {
+                    var contact = QH.I;
+                    // With no contact id yet, the contact is looked up by number and its id is
+                    // stored in BJ, so later reads go by id.
+                    if (base.BJ == 0) {
+                        contact = this.device.JU.BW.EJ.WV(base.CM);
+                        if (null != contact) {
+                            base.BJ = ((XJP) contact).NL;
+                        }
+                    }
+                    if (null == contact) {
+                        contact = this.device.JU.BW.EJ.UQ(base.BJ);
+                    }
+                    if (null != contact) {
+                        base.GB = contact.ZV;
+                    }
+                }
+                if (!string.IsNullOrEmpty(base.GB)) {
+                    return base.GB;
+                }
+
+                return base.CM;
+            }
+            set { base.GB = value; }
+        }
+
+        #region Nested type: AP
+
+        internal class AP : HSP { }
+
+        #endregion
+    }
+}

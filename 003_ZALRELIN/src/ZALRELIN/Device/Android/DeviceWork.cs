@@ -1,0 +1,40 @@
+using ZALRELIN.Device;
+
+namespace ZALRELIN.Device.Android
+{
+    class DeviceWork : YMN
+    {
+        protected FV _device;
+        protected PM _connection;
+
+        public DeviceWork(FV device, SyncCompletedHandler completedHandle, object userToken)
+            : base(completedHandle, userToken)
+        {
+            _device = device;
+            // The connection is captured once at construction, so a later change of device.ZW is
+            // not seen by this work.
+            _connection = device.ZW;
+        }
+
+        public void ResetState()
+        {
+            // Clears the EV flag held by the base class.
+            base.EV = false;
+        }
+
+        public FV Device
+        {
+            get { return _device; }
+        }
+
+        public PM Connection
+        {
+            get { return _connection; }
+        }
+
+        public UR Channel
+        {
+            get { return _connection.I; }
+        }
+    }
+}

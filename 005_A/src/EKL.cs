@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class EKL {
+
+        /// <summary>
+        /// A shared buffer slot that stays null until assigned.
+        /// </summary>
+        internal static byte[] I;
+    }
+}

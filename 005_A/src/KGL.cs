@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class KGL {
+
+        /// <summary>
+        /// Shared string slot; it reads null before the first assignment.
+        /// </summary>
+        internal static string I;
+    }
+}

@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class LGL {
+
+        /// <summary>
+        /// A static slot shared by every thread; it starts null.
+        /// </summary>
+        internal static ENP I;
+    }
+}

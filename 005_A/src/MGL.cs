@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class MGL {
+
+        /// <summary>
+        /// A shared static reference that stays null until some caller assigns it.
+        /// </summary>
+        internal static EWM I;
+    }
+}

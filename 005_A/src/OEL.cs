@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class OEL {
+
+        /// <summary>
+        /// Holds one shared thread reference; it stays null until a thread is stored.
+        /// </summary>
+        internal static System.Threading.Thread I;
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class PKL {
+
+        /// <summary>
+        /// A hard cast: null passes through, a wrong type throws InvalidCastException.
+        /// </summary>
+        internal static DTL I(object value) {
+
+            return ((DTL)(value));
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class PYL {
+
+        /// <summary>
+        /// Uses 'as', so a wrong type or null gives null, never an exception.
+        /// </summary>
+        internal static JIP I(object value) {
+
+            return (value as JIP);
+        }
+    }
+}

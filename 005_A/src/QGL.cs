@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class QGL {
+
+        /// <summary>
+        /// Uses 'as': callers must check for null on a type mismatch.
+        /// </summary>
+        internal static UUX I(object value) {
+
+            return (value as UUX);
+        }
+    }
+}

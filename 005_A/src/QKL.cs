@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class QKL {
+
+        /// <summary>
+        /// A null array throws; the int length is never negative, so the cast stays exact.
+        /// </summary>
+        internal static nuint I(KHL[] items) {
+
+            return ((uint)(items.Length));
+        }
+    }
+}

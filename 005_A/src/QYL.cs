@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class QYL {
+
+        /// <summary>
+        /// An untyped shared slot; readers must cast what they read.
+        /// </summary>
+        internal static object I;
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class REL {
+
+        /// <summary>
+        /// Uses 'as', so callers must handle null for null or unmatched input.
+        /// </summary>
+        internal static OXP I(object value) {
+
+            return (value as OXP);
+        }
+    }
+}

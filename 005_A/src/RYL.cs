@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class RYL {
+
+        /// <summary>
+        /// A static slot shared by all threads, null before the first assignment.
+        /// </summary>
+        internal static FIP I;
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class TEL {
+
+        /// <summary>
+        /// Converts a non-negative int length to nuint without loss.
+        /// </summary>
+        internal static nuint I(TRL[] items) {
+
+            return ((uint)(items.Length));
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class TGL {
+
+        /// <summary>
+        /// A null array throws NullReferenceException rather than returning zero.
+        /// </summary>
+        internal static nuint I(YLM[] items) {
+
+            return ((uint)(items.Length));
+        }
+    }
+}

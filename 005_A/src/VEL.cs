@@ -1,0 +1,14 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class VEL {
+
+        /// <summary>
+        /// A shared static reference that reads null until it is assigned.
+        /// </summary>
+        internal static XJN I;
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class VKL {
+
+        /// <summary>
+        /// Uses 'as', so a mismatched object returns null instead of throwing.
+        /// </summary>
+        internal static EJP I(object value) {
+
+            return (value as EJP);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class VYL {
+
+        /// <summary>
+        /// Non-negative length converts exactly; a null array throws.
+        /// </summary>
+        internal static nuint I(RTL[] items) {
+
+            return ((uint)(items.Length));
+        }
+    }
+}

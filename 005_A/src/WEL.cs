@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class WEL {
+
+        /// <summary>
+        /// An empty array gives zero; a null array throws.
+        /// </summary>
+        internal static nuint I(PHL[] items) {
+
+            return ((uint)(items.Length));
+        }
+    }
+}

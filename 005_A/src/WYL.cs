@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class WYL {
+
+        /// <summary>
+        /// Ordinal and case-sensitive; null differs from an empty string.
+        /// </summary>
+        internal static bool I(string left, string right) {
+
+            return (left != right);
+        }
+    }
+}

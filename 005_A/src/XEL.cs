@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class XEL {
+
+        /// <summary>
+        /// A hard cast: null passes through, the wrong type throws InvalidCastException.
+        /// </summary>
+        internal static YMN I(object value) {
+
+            return ((YMN)(value));
+        }
+    }
+}

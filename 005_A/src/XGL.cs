@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class XGL {
+
+        /// <summary>
+        /// Elements start null; a negative length throws OverflowException.
+        /// </summary>
+        internal static HRL[] I(int length) {
+
+            return new HRL[length];
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace A {
+    using l;
+    using f;
+
+
+
+    static class ZEL {
+
+        /// <summary>
+        /// The buffer is zero-filled; a negative length throws OverflowException.
+        /// </summary>
+        internal static byte[] I(int length) {
+
+            return new byte[length];
+        }
+    }
+}

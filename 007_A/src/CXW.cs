@@ -1,0 +1,98 @@
+namespace A
+{
+	using System.Collections.Generic;
+	using ZALRELIN.Device;
+
+	class CXW : APW<UXW, FRP>, XRP
+	{
+		LXW device;
+
+		public CXW(LXW device)
+		{
+			this.device = device;
+		}
+
+		#region APW<UXW,FRP> Methods
+
+		/// <summary>
+		/// Each group record becomes a UXW, and DH marks it unchanged once it is added.
+		/// </summary>
+		protected override bool SA(YMN session, object state)
+		{
+			ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord[] groupRecords
+				= this.device.JU.JW.DW<ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord>();
+			foreach (ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord record in groupRecords)
+			{
+				UXW group = new UXW(this.device, record);
+				ListAdd(group);
+				group.DH();
+				return true;
+			}
+			return true;
+		}
+
+		protected override bool PA(YMN session, object state)
+		{
+			return true;
+		}
+
+		#endregion
+
+		#region XRP Members
+
+		public FRP Z()
+		{
+			UXW group = new UXW(device);
+			// Ids come from this repository's own lastId counter, starting at 1.
+			group.NL = ++lastId;
+			Add(group);
+			return group;
+		}
+
+		public FRP Z(string name)
+		{
+			FRP group = Z();
+			group.IB = name;
+			return group;
+		}
+
+		public FRP UQ(int id)
+		{
+			foreach (FRP group in (IEnumerable<FRP>)this)
+			{
+				if (group.NL == id)
+				{
+					return group;
+				}
+			}
+			return null;
+		}
+
+		public FRP UQ(string name)
+		{
+			foreach (FRP group in (IEnumerable<FRP>)this)
+			{
+				// Names are compared with OIW.I, the same test used for entry names on contacts.
+				if (OIW.I(group.IB, name))
+				{
+					return group;
+				}
+			}
+			return null;
+		}
+
+		void XRP.RemoveAt(int index)
+		{
+			this.RemoveAt(index);
+		}
+
+		FRP XRP.get_DR(int index)
+		{
+			return this[index];
+		}
+
+		#endregion
+
+		int lastId;
+	}
+}

@@ -1,0 +1,9 @@
+namespace A
+{
+	/// <summary>
+	/// Holds no members or behaviour.
+	/// </summary>
+	internal class TNW
+	{
+	}
+}

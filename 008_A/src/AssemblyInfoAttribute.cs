@@ -1,0 +1,13 @@
+using System;
+namespace A
+{
+    /// <summary>
+    /// The constructor ignores its argument, so the attribute carries no data.
+    /// </summary>
+    internal class AssemblyInfoAttribute : Attribute
+    {
+        public AssemblyInfoAttribute(string str)
+        {
+        }
+    }
+}

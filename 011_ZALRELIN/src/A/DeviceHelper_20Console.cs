@@ -1,0 +1,1257 @@
+namespace A
+{
+
+    internal class AssemblyInfoAttribute : System.Attribute
+    {
+        public AssemblyInfoAttribute(string str)
+        {
+        
+        }
+    }
+    public static class EWB
+    {
+        public static readonly System.Guid I = new System.Guid(0xA5DCBF10, 0x6530, 0x11D2, 0x90, 0x1F, 0x00, 0xC0, 0x4F, 0xB9, 0x51, 0xED);
+        public static readonly System.Guid Z = new System.Guid(0x53F56307, 0xB6BF, 0x11D0, 0x94, 0xF2, 0x00, 0xA0, 0xC9, 0x1E, 0xFB, 0x8B);
+        public static readonly System.Guid DL = new System.Guid(BVB.I(1));
+        public static readonly System.Guid LL = new System.Guid(BVB.I(74));
+        public static readonly System.Guid WL = new System.Guid(BVB.I(147));
+        public static readonly System.Guid QL = new System.Guid(BVB.I(220));
+        public static readonly System.Guid BL = new System.Guid(BVB.I(293));
+        public static readonly System.Guid VL = new System.Guid(BVB.I(366));
+        public static readonly System.Guid OL = new System.Guid(BVB.I(439));
+        public static readonly System.Guid PL = new System.Guid(BVB.I(512));
+        public static readonly System.Guid SL = new System.Guid(BVB.I(585));
+        public static readonly System.Guid XL = new System.Guid(BVB.I(658));
+        public static readonly System.Guid NL = new System.Guid(BVB.I(735));
+        public static readonly System.Guid IL = new System.Guid(BVB.I(812));
+        public static readonly System.Guid JL = new System.Guid(BVB.I(889));
+        public static readonly System.Guid AL = new System.Guid(BVB.I(966));
+        public static readonly System.Guid TL = new System.Guid(BVB.I(1039));
+        public static readonly System.Guid HL = new System.Guid(0xF0B32BE3, 0x6678, 0x4879, 0x92, 0x30, 0xE4, 0x38, 0x45, 0xD8, 0x05, 0xEE);
+    }
+    internal static class NQB
+    {
+        public static bool I(System.Runtime.InteropServices.HandleRef I, NQB.SQB Z, System.EventHandler DL)
+        {
+            return TBB.I(Z);
+        }
+        public static void I()
+        {
+            TBB.I();
+        }
+        public static void I(int I, nint Z, nint DL)
+        {
+        
+        }
+        public static System.Collections.Generic.List<string> co()
+        {
+            TBB.I(default(NQB.SQB));
+            return null;
+        }
+        public static bool I(string I, int Z)
+        {
+            return NQB.cp(I, Z) == NQB.PQB.Z;
+        }
+        public static NQB.PQB cp(string I, int Z)
+        {
+            // An empty id or a device that cannot be opened yields DL (-1).
+            NQB.PQB result = NQB.PQB.DL;
+            if (!string.IsNullOrEmpty(I))
+            {
+                IQB device = NQB.cs(I);
+                if (ZYN.I(device))
+                {
+                    JBB.YQB timeout;
+                    timeout = default(JBB.YQB);
+                    // Splits a millisecond timeout into seconds and nanoseconds. For example, 2500
+                    // gives 2 seconds and 500 × 1000 × 1000 = 500,000,000 ns.
+                    timeout.I = Z / 1000;
+                    timeout.Z = Z % 1000 * 1000 * 1000;
+                    ABB status = JBB.I(device, ref timeout);
+                    // The handle is closed before the status is mapped, so no path keeps it open.
+                    device.Close();
+                    // Only ABB.LL maps to PQB.Z, which the bool overload treats as true. Success
+                    // maps to PQB.I, and any other status maps to DL (-1).
+                    switch (status)
+                    {
+                        case ABB.LL:
+                            result = NQB.PQB.Z;
+                            break;
+                        case ABB.I:
+                            result = NQB.PQB.I;
+                            break;
+                        default:
+                            result = NQB.PQB.DL;
+                            break;
+                    }
+                }
+            }
+            return result;
+        }
+        public static bool I(string I)
+        {
+            return false;
+        }
+        public static string I(int I)
+        {
+            try
+            {
+                // Gets the enum member name for I. Any failure, including an unknown type, returns
+                // an empty string.
+                return System.Enum.GetName(System.Type.GetTypeFromHandle(OVB.I()), I);
+            }
+            catch
+            {
+            }
+            return string.Empty;
+        }
+        public static string cq(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.s.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return string.Empty;
+        }
+        public static string Z(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.r.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return string.Empty;
+        }
+        public static string DL(string I)
+        {
+            return string.Empty;
+        }
+        public static string LL(string I)
+        {
+            return I;
+        }
+        public static System.Collections.Generic.Dictionary<string, string> cr(string I)
+        {
+            return new System.Collections.Generic.Dictionary<string, string>();
+        }
+        public static string WL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.t.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return string.Empty;
+        }
+        public static string QL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.QL;
+            }
+            return string.Empty;
+        }
+        public static string BL(string I)
+        {
+            return I;
+        }
+        public static bool dc(string I)
+        {
+            return true;
+        }
+        /// <summary>
+        /// Builds the id list as: the device itself if Z is set, then its children in enumeration
+        /// order without duplicates. If DL is set, entries whose problem value equals VQB.Z are
+        /// skipped.
+        /// </summary>
+        public static System.Collections.Generic.List<string> I(string I, bool Z, bool DL)
+        {
+            System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+            if (!string.IsNullOrEmpty(I))
+            {
+                if (Z)
+                {
+                    if (!DL || NQB.cv(I) != NQB.VQB.Z)
+                    {
+                        ids.Add(I);
+                    }
+                }
+                foreach (System.Runtime.InteropServices.SafeHandle current in NQB.cz(I))
+                {
+                    IQB child = VVB.I(current);
+                    if (!DL || NQB.GetProblemCode(child) != NQB.VQB.Z)
+                    {
+                        string childId = NQB.I((System.Runtime.InteropServices.SafeHandle)child);
+                        if (!ids.Contains(childId))
+                        {
+                            ids.Add(childId);
+                        }
+                    }
+                }
+                // If nothing was collected and the device itself was not asked for, the device is
+                // still returned unless its problem value is VQB.Z. That means a device with no
+                // children is never returned as an empty list for that reason alone.
+                if (ids.Count == 0 && !Z)
+                {
+                    if (NQB.cv(I) != NQB.VQB.Z)
+                    {
+                        ids.Add(I);
+                    }
+                }
+            }
+            return ids;
+        }
+        public static bool df(string I)
+        {
+            nint context;
+            JBB.I(0, out context);
+            IQB device = JBB.I(context, I);
+            // The handle is opened only to test whether the id resolves, and it is closed at once.
+            bool found = ZYN.I(device);
+            if (found)
+            {
+                ZYN.I(device);
+            }
+            JBB.I(JBB.I(), context);
+            return found;
+        }
+        public static string I(string I, bool Z)
+        {
+            IQB current = NQB.cs(I);
+            NQB.LQB info;
+            string lastId = I;
+            while (current != null)
+            {
+                if (NQB.I(current, out info))
+                {
+                    if (info.n == 9)
+                    {
+                        current.Close();
+                        return lastId;
+                    }
+                    // lastId is updated only after the check, so it always holds the id of the
+                    // child of the node being tested.
+                    lastId = info.l;
+                }
+                IQB parent = NQB.GetParent(current);
+                current.Close();
+                current = parent;
+            }
+            return string.Empty;
+        }
+        /// <summary>
+        /// The lookup context is released before returning. The caller owns the returned handle and
+        /// must close it.
+        /// </summary>
+        internal static IQB cs(string I)
+        {
+            nint context;
+            JBB.I(0, out context);
+            IQB device = JBB.I(context, I);
+            JBB.I(JBB.I(), context);
+            return device;
+        }
+        public static string I(System.Runtime.InteropServices.SafeHandle I)
+        {
+            // 512 characters is the buffer size passed for the id text.
+            System.Text.StringBuilder builder = new System.Text.StringBuilder(512);
+            JBB.I(VVB.I(I), HQB.DL, builder);
+            return builder.ToString();
+        }
+        public static string VL(string I)
+        {
+            nint context;
+            JBB.I(0, out context);
+            string parentId = string.Empty;
+            IQB device = JBB.I(context, I);
+            if (ZYN.I(device))
+            {
+                IQB parent;
+                // The parent handle is closed right after its id is read, and the device handle is
+                // closed either way.
+                if (JBB.I(device, HQB.LL, out parent) == ABB.I)
+                {
+                    parentId = NQB.I((System.Runtime.InteropServices.SafeHandle)parent);
+                    ZYN.I(parent);
+                }
+                ZYN.I(device);
+            }
+            JBB.I(JBB.I(), context);
+            return parentId;
+        }
+        /// <summary>
+        /// The caller owns the returned parent handle. Null means the device was not valid or the
+        /// lookup failed.
+        /// </summary>
+        private static IQB GetParent(IQB I)
+        {
+            if (ZYN.I(I))
+            {
+                IQB parent;
+                if (JBB.I(I, HQB.LL, out parent) == ABB.I)
+                {
+                    return parent;
+                }
+            }
+            return null;
+        }
+        public static bool db(int I)
+        {
+            return false;
+        }
+        public static System.Guid ct(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.ac;
+            }
+            return System.Guid.Empty;
+        }
+        internal static System.Guid I(IQB I)
+        {
+            NQB.DQB descriptor = NQB.dk(I);
+            if (descriptor != null)
+            {
+                return descriptor.I;
+            }
+            return System.Guid.Empty;
+        }
+        public static string PL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.l;
+            }
+            return string.Empty;
+        }
+        public static string[] cu(string I)
+        {
+            System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                // Both ids are built from the n, o and p fields. The second id drops p.
+                ids.Add(string.Format(BVB.I(1115), info.n, info.o, info.p));
+                ids.Add(string.Format(BVB.I(1192), info.n, info.o));
+            }
+            return ids.ToArray();
+        }
+        public static bool I(string I, out int Z, out int DL, out int LL)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                Z = info.n;
+                DL = info.o;
+                LL = info.p;
+                return true;
+            }
+            // All outputs become -1 when the device is unknown, so callers can tell a miss from a
+            // real zero.
+            Z = -1;
+            DL = -1;
+            LL = -1;
+            return false;
+        }
+        public static int dd(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.y;
+            }
+            return 0;
+        }
+        public static string SL(string I)
+        {
+            return string.Empty;
+        }
+        public static string XL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.Z;
+            }
+            return string.Empty;
+        }
+        public static string NL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.Z;
+            }
+            return string.Empty;
+        }
+        public static string IL(string I)
+        {
+            return I;
+        }
+        public static string JL(string I)
+        {
+            NQB.LQB info = TBB.dr(I);
+            if (info != null)
+            {
+                return info.ab;
+            }
+            return string.Empty;
+        }
+        public static bool dg(string I)
+        {
+            bool result = false;
+            if (!string.IsNullOrEmpty(I))
+            {
+                IQB device = NQB.cs(I);
+                if (ZYN.I(device))
+                {
+                    result = (JBB.I(device, JBB.MBB.I) == ABB.I);
+                    device.Close();
+                }
+            }
+            else
+            {
+                // With no id given, every enumerated device is tried. The result is true if any
+                // single call succeeded, but the loop does not stop early.
+                foreach (NQB.KWB deviceInfo in NQB.I(System.Guid.Empty, BVB.I(1249), true))
+                {
+                    bool succeeded = JBB.I(VVB.I(deviceInfo.a), JBB.MBB.I) == ABB.I;
+                    if (succeeded)
+                    {
+                        result = true;
+                    }
+                }
+            }
+            return result;
+        }
+        public static NQB.VQB cv(string I)
+        {
+            NQB.VQB problem = NQB.VQB.I;
+            IQB device = NQB.cs(I);
+            if (device != null)
+            {
+                problem = NQB.GetProblemCode(device);
+                ZYN.I(device);
+            }
+            return problem;
+        }
+        public static NQB.BQB cw(string I)
+        {
+            NQB.BQB state = NQB.BQB.I;
+            IQB device = NQB.cs(I);
+            if (device != null)
+            {
+                JBB.EQB flags;
+                ABB status = JBB.I(device, out flags);
+                // A failed status call or the Z flag means OL instead of the individual bits. VL
+                // can still be added below, because it comes from the cached info rather than from
+                // the flags.
+                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                {
+                    state = NQB.BQB.OL;
+                }
+                else
+                {
+                    if ((flags & JBB.EQB.DL) == JBB.EQB.DL)
+                    {
+                        state |= NQB.BQB.Z;
+                    }
+                    if ((flags & JBB.EQB.LL) == JBB.EQB.LL)
+                    {
+                        state |= NQB.BQB.DL;
+                    }
+                }
+                NQB.LQB info;
+                if (NQB.I(I, out info))
+                {
+                    // VL is set when ai is true or ah is false.
+                    if (info.ai || !info.ah)
+                    {
+                        state |= NQB.BQB.VL;
+                    }
+                }
+                ZYN.I(device);
+            }
+            return state;
+        }
+        /// <summary>
+        /// The result is -1 (VQB.I) for a null handle or when the flags equal EQB.I. It is BL (24)
+        /// when the status call fails or the Z flag is set, and VQB.Z (0) for any other flag value.
+        /// </summary>
+        private static NQB.VQB GetProblemCode(IQB I)
+        {
+            NQB.VQB problem = NQB.VQB.I;
+            if (I != null)
+            {
+                JBB.EQB flags;
+                ABB status = JBB.I(I, out flags);
+                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                {
+                    problem = NQB.VQB.BL;
+                }
+                else if (flags != JBB.EQB.I)
+                {
+                    problem = NQB.VQB.Z;
+                }
+            }
+            return problem;
+        }
+        public static NQB.QQB cx(string I)
+        {
+            NQB.QQB state = NQB.QQB.I;
+            IQB device = NQB.cs(I);
+            if (device != null)
+            {
+                JBB.EQB flags;
+                ABB status = JBB.I(device, out flags);
+                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                {
+                    state = NQB.QQB.I;
+                }
+                else if (flags != JBB.EQB.I)
+                {
+                    state = NQB.QQB.Z;
+                }
+                ZYN.I(device);
+            }
+            return state;
+        }
+        public static bool dh(string I, bool Z)
+        {
+            return false;
+        }
+        /// <summary>
+        /// Only the five listed kinds are supported; any other OQB value throws.
+        /// </summary>
+        public static string I(string I, NQB.OQB Z)
+        {
+            switch (Z)
+            {
+                case NQB.OQB.BL:
+                    return NQB.JL(I);
+
+                case NQB.OQB.QL:
+                    return NQB.ct(I).ToString();
+
+                case NQB.OQB.IL:
+                    return string.Empty;
+
+                case NQB.OQB.XL:
+                    return string.Empty;
+
+                case NQB.OQB.NL:
+                    return NQB.dd(I).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+            throw new System.ArgumentOutOfRangeException("Z");
+        }
+        public static bool I(string I, out NQB.LQB Z)
+        {
+            Z = TBB.dr(I);
+            return Z != null;
+        }
+        public static bool I(IQB I, out NQB.LQB Z)
+        {
+            Z = TBB.I(I);
+            return Z != null;
+        }
+        /// <summary>
+        /// Finds the first child whose y equals Z. Both values must be non-negative, so the -1
+        /// meaning "not set" never matches.
+        /// </summary>
+        public static bool I(string I, int Z, out NQB.LQB DL)
+        {
+            foreach (System.Runtime.InteropServices.SafeHandle current in NQB.cz(I))
+            {
+                IQB child = VVB.I(current);
+                NQB.LQB info;
+                if (NQB.I(child, out info))
+                {
+                    if (info.y >= 0 && Z >= 0 && info.y == Z)
+                    {
+                        DL = info;
+                        return true;
+                    }
+                }
+            }
+            DL = null;
+            return false;
+        }
+        /// <summary>
+        /// A descriptor is built only when the property read succeeds and the validity check
+        /// passes; otherwise the result is null.
+        /// </summary>
+        internal static NQB.DQB dk(IQB I)
+        {
+            FRX properties;
+            ABB status = JBB.I(I, out properties, HQB.bf, 0u);
+            if (status == ABB.I)
+            {
+                bool valid = JBB.I(I, HQB.Z);
+                if (valid)
+                {
+                    NQB.DQB descriptor = new NQB.DQB(properties);
+                    return descriptor;
+                }
+            }
+            return null;
+        }
+        public static System.Collections.Generic.IEnumerable<System.Runtime.InteropServices.SafeHandle> cz(string I)
+        {
+            return NQB.di(I, false);
+        }
+        /// <summary>
+        /// Z picks the relation: HQB.DL when true, HQB.LL (the one used for children) when false.
+        /// The returned JQB is given the list pointer even when the lookup failed and the pointer
+        /// is still zero.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<System.Runtime.InteropServices.SafeHandle> di(string I, bool Z)
+        {
+            nint list = System.IntPtr.Zero;
+            nint context;
+            JBB.I(0, out context);
+            IQB device = JBB.I(context, I);
+            if (ZYN.I(device))
+            {
+                string relation;
+                if (Z)
+                {
+                    relation = HQB.DL;
+                }
+                else
+                {
+                    relation = HQB.LL;
+                }
+                JBB.I(device, relation, out list);
+            }
+            JBB.I(JBB.I(), context);
+            return new JQB(list, true);
+        }
+        public static System.Collections.Generic.IEnumerable<NQB.KWB> I(System.Guid I, string Z, bool DL)
+        {
+            RQB enumerator;
+            nint context;
+            JBB.I(0, out context);
+            JBB.I(context, JBB.I(HQB.I), out enumerator);
+            JBB.I(JBB.I(), context);
+            return new TQB(enumerator);
+        }
+        public static System.Collections.Generic.IEnumerable<NQB.KWB> Z(System.Guid I, string Z, bool DL, bool LL, bool WL)
+        {
+            RQB enumerator;
+            nint context;
+            JBB.I(0, out context);
+            JBB.I(context, JBB.I(HQB.Z), out enumerator);
+            JBB.I(JBB.I(), context);
+            return new TQB(enumerator, I);
+        }
+        public static CBB da(string I)
+        {
+            return new NQB.XQB(I);
+        }
+        public class KWB
+        {
+            public string I;
+            public System.Runtime.InteropServices.SafeHandle a;
+            public System.Guid b;
+            public NQB.VQB c;
+            public nint d;
+            public KWB(System.Runtime.InteropServices.SafeHandle I, string Z, System.Guid DL, NQB.VQB LL) : this(I, Z, DL, LL, System.IntPtr.Zero)
+            {
+            }
+            public KWB(System.Runtime.InteropServices.SafeHandle I, string Z, System.Guid DL, NQB.VQB LL, nint WL)
+            {
+                this.I = Z;
+                this.a = I;
+                this.b = DL;
+                this.c = LL;
+                this.d = WL;
+            }
+        }
+        public class FWB : NQB.KWB
+        {
+            public new string I;
+            public int e;
+            public FWB(System.Runtime.InteropServices.SafeHandle I, string Z, System.Guid DL, NQB.VQB LL, string WL, int QL) : base(I, Z, DL, LL)
+            {
+                this.I = WL;
+                this.e = QL;
+            }
+        }
+        public class UWB
+        {
+            public byte I;
+            public byte Z;
+            public byte DL;
+            public byte LL;
+            public ushort f;
+            public byte WL;
+        }
+        public class DQB
+        {
+            public byte h;
+            public byte Z;
+            public byte DL;
+            public byte LL;
+            public byte WL;
+            public byte QL;
+            public byte BL;
+            public byte VL;
+            public string i;
+            public string j;
+            public int k;
+            public DQB(FRX I)
+            {
+                if (I != null)
+                {
+                    this.j = I.Z(BVB.I(1256), string.Empty);
+                    this.i = I.Z(BVB.I(1291), string.Empty);
+                    this.VL = (byte)I.BL(BVB.I(1328), 0);
+                    this.DL = (byte)I.BL(BVB.I(1349), 0);
+                    this.Z = (byte)I.BL(BVB.I(1384), 0);
+                    this.WL = (byte)I.BL(BVB.I(1417), 0);
+                    this.QL = (byte)I.BL(BVB.I(1448), 0);
+                    this.BL = (byte)I.BL(BVB.I(1485), 0);
+                    this.LL = (byte)I.BL(BVB.I(1522), 0);
+                    this.k = I.BL(BVB.I(1549), 0);
+                }
+            }
+            /// <summary>
+            /// Maps interface class (WL), subclass (QL) and protocol (BL) to a class GUID. Class 9
+            /// always maps to JL. Class 6 maps to QL only for 1/1. Class 255 checks its subclass
+            /// and protocol pairs, and some pairs also need LL to be 2. Any other combination gives
+            /// Guid.Empty.
+            /// </summary>
+            public System.Guid I
+            {
+                get
+                {
+                    System.Guid classGuid = System.Guid.Empty;
+                    byte interfaceClass = this.WL;
+                    switch (interfaceClass)
+                    {
+                        case 6:
+                            if (this.QL == 1 && this.BL == 1)
+                            {
+                                classGuid = EWB.QL;
+                            }
+                            break;
+
+                        case 9:
+                            classGuid = EWB.JL;
+                            break;
+
+                        case 255:
+                            if (this.QL == 66 && this.BL == 1)
+                            {
+                                if (this.LL == 2)
+                                {
+                                    classGuid = EWB.PL;
+                                }
+                            }
+                            else if (this.QL == 254 && this.BL == 2)
+                            {
+                                if (this.LL == 2)
+                                {
+                                    classGuid = EWB.HL;
+                                }
+                            }
+                            else if (this.QL == 255 && this.BL == 0)
+                            {
+                                classGuid = EWB.QL;
+                            }
+                            break;
+                    }
+                    return classGuid;
+                }
+            }
+        }
+        public class LQB
+        {
+            public System.Runtime.InteropServices.SafeHandle I;
+            public string l;
+            public string Z;
+            public string DL;
+            public string LL;
+            public string WL;
+            public string QL;
+            public ushort m;
+            public byte n;
+            public byte o;
+            public byte p;
+            public byte q;
+            public int r;
+            public int s;
+            public int t;
+            public byte u;
+            public byte v;
+            public byte BL;
+            public byte VL;
+            public int w;
+            public int x;
+            public int y;
+            public bool z;
+            public int aa;
+            public string ab;
+            public System.Guid ac;
+            public NQB.QQB ad;
+            public FRX ae;
+            public NQB.WQB af;
+            public bool ag;
+            public bool ah;
+            public bool ai;
+            public System.Collections.Generic.List<NQB.DQB> aj = new System.Collections.Generic.List<NQB.DQB>();
+            public LQB()
+            {
+            }
+            public LQB(System.Runtime.InteropServices.SafeHandle I, string Z, string DL, FRX LL)
+            {
+                this.I = I;
+                this.l = Z;
+                if (LL != null)
+                {
+                    this.w = LL.BL(BVB.I(1549), 0);
+                    this.LL = LL.I(BVB.I(1570));
+                    this.WL = LL.I(BVB.I(1601));
+                    this.QL = LL.I(BVB.I(1634));
+                    this.u = (byte)LL.BL(BVB.I(1669), 0);
+                    this.v = (byte)LL.BL(BVB.I(1696), 0);
+                    this.BL = (byte)LL.BL(BVB.I(1713), 0);
+                    this.s = LL.BL(BVB.I(1740), 0);
+                    this.r = LL.BL(BVB.I(1759), 0);
+                    this.n = (byte)LL.BL(BVB.I(1776), 0);
+                    this.o = (byte)LL.BL(BVB.I(1801), 0);
+                    this.p = (byte)LL.BL(BVB.I(1832), 0);
+                    // The value read for y defaults to -1 when missing, and in that case it takes
+                    // the value read for x (also -1 by default).
+                    this.y = LL.BL(BVB.I(1863), -1);
+                    this.x = LL.BL(BVB.I(1878), -1);
+                    if (this.y < 0)
+                    {
+                        this.y = this.x;
+                    }
+                    this.ab = LL.OL(BVB.I(1256), string.Empty);
+                    this.af = (NQB.WQB)LL.BL(BVB.I(1901), 0);
+                    this.t = LL.BL(BVB.I(1926), 0);
+                    this.m = (byte)LL.BL(BVB.I(1945), 0);
+                    this.q = (byte)LL.BL(BVB.I(1958), 0);
+                    this.VL = (byte)LL.BL(BVB.I(1989), 0);
+                    this.ae = LL.LL(BVB.I(2026), PVB.I);
+                    this.ag = LL.QL(BVB.I(2057), false);
+                    this.ah = LL.QL(BVB.I(2090), false);
+                    // The value is compared case-insensitively, and a missing value counts as
+                    // empty.
+                    this.ai = string.Equals(LL.OL(BVB.I(2107), string.Empty), BVB.I(2134), System.StringComparison.OrdinalIgnoreCase);
+                }
+            }
+        }
+        private class XQB : CBB
+        {
+            private string deviceId;
+            private nint interfacePointer;
+            private JBB.PBB interfaceMethods;
+            public XQB(string I)
+            {
+                this.deviceId = I;
+            }
+            /// <summary>
+            /// Gets the interface through the device's unknown pointer and releases that unknown
+            /// pointer whether or not the query succeeded. Returns true only when an interface
+            /// pointer was obtained.
+            /// </summary>
+            public bool I()
+            {
+                IQB device = NQB.cs(this.deviceId);
+                if (device != null)
+                {
+                    int size;
+                    nint unknown;
+                    if (JBB.I(device, ((OEW)JBB.bg).Z, ((OEW)JBB.bh).Z, out unknown, out size) == ABB.I)
+                    {
+                        JBB.BBB header = (JBB.BBB)System.Runtime.InteropServices.Marshal.PtrToStructure(unknown, typeof(JBB.BBB));
+                        JBB.QBB methods = (JBB.QBB)System.Runtime.InteropServices.Marshal.PtrToStructure(header.I, typeof(JBB.QBB));
+                        XEW interfaceId = JBB.bi.Z();
+                        if (methods.bj(unknown, interfaceId, out this.interfacePointer) == 0)
+                        {
+                            JBB.SBB instance = (JBB.SBB)System.Runtime.InteropServices.Marshal.PtrToStructure(this.interfacePointer, typeof(JBB.SBB));
+                            this.interfaceMethods = (JBB.PBB)System.Runtime.InteropServices.Marshal.PtrToStructure(instance.I, typeof(JBB.PBB));
+                        }
+                        methods.bl(unknown);
+                    }
+                    ZYN.I(device);
+                }
+                return SVB.I(this.interfacePointer, System.IntPtr.Zero);
+            }
+            /// <summary>
+            /// Releases the interface once. Clearing the pointer makes any later call do nothing.
+            /// </summary>
+            public void DL()
+            {
+                nint pointer = this.interfacePointer;
+                if (SVB.I(pointer, System.IntPtr.Zero))
+                {
+                    this.interfaceMethods.bl(pointer);
+                    this.interfacePointer = System.IntPtr.Zero;
+                    this.interfaceMethods = null;
+                }
+            }
+        }
+        [System.Flags]
+        public enum BQB
+        {
+            I = 0,
+            Z = 2,
+            DL = 8,
+            LL = 32,
+            WL = 256,
+            QL = 1024,
+            BL = 8192,
+            VL = 16384,
+            OL = 262144
+        }
+        public enum CWB
+        {
+            I = 1,
+            Z,
+            DL,
+            LL,
+            WL
+        }
+        public enum OQB
+        {
+            I = 1,
+            Z,
+            DL,
+            LL = 16,
+            WL = 15,
+            QL = 9,
+            BL = 8,
+            VL = 10,
+            OL = 12,
+            PL = 14,
+            SL = 13,
+            XL = 19,
+            NL = 29,
+            IL = 5
+        }
+        public enum PQB
+        {
+            I = 0,
+            Z = 258,
+            DL = -1
+        }
+        public enum QQB
+        {
+            I = 0,
+            Z,
+            DL,
+            LL,
+            WL,
+            QL,
+            BL,
+            VL,
+            OL,
+            PL,
+            SL
+        }
+        /// <summary>
+        /// isArrival tells whether the device was added (true) or removed (false).
+        /// </summary>
+        public delegate void SQB(NQB.KWB deviceInfo, bool isArrival);
+        public enum VQB
+        {
+            I = -1,
+            Z = 0,
+            DL = 1,
+            LL = 14,
+            WL = 21,
+            QL = 22,
+            BL = 24,
+            VL = 28,
+            OL = 38,
+            PL = 39,
+            SL = 47,
+            XL = 10
+        }
+        public enum WQB
+        {
+            I = 0,
+            Z,
+            DL,
+            LL
+        }
+    }
+    internal class BVB
+    {
+        internal static readonly byte[] g;
+        static BVB()
+        {
+            // The table is loaded once per AppDomain by the static constructor, before any EWB
+            // field or other caller can use BVB.I.
+            if (BVB.g == null)
+            {
+                string resourceName = "RGV2aWNlSGVscGVyJA==";
+                byte[] bytes = System.Convert.FromBase64String(resourceName);
+                resourceName = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                System.IO.Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
+                BVB.g = QVB.I(97L, manifestResourceStream);
+            }
+        }
+        public BVB()
+        {
+        }
+        internal static string I(int I)
+        {
+            int length = 0;
+            if ((BVB.g[I] & 128) == 0)
+            {
+                length = (int)BVB.g[I];
+                I++;
+            }
+            else if ((BVB.g[I] & 64) == 0)
+            {
+                length = ((int)(BVB.g[I] & 255 & -129) << 8);
+                length |= (int)BVB.g[I + 1];
+                I += 2;
+            }
+            else
+            {
+                length = ((int)(BVB.g[I] & 255 & -193) << 24);
+                length |= (int)BVB.g[I + 1] << 16;
+                length |= (int)BVB.g[I + 2] << 8;
+                length |= (int)BVB.g[I + 3];
+                I += 4;
+            }
+            string value;
+            if (length < 1)
+            {
+                // A zero length gives an empty string without touching the bytes that follow.
+                value = string.Empty;
+            }
+            else
+            {
+                // The length counts bytes of UTF-16 text, so 260 bytes make 130 characters.
+                value = System.Text.Encoding.Unicode.GetString(BVB.g, I, length);
+                // Interning makes repeated lookups of the same offset share a single string
+                // instance.
+                value = string.Intern(value);
+            }
+            return value;
+        }
+    }
+    internal class QVB
+    {
+        private static readonly object syncRoot;
+        private static readonly int decryptCapacity;
+        private static readonly int inflateCapacity;
+        private static readonly System.IO.MemoryStream decryptBuffer;
+        private static readonly System.IO.MemoryStream inflateBuffer;
+        static QVB()
+        {
+            QVB.decryptBuffer = LOB.I;
+            QVB.inflateBuffer = LOB.I;
+            QVB.decryptCapacity = 2147483647;
+            QVB.inflateCapacity = -2147483648;
+            QVB.decryptBuffer = new System.IO.MemoryStream(0);
+            QVB.inflateBuffer = new System.IO.MemoryStream(0);
+            QVB.syncRoot = new object();
+        }
+        public QVB()
+        {
+        }
+        private static byte[] GetPublicKeyToken(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                string fullName = assembly.FullName;
+                int index = fullName.IndexOf("PublicKeyToken=");
+                if (index < 0)
+                {
+                    index = fullName.IndexOf("publickeytoken=");
+                }
+                if (index < 0)
+                {
+                    return UVB.I;
+                }
+                // 15 is the length of "PublicKeyToken=", so the index now points at the token
+                // text.
+                index += 15;
+                // A token written as "null" starts with n or N, and there is then no token to use.
+                if (fullName[index] == 'n' || fullName[index] == 'N')
+                {
+                    return UVB.I;
+                }
+                // The token is 16 hex digits, which is 8 bytes. BitConverter gives the bytes least
+                // significant first on little-endian machines, so reversing them restores the
+                // order of the text: "0123456789abcdef" becomes 01 23 45 … ef.
+                string tokenText = fullName.Substring(index, 16);
+                long token = long.Parse(tokenText, System.Globalization.NumberStyles.HexNumber);
+                byte[] tokenBytes = System.BitConverter.GetBytes(token);
+                System.Array.Reverse(tokenBytes);
+                return tokenBytes;
+            }
+            catch
+            {
+            }
+            return null;
+        }
+        internal static byte[] I(System.IO.Stream I)
+        {
+            byte[] result;
+            lock (QVB.syncRoot)
+            {
+                result = QVB.Z(97L, I);
+            }
+            return result;
+        }
+        /// <summary>
+        /// Tries the locked path first. If the host forbids it with HostProtectionException, the
+        /// same unpack runs again without the lock on the same stream.
+        /// </summary>
+        internal static byte[] I(long I, System.IO.Stream Z)
+        {
+            byte[] result;
+            try
+            {
+                result = QVB.I(Z);
+            }
+            catch (System.Security.HostProtectionException)
+            {
+                result = QVB.Z(97L, Z);
+            }
+            return result;
+        }
+        /// <summary>
+        /// Unpacks a stream laid out as three skipped bytes, then one flag byte, then the payload.
+        /// The flag byte is stored inverted: bit 2 of the inverted value means DES-encrypted and
+        /// bit 8 means deflate-compressed. For example, a stored 0xF5 inverts to a low byte of
+        /// 0x0A, so the payload is decrypted first and then inflated. If neither bit is set, the
+        /// rest of the stream is returned unchanged.
+        /// </summary>
+        internal static byte[] Z(long I, System.IO.Stream Z)
+        {
+            System.IO.Stream source = Z;
+            System.IO.MemoryStream output = LOB.I;
+            for (int i = 1; i < 4; i++)
+            {
+                Z.ReadByte();
+            }
+            // The cast to ushort keeps the inverted upper bits as well, but only bits 2 and 8 are
+            // ever tested.
+            ushort flags = (ushort)Z.ReadByte();
+            flags = (ushort)(~flags);
+            if ((flags & 2) != 0)
+            {
+                System.Security.Cryptography.DESCryptoServiceProvider des = new System.Security.Cryptography.DESCryptoServiceProvider();
+                byte[] iv = DOB.I(8);
+                // An 8-byte IV and an 8-byte key come straight after the flag byte and must be
+                // read in that order.
+                Z.Read(iv, 0, 8);
+                des.IV = iv;
+                byte[] key = DOB.I(8);
+                Z.Read(key, 0, 8);
+                bool keyIsEmpty = true;
+                for (int i = 0; i < (int)XVB.I(key); i++)
+                {
+                    if (key[i] != 0)
+                    {
+                        keyIsEmpty = false;
+                        break;
+                    }
+                }
+                // When every key byte is zero, the key is taken from the executing assembly's
+                // public key token instead.
+                if (keyIsEmpty)
+                {
+                    key = QVB.GetPublicKeyToken(System.Reflection.Assembly.GetExecutingAssembly());
+                }
+                des.Key = key;
+                if (QVB.decryptBuffer == null)
+                {
+                    if (QVB.decryptCapacity == 2147483647)
+                    {
+                        QVB.decryptBuffer.Capacity = (int)Z.Length;
+                    }
+                    else
+                    {
+                        QVB.decryptBuffer.Capacity = QVB.decryptCapacity;
+                    }
+                }
+                QVB.decryptBuffer.Position = 0L;
+                System.Security.Cryptography.ICryptoTransform decryptor = des.CreateDecryptor();
+                int blockSize = decryptor.InputBlockSize;
+                byte[] outputBlock = DOB.I(decryptor.OutputBlockSize);
+                byte[] inputBlock = DOB.I(decryptor.InputBlockSize);
+                int position = (int)Z.Position;
+                // Stops one block short of the end so the last block goes through
+                // TransformFinalBlock, which removes the padding. With 8-byte blocks, 40 bytes of
+                // ciphertext left give four TransformBlock calls and one final block.
+                while ((long)(position + blockSize) < Z.Length)
+                {
+                    Z.Read(inputBlock, 0, blockSize);
+                    int written = decryptor.TransformBlock(inputBlock, 0, blockSize, outputBlock, 0);
+                    QVB.decryptBuffer.Write(outputBlock, 0, written);
+                    position += blockSize;
+                }
+                Z.Read(inputBlock, 0, (int)(Z.Length - (long)position));
+                byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)(Z.Length - (long)position));
+                QVB.decryptBuffer.Write(finalBlock, 0, (int)XVB.I(finalBlock));
+                // Once decrypted, the plaintext buffer becomes the source for the inflate step, so
+                // decryption must come before inflation.
+                source = QVB.decryptBuffer;
+                source.Position = 0L;
+                output = QVB.decryptBuffer;
+            }
+            if ((flags & 8) != 0)
+            {
+                if (QVB.inflateBuffer == null)
+                {
+                    if (QVB.inflateCapacity == -2147483648)
+                    {
+                        // Starts the buffer at twice the compressed length as a size estimate; the
+                        // MemoryStream still grows if more is needed.
+                        QVB.inflateBuffer.Capacity = (int)source.Length * 2;
+                    }
+                    else
+                    {
+                        QVB.inflateBuffer.Capacity = QVB.inflateCapacity;
+                    }
+                }
+                QVB.inflateBuffer.Position = 0L;
+                System.IO.Compression.DeflateStream inflater = new System.IO.Compression.DeflateStream(source, System.IO.Compression.CompressionMode.Decompress);
+                int chunkSize = 1000;
+                byte[] chunk = DOB.I(chunkSize);
+                int bytesRead;
+                // Reads in 1000-byte chunks until the inflater returns 0, which marks the end of
+                // the deflate data.
+                do
+                {
+                    bytesRead = inflater.Read(chunk, 0, chunkSize);
+                    if (bytesRead > 0)
+                    {
+                        QVB.inflateBuffer.Write(chunk, 0, bytesRead);
+                    }
+                }
+                while (bytesRead > 0);
+                output = QVB.inflateBuffer;
+            }
+            byte[] result;
+            // Output is null only when neither flag bit was set; the raw remainder of the stream
+            // is then returned.
+            if (output != null)
+            {
+                result = output.ToArray();
+            }
+            else
+            {
+                byte[] remaining = DOB.I((int)(Z.Length - Z.Position));
+                Z.Read(remaining, 0, (int)XVB.I(remaining));
+                result = remaining;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using ZALRELIN.Device;
+
+namespace ZALRELIN.Device
+{
+    /// <summary>
+    /// USB设备插入/拔出通知
+    /// </summary>
+    internal delegate void UsbChangedHandler(DeviceWatcher.UsbInfo usbInfo, bool isArrival);
+}

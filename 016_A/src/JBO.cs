@@ -1,0 +1,6 @@
+namespace A {
+	/// <summary>
+	/// Parameterless void callback.
+	/// </summary>
+	internal delegate void JBO();
+}

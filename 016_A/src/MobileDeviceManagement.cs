@@ -1,0 +1,1139 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Data;
+using System.Diagnostics;
+using System.Text;
+using Syromex.Multimedia;
+using Syromex.Multimedia.MediaInfo;
+using System.Collections;
+using System.Security.Cryptography;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+using System.Collections.Generic;
+using Microsoft.Win32;
+using Syromex.Multimedia.MetaTags;
+using System.Threading;
+
+namespace A {
+	#region Structs
+
+	/// <summary>
+	/// Sequential layout with Unicode strings, so the field order and types here define the native
+	/// memory layout and must not be reordered or retyped.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct BCV
+	{
+		public long I;
+
+		public ulong af;
+
+		public ulong Z;
+
+		public long ag;
+		public ulong DL;
+		public ulong LL;
+		public ulong WL;
+		public ulong QL;
+		public ulong BL;
+		public ulong VL;
+		public ulong OL;
+		public ulong PL;
+		public ulong SL;
+		public ulong XL;
+
+		public uint ah;
+		public uint ai;
+		public uint aj;
+		public uint ak;
+
+		public uint al;
+
+		public int am;
+
+		public uint an;
+
+		public uint ao;
+
+		public uint ap;
+
+		public uint aq;
+
+		public uint ar;
+
+		public uint at;
+
+		public uint au;
+		public uint NL;
+		public uint IL;
+		public uint JL;
+		public short av;
+
+		public byte aw;
+		public byte ax;
+		public int ay;
+
+		/// <summary>
+		/// Each ByValTStr field is stored inline as a fixed buffer of 512 UTF-16 characters, so
+		/// longer strings are truncated when marshalled.
+		/// </summary>
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string az;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string ba;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bb;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bc;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bd;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string be;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bf;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bg;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bh;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bi;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bj;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bk;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bl;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+		public string bm;
+
+
+		/// <summary>
+		/// The argument is ignored; this constructor only sets every numeric field to zero and
+		/// every string field to empty.
+		/// </summary>
+		public BCV(int I)
+		{
+			this.I = 0;
+			af = 0;
+			Z = 0;
+
+			ag = 0;
+			DL = 0;
+			LL = 0;
+			WL = 0;
+			QL = 0;
+			BL = 0;
+			VL = 0;
+			OL = 0;
+			PL = 0;
+			SL = 0;
+			XL = 0;
+
+			ah = 0;
+			ai = 0;
+			aj = 0;
+			ak = 0;
+
+			al = 0;
+
+			am = 0;
+
+			an = 0;
+
+			ao = 0;
+			ap = 0;
+
+			aq = 0;
+			ar = 0;
+			at = 0;
+
+			au = 0;
+			NL = 0;
+			IL = 0;
+			JL = 0;
+			av = 0;
+
+			aw = 0;
+			ax = 0;
+			ay = 0;
+
+			az = string.Empty;
+			ba = string.Empty;
+			bb = string.Empty;
+			bc = string.Empty;
+			bd = string.Empty;
+			be = string.Empty;
+			bf = string.Empty;
+			bg = string.Empty;
+			bh = string.Empty;
+			bi = string.Empty;
+			bj = string.Empty;
+			bk = string.Empty;
+			bl = string.Empty;
+			bm = string.Empty;
+
+			az = string.Empty;
+		}
+	}
+
+	#endregion
+
+    #region CommonUtilities
+    // * Helpers *
+    internal class CBO
+    {
+        /// <summary>
+        /// Guards the two shared static buffers below, which Z clears and refills on every call.
+        /// </summary>
+        static readonly object syncRoot;
+        private static readonly System.IO.MemoryStream decryptBuffer;
+        private static readonly System.IO.MemoryStream inflateBuffer;
+        /// <summary>
+        /// Both buffers start empty and are reused across calls, so the contents of one result are
+        /// overwritten by the next decode.
+        /// </summary>
+        static CBO()
+        {
+            decryptBuffer = new System.IO.MemoryStream(0);
+            inflateBuffer = new System.IO.MemoryStream(0);
+            syncRoot = new object();
+        }
+
+        public CBO ()
+		{
+
+		}
+
+        /// <summary>
+        /// Reads the PublicKeyToken value from the assembly's display name and returns it as 8
+        /// bytes in the order they are written there, for example "0123456789abcdef" gives 01 23 45
+        /// 67 89 ab cd ef.
+        /// </summary>
+        private static byte[] GetPublicKeyToken(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                string fullName = assembly.FullName;
+                // Both capitalisations are tried because the name is searched with a
+                // case-sensitive IndexOf.
+                int index = fullName.IndexOf("PublicKeyToken=");
+                if (index < 0)
+                {
+                    index = fullName.IndexOf("publickeytoken=");
+                }
+                if (index < 0)
+                {
+                    // A name without any token returns BVO.I instead of null.
+                    return BVO.I;
+                }
+                // Skips the 15 characters of "PublicKeyToken=" so the index points at the value.
+                index += 15;
+                // An unsigned assembly shows its token as "null", detected here by the first
+                // letter.
+                if ('n' == fullName[index] || 'N' == fullName[index])
+                {
+                    return BVO.I;
+                }
+                // A token is always 16 hex digits, which is 8 bytes and fits in a long.
+                string value = fullName.Substring(index, 16);
+                long result = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                byte[] bytes = BitConverter.GetBytes(result);
+                // BitConverter writes the long least significant byte first on little-endian
+                // machines, so the bytes are reversed to match the text order.
+                Array.Reverse(bytes);
+                return bytes;
+            }
+            catch
+            {
+            }
+            // Any parse or range failure ends up here, so callers can get null as well as BVO.I.
+            return null;
+        }
+
+        /// <summary>
+        /// Serialises decoding, because Z writes into the shared static buffers and two concurrent
+        /// calls would mix their output.
+        /// </summary>
+        internal static byte[] I(System.IO.Stream stream)
+        {
+            byte[] result;
+            object obj;
+            System.Threading.Monitor.Enter(obj = syncRoot);
+            try
+            {
+                result = Z(97L, stream);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(obj);
+            }
+            return result;
+        }
+
+        internal static byte[] I(long seed, System.IO.Stream stream)
+        {
+            try
+            {
+                return CBO.I(stream);
+            }
+            catch (System.Security.HostProtectionException)
+            {
+                return CBO.Z(97L, stream);
+            }
+        }
+
+        /// <summary>
+        /// Stream layout: 3 skipped bytes, then one flags byte, then an optional 8-byte IV and
+        /// 8-byte key, then the payload. Bit 2 of the inverted flags means DES-encrypted, and bit 8
+        /// means deflate-compressed. The bytes are read from the stream's current position.
+        /// </summary>
+        internal static byte[] Z(long seed, System.IO.Stream stream)
+        {
+            System.IO.Stream source = stream;
+            System.IO.MemoryStream memoryStream = DXO.I;
+            // Starting at 1 and stopping before 4 discards exactly 3 header bytes.
+            for (int i = 1; i < 4; i++)
+            {
+                stream.ReadByte();
+            }
+            ushort flags = (ushort)stream.ReadByte();
+            // The flags are stored inverted. For example, a stored 0xF5 becomes 0xFF0A, which sets
+            // both bit 2 and bit 8, so the data is decrypted and then inflated.
+            flags = (ushort)~flags;
+            if ((flags & 2) != 0)
+            {
+                System.Security.Cryptography.DESCryptoServiceProvider des = new System.Security.Cryptography.DESCryptoServiceProvider();
+                byte[] iv = QVO.I(8);
+                // The IV and key are read from the stream itself, in that order, before the
+                // ciphertext.
+                stream.Read(iv, 0, 8);
+                des.IV = iv;
+                byte[] key = QVO.I(8);
+                stream.Read(key, 0, 8);
+                // An all-zero stored key means the key is the executing assembly's public key
+                // token instead.
+                bool keyIsEmpty = true;
+                byte[] keyBytes = key;
+                for (int j = 0; j < (int)OVO.I(keyBytes); j++)
+                {
+                    byte b = keyBytes[j];
+                    if (0 != b)
+                    {
+                        keyIsEmpty = false;
+                        break;
+                    }
+                }
+                if (keyIsEmpty)
+                {
+                    key = GetPublicKeyToken(System.Reflection.Assembly.GetExecutingAssembly());
+                }
+                // A DES key must be 8 bytes, so the token fallback only works for a signed
+                // assembly.
+                des.Key = key;
+                decryptBuffer.SetLength(0L);
+                System.Security.Cryptography.ICryptoTransform decryptor = des.CreateDecryptor();
+                int inputBlockSize = decryptor.InputBlockSize;
+                byte[] outputBlock = QVO.I(decryptor.OutputBlockSize);
+                byte[] inputBlock = QVO.I(decryptor.InputBlockSize);
+                // All blocks except the last go through TransformBlock. The remainder, which may
+                // be a full block, goes to TransformFinalBlock so the padding is removed.
+                int position = (int)stream.Position;
+                while (position + inputBlockSize < stream.Length)
+                {
+                    stream.Read(inputBlock, 0, inputBlockSize);
+                    int count = decryptor.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
+                    decryptBuffer.Write(outputBlock, 0, count);
+                    position += inputBlockSize;
+                }
+                stream.Read(inputBlock, 0, (int)(stream.Length - position));
+                byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)(stream.Length - position));
+                decryptBuffer.Write(finalBlock, 0, (int)OVO.I(finalBlock));
+                // Rewinds the decrypted buffer so that the inflate step, when set, reads the
+                // plaintext from the start.
+                source = decryptBuffer;
+                source.Position = 0L;
+                memoryStream = decryptBuffer;
+            }
+            if ((flags & 8) != 0)
+            {
+                inflateBuffer.SetLength(0L);
+                // Inflates from the decrypted buffer when bit 2 was set, and otherwise directly
+                // from the input stream at its current position.
+                System.IO.Compression.DeflateStream deflateStream = new System.IO.Compression.DeflateStream(source, System.IO.Compression.CompressionMode.Decompress);
+                int bufferSize = 1000;
+                byte[] buffer = QVO.I(bufferSize);
+                int read;
+                do
+                {
+                    read = deflateStream.Read(buffer, 0, bufferSize);
+                    if (0 < read)
+                    {
+                        inflateBuffer.Write(buffer, 0, read);
+                    }
+                }
+                while (read >= bufferSize);
+                memoryStream = inflateBuffer;
+            }
+            // When neither flag took effect, the result depends on DXO.I. If it is null, the rest
+            // of the stream is returned as read.
+            if (memoryStream != null)
+            {
+                return memoryStream.ToArray();
+            }
+            byte[] remaining = QVO.I((int)(stream.Length - stream.Position));
+            stream.Read(remaining, 0, (int)OVO.I(remaining));
+            return remaining;
+        }
+
+    }
+	#endregion
+    
+    /// <summary>
+    /// Holds a BCV value plus BSTR-marshalled strings. The constructor starts every string as
+    /// empty, not null.
+    /// </summary>
+    internal class VCV
+    {
+        public BCV I;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string bt;
+        [MarshalAs(UnmanagedType.BStr)]
+        public string Z;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string DL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string LL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string WL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string QL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string BL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string VL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string OL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string PL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string SL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string XL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string NL;
+
+        [MarshalAs(UnmanagedType.BStr)]
+        public string IL;
+
+        public VCV()
+        {
+            BCV info = default(BCV);
+            // SVO.I fills the zeroed struct before it is copied into I.
+            SVO.I(ref info);
+            I = info;
+            bt = string.Empty;
+            Z = string.Empty;
+            DL = string.Empty;
+            LL = string.Empty;
+            WL = string.Empty;
+            QL = string.Empty;
+            VL = string.Empty;
+            OL = string.Empty;
+            PL = string.Empty;
+            SL = string.Empty;
+            XL = string.Empty;
+            NL = string.Empty;
+            IL = string.Empty;
+        }
+    }
+
+    /// <summary>Factory class to create wrappers / pointers to COM objects</summary>
+    internal static class FCV
+    {
+        /// <summary>
+        /// Maps an interface Type to the class GUID used to create its object. Only the three types
+        /// registered below can be created.
+        /// </summary>
+        static Hashtable classIds;
+
+        [DllImport("iMobileDevice.dll", EntryPoint = "CreateMobileDevMgr", ExactSpelling = true)]
+        private static extern int CreateMobileDevMgr([MarshalAs(UnmanagedType.LPStruct)]Guid classId, out IntPtr instance);
+
+        static FCV()
+        {
+            classIds = new Hashtable();
+            classIds.Add(Type.GetTypeFromHandle(XVO.I()), ClassGuids.First);
+            classIds.Add(Type.GetTypeFromHandle(NVO.I()), ClassGuids.Second);
+            classIds.Add(Type.GetTypeFromHandle(IVO.I()), ClassGuids.Third);
+        }
+
+        private static class ClassGuids
+        {
+            public static readonly Guid First = new Guid(UBO.I(265));
+            public static readonly Guid Second = new Guid(UBO.I(342));
+            public static readonly Guid Third = new Guid(UBO.I(415));
+        }
+
+        #region Public members
+
+        /// <summary>Create a type that wraps the given COM interface</summary>
+        /// <param name="interfaceType">IInterface type to wrap</param>
+        /// <returns>Wrapper object implementing the interface</returns>
+        /// <remarks>This method is synchronous</remarks>
+		public static object I(System.Type interfaceType)
+        {
+            if (classIds.ContainsKey(interfaceType))
+            {
+                object wrapper;
+                // A nonzero HRESULT, or an unregistered type, gives null instead of an exception.
+                if (CreateInstance((Guid)classIds[interfaceType], out wrapper) == 0)
+                    return wrapper;
+            }
+            return null;
+        }
+
+        /// <summary>Create a pointer to the COM object wrapping the given interface</summary>
+        /// <param name="interfaceType">IInterface type to wrap</param>
+        /// <returns>Pointer to wrapper object</returns>
+        /// <remarks>This method is synchronous</remarks>
+		public static System.IntPtr vm(System.Type interfaceType)
+        {
+            if (classIds.ContainsKey(interfaceType))
+            {
+                IntPtr pointer;
+                if (CreateMobileDevMgr((Guid)classIds[interfaceType], out pointer) == 0)
+                    return pointer;
+            }
+            return IntPtr.Zero;
+        }
+        #endregion
+
+        #region Private members
+
+        /// <summary>Create an instance of the given COM class</summary>
+        /// <param name="guid">Guid of the COM class to instantiate</param>
+        /// <param name="obj">Newly created object</param>
+        /// <returns>0 on success, standard HRESULT on error</returns>
+        private static int CreateInstance(Guid guid, out object obj)
+        {
+            IntPtr pUnk;
+            int hr = CreateMobileDevMgr(guid, out pUnk);
+            if (hr == 0)
+            {
+                // The runtime wrapper takes its own reference, so the pointer returned by the
+                // factory is released right away to avoid leaking one reference.
+                obj = Marshal.GetObjectForIUnknown(pUnk);
+                Marshal.Release(pUnk);
+            }
+            else
+                obj = null;
+            return hr;
+        }
+
+        #endregion
+    }
+
+    /// <summary>Methods to retrieve device information</summary>
+    internal static class CCV
+    {
+        /// <summary>
+        /// Reads the tags and media details of one file into item, assigns it a new unique location
+        /// under rootPath, makes sure the target folder exists and returns artwork if any. Returns
+        /// false only when neither the tags nor the media details could be read. The stream
+        /// position is the same on return as on entry.
+        /// </summary>
+        public static bool I(UCV item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
+        {
+            Stopwatch stopwatch = new Stopwatch();
+            LUV.I(stopwatch);
+            artwork = null;
+ 
+            long position = stream.Position;
+            AbstractMetaFile metaFile = LUV.I(filePath, stream);
+            // Tag reading moves the stream, so the position is restored before the stream is
+            // handed on.
+            stream.Position = position;
+
+            XJR mediaInfo = GVO.I;
+            // Media details are probed only when there are no readable tags or the file is a
+            // movie. Audio with tags relies on the tags alone.
+            if ((null == metaFile) || (MediaTypes.Movie == (metaFile.Properties.MediaTypes & MediaTypes.Movie)))
+            {
+                IRemoteMediaInfo remoteInfo = ZVO.I;
+                try
+                {
+                    remoteInfo = ESR.I();
+                    XJR info = remoteInfo.GetMediaInfo(filePath, new LTW(stream, filePath, false), SafeModeFlags.None, (RunningFlags.ReadWMAAttributes | RunningFlags.ReadVideoFirstFrame));
+                    if (null != info)
+                    {
+                        mediaInfo = new YJR(info);
+                        XJW.I(info);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // A failed probe is only logged, so processing continues with whatever the
+                    // tags gave.
+                    JKN.I(string.Format(UBO.I(492), ex.StackTrace), LogLevel.Error);
+                }
+                finally
+                {
+                    stream.Position = position;
+                    XJW.I(remoteInfo);
+                }
+            }
+
+            LUV.I(stopwatch, UBO.I(547) + Path.GetFileName(filePath));
+            LUV.I(stopwatch);
+
+            if ((null != metaFile) || (null != mediaInfo))
+            {
+                ((BDO)item).JU = stream.Length;
+                FillMetadata(item, filePath, metaFile, mediaInfo, kind);
+                // The location is generated after FillMetadata and before TL is built, because TL
+                // is derived from it.
+                item.BaseLocationId = 1;
+                item.Location = GenerateLocation(Path.GetExtension(filePath), usedLocations);
+                // Locations use '/' separators, which are converted so the path is valid on the
+                // local file system.
+                item.TL = Path.Combine(rootPath, UBO.I(558) + item.Location).Replace('/', Path.DirectorySeparatorChar);
+
+                string tempPath = Path.GetDirectoryName(item.TL);
+                if (false == Directory.Exists(tempPath))
+                {
+                    DirectoryInfo tempPathInfo = Directory.CreateDirectory(tempPath);
+                }
+                try
+                {
+                    // Artwork failures are logged and do not fail the item, so artwork may be null
+                    // while the method still returns true.
+                    artwork = LoadArtwork(metaFile, filePath, stream, item.LW);
+                }
+                catch (Exception ex)
+                {
+                    JKN.I(string.Format(UBO.I(597), ex.StackTrace), LogLevel.Error);
+                }
+                LUV.I(stopwatch, UBO.I(648));
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Prefers the first embedded picture. If none, and only when the audio flag WDO.Z is
+        /// clear, it uses a 480x240 thumbnail of the video's first frame. The stream is rewound to
+        /// 0 for the thumbnail and restored afterwards.
+        /// </summary>
+        private static Bitmap LoadArtwork(AbstractMetaFile metaFile, string filePath, System.IO.Stream stream, WDO mediaFlags)
+        {
+            Bitmap artwork = null;
+
+            if (null != metaFile)
+            {
+                if (0 < metaFile.Tag.Pictures.Count)
+                {
+                    IPicture picture = metaFile.Tag.Pictures[0];
+                    byte[] data = picture.Data.Data;
+                    if (null != data)
+                    {
+                        if (0 < data.Length)
+                        {
+                            // The image is copied into a new Bitmap because a GDI+ image from
+                            // FromStream needs its stream alive. The copy survives disposal of the
+                            // MemoryStream.
+                            using (MemoryStream ms = new MemoryStream(data))
+                            {
+                                using (Image img = Image.FromStream(ms))
+                                {
+                                    artwork = new Bitmap(img);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            {
+                IRemoteMediaInfo remoteManager = ZVO.I;
+                {
+                    long position = stream.Position;
+                    try
+                    {
+                        stream.Position = 0;
+                        remoteManager = ESR.I();
+                        if ((null == artwork) && (WDO.Z != (mediaFlags & WDO.Z)))
+                        {
+                            double frameWidth = 0.0;
+                            ONR thumbnail = remoteManager.GetThumbnail(filePath, new LTW(stream, filePath, false), 480, 240, (RunningFlags.ReadWMAAttributes | RunningFlags.ReadVideoFirstFrame), ref frameWidth);
+                            if (null != thumbnail)
+                            {
+                                using (Bitmap thumbnailBitmap = PNR.I(thumbnail))
+                                {
+                                    artwork = new Bitmap(thumbnailBitmap);
+                                }
+                                XJW.I(thumbnail);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        JKN.I(string.Format(UBO.I(492), ex.StackTrace), LogLevel.Error);
+                    }
+                    finally
+                    {
+                        stream.Position = position;
+                        XJW.I(remoteManager);
+                    }
+                }
+            }
+            return artwork;
+        }
+
+        /// <summary>
+        /// Builds "folder + separator + 4 letters + extension" until the result is not in
+        /// usedLocations, then records it there. The caller's list is mutated and must be shared
+        /// across items to keep locations unique. The two digits give 100 folders, each holding
+        /// 26^4 = 456,976 possible names per extension.
+        /// </summary>
+        private static string GenerateLocation(string extension, List<string> usedLocations)
+        {
+            bool exists = true;
+            string location = string.Empty;
+
+            while (exists)
+            {
+                Guid seed = Guid.NewGuid();
+                // Seeding from a fresh GUID keeps calls made within the same clock tick from
+                // producing identical sequences, which a time-based seed could do.
+                Random random = new Random(seed.GetHashCode());
+                string folder = string.Format(UBO.I(655), random.Next(0, 10), random.Next(0, 10));
+                string fileName = RandomLetters() + extension;
+                location = folder + UBO.I(670) + fileName;
+                exists = usedLocations.Contains(location);
+            }
+
+            usedLocations.Add(location);
+
+            return location;
+        }
+
+        private static string RandomLetters()
+        {
+            string letters = string.Empty;
+
+            Random random = new Random(Guid.NewGuid().GetHashCode());
+
+            for (int i = 0; i < 4; i++)
+            {
+                // The upper bound is exclusive, so the codes run 65 to 90, which are the letters
+                // 'A' to 'Z'.
+                int num = random.Next(65, 91);
+
+                letters += ((char)num).ToString();
+            }
+
+            return letters;
+        }
+
+        /// <summary>
+        /// Tag values are applied first. Media details, when present, then replace the flags and
+        /// duration and add the sample rate and video size. Any exception is logged and swallowed,
+        /// leaving item partly filled.
+        /// </summary>
+        private static void FillMetadata(UCV item, string filePath, AbstractMetaFile metaFile, XJR mediaInfo, LDO kind)
+        {
+            try
+            {
+                item.DI = kind;
+                item.IB = Path.GetFileNameWithoutExtension(filePath);
+                item.SortName = item.IB;
+
+                // For these two kinds, the file name stands in for the album until the tags say
+                // otherwise.
+                if (LDO.BL == item.DI || LDO.WL == item.DI)
+                {
+                    item.TU = item.WI = item.IB;
+                }
+                item.LW = WDO.Z;
+                if (null != metaFile)
+                {
+                    item.SK = metaFile.Properties.AudioBitrate;
+                    item.VK = metaFile.Properties.AudioSampleRate;
+
+                    item.WI = metaFile.Tag.Album;
+                    item.TU = metaFile.Tag.AlbumSort;
+                    if (!string.IsNullOrEmpty(metaFile.Tag.Title))
+                    {
+                        item.IB = metaFile.Tag.Title;
+                        string sortName = metaFile.Tag.TitleSort;
+                        if (!string.IsNullOrEmpty(sortName))
+                        {
+                            item.SortName = sortName;
+                        }
+                        else
+                        {
+                            item.SortName = item.IB;
+                        }
+                    }
+                    item.RK = JoinNames(metaFile.Tag.AlbumArtists);
+                    item.JU = JoinNames(metaFile.Tag.AlbumArtistsSort);
+                    item.LI = JoinNames(metaFile.Tag.Performers);
+                    item.AU = JoinNames(metaFile.Tag.PerformersSort);
+
+                    // Kind OL is handled separately below: the title fills a missing artist, and
+                    // the sort fields fall back to the display fields.
+                    if (LDO.OL != item.DI)
+                    {
+                        if (string.IsNullOrEmpty(item.AU))
+                        {
+                            if (!string.IsNullOrEmpty(item.LI))
+                            {
+                                item.AU = item.LI;
+                            }
+                        }
+
+                        if (string.IsNullOrEmpty(item.JU))
+                        {
+                            if (!string.IsNullOrEmpty(item.RK))
+                            {
+                                item.JU = item.RK;
+                            }
+                        }
+                        // These four branches cover every empty or non-empty pair, so both display
+                        // artists are always set. When both are empty, they get AVO.I.
+                        if (string.IsNullOrEmpty(item.RK) && (!string.IsNullOrEmpty(item.LI)))
+                        {
+                            item.VirtualAlbumArtist = item.LI;
+                            item.VirtualArtist = item.LI;
+                        }
+                        else if (!string.IsNullOrEmpty(item.RK) && string.IsNullOrEmpty(item.LI))
+                        {
+                            item.VirtualArtist = item.RK;
+                            item.VirtualAlbumArtist = item.RK;
+                        }
+                        else if (!string.IsNullOrEmpty(item.RK) && !string.IsNullOrEmpty(item.LI))
+                        {
+                            item.VirtualAlbumArtist = item.RK;
+                            item.VirtualArtist = item.LI;
+                        }
+                        else if (string.IsNullOrEmpty(item.RK) && string.IsNullOrEmpty(item.LI))
+                        {
+                            item.VirtualArtist = item.VirtualAlbumArtist = AVO.I;
+                        }
+
+                        if (!string.IsNullOrEmpty(item.AU))
+                        {
+                            item.VirtualSortArtist = item.AU;
+                        }
+                        else
+                        {
+                            item.VirtualSortArtist = item.VirtualArtist;
+                        }
+                        if (!string.IsNullOrEmpty(item.JU))
+                        {
+                            item.VirtualSortAlbumArtist = item.JU;
+                        }
+                        else
+                        {
+                            item.VirtualSortAlbumArtist = item.VirtualAlbumArtist;
+                        }
+                    }
+                    else
+                    {
+                        if (string.IsNullOrEmpty(item.LI))
+                        {
+                            item.LI = item.IB;
+                        }
+                        if (string.IsNullOrEmpty(item.AU))
+                        {
+                            item.AU = item.LI;
+                        }
+
+                        item.VirtualArtist = item.LI;
+                        item.VirtualSortArtist = item.AU;
+
+                        if (string.IsNullOrEmpty(item.RK))
+                        {
+                            item.VirtualAlbumArtist = item.LI;
+                        }
+                        else
+                        {
+                            item.VirtualAlbumArtist = item.RK;
+                        }
+                        // When the album artist sort is empty, it is copied from RK even if RK is
+                        // empty too, while the displayed sort value uses the resolved album
+                        // artist.
+                        if (string.IsNullOrEmpty(item.JU))
+                        {
+                            item.JU = item.RK;
+                            item.VirtualSortAlbumArtist = item.VirtualAlbumArtist;
+                        }
+                        else
+                        {
+                            item.VirtualSortAlbumArtist = item.JU;
+                        }
+                    }
+
+                    ((BDO)item).JU = metaFile.Tag.Comment;
+                    item.WK = (int)metaFile.Tag.DiscCount;
+                    item.MK = metaFile.Tag.FirstComposer;
+                    item.HU = metaFile.Tag.FirstComposerSort;
+                    if (!string.IsNullOrEmpty(item.MK))
+                    {
+                        if (string.IsNullOrEmpty(item.HU))
+                        {
+                            item.HU = item.MK;
+                        }
+                    }
+
+                    item.QW = DateTime.Now;
+                    item.BT = metaFile.Properties.Description;
+                    item.FN = metaFile.Properties.Duration.TotalMilliseconds;
+
+                    // A missing album title or album sort is copied from the other. If both are
+                    // missing, kinds BL and WL fall back to the item name.
+                    if (!string.IsNullOrEmpty(item.WI) && string.IsNullOrEmpty(item.TU))
+                    {
+                        item.TU = item.WI;
+                    }
+                    else if (string.IsNullOrEmpty(item.WI) && !string.IsNullOrEmpty(item.TU))
+                    {
+                        item.WI = item.TU;
+                    }
+                    else if (string.IsNullOrEmpty(item.WI) && string.IsNullOrEmpty(item.TU))
+                    {
+                        if (LDO.BL == item.DI || LDO.WL == item.DI)
+                        {
+                            item.TU = item.WI = item.IB;
+                        }
+                    }
+
+                    item.TK = (int)metaFile.Tag.DiscCount;
+                    item.AK = (int)metaFile.Tag.Disc;
+                    item.QI = metaFile.Tag.FirstGenre;
+                    item.Grouping = metaFile.Tag.Grouping;
+                    item.NK = (int)metaFile.Tag.TrackCount;
+                    item.XK = (int)metaFile.Tag.Track;
+                    item.BI = (int)metaFile.Tag.Year;
+                    item.LW = WDO.I;
+                    if (MetaTags.MediaTypes.Movie == (metaFile.Properties.MediaTypes & MetaTags.MediaTypes.Movie))
+                    {
+                        item.LW |= WDO.DL;
+                    }
+                    if (MetaTags.MediaTypes.Audio == (metaFile.Properties.MediaTypes & MetaTags.MediaTypes.Audio))
+                    {
+                        item.LW |= WDO.Z;
+                    }
+
+                    // Feed and purchase data are taken from the iPod tag, or from the QuickTime
+                    // tag when no iPod tag is present.
+                    MetaTag tag = metaFile.GetTag(MetaTags.TagTypes.iPod);
+                    if (null == tag)
+                    {
+                        tag = metaFile.GetTag(TagTypes.QuickTime);
+                    }
+                    if (null != tag)
+                    {
+                        ((BDO)item).AU = tag.FeedUrl;
+                        item.UE = tag.ReleaseDate;
+                        item.IK = tag.PurchaseDate;
+                    }
+                }
+
+                if (null != mediaInfo)
+                {
+                    // Probed media details reset the flags to audio only. The video flag is added
+                    // back only when a first video stream exists.
+                    item.LW = WDO.Z;
+
+                    if (0 < mediaInfo.OL.I)
+                    {
+                        // The length is multiplied by 1000, so a 3.5 s length becomes 3500 ms,
+                        // replacing the tag duration.
+                        item.FN = mediaInfo.Length * 1000;
+                        IJR streamInfo = mediaInfo.OL[0];
+                        if (null != streamInfo)
+                        {
+                            if (null != streamInfo.AudioStreams)
+                            {
+                                if (0 < ((RJR)streamInfo.AudioStreams).I)
+                                {
+                                    ZJR audioStream = streamInfo.AudioStreams[0];
+                                    if (null != audioStream)
+                                    {
+                                        item.VK = audioStream.SampleRate;
+                                    }
+                                }
+                            }
+
+                            if (null != streamInfo.VideoStreams)
+                            {
+                                if (0 < ((RJR)streamInfo.VideoStreams).I)
+                                {
+                                    HJR videoStream = streamInfo.VideoStreams[0];
+                                    if (null != videoStream)
+                                    {
+                                        item.UN = new Size(videoStream.Width, videoStream.Height);
+                                        item.VideWidth = videoStream.Width;
+                                        item.VideoHeight = videoStream.Height;
+                                        item.LW |= WDO.DL;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // An item counts as a movie only when it has video and was requested as kind LL.
+                if (WDO.DL == (item.LW & WDO.DL) && LDO.LL == kind)
+                {
+                    item.IsMovie = true;
+                }
+                else
+                {
+                    item.IsMovie = false;
+                }
+
+                item.JU = GetMediaKind(kind, item.LW);
+            }
+            catch (Exception ex)
+            {
+                JKN.I(ex);
+            }
+        }
+
+        /// <summary>
+        /// Maps the requested kind plus the detected flags to a media kind. Kinds VL, DL and QL
+        /// throw when their required flag is missing. Kinds WL and BL pick a video variant only
+        /// when the flags are exactly WDO.DL. Kinds SL and LL give WUV.DL. Unknown kinds throw.
+        /// </summary>
+        private static WUV GetMediaKind(LDO kind, WDO flags)
+        {
+            switch (kind)
+            {
+                case LDO.VL:
+                    if (0 != (flags & WDO.DL))
+                    {
+                        return WUV.BL;
+                    }
+                    throw new ArgumentException(kind.ToString() + flags.ToString());
+                case LDO.OL:
+                    return WUV.VL;
+                case LDO.DL:
+                    if (0 != (flags & WDO.Z))
+                    {
+                        return WUV.Z;
+                    }
+                    throw new ArgumentException(kind.ToString() + flags.ToString());
+                case LDO.WL:
+                    if (WDO.DL == flags)
+                    {
+                        return WUV.WL;
+                    }
+                    return WUV.LL;
+                case LDO.BL:
+                    if (WDO.DL == flags)
+                    {
+                        return WUV.PL;
+                    }
+                    return WUV.OL;
+                case LDO.QL:
+                    if (0 != (flags & WDO.Z))
+                    {
+                        return WUV.QL;
+                    }
+                    throw new ArgumentException(kind.ToString() + flags.ToString());
+                case LDO.SL:
+                case LDO.LL:
+                    break;
+                default:
+                    throw new ArgumentException(JVO.I(UBO.I(673), flags));
+            }
+            return WUV.DL;
+        }
+
+        /// <summary>
+        /// Joins the non-empty names with the UBO.I(670) separator and skips empty entries. A null
+        /// or empty array gives null, and an array of only empty strings gives an empty string. For
+        /// example, ["A", "", "B"] gives "A" + separator + "B".
+        /// </summary>
+        private static string JoinNames(string[] names)
+        {
+            if (null != names)
+            {
+                if (0 != names.Length)
+                {
+                    string joined = string.Empty;
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        if (!string.IsNullOrEmpty(names[i]))
+                        {
+                            if (i + 1 < names.Length && (!string.IsNullOrEmpty(names[i + 1])))
+                            {
+                                joined += names[i] + UBO.I(670);
+                            }
+                            else
+                            {
+                                if (string.IsNullOrEmpty(joined))
+                                {
+                                    joined += names[i];
+                                }
+                                else if (joined.EndsWith(UBO.I(670)))
+                                {
+                                    joined += names[i];
+                                }
+                                else
+                                {
+                                    joined += UBO.I(670) + names[i];
+                                }
+                            }
+                        }
+                    } 
+                    return joined;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns true only when free space on the system drive is strictly greater than the total
+        /// size of the files directly in the device folder. Subfolders are not counted, and a
+        /// missing folder counts as 0 bytes.
+        /// </summary>
+        public static bool I(ZDO device)
+        {
+            long totalSize = 0L;
+            string folder = Path.Combine(device.ZL, UBO.I(740));
+            if (Directory.Exists(folder))
+            {
+                string[] files = Directory.GetFiles(folder);
+                foreach (string path in files)
+                {
+                    FileInfo fileInfo = new FileInfo(path);
+                    totalSize += fileInfo.Length;
+                }
+            }
+            // The system drive is measured, not the drive of device.ZL.
+            DriveInfo driveInfo = new DriveInfo(Directory.GetDirectoryRoot(Environment.SystemDirectory));
+            if ((driveInfo.AvailableFreeSpace) > totalSize)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace A {
+	/// <summary>
+	/// Single-method callback contract.
+	/// </summary>
+	internal interface RBO {
+        void KW();
+	}
+}

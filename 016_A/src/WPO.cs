@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+
+namespace A {
+	/// <summary>
+	/// Shared static UCV list; it is null until something assigns it.
+	/// </summary>
+	internal sealed class WPO {
+        internal static List<UCV> I;
+	}
+}

@@ -1,0 +1,4 @@
+namespace A
+{
+    public delegate void GAP(object sender, YAP e);
+}

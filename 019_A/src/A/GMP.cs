@@ -1,0 +1,16 @@
+namespace A
+{
+    /// <summary>
+    /// Not marked [Flags], yet BL = 15 equals Z | DL | LL | QL (1 + 2 + 4 + 8), so it can be tested
+    /// as a combination.
+    /// </summary>
+    public enum GMP {
+        I = 0,
+        Z = 1,
+        DL = 2,
+        LL = 3,
+        WL = 4,
+        QL = 8,
+        BL = 15
+    }
+}

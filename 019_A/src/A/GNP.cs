@@ -1,0 +1,7 @@
+namespace A
+{
+    public enum GNP {
+        I = 0,
+        Z = 1
+    }
+}

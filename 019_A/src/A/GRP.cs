@@ -1,0 +1,6 @@
+namespace A
+{
+    public interface GRP : MRP<PMP> {
+        PMP Z(string I);
+    }
+}

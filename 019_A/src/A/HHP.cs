@@ -1,0 +1,5 @@
+namespace A {
+    sealed class HHP {
+        internal static byte[] I;
+    }
+}

@@ -1,0 +1,8 @@
+namespace A
+{
+    public interface HIP : IKQ, XJP {
+        long PB {
+            get; set;
+        }
+    }
+}

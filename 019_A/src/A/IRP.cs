@@ -1,0 +1,18 @@
+using System;
+namespace A {
+    /// <summary>
+    /// Each member is one bit. The trailing comments give each value in hex, for example 16 is
+    /// 0x10.
+    /// </summary>
+    [Flags]
+    public enum IRP {
+        I = 1, //1
+        Z = 2, //2
+        DL = 4, //4
+        LL = 8, //8
+        WL = 16, //10
+        QL = 32, //20
+        BL = 64, //40
+        VL = 128 //80
+    }
+}

@@ -1,0 +1,7 @@
+namespace A {
+    public interface ITP {
+        int Z { get; }
+        long I { get; }
+        bool WL { get; }
+    }
+}

@@ -1,0 +1,6 @@
+using System.IO;
+namespace A {
+    sealed class JHP {
+        internal static MemoryStream I;
+    }
+}

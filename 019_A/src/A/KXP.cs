@@ -1,0 +1,7 @@
+namespace A {
+    public interface KXP {
+        string I {
+            get; set;
+        }
+    }
+}

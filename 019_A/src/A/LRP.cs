@@ -1,0 +1,8 @@
+namespace A
+{
+    public enum LRP {
+        I,
+        Z,
+        DL
+    }
+}

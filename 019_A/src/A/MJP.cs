@@ -1,0 +1,7 @@
+namespace A {
+    public interface MJP {
+        string I {
+            get;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace A {
+    public interface NIP : IKQ, XJP {
+        string MV {
+            get; set;
+        }
+        string JV {
+            get; set;
+        }
+        string DW {
+            get; set;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace A
+{
+    public interface NJP {
+        int NL {
+            get; set;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+namespace A
+{
+    /// <summary>
+    /// Single-bit values, so NNP can hold any mix of them. The trailing comments give each value in
+    /// hex.
+    /// </summary>
+    [Flags]
+    public enum NNP
+    {
+        I = 1, //1
+        Z = 2, //2
+        DL = 4, //4
+        LL = 8, //8
+        WL = 16, //10
+        QL = 32 //20
+    }
+}

@@ -1,0 +1,5 @@
+using ZALRELIN.Device;
+namespace A
+{
+    public delegate void NXP(object sender, IXP e);
+}

@@ -1,0 +1,5 @@
+namespace A {
+    sealed class OHP {
+        internal static object I;
+    }
+}

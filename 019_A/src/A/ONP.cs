@@ -1,0 +1,8 @@
+namespace A
+{
+    public interface ONP {
+        YJP DX {
+            get;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace A
+{
+    public enum ORP {
+        None = 0,
+        Preset = 1,
+        User = 2,
+        I = 3
+    }
+}

@@ -1,0 +1,6 @@
+namespace A {
+    public enum OTP {
+        I = 0,
+        Z = 1
+    }
+}

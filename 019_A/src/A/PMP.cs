@@ -1,0 +1,8 @@
+namespace A
+{
+    public interface PMP : DMP, System.ICloneable, XJP, IKQ {
+        string KO {
+            get; set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace A {
+    public interface PNP {
+        HJP LR {
+            get;
+        }
+    }
+}

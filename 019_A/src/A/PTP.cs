@@ -1,0 +1,7 @@
+namespace A
+{
+    public enum PTP {
+        I = 0,
+        Z = 1
+    }
+}

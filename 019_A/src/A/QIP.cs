@@ -1,0 +1,7 @@
+namespace A {
+    public interface QIP {
+        BIP FL {
+            get;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace A {
+    /// <summary>
+    /// Unknown is 0 and is the default storage location.
+    /// </summary>
+    public enum QNP {
+        Unknown = 0,
+        Memory = 1,
+        SDCard = 2,
+        BuiltinCard = 3,
+        Local = 4,
+        Cloud = 5,
+    }
+}

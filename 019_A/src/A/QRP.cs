@@ -1,0 +1,11 @@
+namespace A
+{
+    public interface QRP {
+        string MV {
+            get; set;
+        }
+        string JV {
+            get; set;
+        }
+    }
+}

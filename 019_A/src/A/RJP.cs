@@ -1,0 +1,9 @@
+using ZALRELIN.Device;
+namespace A
+{
+    public interface RJP {
+        object NL {
+            get;
+        }
+    }
+}

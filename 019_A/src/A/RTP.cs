@@ -1,0 +1,11 @@
+namespace A
+{
+    public interface RTP : ITP {
+        long DL {
+            get;
+        }
+        long LL {
+            get;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace A {
+    public interface SAP : IJP {
+        string DW {
+            get;
+        }
+    }
+}

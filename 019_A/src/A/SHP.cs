@@ -1,0 +1,5 @@
+namespace A {
+    sealed class SHP {
+        internal static ADN I;
+    }
+}

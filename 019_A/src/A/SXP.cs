@@ -1,0 +1,7 @@
+namespace A {
+    public interface SXP {
+        HOB OH {
+            get;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace A
+{
+    public delegate void UIP(object sender, DRP e);
+}

@@ -1,0 +1,8 @@
+using ZALRELIN.Device;
+namespace A {
+    public interface UXP : CXP, FXP, IKQ, WRN {
+        MediaCategoryType DI {
+            get;
+        }
+    }
+}

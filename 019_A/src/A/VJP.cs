@@ -1,0 +1,4 @@
+namespace A
+{
+    public delegate void VJP(object sender, OJP e);
+}

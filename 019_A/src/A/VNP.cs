@@ -1,0 +1,14 @@
+namespace A
+{
+    public interface VNP {
+        PAP LX {
+            get;
+        }
+        PAP WX {
+            get;
+        }
+        PAP QX {
+            get;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace A {
+    public interface WRP : HIN {
+        SRP EJ {
+            get;
+        }
+        XRP BO {
+            get;
+        }
+        NRP CT {
+            get;
+        }
+        BRP UT {
+            get;
+        }
+        IRP FB {
+            get;
+        }
+    }
+}

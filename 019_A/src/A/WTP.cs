@@ -1,0 +1,7 @@
+using System.Drawing;
+using ZALRELIN.Device;
+namespace A {
+    public interface WTP : CXP, IKQ, RJP, FXP, WRN {
+        Image TJ(Size I);
+    }
+}

@@ -1,0 +1,9 @@
+namespace A
+{
+    public interface XJP
+    {
+        int NL {
+            get;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ZALRELIN
+{
+	namespace Device{
+	/// <summary>
+	/// Values are rotation in degrees, so Left is 90 and Right is 270.
+	/// </summary>
+	public enum PhotoOrientation
+	{
+		Up      =0,
+		Left   =90,
+		Right  =270,
+		Down   =180
+	}
+}}

@@ -1,0 +1,12 @@
+namespace A
+{
+    internal enum NotificationCode
+    {
+        /// <summary>
+        /// Later members count up from here, so Secondary is 257 and Tertiary is 258.
+        /// </summary>
+        Primary = 256,
+        Secondary,
+        Tertiary
+    }
+}

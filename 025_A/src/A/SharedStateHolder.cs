@@ -1,0 +1,10 @@
+namespace A
+{
+    internal sealed class SharedStateHolder
+    {
+        /// <summary>
+        /// Static and unsynchronized; readers see null until something assigns it.
+        /// </summary>
+        internal static TON Instance;
+    }
+}

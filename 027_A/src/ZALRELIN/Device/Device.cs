@@ -1,0 +1,82 @@
+using System;
+
+namespace ZALRELIN.Device
+{
+    public enum MediaType
+    {
+        Unknown = 0,
+
+        Audio = 1,
+
+        Video = 2,
+
+        Image = 4,
+
+        App = 8,
+
+        Text = 16,
+
+        Book = 32,
+
+        Playlist = 64,
+
+        Archive = 128,
+
+        /// <summary>
+        /// Media is 3, which equals Audio | Video.
+        /// </summary>
+        Media = 3,
+
+        vCard = 256,
+
+        TextFile = 512
+    }
+
+    [Flags]
+    public enum MediaCategoryType
+    {
+        Unknown = 0,
+
+        Music = 1,
+
+        Movie = 2,
+
+        Photo = 4,
+
+        CameraPhoto = 8,
+
+        CameraVideo = 16,
+
+        Tones = 32,
+
+        VoiceMemos = 64,
+
+        Podcast = 128,
+
+        iTunesU = 256,
+
+        MusicVideo = 512,
+
+        TVShow = 1024,
+
+        AudioBook = 2048,
+
+        HomeVideos = 4096,
+
+        Book = 8192,
+
+        Data = 16384,
+
+        Keybag = 32768,
+
+        /// <summary>
+        /// These composite values overlap. Podcast, iTunesU and MusicVideo appear in both AllVideo
+        /// and AllAudio.
+        /// </summary>
+        Media = Music | Movie | Podcast | iTunesU | MusicVideo | TVShow | AudioBook | HomeVideos,
+        
+        AllVideo = Movie | Podcast | iTunesU | MusicVideo | TVShow | HomeVideos,
+
+        AllAudio = Music | Podcast | iTunesU | MusicVideo | AudioBook
+    }
+}

@@ -1,0 +1,14 @@
+namespace A
+{
+	/// <summary>
+	/// Factory that hands out a new device object on each call.
+	/// </summary>
+	public static class WDI
+	{
+		public static YMP I ()
+		{
+			RQI device = new RQI ();
+			return device;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace A
+{
+    [YYN]
+    public static class IMR
+    {
+        /// <summary>
+        /// Returns a native pointer from the engine object, or zero when there is no unknown
+        /// pointer or the cast to ZMR fails.
+        /// </summary>
+        [YYN]
+        public static IntPtr I(NMR source)
+        {
+            IntPtr result = IntPtr.Zero;
+            IntPtr iUnknownForObject = source.DL();
+            if (BYR.I(iUnknownForObject, IntPtr.Zero))
+            {
+                // AddRef balances the reference taken over by the runtime wrapper. The wrapper is
+                // released afterwards unless JEN.LL is set.
+                Marshal.AddRef(iUnknownForObject);
+                ZMR z = JYR.I(Marshal.GetObjectForIUnknown(iUnknownForObject));
+                if (z != null)
+                {
+                    result = z.VL();
+                }
+                if (!JEN.LL && z != null)
+                {
+                    Marshal.ReleaseComObject(z);
+                }
+            }
+            return result;
+        }
+    }
+}
