@@ -20,6 +20,13 @@ namespace ZALRELIN.Device
             this.list = new List<T>();
         }
 
+        /// <summary>SKQ's list-changed event: raised after an item's change is accepted.</summary>
+        public event A.JKQ TG
+        {
+            add { this.BeforeDataChanged += value; }
+            remove { this.BeforeDataChanged -= value; }
+        }
+
         internal override void ListRemove(A.IKQ item)
         {
             this.list.Remove((T)item);
