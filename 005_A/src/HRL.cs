@@ -85,13 +85,13 @@ namespace A
         }
 
         /// <summary>
-        /// Writing refuses to overwrite: an existing file raises SOB before anything is written.
+        /// Writing refuses to overwrite: an existing file raises DeviceInfoException before anything is written.
         /// </summary>
         public Stream WL()
         {
             if (this.I)
             {
-                throw new SOB(string.Format("文件“{0}”已经存在。", FullName));
+                throw new DeviceInfoException(string.Format("文件“{0}”已经存在。", FullName));
             }
             return package.WL(FullName);
         }
@@ -100,7 +100,7 @@ namespace A
         {
             if (this.I)
             {
-                throw new SOB(string.Format("文件“{0}”已经存在。", this.FullName));
+                throw new DeviceInfoException(string.Format("文件“{0}”已经存在。", this.FullName));
             }
 
             package.WL(input, this.FullName);

@@ -216,7 +216,7 @@ namespace A
         {
             if (this.I)
             {
-                throw new SOB(string.Format("目录“{0}”非空，不能删除。", this.FullName));
+                throw new DeviceInfoException(string.Format("目录“{0}”非空，不能删除。", this.FullName));
             }
 
             package.hd(FullName);

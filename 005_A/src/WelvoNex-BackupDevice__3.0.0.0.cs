@@ -192,7 +192,7 @@ namespace A
 			        // already there.
 			        if (existing.Length > 0)
 			        {
-				        throw new SOB(string.Format("The file \"{0}\" or another split segment already exists.", existing[0]));
+				        throw new DeviceInfoException(string.Format("The file \"{0}\" or another split segment already exists.", existing[0]));
 			        }
 			        break;
 		        case FileMode.Append:
@@ -368,7 +368,7 @@ namespace A
 	        }
 	        if (target < 0L)
 	        {
-		        throw new SOB("Cannot seek to a position less than zero.");
+		        throw new DeviceInfoException("Cannot seek to a position less than zero.");
 	        }
 	        position = target;
 	        return target;

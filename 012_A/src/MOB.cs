@@ -3,7 +3,7 @@ namespace A
     /// <summary>
     /// Exception type that keeps an optional HResult code alongside its message.
     /// </summary>
-    public class MOB : SOB
+    public class MOB : DeviceInfoException
       {
         public MOB(string I, int Z)
           : base(I)

@@ -69,7 +69,7 @@ namespace A
     }
   }
 
-    public class JOB : SOB
+    public class JOB : DeviceInfoException
       {
         public JOB(string I, int Z)
           : base(I)

@@ -12,5 +12,10 @@ namespace A
     Recovery = 1,
     DFU = 2,
     Bootloader = 3,
+    // The names 014_A's iOS connection uses for the same modes: a normal device, a recovery-mode
+    // device (Apple product ids 0x1280-0x1283) and a DFU device (0x1222, 0x1227).
+    none = Normal,
+    AMDS = Recovery,
+    usbmuxd = DFU,
   }
 }

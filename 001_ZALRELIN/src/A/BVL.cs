@@ -79,13 +79,13 @@ namespace A
 						{
 							throw new NOB(string.Format(KOL.I(41427), path), (int)result);
 						}
-						throw new SOB(string.Format(KOL.I(41482), path, (int)result), (int)result);
+						throw new DeviceInfoException(string.Format(KOL.I(41482), path, (int)result), (int)result);
 				}
 				// A second retryable failure after one reconnect throws instead of looping
 				// forever.
 				if (retried)
 				{
-					throw new SOB(KOL.I(41339));
+					throw new DeviceInfoException(KOL.I(41339));
 				}
 				JKN.I(KOL.I(41272), (MKN)16);
 				owner.WL();

@@ -219,7 +219,7 @@ namespace A
                 {
                     string message = string.Format(KOL.I(31122), this.name, exception);
                     JKN.I(message, MKN.Error);
-                    throw new SOB(message, exception);
+                    throw new DeviceInfoException(message, exception);
                 }
             }
             return num;
@@ -307,7 +307,7 @@ namespace A
                 {
                     string message = string.Format(KOL.I(31212), this.name, exception);
                     JKN.I(message, MKN.Error);
-                    throw new SOB(message, exception);
+                    throw new DeviceInfoException(message, exception);
                 }
             }
             return num;
@@ -416,7 +416,7 @@ namespace A
             {
                 string message = string.Format(KOL.I(31304), this.name, num);
                 JKN.I(message, MKN.Error);
-                throw new SOB(message);
+                throw new DeviceInfoException(message);
             }
             data = COL.I((int) num);
             flag = (num > 0) ? (this.Receive(data, 0, (int) num, timeout) == num) : true;

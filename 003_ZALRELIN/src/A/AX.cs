@@ -264,7 +264,7 @@ namespace A
 
         /// <summary>
         /// In non-recursive mode the folder is listed first, and the method returns false without
-        /// sending the request if ZL returns any entry. ZL can throw SOB here.
+        /// sending the request if ZL returns any entry. ZL can throw DeviceInfoException here.
         /// </summary>
         public bool HL(string path, bool recursive)
         {
@@ -288,7 +288,7 @@ namespace A
 
         /// <summary>
         /// Listing replies are collected into files by OnFileListResponse. If the request fails and
-        /// the last reply carried error code 6, SOB is thrown with the phone's text and code. Any
+        /// the last reply carried error code 6, DeviceInfoException is thrown with the phone's text and code. Any
         /// other failure returns what was collected so far, which may be empty.
         /// </summary>
         public ZMP[] ZL(string path)
@@ -302,7 +302,7 @@ namespace A
                 {
                     if (state.LastResponse.ErrorCode == 6)
                     {
-                        throw new SOB(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
+                        throw new DeviceInfoException(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
                     }
                 }
             }
@@ -323,7 +323,7 @@ namespace A
                 {
                     if (state.LastResponse.ErrorCode == 6)
                     {
-                        throw new SOB(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
+                        throw new DeviceInfoException(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
                     }
                 }
             }
@@ -344,7 +344,7 @@ namespace A
                 {
                     if (state.LastResponse.ErrorCode == 6)
                     {
-                        throw new SOB(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
+                        throw new DeviceInfoException(state.LastResponse.ErrorText, state.LastResponse.ErrorCode);
                     }
                 }
             }

@@ -34,6 +34,14 @@ namespace ZALRELIN.Device
       FailedStart = 10, 
       WaitingOnDependency = 51,
       UnsignedDriver = 52,
+      // The names and codes that 014_A's iOS and 002's Android connections read (Windows
+      // CM_PROB_* problem codes; a started node has no problem).
+      Started = OK,
+      Ok = OK,
+      NotConfigured = NotConfured,
+      Reinstall = ReInstall,
+      Moved = 25,
+      FailedDriverEntry = 37,
     } 
     
 }
