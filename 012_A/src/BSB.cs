@@ -74,6 +74,9 @@ namespace A
 
     [IndexerName("Z")]
     GOB this[int I] { get; }
+
+    // Re-reads the children (LPB calls it before each search).
+    void DL();
   }
 
   /// <summary>

@@ -149,7 +149,7 @@ namespace A
 			Children.Refresh();
 		}
 
-		public IAsyncRequest CreateWMFInterface(WmfInterfaceType wmfInterface)
+		public XJN CreateWMFInterface(EOB wmfInterface)
 		{
 			if (Platform.PhysicalIdSupportAvailable)
 			{
@@ -158,9 +158,9 @@ namespace A
 			return new CompletedRequest(false, null);
 		}
 
-		public bool SetProperty(DevicePropertyFlags prop)
+		public bool SetProperty(UOB prop)
 		{
-			return SetupApi.SetDeviceProperty(_path, (prop & DevicePropertyFlags.Async) == DevicePropertyFlags.Async);
+			return SetupApi.SetDeviceProperty(_path, (prop & UOB.Z) == UOB.Z);
 		}
 
 		public bool IsVolume()
@@ -590,7 +590,7 @@ namespace A
 			}
 		}
 
-		public DeviceCapabilityFlags DeviceCapabilities
+		public KOB DeviceCapabilities
 		{
 			get
 			{
@@ -598,7 +598,7 @@ namespace A
 			}
 		}
 
-		public DeviceBusType BusType
+		public FOB BusType
 		{
 			get
 			{
@@ -607,11 +607,11 @@ namespace A
 				{
 					return busInfo.Type;
 				}
-				return DeviceBusType.Unknown;
+				return FOB.I;
 			}
 		}
 
-		public DeviceProblemCode ProblemCode
+		public COB ProblemCode
 		{
 			get
 			{
@@ -646,7 +646,7 @@ namespace A
 	/// The child nodes directly under one root device, locked on the list's SyncRoot. The indexer,
 	/// Count, GetChildren and enumeration do not take the lock.
 	/// </summary>
-	public class DeviceNodeCollection : IDeviceNodeCollection, ICollection, IEnumerable
+	public partial class DeviceNodeCollection : IDeviceNodeCollection, ICollection, IEnumerable
 	{
 		private IDeviceInterfaceNode _rootDevice;
 

@@ -10,7 +10,7 @@ namespace A
     /// <summary>
     /// The driver node this device wraps. Equality and hashing are based on it.
     /// </summary>
-    private A.QOB deviceNode;
+    private QueryDeviceMgr deviceNode;
 
     private ZALRELIN.Device.DeviceDriverInstallState driverInstallState;
     private bool detailsResolved;
@@ -30,14 +30,14 @@ namespace A
       : base(I, string.Empty, Z, DL, LL, WL, QL, BL, VL, OL)
     {
       // Built from a device id string. A non-empty node value replaces the PY property.
-      this.deviceNode = new A.QOB(I);
+      this.deviceNode = new QueryDeviceMgr(I);
       if (!string.IsNullOrEmpty(this.deviceNode.NL))
         this.PY = this.deviceNode.NL;
       this.BY();
     }
 
     public LPB(
-      A.QOB I,
+      QueryDeviceMgr I,
       string Z,
       string DL,
       string LL,
@@ -59,7 +59,7 @@ namespace A
     protected override void VY()
     {
       base.VY();
-      A.QOB node = this.deviceNode;
+      QueryDeviceMgr node = this.deviceNode;
       if (node == null)
         return;
       base.JU();
@@ -195,7 +195,7 @@ namespace A
     /// </summary>
     public void QE(string I)
     {
-      this.deviceNode.JW(I);
+      this.deviceNode.UpdateDevICEMgrInfo(I);
       this.NL = I;
     }
 
@@ -387,7 +387,7 @@ namespace A
       }
     }
 
-    public A.QOB FY
+    public QueryDeviceMgr FY
     {
       get
       {
@@ -438,9 +438,9 @@ namespace A
 
   internal sealed class EPB
   {
-    internal static A.QOB I(object I)
+    internal static QueryDeviceMgr I(object I)
     {
-      return (A.QOB) I;
+      return (QueryDeviceMgr) I;
     }
   }
 
