@@ -34,7 +34,7 @@ namespace A
         /// </summary>
         private void DetectDeviceMode(LPB info)
         {
-            QOB usbDevice = info.FY;
+            QueryDeviceMgr usbDevice = info.FY;
             if ((object)usbDevice != null)
             {
                 switch (usbDevice.DW)
@@ -159,7 +159,7 @@ namespace A
                     }
                     else if (((WOB)DB).GY != ZOB.none)
                     {
-                        QOB usbDevice = DB.FY;
+                        QueryDeviceMgr usbDevice = DB.FY;
                         if ((object)usbDevice != null)
                         {
                             global::ZALRELIN.Device.DeviceNodeStatus usbStatus = DB.FY.PW;
