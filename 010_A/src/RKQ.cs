@@ -18,6 +18,12 @@ namespace A
 		LL = 4,
 		WL = 8,
 		QL = 16,
+		// DataRowState's names, which the items' callers use: an item in a list, unchanged,
+		// added, deleted or modified.
+		Unchanged = DL,
+		Added = LL,
+		Deleted = WL,
+		Modified = QL,
 	}
 }
 

@@ -396,6 +396,22 @@ namespace A
         }
 
         /// <summary>
+        /// The named column of every row, cast as ExecuteColumn casts the first one.
+        /// </summary>
+        public List<T> ExecuteColumn<T>(string sql, string column)
+        {
+            var list = new List<T>();
+            using (var dt = this.ExecuteDataTable(sql, null))
+            {
+                foreach (DataRow row in dt.Rows)
+                {
+                    list.Add((T)row[column]);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
         /// Null marks a DBNull cell, so the list has one entry per row.
         /// </summary>
         public List<object> ExecuteObjectList(string sql, params SQLiteParameter[] parameters)

@@ -10,21 +10,21 @@ namespace A
 	/// </summary>
 	internal class QueryHelper
 	{
-		public static void Execute(EKQ database, string sql, bool allowNoChange)
+		public static void Execute(SQLiteHelper database, string sql, bool allowNoChange)
 		{
 			QueryHelper.Execute(database, sql, (SQLiteParameter[])null, allowNoChange);
 		}
 
-		public static void Execute(EKQ database, string sql, SQLiteParameter[] parameters, bool allowNoChange)
+		public static void Execute(SQLiteHelper database, string sql, SQLiteParameter[] parameters, bool allowNoChange)
 		{
 			int affected = 0;
 			if (parameters != null)
 			{
-				affected = database.I(sql, parameters);
+				affected = database.ExecuteNonQuery(sql, parameters);
 			}
 			else
 			{
-				affected = database.I(sql);
+				affected = database.ExecuteNonQuery(sql);
 			}
 			// With allowNoChange false, a statement that affects zero rows is treated as a
 			// failure.
@@ -34,12 +34,12 @@ namespace A
 			}
 		}
 
-		public static int ExecuteInt32(EKQ database, string sql, string column, bool allowEmpty)
+		public static int ExecuteInt32(SQLiteHelper database, string sql, string column, bool allowEmpty)
 		{
 			return QueryHelper.ExecuteInt32(database, sql, (SQLiteParameter[])null, column, allowEmpty);
 		}
 
-		public static int ExecuteInt32(EKQ database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
+		public static int ExecuteInt32(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
 		{
 			object value = QueryHelper.ExecuteScalar(database, sql, parameters, column, allowEmpty);
 			// A null result only reaches this point when allowEmpty was true, and it maps to 0.
@@ -51,12 +51,12 @@ namespace A
 			return 0;
 		}
 
-		public static long ExecuteInt64(EKQ database, string sql, string column, bool allowEmpty)
+		public static long ExecuteInt64(SQLiteHelper database, string sql, string column, bool allowEmpty)
 		{
 			return QueryHelper.ExecuteInt64(database, sql, (SQLiteParameter[])null, column, allowEmpty);
 		}
 
-		public static long ExecuteInt64(EKQ database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
+		public static long ExecuteInt64(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
 		{
 			object value = QueryHelper.ExecuteScalar(database, sql, parameters, column, allowEmpty);
 			if (value != null)
@@ -66,22 +66,22 @@ namespace A
 			return 0L;
 		}
 
-		public static List<object> SelectColumn(EKQ database, string sql, string column)
+		public static List<object> SelectColumn(SQLiteHelper database, string sql, string column)
 		{
 			return QueryHelper.SelectColumn(database, sql, (SQLiteParameter[])null, column);
 		}
 
-		public static List<object> SelectColumn(EKQ database, string sql, SQLiteParameter[] parameters, string column)
+		public static List<object> SelectColumn(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string column)
 		{
 			List<object> values = new List<object>();
 			DataTable table;
 			if (parameters != null)
 			{
-				table = database.I(sql, parameters);
+				table = database.ExecuteDataTable(sql, parameters);
 			}
 			else
 			{
-				table = database.I(sql);
+				table = database.ExecuteDataTable(sql);
 			}
 			// A null table is an error, but a table with no rows gives an empty list.
 			if (table != null)
@@ -101,21 +101,21 @@ namespace A
 			throw new ArgumentException(LVO.I(UBO.I(68695), sql));
 		}
 
-		public static List<Dictionary<string, object>> SelectRows(EKQ database, string sql, string[] columns)
+		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, string[] columns)
 		{
 			return QueryHelper.SelectRows(database, sql, (SQLiteParameter[])null, columns);
 		}
 
-		public static List<Dictionary<string, object>> SelectRows(EKQ database, string sql, SQLiteParameter[] parameters, string[] columns)
+		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string[] columns)
 		{
 			DataTable dataTable;
 			if (parameters != null)
 			{
-				dataTable = database.I(sql, parameters);
+				dataTable = database.ExecuteDataTable(sql, parameters);
 			}
 			else
 			{
-				dataTable = database.I(sql);
+				dataTable = database.ExecuteDataTable(sql);
 			}
 			if (dataTable != null)
 			{
@@ -141,11 +141,11 @@ namespace A
 			throw new ArgumentException(LVO.I(UBO.I(68714), sql));
 		}
 
-		private static object ExecuteScalar(EKQ database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
+		private static object ExecuteScalar(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string column, bool allowEmpty)
 		{
 			if (parameters != null)
 			{
-				DataTable dataTable = database.I(sql, parameters);
+				DataTable dataTable = database.ExecuteDataTable(sql, parameters);
 				if (dataTable != null)
 				{
 					if (dataTable.Rows.Count > 0)
@@ -167,7 +167,7 @@ namespace A
 			{
 				// The unparameterized path converts the result to a string and ignores column. An
 				// empty string counts as no value.
-				string text = Convert.ToString(database.I(sql));
+				string text = Convert.ToString(database.ExecuteScalar(sql));
 				if (!string.IsNullOrEmpty(text))
 				{
 					return text;

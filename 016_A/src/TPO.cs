@@ -1,8 +1,8 @@
 namespace A {
 	/// <summary>
-	/// Shared static EKQ reference; it is null until something assigns it.
+	/// Shared static SQLiteHelper reference; it is null until something assigns it.
 	/// </summary>
 	internal sealed class TPO {
-        internal static EKQ I;
+        internal static SQLiteHelper I;
 	}
 }

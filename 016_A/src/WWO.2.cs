@@ -18,11 +18,11 @@ namespace A
 
 			private string resourceDirectory;
 
-			private EKQ libraryDb;
+			private SQLiteHelper libraryDb;
 
-			private EKQ dynamicDb;
+			private SQLiteHelper dynamicDb;
 
-			private EKQ extraDb;
+			private SQLiteHelper extraDb;
 
 			private UUV device;
 
@@ -152,7 +152,7 @@ namespace A
 				return true;
 			}
 
-			private int QueryInt(EKQ db, string sql, string column)
+			private int QueryInt(SQLiteHelper db, string sql, string column)
 			{
 				try
 				{
@@ -207,7 +207,7 @@ namespace A
 				}
 			}
 
-			private List<object> QueryObjects(EKQ db, string sql, string column)
+			private List<object> QueryObjects(SQLiteHelper db, string sql, string column)
 			{
 				try
 				{
@@ -293,7 +293,7 @@ namespace A
 							str = string.Format("{0} OR song_pid={1}", str, ids[j]);
 						}
 					}
-					DataTable dataTable = dynamicDb.I(str);
+					DataTable dataTable = dynamicDb.ExecuteDataTable(str);
 					if (dataTable != null && dataTable.Rows.Count > 0)
 					{
 						foreach (DataRow item in dataTable.Rows)
@@ -312,12 +312,12 @@ namespace A
 
 			private List<long> GetSecondKindIds()
 			{
-				return libraryDb.Z<long>(ZLO.NO, "pid");
+				return libraryDb.ExecuteColumn<long>(ZLO.NO, "pid");
 			}
 
 			private List<long> GetFirstKindIds()
 			{
-				return libraryDb.Z<long>(ZLO.IO, "pid");
+				return libraryDb.ExecuteColumn<long>(ZLO.IO, "pid");
 			}
 
 			private List<UCV> QueryItems(string sql)
@@ -385,17 +385,17 @@ namespace A
 				isOpen = false;
 				if (null != extraDb)
 				{
-					extraDb.I();
+					extraDb.Close();
 					extraDb = null;
 				}
 				if (null != libraryDb)
 				{
-					libraryDb.I();
+					libraryDb.Close();
 					libraryDb = null;
 				}
 				if (null != dynamicDb)
 				{
-					dynamicDb.I();
+					dynamicDb.Close();
 					dynamicDb = null;
 				}
 			}
@@ -419,9 +419,9 @@ namespace A
 				{
 					try
 					{
-						libraryDb = new EKQ(text);
-						dynamicDb = new EKQ(Path.Combine(databaseDirectory, databaseFileNames[4]));
-						extraDb = new EKQ(Path.Combine(databaseDirectory, databaseFileNames[0]));
+						libraryDb = new SQLiteHelper(text);
+						dynamicDb = new SQLiteHelper(Path.Combine(databaseDirectory, databaseFileNames[4]));
+						extraDb = new SQLiteHelper(Path.Combine(databaseDirectory, databaseFileNames[0]));
 						isOpen = true;
 					}
 					catch (Exception ex)

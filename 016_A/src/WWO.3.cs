@@ -127,7 +127,7 @@ namespace A {
             /// </summary>
             private List<WWO.GLO> xh() {
                 string sql = mc == 1 ? WWO.ZLO.KQ : WWO.ZLO.UW;
-                EKQ connection = ly;
+                SQLiteHelper connection = ly;
                 string query = sql;
                 string [] columns;
                 if (mc != 1) {

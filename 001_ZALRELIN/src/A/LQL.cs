@@ -488,14 +488,14 @@ namespace A
 
         void LoadDatabase(string dbPath)
         {
-            EKQ mdb = null;
+            SQLiteHelper mdb = null;
             if (System.IO.File.Exists(dbPath))
             {
                 try
                 {
-                    mdb = new EKQ(dbPath);
+                    mdb = new SQLiteHelper(dbPath);
                     string select = KOL.I(25122);
-                    DataTable rows = mdb.I(select);
+                    DataTable rows = mdb.ExecuteDataTable(select);
                     if (rows != null)
                     {
                         // Indexes count from 1 in row order, and skipped rows still use up an
@@ -505,11 +505,11 @@ namespace A
                         {
                             BQL item = new BQL();
                             item.kd = index;
-                            item.kf = OKQ.I(dr, KOL.I(25324), LNL.I);
-                            item.kg = OKQ.I(dr, KOL.I(25331), LNL.I);
-                            item.DL = OKQ.I(dr, KOL.I(25344), LNL.I);
-                            item.ki = (OQL)OKQ.I(dr, KOL.I(25353));
-                            item.kt = OKQ.I(dr, KOL.I(25370));
+                            item.kf = OKQ.GetString(dr, KOL.I(25324), LNL.I);
+                            item.kg = OKQ.GetString(dr, KOL.I(25331), LNL.I);
+                            item.DL = OKQ.GetString(dr, KOL.I(25344), LNL.I);
+                            item.ki = (OQL)OKQ.GetInt(dr, KOL.I(25353));
+                            item.kt = OKQ.GetBytes(dr, KOL.I(25370));
                             // kt is null when the row has no metadata blob, and ku records that.
                             item.ku = (item.kt == null);
                             ReadMetadata(item, item.DL, item.ki, item.kt);
@@ -530,7 +530,7 @@ namespace A
                 finally
                 {
                     if (mdb != null) {
-                        mdb.I();
+                        mdb.Close();
                     }
                 }
             }

@@ -953,7 +953,7 @@ namespace A
 	}
 	internal sealed class YVW
 	{
-		internal static EKQ I;
+		internal static SQLiteHelper I;
 	}
 	internal sealed class ZBW
 	{

@@ -275,11 +275,11 @@ namespace A
 		{
 			FileInfo file = new FileInfo(this.v);
 			bool flag = !file.Exists || file.Length == 0L;
-			if (!flag && this.x.I.State != ConnectionState.Open)
+			if (!flag && this.x.Connection.State != ConnectionState.Open)
 			{
 				try
 				{
-					int num = this.x.Z(RLV.I(6442), new SQLiteParameter[0]);
+					int num = this.x.ExecuteInt(RLV.I(6442), new SQLiteParameter[0]);
 				}
 				catch (SQLiteException ex)
 				{
@@ -287,9 +287,9 @@ namespace A
 					if (ex.ResultCode == SQLiteErrorCode.Corrupt)
 					{
 						flag = true;
-						if (this.x.I.State != ConnectionState.Closed)
+						if (this.x.Connection.State != ConnectionState.Closed)
 						{
-							this.x.I.Close();
+							this.x.Connection.Close();
 						}
 						file.Delete();
 					}
@@ -306,7 +306,7 @@ namespace A
 					SQLiteConnection.CreateFile(this.v);
 					// Schema creation and seeding errors are logged and swallowed, so the
 					// constructor never throws from here.
-					int num2 = this.x.I(QLV.CreateStatements, new SQLiteParameter[0]);
+					int num2 = this.x.ExecuteBatch(QLV.CreateStatements, new SQLiteParameter[0]);
 				}
 				catch (Exception ex2)
 				{
@@ -317,26 +317,26 @@ namespace A
 
 		private int GetMaxRowId()
 		{
-			return this.x.Z(RLV.I(6649), new SQLiteParameter[0]);
+			return this.x.ExecuteInt(RLV.I(6649), new SQLiteParameter[0]);
 		}
 
 		public int Z()
 		{
-			return this.x.Z(RLV.I(6704), new SQLiteParameter[0]);
+			return this.x.ExecuteInt(RLV.I(6704), new SQLiteParameter[0]);
 		}
 
 		private int DeleteCallLog(FIP item)
 		{
-			EKQ x = this.x;
+			SQLiteHelper x = this.x;
 			string sql = RLV.I(6755);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), ((NJP)item).NL);
-			return x.I(sql, array);
+			return x.ExecuteNonQuery(sql, array);
 		}
 
 		private int GetLastInsertRowId()
 		{
-			return (int)this.x.I();
+			return (int)this.x.ExecuteDefaultLong();
 		}
 
 		/// <summary>
@@ -384,7 +384,7 @@ namespace A
 
 		public int WL()
 		{
-			return this.x.I(RLV.I(6836));
+			return this.x.ExecuteNonQuery(RLV.I(6836));
 		}
 
 		/// <summary>
@@ -433,11 +433,11 @@ namespace A
 			bool flag = !file.Exists || file.Length == 0L;
 			if (!flag)
 			{
-				if (this.x.I.State != ConnectionState.Open)
+				if (this.x.Connection.State != ConnectionState.Open)
 				{
 					try
 					{
-						int num = this.x.Z(RLV.I(12876), new SQLiteParameter[0]);
+						int num = this.x.ExecuteInt(RLV.I(12876), new SQLiteParameter[0]);
 					}
 					catch (SQLiteException ex)
 					{
@@ -445,9 +445,9 @@ namespace A
 						if (ex.ResultCode == SQLiteErrorCode.Corrupt)
 						{
 							flag = true;
-							if (this.x.I.State != ConnectionState.Closed)
+							if (this.x.Connection.State != ConnectionState.Closed)
 							{
-								this.x.I.Close();
+								this.x.Connection.Close();
 							}
 							file.Delete();
 						}
@@ -465,7 +465,7 @@ namespace A
 						file.Directory.Create();
 					}
 					SQLiteConnection.CreateFile(this.v);
-					int num2 = this.x.I(BLV.CreateStatements, new SQLiteParameter[0]);
+					int num2 = this.x.ExecuteBatch(BLV.CreateStatements, new SQLiteParameter[0]);
 					FRX frx = new FRX();
 					frx.Add(RLV.I(12927), 641);
 					frx.Add(RLV.I(12986), 2);
@@ -479,7 +479,7 @@ namespace A
 					frx.Add(RLV.I(13361), erx);
 					frx.Add(RLV.I(13422), frx2);
 					byte[] pList = frx.I(DMX.XML_1_0);
-					int num3 = this.x.I(RLV.I(13473), new SQLiteParameter[]
+					int num3 = this.x.ExecuteNonQuery(RLV.I(13473), new SQLiteParameter[]
 					{
 						new SQLiteParameter(RLV.I(13699), pList)
 					});
@@ -503,21 +503,21 @@ namespace A
 
 		public int Z()
 		{
-			return this.x.Z(RLV.I(14098), new SQLiteParameter[0]);
+			return this.x.ExecuteInt(RLV.I(14098), new SQLiteParameter[0]);
 		}
 
 		private int GetMaxPrimaryKey()
 		{
-			return this.x.Z(RLV.I(14163), new SQLiteParameter[0]);
+			return this.x.ExecuteInt(RLV.I(14163), new SQLiteParameter[0]);
 		}
 
 		private int UpdateMaxPrimaryKey(int id)
 		{
-			EKQ x = this.x;
+			SQLiteHelper x = this.x;
 			string sql = RLV.I(14230);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), id);
-			return x.I(sql, array);
+			return x.ExecuteNonQuery(sql, array);
 		}
 
 		/// <summary>
@@ -527,11 +527,11 @@ namespace A
 		/// </summary>
 		private int EnsureTimerRecord(int id)
 		{
-			int num = this.x.I(RLV.I(14349), new SQLiteParameter[]
+			int num = this.x.ExecuteNonQuery(RLV.I(14349), new SQLiteParameter[]
 			{
 				new SQLiteParameter(RLV.I(6820), id)
 			});
-			if (this.x.Z(RLV.I(14481), new SQLiteParameter[]
+			if (this.x.ExecuteInt(RLV.I(14481), new SQLiteParameter[]
 			{
 				new SQLiteParameter(RLV.I(6820), id)
 			}) != id)
@@ -545,18 +545,18 @@ namespace A
 				plv.ZTIMER_LAST = 0f;
 				plv.ZTIMER_LIFETIME = 66218f;
 				plv.ZTIMER_OUTGOING = 7500f;
-				num = this.x.I(RLV.I(14580), RKQ.Added, plv);
+				num = this.x.Update(RLV.I(14580), RKQ.Added, plv);
 			}
 			return num;
 		}
 
 		private int DeleteCallLog(FIP item)
 		{
-			EKQ x = this.x;
+			SQLiteHelper x = this.x;
 			string sql = RLV.I(14615);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), ((NJP)item).NL);
-			return x.I(sql, array);
+			return x.ExecuteNonQuery(sql, array);
 		}
 
 		public int LL(FIP item, string info)
@@ -599,7 +599,7 @@ namespace A
 
 		public int WL()
 		{
-			return this.x.I(RLV.I(14715));
+			return this.x.ExecuteNonQuery(RLV.I(14715));
 		}
 
 		private int lastRowId;

@@ -9,7 +9,7 @@ namespace A
 {
     /// <summary>
     /// Writes calendars, events, repeat rules, alarms, locations and precomputed occurrences into
-    /// the calendar database through a lazily opened EKQ.
+    /// the calendar database through a lazily opened SQLiteHelper.
     /// </summary>
     public class KDV : UDV, IDisposable
     {
@@ -75,7 +75,7 @@ namespace A
                             + "occurrence_start_date,occurrence_end_date) "
                             + " VALUES(@day,@event_id,@calendar_id,1,@occurrence_date,@occurrence_start_date,@occurrence_end_date)";
 
-        private EKQ database;
+        private SQLiteHelper database;
         private string connectionString;
         private Version version;
         private Dictionary<string, string> stores;
@@ -88,15 +88,15 @@ namespace A
 
         /// <summary>
         /// The connection is created on first use and kept until Dispose, so every call shares one
-        /// EKQ.
+        /// SQLiteHelper.
         /// </summary>
-        private EKQ Database
+        private SQLiteHelper Database
         {
             get
             {
                 if (database == null)
                 {
-                    database = new EKQ(ConnectionString);
+                    database = new SQLiteHelper(ConnectionString);
                 }
                 return database;
             }
@@ -500,7 +500,7 @@ namespace A
         {
             if (database != null)
             {
-                database.I();
+                database.Close();
             }
         }
     }

@@ -11,13 +11,13 @@ namespace A
     {
         protected string connectionString;
         protected Version version;
-        protected EKQ database;
+        protected SQLiteHelper database;
 
         public WLV(Version version, string strConnection)
         {
             this.version = version;
             this.connectionString = strConnection;
-            this.database = new EKQ(this.connectionString, SQLiteDateFormats.UnixEpoch, DateTimeKind.Utc, SQLiteJournalModeEnum.Wal);
+            this.database = new SQLiteHelper(this.connectionString, SQLiteDateFormats.UnixEpoch, DateTimeKind.Utc, SQLiteJournalModeEnum.Wal);
         }
 
         ~WLV()
@@ -68,7 +68,7 @@ namespace A
 
         private int GetLastInsertId()
         {
-            return (int)this.database.I();
+            return (int)this.database.ExecuteDefaultLong();
         }
 
         internal int Update(string sql, IKQ query, object parameter)
@@ -82,7 +82,7 @@ namespace A
         /// </summary>
         internal int Update(string sql, IKQ query, object firstParameter, object secondParameter)
         {
-            int num = this.database.I(sql, query.WY, firstParameter, secondParameter);
+            int num = this.database.Update(sql, query.WY, firstParameter, secondParameter);
             if (num > 0)
             {
                 if (query.WY == RKQ.GetLastInsertEffectCount)

@@ -29,7 +29,7 @@ namespace A
 
         private System.Version iosVersion;
         private string databasePath;
-        private EKQ database;
+        private SQLiteHelper database;
 
         /// <summary>
         /// True only while the database file exists at the path given to the constructor.
@@ -389,7 +389,7 @@ namespace A
         {
             iosVersion = version;
             databasePath = path;
-            database = new EKQ(databasePath);
+            database = new SQLiteHelper(databasePath);
         }
 
         /// <summary>
@@ -422,7 +422,7 @@ namespace A
         /// <returns></returns>
         private IList<GroupMember> FindGroupMembers(int groupId, string address)
         {
-            return database.I<GroupMember>(OHO.I(19392),
+            return database.ExecuteList<GroupMember>(OHO.I(19392),
                 new SQLiteParameter[] { new SQLiteParameter(OHO.I(19538), (object) groupId), new SQLiteParameter(OHO.I(19557), (object) address) });
         }
 
@@ -432,7 +432,7 @@ namespace A
         /// <returns></returns>
         private IList<ChatSummary> GetChats()
         {
-            return database.I<ChatSummary>(OHO.I(19574));
+            return database.ExecuteList<ChatSummary>(OHO.I(19574));
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace A
         /// <returns></returns>
         private IList<AJO> GetMessages()
         {
-            return database.I<AJO>(OHO.I(21152));
+            return database.ExecuteList<AJO>(OHO.I(21152));
         }
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace A
         /// <returns></returns>
         private IList<AJO> GetChatMessages(int chatId)
         {
-            return database.I<AJO>(OHO.I(21770),
+            return database.ExecuteList<AJO>(OHO.I(21770),
                 new SQLiteParameter[] { new SQLiteParameter(OHO.I(22452), (object) chatId) });
         }
 
@@ -460,7 +460,7 @@ namespace A
         /// <returns></returns>
         private IList<TJO> GetPieces(int messageId)
         {
-            return database.I<TJO>(OHO.I(22469),
+            return database.ExecuteList<TJO>(OHO.I(22469),
                 new SQLiteParameter[] { new SQLiteParameter(OHO.I(22663), (object) messageId) });
         }
 
@@ -470,7 +470,7 @@ namespace A
         /// <returns></returns>
         public int Z()
         {
-            return database.Z(OHO.I(19335), new SQLiteParameter[0]);
+            return database.ExecuteInt(OHO.I(19335), new SQLiteParameter[0]);
         }
 
         /// <summary>
