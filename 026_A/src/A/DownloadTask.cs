@@ -141,7 +141,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
 
     public void Error(Exception ex)
     {
-        ((KMN)this).YV(false, ex);
+        base.YV(false, ex);
     }
 
 
@@ -361,7 +361,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
             response = this.GetWebResponse(webRequest) as HttpWebResponse;
 
             // 格式非正常
-            if (((KMN)this).EV && response.ContentType != null)
+            if (Succeeded && response.ContentType != null)
             {
                 if (response.ContentType.Contains("htm"))
                 {
@@ -591,7 +591,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
             while (bytesRead > 0);
 
 
-            if (((KMN)this).EV && totalBytes <= 0)
+            if (Succeeded && totalBytes <= 0)
             {
                 this.TotalBytes = totalReadBytes;
                 this.IW(new CancelableProgressChangedEventArgs(100, this));
@@ -729,7 +729,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
                 }
             }
 
-            ((KMN)this).YV = new DriveNotFoundException();
+            base.Error = new DriveNotFoundException();
             this.Fail();
 
 

@@ -4,6 +4,11 @@ using System.IO;
 namespace A {
     public partial class Downloader : DownloadTask
     {
+        public Downloader(string localFileName, string url, string referer, BJN mode, object data)
+            : base(localFileName, url, referer, mode, data)
+        {
+        }
+
         /// <summary>
         /// 
         /// </summary>

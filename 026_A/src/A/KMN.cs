@@ -557,10 +557,10 @@ namespace A {
         [ObsoleteAttribute()]
         public PRN ZW {
             get {
-                return SyncCompletedEventArgs.VL(this.bc);
+                return SyncCompletedEventArgs.ToOutcome(this.bc);
             }
             set {
-                this.bc = SyncCompletedEventArgs.BL(value);
+                this.bc = SyncCompletedEventArgs.ToStatus(value);
             }
         }
         

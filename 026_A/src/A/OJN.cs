@@ -275,8 +275,8 @@ namespace A
 				// Any nonzero exit code fails the task and is reported as a Win32 error with that
 				// code.
 				exitCode = be = process.ExitCode;
-				((KMN)this).EV &= exitCode == 0;
-				if (!((KMN)this).EV)
+				Succeeded &= exitCode == 0;
+				if (!Succeeded)
 				{
 					bg = new Win32Exception(be);
 					TW = be;
@@ -285,7 +285,7 @@ namespace A
 			}
 			else if (ZL)
 			{
-				((KMN)this).EV = false;
+				Succeeded = false;
 				// When cancelled before the process exits, the process is killed.
 				YV(true);
 			}
@@ -296,7 +296,7 @@ namespace A
 			}
 			CancelReading();
 			YV(false);
-			return ((KMN)this).EV;
+			return Succeeded;
 		}
 		protected override void IL(SyncCompletedEventArgs args)
 		{

@@ -20,7 +20,7 @@ namespace A
         public SyncItem(bool allowDispose, object data)
         {
             this.data = allowDispose;
-            ((KMN)this).EV = allowDispose;
+            Succeeded = allowDispose;
             this.y = data;
         }
 
@@ -28,7 +28,7 @@ namespace A
         public SyncItem(bool allowDispose, SyncCompletedHandler completed, object data)
             : base(completed, data)
         {
-            ((KMN)this).EV = allowDispose;
+            Succeeded = allowDispose;
             this.y = data;
         }
 
@@ -36,7 +36,7 @@ namespace A
         public SyncItem(bool allowDispose, SyncItemCompletedHandler completed, object data)
         {
             this.syncItemCompleted = completed;
-            ((KMN)this).EV = allowDispose;
+            Succeeded = allowDispose;
             this.y = data;
         }
         #region 构造函数
@@ -44,7 +44,7 @@ namespace A
             : base(syncCompleted, data)
         {
             this.data = allowDispose;
-            ((KMN)this).EV = allowDispose;
+            Succeeded = allowDispose;
             this.bf = url;
         }
 
@@ -64,7 +64,7 @@ namespace A
             SyncItemCompletedHandler sp = this.syncItemCompleted;
             if (sp != null)
             {
-                sp(this, new SyncItemCompletedEventArgs(asyncCompletedEventArgs, null));
+                sp(this, new SyncItemCompletedEventArgs(asyncCompletedEventArgs, SRN.None));
             }
 
             base.IL(asyncCompletedEventArgs);

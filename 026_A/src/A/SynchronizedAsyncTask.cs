@@ -104,22 +104,22 @@ namespace A
 						asyncTask.AsyncCompleted += ZV;
 						// Once an earlier task has failed, each later task is passed to OB with
 						// HAN.I instead of being run with this task's state.
-						if (!((KMN)this).EV)
-							asyncTask.YV(((KMN)this).EV, ZL, TW, WL, ((KMN)this).YV);
+						if (!Succeeded)
+							asyncTask.YV(Succeeded, ZL, TW, WL, Error);
 						else
 							asyncTask.OB(HAN.I);
 						// The first failing task marks the whole group as failed and copies its
 						// error, code and text to the group.
-						if (!((KMN)asyncTask).EV)
+						if (!asyncTask.Succeeded)
 						{
-							((KMN)this).EV = false;
-							bg = ((KMN)asyncTask).YV;
+							Succeeded = false;
+							bg = asyncTask.Error;
 							be = asyncTask.TW;
 							WL = asyncTask.WL;
 						}
 					}
 					else if (!BB(task))
-						((KMN)this).EV = false;
+						Succeeded = false;
 				}
 				catch (Exception ex) { Trace.WriteLine(FTN.I(TAN.I(757), ex.ToString())); }
 				// Also counted when the task threw, so progress keeps moving past a failed task.
@@ -127,7 +127,7 @@ namespace A
 				if (completedCount > totalCount)
 					totalCount = completedCount;
 			}
-			return ((KMN)this).EV;
+			return Succeeded;
 		}
 		void OnTaskProgressChanged(object sender, SAN e)
 		{
@@ -222,8 +222,8 @@ namespace A
 				{
 					foreach (XJN task in tasks)
 						if (!task.EB)
-							((KMN)this).EV = false;
-					((KMN)this).FV();
+							Succeeded = false;
+					FV();
 				}
 			}
 			else

@@ -456,7 +456,7 @@ namespace A {
                     handles[count] = task.AsyncWaitHandle;
                     ++count;
                 }
-                handles[count] = ((VMN)this).YV;
+                handles[count] = AsyncWaitHandle;
                 Int32 index = System.Threading.WaitHandle.WaitAny(handles, waitMaxTime, true);
                 if (index >= 0 && index < tasks.Length && index != System.Threading.WaitHandle.WaitTimeout)
                     return tasks[index];
@@ -525,7 +525,7 @@ namespace A {
 
         public Boolean YV(Boolean complete, Boolean cancelled, Int32 errorCode, String errorText, System.Exception error) {
             // Success can only be cleared here, never set back once lost.
-            base.EV = ((KMN)this).EV & complete;
+            Succeeded = Succeeded & complete;
             ZL = cancelled;
             if (!complete) {
                 be = errorCode;
@@ -730,23 +730,23 @@ namespace A {
                 if (KB) {
                     OW();
                     if (KB) {
-                        if (((KMN)this).YV == 0)
+                        if (Progress == 0)
                             IW(0);
                     }
                     if (KB) {
                         // Each stage's result is ANDed in, so one failing stage keeps the task
                         // unsuccessful while later stages are skipped once the task stops being
                         // runnable.
-                        base.EV = ((KMN)this).EV & I(state);
+                        Succeeded = Succeeded & I(state);
                     }
                     if (KB && workCallback != null) {
-                        base.EV = ((KMN)this).EV & workCallback(this, state);
+                        Succeeded = Succeeded & workCallback(this, state);
                     }
                     if (KB) {
-                        if (((KMN)this).EV) {
+                        if (Succeeded) {
                             // A successful run always ends at 100 percent even if the callback
                             // never reported it.
-                            if (((KMN)this).YV < 100) {
+                            if (Progress < 100) {
                                 IW(100);
                             }
                         }
@@ -794,7 +794,7 @@ namespace A {
         }
 
         protected virtual Boolean I(Object state) {
-            return ((KMN)this).EV;
+            return Succeeded;
         }
 
         protected virtual void IB(ZALRELIN.Device.SyncCompletedEventArgs syncArgs) {
@@ -826,7 +826,7 @@ namespace A {
                 // With 4 total steps, finishing step 3 gives 300 / 4 = 75; progress is raised
                 // only, and calls past the last step are ignored.
                 Int32 i = Math.Min(100, currentStep * 100 / totalSteps);
-                if (i > ((KMN)this).YV) {
+                if (i > Progress) {
                     IW(i);
                 }
             }
@@ -869,7 +869,7 @@ namespace A {
                     // Without declared steps a child gets all remaining progress; at 40 percent
                     // this is 0.6. With steps the share is 0 and child progress is mapped by step
                     // instead.
-                    return (100d - ((KMN)this).YV) / 100d;
+                    return (100d - Progress) / 100d;
                 }
                 return 0;
             }
@@ -877,7 +877,7 @@ namespace A {
 
         public Double RemainingShare {
             get {
-                return (100d - ((KMN)this).YV) / 100d;
+                return (100d - Progress) / 100d;
             }
         }
 
@@ -962,7 +962,7 @@ namespace A {
                 this.stepValues = stepValues;
                 // The owner's progress at scope start is the base that child progress and the
                 // share are added to.
-                startProgress = ((KMN)owner).YV;
+                startProgress = owner.Progress;
                 this.share = share;
                 this.elementName = elementName;
                 if (!String.IsNullOrEmpty(stepName)) {
@@ -1009,7 +1009,7 @@ namespace A {
                         // nothing.
                         Int32 progressSubTask = (Int32) Math.Round(100 * share);
                         Int32 d = Math.Min(100, startProgress + progressSubTask);
-                        if (d > ((KMN)u).YV) {
+                        if (d > u.Progress) {
                             u.IW(d);
                         }
                     }
@@ -1048,7 +1048,7 @@ namespace A {
                             // progress it had at step start.
                             Int32 progressSubTask = (Int32) Math.Round(e.WL * share);
                             Int32 d = Math.Min(100, startProgress + progressSubTask);
-                            if (d > ((KMN)owner).YV) {
+                            if (d > owner.Progress) {
                                 owner.IW(d);
                                 break;
                             }
@@ -1059,7 +1059,7 @@ namespace A {
                                 // rescaled from its current progress; with owner at 60 and share
                                 // 0.5, share becomes 0.4 * 0.5 = 0.2 and the start moves to the
                                 // owner's progress.
-                                Double remaining = (100 - ((KMN)owner).YV) / 100d;
+                                Double remaining = (100 - owner.Progress) / 100d;
                                 share = remaining * share;
                                 startProgress = owner.bd;
                             }
@@ -1072,7 +1072,7 @@ namespace A {
                             // gives (100 + 50) / 4 = 37.
                             Int32 i = Math.Min(100, e.WL);
                             Int32 d = Math.Min(100, (owner.currentStep * 100 + i) / owner.totalSteps);
-                            if (d > ((KMN)owner).YV) {
+                            if (d > owner.Progress) {
                                 owner.IW(d);
                             }
                         }

@@ -6,13 +6,13 @@ namespace ZALRELIN.Device {
     /// lets a handler cancel the step or mark it handled.
     /// </summary>
     [Serializable]
-    public class AsyncTaskStepEventArgs : AsyncTaskCompletedEventArgs, Tasks.IAsyncTaskStep, Tasks.IAsyncTaskStepCancel, Tasks.IAsyncTaskResult {
+    public class AsyncTaskStepEventArgs : AsyncTaskCompletedEventArgs, A.NAN, A.CMN, A.XAN {
         #region Constructor
         /// <summary>
         /// Reports a step with no user state and no error: error code 0, empty error text and
         /// Success.
         /// </summary>
-        public AsyncTaskStepEventArgs (Tasks.IAsyncTask parentTask, Tasks.IAsyncOperation task, string stepName, Tasks.OptionState stepValue, string valueName, Tasks.JobState status) : base (task, null, null, status, 0, string.Empty, Tasks.TaskErrorState.Success) {
+        public AsyncTaskStepEventArgs (A.GJN parentTask, A.XJN task, string stepName, A.IAN stepValue, string valueName, A.JJN status) : base (task, null, null, status, 0, string.Empty, null) {
             this.parentTask = parentTask;
             this.stepName = stepName;
             this.stepValue = stepValue;
@@ -23,7 +23,7 @@ namespace ZALRELIN.Device {
         /// Copies user state, status, error code, error text and error from e. e is read before the
         /// body runs, so it must not be null.
         /// </summary>
-        public AsyncTaskStepEventArgs (Tasks.IAsyncTask parentTask, Tasks.IAsyncOperation task, string stepName, Tasks.OptionState stepValue, string valueName, Tasks.IAsyncTaskResult e) : base (task, e.UserState, null, e.Status, e.ErrorCode, e.ErrorText, e.Error) {
+        public AsyncTaskStepEventArgs (A.GJN parentTask, A.XJN task, string stepName, A.IAN stepValue, string valueName, A.XAN e) : base (task, e.UserState, null, e.Status, e.ErrorCode, e.ErrorText, e.Error) {
             this.parentTask = parentTask;
             this.stepName = stepName;
             this.stepValue = stepValue;
@@ -37,7 +37,7 @@ namespace ZALRELIN.Device {
         /// compared with == on object, which is reference equality, so equal boxed values compare
         /// unequal. ParentTask and Handled are not compared.
         /// </summary>
-        public static bool AreEqual (Tasks.IAsyncTaskStep obj1, Tasks.IAsyncTaskStep obj2) {
+        public static bool AreEqual (A.NAN obj1, A.NAN obj2) {
             if (null != obj1 ) {
                 if (null != obj2 ) {
                     if (object.ReferenceEquals (obj1, obj2)) {
@@ -56,7 +56,7 @@ namespace ZALRELIN.Device {
         #endregion  // Public methods
 
         #region Public properties
-        public Tasks.IAsyncTask ParentTask {
+        public A.GJN ParentTask {
             get { return parentTask; }
         }
 
@@ -64,7 +64,7 @@ namespace ZALRELIN.Device {
             get { return this.stepName; }
         }
 
-        public Tasks.OptionState Value {
+        public A.IAN Value {
             get { return stepValue; }
         }
 
@@ -85,7 +85,7 @@ namespace ZALRELIN.Device {
             set {
                 this.cancel = value;
                 if (value) {
-                    this.Status = Tasks.JobState.Cancelled;
+                    this.Status = A.JJN.WL;
                 }
             }
         }
@@ -98,9 +98,9 @@ namespace ZALRELIN.Device {
 
 
         #region Private fields
-        private Tasks.IAsyncTask parentTask;
+        private A.GJN parentTask;
         private string stepName;
-        private Tasks.OptionState stepValue;
+        private A.IAN stepValue;
         private string valueName;
         private object userValue;
         private bool cancel;

@@ -1,23 +1,23 @@
 using System;
-using ActiveSync;
+using A;
 
 namespace ZALRELIN.Device {
     /// <summary>Data for the completion of a sync.</summary>
     [Serializable]
     public class SyncCompletedEventArgs : AsyncTaskCompletedEventArgs {
         internal object syncObject;
-        private SyncOutcome result;
+        private PRN result;
         private int progressPercentage;
 
-        public SyncCompletedEventArgs(object userState, SyncOutcome result, int errorCode, string errorText)
+        public SyncCompletedEventArgs(object userState, PRN result, int errorCode, string errorText)
             : this(userState, null, result, errorCode, errorText, null, 100, null) {
         }
 
-        public SyncCompletedEventArgs(object userState, object syncObject, SyncOutcome result, int errorCode, string errorText, Exception error)
+        public SyncCompletedEventArgs(object userState, object syncObject, PRN result, int errorCode, string errorText, Exception error)
             : this(userState, syncObject, result, errorCode, errorText, error, 100, null) {
         }
 
-        public SyncCompletedEventArgs(object userState, object syncObject, SyncOutcome result, int errorCode, string errorText,
+        public SyncCompletedEventArgs(object userState, object syncObject, PRN result, int errorCode, string errorText,
                                       Exception error, int progressPercentage, object resultValue)
             : base(null, userState, resultValue, SyncCompletedEventArgs.ToStatus(result), errorCode, errorText, error) {
             this.syncObject = syncObject;
@@ -25,8 +25,8 @@ namespace ZALRELIN.Device {
             this.progressPercentage = progressPercentage;
         }
 
-        public SyncCompletedEventArgs(InteropAsyncResult task, object userState, object syncObject, object resultValue,
-                                      AsyncTaskStatusCode status, int errorCode, string errorText, Exception error)
+        public SyncCompletedEventArgs(XJN task, object userState, object syncObject, object resultValue,
+                                      JJN status, int errorCode, string errorText, Exception error)
             : base(task, userState, resultValue, status, errorCode, errorText, error) {
             // This form sets the outcome from the status and leaves progressPercentage at 0,
             // unlike the forms that take an outcome.
@@ -34,37 +34,37 @@ namespace ZALRELIN.Device {
             this.syncObject = syncObject;
         }
 
-        internal static AsyncTaskStatusCode ToStatus(SyncOutcome outcome) {
+        internal static JJN ToStatus(PRN outcome) {
             switch (outcome) {
-            case SyncOutcome.Success:
-                return AsyncTaskStatusCode.Success;
-            case SyncOutcome.Failed:
-                return AsyncTaskStatusCode.Failed;
-            case SyncOutcome.Canceled:
-                return AsyncTaskStatusCode.Canceled;
-            case SyncOutcome.TimedOut:
-                return AsyncTaskStatusCode.TimedOut;
-            case SyncOutcome.Unknown:
+            case PRN.Success:
+                return JJN.Z;
+            case PRN.Failed:
+                return JJN.DL;
+            case PRN.Canceled:
+                return JJN.WL;
+            case PRN.TimedOut:
+                return JJN.LL;
+            case PRN.Unknown:
             // Any outcome not listed maps to Unknown rather than throwing, and ToOutcome does the
             // same in the other direction, so the pair round-trips for the five named values.
             default:
-                return AsyncTaskStatusCode.Unknown;
+                return JJN.I;
             }
         }
 
-        internal static SyncOutcome ToOutcome(AsyncTaskStatusCode status) {
+        internal static PRN ToOutcome(JJN status) {
             switch (status) {
-            case AsyncTaskStatusCode.Success:
-                return SyncOutcome.Success;
-            case AsyncTaskStatusCode.Failed:
-                return SyncOutcome.Failed;
-            case AsyncTaskStatusCode.Canceled:
-                return SyncOutcome.Canceled;
-            case AsyncTaskStatusCode.TimedOut:
-                return SyncOutcome.TimedOut;
-            case AsyncTaskStatusCode.Unknown:
+            case JJN.Z:
+                return PRN.Success;
+            case JJN.DL:
+                return PRN.Failed;
+            case JJN.WL:
+                return PRN.Canceled;
+            case JJN.LL:
+                return PRN.TimedOut;
+            case JJN.I:
             default:
-                return SyncOutcome.Unknown;
+                return PRN.Unknown;
             }
         }
 
@@ -79,7 +79,7 @@ namespace ZALRELIN.Device {
         /// Hides the base Result; through a base reference Result returns the result value, which
         /// is also what SyncResult returns.
         /// </summary>
-        public new SyncOutcome Result {
+        public new PRN Result {
             get {
                 return result;
             }
@@ -112,24 +112,24 @@ namespace ZALRELIN.Device {
     /// <summary>Data for the completion of a single synced item.</summary>
     [Serializable]
     public class SyncItemCompletedEventArgs : SyncCompletedEventArgs {
-        private SyncItemAction action;
+        private SRN action;
 
-        public SyncItemCompletedEventArgs(object userState, object syncObject, SyncOutcome result, int errorCode, string errorText, SyncItemAction action)
+        public SyncItemCompletedEventArgs(object userState, object syncObject, PRN result, int errorCode, string errorText, SRN action)
             : base(userState, syncObject, result, errorCode, errorText, null, 100, null) {
             this.action = action;
         }
 
-        public SyncItemCompletedEventArgs(SyncCompletedEventArgs e, SyncItemAction action)
+        public SyncItemCompletedEventArgs(SyncCompletedEventArgs e, SRN action)
             : base(e.Task, e.UserState, e.syncObject, e.SyncResult, e.Status, e.ErrorCode, e.ErrorText, e.Error) {
             this.action = action;
         }
 
-        public SyncItemCompletedEventArgs(InteropAsyncResult task, object userState, object syncObject, object resultValue,
-                                          AsyncTaskStatusCode status, int errorCode, string errorText, Exception error)
+        public SyncItemCompletedEventArgs(XJN task, object userState, object syncObject, object resultValue,
+                                          JJN status, int errorCode, string errorText, Exception error)
             : base(task, userState, syncObject, resultValue, status, errorCode, errorText, error) {
         }
 
-        public SyncItemAction Action {
+        public SRN Action {
             get {
                 return action;
             }

@@ -1,0 +1,9 @@
+namespace A
+{
+    /// <summary>
+    /// The download service (TaskService).
+    /// </summary>
+    public interface CJN
+    {
+    }
+}
