@@ -789,7 +789,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
             {
                 while (File.Exists(saveFileName))
                 {
-                    saveFileName = Path.Combine(path, string.Format("{0}({1}).{2}", s, id, ext));
+                    saveFileName = Path.Combine(path, string.Format("{0}({1}){2}", s, id, ext));
                     id++;
                 }
 
@@ -901,7 +901,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
             {
                 if (si.Trim().StartsWith("filename", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    string fileNamePart = si.Substring("filename".Length + 1); // first trim
+                    string fileNamePart = si.Trim().Substring("filename".Length + 1); // first trim
                     string fileName =fileNamePart.Trim('"').Trim();
                     if(! string.IsNullOrEmpty(fileName))
                     {

@@ -250,7 +250,6 @@ namespace A {
                             Interlocked.Increment(ref this.runningCount);
                             if (task.SB(this, synchronous)) {
                                 if (synchronous) {
-                                    this.running.Add(task);
                                     result = true;
                                 }
                             }
