@@ -1,0 +1,22 @@
+namespace A
+{
+    /// <summary>
+    /// How the last sync of a HIN went (the readable twin is Tasks.SyncStatus, which has no
+    /// failure). The short names are the ones the parts' code sets: I while a sync runs, Z once
+    /// it succeeded, DL once it failed (005's DML); inProgress, Uptodate and Failed in 005's lists.
+    /// </summary>
+    public enum EIN : int
+    {
+        None = 0,
+        Pending = 1,
+        Running = 2,
+        I = Running,
+        inProgress = Running,
+        Completed = 3,
+        Z = Completed,
+        Uptodate = Completed,
+        Cancelled = 4,
+        Failed = 5,
+        DL = Failed
+    }
+}

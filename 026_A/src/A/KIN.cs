@@ -1,0 +1,16 @@
+namespace A
+{
+    using System;
+
+    /// <summary>
+    /// The scope of a HIN (HIN.DL), flags combined with | (the readable twin is Tasks.SyncState).
+    /// </summary>
+    [Flags]
+    public enum KIN : int
+    {
+        None = 0,
+        Task = 1,
+        Manager = 2,
+        All = Task | Manager
+    }
+}
