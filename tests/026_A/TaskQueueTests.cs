@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Threading;
+using A;
+using ZALRELIN.Device;
+using Xunit;
+
+namespace Tests
+{
+    public class TaskQueueTests
+    {
+        [Fact]
+        public void QueueRunsItsTasksInOrderToCompletion()
+        {
+            List<string> ran = new List<string>();
+            List<JJN> completed = new List<JJN>();
+            PAN queue = new PAN();
+            YMN first = new YMN("first", (task, state) => { lock (ran) ran.Add((string)state); return true; }, "a",
+                (s, e) => { lock (completed) completed.Add(e.Status); }, null);
+            YMN second = new YMN("second", (task, state) => { lock (ran) ran.Add((string)state); return true; }, "b");
+            Assert.True(queue.QL(first));
+            Assert.True(queue.QL(second));
+            Assert.True(second.VB(10000));
+            Assert.True(first.EB);
+            Assert.Equal(new[] { "a", "b" }, ran.ToArray());
+            Assert.Equal(JJN.Z, first.HB(0).Status);
+            Assert.Equal(100, second.Progress);
+            for (int i = 0; i < 100 && completed.Count == 0; i++) Thread.Sleep(20);
+            Assert.Equal(new[] { JJN.Z }, completed.ToArray());
+        }
+
+        [Fact]
+        public void CancellingTheRunningTaskEndsItAsCancelled()
+        {
+            ManualResetEvent started = new ManualResetEvent(false), done = new ManualResetEvent(false);
+            XAN result = null;
+            PAN queue = new PAN();
+            YMN task = new YMN("loop", (t, s) => { started.Set(); while (!t.ZL) Thread.Sleep(10); return false; }, null,
+                (s, e) => { result = e; done.Set(); }, null);
+            queue.QL(task);
+            Assert.True(started.WaitOne(10000));
+            queue.SL();
+            Assert.True(done.WaitOne(10000));
+            Assert.False(task.EB);
+            Assert.Equal(JJN.WL, result.Status);
+            Assert.True(result.Cancelled);
+        }
+
+        [Fact]
+        public void PoolRunsNoMoreTasksAtOnceThanItsSize()
+        {
+            EMN pool = new EMN(2);
+            ManualResetEvent gate = new ManualResetEvent(false);
+            int running = 0, most = 0;
+            List<YMN> tasks = new List<YMN>();
+            for (int i = 0; i < 4; i++)
+            {
+                YMN task = new YMN("t" + i, (t, s) =>
+                {
+                    int now = Interlocked.Increment(ref running);
+                    lock (tasks) if (now > most) most = now;
+                    gate.WaitOne(10000);
+                    Interlocked.Decrement(ref running);
+                    return true;
+                }, null);
+                tasks.Add(task);
+                pool.QL(task);
+            }
+            Thread.Sleep(300);
+            Assert.Equal(2, pool.d_);
+            gate.Set();
+            foreach (YMN task in tasks)
+                Assert.True(task.VB(10000));
+            Assert.Equal(2, most);
+        }
+
+        [Fact]
+        public void TaskRunSynchronouslyByThePoolLeavesNoRunningEntry()
+        {
+            EMN pool = new EMN(1);
+            YMN task = new YMN("once", (t, s) => true, null);
+            Assert.True(pool.LL(task));
+            Assert.True(pool.BL(true));
+            Assert.True(task.EB);
+            Assert.Equal(0, pool.d_);
+            Assert.Null(pool.SL<YMN>(t => t == task));
+        }
+
+        [Fact]
+        public void ChildRunInAStepGivesItsShareOfProgressToTheParent()
+        {
+            List<string> steps = new List<string>();
+            YMN child = new YMN("child", (t, s) => true, null);
+            YMN parent = new YMN("parent", (t, s) => t.NB(child, "copy", IAN.I, 0.5) && t.Progress == 50, null);
+            parent.StepChanged += (s, e) => steps.Add(e.Name);
+            Assert.True(parent.OB());
+            Assert.True(child.EB);
+            Assert.Equal(new[] { "copy", "copy" }, steps.ToArray());
+        }
+
+        [Fact]
+        public void KnownOutcomeTaskCompletesAtOnceAndCallsItsHandler()
+        {
+            ManualResetEvent done = new ManualResetEvent(false);
+            JJN status = JJN.I;
+            VJN task = new VJN(false, (s, e) => { status = e.Status; done.Set(); }, null);
+            Assert.True(done.WaitOne(10000));
+            Assert.Equal(JJN.DL, status);
+            Assert.True(new VJN(true, null, null).VB(10000));
+        }
+    }
+}
