@@ -212,7 +212,7 @@ namespace A
                     {
                         foreach (KeyValuePair<string, Dictionary<string, string>> section in _cacheData)
                         {
-                            stream.WriteLine(string.Format(MZW.I(1), section.Key));
+                            stream.WriteLine(string.Format(Templist.Get(1), section.Key));
                             foreach (KeyValuePair<string, string> dataPair in section.Value)
                             {
                                 stream.Write(dataPair.Key);
@@ -296,7 +296,7 @@ namespace A
         /// </summary>
         private void InitializeDefaultFileName()
         {
-            _fileName = Path.ChangeExtension(OYN.I, MZW.I(12));
+            _fileName = Path.ChangeExtension(OYN.I, Templist.Get(12));
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace A
         public bool GetBool(string sectionName, string keyName, bool def)
         {
             // Boolean.TryParse 로 바로 파싱 시도
-            string keyValue = GetString(sectionName, keyName, TZW.I);
+            string keyValue = GetString(sectionName, keyName, ZALRELIN.Configuration.Internal.TextHolder.Value);
 
             if (string.IsNullOrEmpty(keyValue))
             {
@@ -374,7 +374,7 @@ namespace A
         /// <returns>값이 없을 경우 기본값이 반환 됨</returns>
         public int GetInt32(string sectionName, string keyName, int def)
         {
-            string keyValue = GetString(sectionName, keyName, TZW.I);
+            string keyValue = GetString(sectionName, keyName, ZALRELIN.Configuration.Internal.TextHolder.Value);
 
             if (string.IsNullOrEmpty(keyValue))
             {
@@ -397,7 +397,7 @@ namespace A
         /// <returns>값이 없을 경우 기본값이 반환 됨</returns>
         public UInt64 GetUInt64(string sectionName, string keyName, UInt64 def)
         {
-            string keyValue = GetString(sectionName, keyName, TZW.I);
+            string keyValue = GetString(sectionName, keyName, ZALRELIN.Configuration.Internal.TextHolder.Value);
 
             if (string.IsNullOrEmpty(keyValue))
             {
@@ -419,7 +419,7 @@ namespace A
         /// <returns>값이 없을 경우 기본값이 반환 됨</returns>
         public float GetFloat(string sectionName, string keyName, float def)
         {
-            string keyValue = GetString(sectionName, keyName, TZW.I);
+            string keyValue = GetString(sectionName, keyName, ZALRELIN.Configuration.Internal.TextHolder.Value);
 
             if (string.IsNullOrEmpty(keyValue))
             {
@@ -445,7 +445,7 @@ namespace A
         /// <returns>값이 없을 경우 기본값이 반환 됨</returns>
         public DateTime GetDateTime(string sectionName, string keyName, DateTime def)
         {
-            string keyValue = GetString(sectionName, keyName, TZW.I);
+            string keyValue = GetString(sectionName, keyName, ZALRELIN.Configuration.Internal.TextHolder.Value);
 
             if (string.IsNullOrEmpty(keyValue))
             {
@@ -572,7 +572,7 @@ namespace A
             {
                 // The result of this comparison decides whether the value is replaced and the file
                 // rewritten.
-                if (JZW.I(data, currentData))
+                if (ZALRELIN.Configuration.Internal.TextInequality.AreDifferent(data, currentData))
                 {
                     section[keyName] = data;
 
@@ -622,7 +622,7 @@ namespace A
         /// <param name="data"></param>
         public void WriteDateTime(string sectionName, string keyName, DateTime data)
         {
-            this.WriteString(sectionName, keyName, data.ToString(MZW.I(21), CultureInfo.InvariantCulture));
+            this.WriteString(sectionName, keyName, data.ToString(Templist.Get(21), CultureInfo.InvariantCulture));
         }
 
         /// <summary>

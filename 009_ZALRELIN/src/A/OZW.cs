@@ -261,7 +261,7 @@ namespace A {
                 defaultProductId = productId;
                 this.productName = productName;
                 this.productInfo = productInfo;
-                productKey = GZW.I(productName, productId);
+                productKey = ZALRELIN.Configuration.Internal.TextJoiner.Concat(productName, productId);
             }
 
             /// <summary>
@@ -352,7 +352,7 @@ namespace A {
                 debugView = GetBool(Templist.Get(288), true);
                 // Pushes the stored log level out as soon as the section exists, so logging uses
                 // it before anyone touches LogLevel.
-                JKN.I = this.LogLevel;
+                JKN.Level = this.LogLevel;
             }
 
             /// <summary>
@@ -416,7 +416,7 @@ namespace A {
                 }
                 set {
                     // Applies the level immediately as well as persisting it.
-                    JKN.I = value;
+                    JKN.Level = value;
                     Set(Templist.Get(301), (int)value);
                 }
             }
@@ -468,7 +468,7 @@ namespace A {
                 rootDirectory = ConfigurationFile.DataDirectory;
                 // When the data folder resolves to the application folder, the root moves into a
                 // subfolder unless the path already ends with that subfolder's name.
-                if (JZW.I(rootDirectory, ConfigurationFile.AppDirectory) && !rootDirectory.EndsWith(Templist.Get(325)))
+                if (ZALRELIN.Configuration.Internal.TextInequality.AreDifferent(rootDirectory, ConfigurationFile.AppDirectory) && !rootDirectory.EndsWith(Templist.Get(325)))
                     rootDirectory = Path.Combine(ConfigurationFile.DataDirectory, Templist.Get(325));
                 workDirectory = Path.Combine(ConfigurationFile.DataDirectory, Templist.Get(325));
                 localPackageFile = Path.Combine(rootDirectory, Templist.Get(1899));
@@ -786,11 +786,11 @@ namespace A {
             }
 
             /// <summary>
-            /// The stored string, or its default, is passed through EKN.I before it is returned.
+            /// The stored string, or its default, is lower-cased before it is returned.
             /// </summary>
             public string DatabaseRoot {
                 get {
-                    return EKN.I(GetString(Templist.Get(1837), Templist.Get(1864)));
+                    return Utility.StringHelper.ToLowerSafe(GetString(Templist.Get(1837), Templist.Get(1864)));
                 }
             }
 
@@ -1535,7 +1535,7 @@ namespace A {
                                     break;
                                 }
                             case MediaType.Document: {
-                                    path = (this.GetVideoDirectory());
+                                    path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                                     break;
                                 }
                             default: {
@@ -1579,7 +1579,7 @@ namespace A {
                 byte[] nameBytes = Convert.FromBase64String(resourceName);
                 resourceName = System.Text.Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
                 Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-                data = RZW.I(97L, stream);
+                data = ZALRELIN.Configuration.Internal.ResourceDecoder.Decode(97L, stream);
             }
         }
 

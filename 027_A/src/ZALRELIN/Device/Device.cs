@@ -29,7 +29,14 @@ namespace ZALRELIN.Device
 
         vCard = 256,
 
-        TextFile = 512
+        TextFile = 512,
+
+        // The names another version of the parts uses (003_ZALRELIN's photo/document lists).
+        Document = 1024,
+
+        None = Unknown,
+
+        Picture = Image
     }
 
     [Flags]
