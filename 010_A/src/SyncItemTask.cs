@@ -17,7 +17,7 @@ namespace A
             this.itemCompleted = itemCompleted;
             this.syncType = syncType;
             this.item = item;
-            base.YV = item;
+            base.Context = item;
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace A
         {
             this.item = item;
             this.itemCompleted = itemCompleted;
-            base.YV = item;
+            base.Context = item;
             if (item != null)
             {
                 RKQ wy = item.WY;

@@ -155,7 +155,7 @@ namespace A
 			{
 				return DeviceApi.CreateInterface(_path, wmfInterface);
 			}
-			return new CompletedRequest(false, null);
+			return new VJN(false, null, null);
 		}
 
 		public bool SetProperty(UOB prop)
