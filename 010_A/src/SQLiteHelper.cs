@@ -282,6 +282,11 @@ namespace A
         /// </summary>
         private QueryCache GetQuery(string sql, params SQLiteParameter[] parameters)
         {
+            // Opened first: a new cached command is prepared, which needs an open connection.
+            if (connection.State != ConnectionState.Open)
+            {
+                connection.Open();
+            }
             QueryCache query;
             if (this.queryCaches.TryGetValue(sql, out query) == true)
             {
@@ -291,11 +296,6 @@ namespace A
             {
                 query = new QueryCache(this.connection, sql, parameters);
                 queryCaches.Add(sql, query);
-            }
-
-            if (connection.State != ConnectionState.Open)
-            {
-                connection.Open();
             }
 
             return query;
@@ -303,6 +303,11 @@ namespace A
 
         private SQLiteDataAdapter GetDataAdapter(string sql, params SQLiteParameter[] parameters)
         {
+            // Opened first: a new cached command is prepared, which needs an open connection.
+            if (connection.State != ConnectionState.Open)
+            {
+                connection.Open();
+            }
             QueryCache query;
             if (this.queryCaches.TryGetValue(sql, out query) == true)
             {
@@ -312,11 +317,6 @@ namespace A
             {
                 query = new QueryCache(this.connection, sql, parameters);
                 queryCaches.Add(sql, query);
-            }
-
-            if (connection.State != ConnectionState.Open)
-            {
-                connection.Open();
             }
 
             return query.Adapter;
@@ -324,6 +324,11 @@ namespace A
 
         private SQLiteCommand GetCommand(string sql, params SQLiteParameter[] parameters)
         {
+            // Opened first: a new cached command is prepared, which needs an open connection.
+            if (connection.State != ConnectionState.Open)
+            {
+                connection.Open();
+            }
             QueryCache query;
             if (this.queryCaches.TryGetValue(sql, out query) == true)
             {
@@ -333,11 +338,6 @@ namespace A
             {
                 query = new QueryCache(this.connection, sql, parameters);
                 queryCaches.Add(sql, query);
-            }
-
-            if (connection.State != ConnectionState.Open)
-            {
-                connection.Open();
             }
 
             return query.Command;
