@@ -46,7 +46,7 @@ namespace A
 			{
 				using ( MD5 md5 = MD5.Create() )
 				{
-					return SEN.I(md5.ComputeHash(stream));
+					return SEN.I(md5.ComputeHash(stream), format);
 				}
 			}
 		}

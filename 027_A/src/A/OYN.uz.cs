@@ -231,7 +231,7 @@ namespace A
                             executablePath = uri2.ToString();
                         }
                     }
-                    else if (!JEN.LL)
+                    else if (JEN.LL)
                     {
                         StringBuilder lpModuleName = new StringBuilder(260);
                         OEN.I(OEN.az, lpModuleName, lpModuleName.Capacity);
@@ -263,7 +263,7 @@ namespace A
             {
                 if (startupPath == null)
                 {
-                    if (!JEN.LL)
+                    if (JEN.LL)
                     {
                         StringBuilder lpModuleName = new StringBuilder(260);
                         OEN.I(OEN.az, lpModuleName, lpModuleName.Capacity);
