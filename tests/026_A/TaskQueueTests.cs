@@ -86,6 +86,20 @@ namespace Tests
         }
 
         [Fact]
+        public void GroupRunsItsTasksAndFailsWithTheFirstFailure()
+        {
+            QAN group = new QAN(null, null);
+            YMN ok = new YMN("ok", (t, s) => true, null);
+            YMN bad = new YMN("bad", (t, s) => { ((YMN)t).TW = 7; return false; }, null);
+            group.YV(ok);
+            group.YV(bad);
+            Assert.False(group.OB());
+            Assert.True(ok.EB);
+            Assert.Equal(JJN.DL, group.Status);
+            Assert.Equal(7, group.TW);
+        }
+
+        [Fact]
         public void ChildRunInAStepGivesItsShareOfProgressToTheParent()
         {
             List<string> steps = new List<string>();

@@ -332,7 +332,7 @@ namespace A
 				case PJN.DL:
 					{
 						bool signaled = waitHandle.I();
-						int error = waitHandle.I;
+						int error = waitHandle.State;
 						if (0 != error)
 						{
 							bg = new System.ComponentModel.Win32Exception(error);
