@@ -65,7 +65,8 @@ namespace Tests
                 tasks.Add(task);
                 pool.QL(task);
             }
-            Thread.Sleep(300);
+            for (int i = 0; i < 500 && Volatile.Read(ref running) < 2; i++) Thread.Sleep(10);
+            Thread.Sleep(100);
             Assert.Equal(2, pool.d_);
             gate.Set();
             foreach (YMN task in tasks)
@@ -97,6 +98,20 @@ namespace Tests
             Assert.True(ok.EB);
             Assert.Equal(JJN.DL, group.Status);
             Assert.Equal(7, group.TW);
+        }
+
+        [Fact]
+        public void FirstOfSeveralTasksGivesItsResultWhenItIsTheWantedOne()
+        {
+            ManualResetEvent gate = new ManualResetEvent(false);
+            YMN fast = new YMN("fast", (t, s) => { ((YMN)t).QL = "fast"; return true; }, null);
+            YMN slow = new YMN("slow", (t, s) => gate.WaitOne(10000), null);
+            VAN first = new VAN(new XJN[] { fast, slow }, VAN.BAN.Z, fast, null, null);
+            slow.PL();
+            fast.PL();
+            Assert.True(first.OB());
+            Assert.Equal("fast", first.QL);
+            gate.Set();
         }
 
         [Fact]
