@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using C;
+
 using ZALRELIN;
 
 namespace A
@@ -27,7 +27,7 @@ namespace A
 		{
 		}
 
-		public BDN(Stream source, Stream destination, int bufferSize, Device.SyncCompletedHandler completed, object state)
+		public BDN(Stream source, Stream destination, int bufferSize, ZALRELIN.Device.SyncCompletedHandler completed, object state)
 			: base(completed, state)
 		{
 			bl = source;

@@ -852,7 +852,7 @@ namespace A
         #endregion //Variables
 
         #region from Kernel32.dll
-        [DllImport("System", EntryPoint = "munmap", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("libc", EntryPoint = "munmap", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         private static extern int munmap(IntPtr address, IntPtr length);
 
         [DllImport("kernel32", EntryPoint = "UnmapViewOfFile", CharSet = CharSet.Auto)]
@@ -1597,7 +1597,7 @@ namespace A
                 }
 
                 // The page protection is chosen from the read or write direction of the access.
-                VUX.QUX msProt = (readOnly) ? VUX.QUX.LL : VUX.QUX.WL;
+                VUX.QUX msProt = (readOnly) ? VUX.QUX.Z : VUX.QUX.LL;
                 int res = VUX.I(new IntPtr(mViewAddress.ToInt64() + viewBase), new IntPtr(viewLen), msProt);
             }
         }

@@ -1,5 +1,5 @@
 using System;
-using Z;
+
 
 namespace A
 {
