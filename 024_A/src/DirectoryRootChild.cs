@@ -24,8 +24,8 @@ namespace A
         public virtual void IL()
         {
             // Deleting a file that does not exist is a no-op rather than an error.
-            if (ad.Exists)
-                ad.Delete();
+            if (mFile.Exists)
+                mFile.Delete();
         }
 
         //IDeletableEntry 成员
@@ -33,7 +33,7 @@ namespace A
         public AUX TL
         {
             // A new BCX is built on each read, so two reads never return the same instance.
-            get { return new BCX(ad.Directory); }
+            get { return new BCX(mFile.Directory); }
         }
 
         //IStreamableFileInfo 成员
@@ -42,15 +42,15 @@ namespace A
         {
             // FileInfo.Create fails when the folder is missing, so the folder is created first.
             // The options argument is not used here.
-            if (!ad.Directory.Exists)
-                ad.Directory.Create();
-            return ad.Create();
+            if (!mFile.Directory.Exists)
+                mFile.Directory.Create();
+            return mFile.Create();
         }
 
         public virtual Stream GL(AKN access, FileOptions options)
         {
-            if (!ad.Directory.Exists)
-                ad.Directory.Create();
+            if (!mFile.Directory.Exists)
+                mFile.Directory.Create();
 
             FileMode mode;
             FileAccess fileAccess;
@@ -85,7 +85,7 @@ namespace A
                     throw new ArgumentException(CDN.I(443));
             }
 
-            return ad.Open(mode, fileAccess, share);
+            return mFile.Open(mode, fileAccess, share);
         }
 
         //IMove 成员
@@ -96,7 +96,7 @@ namespace A
             // copied with overwrite and then deleted, so the source disappears only after YL
             // returns.
             if (!VL && !target.VL)
-                ad.MoveTo(target.Z);
+                mFile.MoveTo(target.Z);
             else
             {
                 YL(target, true);

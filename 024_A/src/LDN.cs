@@ -83,7 +83,7 @@ namespace A
 
 		static LDN()
 		{
-			BlockSize = VUX.Z;
+			BlockSize = VUX.BlockSize;
 		}
 
 		/// <summary>

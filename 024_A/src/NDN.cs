@@ -9,7 +9,7 @@ namespace A
 		public NDN(FileInfo file)
 			: base(file)
 		{
-			ad = file;
+			mFile = file;
 		}
 
 		public NDN(string path)

@@ -7,7 +7,7 @@ namespace A
 		public XDN(FileInfo file)
 			: base(file)
 		{
-			ad = file;
+			mFile = file;
 		}
 
 		public XDN(string path)
