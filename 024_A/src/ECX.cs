@@ -1,9 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// A drive (ZCX); no caller reads it through this type.
+    /// A drive: Z is the free space available to the user.
     /// </summary>
     public interface ECX
     {
+        long Z { get; }
     }
 }

@@ -1,9 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// A directory that knows the drive it lies on (YCX.LW); no caller reads it through this type.
+    /// A directory that knows the drive it lies on.
     /// </summary>
     public interface KCX
     {
+        ECX LW { get; }
     }
 }
