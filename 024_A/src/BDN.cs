@@ -95,7 +95,7 @@ namespace A
 						lastPercent = percent;
 					}
 				}
-				if (lengthUnknown && !base.ZL && base.EV)
+				if (lengthUnknown && !base.ZL && base.Succeeded)
 				{
 					totalLength = copiedLength;
 					if (lastPercent < 100)

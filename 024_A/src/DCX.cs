@@ -96,7 +96,7 @@ namespace A
 
                 if (lengthUnknown
                     && !base.ZL
-                    && base.EV)
+                    && base.Succeeded)
                 {
                     // On successful completion of an unknown-length copy, the total is fixed to
                     // the bytes actually copied and 100% is reported once.

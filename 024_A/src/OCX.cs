@@ -17,7 +17,7 @@ namespace A
 
         #region IPath 成员
 
-        public String I(String path1, String path2) { return KEN.I(path1, path2); }
+        public String I(String path1, String path2) { return PathUtility.Combine(path1, path2); }
         public String I(String path1, String path2, String path3) { return KEN.I(path1, path2, path3); }
         public String I(params String[] paths) { return KEN.I(paths); }
 

@@ -44,7 +44,7 @@ namespace A
             return path;
         }
 
-        public Boolean BL(String path) { return NKN.Z(path); }
+        public Boolean BL(String path) { return FilePath.HasExtension(path); }
 
         public String VL(String path, String extension) { return NKN.I(path, extension); }
 
@@ -66,13 +66,13 @@ namespace A
         public Char[] IL() { return NKN.I(); }
 
         //Pather字符
-        public Char JL { get { return NKN.LL; } }
+        public Char JL { get { return FilePath.PathSeparatorChar; } }
         //非系统目录分割字符
         public Char AL { get { return '/'; } }
         //目录分割字符
         public Char TL { get { return '/'; } }
         //卷名字符
-        public Char HL { get { return NKN.DL; } }
+        public Char HL { get { return FilePath.VolumeSeparatorChar; } }
 
         #endregion IPath 成员
     }
