@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using A;
+using Xunit;
+
+namespace Tests
+{
+    public class StreamFileSystemTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "vfs-" + Guid.NewGuid().ToString("N"));
+
+        public StreamFileSystemTests() { Directory.CreateDirectory(root); }
+
+        public void Dispose() { Directory.Delete(root, true); }
+
+        private static byte[] Data(int length)
+        {
+            return Enumerable.Range(0, length).Select(i => (byte)(i * 7 + 3)).ToArray();
+        }
+
+        [Fact]
+        public void DirectoryCopyGoesDownTheTreeAndOverwritesOnlyWhenAsked()
+        {
+            string source = Path.Combine(root, "src"), target = Path.Combine(root, "dst");
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllText(Path.Combine(source, "a.txt"), "new");
+            File.WriteAllBytes(Path.Combine(source, "sub", "b.bin"), Data(5000));
+            Directory.CreateDirectory(target);
+            File.WriteAllText(Path.Combine(target, "a.txt"), "old");
+
+            SCX.I(source, target, false);
+            Assert.Equal(Data(5000), File.ReadAllBytes(Path.Combine(target, "sub", "b.bin")));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(target, "a.txt")));
+
+            SCX.I(source, target, true);
+            Assert.Equal("new", File.ReadAllText(Path.Combine(target, "a.txt")));
+        }
+
+        [Fact]
+        public void ListingSeparatesDirectoriesFromFiles()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "d"));
+            File.WriteAllText(Path.Combine(root, "f.txt"), "x");
+            NUX directory = new BCX(root);
+
+            Assert.Equal(new[] { "d" }, SCX.I(directory).Select(d => d.XL).ToArray());
+            Assert.Equal(new[] { "f.txt" }, SCX.ck(directory).Select(f => f.XL).ToArray());
+        }
+
+        [Fact]
+        public void StreamCopyMovesEveryByteThroughASmallBuffer()
+        {
+            var source = new MemoryStream(Data(100003));
+            var target = new MemoryStream();
+            QDN.I(source, target, 4096);
+            Assert.Equal(Data(100003), target.ToArray());
+        }
+
+        [Fact]
+        public void Utf8DetectionNeedsValidNonAsciiSequences()
+        {
+            Assert.True(QDN.I(new MemoryStream(Encoding.UTF8.GetBytes("caf\u00e9 \u4e2d"))));
+            Assert.False(QDN.I(new MemoryStream(Encoding.ASCII.GetBytes("plain"))));
+            Assert.False(QDN.I(new MemoryStream(new byte[] { 0x61, 0xC3 })));
+        }
+
+        private const string JenUnreadable = "VUX reads JEN (027), whose SystemInfo type initializer fails off Windows (uname from libc.dylib, then the hidden WFN table); passes once JEN.LL can be read here";
+
+        [Fact(Skip = JenUnreadable)]
+        public void MemoryMappedStreamKeepsWhatIsWrittenAcrossPages()
+        {
+            using (var stream = new VUX(3 * 4096 + 100))
+            {
+                byte[] data = Data(6000);
+                stream.Position = 3000;
+                stream.Write(data, 0, data.Length);
+                stream.Seek(3000, SeekOrigin.Begin);
+                byte[] back = new byte[6000];
+                Assert.Equal(6000, stream.Read(back, 0, back.Length));
+                Assert.Equal(data, back);
+
+                stream.Seek(-50, SeekOrigin.End);
+                Assert.Equal(50, stream.Read(new byte[200], 0, 200));
+                Assert.Equal(0, stream.Read(new byte[10], 0, 10));
+            }
+        }
+
+        [Fact(Skip = JenUnreadable)]
+        public void CachedStreamServesRereadsFromItsCache()
+        {
+            byte[] data = Data(50000), expected = Data(50000);
+            using (var cached = new LDN(new MemoryStream(data), false))
+            {
+                byte[] part = new byte[10000];
+                cached.Seek(20000, SeekOrigin.Begin);
+                Assert.Equal(10000, cached.Read(part, 0, part.Length));
+                Assert.Equal(expected.Skip(20000).Take(10000), part);
+
+                Array.Clear(data, 0, data.Length); // the source changes; cached blocks do not
+                cached.Seek(20000, SeekOrigin.Begin);
+                Assert.Equal(10000, cached.Read(part, 0, part.Length));
+                Assert.Equal(expected.Skip(20000).Take(10000), part);
+            }
+        }
+
+        [Fact]
+        public void CopyJobsCopyWhenRun()
+        {
+            string from = Path.Combine(root, "from.bin"), to = Path.Combine(root, "out", "to.bin");
+            File.WriteAllBytes(from, Data(70000));
+            YMN fileJob = IDN.I(new VCX(from), new HDN(to), null, null);
+            Assert.False(File.Exists(to));
+            Assert.True(fileJob.PL(true));
+            Assert.Equal(Data(70000), File.ReadAllBytes(to));
+
+            var target = new MemoryStream();
+            YMN streamJob = QDN.cu(new MemoryStream(Data(30000)), target, 4096);
+            Assert.True(streamJob.PL(true));
+            Assert.Equal(Data(30000), target.ToArray());
+        }
+    }
+}
