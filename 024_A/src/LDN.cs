@@ -364,8 +364,10 @@ namespace A
 			int result = count;
 			if (count > 0) {
 				byte[] data = new byte[count];
+				System.Runtime.InteropServices.Marshal.Copy(buffer, data, 0, count);
 				long offset = source.Seek(position, SeekOrigin.Begin);
 				source.Write(data, 0, count);
+				cache.Seek(position, SeekOrigin.Begin);
 				int written = cache.Z(buffer, count);
 				position += result;
 			}

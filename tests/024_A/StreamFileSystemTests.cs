@@ -102,6 +102,17 @@ namespace Tests
                 cached.Seek(20000, SeekOrigin.Begin);
                 Assert.Equal(10000, cached.Read(part, 0, part.Length));
                 Assert.Equal(expected.Skip(20000).Take(10000), part);
+
+                // Writing from unmanaged memory reaches both the source and the cache.
+                IntPtr memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(3);
+                System.Runtime.InteropServices.Marshal.Copy(new byte[] { 9, 8, 7 }, 0, memory, 3);
+                cached.Seek(100, SeekOrigin.Begin);
+                cached.XL(memory, 3);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(memory);
+                Assert.Equal(new byte[] { 9, 8, 7 }, data.Skip(100).Take(3));
+                cached.Seek(100, SeekOrigin.Begin);
+                Assert.Equal(3, cached.Read(part, 0, 3));
+                Assert.Equal(new byte[] { 9, 8, 7 }, part.Take(3));
             }
         }
 
