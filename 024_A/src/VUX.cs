@@ -66,7 +66,7 @@ namespace A
         private static extern IntPtr memcpy(IntPtr destination, IntPtr source, IntPtr length);
 
         [DllImport("libc", EntryPoint = "sysconf", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-        private static extern long sysconf(int name);
+        private static extern IntPtr sysconf(int name);
 
         [DllImport("libc", EntryPoint = "close", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         private static extern int close(int fd);
@@ -77,7 +77,7 @@ namespace A
         {
             if (IsLinux && name == DarwinScPageSize)
                 name = LinuxScPageSize;
-            return (int)sysconf(name);
+            return (int)sysconf(name).ToInt64();
         }
 
         /// <summary>CreateFileMapping: a mapping of the file (or of the page file for an invalid handle).</summary>
