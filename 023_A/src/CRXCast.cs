@@ -1,3 +1,4 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
 using System.Xml.Serialization;
 
 namespace A

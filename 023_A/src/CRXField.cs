@@ -1,3 +1,4 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
 namespace A
 {
     /// <summary>

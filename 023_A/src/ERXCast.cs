@@ -1,3 +1,4 @@
+using ERX = ZALRELIN.Serialization.NSArray;
 using System.Xml.Serialization;
 
 namespace A

@@ -1,3 +1,4 @@
+using ERX = ZALRELIN.Serialization.NSArray;
 using System;
 using System.Xml.Serialization;
 

@@ -1,3 +1,4 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using System;
 using System.Xml.Serialization;
 

@@ -1,3 +1,8 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using ERX = ZALRELIN.Serialization.NSArray;
+using YRX = ZALRELIN.Serialization.NSReference;
+using URX = ZALRELIN.Serialization.NSDataType;
 using System.Collections.Generic;
 namespace A {
     internal struct OMX {
@@ -22,23 +27,23 @@ namespace A {
 
         void Write(CRX document) {
             writer.WriteStartDocument();
-            writer.WriteDocType(NMX.I(507), NMX.I(708), NMX.I(763), IHX.I);
+            writer.WriteDocType(NMX.I(507), NMX.I(708), NMX.I(763), StringField.Value);
             writer.WriteStartElement(NMX.I(507));
             writer.WriteAttributeString(NMX.I(856), NMX.I(690));
-            this.Write(document.f_);
+            this.Write(document.Root);
             writer.WriteEndElement();
             writer.WriteEndDocument();
         }
 
         private void Write(object value) {
-            switch (CRX.I(value)) {
-            case URX.VL:
-                WriteScalar(LJX.I(value));
+            switch (CRX.TypeOf(value)) {
+            case URX.String:
+                WriteScalar(StringCast.From(value));
                 break;
-            case URX.LL:
+            case URX.Int:
                 WriteScalar(value);
                 break;
-            case URX.WL:
+            case URX.Float:
                 if (OAX.I(value) != null) {
                     this.Write((double)value);
                 } else if (VAX.I(value) != null) {
@@ -47,25 +52,25 @@ namespace A {
                     this.Write((float)value);
                 }
                 break;
-            case URX.QL:
+            case URX.DateTime:
                 this.Write((System.DateTime)value);
                 break;
-            case URX.BL:
-                this.Write(DJX.I(value));
+            case URX.Bytes:
+                this.Write(ByteArrayCast.From(value));
                 break;
-            case URX.DL:
+            case URX.Bool:
                 this.Write((bool)value);
                 break;
-            case URX.SL:
-                this.Write(KMX.I(value));
+            case URX.Dictionary:
+                this.Write(CRX.CastToNSDictionary(value));
                 break;
-            case URX.PL:
-                this.Write(CMX.I(value));
+            case URX.Array:
+                this.Write(CRX.CastToNSArray(value));
                 break;
-            case URX.OL:
-                this.Write(PJX.I(value));
+            case URX.Reference:
+                this.Write(YRXCast.From(value));
                 break;
-            case URX.Z:
+            case URX.Null:
                 WriteNull(value);
                 break;
             }
@@ -97,7 +102,7 @@ namespace A {
         }
 
         private void Write(System.DateTime value) {
-            this.Write(NMX.I(884), CRX.I(value));
+            this.Write(NMX.I(884), CRX.DateTimeToString(value));
         }
 
         private void Write(double value) {
@@ -160,7 +165,7 @@ namespace A {
         private void Write(YRX uid) {
             writer.WriteStartElement(NMX.I(681));
             this.Write(NMX.I(378));
-            this.Write((object)uid.e_);
+            this.Write((object)uid.Value);
             writer.WriteEndElement();
         }
 

@@ -63,7 +63,7 @@ namespace A
 			}
 			catch( Exception ex )
 			{
-				Trace3.WriteLine( ex );
+				DebugTrace.WriteLine( ex );
 				return new object[0];
 			}
 
@@ -595,7 +595,7 @@ namespace A
 			else
 				name	= obj.GetType().Name;
 
-			XmlElement	child	= XMLMX.SubElement( ele, name );
+			XmlElement	child	= XmlHelper.AppendChildElement( ele, name );
 			this.Serialize( child, obj );
 			return child;
 		}
@@ -659,7 +659,7 @@ namespace A
 				{
 				object	ret	= pi.GetValue( parent, null );
 				if( pi.PropertyType.IsEnum )
-					return this.GetEnumString( pi.PropertyType, (int)ret );
+					return this.GetEnumString( pi.PropertyType, ret );
 				if( pi.PropertyType.IsGenericType ) return ret;
 				if( ret is byte[] ) return Convert.ToBase64String( ret as byte[] );
 				return Convert.ChangeType( ret, pi.PropertyType );
@@ -678,7 +678,7 @@ namespace A
 			else
 				name	= type.Name;
 
-			XmlElement	ele	= XMLMX.SubElement( parent, name );
+			XmlElement	ele	= XmlHelper.AppendChildElement( parent, name );
 			this.Serialize( ele, type, obj, defParent );
 		}
 

@@ -68,6 +68,27 @@ namespace A
         ValueA0 = 0xa0,
         ValueC0 = 0xc0,
         ValueD0 = 0xd0,
-        HighMask = 0xf0
+        HighMask = 0xf0,
+
+        // The binary property-list names of these markers, as Core/Serializer.cs calls them
+        // (it knows this enum as MarkerType): the low nibble is a size code or a constant, the
+        // high nibble the object type.
+        Len2 = Value01,
+        Len4 = Value02,
+        Len8 = Value03,
+        Len16 = Value04,
+        False = Value08,
+        True = Value09,
+        Int = Value10,
+        Real = Value20,
+        Date = Value30,
+        Data = Value40,
+        AsciiString = Value50,
+        UnicodeString = Value60,
+        Reserved = Value70,
+        Uid = Value80,
+        Array = ValueA0,
+        Set = ValueC0,
+        Dictionary = ValueD0,
     }
 }

@@ -1,3 +1,7 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using ERX = ZALRELIN.Serialization.NSArray;
+using YRX = ZALRELIN.Serialization.NSReference;
 using System;
 using System.Collections.Generic;
 namespace A {
@@ -7,9 +11,9 @@ namespace A {
         /// </summary>
         /// <param name="source">The source stream to read each attribute/element.</param>
         public VMX(System.IO.Stream source) {
-            root = AJX.I;
+            root = CRXField.Value;
 
-            using (textReader = new System.IO.StreamReader(new JRX(source))) {
+            using (textReader = new System.IO.StreamReader(Core.StreamWrapper.Wrap(source, false))) {
                 using (xml = System.Xml.XmlReader.Create(textReader, VMX.CreateSettings())) {
                     root = ReadRoot();
                 }
@@ -21,8 +25,8 @@ namespace A {
         /// </summary>
         /// <param name="source">The source string to read each attribute/element.</param>
         public VMX(string source) {
-            root = AJX.I;
-            textReader = NGX.I;
+            root = CRXField.Value;
+            textReader = StreamReaderField.Value;
 
             using (xml = System.Xml.XmlReader.Create(new System.IO.StringReader(source), VMX.CreateSettings())) {
                 root = ReadRoot();
@@ -44,7 +48,7 @@ namespace A {
         private CRX ReadRoot() {
             Element result;
             bool ret = ReadNext(out result);
-            return XGX.I(result.Value);
+            return CRXCast.From(result.Value);
         }
 
 
@@ -127,7 +131,7 @@ namespace A {
                 FRX fieldsRead = ReadDict(ref item);
                 object val;
                 if (fieldsRead.Count == 1 && fieldsRead.TryGetValue(NMX.I(378), out val)) {
-                    item.Value = new YRX(CRX.bs(val));
+                    item.Value = new YRX(CRX.GetNumeric(val));
                 } else {
                     item.Value = fieldsRead;
                 }
@@ -139,7 +143,7 @@ namespace A {
                 item.Value = ReadDocument(ref item);
                 break;
             case 11:
-                item.Value = JMX.I;
+                item.Value = ObjectField.Value;
                 if (!item.IsEmpty) {
                     xml.Skip();
                 }
@@ -182,7 +186,7 @@ namespace A {
                 }
             }
             System.DateTime temp = default(System.DateTime);
-            MMX.I(ref temp);
+            DateTimeReset.Clear(ref temp);
             return temp;
         }
 
@@ -240,7 +244,7 @@ namespace A {
                 string text = xml.ReadString();
                 return System.Convert.FromBase64String(text);
             }
-            return RMX.I(0);
+            return ByteArrayFactory.Create(0);
         }
 
         private FRX ReadDict(ref Element item) {
@@ -248,7 +252,7 @@ namespace A {
             if (!item.IsEmpty) {
                 Element inner;
                 while (ReadNext(out inner)) {
-                    string field = IMX.I(inner.Value);
+                    string field = StringSafeCast.From(inner.Value);
                     if (inner.IsKey && !string.IsNullOrEmpty(field)) {
                         Element val;
                         if (ReadNext(out val)) {
@@ -279,8 +283,8 @@ namespace A {
             while (xml.MoveToNextAttribute()) {
                 string name = xml.Name;
                 string value = xml.Value;
-                if (QHX.I(name, NMX.I(856))) {
-                    if (TMX.I(value, NMX.I(690))) {
+                if (StringEquality.AreEqual(name, NMX.I(856))) {
+                    if (StringInequality.AreNotEqual(value, NMX.I(690))) {
                         JKN.I(MKN.Warning, NMX.I(1614), new object[] { value });
                     }
                 }

@@ -3,8 +3,8 @@ using System.IO;
 namespace A {
     internal class XMX {
         static XMX() {
-            decryptCache = ZGX.I;
-            inflateCache = ZGX.I;
+            decryptCache = MemoryStreamField.Value;
+            inflateCache = MemoryStreamField.Value;
 
             decryptCacheSize = int.MaxValue;
             inflateCacheSize = int.MinValue;
@@ -40,13 +40,13 @@ namespace A {
                 }
                 if (index < 0) {
                     // If no token, return the empty array.
-                    return JZX.I;
+                    return ByteArrayField.Value;
                 } else {
                     // Skip past the "Public..." and the = sign.
                     index += 15;
                     if (name[index] == 'n' || name[index] == 'N') {
                         // "Null" or "null" was set so return the empty arrary.
-                        return JZX.I;
+                        return ByteArrayField.Value;
                     } else {
                         string tok = name.Substring(index, 16);
                         long result = long.Parse(tok, System.Globalization.NumberStyles.HexNumber);
@@ -101,7 +101,7 @@ namespace A {
         /// <returns>The resulting byte array.</returns>
         internal static byte[] Z(long cacheSize, System.IO.Stream source) {
             System.IO.Stream stream = source;
-            MemoryStream array = ZGX.I;
+            MemoryStream array = MemoryStreamField.Value;
 
             for (int i = 1; i < 4; i++) {
                 // Skip past version and comment indicator.
@@ -117,16 +117,16 @@ namespace A {
                 System.Security.Cryptography.DESCryptoServiceProvider provider =
                     new System.Security.Cryptography.DESCryptoServiceProvider();
 
-                byte[] ivBytes = RMX.I(8);
+                byte[] ivBytes = ByteArrayFactory.Create(8);
                 int amtIV = source.Read(ivBytes, 0, 8);
                 provider.IV = ivBytes;
 
-                byte[] keyBytes = RMX.I(8);
+                byte[] keyBytes = ByteArrayFactory.Create(8);
                 int amtKey = source.Read(keyBytes, 0, 8);
 
                 bool allZero = true;
                 var keyCheck = keyBytes;
-                for (int pos = 0; pos < HMX.I(keyCheck); pos++) {
+                for (int pos = 0; pos < (int)ByteArrayLength.Get(keyCheck); pos++) {
                     byte b = keyCheck[pos];
                     if (b != 0) {
                         allZero = false;
@@ -156,8 +156,8 @@ namespace A {
 
                 int inChunk = decryptor.InputBlockSize;
                 int outChunk = decryptor.OutputBlockSize;
-                byte[] outBytes = RMX.I(decryptor.OutputBlockSize);
-                byte[] inBytes = RMX.I(decryptor.InputBlockSize);
+                byte[] outBytes = ByteArrayFactory.Create(decryptor.OutputBlockSize);
+                byte[] inBytes = ByteArrayFactory.Create(decryptor.InputBlockSize);
                 int idx = (int)source.Position;
                 while (idx + inChunk < source.Length) {
                     source.Read(inBytes, 0, inChunk);
@@ -167,7 +167,7 @@ namespace A {
                 }
                 source.Read(inBytes, 0, (int)(source.Length - idx));
                 byte[] final = decryptor.TransformFinalBlock(inBytes, 0, (int)(source.Length - idx));
-                decryptCache.Write(final, 0, (int)HMX.I(final));
+                decryptCache.Write(final, 0, (int)ByteArrayLength.Get(final));
                 stream = decryptCache;
                 stream.Position = 0;
                 array = decryptCache;
@@ -193,7 +193,7 @@ namespace A {
 
                 int chunk = 1000;
 
-                byte[] buff = RMX.I(chunk);
+                byte[] buff = ByteArrayFactory.Create(chunk);
 
                 int got;
                 do {
@@ -211,8 +211,8 @@ namespace A {
                 return array.ToArray();
             }
 
-            byte[] arrayF = RMX.I((int)checked(source.Length - source.Position));
-            int ret = source.Read(arrayF, 0, (int)HMX.I(arrayF));
+            byte[] arrayF = ByteArrayFactory.Create((int)checked(source.Length - source.Position));
+            int ret = source.Read(arrayF, 0, (int)ByteArrayLength.Get(arrayF));
             return arrayF;
         }
 

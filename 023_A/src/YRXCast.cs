@@ -1,3 +1,4 @@
+using YRX = ZALRELIN.Serialization.NSReference;
 using System.Xml.Serialization;
 
 namespace A

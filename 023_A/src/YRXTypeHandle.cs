@@ -1,3 +1,4 @@
+using YRX = ZALRELIN.Serialization.NSReference;
 using System;
 using System.Xml.Serialization;
 

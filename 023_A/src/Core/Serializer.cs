@@ -5,6 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Core;
+using A;
+using Atlas.Utility;
+using MarkerType = A.ValueTag;
+using DataTable = ZALRELIN.Serialization.NSPropertyList;
 
 namespace Core {
     /// <summary>
@@ -198,19 +202,19 @@ namespace Core {
                 int actualHeaderSize = sr.Read(header, 0, 6);
                 sr.Close();
                 string strHeader = new string(header, 0, actualHeaderSize);
-                if (strHeader != @"<?xml ")
+                if (strHeader != @"bplist")
                 {
-                    if (strHeader.StartsWith(@"<?xml version="))
+                    if (strHeader.StartsWith(@"<?xml"))
                     {
                         r.BaseStream.Position = baseOffset;
-                        this.dt = new XMLSerializer(r.BaseStream).Result;
+                        this.dt = new VMX(r.BaseStream).g_;
                         return;
                     }
                     throw new InvalidDataException(@"input header is invalid");
                 }
                 r.BaseStream.Position = 6L;
                 string version = Encoding.UTF8.GetString(r.ReadByteArray(2));
-                if (version != @"<version>")
+                if (version != @"00")
                 {
                     throw new InvalidDataException(string.Format(@"unsupported format version: {0}", version));
                 }
@@ -358,7 +362,8 @@ namespace Core {
                 case MarkerType.None:
                     return r.ReadUInt8();
                 case MarkerType.Len2:
-                    return r.ReadInt16BE();
+                    // 1, 2 and 4-byte integers are unsigned, as the writer stores them.
+                    return (ushort)r.ReadInt16BE();
                 case MarkerType.Len4:
                     return (Int32)r.ReadInt32BE();
                 case MarkerType.Len8:
@@ -384,9 +389,11 @@ namespace Core {
                 case MarkerType.None:
                     return ((int)r.ReadUInt8());
                 case MarkerType.Len2:
-                    return r.ReadInt16BE();
+                    // Unsigned, as the writer stores them: 40000 comes back as 40000.
+                    return (int)(ushort)r.ReadInt16BE();
                 case MarkerType.Len4:
-                    return r.ReadInt32BE();
+                    uint u4 = (uint)r.ReadInt32BE();
+                    return u4 <= int.MaxValue ? (object)(int)u4 : (long)u4;
                 case MarkerType.Len8:
                     return r.ReadInt64BE();
                 case MarkerType.Len16:
@@ -455,7 +462,7 @@ namespace Core {
             {
                 DateTime local = new DateTime();
                 t = local;
-                ErrorLog.Write(ex);
+                DebugTrace.WriteLine(ex);
             }
             return t;
         }
@@ -613,7 +620,7 @@ namespace Core {
                 if (buffer != null)
                 {
                     buffer.Position = 0;
-                    StreamHelper.CopyStream(buffer,output);
+                    QDN.I(buffer, output);
                 }
                 w.Close();
                 if (closeOutput)
@@ -644,7 +651,7 @@ namespace Core {
             w.Flush();
             baseOffset = ms.Position;
 
-            byte[] header = Encoding.UTF8.GetBytes( @"<?xml version=""1.0"" encoding=""UTF-8""?><package version=""1.0"">");
+            byte[] header = Encoding.UTF8.GetBytes( @"bplist00");
             w.WriteValue(header);
 
             // The count sets the reference width for the whole file, so every id must fit in it.
@@ -1111,7 +1118,7 @@ namespace Core {
         private void RecordDateTime(object o)
         {
             MarkerType type = MarkerType.Date;
-            double seconds = DateConverter.ToReferenceSeconds(Convert.ToDateTime(o));
+            double seconds = DateTimeHelper.DateTimeToCFTimeStamp(Convert.ToDateTime(o));
             type |= MarkerType.Len8;
             w.WriteValue((byte) type);
             w.WriteValue((double) seconds);
