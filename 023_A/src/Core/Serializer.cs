@@ -688,11 +688,15 @@ namespace Core {
         }
 
         /// <summary>
-        /// 0 maps to 8. Values above uint.MaxValue also take 8 bytes.
+        /// 0 maps to 8. Values above uint.MaxValue, and negative ones, also take 8 bytes; values
+        /// outside the long range take the 16-byte form.
         /// </summary>
         private static int GetOffsetSize(NSInt128 length)
         {
-            if( (length > uint.MaxValue) || (length == 0) ){
+            if( (length > long.MaxValue) || (length < long.MinValue) ){
+                return 16;
+            }
+            if( (length > uint.MaxValue) || (length == 0) || (length < 0) ){
                 return 8;
             }else if (length > ushort.MaxValue){
                 return 4;
