@@ -1,0 +1,47 @@
+using System.Xml;
+using System.Xml.Serialization;
+using A;
+using Xunit;
+
+namespace Tests
+{
+    public enum PmxShade
+    {
+        [XmlEnum("light")] Light,
+        [XmlEnum("dark")] Dark,
+    }
+
+    public class PmxSample
+    {
+        public string Name;
+        public int Count;
+        [XmlAttribute("id")]
+        public string Id;
+        public PmxShade Shade { get; set; }
+        public bool Enabled { get; set; }
+    }
+
+    public class PmxXmlSerializerTests
+    {
+        [Fact]
+        public void ObjectIsWrittenToXmlAndReadBack()
+        {
+            PmxSample sample = new PmxSample { Name = "phone", Count = 42, Id = "x7", Shade = PmxShade.Dark, Enabled = true };
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("Sample");
+            doc.AppendChild(root);
+            PMX pmx = new PMX();
+            pmx.Serialize(root, sample);
+
+            Assert.Equal("x7", root.GetAttribute("id"));
+            Assert.Equal("dark", root["Shade"].InnerText);
+
+            PmxSample back = (PmxSample)pmx.Deserialize(root, typeof(PmxSample));
+            Assert.Equal("phone", back.Name);
+            Assert.Equal(42, back.Count);
+            Assert.Equal("x7", back.Id);
+            Assert.Equal(PmxShade.Dark, back.Shade);
+            Assert.True(back.Enabled);
+        }
+    }
+}
