@@ -1,3 +1,4 @@
+using KeyAttribute = A.QMX;
 using System;
 using System.Xml;
 using System.Xml.Serialization;
