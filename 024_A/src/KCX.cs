@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// A directory that knows the drive it lies on.
+    /// </summary>
+    public interface KCX
+    {
+        ECX LW { get; }
+    }
+}
