@@ -858,7 +858,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				syncCompletedHandler2 = syncCompletedHandler;
-				syncCompletedHandler = Interlocked.CompareExchange(ref syncCompleted, UTP.I(Delegate.Combine(syncCompletedHandler2, value)), syncCompletedHandler);
+				syncCompletedHandler = Interlocked.CompareExchange(ref syncCompleted, (SyncCompletedHandler)Delegate.Combine(syncCompletedHandler2, value), syncCompletedHandler);
 			}
 			while (syncCompletedHandler != syncCompletedHandler2);
 		}
@@ -869,7 +869,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				syncCompletedHandler2 = syncCompletedHandler;
-				syncCompletedHandler = Interlocked.CompareExchange(ref syncCompleted, UTP.I(Delegate.Remove(syncCompletedHandler2, value)), syncCompletedHandler);
+				syncCompletedHandler = Interlocked.CompareExchange(ref syncCompleted, (SyncCompletedHandler)Delegate.Remove(syncCompletedHandler2, value), syncCompletedHandler);
 			}
 			while (syncCompletedHandler != syncCompletedHandler2);
 		}
@@ -884,7 +884,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				eventHandler2 = eventHandler;
-				eventHandler = Interlocked.CompareExchange(ref customNameChanged, CTP.I(Delegate.Combine(eventHandler2, value)), eventHandler);
+				eventHandler = Interlocked.CompareExchange(ref customNameChanged, (EventHandler)Delegate.Combine(eventHandler2, value), eventHandler);
 			}
 			while (eventHandler != eventHandler2);
 		}
@@ -895,7 +895,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				eventHandler2 = eventHandler;
-				eventHandler = Interlocked.CompareExchange(ref customNameChanged, CTP.I(Delegate.Remove(eventHandler2, value)), eventHandler);
+				eventHandler = Interlocked.CompareExchange(ref customNameChanged, (EventHandler)Delegate.Remove(eventHandler2, value), eventHandler);
 			}
 			while (eventHandler != eventHandler2);
 		}
@@ -910,7 +910,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				previous = handler;
-				handler = Interlocked.CompareExchange(ref notified, FTP.I(Delegate.Combine(previous, value)), handler);
+				handler = Interlocked.CompareExchange(ref notified, (NXP)Delegate.Combine(previous, value), handler);
 			}
 			while (handler != previous);
 		}
@@ -921,7 +921,7 @@ public class GSP : OXP, HIN
 			do
 			{
 				previous = handler;
-				handler = Interlocked.CompareExchange(ref notified, FTP.I(Delegate.Remove(previous, value)), handler);
+				handler = Interlocked.CompareExchange(ref notified, (NXP)Delegate.Remove(previous, value), handler);
 			}
 			while (handler != previous);
 		}
@@ -1182,7 +1182,7 @@ public class KSP : KDN, IDisposable, YUX, EUX, KUX
 		get
 		{
 			DateTime time = ((FXP)this.item).BW;
-			bool flag = PHP.I(time, DateTime.MinValue);
+			bool flag = time == DateTime.MinValue;
 			if (flag)
 			{
 				time = ((FXP)this.item).QW;
@@ -1368,7 +1368,7 @@ public class FSP : GDN, GUX, YUX, KUX, FUX, TUX, UUX, EUX, KDN, HUX, ZUX
 		get
 		{
 			DateTime time = ((FXP)this.item).BW;
-			bool flag = PHP.I(time, DateTime.MinValue);
+			bool flag = time == DateTime.MinValue;
 			if (flag)
 			{
 				time = ((FXP)this.item).QW;
@@ -1514,7 +1514,7 @@ public static class USP
 		Dictionary<string, bool> dictionary = new Dictionary<string, bool>();
 		string[] extensions = filter.JW;
 		int i = 0;
-		while (i < NHP.I(extensions))
+		while (i < extensions.Length)
 		{
 			string key = extensions[i];
 			// Dictionary.Add throws if two extensions normalize to the same key.
@@ -1557,7 +1557,7 @@ public static class DXP
 	{
 		foreach (object obj in collection)
 		{
-			RAP entry = IHP.I(obj);
+			RAP entry = (RAP)obj;
 			bool flag = ((JNP)entry).Category == HNP.Library;
 			if (flag)
 			{
@@ -1575,7 +1575,7 @@ public static class DXP
 	{
 		foreach (object obj in collection)
 		{
-			RAP entry = IHP.I(obj);
+			RAP entry = (RAP)obj;
 			bool flag = object.Equals(((RJP)entry).NL, id);
 			if (flag)
 			{
@@ -1658,7 +1658,7 @@ internal class KTP
 			byte[] bytes = Convert.FromBase64String(resourceName);
 			resourceName = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 			Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-			KTP.z = ETP.I(97L, manifestResourceStream);
+			KTP.z = Microsoft.WindowsMobile.PocketOutlook.DeviceManagement.Internal.EncryptDecrypt.DecryptData(97L, manifestResourceStream);
 		}
 	}
 

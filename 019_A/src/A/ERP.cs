@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>Contact date list.</summary>
+	public interface ERP : ARP<WMP>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>Contact postal address list.</summary>
+	public interface KRP : ARP<SMP>
+	{
+	}
+}

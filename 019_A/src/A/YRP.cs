@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>Contact organization list.</summary>
+	public interface YRP : ARP<NMP>
+	{
+	}
+}

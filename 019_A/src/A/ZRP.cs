@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>Contact instant-messaging address list.</summary>
+	public interface ZRP : TRP<OMP>
+	{
+	}
+}
