@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 
-using C;
+
 
 namespace A
 {
@@ -83,7 +83,7 @@ namespace A
 
 		static LDN()
 		{
-			BlockSize = VUX.Z;
+			BlockSize = VUX.BlockSize;
 		}
 
 		/// <summary>
