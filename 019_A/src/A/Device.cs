@@ -31,13 +31,6 @@ public class HSP : NKQ
 	public bool g;
 }
 
-internal class AssemblyInfoAttribute : Attribute
-{
-	public AssemblyInfoAttribute(string str)
-	{
-	}
-}
-
 public abstract class ZSP<TState> : XKQ<TState>, FIP, IKQ, NJP, WRN where TState : HSP, new()
 {
 	public int NL
