@@ -3,7 +3,7 @@ using ZALRELIN.Device;
 namespace A
 {
 	/// <summary>
-	/// One conversation: send into it (YR), mark read (I), read flag (RJ), address (VQ) and its
+	/// One conversation: send into it (YR), mark read (I), read flag (RJ), address (VQ), participants (JJ) and its
 	/// messages (IG).
 	/// </summary>
 	public interface FAP : IKQ, XJP, WRN
@@ -12,6 +12,7 @@ namespace A
 		XJN I(SyncCompletedHandler I, object Z);
 		bool RJ { get; }
 		string VQ { get; }
+		BTP[] JJ { get; }
 		EAP IG { get; }
 	}
 }
