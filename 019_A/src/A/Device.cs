@@ -1204,8 +1204,7 @@ public class KSP : KDN, IDisposable, YUX, EUX, KUX
 	{
 		get
 		{
-			// && binds tighter than ||, so the second comparison runs even when item is null.
-			return this.item != null && ((IKQ)this.item).WY == RKQ.PublicVFS || ((IKQ)this.item).WY == RKQ.UsersGroup;
+			return this.item != null && (((IKQ)this.item).WY == RKQ.PublicVFS || ((IKQ)this.item).WY == RKQ.UsersGroup);
 		}
 	}
 
@@ -1390,7 +1389,7 @@ public class FSP : GDN, GUX, YUX, KUX, FUX, TUX, UUX, EUX, KDN, HUX, ZUX
 	{
 		get
 		{
-			return this.item != null && ((IKQ)this.item).WY == RKQ.PublicVFS || ((IKQ)this.item).WY == RKQ.UsersGroup;
+			return this.item != null && (((IKQ)this.item).WY == RKQ.PublicVFS || ((IKQ)this.item).WY == RKQ.UsersGroup);
 		}
 	}
 
