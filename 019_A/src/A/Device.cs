@@ -1273,7 +1273,7 @@ public class KSP : KDN, IDisposable, YUX, EUX, KUX
 	{
 		get
 		{
-			return PCX.I;
+			return PCX.h;
 		}
 	}
 }
@@ -1441,7 +1441,7 @@ public class FSP : GDN, GUX, YUX, KUX, FUX, TUX, UUX, EUX, KDN, HUX, ZUX
 	{
 		get
 		{
-			return PCX.I;
+			return PCX.h;
 		}
 	}
 
