@@ -3,12 +3,6 @@ using System.IO;
 
 namespace A
 {
-    internal class AssemblyInfoAttribute : Attribute
-    {
-        public AssemblyInfoAttribute(string str)
-        {
-        }
-    }
 
     /// <summary>
     /// File wrapper. The Open and Create methods make the parent folder first, so callers never see
