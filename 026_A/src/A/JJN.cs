@@ -9,6 +9,8 @@ namespace A
     {
         I = 0,
         Z = 1,
+        /// <summary>Success, as 020's Transcoder names it when it checks that the task finished.</summary>
+        Completed = Z,
         DL = 2,
         WL = 3,
         LL = 4

@@ -10,6 +10,8 @@ namespace A
         Z = 1,
         DL = 2,
         LL = 3,
+        /// <summary>Running, as 003's JN names it when it marks its task as running.</summary>
+        P = LL,
         WL = 4,
         QL = 5
     }
