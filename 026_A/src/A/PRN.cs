@@ -2,14 +2,33 @@ namespace A
 {
     /// <summary>
     /// Outcome of a sync (SyncCompletedEventArgs.Result, KMN.ZW); the readable
-    /// SyncCompletedEventArgs named it SyncOutcome.
+    /// SyncCompletedEventArgs named it SyncOutcome. The other names are the ones the parts set
+    /// and compare (005, 016, 017, 028), each joined to the outcome its caller means; Changed
+    /// and Unchanged (017) are two successful outcomes kept apart.
     /// </summary>
     public enum PRN : int
     {
         Unknown = 0,
         Success = 1,
+        Succeeded = Success,
+        Successful = Success,
+        Succeed = Success,
+        Ok = Success,
+        EntryCountDone = Success,
+        I = Success,
+        WP = Success,
         Failed = 2,
+        Failure = Failed,
+        Error = Failed,
+        Exception = Failed,
+        LA = Failed,
         Canceled = 3,
-        TimedOut = 4
+        Cancelled = Canceled,
+        Cancel = Canceled,
+        CancelledByUser = Canceled,
+        QA = Canceled,
+        TimedOut = 4,
+        Changed = 5,
+        Unchanged = 6
     }
 }
