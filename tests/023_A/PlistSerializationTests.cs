@@ -83,6 +83,27 @@ namespace Tests
             Assert.Equal("item299", back[299]);
         }
 
+        [Fact]
+        public void BinaryPlistFromAnotherWriterIsRead()
+        {
+            // Written by Python's plistlib (FMT_BINARY) from {Name: "iPhone", Port: 40000,
+            // Big: 3000000000, Neg: -5, Ratio: 2.5, On: True, Data: 01 02, List: ["a", 1],
+            // When: 2020-05-17 08:30:15 UTC, Uni: "caf\u00e9"}.
+            byte[] data = Convert.FromBase64String(
+                "YnBsaXN0MDDaAQIDBAUGBwgJCgsMDRAREhMUFRZTQmlnVERhdGFUTGlzdFROYW1lU05lZ1JPblRQb3J0VVJhdGlvU1VuaVRXaGVuErLQXgBCAQKiDg9RYRABVmlQaG9uZRP/////////+wkRnEAjQAQAAAAAAABkAGMAYQBmAOkzQcI4lsuAAAAIHSEmKzA0NzxCRktQU1ZYWmFqa253gAAAAAAAAAEBAAAAAAAAABcAAAAAAAAAAAAAAAAAAACJ");
+            NSDictionary d = NSPropertyList.FromData(data, 0, data.Length, NSPropertyListFormat.Unknown).ContentDict;
+            Assert.Equal("iPhone", d["Name"]);
+            Assert.Equal(40000L, Convert.ToInt64(d["Port"]));
+            Assert.Equal(3000000000L, Convert.ToInt64(d["Big"]));
+            Assert.Equal(-5L, Convert.ToInt64(d["Neg"]));
+            Assert.Equal(2.5, d["Ratio"]);
+            Assert.Equal(true, d["On"]);
+            Assert.Equal(new byte[] { 1, 2 }, (byte[])d["Data"]);
+            Assert.Equal("a", ((NSArray)d["List"])[0]);
+            Assert.Equal(new DateTime(2020, 5, 17, 8, 30, 15, DateTimeKind.Utc), ((DateTime)d["When"]).ToUniversalTime());
+            Assert.Equal("caf\u00e9", d["Uni"]);
+        }
+
         private sealed class ForwardOnlyStream : MemoryStream
         {
             public ForwardOnlyStream() { }
