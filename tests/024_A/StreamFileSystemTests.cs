@@ -131,5 +131,25 @@ namespace Tests
             Assert.True(streamJob.PL(true));
             Assert.Equal(Data(30000), target.ToArray());
         }
+
+        [Fact]
+        public void DirectoryMoveTakesTheWholeTree()
+        {
+            string source = Path.Combine(root, "a"), target = Path.Combine(root, "b");
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllText(Path.Combine(source, "sub", "f.txt"), "x");
+
+            TCX.I(new BCX(source), new BCX(target));
+            Assert.False(Directory.Exists(source));
+            Assert.Equal("x", File.ReadAllText(Path.Combine(target, "sub", "f.txt")));
+        }
+
+        [Fact]
+        public void StreamHashesAreHexOfTheDigest()
+        {
+            byte[] abc = Encoding.ASCII.GetBytes("abc");
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", QDN.Z(new MemoryStream(abc), false));
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", QDN.I(new MemoryStream(abc), true));
+        }
     }
 }
