@@ -38,6 +38,7 @@ namespace Tests
             Assert.Equal(0x11223344, reader.ReadInt32());
             Assert.Equal((ushort)0xA1B2, reader.ReadUInt16());
             Assert.Equal(-2L, reader.ReadInt64());
+            Assert.Equal(1.5f, reader.ReadSingle());
         }
 
         [Fact]
@@ -114,6 +115,16 @@ namespace Tests
             Assert.Equal(978307210.0, DateTimeHelper.DateTimeToUnixDouble(utc), 3);
             Assert.Equal(utc, DateTimeHelper.UnixDoubleToDateTime(978307210.0).ToUniversalTime());
             Assert.Equal(978307210L, DateTimeHelper.DateTimeToW3CLong(utc));
+        }
+
+        [Fact]
+        public void SingleInstanceSeesTheHeldName()
+        {
+            string name = "ZALRELIN-test-" + Guid.NewGuid().ToString("N");
+            Assert.False(SingleInstance.IsAlreadyRunning(name));
+            Assert.True(SingleInstance.IsAlreadyRunning(name));
+            SingleInstance.Release();
+            Assert.True(SingleInstance.IsReleased);
         }
 
         [Fact]
