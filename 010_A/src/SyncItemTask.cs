@@ -38,10 +38,10 @@ namespace A
                     this.syncType = SRN.Add;
                     break;
                 case RKQ.WL:
-                    this.syncType = SRN.Update;
+                    this.syncType = SRN.Delete;
                     break;
                 case RKQ.QL:
-                    this.syncType = SRN.Delete;
+                    this.syncType = SRN.Update;
                     break;
                 }
             }

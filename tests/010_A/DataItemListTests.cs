@@ -50,5 +50,21 @@ namespace Tests
             Assert.Equal(RKQ.Unchanged, a.WY);
             Assert.Equal("a", a.QT.Name);
         }
+
+        [Fact]
+        public void SyncItemTaskTakesItsSyncTypeFromTheItemState()
+        {
+            DataItemList<Item, IKQ> list = new DataItemList<Item, IKQ>();
+            Item added = new Item("a"), edited = new Item("e"), deleted = new Item("d");
+            list.Add(edited);
+            list.Add(deleted);
+            list.AcceptChanges();
+            list.Add(added);
+            edited.CG();
+            list.Remove((IKQ)deleted);
+            Assert.Equal(SRN.Add, new SyncItemTask(null, null, null, null, null, added).SyncType);
+            Assert.Equal(SRN.Update, new SyncItemTask(null, null, null, null, null, edited).SyncType);
+            Assert.Equal(SRN.Delete, new SyncItemTask(null, null, null, null, null, deleted).SyncType);
+        }
     }
 }

@@ -6,6 +6,9 @@ namespace A
     /// </summary>
     public enum SRN : int
     {
-        None = 0
+        None = 0,
+        Add = 1,
+        Update = 2,
+        Delete = 3
     }
 }
