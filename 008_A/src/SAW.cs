@@ -110,5 +110,34 @@ namespace A
         {
             this.stream.SetSize(value);
         }
+        /// <summary>
+        /// Reads through the COM stream; a buffer offset goes through a temporary array.
+        /// </summary>
+        public override unsafe int Read(byte[] buffer, int offset, int count)
+        {
+            byte[] target = (offset == 0) ? buffer : new byte[count];
+            int read = 0;
+            this.stream.Read(target, count, (System.IntPtr)(&read));
+            if (target != buffer)
+            {
+                System.Buffer.BlockCopy(target, 0, buffer, offset, read);
+            }
+            return read;
+        }
+        /// <summary>
+        /// Writes through the COM stream and leaves a commit pending for Flush or Dispose.
+        /// </summary>
+        public override unsafe void Write(byte[] buffer, int offset, int count)
+        {
+            byte[] source = buffer;
+            if (offset != 0)
+            {
+                source = new byte[count];
+                System.Buffer.BlockCopy(buffer, offset, source, 0, count);
+            }
+            int written = 0;
+            this.stream.Write(source, count, (System.IntPtr)(&written));
+            this.pendingCommit = true;
+        }
     }
 }

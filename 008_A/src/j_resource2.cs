@@ -88,6 +88,49 @@ namespace A
 			this.innerStream.LockRegion(libOffset, cb, dwLockType);
 		}
 
+		public unsafe void Read(byte[] pv, int cb, IntPtr pcbRead)
+		{
+			// Reads at this view's position, which moves by the bytes read.
+			int num = 0;
+			object lockObject = this.syncRoot;
+			Monitor.Enter(lockObject);
+			try
+			{
+				YAW.I(this.innerStream, this.position, SeekOrigin.Begin);
+				this.innerStream.Read(pv, cb, (IntPtr)(&num));
+				this.position += (long)num;
+			}
+			finally
+			{
+				Monitor.Exit(lockObject);
+			}
+			if (OHW.I(pcbRead, IntPtr.Zero))
+			{
+				*(int*)PHW.I(pcbRead) = num;
+			}
+		}
+
+		public unsafe void Write(byte[] pv, int cb, IntPtr pcbWritten)
+		{
+			int num = 0;
+			object lockObject = this.syncRoot;
+			Monitor.Enter(lockObject);
+			try
+			{
+				YAW.I(this.innerStream, this.position, SeekOrigin.Begin);
+				this.innerStream.Write(pv, cb, (IntPtr)(&num));
+				this.position += (long)num;
+			}
+			finally
+			{
+				Monitor.Exit(lockObject);
+			}
+			if (OHW.I(pcbWritten, IntPtr.Zero))
+			{
+				*(int*)PHW.I(pcbWritten) = num;
+			}
+		}
+
 		public void Revert()
 		{
 			this.innerStream.Revert();
@@ -1110,6 +1153,31 @@ namespace System.Runtime.InteropServices
 		{
 		}
 
+		public IntPtr MarshalManagedToNative(object managedObj)
+		{
+			// Strings and StringBuilders are copied to a null-terminated UTF-16 block (a builder's
+			// block holds its capacity, for the native side to fill); the block is recorded so
+			// CleanUpNativeData frees it and the builder gets the native result back.
+			string text = JHW.I(managedObj);
+			StringBuilder stringBuilder = AHW.I(managedObj);
+			int chars = (text == null) ? 0 : text.Length;
+			if (stringBuilder != null)
+			{
+				text = stringBuilder.ToString();
+				chars = Math.Max(stringBuilder.Capacity, text.Length);
+			}
+			if (text == null)
+			{
+				return IntPtr.Zero;
+			}
+			byte[] array = QHW.I((chars + 1) * 2);
+			Encoding.Unicode.GetBytes(text, 0, text.Length, array, 0);
+			IntPtr intPtr = Marshal.AllocCoTaskMem(array.Length);
+			Marshal.Copy(array, 0, intPtr, array.Length);
+			UCS2Marshaler.stringBuilders[intPtr] = managedObj;
+			return intPtr;
+		}
+
 		public unsafe object MarshalNativeToManaged(IntPtr pNativeData)
 		{
 			if (OHW.I(pNativeData, IntPtr.Zero))
@@ -1175,6 +1243,32 @@ namespace System.Runtime.InteropServices
 	{
 		public UCS4BSTRMarshaler(string cookie)
 		{
+		}
+
+		public IntPtr MarshalManagedToNative(object managedObj)
+		{
+			// A BSTR of four-byte characters: the byte count in the four bytes before the data, a
+			// null terminator after it. The pointer handed out is the data's, four bytes into the
+			// block, as MarshalNativeToManaged and CleanUpNativeData expect.
+			string text = JHW.I(managedObj);
+			StringBuilder stringBuilder = AHW.I(managedObj);
+			if (stringBuilder != null)
+			{
+				text = stringBuilder.ToString();
+			}
+			if (text == null)
+			{
+				return IntPtr.Zero;
+			}
+			byte[] bytes = Encoding.UTF32.GetBytes(text);
+			byte[] array = QHW.I(4 + bytes.Length + 4);
+			BitConverter.GetBytes(bytes.Length).CopyTo(array, 0);
+			bytes.CopyTo(array, 4);
+			IntPtr intPtr = Marshal.AllocCoTaskMem(array.Length);
+			Marshal.Copy(array, 0, intPtr, array.Length);
+			IntPtr data = IntPtr.Add(intPtr, 4);
+			UCS4BSTRMarshaler.stringBuilders[data] = managedObj;
+			return data;
 		}
 
 		public unsafe object MarshalNativeToManaged(IntPtr pNativeData)
@@ -1243,6 +1337,29 @@ namespace System.Runtime.InteropServices
 	{
 		public UCS4Marshaler(string cookie)
 		{
+		}
+
+		public IntPtr MarshalManagedToNative(object managedObj)
+		{
+			// As UCS2Marshaler, with four-byte characters.
+			string text = JHW.I(managedObj);
+			StringBuilder stringBuilder = AHW.I(managedObj);
+			int chars = (text == null) ? 0 : text.Length;
+			if (stringBuilder != null)
+			{
+				text = stringBuilder.ToString();
+				chars = Math.Max(stringBuilder.Capacity, text.Length);
+			}
+			if (text == null)
+			{
+				return IntPtr.Zero;
+			}
+			byte[] array = QHW.I((chars + 1) * 4);
+			Encoding.UTF32.GetBytes(text, 0, text.Length, array, 0);
+			IntPtr intPtr = Marshal.AllocCoTaskMem(array.Length);
+			Marshal.Copy(array, 0, intPtr, array.Length);
+			UCS4Marshaler.stringBuilders[intPtr] = managedObj;
+			return intPtr;
 		}
 
 		public unsafe object MarshalNativeToManaged(IntPtr pNativeData)

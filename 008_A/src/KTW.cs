@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class KTW
+    {
+        internal static System.Threading.Timer I = null;
+    }
+}

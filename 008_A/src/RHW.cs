@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class RHW
+    {
+        internal static PTW I = null;
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class SHW
+    {
+        internal static System.IO.Stream I = null;
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class WHW
+    {
+        internal static QTW I = null;
+    }
+}

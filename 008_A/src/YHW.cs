@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class YHW
+    {
+        internal static System.IO.MemoryStream I = null;
+    }
+}
