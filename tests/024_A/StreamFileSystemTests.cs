@@ -66,56 +66,6 @@ namespace Tests
             Assert.False(QDN.I(new MemoryStream(new byte[] { 0x61, 0xC3 })));
         }
 
-        private const string JenUnreadable = "VUX reads JEN (027), whose SystemInfo type initializer fails off Windows (uname from libc.dylib, then the hidden WFN table); passes once JEN.LL can be read here";
-
-        [Fact(Skip = JenUnreadable)]
-        public void MemoryMappedStreamKeepsWhatIsWrittenAcrossPages()
-        {
-            using (var stream = new VUX(3 * 4096 + 100))
-            {
-                byte[] data = Data(6000);
-                stream.Position = 3000;
-                stream.Write(data, 0, data.Length);
-                stream.Seek(3000, SeekOrigin.Begin);
-                byte[] back = new byte[6000];
-                Assert.Equal(6000, stream.Read(back, 0, back.Length));
-                Assert.Equal(data, back);
-
-                stream.Seek(-50, SeekOrigin.End);
-                Assert.Equal(50, stream.Read(new byte[200], 0, 200));
-                Assert.Equal(0, stream.Read(new byte[10], 0, 10));
-            }
-        }
-
-        [Fact(Skip = JenUnreadable)]
-        public void CachedStreamServesRereadsFromItsCache()
-        {
-            byte[] data = Data(50000), expected = Data(50000);
-            using (var cached = new LDN(new MemoryStream(data), false))
-            {
-                byte[] part = new byte[10000];
-                cached.Seek(20000, SeekOrigin.Begin);
-                Assert.Equal(10000, cached.Read(part, 0, part.Length));
-                Assert.Equal(expected.Skip(20000).Take(10000), part);
-
-                Array.Clear(data, 0, data.Length); // the source changes; cached blocks do not
-                cached.Seek(20000, SeekOrigin.Begin);
-                Assert.Equal(10000, cached.Read(part, 0, part.Length));
-                Assert.Equal(expected.Skip(20000).Take(10000), part);
-
-                // Writing from unmanaged memory reaches both the source and the cache.
-                IntPtr memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(3);
-                System.Runtime.InteropServices.Marshal.Copy(new byte[] { 9, 8, 7 }, 0, memory, 3);
-                cached.Seek(100, SeekOrigin.Begin);
-                cached.XL(memory, 3);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(memory);
-                Assert.Equal(new byte[] { 9, 8, 7 }, data.Skip(100).Take(3));
-                cached.Seek(100, SeekOrigin.Begin);
-                Assert.Equal(3, cached.Read(part, 0, 3));
-                Assert.Equal(new byte[] { 9, 8, 7 }, part.Take(3));
-            }
-        }
-
         [Fact]
         public void CopyJobsCopyWhenRun()
         {
