@@ -82,9 +82,7 @@ namespace A
                 ConstructorInfo constructor = type.GetConstructor(CTW.I(0));
                 if ((object)constructor != null)
                 {
-                    // Returns a descriptor for the parameterless constructor rather than a live
-                    // instance.
-                    result = new InstanceDescriptor(constructor, UTW.I(0), false);
+                    result = constructor.Invoke(UTW.I(0));
                 }
                 else
                 {
