@@ -159,14 +159,16 @@ namespace A
 			return SetProperty(I);
 		}
 
+		// LL(Guid, class, subclass, protocol) and LL(class, subclass, protocol): LPB, their one
+		// caller, passes a USB interface class triple (OE reads it as WW/QW/BW), not VID/PID/MI.
 		public bool LL(Guid I, int Z, int DL, int LL)
 		{
-			return MatchesDevice(I, Z, DL, LL);
+			return I == Guid.Empty ? this.LL(Z, DL, LL) : MatchesDevice(I);
 		}
 
 		public bool LL(int I, int Z, int DL)
 		{
-			return MatchesDevice(I, Z, DL);
+			return InterfaceClass == I && InterfaceSubclass == Z && InterfaceProtocol == DL;
 		}
 
 		public bool LL(int I, int Z)
@@ -210,7 +212,7 @@ namespace A
 
 		GOB YOB.I(int I, int Z, int DL, bool LL)
 		{
-			return Query(I, Z, DL, LL);
+			return Find(node => node.LL(I, Z, DL), LL);
 		}
 
 		GOB YOB.I(Guid I, bool Z)
@@ -220,7 +222,33 @@ namespace A
 
 		GOB YOB.I(Guid I, int Z, int DL, int LL, bool WL)
 		{
-			return Query(I, Z, DL, LL, WL);
+			return Find(node => node.LL(I, Z, DL, LL), WL);
+		}
+
+		/// <summary>The class-triple searches as LPB calls them (see GOB.LL): depth first, the
+		/// root first, like Query.</summary>
+		private GOB Find(Predicate<GOB> match, bool recursive)
+		{
+			if (_rootDevice != null && match(_rootDevice))
+			{
+				return _rootDevice;
+			}
+			lock (SyncRoot)
+			{
+				foreach (IDeviceInterfaceNode item in _items)
+				{
+					if (match(item))
+					{
+						return item;
+					}
+					GOB node = recursive ? ((DeviceNodeCollection)item.Children).Find(match, true) : null;
+					if (node != null)
+					{
+						return node;
+					}
+				}
+				return null;
+			}
 		}
 
 		GOB YOB.this[int I]
