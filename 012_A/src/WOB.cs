@@ -132,17 +132,13 @@ namespace A
 		/// <summary>No driver file is kept here: the download (OY) is not known.</summary>
 		public string ZY { get { return string.Empty; } }
 
-		/// <summary>The maker is known unless empty or "Unknown".</summary>
-		public bool YY { get { return !string.IsNullOrEmpty(ry) && !string.Equals(ry, "Unknown", StringComparison.OrdinalIgnoreCase); } }
+		/// <summary>The maker is known once it is set.</summary>
+		public bool YY { get { return !string.IsNullOrEmpty(ry); } }
 
-		/// <summary>The model is known unless empty or "Unknown".</summary>
-		public bool EY { get { return !string.IsNullOrEmpty(my) && !string.Equals(my, "Unknown", StringComparison.OrdinalIgnoreCase); } }
+		/// <summary>The model is known once it is set.</summary>
+		public bool EY { get { return !string.IsNullOrEmpty(my); } }
 
-		/// <summary>
-		/// The user's name when set; else "Maker&gt;Model" (the model without a leading maker), the
-		/// model alone, or the friendly name; then the mode for a device in recovery, DFU or
-		/// bootloader mode.
-		/// </summary>
+		/// <summary>The display name: the user's name when set, else the model, else the friendly name.</summary>
 		public string VQ
 		{
 			get
@@ -151,27 +147,7 @@ namespace A
 				{
 					return xy;
 				}
-				string model = (my ?? string.Empty).Trim();
-				string maker = string.IsNullOrEmpty(ry) ? iy : ry;
-				if (!string.IsNullOrEmpty(maker) && model.StartsWith(maker, StringComparison.CurrentCultureIgnoreCase))
-				{
-					model = model.Substring(maker.Length).Trim();
-				}
-				string name = model.Length == 0 ? sy : (string.IsNullOrEmpty(maker) ? model : maker + ">" + model);
-				if (string.IsNullOrEmpty(name))
-				{
-					name = "Unnamed Device";
-				}
-				switch (gy)
-				{
-				case ZOB.Recovery:
-					return name + " Recovery Mode";
-				case ZOB.DFU:
-					return name + " DFU Mode";
-				case ZOB.Bootloader:
-					return name + " Bootloader Mode";
-				}
-				return name;
+				return string.IsNullOrEmpty(my) ? sy : my;
 			}
 		}
 
