@@ -24,6 +24,10 @@ namespace A
 		Added = LL,
 		Deleted = WL,
 		Modified = QL,
+		// The names 019's file wrappers use for the two states of an item that is on the device:
+		// unchanged and modified (KSP/FSP.SL, exists).
+		PublicVFS = DL,
+		UsersGroup = QL,
 	}
 }
 
