@@ -23,6 +23,8 @@ namespace A
     Backup = 64,
     iPod = 128,
     Z = 143,
+    // The six phone platforms combined (I); 019's device base calls it Phone.
+    Phone = I,
   }
 
   public enum UOB
