@@ -11,6 +11,9 @@ namespace A
         None = 0,
         Task = 1,
         Manager = 2,
-        All = Task | Manager
+        All = Task | Manager,
+        // The scope a mobile device gives (019's GSP, 005's backup device): it manages the syncs
+        // of its lists.
+        MobileDevice = Manager
     }
 }
