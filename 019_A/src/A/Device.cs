@@ -1226,7 +1226,7 @@ public class KSP : KDN, IDisposable, YUX, EUX, KUX
 			bool flag2 = current == null;
 			if (flag2)
 			{
-				Stream stream = this.item.YL(AKN.DL, options);
+				Stream stream = this.item.YL(AKN.Read, options);
 				bool flag3 = !this.buffered;
 				if (flag3)
 				{
@@ -1458,7 +1458,7 @@ public class FSP : GDN, GUX, YUX, KUX, FUX, TUX, UUX, EUX, KDN, HUX, ZUX
 
 	public Stream HL(FileOptions options)
 	{
-		return this.item.YL(AKN.DL, options);
+		return this.item.YL(AKN.Read, options);
 	}
 
 	public Stream GL(AKN access, FileOptions options)
