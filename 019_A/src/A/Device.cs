@@ -405,11 +405,11 @@ public class GSP : OXP, HIN
 			string text = string.Empty;
 			if (!string.IsNullOrEmpty(IMEI))
 			{
-				text = OZW.Z.Z.I(IMEI);
+				text = ConfigurationFile.Default.UnknownDevices.GetDevice(IMEI);
 			}
 			if (!string.IsNullOrEmpty(NL) && string.IsNullOrEmpty(text))
 			{
-				text = OZW.Z.Z.I(NL);
+				text = ConfigurationFile.Default.UnknownDevices.GetDevice(NL);
 			}
 			if (string.IsNullOrEmpty(text))
 			{
@@ -425,11 +425,11 @@ public class GSP : OXP, HIN
 			{
 				if (!string.IsNullOrEmpty(NL))
 				{
-					OZW.Z.Z.I(NL, value);
+					ConfigurationFile.Default.UnknownDevices.SetDevice(NL, value);
 				}
 				if (NL != IMEI && !string.IsNullOrEmpty(IMEI))
 				{
-					OZW.Z.Z.I(IMEI, value);
+					ConfigurationFile.Default.UnknownDevices.SetDevice(IMEI, value);
 				}
 				if (h != null)
 				{
