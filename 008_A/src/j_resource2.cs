@@ -1155,9 +1155,17 @@ namespace System.Runtime.InteropServices
 
 		public IntPtr MarshalManagedToNative(object managedObj)
 		{
-			// Strings and StringBuilders are copied to a null-terminated UTF-16 block (a builder's
-			// block holds its capacity, for the native side to fill); the block is recorded so
-			// CleanUpNativeData frees it and the builder gets the native result back.
+			return UCS2Marshaler.CopyToNative(managedObj, Encoding.Unicode, 2, UCS2Marshaler.stringBuilders);
+		}
+
+		/// <summary>
+		/// Strings and StringBuilders are copied to a null-terminated block of charSize-byte
+		/// characters (a builder's block holds its capacity, for the native side to fill); the
+		/// block is recorded in builders so CleanUpNativeData frees it and the builder gets the
+		/// native result back.
+		/// </summary>
+		internal static IntPtr CopyToNative(object managedObj, Encoding encoding, int charSize, Dictionary<IntPtr, object> builders)
+		{
 			string text = JHW.I(managedObj);
 			StringBuilder stringBuilder = AHW.I(managedObj);
 			int chars = (text == null) ? 0 : text.Length;
@@ -1170,11 +1178,11 @@ namespace System.Runtime.InteropServices
 			{
 				return IntPtr.Zero;
 			}
-			byte[] array = QHW.I((chars + 1) * 2);
-			Encoding.Unicode.GetBytes(text, 0, text.Length, array, 0);
+			byte[] array = QHW.I((chars + 1) * charSize);
+			encoding.GetBytes(text, 0, text.Length, array, 0);
 			IntPtr intPtr = Marshal.AllocCoTaskMem(array.Length);
 			Marshal.Copy(array, 0, intPtr, array.Length);
-			UCS2Marshaler.stringBuilders[intPtr] = managedObj;
+			builders[intPtr] = managedObj;
 			return intPtr;
 		}
 
@@ -1341,25 +1349,7 @@ namespace System.Runtime.InteropServices
 
 		public IntPtr MarshalManagedToNative(object managedObj)
 		{
-			// As UCS2Marshaler, with four-byte characters.
-			string text = JHW.I(managedObj);
-			StringBuilder stringBuilder = AHW.I(managedObj);
-			int chars = (text == null) ? 0 : text.Length;
-			if (stringBuilder != null)
-			{
-				text = stringBuilder.ToString();
-				chars = Math.Max(stringBuilder.Capacity, text.Length);
-			}
-			if (text == null)
-			{
-				return IntPtr.Zero;
-			}
-			byte[] array = QHW.I((chars + 1) * 4);
-			Encoding.UTF32.GetBytes(text, 0, text.Length, array, 0);
-			IntPtr intPtr = Marshal.AllocCoTaskMem(array.Length);
-			Marshal.Copy(array, 0, intPtr, array.Length);
-			UCS4Marshaler.stringBuilders[intPtr] = managedObj;
-			return intPtr;
+			return UCS2Marshaler.CopyToNative(managedObj, Encoding.UTF32, 4, UCS4Marshaler.stringBuilders);
 		}
 
 		public unsafe object MarshalNativeToManaged(IntPtr pNativeData)
