@@ -177,7 +177,7 @@ namespace A
                 int length = fsSource.Read(sourceBytes, 0, sourceBytes.Length);
 
                 YLM item = new YLM(Path.GetFileName(filePath));
-                item.I = System.DateTime.Now;
+                item.DateTime = System.DateTime.Now;
                 item.LL = fsSource.Length;
                 fsSource.Close();
 
@@ -202,7 +202,7 @@ namespace A
             int length = fsSource.Read(sourceBytes, 0, sourceBytes.Length);
 
             YLM item = new YLM(filePath.Replace(rootDirectory, string.Empty));
-            item.I = DateTime.Now;
+            item.DateTime = DateTime.Now;
             item.LL = fsSource.Length;
             fsSource.Close();
 
@@ -577,7 +577,7 @@ namespace A
                                 {
                                     if (current.LL > 0)
                                     {
-                                        successed = this.NB((XJN)QDN.I(readStream, writeStream, 81920), string.Empty, default(IAN), (double)(current.LL / totalLength));
+                                        successed = this.NB((XJN)QDN.cu(readStream, writeStream, 81920), string.Empty, default(IAN), (double)(current.LL / totalLength));
 
                                         if (!successed)
                                         {
@@ -594,13 +594,5 @@ namespace A
             }
         }
         #endregion
-    }
-
-    [AttributeUsage(AttributeTargets.All)]
-    class AssemblyInfoAttribute : System.Attribute
-    {
-        public AssemblyInfoAttribute(string str)
-        {
-        }
     }
 }
