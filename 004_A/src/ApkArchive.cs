@@ -27,10 +27,10 @@ namespace A
             try
             {
                 this.stream.Position = 0L;
-                ZipInputStream zipInputStream = new ZipInputStream(this.stream);
+                XQM zipInputStream = new XQM(this.stream);
                 // The zip reader must not close the shared stream when it is finished.
                 zipInputStream.IsStreamOwner = false;
-                ZipStruct entry;
+                YLM entry;
                 while ((entry = zipInputStream.Z()) != null)
                 {
                     if (fileName.Equals(entry.I, StringComparison.CurrentCultureIgnoreCase))
@@ -57,9 +57,9 @@ namespace A
         {
             MemoryStream memoryStream = null;
             this.stream.Position = 0L;
-            ZipInputStream zipInputStream = new ZipInputStream(this.stream);
+            XQM zipInputStream = new XQM(this.stream);
             zipInputStream.IsStreamOwner = false;
-            ZipStruct entry;
+            YLM entry;
             while ((entry = zipInputStream.Z()) != null)
             {
                 if (zipEntryName.Equals(entry.I, StringComparison.CurrentCultureIgnoreCase))

@@ -579,7 +579,8 @@ namespace A {
 		}
 	}
 
-    internal sealed class GC
+    // Named GC before: in namespace A that name hid System.GC from every file of the namespace.
+    internal sealed class ZGC
 	{
 		internal static DF I;
 	}
