@@ -32,6 +32,28 @@ namespace Syromex.Multimedia.MetaTags
         public uint TrackCount { get { return tag.TrackCount; } }
         public uint Year { get { return tag.Year; } }
 
+        /// <summary>
+        /// When a store-bought track was bought: the MP4 item 'purd' of its iTunes tag; default
+        /// when the file has none.
+        /// </summary>
+        public System.DateTime PurchaseDate
+        {
+            get
+            {
+                TagLib.Tag[] tags = tag is TagLib.CombinedTag ? ((TagLib.CombinedTag)tag).Tags : new[] { tag };
+                foreach (TagLib.Mpeg4.AppleTag apple in tags.OfType<TagLib.Mpeg4.AppleTag>())
+                {
+                    System.DateTime date;
+                    string[] text = apple.GetText("purd");
+                    if (text.Length > 0 && System.DateTime.TryParse(text[0], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out date))
+                    {
+                        return date;
+                    }
+                }
+                return default(System.DateTime);
+            }
+        }
+
         public IPicture[] Pictures
         {
             get { return tag.Pictures.Select(p => (IPicture)new Picture(p)).ToArray(); }
