@@ -9,9 +9,9 @@ namespace A
     /// Strings are read from a decoded byte blob by offset. Each entry is a length prefix followed
     /// by UTF-16 bytes.
     /// </summary>
-    internal class StringTable
+    internal class TranscoderStringTable
     {
-        static StringTable()
+        static TranscoderStringTable()
         {
             if (s_data == null)
             {
@@ -20,7 +20,7 @@ namespace A
                 manifestResourceName = Encoding.UTF8.GetString(xdata, 0, xdata.Length);
                 Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResourceName);
                 // Decoded once, in the static constructor; Get depends on s_data being filled.
-                s_data = ResourceDecoder.Decode(97L, manifestResourceStream);
+                s_data = TranscoderResourceDecoder.Decode(97L, manifestResourceStream);
             }
         }
 
@@ -73,9 +73,9 @@ namespace A
     /// Strips a small header, then optionally DES-decrypts and/or inflates a resource stream. The
     /// scratch buffers are shared statics.
     /// </summary>
-    internal class ResourceDecoder
+    internal class TranscoderResourceDecoder
     {
-        static ResourceDecoder()
+        static TranscoderResourceDecoder()
         {
             s_decryptBuffer = NullMemoryStream.Value;
             s_inflateBuffer = NullMemoryStream.Value;
@@ -146,7 +146,7 @@ namespace A
             }
             catch (System.Security.HostProtectionException)
             {
-                data = ResourceDecoder.DecodeCore(97L, stream);
+                data = TranscoderResourceDecoder.DecodeCore(97L, stream);
             }
             return data;
         }
@@ -189,10 +189,10 @@ namespace A
 
 
                 // An all-zero key in the header means the key comes from the public key token.
-                key = isZeroKey ? ResourceDecoder.GetPublicKeyToken(System.Reflection.Assembly.GetExecutingAssembly()) : key;
+                key = isZeroKey ? TranscoderResourceDecoder.GetPublicKeyToken(System.Reflection.Assembly.GetExecutingAssembly()) : key;
                 des.Key = key;
 
-                ResourceDecoder.s_decryptBuffer.Position = 0L;
+                TranscoderResourceDecoder.s_decryptBuffer.Position = 0L;
 
                 var decryptor = des.CreateDecryptor();
                 int inputBlockSize = decryptor.InputBlockSize;
@@ -210,7 +210,7 @@ namespace A
                 {
                     var inputBlockReaded = stream.Read(inputBlock, 0, inputBlockSize);
                     int length = decryptor.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
-                    ResourceDecoder.s_decryptBuffer.Write(outputBlock, 0, length);
+                    TranscoderResourceDecoder.s_decryptBuffer.Write(outputBlock, 0, length);
                 }
 
                 // The final transform takes the remaining bytes, which are at most one input
@@ -218,17 +218,17 @@ namespace A
                 var inputBlockReaded2 = stream.Read(inputBlock, 0, (int)stream.Length - pos);
                 byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)stream.Length - pos);
 
-                ResourceDecoder.s_decryptBuffer.Write(finalBlock, 0, finalBlock.Length);
+                TranscoderResourceDecoder.s_decryptBuffer.Write(finalBlock, 0, finalBlock.Length);
 
-                inputStreamClone = ResourceDecoder.s_decryptBuffer;
+                inputStreamClone = TranscoderResourceDecoder.s_decryptBuffer;
                 inputStreamClone.Position = 0L;
 
-                msClone = ResourceDecoder.s_decryptBuffer;
+                msClone = TranscoderResourceDecoder.s_decryptBuffer;
             }
 
             if ((flags & 8) != 0)
             {
-                ResourceDecoder.s_inflateBuffer.Position = 0L;
+                TranscoderResourceDecoder.s_inflateBuffer.Position = 0L;
 
 
                 var dec = new System.IO.Compression.DeflateStream(inputStreamClone, System.IO.Compression.CompressionMode.Decompress);
@@ -245,11 +245,11 @@ namespace A
                     length = dec.Read(buffer, 0, bufferSize);
                     if (length > 0)
                     {
-                        ResourceDecoder.s_inflateBuffer.Write(buffer, 0, length);
+                        TranscoderResourceDecoder.s_inflateBuffer.Write(buffer, 0, length);
                     }
                 } while (length >= bufferSize);
 
-                msClone = ResourceDecoder.s_inflateBuffer;
+                msClone = TranscoderResourceDecoder.s_inflateBuffer;
             }
 
             // Neither flag set: the rest of the raw stream after the header is returned.
@@ -287,7 +287,7 @@ namespace A
             return value as TUX;
         }
     }
-    internal sealed class DateTimeReset
+    internal sealed class TranscoderDateTimeReset
     {
         internal static void Reset(ref System.DateTime value)
         {
@@ -315,26 +315,11 @@ namespace A
             return (value as FUX);
         }
     }
-    internal sealed class ByteArrayLength
+    internal sealed class TranscoderByteArrayLength
     {
         internal static nuint Of(byte[] bytes)
         {
             return (UInt32)bytes.Length;
-        }
-    }
-    internal sealed class StringEquality
-    {
-        internal static bool AreEqual(string first, string second)
-        {
-            return first == second;
-        }
-    }
-    internal sealed class ByteArrayFactory
-    {
-        internal static byte[] Create(int length)
-        {
-            byte[] bytes = new byte[length];
-            return bytes;
         }
     }
     internal sealed class MediaArrayFactory
@@ -352,7 +337,7 @@ namespace A
             return value as Syromex.COM.IComObjectAlive;
         }
     }
-    internal sealed class DateTimeInequality
+    internal sealed class TranscoderDateTimeInequality
     {
         internal static bool AreDifferent(System.DateTime first, System.DateTime second)
         {
@@ -364,13 +349,6 @@ namespace A
         internal static string Join(string first, string second, string third)
         {
             return first + second + third;
-        }
-    }
-    internal sealed class XmlElementCast
-    {
-        internal static System.Xml.XmlElement From(object value)
-        {
-            return (System.Xml.XmlElement)value;
         }
     }
     internal sealed class NullEvent

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Syromex.Multimedia.MetaTags.AbstractMetaFile;
+using static Syromex.Multimedia.MetaTags.AbstractMetaFile;
 
 namespace A
 {

@@ -76,28 +76,28 @@ namespace A
 		{
 			// Numbers are parsed with the current culture, so a file saved under one culture may
 			// fail to load under another, most likely for the fractional FrameRate.
-			this.FileFourCC = KAR.I(element.GetAttribute(GNS.I(246)));
-			this.SampleRate = int.Parse(element.GetAttribute(GNS.I(267)));
+			this.FileFourCC = KAR.I(element.GetAttribute(TranscoderStringTable.Get(246)));
+			this.SampleRate = int.Parse(element.GetAttribute(TranscoderStringTable.Get(267)));
 			// Enums are stored as their integer values; the cast does not check that the value is
 			// defined.
-			this.ResizeStyle = (AXP)int.Parse(element.GetAttribute(GNS.I(288)));
-			this.Interpolation = (ZXP)int.Parse(element.GetAttribute(GNS.I(311)));
-			this.VideoWidth = int.Parse(element.GetAttribute(GNS.I(338)));
-			this.VideoHeight = int.Parse(element.GetAttribute(GNS.I(359)));
-			this.AudioBitrate = int.Parse(element.GetAttribute(GNS.I(382)));
-			this.Channel = int.Parse(element.GetAttribute(GNS.I(407)));
-			this.FrameRate = double.Parse(element.GetAttribute(GNS.I(422)));
-			this.VideoBitrate = int.Parse(element.GetAttribute(GNS.I(441)));
-			this.AudioEncoder = KAR.I(element.GetAttribute(GNS.I(466)));
-			this.VideoEncoder = KAR.I(element.GetAttribute(GNS.I(491)));
-			this.TVNorm = (TXP)int.Parse(element.GetAttribute(GNS.I(516)));
-			this.MPEGFormat = (HXP)int.Parse(element.GetAttribute(GNS.I(535)));
-			this.VideoVBR = bool.Parse(element.GetAttribute(GNS.I(558)));
-			this.AudioVBR = bool.Parse(element.GetAttribute(GNS.I(575)));
-			this.FormatExt = element.GetAttribute(GNS.I(592));
-			this.s = element.GetAttribute(GNS.I(611));
-			this.t = element.GetAttribute(GNS.I(632));
-			this.u = element.GetAttribute(GNS.I(653));
+			this.ResizeStyle = (AXP)int.Parse(element.GetAttribute(TranscoderStringTable.Get(288)));
+			this.Interpolation = (ZXP)int.Parse(element.GetAttribute(TranscoderStringTable.Get(311)));
+			this.VideoWidth = int.Parse(element.GetAttribute(TranscoderStringTable.Get(338)));
+			this.VideoHeight = int.Parse(element.GetAttribute(TranscoderStringTable.Get(359)));
+			this.AudioBitrate = int.Parse(element.GetAttribute(TranscoderStringTable.Get(382)));
+			this.Channel = int.Parse(element.GetAttribute(TranscoderStringTable.Get(407)));
+			this.FrameRate = double.Parse(element.GetAttribute(TranscoderStringTable.Get(422)));
+			this.VideoBitrate = int.Parse(element.GetAttribute(TranscoderStringTable.Get(441)));
+			this.AudioEncoder = KAR.I(element.GetAttribute(TranscoderStringTable.Get(466)));
+			this.VideoEncoder = KAR.I(element.GetAttribute(TranscoderStringTable.Get(491)));
+			this.TVNorm = (TXP)int.Parse(element.GetAttribute(TranscoderStringTable.Get(516)));
+			this.MPEGFormat = (HXP)int.Parse(element.GetAttribute(TranscoderStringTable.Get(535)));
+			this.VideoVBR = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(558)));
+			this.AudioVBR = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(575)));
+			this.FormatExt = element.GetAttribute(TranscoderStringTable.Get(592));
+			this.s = element.GetAttribute(TranscoderStringTable.Get(611));
+			this.t = element.GetAttribute(TranscoderStringTable.Get(632));
+			this.u = element.GetAttribute(TranscoderStringTable.Get(653));
 		}
 
 		public uint FileFourCC
@@ -313,17 +313,17 @@ namespace A
 			MNS result;
 			if (mediaType == MediaType.Video)
 			{
-				string formatExt = OZW.Z.Z.I;
+				string formatExt = ConfigurationFile.Default.Conversion.VideoFormat;
 				// This check has an empty body, so formatExt is kept whatever it returns.
-				if (formatExt != null && !KNS.I(formatExt, GNS.I(196)))
+				if (formatExt != null && !StringEquality.AreEqual(formatExt, TranscoderStringTable.Get(196)))
 				{
 				}
 				result = new MNS();
-				result.FileFourCC = KAR.I(GNS.I(203));
-				result.VideoEncoder = KAR.I(GNS.I(212));
+				result.FileFourCC = KAR.I(TranscoderStringTable.Get(203));
+				result.VideoEncoder = KAR.I(TranscoderStringTable.Get(212));
 				int divisor = 12;
 				double qualityFactor = 1.0;
-				ZALRELIN.Configuration.VideoQuality quality = OZW.Z.Z.I;
+				ZALRELIN.Configuration.VideoQuality quality = ConfigurationFile.Default.Conversion.Quality;
 				switch (quality)
 				{
 					case ZALRELIN.Configuration.VideoQuality.High:
@@ -358,7 +358,7 @@ namespace A
 					result.VideoWidth = size.Width;
 					result.VideoHeight = size.Height;
 				}
-				result.AudioEncoder = KAR.I(GNS.I(221));
+				result.AudioEncoder = KAR.I(TranscoderStringTable.Get(221));
 				result.SampleRate = 44100;
 				result.Channel = 2;
 				result.AudioBitrate = 128000;
@@ -382,15 +382,15 @@ namespace A
 		public static MNS DL(HOB profile)
 		{
 			MNS result = new MNS();
-			string formatExt = OZW.Z.Z.Z;
-			if (formatExt != null && !KNS.I(formatExt, GNS.I(230)))
+			string formatExt = ConfigurationFile.Default.Conversion.AudioFormat;
+			if (formatExt != null && !StringEquality.AreEqual(formatExt, TranscoderStringTable.Get(230)))
 			{
 			}
-			result.FileFourCC = KAR.I(GNS.I(237));
+			result.FileFourCC = KAR.I(TranscoderStringTable.Get(237));
 			result.SampleRate = 44100;
 			result.Channel = 2;
 			result.AudioBitrate = 128000;
-			result.AudioEncoder = KAR.I(GNS.I(237));
+			result.AudioEncoder = KAR.I(TranscoderStringTable.Get(237));
 			result.FormatExt = formatExt;
 			return result;
 		}
@@ -406,26 +406,26 @@ namespace A
 
 		public void Z(XmlElement element)
 		{
-			element.SetAttribute(GNS.I(246), KAR.Z(this.FileFourCC));
-			element.SetAttribute(GNS.I(267), this.SampleRate.ToString());
-			element.SetAttribute(GNS.I(288), ((int)this.ResizeStyle).ToString());
-			element.SetAttribute(GNS.I(311), ((int)this.Interpolation).ToString());
-			element.SetAttribute(GNS.I(338), this.VideoWidth.ToString());
-			element.SetAttribute(GNS.I(359), this.VideoHeight.ToString());
-			element.SetAttribute(GNS.I(382), this.AudioBitrate.ToString());
-			element.SetAttribute(GNS.I(407), this.Channel.ToString());
-			element.SetAttribute(GNS.I(422), this.FrameRate.ToString());
-			element.SetAttribute(GNS.I(441), this.VideoBitrate.ToString());
-			element.SetAttribute(GNS.I(466), KAR.Z(this.AudioEncoder));
-			element.SetAttribute(GNS.I(491), KAR.Z(this.VideoEncoder));
-			element.SetAttribute(GNS.I(516), ((int)this.TVNorm).ToString());
-			element.SetAttribute(GNS.I(535), ((int)this.MPEGFormat).ToString());
-			element.SetAttribute(GNS.I(558), this.VideoVBR.ToString());
-			element.SetAttribute(GNS.I(575), this.AudioVBR.ToString());
-			element.SetAttribute(GNS.I(592), this.FormatExt);
-			element.SetAttribute(GNS.I(611), this.s);
-			element.SetAttribute(GNS.I(632), this.t);
-			element.SetAttribute(GNS.I(653), this.u);
+			element.SetAttribute(TranscoderStringTable.Get(246), KAR.Z(this.FileFourCC));
+			element.SetAttribute(TranscoderStringTable.Get(267), this.SampleRate.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(288), ((int)this.ResizeStyle).ToString());
+			element.SetAttribute(TranscoderStringTable.Get(311), ((int)this.Interpolation).ToString());
+			element.SetAttribute(TranscoderStringTable.Get(338), this.VideoWidth.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(359), this.VideoHeight.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(382), this.AudioBitrate.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(407), this.Channel.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(422), this.FrameRate.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(441), this.VideoBitrate.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(466), KAR.Z(this.AudioEncoder));
+			element.SetAttribute(TranscoderStringTable.Get(491), KAR.Z(this.VideoEncoder));
+			element.SetAttribute(TranscoderStringTable.Get(516), ((int)this.TVNorm).ToString());
+			element.SetAttribute(TranscoderStringTable.Get(535), ((int)this.MPEGFormat).ToString());
+			element.SetAttribute(TranscoderStringTable.Get(558), this.VideoVBR.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(575), this.AudioVBR.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(592), this.FormatExt);
+			element.SetAttribute(TranscoderStringTable.Get(611), this.s);
+			element.SetAttribute(TranscoderStringTable.Get(632), this.t);
+			element.SetAttribute(TranscoderStringTable.Get(653), this.u);
 		}
 
 		/// <summary>

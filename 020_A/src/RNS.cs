@@ -8,7 +8,7 @@ namespace A
 	/// Output and post-processing options for a conversion job, plus the encoding parameters,
 	/// persisted as attributes of one XML element.
 	/// </summary>
-	public class RNS : INS
+	public class RNS : ITranscodeParams
 	{
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private JXP encodeParams;
@@ -46,9 +46,9 @@ namespace A
 		/// not change the source. Requires the source parameters to implement ICloneable, otherwise
 		/// the cast throws.
 		/// </summary>
-		public RNS(INS source)
+		public RNS(ITranscodeParams source)
 		{
-			this.EncodeParams = ENS.I(((ICloneable)source.EncodeParams).Clone());
+			this.EncodeParams = EncodeParamsCast.From(((ICloneable)source.EncodeParams).Clone());
 			this.OutputLocation = source.OutputLocation;
 			this.OpenFolderOnComplete = source.OpenFolderOnComplete;
 			this.DeleteOriginalFile = source.DeleteOriginalFile;
@@ -64,13 +64,13 @@ namespace A
 		/// </summary>
 		public RNS(XmlElement element)
 		{
-			this.OutputLocation = element.GetAttribute(GNS.I(1));
-			this.OpenFolderOnComplete = bool.Parse(element.GetAttribute(GNS.I(30)));
-			this.DeleteOriginalFile = bool.Parse(element.GetAttribute(GNS.I(71)));
-			this.AddToITunes = bool.Parse(element.GetAttribute(GNS.I(108)));
-			this.Merge = bool.Parse(element.GetAttribute(GNS.I(131)));
-			this.MergedFilename = element.GetAttribute(GNS.I(142));
-			XmlElement paramsElement = YNS.I(KKN.I(element, GNS.I(171)));
+			this.OutputLocation = element.GetAttribute(TranscoderStringTable.Get(1));
+			this.OpenFolderOnComplete = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(30)));
+			this.DeleteOriginalFile = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(71)));
+			this.AddToITunes = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(108)));
+			this.Merge = bool.Parse(element.GetAttribute(TranscoderStringTable.Get(131)));
+			this.MergedFilename = element.GetAttribute(TranscoderStringTable.Get(142));
+			XmlElement paramsElement = XmlElementCast.From(KKN.I(element, TranscoderStringTable.Get(171)));
 			if (paramsElement != null)
 			{
 				this.EncodeParams = MNS.DL(paramsElement);
@@ -83,13 +83,13 @@ namespace A
 		/// </summary>
 		public void I(XmlElement element)
 		{
-			element.SetAttribute(GNS.I(1), this.OutputLocation);
-			element.SetAttribute(GNS.I(30), this.OpenFolderOnComplete.ToString());
-			element.SetAttribute(GNS.I(71), this.DeleteOriginalFile.ToString());
-			element.SetAttribute(GNS.I(108), this.AddToITunes.ToString());
-			element.SetAttribute(GNS.I(131), this.Merge.ToString());
-			element.SetAttribute(GNS.I(142), this.MergedFilename);
-			XmlElement paramsElement = KKN.I(element, GNS.I(171));
+			element.SetAttribute(TranscoderStringTable.Get(1), this.OutputLocation);
+			element.SetAttribute(TranscoderStringTable.Get(30), this.OpenFolderOnComplete.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(71), this.DeleteOriginalFile.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(108), this.AddToITunes.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(131), this.Merge.ToString());
+			element.SetAttribute(TranscoderStringTable.Get(142), this.MergedFilename);
+			XmlElement paramsElement = KKN.I(element, TranscoderStringTable.Get(171));
 			this.EncodeParams.Z(paramsElement);
 		}
 

@@ -114,7 +114,7 @@ namespace A
             }
             else
             {
-                throw new ArgumentException(StringTable.Get(938));
+                throw new ArgumentException(TranscoderStringTable.Get(938));
             }
         }
 
@@ -146,7 +146,7 @@ namespace A
             }
             else
             {
-                throw new ArgumentException(StringTable.Get(938));
+                throw new ArgumentException(TranscoderStringTable.Get(938));
             }
         }
 
@@ -166,12 +166,12 @@ namespace A
             {
                 // The output name comes from the supplied output media. No extension from the
                 // encode parameters is applied.
-                m_outputName = SDN.I(outputMedia);
+                m_outputName = SDN.cx(outputMedia);
                 m_outputMedia = outputMedia;
             }
             else
             {
-                throw new ArgumentException(StringTable.Get(938));
+                throw new ArgumentException(TranscoderStringTable.Get(938));
             }
         }
 
@@ -220,7 +220,7 @@ namespace A
                 }
                 catch (Exception ex)
                 {
-                    JKN.I(StringTable.Get(676), ex);
+                    JKN.I(TranscoderStringTable.Get(676), ex);
                     
                 }
             }
@@ -277,7 +277,7 @@ namespace A
             // gives "clip.mp4".
             if (!string.IsNullOrEmpty(fmtExt) && fmtExt.Length > 0 && fmtExt[0] != '.')
             {
-                realFilename = realFilename + StringTable.Get(721) + fmtExt;
+                realFilename = realFilename + TranscoderStringTable.Get(721) + fmtExt;
             }
             else
             {
@@ -369,7 +369,9 @@ namespace A
                 FVR vVideoProps = output.QL;
                 vVideoProps.FourCC = encodeParams.VideoEncoder;
                 vVideoProps.FrameRate = encodeParams.FrameRate;
-                vVideoProps.Compression = KAR.I;
+                // The decompiled line read KAR.I without its text; 12 bits per pixel is the planar 4:2:0
+                // format YV12.
+                vVideoProps.Compression = KAR.I("YV12");
                 vVideoProps.BitsDepth = 12;
                 vVideoProps.Bitrate = encodeParams.VideoBitrate;
                 System.Drawing.Size srcSize = GetSourceVideoSize(m_transcoder);
@@ -546,9 +548,9 @@ namespace A
             int res = m_transcoder.PW();
             if (res == 0)
             {
+                bool bSignal;
                 do
                 {
-                    bool bSignal;
                     if (m_semaForShutdown != null)
                     {
                         // The event is polled every 10 seconds. An unsignalled timeout with a dead
@@ -593,13 +595,13 @@ namespace A
                 ReleaseTranscoder();
 
                 /// check size of output, if IO error occour.
-                if (EV)
+                if (Succeeded)
                 {
                     CheckDiskSpace();
                 }
             }
 
-            return EV;
+            return Succeeded;
         }
 
         private bool Transcode()
@@ -609,22 +611,22 @@ namespace A
             m_lastTranscodingResult = false;
             // Progress stages are reported in order: start, before prepare, after prepare, before
             // run.
-            WB(StringTable.Get(724), 0);
+            WB(TranscoderStringTable.Get(724), 0);
 
             if (ValidateEncodeParams(m_inNOut.EncodeParams))
             {
 
                 try
                 {
-                    bool prepared = WB(StringTable.Get(761), 0);
+                    bool prepared = WB(TranscoderStringTable.Get(761), 0);
                     // A transcoder left from an earlier run is released before a new one is built.
                     ReleaseTranscoder();
 
                     PrepareTranscoder();
-                    bool prepared2 = WB(StringTable.Get(788), 0);
+                    bool prepared2 = WB(TranscoderStringTable.Get(788), 0);
                     /// check size of output, if IO error occour.
                     CheckDiskSpace();
-                    bool prepared3 = WB(StringTable.Get(817), 0);
+                    bool prepared3 = WB(TranscoderStringTable.Get(817), 0);
 
                     success = RunTranscoder();
                     m_lastTranscodingResult = success;
@@ -649,7 +651,7 @@ namespace A
                 catch (Exception _ex)
                 {
                     MarkFailed();
-                    Trace.TraceError(string.Format(StringTable.Get(846), m_outputName) + _ex.Message);
+                    Trace.TraceError(string.Format(TranscoderStringTable.Get(846), m_outputName) + _ex.Message);
                     Trace.Write(_ex.StackTrace);
                 }
             }
@@ -675,15 +677,15 @@ namespace A
         /// </summary>
         public System.TimeSpan EstimateRemainingTime()
         {
-            if (base.YV > 0)
+            if (base.Progress > 0)
             {
                 if (m_startTimestampMs != default(System.DateTime))
                 {
                     System.DateTime now = DateTime.Now;
                     System.TimeSpan elapsed = now.Subtract(m_startTimestampMs);
                     double elapsedSeconds = elapsed.TotalSeconds;
-                    int remainingPercent = 100 - base.YV;
-                    return System.TimeSpan.FromSeconds(remainingPercent / (base.YV / elapsedSeconds));
+                    int remainingPercent = 100 - base.Progress;
+                    return System.TimeSpan.FromSeconds(remainingPercent / (base.Progress / elapsedSeconds));
                 }
             }
             return System.TimeSpan.MaxValue;
@@ -755,7 +757,7 @@ namespace A
                             }
                             catch (Exception _ex)
                             {
-                                JKN.Z(StringTable.Get(889), _ex);
+                                JKN.Z(TranscoderStringTable.Get(889), _ex);
                             }
                             --retryCount;
                             TB(3000);
@@ -775,7 +777,7 @@ namespace A
 
         public void MarkFailed()
         {
-            base.EV = false;
+            base.Succeeded = false;
         }
 
         /// <summary>
@@ -784,7 +786,7 @@ namespace A
         /// </summary>
         private void SetResult(bool succeeded)
         {
-            base.EV = succeeded;
+            base.Succeeded = succeeded;
             if (m_semaForShutdown != null)
             {
                 m_semaForShutdown.Set();
@@ -840,7 +842,7 @@ namespace A
                         // DivideByZeroException.
                         ZALRELIN.Device.CancelableProgressChangedEventArgs e =
                             new ZALRELIN.Device.CancelableProgressChangedEventArgs((progress * 100) / total, NullState.Value);
-                        ((KMN)m_owner).IW(e);
+                        m_owner.IW(e);
                         if (e.Cancel)
                         {
                             result = 1;
