@@ -504,7 +504,7 @@ namespace A
                 // The format block is copied out of native memory into a managed structure. The
                 // native pointer is not kept.
                 DZR bmpInfo = (DZR)Marshal.PtrToStructure(ptr, typeof(DZR));
-                arvs[i] = new LAR(mt, bmpInfo);
+                arvs[i] = new VideoStreamInfo(mt, bmpInfo);
             }
         }
         public VideoStreamCollection(MJR source)
@@ -516,7 +516,7 @@ namespace A
             arvs = new HJR[count];
             for (int i = 0; i < count; i++)
             {
-                arvs[i] = new LAR(source[i]);
+                arvs[i] = new VideoStreamInfo(source[i]);
             }
         }
         public int I
@@ -564,7 +564,7 @@ namespace A
                     continue;
                 IntPtr ptr = mt.OL();
                 CHR waveformat = (CHR)Marshal.PtrToStructure(ptr, typeof(CHR));
-                arss[i] = new WAR(mt, waveformat);
+                arss[i] = new AudioStreamInfo(mt, waveformat);
             }
         }
         public AudioStreamCollection(JJR source)
@@ -575,7 +575,7 @@ namespace A
             arss = new ZJR[count];
             for (int i = 0; i < count; i++)
             {
-                arss[i] = new WAR(source[i]);
+                arss[i] = new AudioStreamInfo(source[i]);
             }
         }
         public int I
@@ -623,9 +623,9 @@ namespace A
                 // falls back to the raw type otherwise. No slot is left null.
                 EIR capStream = TER.I(mt);
                 if (capStream != null)
-                    arj[i] = new QAR(capStream);
+                    arj[i] = new SubtitleStreamInfo(capStream);
                 else
-                    arj[i] = new QAR(mt);
+                    arj[i] = new SubtitleStreamInfo(mt);
             }
         }
         public SubPicStreamCollection(AJR source)
@@ -637,7 +637,7 @@ namespace A
             arj = new GJR[count];
             for (int i = 0; i < count; i++)
             {
-                arj[i] = new QAR(source[i]);
+                arj[i] = new SubtitleStreamInfo(source[i]);
             }
         }
         public int I

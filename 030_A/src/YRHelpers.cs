@@ -78,6 +78,30 @@ namespace A
 		}
 	}
 
+	internal sealed class TER
+	{
+		internal static EIR I(object value)
+		{
+			return value as EIR;
+		}
+	}
+
+	internal sealed class WER
+	{
+		internal static HIR I(object value)
+		{
+			return value as HIR;
+		}
+	}
+
+	internal sealed class QER
+	{
+		internal static void I(ref RTR value)
+		{
+			value = default(RTR);
+		}
+	}
+
 	internal sealed class FFR
 	{
 		internal static byte[] I;

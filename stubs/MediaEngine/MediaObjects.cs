@@ -35,6 +35,12 @@ namespace A
 
         /// <summary>Language.</summary>
         string FL();
+
+        /// <summary>Its video format (DZR) in native memory.</summary>
+        IntPtr PL();
+
+        /// <summary>Its audio format (CHR) in native memory.</summary>
+        IntPtr OL();
     }
 
     /// <summary>Kind of a media stream.</summary>
@@ -237,5 +243,99 @@ namespace A
     /// <summary>Audio encoder setting interface.</summary>
     public interface XRR
     {
+    }
+
+    /// <summary>An opened media file.</summary>
+    public interface YIR
+    {
+        uint I();
+
+        /// <summary>File name.</summary>
+        string Z();
+
+        /// <summary>Description.</summary>
+        string DL();
+
+        /// <summary>Length in seconds.</summary>
+        double LL();
+
+        /// <summary>Bitrate.</summary>
+        int WL();
+
+        /// <summary>Its programs.</summary>
+        TIR QL();
+    }
+
+    /// <summary>The programs of an opened media file.</summary>
+    public interface TIR
+    {
+        int I();
+
+        AIR Z(int index);
+    }
+
+    /// <summary>A program of an opened media file.</summary>
+    public interface AIR
+    {
+        int Z();
+
+        double DL();
+
+        int LL();
+
+        /// <summary>Its video streams.</summary>
+        int QL(out JIR streams);
+
+        /// <summary>Its audio streams.</summary>
+        int BL(out JIR streams);
+
+        /// <summary>Its sub-picture streams.</summary>
+        int VL(out JIR streams);
+    }
+
+    /// <summary>A list of streams of a program.</summary>
+    public interface JIR
+    {
+        int I();
+
+        XMR Z(int index);
+    }
+
+    /// <summary>Which streams of a source to take: size, program id, stream id, sub-picture id.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public class ETR
+    {
+        public int I;
+        public int Z;
+        public int DL;
+        public int LL;
+    }
+
+    /// <summary>
+    /// The Windows Media metadata editor the wrapper reads a file's attributes with when the
+    /// engine gives none. The editor (a Windows library) is absent here: opening fails plainly.
+    /// </summary>
+    public class MGR : IDisposable
+    {
+        public MGR(string fileName)
+        {
+            throw new NotSupportedException("Windows Media metadata editor absent: " + fileName);
+        }
+
+        /// <summary>The attribute of that name as text.</summary>
+        public string ln(string name)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>The attribute of that name as bytes, with its text.</summary>
+        public byte[] Z(string name, out string text)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Dispose()
+        {
+        }
     }
 }

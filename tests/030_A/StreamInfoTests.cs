@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using A;
 using Xunit;
 
@@ -5,10 +7,11 @@ namespace Tests
 {
     public class StreamInfoTests
     {
-        // An engine media stream as the engine would describe it.
+        // An engine media stream as the engine would describe it, its format in native memory.
         private class EngineStream : XMR
         {
             public YHR Kind;
+            public IntPtr Format;
             public YHR I() { return Kind; }
             public int Z() { return 3; }
             public uint DL() { return KAR.I("H264"); }
@@ -17,16 +20,48 @@ namespace Tests
             public int VL() { return 800000; }
             public double BL() { return 12.5; }
             public string FL() { return "fr"; }
+            public IntPtr PL() { return Format; }
+            public IntPtr OL() { return Format; }
+        }
+
+        private class EngineList : JIR
+        {
+            public XMR[] Streams;
+            public int I() { return Streams.Length; }
+            public XMR Z(int index) { return Streams[index]; }
+        }
+
+        private static IntPtr Native<T>(T format)
+        {
+            IntPtr memory = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(T)));
+            Marshal.StructureToPtr(format, memory, false);
+            return memory;
         }
 
         [Fact]
-        public void StreamDescriptionsTakeTheEngineValuesAndSubtitleKindsMapToSubPictureKinds()
+        public void StreamListsReadEachStreamsFormatAndSubtitleKindsMapToSubPictureKinds()
         {
-            var format = new DZR { I = 640, Z = 360, gv = 25.0, DL = 312, LL = 16, WL = 9, QL = 12, gw = KAR.I("YV12") };
-            var video = new VideoStreamInfo(new VideoStreamInfo(new EngineStream(), format));
-            Assert.Equal(new object[] { 3, "H264", "h264", "H.264 video", 800000, 12.5, 640, 360, 25.0, 312, 16, 9, "YV12", 12 },
-                new object[] { video.Id, KAR.Z(video.FourCC), video.CodecName, video.CodecDescription, video.Bitrate, video.Length,
-                    video.Width, video.Height, video.FrameRate, video.TotalFrames, video.xratio, video.yratio, KAR.Z(video.Compression), video.BitsDepth });
+            IntPtr video = Native(new DZR { I = 640, Z = 360, gv = 25.0, DL = 312, LL = 16, WL = 9, QL = 12, gw = KAR.I("YV12") });
+            IntPtr audio = Native(new CHR { I = 44100, Z = 2, DL = 16, LL = 176400 });
+            try
+            {
+                var list = new EngineList { Streams = new XMR[] { new EngineStream { Kind = YHR.DL, Format = video }, new EngineStream { Kind = YHR.LL, Format = audio } } };
+                var videos = new VideoStreamCollection(list);
+                var audios = new AudioStreamCollection(list);
+
+                HJR first = videos[0];
+                Assert.Null(videos[1]);
+                Assert.Null(audios[0]);
+                Assert.Equal(new object[] { 3, "H264", "h264", "H.264 video", 800000, 12.5, 640, 360, 25.0, 312, 16, 9, "YV12", 12 },
+                    new object[] { first.Id, KAR.Z(first.FourCC), first.CodecName, first.CodecDescription, first.Bitrate, first.Length,
+                        first.Width, first.Height, first.FrameRate, first.TotalFrames, first.xratio, first.yratio, KAR.Z(first.Compression), first.BitsDepth });
+                Assert.Equal(new[] { 44100, 2, 16, 176400 }, new[] { audios[1].SampleRate, audios[1].Channels, audios[1].BitSperSample, audios[1].ByteSperSecond });
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(video);
+                Marshal.FreeHGlobal(audio);
+            }
 
             var text = new SubtitleStreamInfo(new EngineStream { Kind = YHR.QL });
             Assert.Equal(KHR.DL, text.SubPicType);
