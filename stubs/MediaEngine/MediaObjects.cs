@@ -338,4 +338,72 @@ namespace A
         {
         }
     }
+
+    /// <summary>A media source that hands out its output port.</summary>
+    public interface BJR
+    {
+        NMR PL { get; }
+    }
+
+    /// <summary>A media file object (also the video encoder's settings): frame size, format, mode.</summary>
+    public interface YRR
+    {
+        void I(int width, int height);
+
+        void Z(out int width, out int height);
+
+        void DL(DTR format);
+
+        DTR LL();
+
+        void WL(UAR mode);
+
+        UAR QL();
+    }
+
+    /// <summary>An object a source port is attached to.</summary>
+    public interface MMR
+    {
+        int I(NMR source);
+    }
+
+    /// <summary>An object that hands out its output port.</summary>
+    public interface JMR
+    {
+        NMR I();
+    }
+
+    /// <summary>Frame format of a media file.</summary>
+    public enum DTR
+    {
+        I = 0,
+    }
+
+    /// <summary>Frame mode (aspect) of a media file.</summary>
+    public enum UAR
+    {
+        I = 0,
+        LL = 3,
+        WL = 4,
+    }
+
+    /// <summary>The window resource of a graph output.</summary>
+    public interface UNR
+    {
+        IntPtr I();
+
+        YZR Z();
+
+        IntPtr DL();
+    }
+
+    /// <summary>A rectangle of an output window.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct YZR
+    {
+        public int I;
+        public int Z;
+        public int DL;
+        public int LL;
+    }
 }
