@@ -192,7 +192,7 @@ namespace A
             // still showing the old file.
             Close();
 
-            PJR md = new PJR(file, null, spkFilter, sndFilter, channelType);
+            MediaSource md = new MediaSource(file, null, spkFilter, sndFilter, channelType);
             if (md != null)
             {
                 m_fileName = file;
@@ -208,7 +208,7 @@ namespace A
         {
             Close();
 
-            PJR md = new PJR(file, streamConfig, null, spkFilter, sndFilter, channelType);
+            MediaSource md = new MediaSource(file, streamConfig, null, spkFilter, sndFilter, channelType);
             if (md != null)
             {
                 m_fileName = file;
@@ -550,9 +550,9 @@ namespace A
                     if (m_soundFilter != null)
                     {
                         if (value)
-                            m_soundFilter.AW = 0;
+                            m_soundFilter.Volume = 0;
                         else
-                            m_soundFilter.AW = m_volume;
+                            m_soundFilter.Volume = m_volume;
                     }
                 }
             }
@@ -568,7 +568,7 @@ namespace A
                 {
                     m_volume = value;
                     if (m_soundFilter != null && !m_mute)
-                        m_soundFilter.AW = value;
+                        m_soundFilter.Volume = value;
                 }
             }
         }

@@ -102,6 +102,27 @@ namespace A
 		}
 	}
 
+	internal sealed class FYR
+	{
+		internal static void I(ref NHR value)
+		{
+			value = default(NHR);
+		}
+	}
+
+	internal sealed class CYR
+	{
+		internal static void I(ref MHR value)
+		{
+			value = default(MHR);
+		}
+	}
+
+	internal sealed class DER
+	{
+		internal static ONR I;
+	}
+
 	internal sealed class FFR
 	{
 		internal static byte[] I;

@@ -197,9 +197,11 @@ namespace A
         }
     }
 
-    /// <summary>An engine object as its IUnknown.</summary>
+    /// <summary>An engine object (a port) as its IUnknown, with the stream it carries.</summary>
     public interface NMR
     {
+        XMR I();
+
         IntPtr DL();
     }
 
@@ -228,6 +230,9 @@ namespace A
     /// <summary>Audio encoder settings.</summary>
     public interface ORR
     {
+        void I(int value);
+
+        void DL(int value);
     }
 
     /// <summary>Audio encoder setting interface.</summary>
@@ -401,9 +406,430 @@ namespace A
     [StructLayout(LayoutKind.Sequential)]
     public struct YZR
     {
-        public int I;
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+
+        /// <summary>The rectangle at (x, y) of that width and height.</summary>
+        public static YZR I(int x, int y, int width, int height)
+        {
+            YZR rectangle;
+            rectangle.Left = x;
+            rectangle.Top = y;
+            rectangle.Right = x + width;
+            rectangle.Bottom = y + height;
+            return rectangle;
+        }
+    }
+
+    /// <summary>A media format descriptor; no caller reads a member, and I (null) is "none".</summary>
+    public sealed class EHR
+    {
+        public static EHR I;
+    }
+
+    /// <summary>A sound source: its audio port.</summary>
+    public interface VJR
+    {
+        NMR SL { get; }
+    }
+
+    /// <summary>A source of video and sound.</summary>
+    public interface OJR : BJR, VJR
+    {
+    }
+
+    /// <summary>The engine's source object: its video and audio ports (0 on success).</summary>
+    public interface XIR
+    {
+        int I(out NMR port);
+
+        int Z(out NMR port);
+    }
+
+    /// <summary>The engine's factory graph: opens media, sources and still views. A stream is
+    /// passed as a COM stream object.</summary>
+    public interface NIR
+    {
+        XIR I(string fileName, object stream, ETR video, ETR audio, FAR options);
+
+        YIR Z(string fileName, object stream, FAR options);
+
+        YIR DL(string fileName, object stream, FAR options);
+
+        HMR LL(string fileName, object stream, ETR video, FAR options, double rate, bool enabled);
+    }
+
+    /// <summary>The graph's event callback: graph, parameter, event code, event data.</summary>
+    public delegate int SIR(IntPtr graph, int parameter, IntPtr code, IntPtr data);
+
+    /// <summary>Graph events.</summary>
+    public enum PIR
+    {
+        /// <summary>Position changed; the data points at the position (double).</summary>
+        I = 0,
+        /// <summary>Completed.</summary>
+        Z = 1,
+    }
+
+    /// <summary>Playback rate.</summary>
+    public enum BIR
+    {
+        I = 0,
+    }
+
+    /// <summary>The playing graph.</summary>
+    public interface DIR
+    {
+        /// <summary>Sets the video source port.</summary>
+        void I(NMR port);
+
+        /// <summary>Sets the sound port.</summary>
+        void Z(NMR port);
+
+        /// <summary>Duration in seconds.</summary>
+        double DL();
+
+        /// <summary>Play range.</summary>
+        void LL(double start, double stop);
+
+        /// <summary>Sets the event callback.</summary>
+        void WL(SIR callback, IntPtr parameter);
+
+        /// <summary>The output windows.</summary>
+        LIR QL();
+
+        /// <summary>Stop.</summary>
+        void VL();
+
+        /// <summary>Run.</summary>
+        void OL();
+
+        /// <summary>Pause.</summary>
+        void PL(bool wait);
+
+        /// <summary>Resume.</summary>
+        void SL(bool wait);
+
+        /// <summary>Seek.</summary>
+        void XL(double position, bool fast);
+
+        /// <summary>Step.</summary>
+        void NL();
+
+        /// <summary>Rate and direction.</summary>
+        void HL(BIR rate, string direction);
+
+        /// <summary>Mute.</summary>
+        void TL(bool mute);
+    }
+
+    /// <summary>The output windows of a graph.</summary>
+    public interface LIR
+    {
+        /// <summary>Adds a window for a source; the window resource.</summary>
+        UNR I(IntPtr source, ref YZR bounds);
+
+        int Z();
+
+        /// <summary>The id of the window at an index.</summary>
+        int DL(int index);
+
+        UNR LL(int index);
+    }
+
+    /// <summary>
+    /// The engine's sound filter around a sound source, with its volume. The engine is absent
+    /// here: creating it fails plainly.
+    /// </summary>
+    public class GAR : IDisposable
+    {
+        public GAR(VJR source)
+        {
+            throw new NotSupportedException("media engine absent: no sound filter on this machine");
+        }
+
+        /// <summary>The sound source.</summary>
+        public VJR AW { get; set; }
+
+        /// <summary>
+        /// Volume, 0-100. The callers name it AW as they name the source, which C# cannot hold
+        /// twice; they use this name instead.
+        /// </summary>
+        public int Volume { get; set; }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The engine's sound port around a sound filter. The engine is absent here: creating it
+    /// fails plainly.
+    /// </summary>
+    public class HAR
+    {
+        public HAR(GAR filter)
+        {
+            throw new NotSupportedException("media engine absent: no sound port on this machine");
+        }
+
+        /// <summary>The filter.</summary>
+        public GAR AW { get; set; }
+
+        /// <summary>Channel count.</summary>
+        public int TW { get; set; }
+
+        /// <summary>The port object.</summary>
+        public NMR SL { get; set; }
+    }
+
+    /// <summary>The conversion graph: its source, output and encoder objects and its run state.</summary>
+    public interface XNR
+    {
+        /// <summary>Resets the graph.</summary>
+        void Z();
+
+        void LL(NTR mode);
+
+        /// <summary>Sets the event callback.</summary>
+        void WL(JNR callback, IntPtr parameter);
+
+        /// <summary>Builds the graph after the sources are added.</summary>
+        void NL();
+
+        /// <summary>Connects the streams.</summary>
+        void SL();
+
+        /// <summary>The encoder configuration port of an output stream.</summary>
+        NMR ZL(int index);
+
+        /// <summary>Sets the encoder output of a stream.</summary>
+        void OL(int index, NMR encoder);
+
+        /// <summary>The renderer of a stream.</summary>
+        RMR GL(int index);
+
+        /// <summary>Sets the renderer of a stream.</summary>
+        void PL(int index, RMR renderer);
+
+        /// <summary>Prepares the run.</summary>
+        void VL();
+
+        /// <summary>Runs; 0 on success.</summary>
+        int JL();
+
+        int AL();
+
+        int TL();
+
+        int HL();
+
+        /// <summary>The source collection.</summary>
+        TNR DW();
+
+        /// <summary>The output (muxer) settings.</summary>
+        NNR LW();
+    }
+
+    /// <summary>The sources of a conversion graph.</summary>
+    public interface TNR
+    {
+        void I(YTR mode);
+
+        /// <summary>Adds a source (a file, or a COM stream object); the source handle.</summary>
+        IntPtr Z(string fileName, object stream, FAR format, GTR info);
+
+        /// <summary>The opened media of a source.</summary>
+        YIR WL(IntPtr source);
+
+        /// <summary>Selects a stream of a source for an output stream index.</summary>
+        void SL(IntPtr source, int stream, bool exclusive, int index);
+    }
+
+    /// <summary>The output (muxer) settings of a conversion graph.</summary>
+    public interface NNR
+    {
+        void I(uint flags);
+
+        /// <summary>Output directory.</summary>
+        void BL(string directory);
+
+        /// <summary>Output file name.</summary>
+        void OL(string fileName);
+
+        /// <summary>Output as a COM storage object.</summary>
+        void VL(object storage);
+
+        /// <summary>Profile of an output stream.</summary>
+        void LL(int index, ref NHR profile, IntPtr reserved);
+
+        /// <summary>Aspect ratio of an output stream.</summary>
+        void WL(int index, int x, int y);
+
+        /// <summary>Range start by index.</summary>
+        void PL(uint index);
+
+        /// <summary>Range start by time (ms).</summary>
+        void SL(uint milliseconds);
+
+        int XL();
+
+        string NL(int index);
+    }
+
+    /// <summary>Graph mode.</summary>
+    public enum NTR
+    {
+        I = 0,
+        Z = 1,
+    }
+
+    /// <summary>Source mode.</summary>
+    public enum YTR
+    {
+        I = 0,
+        Z = 1,
+    }
+
+    /// <summary>How a range is selected.</summary>
+    public enum KTR
+    {
+        I = 0,
+        Z = 1,
+        DL = 2,
+    }
+
+    /// <summary>Extra information about a source; no caller reads a member.</summary>
+    public class GTR
+    {
+    }
+
+    /// <summary>A renderer of a conversion graph.</summary>
+    public interface RMR
+    {
+    }
+
+    /// <summary>The conversion graph's event callback: code, time (100 ns), parameters.</summary>
+    public delegate int JNR(ANR code, long time, IntPtr parameter1, IntPtr parameter2);
+
+    /// <summary>Conversion graph events.</summary>
+    public enum ANR
+    {
+        I = 0,
+        Z = 1,
+        DL = 2,
+        LL = 3,
+        WL = 4,
+        QL = 5,
+        BL = 6,
+        VL = 7,
+        OL = 8,
+        PL = 9,
+        SL = 10,
+        XL = 11,
+    }
+
+    /// <summary>An option of a profile that is on or off.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct ProfileSwitch
+    {
+        [MarshalAs(UnmanagedType.Bool)]
+        public bool ez;
+    }
+
+    /// <summary>The video part of a conversion profile.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VideoProfile
+    {
+        /// <summary>Width.</summary>
+        public int fc;
+        /// <summary>Height.</summary>
         public int Z;
-        public int DL;
-        public int LL;
+        /// <summary>Frame format.</summary>
+        public DTR fg;
+        /// <summary>Frame mode (aspect).</summary>
+        public UAR ff;
+        /// <summary>Subtitles shown.</summary>
+        public ProfileSwitch fm;
+    }
+
+    /// <summary>The audio part of a conversion profile.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct AudioProfile
+    {
+        public int fn;
+        public int Z;
+        /// <summary>Subtitles shown.</summary>
+        public ProfileSwitch fp;
+    }
+
+    /// <summary>A conversion profile.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct NHR
+    {
+        public VideoProfile I;
+        public AudioProfile fq;
+        /// <summary>No video.</summary>
+        [MarshalAs(UnmanagedType.Bool)]
+        public bool fr;
+        /// <summary>No audio.</summary>
+        [MarshalAs(UnmanagedType.Bool)]
+        public bool Z;
+        /// <summary>Flags.</summary>
+        public uint fs;
+    }
+
+    /// <summary>A subtitle media of a conversion; no caller reads a part of it.</summary>
+    public struct MHR
+    {
+    }
+
+    /// <summary>
+    /// The engine's video encoder object: its input, settings, subtitles and output. The engine is
+    /// absent here: creating it fails plainly.
+    /// </summary>
+    public class IGR
+    {
+        public IGR()
+        {
+            throw new NotSupportedException("media engine absent: no video encoder on this machine");
+        }
+
+        public void I(NMR input)
+        {
+        }
+
+        public NMR I()
+        {
+            return null;
+        }
+
+        /// <summary>Its settings.</summary>
+        public YRR lh()
+        {
+            return null;
+        }
+
+        /// <summary>Its subtitles.</summary>
+        public KRR li()
+        {
+            return null;
+        }
+    }
+
+    /// <summary>The subtitles of a video encoder.</summary>
+    public interface KRR
+    {
+        /// <summary>Adds a subtitle file, read through a COM stream object.</summary>
+        ERR Z(string fileName, object stream);
+    }
+
+    /// <summary>A subtitle of a video encoder.</summary>
+    public interface ERR
+    {
+        /// <summary>Selects its stream.</summary>
+        void DL(int stream);
     }
 }
