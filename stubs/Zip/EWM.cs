@@ -52,16 +52,16 @@ namespace A
             return this.FindEntry(name, ignoreCase);
         }
 
-        /// <summary>Stream of an entry's uncompressed data.</summary>
+        /// <summary>Stream of an entry's uncompressed data; its Length is the entry's size.</summary>
         public Stream DL(YLM entry)
         {
-            return this.GetInputStream(entry.Entry);
+            return new EntryStream(this.GetInputStream(entry.Entry), entry.Entry.Size);
         }
 
-        /// <summary>Stream of the uncompressed data of the entry at that index.</summary>
+        /// <summary>Stream of the uncompressed data of the entry at that index; its Length is the entry's size.</summary>
         public Stream DL(long index)
         {
-            return this.GetInputStream(index);
+            return new EntryStream(this.GetInputStream(index), this[(int)index].Size);
         }
 
         /// <summary>Closes the archive.</summary>
