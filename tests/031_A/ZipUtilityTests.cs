@@ -30,6 +30,12 @@ namespace Tests
             Assert.Equal("first file", File.ReadAllText(Path.Combine(target, "album", "one.txt")));
             Assert.Equal(new byte[] { 1, 2, 3, 250 }, File.ReadAllBytes(Path.Combine(target, "album", "sub", "two.bin")));
             Assert.Equal(new byte[] { 1, 2, 3, 250 }, UVM.l(zip, "two.bin"));
+
+            // The same archive through the extract task.
+            string taskTarget = Path.Combine(root, "by-task");
+            Assert.True(UVM.I(zip, taskTarget, null).PL(true));
+            Assert.Equal("first file", File.ReadAllText(Path.Combine(taskTarget, "album", "one.txt")));
+            Assert.Equal(new byte[] { 1, 2, 3, 250 }, File.ReadAllBytes(Path.Combine(taskTarget, "album", "sub", "two.bin")));
         }
     }
 }
