@@ -1,5 +1,5 @@
 using System.IO;
-using StreamHelper;
+using A;
 
 namespace NetHelper
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using Utility;
+using A;
 
 namespace NetHelper
 {
@@ -47,7 +47,7 @@ namespace NetHelper
 		/// <param name="url"></param>
 		public HttpTask(string url)
 		{
-			this._lastModified = PEN.I;
+			this._lastModified = PEN.Z;
 			this._url = url;
 			this.Parameters = new List<HttpParameter>();
 		}
@@ -202,7 +202,7 @@ namespace NetHelper
 		/// <returns></returns>
 		protected override bool I(object state)
 		{
-			base.YV += 2;
+			base.TotalSteps += 2;
 		    int postCount;
 		    int fileCount;
 			string url = this.BuildUrl(out postCount, out fileCount);
@@ -263,7 +263,7 @@ namespace NetHelper
 			}
 			catch (WebException ex)
 			{
-				base.YV = ex;
+				base.Error = ex;
 				HttpWebResponse response = ex.Response as HttpWebResponse;
 				if (response != null)
 				{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Utility;
+using A;
 
 namespace NetHelper
 {
@@ -123,7 +123,7 @@ namespace NetHelper
         /// <returns></returns>
         protected override bool I(object obj)
         {
-            base.YV = 2;
+            base.TotalSteps = 2;
 
             this.BuildParameters();
 
@@ -180,8 +180,8 @@ namespace NetHelper
             var time = GYN.I(ticks);
             this._networkTime = time;
             //当时间不同步时校正本地时间
-            if(!PEN.I)
-                PEN.I(time.ToLocalTime());
+            if(!PEN.IsSynchronized)
+                PEN.Synchronize(time.ToLocalTime());
 
             //取出别的数据
             JObject others = new JObject();
