@@ -1,6 +1,8 @@
 using global::System;
 using global::System.Collections.Generic;
 using global::Newtonsoft.Json.Linq;
+using AIS = NetHelper.HttpParameter;
+using ZIS = NetHelper.SignedJsonHttpTask;
 
 namespace A
 {
@@ -55,7 +57,7 @@ namespace A
 			
 			ZIS request = new ZIS(QueryUrl, true, true, list.ToArray());
 			bool isDone = base.NB(request);
-			JObject response = request.YV;
+			JObject response = request.ResponseData;
 			// Fails on a failed request or on a response that is not a JSON object.
 			if (!isDone || response == null)
 			{

@@ -3,6 +3,9 @@ using global::System.Collections.Generic;
 using global::System.Diagnostics;
 using global::System.IO;
 using global::Newtonsoft.Json.Linq;
+using AIS = NetHelper.HttpParameter;
+using ZIS = NetHelper.SignedJsonHttpTask;
+using TIS = NetHelper.HttpPostedFile;
 
 namespace A
 {
@@ -101,9 +104,9 @@ namespace A
 			
 			ZIS request = new ZIS(UploadUrl, true, true, list.ToArray());
 			bool flag = base.NB(request);
-			if (!flag && request.YV != null)
+			if (!flag && request.ResponseData != null)
 			{
-				WL = request.YV.ToString();
+				WL = request.ResponseData.ToString();
 			}
 			return true;
 		}
@@ -127,7 +130,7 @@ namespace A
 			
 			ZIS request = new ZIS(QueryUrl, true, true, parameters);
 			bool flag = base.NB(request);
-			JObject response = request.YV;
+			JObject response = request.ResponseData;
 			JToken jToken = response;
 			if (!flag || jToken == null)
 			{
@@ -196,7 +199,7 @@ namespace A
 			
 			OJN process = new OJN(processStartInfo, null, DefaultState.Value);
 			base.NB(process);
-			switch (process.YV)
+			switch (process.g_)
 			{
 			case 0:
 				WL = StringTable.Get(783);
@@ -227,7 +230,7 @@ namespace A
 				break;
 			default:
 				// Any other result copies the child task's state and message onto this task.
-				base.YV = ((KMN)process).YV;
+				base.Error = ((KMN)process).Error;
 				base.TW = ((KMN)process).TW;
 				WL = ((KMN)process).WL;
 				result = false;
@@ -243,7 +246,7 @@ namespace A
 			string[] files = Directory.GetFiles(directory, StringTable.Get(1023));
 			if (files != null)
 			{
-				if (StringArrayLength.Of(files) > 0)
+				if (DriverStringArrayLength.Of(files) > 0)
 				{
 					return NEN.I(files[0], true);
 				}

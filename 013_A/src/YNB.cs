@@ -7,6 +7,8 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Threading;
 
+using AIS = NetHelper.HttpParameter;
+
 namespace A
 {
 	/// <summary>
@@ -129,7 +131,7 @@ namespace A
 				// assembly's public key token instead.
 				bool isEmptyKey = true;
 				byte[] keyBytes = key;
-				for (int i = 0; i < ByteArrayLength.Of(keyBytes); i++)
+				for (int i = 0; i < DriverByteArrayLength.Of(keyBytes); i++)
 				{
 					byte b = keyBytes[i];
 					if (b != 0)
@@ -166,7 +168,7 @@ namespace A
 				input.Read(inputBlock, 0, (int)(input.Length - position));
 
 				byte[] finalBlock = cryptoTransform.TransformFinalBlock(inputBlock, 0, (int)(input.Length - position));
-				decryptedStream.Write(finalBlock, 0, ByteArrayLength.Of(finalBlock));
+				decryptedStream.Write(finalBlock, 0, DriverByteArrayLength.Of(finalBlock));
 				// Deflate, if flagged, then reads the decrypted bytes instead of the raw input.
 				stream = decryptedStream;
 				stream.Position = 0L;
@@ -199,14 +201,8 @@ namespace A
 			// checked makes a remainder larger than int.MaxValue throw instead of wrapping to a
 			// negative array size.
 			byte[] rest = ByteArrayFactory.Create((int)checked(unchecked(input.Length - input.Position)));
-			input.Read(rest, 0, ByteArrayLength.Of(rest));
+			input.Read(rest, 0, DriverByteArrayLength.Of(rest));
 			return rest;
-		}
-	}
-	internal class AssemblyInfoAttribute : Attribute
-	{
-		public AssemblyInfoAttribute(string str)
-		{
 		}
 	}
 	internal sealed class JObjectCast
@@ -216,13 +212,6 @@ namespace A
 			return (global::Newtonsoft.Json.Linq.JObject)value;
 		}
 	}
-	internal sealed class ByteArrayFactory
-	{
-		internal static byte[] Create(int length)
-		{
-			return new byte[length];
-		}
-	}
 	internal sealed class StringPair
 	{
 		internal static string Concat(string first, string second)
@@ -230,14 +219,7 @@ namespace A
 			return first + second;
 		}
 	}
-	internal sealed class StringEquality
-	{
-		internal static bool AreEqual(string first, string second)
-		{
-			return first == second;
-		}
-	}
-	internal sealed class StringArrayLength
+	internal sealed class DriverStringArrayLength
 	{
 		internal static int Of(string[] array)
 		{
@@ -258,7 +240,7 @@ namespace A
 			return new AIS[length];
 		}
 	}
-	internal sealed class ByteArrayLength
+	internal sealed class DriverByteArrayLength
 	{
 		internal static int Of(byte[] array)
 		{
