@@ -7,13 +7,6 @@ using System.Reflection;
 
 namespace A
 {
-				internal class AssemblyInfoAttribute : Attribute
-				{
-								public AssemblyInfoAttribute (string str)
-								{
-								}
-				}
-
 				/// <summary>
 				/// Binds the native delegate protocol. The native controller calls back into these
 				/// exported selectors, so a subclass must override each one it needs.

@@ -4,7 +4,6 @@
 								using MonoMac.AppKit;
 								using MonoMac.Foundation;
 								using MonoMac.ObjCRuntime;
-using MonoMac.CoreGraphics;
 
 namespace A
 {
