@@ -2,6 +2,7 @@ using global::System;
 using global::System.Collections.Generic;
 using global::System.IO;
 using global::System.Threading;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -52,7 +53,7 @@ namespace A
 			}
 			// The lock is released during enumeration and queuing. Another instance for the same
 			// device can therefore queue the same uploads before either records the device.
-			Dictionary<string, string> dictionary = NQB.I(deviceId);
+			Dictionary<string, string> dictionary = NQB.cr(deviceId);
 			using (Dictionary<string, string>.Enumerator enumerator = dictionary.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -74,9 +75,11 @@ namespace A
 				// instances race past the first check.
 				if (!history.ContainsKey(deviceId))
 				{
-					history.I(deviceId, string.Empty);
-					// Saves after every new device, so progress survives an interrupted run.
-					history.I(HistoryPath, DMX.Json);
+					history[deviceId] = string.Empty;
+					// Saves after every new device, so progress survives an interrupted run; in the
+					// XML plist form that FRX.FromFile reads back (023 writes no JSON form).
+					using (Stream file = File.Create(HistoryPath))
+						new ZALRELIN.Serialization.NSPropertyList(history).Save(file, ZALRELIN.Serialization.NSPropertyListFormat.Xml);
 				}
 			}
 			finally
@@ -102,7 +105,7 @@ namespace A
 					}
 					try
 					{
-						return FRX.I(path);
+						return FRX.FromFile(path);
 					}
 					catch
 					{
@@ -123,7 +126,7 @@ namespace A
 		{
 			get
 			{
-				string z = OZW.Z;
+				string z = ConfigurationFile.DataDirectory;
 				return Path.Combine(z, StringTable.Get(93));
 			}
 		}

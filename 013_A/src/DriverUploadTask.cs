@@ -39,7 +39,7 @@ namespace A
 		{
 			get
 			{
-				string z = OZW.Z;
+				string z = ConfigurationFile.DataDirectory;
 				string path = Path.Combine(z, StringTable.Get(416));
 				// Backslashes in the device id become '-' so the id forms a single folder name.
 				// The folder is created on first use.
@@ -92,7 +92,7 @@ namespace A
 			list.Add(new AIS(StringTable.Get(443), driverName));
 			list.Add(new AIS(StringTable.Get(450), driverVersion));
 			list.Add(new AIS(StringTable.Get(149), NQB.Z(deviceId)));
-			list.Add(new AIS(StringTable.Get(156), NQB.I(deviceId)));
+			list.Add(new AIS(StringTable.Get(156), NQB.cq(deviceId)));
 			list.Add(new AIS(StringTable.Get(163), NQB.DL(deviceId)));
 			list.Add(new AIS(StringTable.Get(168), platform.ToString()));
 			list.Add(new AIS(StringTable.Get(457), clientName));
@@ -186,7 +186,7 @@ namespace A
 		{
 			// The tool runs hidden with output redirected. Its result code selects the branch
 			// below: 1 is success, and 0 and 2 are specific failures.
-			string binDirectory = OZW.I;
+			string binDirectory = ConfigurationFile.AppDirectory;
 			ProcessStartInfo processStartInfo = new ProcessStartInfo(Path.Combine(binDirectory, StringTable.Get(727)));
 			processStartInfo.ErrorDialogParentHandle = IntPtr.Zero;
 			processStartInfo.CreateNoWindow = true;

@@ -1,23 +1,18 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
+
 namespace A
 {
 
-    internal class AssemblyInfoAttribute : System.Attribute
-    {
-        public AssemblyInfoAttribute(string str)
-        {
-        
-        }
-    }
     // EWB is in EWB.cs, BVB and QVB in BVB.cs.
     internal static class NQB
     {
         public static bool I(System.Runtime.InteropServices.HandleRef I, NQB.SQB Z, System.EventHandler DL)
         {
-            return TBB.I(Z);
+            return DeviceWatcher.Start(Z);
         }
         public static void I()
         {
-            TBB.I();
+            DeviceWatcher.Stop();
         }
         public static void I(int I, nint Z, nint DL)
         {
@@ -25,7 +20,7 @@ namespace A
         }
         public static System.Collections.Generic.List<string> co()
         {
-            TBB.I(default(NQB.SQB));
+            DeviceWatcher.Start(default(NQB.SQB));
             return null;
         }
         public static bool I(string I, int Z)
@@ -38,26 +33,26 @@ namespace A
             NQB.PQB result = NQB.PQB.DL;
             if (!string.IsNullOrEmpty(I))
             {
-                IQB device = NQB.cs(I);
+                IOObject device = NQB.cs(I);
                 if (ZYN.I(device))
                 {
-                    JBB.YQB timeout;
-                    timeout = default(JBB.YQB);
+                    IOKitNative.WaitTimeout timeout;
+                    timeout = default(IOKitNative.WaitTimeout);
                     // Splits a millisecond timeout into seconds and nanoseconds. For example, 2500
                     // gives 2 seconds and 500 × 1000 × 1000 = 500,000,000 ns.
-                    timeout.I = Z / 1000;
-                    timeout.Z = Z % 1000 * 1000 * 1000;
-                    ABB status = JBB.I(device, ref timeout);
+                    timeout.Seconds = Z / 1000;
+                    timeout.Nanoseconds = Z % 1000 * 1000 * 1000;
+                    IOReturn status = IOKitNative.IOServiceWaitQuiet(device, ref timeout);
                     // The handle is closed before the status is mapped, so no path keeps it open.
                     device.Close();
-                    // Only ABB.LL maps to PQB.Z, which the bool overload treats as true. Success
+                    // Only IOReturn.LL maps to PQB.Z, which the bool overload treats as true. Success
                     // maps to PQB.I, and any other status maps to DL (-1).
                     switch (status)
                     {
-                        case ABB.LL:
+                        case IOReturn.LL:
                             result = NQB.PQB.Z;
                             break;
-                        case ABB.I:
+                        case IOReturn.I:
                             result = NQB.PQB.I;
                             break;
                         default:
@@ -87,7 +82,7 @@ namespace A
         }
         public static string cq(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.s.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
@@ -96,7 +91,7 @@ namespace A
         }
         public static string Z(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.r.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
@@ -117,7 +112,7 @@ namespace A
         }
         public static string WL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.t.ToString(BVB.I(1112), System.Globalization.CultureInfo.InvariantCulture);
@@ -126,7 +121,7 @@ namespace A
         }
         public static string QL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.QL;
@@ -160,7 +155,7 @@ namespace A
                 }
                 foreach (System.Runtime.InteropServices.SafeHandle current in NQB.cz(I))
                 {
-                    IQB child = VVB.I(current);
+                    IOObject child = VVB.I(current);
                     if (!DL || NQB.GetProblemCode(child) != NQB.VQB.Z)
                     {
                         string childId = NQB.I((System.Runtime.InteropServices.SafeHandle)child);
@@ -186,20 +181,20 @@ namespace A
         public static bool df(string I)
         {
             nint context;
-            JBB.I(0, out context);
-            IQB device = JBB.I(context, I);
+            IOKitNative.IOMasterPort(0, out context);
+            IOObject device = IOKitNative.IORegistryEntryFromPath(context, I);
             // The handle is opened only to test whether the id resolves, and it is closed at once.
             bool found = ZYN.I(device);
             if (found)
             {
-                ZYN.I(device);
+                ZYN.DL(device);
             }
-            JBB.I(JBB.I(), context);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
             return found;
         }
         public static string I(string I, bool Z)
         {
-            IQB current = NQB.cs(I);
+            IOObject current = NQB.cs(I);
             NQB.LQB info;
             string lastId = I;
             while (current != null)
@@ -215,7 +210,7 @@ namespace A
                     // child of the node being tested.
                     lastId = info.l;
                 }
-                IQB parent = NQB.GetParent(current);
+                IOObject parent = NQB.GetParent(current);
                 current.Close();
                 current = parent;
             }
@@ -225,52 +220,52 @@ namespace A
         /// The lookup context is released before returning. The caller owns the returned handle and
         /// must close it.
         /// </summary>
-        internal static IQB cs(string I)
+        internal static IOObject cs(string I)
         {
             nint context;
-            JBB.I(0, out context);
-            IQB device = JBB.I(context, I);
-            JBB.I(JBB.I(), context);
+            IOKitNative.IOMasterPort(0, out context);
+            IOObject device = IOKitNative.IORegistryEntryFromPath(context, I);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
             return device;
         }
         public static string I(System.Runtime.InteropServices.SafeHandle I)
         {
             // 512 characters is the buffer size passed for the id text.
             System.Text.StringBuilder builder = new System.Text.StringBuilder(512);
-            JBB.I(VVB.I(I), HQB.DL, builder);
+            IOKitNative.IORegistryEntryGetPath(VVB.I(I), IOKitConstants.ServicePlane, builder);
             return builder.ToString();
         }
         public static string VL(string I)
         {
             nint context;
-            JBB.I(0, out context);
+            IOKitNative.IOMasterPort(0, out context);
             string parentId = string.Empty;
-            IQB device = JBB.I(context, I);
+            IOObject device = IOKitNative.IORegistryEntryFromPath(context, I);
             if (ZYN.I(device))
             {
-                IQB parent;
+                IOObject parent;
                 // The parent handle is closed right after its id is read, and the device handle is
                 // closed either way.
-                if (JBB.I(device, HQB.LL, out parent) == ABB.I)
+                if (IOKitNative.IORegistryEntryGetParentEntry(device, IOKitConstants.SecondaryName, out parent) == IOReturn.I)
                 {
                     parentId = NQB.I((System.Runtime.InteropServices.SafeHandle)parent);
-                    ZYN.I(parent);
+                    ZYN.DL(parent);
                 }
-                ZYN.I(device);
+                ZYN.DL(device);
             }
-            JBB.I(JBB.I(), context);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
             return parentId;
         }
         /// <summary>
         /// The caller owns the returned parent handle. Null means the device was not valid or the
         /// lookup failed.
         /// </summary>
-        private static IQB GetParent(IQB I)
+        private static IOObject GetParent(IOObject I)
         {
             if (ZYN.I(I))
             {
-                IQB parent;
-                if (JBB.I(I, HQB.LL, out parent) == ABB.I)
+                IOObject parent;
+                if (IOKitNative.IORegistryEntryGetParentEntry(I, IOKitConstants.SecondaryName, out parent) == IOReturn.I)
                 {
                     return parent;
                 }
@@ -283,14 +278,14 @@ namespace A
         }
         public static System.Guid ct(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.ac;
             }
             return System.Guid.Empty;
         }
-        internal static System.Guid I(IQB I)
+        internal static System.Guid I(IOObject I)
         {
             NQB.DQB descriptor = NQB.dk(I);
             if (descriptor != null)
@@ -301,7 +296,7 @@ namespace A
         }
         public static string PL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.l;
@@ -311,7 +306,7 @@ namespace A
         public static string[] cu(string I)
         {
             System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 // Both ids are built from the n, o and p fields. The second id drops p.
@@ -322,7 +317,7 @@ namespace A
         }
         public static bool I(string I, out int Z, out int DL, out int LL)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 Z = info.n;
@@ -339,7 +334,7 @@ namespace A
         }
         public static int dd(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.y;
@@ -352,7 +347,7 @@ namespace A
         }
         public static string XL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.Z;
@@ -361,7 +356,7 @@ namespace A
         }
         public static string NL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.Z;
@@ -374,7 +369,7 @@ namespace A
         }
         public static string JL(string I)
         {
-            NQB.LQB info = TBB.dr(I);
+            NQB.LQB info = DeviceWatcher.GetDevice(I);
             if (info != null)
             {
                 return info.ab;
@@ -386,10 +381,10 @@ namespace A
             bool result = false;
             if (!string.IsNullOrEmpty(I))
             {
-                IQB device = NQB.cs(I);
+                IOObject device = NQB.cs(I);
                 if (ZYN.I(device))
                 {
-                    result = (JBB.I(device, JBB.MBB.I) == ABB.I);
+                    result = (IOKitNative.IOServiceRequestProbe(device, IOKitNative.ProbeOptions.None) == IOReturn.I);
                     device.Close();
                 }
             }
@@ -399,7 +394,7 @@ namespace A
                 // single call succeeded, but the loop does not stop early.
                 foreach (NQB.KWB deviceInfo in NQB.I(System.Guid.Empty, BVB.I(1249), true))
                 {
-                    bool succeeded = JBB.I(VVB.I(deviceInfo.a), JBB.MBB.I) == ABB.I;
+                    bool succeeded = IOKitNative.IOServiceRequestProbe(VVB.I(deviceInfo.a), IOKitNative.ProbeOptions.None) == IOReturn.I;
                     if (succeeded)
                     {
                         result = true;
@@ -411,36 +406,36 @@ namespace A
         public static NQB.VQB cv(string I)
         {
             NQB.VQB problem = NQB.VQB.I;
-            IQB device = NQB.cs(I);
+            IOObject device = NQB.cs(I);
             if (device != null)
             {
                 problem = NQB.GetProblemCode(device);
-                ZYN.I(device);
+                ZYN.DL(device);
             }
             return problem;
         }
         public static NQB.BQB cw(string I)
         {
             NQB.BQB state = NQB.BQB.I;
-            IQB device = NQB.cs(I);
+            IOObject device = NQB.cs(I);
             if (device != null)
             {
-                JBB.EQB flags;
-                ABB status = JBB.I(device, out flags);
+                IOKitNative.ServiceState flags;
+                IOReturn status = IOKitNative.IOServiceGetState(device, out flags);
                 // A failed status call or the Z flag means OL instead of the individual bits. VL
                 // can still be added below, because it comes from the cached info rather than from
                 // the flags.
-                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                if (status != IOReturn.I || (flags & IOKitNative.ServiceState.Inactive) == IOKitNative.ServiceState.Inactive)
                 {
                     state = NQB.BQB.OL;
                 }
                 else
                 {
-                    if ((flags & JBB.EQB.DL) == JBB.EQB.DL)
+                    if ((flags & IOKitNative.ServiceState.Registered) == IOKitNative.ServiceState.Registered)
                     {
                         state |= NQB.BQB.Z;
                     }
-                    if ((flags & JBB.EQB.LL) == JBB.EQB.LL)
+                    if ((flags & IOKitNative.ServiceState.Matched) == IOKitNative.ServiceState.Matched)
                     {
                         state |= NQB.BQB.DL;
                     }
@@ -454,7 +449,7 @@ namespace A
                         state |= NQB.BQB.VL;
                     }
                 }
-                ZYN.I(device);
+                ZYN.DL(device);
             }
             return state;
         }
@@ -462,18 +457,18 @@ namespace A
         /// The result is -1 (VQB.I) for a null handle or when the flags equal EQB.I. It is BL (24)
         /// when the status call fails or the Z flag is set, and VQB.Z (0) for any other flag value.
         /// </summary>
-        private static NQB.VQB GetProblemCode(IQB I)
+        private static NQB.VQB GetProblemCode(IOObject I)
         {
             NQB.VQB problem = NQB.VQB.I;
             if (I != null)
             {
-                JBB.EQB flags;
-                ABB status = JBB.I(I, out flags);
-                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                IOKitNative.ServiceState flags;
+                IOReturn status = IOKitNative.IOServiceGetState(I, out flags);
+                if (status != IOReturn.I || (flags & IOKitNative.ServiceState.Inactive) == IOKitNative.ServiceState.Inactive)
                 {
                     problem = NQB.VQB.BL;
                 }
-                else if (flags != JBB.EQB.I)
+                else if (flags != IOKitNative.ServiceState.None)
                 {
                     problem = NQB.VQB.Z;
                 }
@@ -483,20 +478,20 @@ namespace A
         public static NQB.QQB cx(string I)
         {
             NQB.QQB state = NQB.QQB.I;
-            IQB device = NQB.cs(I);
+            IOObject device = NQB.cs(I);
             if (device != null)
             {
-                JBB.EQB flags;
-                ABB status = JBB.I(device, out flags);
-                if (status != ABB.I || (flags & JBB.EQB.Z) == JBB.EQB.Z)
+                IOKitNative.ServiceState flags;
+                IOReturn status = IOKitNative.IOServiceGetState(device, out flags);
+                if (status != IOReturn.I || (flags & IOKitNative.ServiceState.Inactive) == IOKitNative.ServiceState.Inactive)
                 {
                     state = NQB.QQB.I;
                 }
-                else if (flags != JBB.EQB.I)
+                else if (flags != IOKitNative.ServiceState.None)
                 {
                     state = NQB.QQB.Z;
                 }
-                ZYN.I(device);
+                ZYN.DL(device);
             }
             return state;
         }
@@ -530,12 +525,12 @@ namespace A
         }
         public static bool I(string I, out NQB.LQB Z)
         {
-            Z = TBB.dr(I);
+            Z = DeviceWatcher.GetDevice(I);
             return Z != null;
         }
-        public static bool I(IQB I, out NQB.LQB Z)
+        public static bool I(IOObject I, out NQB.LQB Z)
         {
-            Z = TBB.I(I);
+            Z = DeviceWatcher.CreateDevice(I);
             return Z != null;
         }
         /// <summary>
@@ -546,7 +541,7 @@ namespace A
         {
             foreach (System.Runtime.InteropServices.SafeHandle current in NQB.cz(I))
             {
-                IQB child = VVB.I(current);
+                IOObject child = VVB.I(current);
                 NQB.LQB info;
                 if (NQB.I(child, out info))
                 {
@@ -564,13 +559,13 @@ namespace A
         /// A descriptor is built only when the property read succeeds and the validity check
         /// passes; otherwise the result is null.
         /// </summary>
-        internal static NQB.DQB dk(IQB I)
+        internal static NQB.DQB dk(IOObject I)
         {
             FRX properties;
-            ABB status = JBB.I(I, out properties, HQB.bf, 0u);
-            if (status == ABB.I)
+            IOReturn status = IOKitNative.IORegistryEntryCreateCFProperties(I, out properties, IOKitConstants.DefaultAllocator, 0u);
+            if (status == IOReturn.I)
             {
-                bool valid = JBB.I(I, HQB.Z);
+                bool valid = IOKitNative.IOObjectConformsTo(I, IOKitConstants.ConformingClassName);
                 if (valid)
                 {
                     NQB.DQB descriptor = new NQB.DQB(properties);
@@ -584,7 +579,7 @@ namespace A
             return NQB.di(I, false);
         }
         /// <summary>
-        /// Z picks the relation: HQB.DL when true, HQB.LL (the one used for children) when false.
+        /// Z picks the relation: the service plane when true, the secondary plane (the one used for children) when false.
         /// The returned JQB is given the list pointer even when the lookup failed and the pointer
         /// is still zero.
         /// </summary>
@@ -592,43 +587,43 @@ namespace A
         {
             nint list = System.IntPtr.Zero;
             nint context;
-            JBB.I(0, out context);
-            IQB device = JBB.I(context, I);
+            IOKitNative.IOMasterPort(0, out context);
+            IOObject device = IOKitNative.IORegistryEntryFromPath(context, I);
             if (ZYN.I(device))
             {
                 string relation;
                 if (Z)
                 {
-                    relation = HQB.DL;
+                    relation = IOKitConstants.ServicePlane;
                 }
                 else
                 {
-                    relation = HQB.LL;
+                    relation = IOKitConstants.SecondaryName;
                 }
-                JBB.I(device, relation, out list);
+                IOKitNative.IORegistryEntryGetChildIterator(device, relation, out list);
             }
-            JBB.I(JBB.I(), context);
-            return new JQB(list, true);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
+            return new IOObjectList(list, true);
         }
         public static System.Collections.Generic.IEnumerable<NQB.KWB> I(System.Guid I, string Z, bool DL)
         {
-            RQB enumerator;
+            IOIterator enumerator;
             nint context;
-            JBB.I(0, out context);
-            JBB.I(context, JBB.I(HQB.I), out enumerator);
-            JBB.I(JBB.I(), context);
-            return new TQB(enumerator);
+            IOKitNative.IOMasterPort(0, out context);
+            IOKitNative.IOServiceGetMatchingServices(context, IOKitNative.IOServiceMatching(IOKitConstants.MatchingClassName), out enumerator);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
+            return new DeviceList(enumerator);
         }
         public static System.Collections.Generic.IEnumerable<NQB.KWB> Z(System.Guid I, string Z, bool DL, bool LL, bool WL)
         {
-            RQB enumerator;
+            IOIterator enumerator;
             nint context;
-            JBB.I(0, out context);
-            JBB.I(context, JBB.I(HQB.Z), out enumerator);
-            JBB.I(JBB.I(), context);
-            return new TQB(enumerator, I);
+            IOKitNative.IOMasterPort(0, out context);
+            IOKitNative.IOServiceGetMatchingServices(context, IOKitNative.IOServiceMatching(IOKitConstants.ConformingClassName), out enumerator);
+            IOKitNative.MachPortDeallocate(IOKitNative.MachTaskSelf(), context);
+            return new DeviceList(enumerator, I);
         }
-        public static CBB da(string I)
+        public static IUsbInterfaceHandle da(string I)
         {
             return new NQB.XQB(I);
         }
@@ -828,11 +823,11 @@ namespace A
                 }
             }
         }
-        private class XQB : CBB
+        private class XQB : IUsbInterfaceHandle
         {
             private string deviceId;
             private nint interfacePointer;
-            private JBB.PBB interfaceMethods;
+            private IOKitNative.DeviceInterface interfaceMethods;
             public XQB(string I)
             {
                 this.deviceId = I;
@@ -844,24 +839,24 @@ namespace A
             /// </summary>
             public bool I()
             {
-                IQB device = NQB.cs(this.deviceId);
+                IOObject device = NQB.cs(this.deviceId);
                 if (device != null)
                 {
                     int size;
                     nint unknown;
-                    if (JBB.I(device, ((OEW)JBB.bg).Z, ((OEW)JBB.bh).Z, out unknown, out size) == ABB.I)
+                    if (IOKitNative.IOCreatePlugInInterfaceForService(device, ((OEW)IOKitNative.DeviceUserClientTypeId).Z, ((OEW)IOKitNative.PlugInInterfaceId).Z, out unknown, out size) == IOReturn.I)
                     {
-                        JBB.BBB header = (JBB.BBB)System.Runtime.InteropServices.Marshal.PtrToStructure(unknown, typeof(JBB.BBB));
-                        JBB.QBB methods = (JBB.QBB)System.Runtime.InteropServices.Marshal.PtrToStructure(header.I, typeof(JBB.QBB));
-                        XEW interfaceId = JBB.bi.Z();
-                        if (methods.bj(unknown, interfaceId, out this.interfacePointer) == 0)
+                        IOKitNative.PlugInHandle header = (IOKitNative.PlugInHandle)System.Runtime.InteropServices.Marshal.PtrToStructure(unknown, typeof(IOKitNative.PlugInHandle));
+                        IOKitNative.PlugInInterface methods = (IOKitNative.PlugInInterface)System.Runtime.InteropServices.Marshal.PtrToStructure(header.Pointer, typeof(IOKitNative.PlugInInterface));
+                        XEW interfaceId = IOKitNative.DeviceInterfaceId.Z();
+                        if (methods.QueryInterface(unknown, interfaceId, out this.interfacePointer) == 0)
                         {
-                            JBB.SBB instance = (JBB.SBB)System.Runtime.InteropServices.Marshal.PtrToStructure(this.interfacePointer, typeof(JBB.SBB));
-                            this.interfaceMethods = (JBB.PBB)System.Runtime.InteropServices.Marshal.PtrToStructure(instance.I, typeof(JBB.PBB));
+                            IOKitNative.InterfaceHandle instance = (IOKitNative.InterfaceHandle)System.Runtime.InteropServices.Marshal.PtrToStructure(this.interfacePointer, typeof(IOKitNative.InterfaceHandle));
+                            this.interfaceMethods = (IOKitNative.DeviceInterface)System.Runtime.InteropServices.Marshal.PtrToStructure(instance.Pointer, typeof(IOKitNative.DeviceInterface));
                         }
-                        methods.bl(unknown);
+                        methods.Release(unknown);
                     }
-                    ZYN.I(device);
+                    ZYN.DL(device);
                 }
                 return SVB.I(this.interfacePointer, System.IntPtr.Zero);
             }
@@ -873,7 +868,7 @@ namespace A
                 nint pointer = this.interfacePointer;
                 if (SVB.I(pointer, System.IntPtr.Zero))
                 {
-                    this.interfaceMethods.bl(pointer);
+                    this.interfaceMethods.Release(pointer);
                     this.interfacePointer = System.IntPtr.Zero;
                     this.interfaceMethods = null;
                 }

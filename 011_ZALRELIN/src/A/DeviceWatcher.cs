@@ -2,6 +2,9 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Collections.Generic;
+using ZALRELIN.Device;
+using ZALRELIN.Device.Internal;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -20,8 +23,8 @@ namespace A
         /// this reference the GC could collect a delegate and leave native code holding a dead
         /// pointer.
         /// </summary>
-        private static ZQB addedCallback;
-        private static ZQB removedCallback;
+        private static ServiceMatchingCallback addedCallback;
+        private static ServiceMatchingCallback removedCallback;
         private static Dictionary <string, NQB.LQB> devicesByPath = new Dictionary <string, NQB.LQB> ();
         private static NQB.SQB changeHandler;
         private static Dictionary <IntPtr, string> pathsByHandle = new Dictionary <IntPtr, string> ();
@@ -79,9 +82,9 @@ namespace A
         private static void Register()
         {
             IntPtr masterPort;
-            ABB result;
+            IOReturn result;
 
-            if ((result = IOKitNative.IOMasterPort (0, out masterPort)) == ABB.I && SVB.I (masterPort, IntPtr.Zero))
+            if ((result = IOKitNative.IOMasterPort (0, out masterPort)) == IOReturn.I && SVB.I (masterPort, IntPtr.Zero))
             {
                 DeviceWatcher.notificationPort = IOKitNative.IONotificationPortCreate (masterPort);
 
@@ -95,7 +98,7 @@ namespace A
                         UYW.I (DeviceWatcher.runLoop, source, BVB.I (2223));
 
                         if (DeviceWatcher.addedDelegate == null)
-                            DeviceWatcher.addedDelegate = new ZQB (DeviceWatcher.OnDevicesAdded);
+                            DeviceWatcher.addedDelegate = new ServiceMatchingCallback (DeviceWatcher.OnDevicesAdded);
 
                         DeviceWatcher.addedCallback = DeviceWatcher.addedDelegate;
                         IntPtr addedIterator;
@@ -107,7 +110,7 @@ namespace A
                         DeviceWatcher.OnDevicesAdded (IntPtr.Zero, addedIterator);
 
                         if (DeviceWatcher.removedDelegate == null)
-                            DeviceWatcher.removedDelegate = new ZQB (DeviceWatcher.OnDevicesRemoved);
+                            DeviceWatcher.removedDelegate = new ServiceMatchingCallback (DeviceWatcher.OnDevicesRemoved);
 
                         DeviceWatcher.removedCallback = DeviceWatcher.removedDelegate;
 
@@ -121,16 +124,16 @@ namespace A
                     }
                 }
 
-                ABB releaseResult = IOKitNative.MachPortDeallocate (IOKitNative.MachTaskSelf (), masterPort);
+                IOReturn releaseResult = IOKitNative.MachPortDeallocate (IOKitNative.MachTaskSelf (), masterPort);
             }
             else
                 Console.WriteLine (BVB.I (2342), result);
         }
 
-        private static HBB deviceChanged;
+        private static UsbChangedHandler deviceChanged;
         private static WaitCallback runCallback;
-        private static ZQB addedDelegate;
-        private static ZQB removedDelegate;
+        private static ServiceMatchingCallback addedDelegate;
+        private static ServiceMatchingCallback removedDelegate;
 
         public static IOObject GetDeviceHandle (string path)
         {
@@ -167,9 +170,9 @@ namespace A
             if (ZYN.I (service))
             {
                 FRX properties;
-                ABB result = IOKitNative.IORegistryEntryCreateCFProperties (service, out properties, IOKitConstants.DefaultAllocator, 0);
+                IOReturn result = IOKitNative.IORegistryEntryCreateCFProperties (service, out properties, IOKitConstants.DefaultAllocator, 0);
 
-                if (result == ABB.I)
+                if (result == IOReturn.I)
                 {
                     StringBuilder pathBuilder = new StringBuilder (512);
                     result = IOKitNative.IORegistryEntryGetPath (service, IOKitConstants.ServicePlane, pathBuilder);
@@ -191,7 +194,7 @@ namespace A
                     IntPtr childIterator;
                     result = IOKitNative.IORegistryEntryGetChildIterator (service, IOKitConstants.ServicePlane, out childIterator);
 
-                    if (result == ABB.I)
+                    if (result == IOReturn.I)
                     {
                         // Only children that conform to ConformingClassName add a descriptor;
                         // children whose properties cannot be read are skipped.
@@ -199,7 +202,7 @@ namespace A
                         {
                             FRX childProperties;
 
-                            if ((result = IOKitNative.IORegistryEntryCreateCFProperties (child, out childProperties, IOKitConstants.DefaultAllocator, 0)) == ABB.I)
+                            if ((result = IOKitNative.IORegistryEntryCreateCFProperties (child, out childProperties, IOKitConstants.DefaultAllocator, 0)) == IOReturn.I)
                             {
                                 bool conforms = IOKitNative.IOObjectConformsTo (child, IOKitConstants.ConformingClassName);
 
@@ -269,11 +272,11 @@ namespace A
         /// Lock-free add and remove: the compare-exchange is retried until no other thread has
         /// changed the delegate in between.
         /// </summary>
-        public static event HBB DeviceChanged
+        public static event UsbChangedHandler DeviceChanged
         {
             add
             {
-                HBB observed, current;
+                UsbChangedHandler observed, current;
 
                 do
                 {
@@ -285,7 +288,7 @@ namespace A
 
             remove
             {
-                HBB observed, current;
+                UsbChangedHandler observed, current;
 
                 do
                 {
@@ -303,7 +306,7 @@ namespace A
         {
             // Copies the delegate into a local first, so an unsubscribe on another thread cannot
             // null it between the check and the call.
-            HBB handler = deviceChanged;
+            UsbChangedHandler handler = deviceChanged;
 
             if (handler != null)
                 handler (device, added);

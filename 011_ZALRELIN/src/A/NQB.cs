@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 using Microsoft.Win32.SafeHandles;
+using ZALRELIN.Device.Internal;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -31,22 +33,22 @@ namespace A
     }
 
     /// <summary>
-    /// P/Invoke declarations for IOKit and Mach. Results come back as ABB, and the watcher treats
-    /// only ABB.I as success.
+    /// P/Invoke declarations for IOKit and Mach. Results come back as IOReturn, and the watcher treats
+    /// only IOReturn.I as success.
     /// </summary>
     internal static class IOKitNative
     {
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOMasterPort")]
-        public static extern ABB IOMasterPort(int bootstrapPort, out IntPtr masterPort);
+        public static extern IOReturn IOMasterPort(int bootstrapPort, out IntPtr masterPort);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceMatching")]
         public static extern IntPtr IOServiceMatching([MarshalAs (UnmanagedType.LPStr)] string name);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceRequestProbe")]
-        public static extern ABB IOServiceRequestProbe(IOObject service, ProbeOptions options);
+        public static extern IOReturn IOServiceRequestProbe(IOObject service, ProbeOptions options);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceWaitQuiet")]
-        public static extern ABB IOServiceWaitQuiet(IOObject service, ref WaitTimeout waitTime);
+        public static extern IOReturn IOServiceWaitQuiet(IOObject service, ref WaitTimeout waitTime);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IONotificationPortCreate")]
         public static extern IOObject IONotificationPortCreate (IntPtr masterPort);
@@ -58,13 +60,13 @@ namespace A
         public static extern IntPtr IONotificationPortGetRunLoopSource (IOObject notifyPort);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceAddMatchingNotification")]
-        public static extern ABB IOServiceAddMatchingNotification(IOObject notifyPort, string notificationType, IntPtr matching, ZQB callback, IntPtr refCon, out IntPtr notification);
+        public static extern IOReturn IOServiceAddMatchingNotification(IOObject notifyPort, string notificationType, IntPtr matching, ServiceMatchingCallback callback, IntPtr refCon, out IntPtr notification);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOObjectRelease")]
-        public static extern ABB IOObjectRelease(IntPtr obj);
+        public static extern IOReturn IOObjectRelease(IntPtr obj);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOObjectRetain")]
-        public static extern ABB IOObjectRetain(IntPtr obj);
+        public static extern IOReturn IOObjectRetain(IntPtr obj);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOObjectGetRetainCount")]
         public static extern int IOObjectGetRetainCount(IntPtr obj);
@@ -76,55 +78,55 @@ namespace A
         public static extern void IOIteratorReset(IOIterator iterator);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryCreateCFProperties")]
-        public static extern ABB IORegistryEntryCreateCFProperties(IOObject entry, out FRX properties, IntPtr allocator, uint options);
+        public static extern IOReturn IORegistryEntryCreateCFProperties(IOObject entry, out FRX properties, IntPtr allocator, uint options);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryGetChildIterator")]
-        public static extern ABB IORegistryEntryGetChildIterator(IOObject entry, string plane, out IntPtr iterator);
+        public static extern IOReturn IORegistryEntryGetChildIterator(IOObject entry, string plane, out IntPtr iterator);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryFromPath")]
         public static extern IOObject IORegistryEntryFromPath(IntPtr masterPort, [MarshalAs (UnmanagedType.LPStr)] string path);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryGetName")]
-        public static extern ABB IORegistryEntryGetName(IOObject entry, [Out] StringBuilder name);
+        public static extern IOReturn IORegistryEntryGetName(IOObject entry, [Out] StringBuilder name);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOObjectGetClass")]
-        public static extern ABB IOObjectGetClass(IOObject obj, [Out] StringBuilder className);
+        public static extern IOReturn IOObjectGetClass(IOObject obj, [Out] StringBuilder className);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceGetState")]
-        public static extern ABB IOServiceGetState(IOObject service, out ServiceState state);
+        public static extern IOReturn IOServiceGetState(IOObject service, out ServiceState state);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryGetParentEntry")]
-        public static extern ABB IORegistryEntryGetParentEntry(IOObject entry, string plane, out IOObject parent);
+        public static extern IOReturn IORegistryEntryGetParentEntry(IOObject entry, string plane, out IOObject parent);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryGetRootEntry")]
         public static extern IOObject IORegistryGetRootEntry(IntPtr masterPort);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IORegistryEntryGetPath")]
-        public static extern ABB IORegistryEntryGetPath(IOObject entry, string plane, [Out] StringBuilder path);
+        public static extern IOReturn IORegistryEntryGetPath(IOObject entry, string plane, [Out] StringBuilder path);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOObjectConformsTo")]
         public static extern bool IOObjectConformsTo(IOObject obj, string className);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOServiceGetMatchingServices")]
-        public static extern ABB IOServiceGetMatchingServices(IntPtr masterPort, IntPtr matching, out IOIterator existing);
+        public static extern IOReturn IOServiceGetMatchingServices(IntPtr masterPort, IntPtr matching, out IOIterator existing);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IOCreatePlugInInterfaceForService")]
-        public static extern ABB IOCreatePlugInInterfaceForService(IOObject service, IntPtr pluginType, IntPtr interfaceType, out IntPtr theInterface, out Int32 theScore);
+        public static extern IOReturn IOCreatePlugInInterfaceForService(IOObject service, IntPtr pluginType, IntPtr interfaceType, out IntPtr theInterface, out Int32 theScore);
 
         [DllImport (IOKitConstants.IOKitPath, EntryPoint = "IODestroyPlugInInterface")]
-        public static extern ABB IODestroyPlugInInterface(IntPtr plugInInterface);
+        public static extern IOReturn IODestroyPlugInInterface(IntPtr plugInInterface);
 
         /// <summary>
         /// Each port obtained from IOMasterPort must be released here; Register does this even when
         /// notification setup fails.
         /// </summary>
         [DllImport (IOKitConstants.LibSystemPath, EntryPoint = "mach_port_deallocate")]
-        public static extern ABB MachPortDeallocate (IntPtr task, IntPtr name);
+        public static extern IOReturn MachPortDeallocate (IntPtr task, IntPtr name);
 
         [DllImport (IOKitConstants.LibSystemPath, EntryPoint = "mach_task_self")]
         public static extern IntPtr MachTaskSelf();
 
-        public delegate void IOAsyncCallback (IntPtr refcon, ABB result, IntPtr arg0);
+        public delegate void IOAsyncCallback (IntPtr refcon, IOReturn result, IntPtr arg0);
 
         /// <summary>
         /// Sixteen-byte identifiers handed to IOCreatePlugInInterfaceForService and QueryInterface;
@@ -160,9 +162,9 @@ namespace A
             public StartHandler Start;
             public StopHandler Stop;
 
-            public delegate ABB ProbeHandler(IntPtr thisPointer, IntPtr propertyTable, IOObject service, out Int32 order);
-            public delegate ABB StartHandler(IntPtr thisPointer, IntPtr propertyTable, IOObject service);
-            public delegate ABB StopHandler(IntPtr thisPointer);
+            public delegate IOReturn ProbeHandler(IntPtr thisPointer, IntPtr propertyTable, IOObject service, out Int32 order);
+            public delegate IOReturn StartHandler(IntPtr thisPointer, IntPtr propertyTable, IOObject service);
+            public delegate IOReturn StopHandler(IntPtr thisPointer);
         }
 
         /// <summary>
@@ -199,8 +201,8 @@ namespace A
             private IntPtr reserved23;
             private IntPtr reserved24;
 
-            public delegate ABB DeviceRequestHandler(IntPtr This, ref UsbRequest req);
-            public delegate ABB DeviceHandler(IntPtr This);
+            public delegate IOReturn DeviceRequestHandler(IntPtr This, ref UsbRequest req);
+            public delegate IOReturn DeviceHandler(IntPtr This);
         }
 
         [StructLayout(LayoutKind.Sequential, Pack=1)]
@@ -313,7 +315,7 @@ namespace A
 
         protected override bool ReleaseHandle()
         {
-            return IOKitNative.IOObjectRelease (this.handle) == ABB.I;
+            return IOKitNative.IOObjectRelease (this.handle) == IOReturn.I;
         }
     }
 
@@ -351,10 +353,10 @@ namespace A
 
             public void Dispose ()
             {
-                ZYN.I (this.current);
+                ZYN.DL (this.current);
 
                 if (this.ownsIterator)
-                    ZYN.I (this.iterator);
+                    ZYN.DL (this.iterator);
             }
 
             object System.Collections.IEnumerator.Current
@@ -384,7 +386,7 @@ namespace A
             /// </summary>
             public bool MoveNext()
             {
-                ZYN.I (this.current);
+                ZYN.DL (this.current);
 
                 if (ZYN.I (this.iterator))
                     this.current = IOKitNative.IOIteratorNext (this.iterator);
@@ -455,8 +457,8 @@ namespace A
 
             public void Dispose ()
             {
-                ZYN.I (this.current);
-                ZYN.I (this.iterator);
+                ZYN.DL (this.current);
+                ZYN.DL (this.iterator);
             }
 
             object System.Collections.IEnumerator.Current
@@ -468,7 +470,7 @@ namespace A
             {
                 get
                 {
-                    string name = NQB.I (this.current);
+                    string name = NQB.I ((SafeHandle)this.current);
 
                     return new NQB.KWB (this.current, name, this.deviceClass, NQB.VQB.Z);
                 }
@@ -476,7 +478,7 @@ namespace A
 
             public bool MoveNext()
             {
-                ZYN.I (this.current);
+                ZYN.DL (this.current);
 
                 if (ZYN.I (this.iterator))
                 {

@@ -5,5 +5,5 @@ namespace ZALRELIN.Device
     /// <summary>
     /// USB设备插入/拔出通知
     /// </summary>
-    internal delegate void UsbChangedHandler(DeviceWatcher.UsbInfo usbInfo, bool isArrival);
+    internal delegate void UsbChangedHandler(A.NQB.LQB usbInfo, bool isArrival);
 }

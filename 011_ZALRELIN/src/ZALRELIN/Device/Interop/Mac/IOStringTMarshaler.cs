@@ -28,6 +28,18 @@ namespace ZALRELIN.Device.Interop.Mac
             return null;
         }
 
+        /// <summary>
+        /// Null gives a null pointer; a string is copied into a NUL-terminated ANSI buffer, which
+        /// CleanUpNativeData frees.
+        /// </summary>
+        public IntPtr MarshalManagedToNative (object managedObj)
+        {
+            string value = managedObj as string;
+            if (value == null)
+                return IntPtr.Zero;
+            return Marshal.StringToCoTaskMemAnsi (value);
+        }
+
         public void CleanUpNativeData (IntPtr pNativeData)
         {
             if (A.SVB.I (pNativeData, IntPtr.Zero))
