@@ -15,7 +15,15 @@ namespace ZALRELIN
 		EveryTwoWeeks = 4,
 		EveryMonthWeeks = 5,
 		EveryMonth    = 6,
-		EveryYear    = 7
+		EveryYear    = 7,
+		// The names 015's calendar database code uses (Work_day_Weekly is stored as weekly with
+		// interval 2).
+		Daily = EveryDay,
+		Working_day = EveryWorkingDay,
+		Weekly = EveryWeek,
+		Work_day_Weekly = EveryTwoWeeks,
+		Monthly = EveryMonth,
+		Yearly = EveryYear
  }
 };
 
