@@ -9,6 +9,9 @@ using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
+using ZALRELIN.Serialization;
+using ERX = ZALRELIN.Serialization.NSArray;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -273,23 +276,23 @@ namespace A
 		/// </summary>
 		private void EnsureDatabase()
 		{
-			FileInfo file = new FileInfo(this.v);
+			FileInfo file = new FileInfo(this.connectionString);
 			bool flag = !file.Exists || file.Length == 0L;
-			if (!flag && this.x.Connection.State != ConnectionState.Open)
+			if (!flag && this.database.Connection.State != ConnectionState.Open)
 			{
 				try
 				{
-					int num = this.x.ExecuteInt(RLV.I(6442), new SQLiteParameter[0]);
+					int num = this.database.ExecuteInt(RLV.I(6442), new SQLiteParameter[0]);
 				}
 				catch (SQLiteException ex)
 				{
-					JKN.I(string.Format(RLV.I(6479), this.v), ex);
+					JKN.I(string.Format(RLV.I(6479), this.connectionString), ex);
 					if (ex.ResultCode == SQLiteErrorCode.Corrupt)
 					{
 						flag = true;
-						if (this.x.Connection.State != ConnectionState.Closed)
+						if (this.database.Connection.State != ConnectionState.Closed)
 						{
-							this.x.Connection.Close();
+							this.database.Connection.Close();
 						}
 						file.Delete();
 					}
@@ -303,10 +306,10 @@ namespace A
 					{
 						file.Directory.Create();
 					}
-					SQLiteConnection.CreateFile(this.v);
+					SQLiteConnection.CreateFile(this.connectionString);
 					// Schema creation and seeding errors are logged and swallowed, so the
 					// constructor never throws from here.
-					int num2 = this.x.ExecuteBatch(QLV.CreateStatements, new SQLiteParameter[0]);
+					int num2 = this.database.ExecuteBatch(QLV.CreateStatements, new SQLiteParameter[0]);
 				}
 				catch (Exception ex2)
 				{
@@ -317,17 +320,17 @@ namespace A
 
 		private int GetMaxRowId()
 		{
-			return this.x.ExecuteInt(RLV.I(6649), new SQLiteParameter[0]);
+			return this.database.ExecuteInt(RLV.I(6649), new SQLiteParameter[0]);
 		}
 
 		public int Z()
 		{
-			return this.x.ExecuteInt(RLV.I(6704), new SQLiteParameter[0]);
+			return this.database.ExecuteInt(RLV.I(6704), new SQLiteParameter[0]);
 		}
 
 		private int DeleteCallLog(FIP item)
 		{
-			SQLiteHelper x = this.x;
+			SQLiteHelper x = this.database;
 			string sql = RLV.I(6755);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), ((NJP)item).NL);
@@ -336,7 +339,7 @@ namespace A
 
 		private int GetLastInsertRowId()
 		{
-			return (int)this.x.ExecuteDefaultLong();
+			return (int)this.database.ExecuteDefaultLong();
 		}
 
 		/// <summary>
@@ -356,7 +359,7 @@ namespace A
 				{
 					VLV vlv = new VLV(item, LWV.I(((IKQ)item).QY), info);
 					VLV vlv2 = new VLV(item, LWV.I(((IKQ)item).QT), info);
-					num = this.BL(RLV.I(6827), (IKQ)item, vlv, vlv2);
+					num = this.Update(RLV.I(6827), (IKQ)item, vlv, vlv2);
 					break;
 				}
 				case RKQ.Added:
@@ -365,7 +368,7 @@ namespace A
 					// The new id is the current maximum plus one. Two writers interleaving here
 					// could get the same id.
 					vlv3.id = this.GetMaxRowId() + 1;
-					num = this.BL(RLV.I(6827), (IKQ)item, vlv3);
+					num = this.Update(RLV.I(6827), (IKQ)item, vlv3);
 					((NJP)item).NL = vlv3.ROWID;
 					if (num > 0)
 					{
@@ -382,9 +385,20 @@ namespace A
 			return num;
 		}
 
+		/// <summary>Reads every call of the call table.</summary>
+		public IList<HSP> DL()
+		{
+			List<HSP> calls = new List<HSP>();
+			foreach (VLV row in this.database.ExecuteList<VLV>("select ROWID,* from call"))
+			{
+				calls.Add(row.ToState());
+			}
+			return calls;
+		}
+
 		public int WL()
 		{
-			return this.x.ExecuteNonQuery(RLV.I(6836));
+			return this.database.ExecuteNonQuery(RLV.I(6836));
 		}
 
 		/// <summary>
@@ -429,25 +443,25 @@ namespace A
 
 		private void EnsureDatabase()
 		{
-			FileInfo file = new FileInfo(this.v);
+			FileInfo file = new FileInfo(this.connectionString);
 			bool flag = !file.Exists || file.Length == 0L;
 			if (!flag)
 			{
-				if (this.x.Connection.State != ConnectionState.Open)
+				if (this.database.Connection.State != ConnectionState.Open)
 				{
 					try
 					{
-						int num = this.x.ExecuteInt(RLV.I(12876), new SQLiteParameter[0]);
+						int num = this.database.ExecuteInt(RLV.I(12876), new SQLiteParameter[0]);
 					}
 					catch (SQLiteException ex)
 					{
-						JKN.I(string.Format(RLV.I(6479), this.v), ex);
+						JKN.I(string.Format(RLV.I(6479), this.connectionString), ex);
 						if (ex.ResultCode == SQLiteErrorCode.Corrupt)
 						{
 							flag = true;
-							if (this.x.Connection.State != ConnectionState.Closed)
+							if (this.database.Connection.State != ConnectionState.Closed)
 							{
-								this.x.Connection.Close();
+								this.database.Connection.Close();
 							}
 							file.Delete();
 						}
@@ -464,13 +478,13 @@ namespace A
 					{
 						file.Directory.Create();
 					}
-					SQLiteConnection.CreateFile(this.v);
-					int num2 = this.x.ExecuteBatch(BLV.CreateStatements, new SQLiteParameter[0]);
+					SQLiteConnection.CreateFile(this.connectionString);
+					int num2 = this.database.ExecuteBatch(BLV.CreateStatements, new SQLiteParameter[0]);
 					FRX frx = new FRX();
 					frx.Add(RLV.I(12927), 641);
 					frx.Add(RLV.I(12986), 2);
 					frx.Add(RLV.I(13023), 3);
-					frx.I(RLV.I(13088), RLV.I(13111));
+					frx.Add(RLV.I(13088), RLV.I(13111));
 					ERX erx = new ERX();
 					erx.Add(RLV.I(13124));
 					FRX frx2 = new FRX();
@@ -478,8 +492,10 @@ namespace A
 					frx2.Add(RLV.I(13251), Convert.FromBase64String(RLV.I(13272)));
 					frx.Add(RLV.I(13361), erx);
 					frx.Add(RLV.I(13422), frx2);
-					byte[] pList = frx.I(DMX.XML_1_0);
-					int num3 = this.x.ExecuteNonQuery(RLV.I(13473), new SQLiteParameter[]
+					MemoryStream plistStream = new MemoryStream();
+					new NSPropertyList(frx).Save(plistStream, NSPropertyListFormat.Xml);
+					byte[] pList = plistStream.ToArray();
+					int num3 = this.database.ExecuteNonQuery(RLV.I(13473), new SQLiteParameter[]
 					{
 						new SQLiteParameter(RLV.I(13699), pList)
 					});
@@ -503,17 +519,17 @@ namespace A
 
 		public int Z()
 		{
-			return this.x.ExecuteInt(RLV.I(14098), new SQLiteParameter[0]);
+			return this.database.ExecuteInt(RLV.I(14098), new SQLiteParameter[0]);
 		}
 
 		private int GetMaxPrimaryKey()
 		{
-			return this.x.ExecuteInt(RLV.I(14163), new SQLiteParameter[0]);
+			return this.database.ExecuteInt(RLV.I(14163), new SQLiteParameter[0]);
 		}
 
 		private int UpdateMaxPrimaryKey(int id)
 		{
-			SQLiteHelper x = this.x;
+			SQLiteHelper x = this.database;
 			string sql = RLV.I(14230);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), id);
@@ -527,11 +543,11 @@ namespace A
 		/// </summary>
 		private int EnsureTimerRecord(int id)
 		{
-			int num = this.x.ExecuteNonQuery(RLV.I(14349), new SQLiteParameter[]
+			int num = this.database.ExecuteNonQuery(RLV.I(14349), new SQLiteParameter[]
 			{
 				new SQLiteParameter(RLV.I(6820), id)
 			});
-			if (this.x.ExecuteInt(RLV.I(14481), new SQLiteParameter[]
+			if (this.database.ExecuteInt(RLV.I(14481), new SQLiteParameter[]
 			{
 				new SQLiteParameter(RLV.I(6820), id)
 			}) != id)
@@ -545,14 +561,14 @@ namespace A
 				plv.ZTIMER_LAST = 0f;
 				plv.ZTIMER_LIFETIME = 66218f;
 				plv.ZTIMER_OUTGOING = 7500f;
-				num = this.x.Update(RLV.I(14580), RKQ.Added, plv);
+				num = this.database.Update(RLV.I(14580), RKQ.Added, plv);
 			}
 			return num;
 		}
 
 		private int DeleteCallLog(FIP item)
 		{
-			SQLiteHelper x = this.x;
+			SQLiteHelper x = this.database;
 			string sql = RLV.I(14615);
 			SQLiteParameter[] array = new SQLiteParameter[1];
 			array[0] = new SQLiteParameter(RLV.I(6820), ((NJP)item).NL);
@@ -571,7 +587,7 @@ namespace A
 				{
 					OLV olv = new OLV(item, LWV.I(((IKQ)item).QY), info);
 					OLV olv2 = new OLV(item, LWV.I(((IKQ)item).QT), info);
-					num = this.BL(RLV.I(14692), (IKQ)item, olv, olv2);
+					num = this.Update(RLV.I(14692), (IKQ)item, olv, olv2);
 					break;
 				}
 				case RKQ.Added:
@@ -580,7 +596,7 @@ namespace A
 					// Z_PK is the largest existing key plus one, and UpdateMaxPrimaryKey in QL
 					// later records the last one used.
 					olv3.Z_PK = this.GetMaxPrimaryKey() + 1;
-					num = this.BL(RLV.I(14692), (IKQ)item, olv3);
+					num = this.Update(RLV.I(14692), (IKQ)item, olv3);
 					((NJP)item).NL = olv3.Z_PK;
 					if (num > 0)
 					{
@@ -597,9 +613,20 @@ namespace A
 			return num;
 		}
 
+		/// <summary>Reads every call record of the call history store.</summary>
+		public IList<HSP> DL()
+		{
+			List<HSP> calls = new List<HSP>();
+			foreach (OLV row in this.database.ExecuteList<OLV>("select * from ZCALLRECORD"))
+			{
+				calls.Add(row.ToState());
+			}
+			return calls;
+		}
+
 		public int WL()
 		{
-			return this.x.ExecuteNonQuery(RLV.I(14715));
+			return this.database.ExecuteNonQuery(RLV.I(14715));
 		}
 
 		private int lastRowId;
@@ -923,7 +950,7 @@ namespace A
 	}
 	public interface DLV : IDisposable
 	{
-		bool I
+		bool Exists
 		{
 			get;
 		}
@@ -950,6 +977,32 @@ namespace A
 	{
 		public OLV()
 		{
+		}
+
+		/// <summary>
+		/// A call record row from a call log item's state; info is the ISO country code the rows
+		/// are tagged with.
+		/// </summary>
+		public OLV(FIP item, HSP state, string info)
+		{
+			this.Z_PK = state.I;
+			this.Z_ENT = 2;
+			this.Z_OPT = 1;
+			this.ZADDRESS = state.a;
+			this.ZDATE = state.b;
+			this.ZDURATION = (long)state.c.TotalSeconds;
+			this.ZORIGINATED = (state.d == CIP.CalllogOut || state.d == CIP.CalllogOutMissing) ? 1 : 0;
+			this.ZANSWERED = (state.d == CIP.CalllogIn || state.d == CIP.CalllogOut) ? 1 : 0;
+			this.ZCALLTYPE = 1;
+			this.ZNAME = state.f;
+			this.ZREAD = state.g ? 1 : 0;
+			this.ZISO_COUNTRY_CODE = info;
+			this.ZUNIQUE_ID = Guid.NewGuid().ToString().ToUpper();
+		}
+
+		internal HSP ToState()
+		{
+			return VLV.ToState(this.Z_PK, this.ZADDRESS, this.ZDATE, this.ZDURATION, this.ZORIGINATED != 0, this.ZANSWERED != 0, this.ZNAME, this.ZREAD != 0);
 		}
 
 		public int Z_PK;
@@ -996,31 +1049,68 @@ namespace A
 	}
 	public interface UDV : IDisposable
 	{
-		string I
+		string ConnectionString
 		{
 			get;
 		}
 
-		Version Z
+		Version Version
 		{
 			get;
 		}
 
-		IList<UMP> DL();
+		IList<UMP> GetCalendars();
 
-		IList<LJP> LL();
+		IList<LJP> GetEvents();
 
-		IList<QJP> WL();
+		IList<QJP> GetReminders();
 
-		bool QL();
+		bool Clear();
 
-		bool BL(IIP I, RIP Z);
+		bool Import(IIP I, RIP Z);
 	}
 	internal class VLV
 	{
 		public VLV()
 		{
 		}
+
+		/// <summary>
+		/// A call table row from a call log item's state: flags 5 is an outgoing call and 4 an
+		/// incoming one, answered 0 a missed one, the date in Unix seconds; info is the country code.
+		/// </summary>
+		public VLV(FIP item, HSP state, string info)
+		{
+			this.ROWID = state.I;
+			this.address = state.a;
+			this.date = (long)(state.b.ToUniversalTime() - UnixEpoch).TotalSeconds;
+			this.duration = (long)state.c.TotalSeconds;
+			this.flags = (state.d == CIP.CalllogOut || state.d == CIP.CalllogOutMissing) ? 5 : 4;
+			this.answered = (state.d == CIP.CalllogIn || state.d == CIP.CalllogOut) ? 1 : 0;
+			this.name = state.f;
+			this.read = state.g ? 1 : 0;
+			this.country_code = info;
+		}
+
+		internal HSP ToState()
+		{
+			return VLV.ToState(this.ROWID, this.address, UnixEpoch.AddSeconds(this.date).ToLocalTime(), this.duration, (this.flags & 1) != 0, this.answered != 0, this.name, this.read != 0);
+		}
+
+		internal static HSP ToState(int id, string address, DateTime date, long duration, bool outgoing, bool answered, string name, bool read)
+		{
+			HSP state = new HSP();
+			state.I = id;
+			state.a = address;
+			state.b = date;
+			state.c = TimeSpan.FromSeconds(duration);
+			state.d = outgoing ? (answered ? CIP.CalllogOut : CIP.CalllogOutMissing) : (answered ? CIP.CalllogIn : CIP.CalllogInMissing);
+			state.f = name;
+			state.g = read;
+			return state;
+		}
+
+		private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         public int ROWID;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Diagnostics;
+using Syromex.IOSDatabase.Calendars;
 using ZALRELIN.Device;
 
 namespace A
@@ -112,7 +113,7 @@ namespace A
             {
                 if (stores == null || stores.Count == 0)
                 {
-                    DataTable table = Database.I("select * from Store");
+                    DataTable table = Database.ExecuteDataTable("select * from Store");
                     if (table != null)
                     {
                         stores = new Dictionary<string, string>(table.Rows.Count);
@@ -147,7 +148,20 @@ namespace A
 
         public IList<UMP> GetCalendars()
         {
-            return Database.I<UMP>("select *,Calendar.ROWID as ID from Calendar");
+            return Database.ExecuteList<UMP>("select *,Calendar.ROWID as ID from Calendar");
+        }
+
+        public IList<LJP> GetEvents()
+        {
+            return Database.ExecuteList<DBCalendarEvent>(CalendarEventQuery).ConvertAll<LJP>(e => e);
+        }
+
+        /// <summary>
+        /// From major version 8 the alarm's owner is the calendaritem_owner_id column.
+        /// </summary>
+        public IList<QJP> GetReminders()
+        {
+            return Database.ExecuteList<DBCalendarReminderItem>(version.Major >= 8 ? ItemAlarmQuery : AlarmQuery).ConvertAll<QJP>(e => e);
         }
 
         /// <summary>
@@ -188,8 +202,8 @@ namespace A
         {
             try
             {
-                int result = Database.I(this.clearStatements, ZLV.I);
-                Database.I();
+                int result = Database.ExecuteBatch(this.clearStatements, ZLV.I);
+                Database.ExecuteDefaultLong();
                 return result >= 0 ? true : false;
             }
             catch
@@ -239,7 +253,7 @@ namespace A
                         {
                             // Runs only after the occurrences for this item are written, because
                             // it updates the OccurrenceCache rows just inserted.
-                            Database.Z(string.Format("update OccurrenceCache set event_alarm_id={0} where day={1}", locationId, itemId));
+                            Database.ExecuteNonQuery(string.Format("update OccurrenceCache set event_alarm_id={0} where day={1}", locationId, itemId));
                         }
                     }
                 }
@@ -253,7 +267,7 @@ namespace A
             finally
             {
                 // Always runs, whether the import succeeds or fails.
-                Database.I();
+                Database.ExecuteDefaultLong();
             }
         }
 
@@ -264,11 +278,11 @@ namespace A
             {
                 SQLiteParameter title = new SQLiteParameter("@title", calendar.DW);
                 SQLiteParameter uuid = new SQLiteParameter("@uuid", Guid.NewGuid().ToString().ToUpper());
-                if (Database.I(InsertCalendarSql, new SQLiteParameter[] { title, uuid }) > 0)
+                if (Database.ExecuteNonQuery(InsertCalendarSql, new SQLiteParameter[] { title, uuid }) > 0)
                 {
                     // The last-insert row id is read straight after the insert, so no other insert
                     // may run on this connection in between.
-                    return Database.I();
+                    return Database.ExecuteDefaultLong();
                 }
                 return 0L;
             }
@@ -301,9 +315,9 @@ namespace A
                 SQLiteParameter dueAllDay = new SQLiteParameter("@due_all_day", DbType.AnsiString);
                 SQLiteParameter creationDate = new SQLiteParameter("@creation_date", GYN.PL(DateTime.Now));
                 SQLiteParameter startDate = new SQLiteParameter("@start_date", GYN.PL(calendarEvent.OT));
-                if (Database.I(InsertCalendarItemSql, new SQLiteParameter[] { summary, description, endDate, allDay, calendar, url, uniqueIdentifier, hasRecurrences, hasAttendees, uuid, dueAllDay, creationDate, startDate }) > 0)
+                if (Database.ExecuteNonQuery(InsertCalendarItemSql, new SQLiteParameter[] { summary, description, endDate, allDay, calendar, url, uniqueIdentifier, hasRecurrences, hasAttendees, uuid, dueAllDay, creationDate, startDate }) > 0)
                 {
-                    return Database.I();
+                    return Database.ExecuteDefaultLong();
                 }
                 return 0L;
             }
@@ -340,7 +354,7 @@ namespace A
                     // Work_day_Weekly is stored as weekly with interval 2, so it repeats every
                     // second week; every other type uses interval 1.
                     SQLiteParameter interval = new SQLiteParameter("@interval", (calendarEvent.XT != CalendarEventRepeatType.Work_day_Weekly) ? 1 : 2);
-                    return Database.I(InsertRecurrenceSql, new SQLiteParameter[] { frequencyParameter, endDate, uuid, owner, interval }) > 0 ? true : false;
+                    return Database.ExecuteNonQuery(InsertRecurrenceSql, new SQLiteParameter[] { frequencyParameter, endDate, uuid, owner, interval }) > 0 ? true : false;
                 }
                 return true;
             }
@@ -359,9 +373,9 @@ namespace A
             {
                 SQLiteParameter title = new SQLiteParameter("@title", calendarEvent.VT);
                 SQLiteParameter owner = new SQLiteParameter("@item_owner_id", itemId);
-                if (Database.I(InsertLocationSql, new SQLiteParameter[] { title, owner }) > 0)
+                if (Database.ExecuteNonQuery(InsertLocationSql, new SQLiteParameter[] { title, owner }) > 0)
                 {
-                    return Database.I();
+                    return Database.ExecuteDefaultLong();
                 }
                 return 0L;
             }
@@ -387,7 +401,7 @@ namespace A
                         SQLiteParameter triggerInterval = new SQLiteParameter("@trigger_interval", reminder.PB * 60L);
                         SQLiteParameter owner = new SQLiteParameter("@owner_id", itemId);
                         SQLiteParameter uuid = new SQLiteParameter("@UUID", Guid.NewGuid().ToString().ToUpper());
-                        int count = Database.I(InsertAlarmSql, new SQLiteParameter[] { triggerInterval, owner, uuid });
+                        int count = Database.ExecuteNonQuery(InsertAlarmSql, new SQLiteParameter[] { triggerInterval, owner, uuid });
                         // Success is reported only if every alarm insert affects a row; a null or
                         // empty list counts as success.
                         flag = flag && count > 0;
@@ -445,7 +459,7 @@ namespace A
                     SQLiteParameter dayParameter = new SQLiteParameter(RLV.I(5048), GYN.PL(startDate.Date));
                     SQLiteParameter startParameter = new SQLiteParameter(RLV.I(5057), GYN.PL(startDate));
                     SQLiteParameter endParameter = new SQLiteParameter(RLV.I(5090), GYN.PL(endDate));
-                    int count = Database.I(InsertOccurrenceSql, new SQLiteParameter[]
+                    int count = Database.ExecuteNonQuery(InsertOccurrenceSql, new SQLiteParameter[]
                     {
                         eventParameter,
                         calendarParameter,

@@ -77,7 +77,7 @@ namespace A
         }
 
         /// <summary>
-        /// When the query kind is GetLastInsertEffectCount and a row was affected, the new row id
+        /// When the item was added and a row was affected, the new row id
         /// is written back into NL of the object DWV.I returns.
         /// </summary>
         internal int Update(string sql, IKQ query, object firstParameter, object secondParameter)
@@ -85,7 +85,7 @@ namespace A
             int num = this.database.Update(sql, query.WY, firstParameter, secondParameter);
             if (num > 0)
             {
-                if (query.WY == RKQ.GetLastInsertEffectCount)
+                if (query.WY == RKQ.Added)
                 {
                     NJP item = DWV.I(query);
                     if (item != null)

@@ -4,7 +4,7 @@ namespace Syromex.IOSDatabase.Calendars
     /// One row of CalendarEventQuery; field names match its column aliases, including
     /// Recurrence_Cout.
     /// </summary>
-    internal class DBCalendarEvent
+    internal class DBCalendarEvent : A.LJP
     {
         public int ID;
         public int calendar_id;
