@@ -1,0 +1,11 @@
+using System;
+
+namespace A
+{
+    /// <summary>
+    /// Arguments of the XEO event delegate. No file shows or reads its members.
+    /// </summary>
+    public class SEO : EventArgs
+    {
+    }
+}
