@@ -39,11 +39,11 @@ namespace A
             // VWO.Z or VWO.I.
             if (DrawbitmapRect.Width == DrawbitmapRect.Height)
             {
-                BWO.I(ref OriginalbitmapRect, ref DrawbitmapRect, VWO.Z);
+                RectangleFitter.Fit(ref OriginalbitmapRect, ref DrawbitmapRect, VWO.Z);
             }
             else
             {
-                BWO.I(ref OriginalbitmapRect, ref DrawbitmapRect, VWO.I);
+                RectangleFitter.Fit(ref OriginalbitmapRect, ref DrawbitmapRect, VWO.I);
             }
 
             using (Graphics canvas = Graphics.FromImage(SizedBitmap))
@@ -225,7 +225,7 @@ namespace A
             }
             catch (Exception Ex)
             {
-                AppLog.Write(string.Concat(UBO.I(13105), Ex.Message), MKN._W);
+                JKN.I(string.Concat(UBO.I(13105), Ex.Message), MKN._W);
                 return false;
             }
             return true;
@@ -272,7 +272,7 @@ namespace A
             }
             catch (Exception Ex)
             {
-                AppLog.Write(string.Concat(UBO.I(13188), Ex.Message), MKN._W);
+                JKN.I(string.Concat(UBO.I(13188), Ex.Message), MKN._W);
                 return false;
             }
         }
@@ -343,7 +343,7 @@ namespace A
             }
             catch (Exception Ex)
             {
-                AppLog.Write(string.Concat(UBO.I(13289), Ex.Message), MKN._W);
+                JKN.I(string.Concat(UBO.I(13289), Ex.Message), MKN._W);
                 return false;
             }
             return true;
@@ -383,7 +383,7 @@ namespace A
             }
             catch (Exception Ex)
             {
-                AppLog.Write(string.Concat(UBO.I(13376), Ex.Message), MKN._W);
+                JKN.I(string.Concat(UBO.I(13376), Ex.Message), MKN._W);
                 return false;
             }
             return false;
@@ -527,7 +527,7 @@ namespace A
         {
             long minDifference = long.MaxValue;
             long targetSize = (long)((double)width * (double)height);
-            YDO bestMatch = YDO.I;
+            YDO bestMatch = COO.I;
             if (null == thbInfos)
             {
                 return null;
@@ -583,7 +583,7 @@ namespace A
                         }
                         catch (Exception Ex)
                         {
-                            AppLog.Write(string.Concat(UBO.I(13462), Ex.Message), MKN._W);
+                            JKN.I(string.Concat(UBO.I(13462), Ex.Message), MKN._W);
                         }
                     }
                 }
@@ -594,7 +594,7 @@ namespace A
             }
             catch (Exception Ex)
             {
-                AppLog.Write(string.Concat(UBO.I(13507), Ex.Message), MKN._W);
+                JKN.I(string.Concat(UBO.I(13507), Ex.Message), MKN._W);
             }
             finally
             {
