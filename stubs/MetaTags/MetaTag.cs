@@ -1,0 +1,53 @@
+// Stand-in for the renamed tag reader Syromex.Multimedia.MetaTags (not in the repository): a
+// file's tag, handing on to TagLibSharp's Tag. Only the members the parts call.
+using System.Linq;
+
+namespace Syromex.Multimedia.MetaTags
+{
+    public class MetaTag
+    {
+        private readonly TagLib.Tag tag;
+
+        public MetaTag(TagLib.Tag tag)
+        {
+            this.tag = tag;
+        }
+
+        public string Title { get { return tag.Title; } }
+        public string TitleSort { get { return tag.TitleSort; } }
+        public string Album { get { return tag.Album; } }
+        public string AlbumSort { get { return tag.AlbumSort; } }
+        public string[] AlbumArtists { get { return tag.AlbumArtists; } }
+        public string[] AlbumArtistsSort { get { return tag.AlbumArtistsSort; } }
+        public string[] Performers { get { return tag.Performers; } }
+        public string[] PerformersSort { get { return tag.PerformersSort; } }
+        public string Comment { get { return tag.Comment; } }
+        public string FirstComposer { get { return tag.FirstComposer; } }
+        public string FirstComposerSort { get { return tag.FirstComposerSort; } }
+        public string FirstGenre { get { return tag.FirstGenre; } }
+        public string Grouping { get { return tag.Grouping; } }
+        public uint Disc { get { return tag.Disc; } }
+        public uint DiscCount { get { return tag.DiscCount; } }
+        public uint Track { get { return tag.Track; } }
+        public uint TrackCount { get { return tag.TrackCount; } }
+        public uint Year { get { return tag.Year; } }
+
+        public IPicture[] Pictures
+        {
+            get { return tag.Pictures.Select(p => (IPicture)new Picture(p)).ToArray(); }
+        }
+
+        private class Picture : IPicture
+        {
+            private readonly TagLib.IPicture picture;
+            public Picture(TagLib.IPicture picture) { this.picture = picture; }
+            public TagLib.ByteVector Data { get { return picture.Data; } }
+        }
+    }
+
+    /// <summary>A picture embedded in a tag; Data.Data is its bytes.</summary>
+    public interface IPicture
+    {
+        TagLib.ByteVector Data { get; }
+    }
+}
