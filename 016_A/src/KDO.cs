@@ -29,8 +29,8 @@ namespace A
                 if (cancelled == true)
                 {
 
-                    if (AVV.I(mutualEvent) != null)
-                        AVV.I(mutualEvent).YV();
+                    if (EVO.I(mutualEvent) != null)
+                        EVO.I(mutualEvent).YV();
                     else
                         mutualEvent.MW();
 
