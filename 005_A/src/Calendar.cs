@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
-using ZALRELIN.Transport;
-using ZALRELIN.Manager;
-using ZALRELIN.Tools;
 
 namespace A
 {
@@ -29,7 +26,7 @@ namespace A
         /// Writes every calendar record to the archive file. Changes are accepted only when the
         /// write reports success, so a failed save leaves them pending for the next attempt.
         /// </summary>
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new NTL();
             list.Calendars = GetRecords<RTL>();
@@ -40,7 +37,7 @@ namespace A
             return saved;
         }
 
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             // The list is emptied before reading, so a missing or unreadable file leaves it empty
             // and the load still reports success.
@@ -123,7 +120,7 @@ namespace A
         /// <summary>
         /// Same save rule as the calendar list: changes are accepted only after a successful write.
         /// </summary>
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new ITL();
             list.Events = GetRecords<ATL>();
@@ -137,7 +134,7 @@ namespace A
         /// <summary>
         /// Clears first and reports success even when the file is absent, leaving an empty list.
         /// </summary>
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             ListClear();
 

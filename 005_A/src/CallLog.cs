@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
-using ZALRELIN.Transport;
-using ZALRELIN.Manager;
-using ZALRELIN.Tools;
 
 namespace A
 {
@@ -116,7 +113,7 @@ namespace A
             _owner = owner;
         }
 
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new TTL();
             list.Calllog = GetRecords<HTL>();
@@ -127,7 +124,7 @@ namespace A
             return saved;
         }
 
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             ListClear();
 

@@ -1,7 +1,5 @@
 using System;
 using ZALRELIN.Device;
-using ZALRELIN.Transport;
-using ZALRELIN.Manager;
 
 namespace A
 {

@@ -1,5 +1,4 @@
 using System;
-using ZALRELIN.DBHelper;
 
 namespace A
 {

@@ -1,6 +1,4 @@
 namespace A {
-    using l;
-    using f;
 
 
 
