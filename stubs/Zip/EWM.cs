@@ -1,0 +1,85 @@
+// Stands in for the zip file class (random access archive) of the zip library that the zip
+// utility DLL (031_A) shipped renamed; it hands on to SharpZipLib's ZipFile. Only the members
+// that the files call and that C# can hold under one name.
+namespace A
+{
+    using System.Collections.Generic;
+    using System.IO;
+    using ICSharpCode.SharpZipLib.Zip;
+
+    public class EWM : ZipFile
+    {
+        public EWM(string name)
+            : base(name)
+        {
+        }
+
+        public EWM(Stream stream)
+            : base(stream)
+        {
+        }
+
+        /// <summary>Password of the archive's encrypted entries.</summary>
+        public string LL
+        {
+            set { this.Password = value; }
+        }
+
+        /// <summary>Whether an update is in progress.</summary>
+        public bool BL
+        {
+            get { return this.IsUpdating; }
+        }
+
+        public new IEnumerator<YLM> GetEnumerator()
+        {
+            foreach (ZipEntry entry in (IEnumerable<ZipEntry>)this)
+            {
+                yield return new YLM(entry);
+            }
+        }
+
+        /// <summary>The entry of that name, or null.</summary>
+        public YLM DL(string name)
+        {
+            ZipEntry entry = this.GetEntry(name);
+            return entry == null ? null : new YLM(entry);
+        }
+
+        /// <summary>Index of the entry of that name, or -1.</summary>
+        public int DL(string name, bool ignoreCase)
+        {
+            return this.FindEntry(name, ignoreCase);
+        }
+
+        /// <summary>Stream of an entry's uncompressed data.</summary>
+        public Stream DL(YLM entry)
+        {
+            return this.GetInputStream(entry.Entry);
+        }
+
+        /// <summary>Stream of the uncompressed data of the entry at that index.</summary>
+        public Stream DL(long index)
+        {
+            return this.GetInputStream(index);
+        }
+
+        /// <summary>Closes the archive.</summary>
+        public void DL()
+        {
+            this.Close();
+        }
+
+        /// <summary>Commits the update in progress.</summary>
+        public void WL()
+        {
+            this.CommitUpdate();
+        }
+
+        /// <summary>Adds a directory entry (during an update).</summary>
+        public void VL(string name)
+        {
+            this.AddDirectory(name);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stands in for the zip input stream (sequential reader) of the zip library that the zip utility
+// DLL (031_A) shipped renamed; it hands on to SharpZipLib's ZipInputStream.
+namespace A
+{
+    using System.IO;
+    using ICSharpCode.SharpZipLib.Zip;
+
+    public class XQM : ZipInputStream
+    {
+        public XQM(Stream stream)
+            : base(stream)
+        {
+        }
+
+        /// <summary>Moves to the next entry; null at the end.</summary>
+        public YLM Z()
+        {
+            ZipEntry entry = this.GetNextEntry();
+            return entry == null ? null : new YLM(entry);
+        }
+    }
+}
