@@ -33,9 +33,9 @@ namespace A
 
         public new IEnumerator<YLM> GetEnumerator()
         {
-            foreach (ZipEntry entry in (IEnumerable<ZipEntry>)this)
+            for (int index = 0; index < this.Count; index++)
             {
-                yield return new YLM(entry);
+                yield return new YLM(this[index]);
             }
         }
 
