@@ -18,5 +18,11 @@ namespace A
             ZipEntry entry = this.GetNextEntry();
             return entry == null ? null : new YLM(entry);
         }
+
+        /// <summary>Closes the reader (and the stream under it when it owns it).</summary>
+        public void DL()
+        {
+            this.Close();
+        }
     }
 }
