@@ -9,6 +9,9 @@ namespace ZALRELIN
 		Up      =0,
 		Left   =90,
 		Right  =270,
-		Down   =180
+		Down   =180,
+		// The names 005 (Normal) and 007 (Ninety) use for the same values.
+		Normal  =Up,
+		Ninety  =Left
 	}
 }}
