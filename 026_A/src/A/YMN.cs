@@ -3,7 +3,7 @@ namespace A {
     using System.Threading;
     using System.ComponentModel;
 
-    public class YMN : KMN, XJN, IDisposable, GJN, ZJN, AJN, IAsyncResult, ZALRELIN.Device.IAsyncTaskEvents, NJN {
+    public partial class YMN : KMN, XJN, IDisposable, GJN, ZJN, AJN, IAsyncResult, ZALRELIN.Device.IAsyncTaskEvents, NJN {
 
         private OMN workCallback;
         protected Object aa;
