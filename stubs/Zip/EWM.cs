@@ -7,7 +7,7 @@ namespace A
     using System.IO;
     using ICSharpCode.SharpZipLib.Zip;
 
-    public class EWM : ZipFile
+    public partial class EWM : ZipFile
     {
         public EWM(string name)
             : base(name)
