@@ -1,6 +1,5 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
 namespace A {
-    using l;
-    using f;
 
 
 

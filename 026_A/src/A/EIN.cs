@@ -17,6 +17,25 @@ namespace A
         Uptodate = Completed,
         Cancelled = 4,
         Failed = 5,
-        DL = Failed
+        DL = Failed,
+        // The names 025's device model (RWN), 003 and 016 set: before any sync, while it runs,
+        // once it succeeded, once it failed.
+        Unknown = None,
+        Syncing = Running,
+        Resolved = Completed,
+        Broken = Failed,
+        // The names 005's backup device, 006 and 007 set: a list cleared and not yet loaded; while
+        // a load or backup runs; once it succeeded; once it failed.
+        OutOfDate = None,
+        Executing = Running,
+        JU = Running,
+        BackupStarted = Running,
+        Successful = Completed,
+        Synced = Completed,
+        IVL = Completed,
+        BackupCompleted = Completed,
+        Faild = Failed,
+        QVL = Failed,
+        PL = Failed
     }
 }
