@@ -15,10 +15,12 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			SymbianDeviceManager symbian = StartSymbianDevices();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
 			}
+			StopSymbianDevices(symbian);
 			Console.WriteLine("stopped");
 			return 0;
 		}
@@ -51,6 +53,50 @@ namespace Start
 			catch (Exception ex)
 			{
 				Report("Windows device nodes", ex);
+			}
+		}
+
+		// Symbian phones (025): the maker's PC connectivity API reports each phone that attaches or
+		// detaches, by serial number.
+		private static SymbianDeviceManager StartSymbianDevices()
+		{
+			try
+			{
+				SymbianDeviceManager.DeviceNotification += OnSymbianDevice;
+				return new SymbianDeviceManager();
+			}
+			catch (Exception ex)
+			{
+				Report("Symbian devices", ex);
+				return null;
+			}
+		}
+
+		private static void OnSymbianDevice(object sender, DeviceNotificationEventArgs e)
+		{
+			if (e.IsConnected)
+			{
+				Console.WriteLine("Symbian device attached: serial {0}", e.SerialNumber);
+			}
+			else
+			{
+				Console.WriteLine("Symbian device detached: serial {0}", e.SerialNumber);
+			}
+		}
+
+		private static void StopSymbianDevices(SymbianDeviceManager symbian)
+		{
+			try
+			{
+				SymbianDeviceManager.DeviceNotification -= OnSymbianDevice;
+				if (symbian != null)
+				{
+					symbian.Dispose();
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("Symbian devices", ex);
 			}
 		}
 

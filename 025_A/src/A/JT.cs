@@ -15,11 +15,6 @@ namespace A
         internal static MemoryStream Value;
     }
 
-    internal sealed class JVNListHolder
-    {
-        internal static List<JVN> Value;
-    }
-
     internal sealed class CultureHolder
     {
         internal static CultureInfo Value;
@@ -78,7 +73,7 @@ namespace A
 
     internal delegate int SerialNumberCallback(int iStatus, [MarshalAs(UnmanagedType.LPWStr)] string pstrSerialNumber);
 
-    internal delegate void NotificationHandler(object sender, RBN e);
+    public delegate void NotificationHandler(object sender, DeviceNotificationEventArgs e);
 
     internal delegate int TransferProgressCallback(int iOperation, int iStatus, int iTransferredBytes, int iAllBytes);
 

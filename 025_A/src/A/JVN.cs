@@ -2121,4 +2121,13 @@ internal interface MVN
 void GO(int oldId, int newId);
 }
 }
+
+/// <summary>
+/// A single static slot, shared process-wide and unsynchronised (moved here from JT.cs, beside the
+/// type it holds).
+/// </summary>
+internal sealed class JVNListHolder
+{
+internal static List<JVN> Value;
+}
 }

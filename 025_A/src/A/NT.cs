@@ -261,7 +261,7 @@ namespace A
         public nint Pointer2;
     }
 
-    internal struct NativeTextRecord
+    internal struct NativeLongTextRecord
     {
         public int Value1;
 
@@ -499,7 +499,7 @@ namespace A
         public nint Pointer2;
     }
 
-    internal struct NativeListHeader
+    internal struct NativeListHeaderSet
     {
         public int Value1;
 

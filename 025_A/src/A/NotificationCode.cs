@@ -1,6 +1,6 @@
 namespace A
 {
-    internal enum NotificationCode
+    internal enum NotificationCodes
     {
         /// <summary>
         /// Later members count up from here, so Secondary is 257 and Tertiary is 258.

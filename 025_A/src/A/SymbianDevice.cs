@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
+using DevicesUtilities;
 
 namespace A
 {
@@ -112,22 +113,22 @@ namespace A
         public const short Bit8 = 8;
         public const short Bit16 = 16;
     }
-    internal class DeviceManager : IDisposable
+    public class SymbianDeviceManager : IDisposable
     {
-        static DeviceManager()
+        static SymbianDeviceManager()
         {
             // The static field keeps this delegate reachable for the life of the type. A delegate
             // handed to native code must stay reachable for as long as native code can call back
             // through it.
-            notificationCallback = new GQN(OnNotification);
+            notificationCallback = new SerialNumberCallback(OnNotification);
             LoadInstallPath();
         }
-        public DeviceManager()
+        public SymbianDeviceManager()
         {
             // The result is ignored. Later calls such as TryGetSerialNumber run Initialize again.
             bool initialized = Initialize();
         }
-        ~DeviceManager()
+        ~SymbianDeviceManager()
         {
             this.Dispose(false);
         }
@@ -158,9 +159,9 @@ namespace A
                     NQN.Z();
                     int result = NQN.I(32, 0);
                     deviceApiInitialized = (result == 0);
-                    result = JWN.I(10, IntPtr.Zero);
-                    WQN.Z();
-                    result = WQN.I(32, 0);
+                    result = ConnApiNative.Initialize(10, IntPtr.Zero);
+                    WQN.GetApiVersion();
+                    result = WQN.Initialize(32, 0);
                     serviceApiInitialized = true;
                     int state = PBN.I();
                     result = PBN.I(32, IntPtr.Zero);
@@ -172,12 +173,12 @@ namespace A
                 }
                 catch (Exception e)
                 {
-                    Trace.WriteLine(GSN.I(RSN.I(272), e.Message));
+                    Trace.WriteLine(RSN.GetString(272) + e.Message);
                 }
             }
             // The result is computed from the handle whether or not the try block ran or threw.
             // Exceptions there are only traced.
-            return OXN.I(deviceManagerHandle, IntPtr.Zero);
+            return deviceManagerHandle != IntPtr.Zero;
         }
         static void ReleaseApis()
         {
@@ -189,7 +190,7 @@ namespace A
                 }
                 // Teardown runs in the reverse order of Initialize: callback, then handle, then
                 // the auxiliary, service and device APIs, with JWN last.
-                if (OXN.I(deviceManagerHandle, IntPtr.Zero))
+                if (deviceManagerHandle != IntPtr.Zero)
                 {
                     int result = NQN.I(deviceManagerHandle);
                     deviceManagerHandle = IntPtr.Zero;
@@ -205,18 +206,18 @@ namespace A
                 if (serviceApiInitialized)
                 {
                     serviceApiInitialized = false;
-                    int result = WQN.I(0);
+                    int result = WQN.Terminate(0);
                 }
                 if (deviceApiInitialized)
                 {
                     deviceApiInitialized = false;
                     int result = NQN.I(0);
                 }
-                int finalResult = JWN.I(IntPtr.Zero);
+                int finalResult = ConnApiNative.Terminate(IntPtr.Zero);
             }
             catch (Exception e)
             {
-                Trace.Write(GSN.I(RSN.I(317), e.Message));
+                Trace.Write(RSN.GetString(317) + e.Message);
             }
         }
         /// <summary>
@@ -227,21 +228,21 @@ namespace A
         {
             if (status == 268500993)
             {
-                DeviceManager.RaiseDeviceNotification(serialNumber, true);
+                SymbianDeviceManager.RaiseDeviceNotification(serialNumber, true);
             }
             else if (status == 32)
             {
-                DeviceManager.RaiseDeviceNotification(serialNumber, false);
+                SymbianDeviceManager.RaiseDeviceNotification(serialNumber, false);
             }
             return 0;
         }
         static void PrependToPath(params string[] directories)
         {
-            if (ZSN.I(directories) > 0)
+            if (directories.Length > 0)
             {
                 string joined = null;
                 joined = string.Join(System.IO.Path.PathSeparator.ToString(), directories);
-                StringBuilder path = new StringBuilder(System.Environment.GetEnvironmentVariable(RSN.I(368), System.EnvironmentVariableTarget.Process));
+                StringBuilder path = new StringBuilder(System.Environment.GetEnvironmentVariable(RSN.GetString(368), System.EnvironmentVariableTarget.Process));
                 if (path.Length > 0)
                 {
                     // A separator is added only when the existing value is non-empty and does not
@@ -255,7 +256,7 @@ namespace A
                 }
                 path.Insert(0, joined);
                 // This changes the current process only; nothing is persisted.
-                System.Environment.SetEnvironmentVariable(RSN.I(368), path.ToString(), System.EnvironmentVariableTarget.Process);
+                System.Environment.SetEnvironmentVariable(RSN.GetString(368), path.ToString(), System.EnvironmentVariableTarget.Process);
             }
         }
         static void LoadInstallPath()
@@ -268,17 +269,17 @@ namespace A
                 {
                     // The key is opened read-only under LocalMachine. On failure the error is
                     // traced and installPath stays unset.
-                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RSN.I(377), false))
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RSN.GetString(377), false))
                     {
                         if (key != null)
                         {
-                            object value = key.GetValue(RSN.I(444));
+                            object value = key.GetValue(RSN.GetString(444));
                             if (value != null)
                             {
                                 installPath = value.ToString();
                                 if (!string.IsNullOrEmpty(installPath))
                                 {
-                                    DeviceManager.PrependToPath(installPath);
+                                    SymbianDeviceManager.PrependToPath(installPath);
                                 }
                             }
                         }
@@ -286,7 +287,7 @@ namespace A
                 }
                 catch (Exception e)
                 {
-                    Trace.WriteLine(GSN.I(RSN.I(469), e.Message));
+                    Trace.WriteLine(RSN.GetString(469) + e.Message);
                 }
             }
         }
@@ -311,12 +312,12 @@ namespace A
             {
                 // All three API flags and the handle check must hold. Initialize, and so the
                 // constructor, redo setup only while this is false.
-                return (deviceApiInitialized && (serviceApiInitialized && auxiliaryApiInitialized) && OXN.I(deviceManagerHandle, IntPtr.Zero));
+                return (deviceApiInitialized && (serviceApiInitialized && auxiliaryApiInitialized) && deviceManagerHandle != IntPtr.Zero);
             }
         }
         public bool TryGetSerialNumber(string address, ref string serialNumber)
         {
-            if (!DeviceManager.Initialize())
+            if (!SymbianDeviceManager.Initialize())
             {
                 return false;
             }
@@ -342,7 +343,7 @@ namespace A
                         }
                         unsafe
                         {
-                            byte* start = (byte*)WXN.I(buffer);
+                            byte* start = (byte*)(void*)buffer;
                             for (int index = 0; index < count; index++)
                             {
                                 byte* current = start + (index * Marshal.SizeOf(typeof(MQN)));
@@ -355,9 +356,9 @@ namespace A
                                     string deviceAddress = connection.cr;
                                     if (!string.IsNullOrEmpty(deviceAddress))
                                     {
-                                        if (deviceAddress.StartsWith(RSN.I(506), System.StringComparison.CurrentCultureIgnoreCase))
+                                        if (deviceAddress.StartsWith(RSN.GetString(506), System.StringComparison.CurrentCultureIgnoreCase))
                                         {
-                                            // The prefix matched by RSN.I(506) is taken to be
+                                            // The prefix matched by RSN.GetString(506) is taken to be
                                             // exactly two characters long.
                                             deviceAddress = deviceAddress.Remove(0, 2);
                                         }
@@ -386,7 +387,7 @@ namespace A
                     }
                     finally
                     {
-                        if (OXN.I(buffer, IntPtr.Zero))
+                        if (buffer != IntPtr.Zero)
                         {
                             // NQN.I(count, buffer) is called while the entries are still in the
                             // buffer, before the memory holding them is freed.
@@ -401,20 +402,20 @@ namespace A
         }
         public bool SelectDevice(string address, string serialNumber)
         {
-            Trace.WriteLine(GSN.I(RSN.I(511), serialNumber));
+            Trace.WriteLine(RSN.GetString(511) + serialNumber);
             int result = 0;
             try
             {
                 // The return value is ignored; failures show up through the native results below.
-                DeviceManager.Initialize();
+                SymbianDeviceManager.Initialize();
                 result = NQN.Z(deviceManagerHandle, 0);
-                Trace.TraceInformation(RSN.I(584), deviceManagerHandle);
+                Trace.TraceInformation(RSN.GetString(584), deviceManagerHandle);
                 if (result < 0)
                 {
-                    Trace.TraceError(RSN.I(611), MethodBase.GetCurrentMethod(), result);
+                    Trace.TraceError(RSN.GetString(611), MethodBase.GetCurrentMethod(), result);
                 }
                 int count = 0;
-                MQN[] devices = DXN.I;
+                MQN[] devices = null;
                 result = NQN.I(deviceManagerHandle, out count);
                 if (result < 0)
                 {
@@ -433,7 +434,7 @@ namespace A
                         }
                         unsafe
                         {
-                            byte* start = (byte*)WXN.I(buffer);
+                            byte* start = (byte*)(void*)buffer;
                             for (int index = 0; index < count; index++)
                             {
                                 byte* current = start + (index * Marshal.SizeOf(typeof(MQN)));
@@ -445,15 +446,15 @@ namespace A
                                     string deviceAddress = connection.cr;
                                     if (!string.IsNullOrEmpty(deviceAddress))
                                     {
-                                        if (deviceAddress.StartsWith(RSN.I(506), System.StringComparison.CurrentCultureIgnoreCase))
+                                        if (deviceAddress.StartsWith(RSN.GetString(506), System.StringComparison.CurrentCultureIgnoreCase))
                                         {
                                             deviceAddress = deviceAddress.Remove(0, 2);
                                         }
                                     }
                                     // Selection order: an address match wins. Otherwise, if no
                                     // serialNumber was given, the first device listed is taken.
-                                    // Otherwise the first device whose serial VXN.I accepts is
-                                    // taken.
+                                    // Otherwise the first device whose serial equals
+                                    // serialNumber is taken.
                                     if (address.EndsWith(deviceAddress, System.StringComparison.CurrentCultureIgnoreCase))
                                     {
                                         selectedSerialNumber = device.I;
@@ -467,15 +468,15 @@ namespace A
                                 // an empty serialNumber the loop never gets past the first device.
                                 if (string.IsNullOrEmpty(serialNumber))
                                 {
-                                    Trace.WriteLine(RSN.I(702));
+                                    Trace.WriteLine(RSN.GetString(702));
                                     selectedSerialNumber = device.I;
                                     break;
                                 }
                                 else
                                 {
-                                    if (VXN.I(device.I, serialNumber))
+                                    if (device.I == serialNumber)
                                     {
-                                        Trace.WriteLine(RSN.I(755));
+                                        Trace.WriteLine(RSN.GetString(755));
                                         selectedSerialNumber = serialNumber;
                                         break;
                                     }
@@ -485,7 +486,7 @@ namespace A
                     }
                     finally
                     {
-                        if (OXN.I(buffer, IntPtr.Zero))
+                        if (buffer != IntPtr.Zero)
                         {
                             NQN.I(count, buffer);
                             Marshal.FreeCoTaskMem(buffer);
@@ -496,20 +497,20 @@ namespace A
                     // selection.
                     if (string.IsNullOrEmpty(selectedSerialNumber))
                     {
-                        Trace.WriteLine(RSN.I(868));
+                        Trace.WriteLine(RSN.GetString(868));
                         // AON is not caught by the XON handler below and reaches the caller.
-                        throw new AON(RSN.I(1048));
+                        throw new AON(RSN.GetString(1048));
                     }
                 }
                 else
                 {
-                    Trace.WriteLine(RSN.I(1101));
+                    Trace.WriteLine(RSN.GetString(1101));
                     return false;
                 }
             }
             catch (XON e)
             {
-                Trace.WriteLine(string.Format(RSN.I(1249), e.Message));
+                Trace.WriteLine(string.Format(RSN.GetString(1249), e.Message));
                 return false;
             }
             // result comes from the last native call, the one that filled the buffer.
@@ -524,18 +525,18 @@ namespace A
         {
             // The field is copied first so that a concurrent remove between the null check and the
             // call cannot leave a null delegate to invoke.
-            IBN handler = deviceNotification;
+            NotificationHandler handler = deviceNotification;
             if (handler != null)
             {
                 handler(null, new DeviceNotificationEventArgs(serialNumber, connected));
             }
         }
-        public static event IBN DeviceNotification
+        public static event NotificationHandler DeviceNotification
         {
             add
             {
-                IBN current = deviceNotification;
-                IBN previous;
+                NotificationHandler current = deviceNotification;
+                NotificationHandler previous;
                 do
                 {
                     previous = current;
@@ -543,20 +544,20 @@ namespace A
                     // field still holds the value just read. If another thread changed it in
                     // between, the loop retries with the newer value, so no concurrent
                     // subscription is lost.
-                    current = System.Threading.Interlocked.CompareExchange<IBN>(ref deviceNotification, CSN.I(System.Delegate.Combine(previous, value)), current);
+                    current = System.Threading.Interlocked.CompareExchange<NotificationHandler>(ref deviceNotification, (NotificationHandler)System.Delegate.Combine(previous, value), current);
                 }
                 while ((object)current != (object)previous);
             }
             remove
             {
-                IBN current = deviceNotification;
-                IBN previous;
+                NotificationHandler current = deviceNotification;
+                NotificationHandler previous;
                 do
                 {
                     previous = current;
                     // Same retry loop as the add accessor, so a removal that races with another
                     // add or remove is never overwritten.
-                    current = System.Threading.Interlocked.CompareExchange<IBN>(ref deviceNotification, CSN.I(System.Delegate.Remove(previous, value)), current);
+                    current = System.Threading.Interlocked.CompareExchange<NotificationHandler>(ref deviceNotification, (NotificationHandler)System.Delegate.Remove(previous, value), current);
                 }
                 while ((object)current != (object)previous);
             }
@@ -575,7 +576,7 @@ namespace A
         }
         bool QueryDevice(string address, ref string serialNumber)
         {
-            if (DeviceManager.Initialize())
+            if (SymbianDeviceManager.Initialize())
             {
                 // The outcome is ignored. If no device matches, the query runs with the
                 // serialNumber the caller passed in.
@@ -594,7 +595,7 @@ namespace A
             }
             catch (Exception e)
             {
-                Trace.WriteLine(GSN.I(RSN.I(1302), e.Message));
+                Trace.WriteLine(RSN.GetString(1302) + e.Message);
                 return false;
             }
         }
@@ -605,10 +606,10 @@ namespace A
         static bool auxiliaryApiInitialized;
         string selectedSerialNumber;
         static string installPath;
-        static GQN notificationCallback;
-        static IBN deviceNotification;
+        static SerialNumberCallback notificationCallback;
+        static NotificationHandler deviceNotification;
     }
-    internal class DeviceNotificationEventArgs : EventArgs
+    public class DeviceNotificationEventArgs : EventArgs
     {
         string serialNumber;
         bool connected;
@@ -728,7 +729,7 @@ namespace A
             IntPtr buffer = Marshal.AllocCoTaskMem(size);
             unsafe
             {
-                YWN* item = (YWN*)WXN.I(buffer);
+                YWN* item = (YWN*)(void*)buffer;
                 // All count entries are copied, so the uninitialized CoTaskMem buffer ends up
                 // fully written.
                 for (int index = 0; index < count; index++)
@@ -743,7 +744,7 @@ namespace A
         }
         unsafe static void FreeParameterArray(IntPtr array, int count)
         {
-            YWN* item = (YWN*)WXN.I(array);
+            YWN* item = (YWN*)(void*)array;
             if (item != null)
             {
                 // Every non-zero w is freed with FreeCoTaskMem, so arrays passed here must hold
@@ -751,7 +752,7 @@ namespace A
                 for (int index = 0; index < count; index++)
                 {
                     IntPtr text = (*item).w;
-                    if (OXN.I(text, IntPtr.Zero))
+                    if (text != IntPtr.Zero)
                     {
                         Marshal.FreeCoTaskMem(text);
                     }
@@ -784,8 +785,8 @@ namespace A
             DateTime result = new DateTime();
             if (NativeDataHelper.IsEmpty(time))
             {
-                // An empty struct is not converted; JXN.I decides the returned value.
-                JXN.I(ref result);
+                // An empty struct is not converted: the result is DateTime's default.
+                result = default(DateTime);
                 return result;
             }
 
@@ -851,7 +852,7 @@ namespace A
             IntPtr buffer = Marshal.AllocCoTaskMem(size);
             unsafe
             {
-                YWN* item = (YWN*)WXN.I(buffer);
+                YWN* item = (YWN*)(void*)buffer;
                 for (int index = 0; index < count; index++)
                 {
                     *item = items[index];
@@ -865,12 +866,12 @@ namespace A
             int itemSize = Marshal.SizeOf(typeof(HWN));
             // There is one HWN per value. Each string is a new CoTaskMem allocation, owned by the
             // caller together with the buffer.
-            IntPtr buffer = Marshal.AllocCoTaskMem((int)ZSN.I(values) * itemSize);
+            IntPtr buffer = Marshal.AllocCoTaskMem((int)values.Length * itemSize);
             unsafe
             {
-                HWN* item = (HWN*)WXN.I(buffer);
+                HWN* item = (HWN*)(void*)buffer;
                 int index = 0;
-                while (index < ZSN.I(values))
+                while (index < values.Length)
                 {
                     (*item).I = itemSize;
                     (*item).Z = 2;

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Threading;
 using System.IO.Compression;
 using System.Security.Cryptography;
+using A;
 
 namespace DevicesUtilities
 {
@@ -34,7 +35,7 @@ namespace DevicesUtilities
 
 		/// <summary>
 		/// Reads the 16 hex digits after "PublicKeyToken=" and reverses the bytes into text order.
-		/// Returns TIN.I when the token is absent or "null", and null on a parse failure.
+		/// Returns ByteBufferHolder.Value when the token is absent or "null", and null on a parse failure.
 		/// </summary>
 		private static byte[] GetPublicKeyToken(Assembly assembly)
 		{
@@ -48,12 +49,12 @@ namespace DevicesUtilities
 				}
 				if (index < 0)
 				{
-					return TIN.I;
+					return ByteBufferHolder.Value;
 				}
 				index += 15;
 				if (text[index] == 'n' || text[index] == 'N')
 				{
-					return TIN.I;
+					return ByteBufferHolder.Value;
 				}
 				string value = text.Substring(index, 16);
 				long token = long.Parse(value, NumberStyles.HexNumber);
@@ -105,7 +106,7 @@ namespace DevicesUtilities
 		internal static byte[] DecodeCore(long format, Stream input)
 		{
 			Stream stream = input;
-			MemoryStream memoryStream = AIN.I;
+			MemoryStream memoryStream = MemoryStreamHolder.Value;
 			// Skips three header bytes. The fourth byte is the flags byte, stored inverted.
 			for (int i = 1; i < 4; i++)
 			{

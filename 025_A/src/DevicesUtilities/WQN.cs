@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using A;
 
 namespace DevicesUtilities
 {
@@ -255,13 +256,13 @@ namespace DevicesUtilities
 		public static extern int RegisterNotifyCallback(
 			nint SH,
 			int _CallbackType,
-			SQN _DlNotifyCallback);
+			ChangeNotifyCallback _DlNotifyCallback);
 		
 		[System.Runtime.InteropServices.DllImportAttribute("DAAPI.dll", EntryPoint = "CARegisterOperationCallback", ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
 		public static extern int RegisterOperationCallback(
 			nint SH,
 			int _CallbackType,
-			XQN _OperationCallback);
+			OperationProgressCallback _OperationCallback);
 		#endregion
 	}
 }
