@@ -11,6 +11,11 @@ namespace A
         LL = 3,
         WL = 4,
         QL = 8,
-        BL = 15
+        BL = 15,
+        // The names 025's file entries (TON, KON) use, as the readable twin FileItemAttributes
+        // (IFileEntry.Attributes) numbers them: read-only 1, hidden 2, system 4.
+        RDONLY = Z,
+        HIDDEN = DL,
+        SYSTEM = WL
     }
 }
