@@ -92,3 +92,16 @@ namespace A
 	[StructLayout(LayoutKind.Sequential)] public struct VQN { }
 	[StructLayout(LayoutKind.Sequential)] public struct PQN { }
 }
+
+namespace A
+{
+	/// <summary>A folder as the file-system library lists it: name, attributes, time, and whether it is on the memory card.</summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct UQN
+	{
+		[MarshalAs(UnmanagedType.LPWStr)] public string dk;
+		public int dl;
+		public System.Runtime.InteropServices.ComTypes.FILETIME dm;
+		public int ds;
+	}
+}

@@ -1,3 +1,5 @@
+using ZALRELIN_Device;
+
 namespace A
 {
     internal sealed class SharedStateHolder

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using A;
 using ZALRELIN.Device;
 
 namespace DevicesUtilities
@@ -12,10 +13,10 @@ namespace DevicesUtilities
 	class RWN
 		: GSP
 	{
-        private SON m_device;
+        private YMP m_device;
         internal string m_customName=null;
 
-		public RWN(SON device, TOB synchronizer)
+		public RWN(YMP device, TOB synchronizer)
 			: base(synchronizer)
 		{
 			m_device=device;
@@ -55,18 +56,20 @@ namespace DevicesUtilities
 
 			try
 			{
-				nint sessionHandle = NBN.I;
+				nint sessionHandle = SymbianDeviceManager.Handle;
 				MQN ceInfo;
 				// 1. get device info
 				nRes = NQN.I(sessionHandle, DeviceId, out ceInfo);
 				if (nRes >= 0)
 				{
-					PH = HOB.Connected;
+					// The platform: this version's HOB has no Connected; the phone is a Symbian one.
+					PH = HOB.Symbian;
 					IMEI = DeviceId;
-					// Only a name that differs from the stored one, ignoring case, is taken. It is
+					// Only a name that differs from the one the device node holds (h, GSP's connection
+					// node), ignoring case, is taken. It is
 					// written to the field directly because the setter would send the name back to
 					// the phone.
-					if((object)base.I==null || !String.Equals(ceInfo.Z, base.I.MY, StringComparison.CurrentCultureIgnoreCase))
+					if((object)h==null || !String.Equals(ceInfo.Z, h.MY, StringComparison.CurrentCultureIgnoreCase))
 					{
 						//this is a new name acquired from phone. Only access internal field
 						m_customName=ceInfo.Z;
@@ -140,7 +143,7 @@ namespace DevicesUtilities
 								// When the full tag is unknown, this starts from a default and
 								// tries to match the tag as a bare two- or three-letter language
 								// code.
-								cultureInfo = ASN.I;
+								cultureInfo = CultureHolder.Value;
 								CultureInfo[] cultureInfoList = CultureInfo.GetCultures(CultureTypes.InstalledWin32Cultures);
 								foreach (CultureInfo item in cultureInfoList)
 								{
@@ -187,7 +190,7 @@ namespace DevicesUtilities
 			}
 			catch (Exception oex)
 			{
-				throw new MON(GSN.I(RSN.GetString(227), oex.Message));
+				throw new MON(RSN.GetString(227) + oex.Message);
 			}
             return nRes >= 0;
 		}
@@ -201,7 +204,7 @@ namespace DevicesUtilities
 		}
 
         /// <summary>
-        /// The setter acts only when JSN.I reports a change. With no device it just stores the
+        /// The setter acts only when the name changes. With no device it just stores the
         /// name. Otherwise it stores the name only if the phone accepts the rename (result 0).
         /// </summary>
         public override string CustomName
@@ -212,7 +215,7 @@ namespace DevicesUtilities
             }
             set
             {
-                if (JSN.I(value, m_customName))
+                if (value != m_customName)
                 {
                     if (this.m_device == null)
                     {
@@ -221,7 +224,7 @@ namespace DevicesUtilities
                     }
                     else
                     {
-                        nint h = NBN.I;
+                        nint h = SymbianDeviceManager.Handle;
                         if (NQN.Z(h, DeviceId, value) == 0)
                         {
                             m_customName = value;

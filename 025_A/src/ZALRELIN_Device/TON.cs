@@ -1,4 +1,5 @@
 using System;
+using A;
 
 namespace ZALRELIN_Device
 {
@@ -19,30 +20,30 @@ namespace ZALRELIN_Device
         private bool isDir;
         private bool m_copyToMemoryCard;
 
-        public TON(CQN fileInfo, string path)
+        public TON(NativeFileInfo fileInfo, string path)
         {
             // Attribute bits 0x100, 0x200 and 0x400 map to hidden, read-only and system; any other
             // bits are ignored.
-            if ((fileInfo.dh & 0x100) == 0x00000100)
+            if ((fileInfo.Value & 0x100) == 0x00000100)
             {
                 flags |= GMP.HIDDEN;
             }
-            if ((fileInfo.dh & 0x200) == 0x00000200)
+            if ((fileInfo.Value & 0x200) == 0x00000200)
             {
                 flags |= GMP.RDONLY;
             }
 
-            if ((fileInfo.dh & 0x400) == 0x00000400)
+            if ((fileInfo.Value & 0x400) == 0x00000400)
             {
                 flags |= GMP.SYSTEM;
             }
             m_path = path;
-            m_name = fileInfo.I;
-            m_size = fileInfo.dj;
+            m_name = fileInfo.Name;
+            m_size = fileInfo.Length;
             // The two 32-bit halves form one 64-bit FILETIME; the low half is masked so it is not
             // sign-extended over the high half.
-            Int64 intTime = ((Int64)fileInfo.di.dwHighDateTime) << 32;
-            intTime |= fileInfo.di.dwLowDateTime & 0xffffffff;
+            Int64 intTime = ((Int64)fileInfo.Time.dwHighDateTime) << 32;
+            intTime |= fileInfo.Time.dwLowDateTime & 0xffffffff;
             // FromFileTime converts to local time, so QL is local, not UTC.
             m_creationTime = DateTime.FromFileTime(intTime);
             return;
@@ -52,27 +53,27 @@ namespace ZALRELIN_Device
         /// <summary>
         /// Folder entry: size is always zero and the memory-card flag comes from the caller.
         /// </summary>
-        public TON(FQN fileInfo, string path, bool copyToMemoryCard)
+        public TON(NativeFileEntry fileInfo, string path, bool copyToMemoryCard)
         {
-            if ((fileInfo.df & 0x100) == 0x00000100)
+            if ((fileInfo.Value & 0x100) == 0x00000100)
             {
                 flags |= GMP.HIDDEN;
             }
-            if ((fileInfo.df & 0x200) == 0x00000200)
+            if ((fileInfo.Value & 0x200) == 0x00000200)
             {
                 flags |= GMP.RDONLY;
             }
 
-            if ((fileInfo.df & 0x400) == 0x00000400)
+            if ((fileInfo.Value & 0x400) == 0x00000400)
             {
                 flags |= GMP.SYSTEM;
             }
             m_path = path;
-            m_name = fileInfo.I;
+            m_name = fileInfo.Name;
             m_size = 0;
             isDir = true;
-            Int64 intTime = ((Int64)fileInfo.dg.dwHighDateTime) << 32;
-            intTime |= fileInfo.dg.dwLowDateTime & 0xffffffff;
+            Int64 intTime = ((Int64)fileInfo.Time.dwHighDateTime) << 32;
+            intTime |= fileInfo.Time.dwLowDateTime & 0xffffffff;
             m_creationTime = DateTime.FromFileTime(intTime);
             m_copyToMemoryCard = copyToMemoryCard;
             return;

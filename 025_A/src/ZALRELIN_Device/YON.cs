@@ -1,4 +1,5 @@
 using System;
+using DevicesUtilities;
 
 namespace ZALRELIN_Device
 {
@@ -17,20 +18,20 @@ namespace ZALRELIN_Device
         /// </summary>
         public YON(String full)
         {
-            nosep = full.Substring(full.LastIndexOf(RSN.I(4106))+1);
-            syspath = full.Substring(0, full.LastIndexOf(RSN.I(4106))+1);
+            nosep = full.Substring(full.LastIndexOf(RSN.GetString(4106))+1);
+            syspath = full.Substring(0, full.LastIndexOf(RSN.GetString(4106))+1);
 
             // A path with no separator makes LastIndexOf return -1, so Substring throws here.
-            dirpath = full.Substring(0, full.LastIndexOf(RSN.I(4106)));
-            nosepname = dirpath.Substring(dirpath.LastIndexOf(RSN.I(4106))+1);
-            nosepdir = dirpath.Substring(0, dirpath.LastIndexOf(RSN.I(4106))+1);
+            dirpath = full.Substring(0, full.LastIndexOf(RSN.GetString(4106)));
+            nosepname = dirpath.Substring(dirpath.LastIndexOf(RSN.GetString(4106))+1);
+            nosepdir = dirpath.Substring(0, dirpath.LastIndexOf(RSN.GetString(4106))+1);
         }
 
         public String Data
         {
             get {
                 // Joins directory and name back into the full path.
-                return GSN.I(syspath, nosep);
+                return syspath + nosep;
             }
         }
 
