@@ -42,10 +42,10 @@ namespace A
                 if (index < 0)
                     index = name.IndexOf("publickeytoken=");
                 if (index < 0)
-                    return JK.I;
+                    return null;
                 index += 15;
                 if (name[index] == 'n' || name[index] == 'N')
-                    return JK.I;
+                    return null;
                 string token = name.Substring(index, 16);
                 long l = long.Parse(token, System.Globalization.NumberStyles.HexNumber);
                 byte[] pkt = BitConverter.GetBytes(l);
@@ -70,7 +70,7 @@ namespace A
 
         internal static byte[] DecryptCore(long codedSizeHint, Stream stream)
         {
-            var ms = MK.I;
+            MemoryStream ms = null;
             for (int i = 1; i < 4; i++) stream.ReadByte();
 
             ushort flags = (ushort)stream.ReadByte();

@@ -185,7 +185,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         /// <param name="userState">用户定义对象</param>
         /// <param name="syncObject">同步锁对象</param>
         /// <param name="action">操作类型</param>
-        public SyncItemCompletedEventArgs ToSyncItemCompletedEventArgs(object userState, object syncObject, SyncAction action)
+        public SyncItemCompletedEventArgs ToSyncItemCompletedEventArgs(object userState, object syncObject, A.SRN action)
         {
             SyncCompletedState state = SyncCompletedState.None;
             switch (State)
