@@ -113,6 +113,25 @@ namespace A
         }
 
         /// <summary>
+        /// An operation starts (TW), reports the open connection's status (JW) or ends (ZW): each
+        /// is announced to the status listeners (GQ) with the task that runs it.
+        /// </summary>
+        protected void TW(VDB args)
+        {
+            OnStatusChanged(args);
+        }
+
+        protected void JW(VDB args)
+        {
+            OnStatusChanged(args);
+        }
+
+        protected void ZW(VDB args)
+        {
+            OnStatusChanged(args);
+        }
+
+        /// <summary>
         /// The device came back: the state is announced anew.
         /// </summary>
         protected void FW()
