@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Xml.Serialization;
+using A;
 
 namespace AMDeviceNET
 {
@@ -83,11 +84,11 @@ namespace AMDeviceNET
             [XmlIgnore]
             public DateTime time;
             [XmlIgnore]
-            public DateTime CreatedTime { get { return USK.CB(createdtime); } set { createdtime = USK.HB(value); } }
+            public DateTime CreatedTime { get { return Atlas.Utility.DateTimeHelper.CFTimeStampToDateTime(createdtime); } set { createdtime = Atlas.Utility.DateTimeHelper.DateTimeToCFTimeStamp(value); } }
             [XmlIgnore]
-            public DateTime ModifiedTime { get { return USK.CB(modifiedtime); } set { modifiedtime = USK.HB(value); } }
+            public DateTime ModifiedTime { get { return Atlas.Utility.DateTimeHelper.CFTimeStampToDateTime(modifiedtime); } set { modifiedtime = Atlas.Utility.DateTimeHelper.DateTimeToCFTimeStamp(value); } }
             [XmlIgnore]
-            public DateTime AddedTime { get { return USK.CB(addedtime); } set { addedtime = USK.HB(value); } }
+            public DateTime AddedTime { get { return Atlas.Utility.DateTimeHelper.CFTimeStampToDateTime(addedtime); } set { addedtime = Atlas.Utility.DateTimeHelper.DateTimeToCFTimeStamp(value); } }
         }
 
         #endregion
@@ -124,7 +125,7 @@ namespace AMDeviceNET
             _dbFileName = dbPath;
             // The reader is created even when the file is missing; IsValid is what callers check
             // for that.
-            _dbReader = new GWD(dbPath, SQLiteDateFormats.Ticks, DateTimeKind.Unspecified);
+            _dbReader = new SQLiteHelper(dbPath, SQLiteDateFormats.Ticks, DateTimeKind.Unspecified);
         }
 
         /// Finalizer
@@ -148,7 +149,7 @@ namespace AMDeviceNET
             // _dbReader is released only on an explicit Dispose.
             if (isDisposing)
             {
-                _dbReader.I();
+                _dbReader.Dispose();
             }
         }
 
@@ -173,7 +174,7 @@ namespace AMDeviceNET
 
         private string ReadDbUid()
         {
-            return _dbReader.I(SqlDbUid);
+            return _dbReader.ExecuteString(SqlDbUid);
         }
 
         ///Converts value that represents a UID to a Guid type
@@ -181,15 +182,15 @@ namespace AMDeviceNET
         {
             // The three checks run in order and the first non-null result decides. A value that
             // matches none of them, including null, gives Guid.Empty.
-            if (HJB.I(value) != null)
+            if (value is byte[])
             {
-                return ZSK.I(IJB.I(value));
+                return ZSK.I((byte[])value);
             }
-            else if (UHB.I(value) != null)
+            else if (value is string)
             {
-                return new Guid(JJB.I(value));
+                return new Guid((string)value);
             }
-            else if (KJB.I(value) != null)
+            else if (value is Guid)
             {
                 return (Guid)value;
             }
@@ -203,15 +204,15 @@ namespace AMDeviceNET
         public static string GetBlobIdAsString(object value)
         {
             // Same order as GetBlobId. A value that matches none of the checks gives string.Empty.
-            if (HJB.I(value) != null)
+            if (value is byte[])
             {
-                return ZSK.I(ZSK.I(IJB.I(value)));
+                return ZSK.I(ZSK.I((byte[])value));
             }
-            else if (UHB.I(value) != null)
+            else if (value is string)
             {
-                return JJB.I(value);
+                return (string)value;
             }
-            else if (KJB.I(value) != null)
+            else if (value is Guid)
             {
                 return ZSK.I((Guid)value);
             }
@@ -225,7 +226,7 @@ namespace AMDeviceNET
         private Version _dbVersion;
 
         ///Database object
-        private GWD _dbReader;
+        private SQLiteHelper _dbReader;
 
         ///Database file name
         private string _dbFileName;
@@ -359,7 +360,7 @@ namespace AMDeviceNET
         ///Retrieves the schema rows
         private List<SchemaRow> GetSchema()
         {
-            return _dbReader.I<SchemaRow>(_sqlSchema);
+            return _dbReader.ExecuteList<SchemaRow>(_sqlSchema);
         }
 
         // Fetch a list of Metadata for the camera roll
@@ -369,22 +370,22 @@ namespace AMDeviceNET
             GetUsedEnts();
             if (_dbVersion.Major >= 8)
             {
-                return _dbReader.I<MediaMetadata>(string.Format(_sqlMetadataIOS8, _assetSuper, _optSuper));
+                return _dbReader.ExecuteList<MediaMetadata>(string.Format(_sqlMetadataIOS8, _assetSuper, _optSuper));
             }
-            return _dbReader.I<MediaMetadata>(string.Format(_sqlMetadataIOS5, _assetSuper, _optSuper));
+            return _dbReader.ExecuteList<MediaMetadata>(string.Format(_sqlMetadataIOS5, _assetSuper, _optSuper));
         }
 
         internal IList<string> GetAssetTypes()
         {
             GetUsedEnts();
             // Each distinct asset type is returned once. The order is whatever SQLite yields.
-            return _dbReader.Z<string>("select distinct ZASSETTYPE as assetype from ZGENERICASSET", new SQLiteParameter[0]);
+            return _dbReader.ExecuteColumn<string>("select distinct ZASSETTYPE as assetype from ZGENERICASSET", new SQLiteParameter[0]);
         }
 
         internal int GetAssetCount()
         {
             GetUsedEnts();
-            return _dbReader.Z(string.Format(_sqlAssetCount, _assetSuper, _optSuper), new SQLiteParameter[0]);
+            return _dbReader.ExecuteInt(string.Format(_sqlAssetCount, _assetSuper, _optSuper), new SQLiteParameter[0]);
         }
     }
 }
