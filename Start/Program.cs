@@ -16,6 +16,7 @@ namespace Start
 			LoadSettings();
 			ListDeviceNodes();
 			SymbianDeviceManager symbian = StartSymbianDevices();
+			StartMacUsbDevices();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
@@ -98,6 +99,31 @@ namespace Start
 			{
 				Report("Symbian devices", ex);
 			}
+		}
+
+		// USB devices on macOS (011): IOKit reports each USB device that attaches or detaches. The
+		// watcher is the Mac's, which the program tells from the system facts (JEN.OL).
+		private static void StartMacUsbDevices()
+		{
+			try
+			{
+				if (!JEN.OL)
+				{
+					Console.WriteLine("macOS USB devices: not available: not a Mac");
+					return;
+				}
+				DeviceWatcher.DeviceChanged += OnMacUsbDevice;
+				DeviceWatcher.Start(null);
+			}
+			catch (Exception ex)
+			{
+				Report("macOS USB devices", ex);
+			}
+		}
+
+		private static void OnMacUsbDevice(NQB.LQB device, bool added)
+		{
+			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
 		}
 
 		private static void Report(string what, Exception ex)
