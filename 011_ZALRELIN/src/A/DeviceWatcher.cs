@@ -299,6 +299,15 @@ namespace A
             }
         }
 
+        /// <summary>
+        /// Whether a process of that name (without its extension) runs; ControlService asks it
+        /// before it starts a program again.
+        /// </summary>
+        public static bool IsProcessRunning (string name)
+        {
+            return !string.IsNullOrEmpty (name) && System.Diagnostics.Process.GetProcessesByName (name).Length > 0;
+        }
+
         private static void RaiseAdded (NQB.LQB device) { DeviceWatcher.RaiseChanged (device, true); }
         private static void RaiseRemoved (NQB.LQB device) { DeviceWatcher.RaiseChanged (device, false); }
 

@@ -3,11 +3,15 @@ using System.Diagnostics;
 using System.Globalization;
 using ZALRELIN.Device.Internal;
 using System.ServiceProcess;
-using ZALRELIN.SystemInfo;
+using SystemInfo = A.SystemInfo;
 using System.IO;
 using Microsoft.Win32;
 using ZALRELIN.Device;
-using ZALRELIN.Tasks;
+using IxvonoAsyncResult = A.XJN;
+using IxvonoProcessAsyncResult = A.OJN;
+using IxvonoCompletedAsyncResult = A.VJN;
+using IxvonoAsyncTask = A.YMN;
+using ElevateRunHelperAsyncTaskCallback = A.OMN;
 
 namespace ZALRELIN.Device
 {
@@ -66,7 +70,7 @@ namespace ZALRELIN.Device
 
         private static IxvonoAsyncResult ElevateRunHelper(ProcessStartInfo info)
         {
-            if (JuncUtils.IsCurrentPlatformVistaOrHigher && !JuncUtils.IsCurrentPlatformVistaOrHigher)
+            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater)
             {
                 info.Verb = NotifyService.ELEVATE_NAME;
             }
@@ -199,7 +203,7 @@ namespace ZALRELIN.Device
             needPost = false;
             try
             {
-                bool hasParent = JuncUtils.IsCurrentPlatformVistaOrHigher && !JuncUtils.IsCurrentPlatformVistaOrHigher;
+                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater;
                 using (ServiceController driverHost = new ServiceController(serviceName))
                 {
                     switch (driverHost.Status)
@@ -239,7 +243,7 @@ namespace ZALRELIN.Device
                             driverHost.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(waitCount));
                             break;
                     }
-                    return new IxvonoCompletedAsyncResult(driverHost.Status == ServiceControllerStatus.Running, null);
+                    return new IxvonoCompletedAsyncResult(driverHost.Status == ServiceControllerStatus.Running, null, null);
                 }
             }
             catch (Exception ex)
@@ -247,7 +251,7 @@ namespace ZALRELIN.Device
                 // Any failure, including a service name that does not exist, is logged here. The
                 // method then returns null, so callers must check for null as well as for a false
                 // result.
-                LogHelper.Instance.FormatError("StartTheServiceASync", ex);
+                A.DebugTrace.WriteLine("StartTheServiceASync", ex);
             }
             return null;
         }
@@ -264,7 +268,7 @@ namespace ZALRELIN.Device
             needPost = false;
             try
             {
-                bool hasParent = JuncUtils.IsCurrentPlatformVistaOrHigher && !JuncUtils.IsCurrentPlatformVistaOrHigher;
+                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater;
                 using (ServiceController driverHost = new ServiceController(serviceName))
                 {
                     // A service that is already Stopped matches no case and returns a completed
@@ -294,12 +298,12 @@ namespace ZALRELIN.Device
                             driverHost.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(waitCount));
                             break;
                     }
-                    return new IxvonoCompletedAsyncResult(driverHost.Status == ServiceControllerStatus.Stopped, null);
+                    return new IxvonoCompletedAsyncResult(driverHost.Status == ServiceControllerStatus.Stopped, null, null);
                 }
             }
             catch (Exception ex)
             {
-                LogHelper.Instance.FormatError("StartTheServiceASync", ex);
+                A.DebugTrace.WriteLine("StartTheServiceASync", ex);
             }
             return null;
         }
@@ -314,7 +318,7 @@ namespace ZALRELIN.Device
 
         public static IxvonoAsyncResult RunDefaultHelper()
         {
-            if (JuncUtils.IsCurrentPlatformVistaOrHigher)
+            if (SystemInfo.IsVistaOrLater)
             {
                 ProcessStartInfo inf = new ProcessStartInfo(IXVONODevice.ConfigSettings.SERVICE_HELPER_PATH);
                 inf.Arguments = ZALRELINDefValue.VALUE_DEFAULT_ARGS;
@@ -322,7 +326,7 @@ namespace ZALRELIN.Device
             }
             // Below Vista nothing is launched, and a completed result of false comes back straight
             // away.
-            return new IxvonoCompletedAsyncResult(false, null);
+            return new IxvonoCompletedAsyncResult(false, null, null);
         }
 
         #endregion
@@ -353,7 +357,7 @@ namespace ZALRELIN.Device
         /// <returns></returns>
         public static IxvonoAsyncResult RunCommand(string cmdParam)
         {
-            if (JuncUtils.IsCurrentPlatformVistaOrHigher && !JuncUtils.IsCurrentPlatformVistaOrHigher)
+            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater)
             {
                 return RunCallback(cmdParam);
             }
@@ -367,7 +371,7 @@ namespace ZALRELIN.Device
 
             IxvonoAsyncTask taskResult = new IxvonoAsyncTask(s_BeStartedCallback, cmdParam);
             // The task runs on the calling thread, so this call blocks until IsRunProcess returns.
-            taskResult.RunSynchronously = true;
+            taskResult.OB();
             return taskResult;
         }
 
@@ -435,7 +439,7 @@ namespace ZALRELIN.Device
         {
             // A state that is not a string becomes a null appName.
             string appName = state as string;
-            return DeviceWatcher.IsProcessRunning(appName);
+            return A.DeviceWatcher.IsProcessRunning(appName);
         }
 
         #endregion
@@ -464,7 +468,7 @@ namespace ZALRELIN.Device
             appName = string.Empty;
             try
             {
-                if (JuncUtils.IsCurrentPlatformVistaOrHigher)
+                if (SystemInfo.IsVistaOrLater)
                 {
                     if (!handle.HasExited)
                     {
@@ -484,7 +488,7 @@ namespace ZALRELIN.Device
             }
             catch (Exception ex)
             {
-                LogHelper.Instance.FormatError(string.Format(" 终止进程{0}失败", appName), ex);
+                A.DebugTrace.WriteLine(string.Format(" 终止进程{0}失败", appName), ex);
             }
         }
     }

@@ -3,6 +3,7 @@ using System.ServiceProcess;
 using ZALRELIN.Device;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
+using IxvonoAsyncResult = A.XJN;
 
 namespace ZALRELIN.Device
 {
@@ -89,7 +90,7 @@ namespace ZALRELIN.Device
             }
             catch(Exception ex)
             {
-                LogHelper.Instance.Error(ZALRELINDefValue.VALUE_FAIDTIP, ex);
+                A.DebugTrace.WriteLine(ZALRELINDefValue.VALUE_FAIDTIP, ex);
             }
             // A missing key, a missing value or a failure all return BootStart, so the caller
             // cannot tell them apart from a real value of 0.
