@@ -9,9 +9,9 @@ namespace A
 	internal class BDI : HDB
 	{
 		
-		private RQI device;
+		private WmRapiConnection device;
 
-		public BDI (RQI device, string path) : base (new QDI (path), GUQ.MD)
+		public BDI (WmRapiConnection device, string path) : base (new QDI (path), GUQ.MD)
 		{
 			this.device = device;
 		}
@@ -19,7 +19,7 @@ namespace A
 		
 		protected override bool JL (GJN parent, FUQ Z, System.IntPtr DL, SDB LL)
 		{
-			bool flag = parent.NB (this.device.AW.JU (null, YQI.I));
+			bool flag = ((YMN)parent).NB (this.device.AW.JU (null, YQI.I));
 			if (flag) {
 				// State changes only when the child sync succeeds.
 				base.SQ = YUQ.EU;

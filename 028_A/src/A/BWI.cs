@@ -74,12 +74,12 @@ namespace A
         public OAP Z(string filePath)
         {
             string name = Path.GetFileName(filePath);
-            name = RQI.ZW(name, '_');
+            name = WmRapiConnection.ReplaceInvalidChars(name, '_');
 
             string path;
             // Before a successful download the target folder comes from the first device entry,
             // which must exist.
-            if (willowField.JU.QW.SyncState != EIN.DownloadChangesSucceeded)
+            if (willowField.JU.QW.SyncState != EIN.Completed)
             {
                 path = string.Concat(((XWS)willowField.JU.ZW.I[0]).I, ZQI.I(2381));
             }
@@ -152,9 +152,9 @@ namespace A
             base.RemoveAt(index);
         }
 
-        OAP VAP.get_DR(int index)
+        OAP VAP.this[int index]
         {
-            return base[index];
+            get { return base[index]; }
         }
     }
 }

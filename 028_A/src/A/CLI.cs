@@ -10,11 +10,11 @@ namespace A
     /// </summary>
     internal class CLI: DeviceInfoField, OXP, HIN
     {
-        private RQI device;
+        private WmRapiConnection device;
 
         protected YSP baseItem;
 
-        public CLI(RQI device)
+        public CLI(WmRapiConnection device)
         {
             // Seeds the base item table with fixed key and value pairs before BH can expose it.
             var baseItemCache = new YSP();
@@ -174,13 +174,13 @@ namespace A
 
         public HOB PH
         {
-            get { return HOB.WindowsPhone; }
+            get { return HOB.Windows; }
             set { }
         }
 
         public KIN DL
         {
-            get { return KIN.DeviceInfo; }
+            get { return KIN.Task; }
         }
 
         /// <summary>

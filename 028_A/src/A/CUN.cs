@@ -17,8 +17,8 @@ namespace A
 		public void JU ()
 		{
 			base.ListClear ();
-			this.syncState = EIN.hA;
-			base.JU ();
+			this.syncState = EIN.None;
+			base.NextLiveConnection ();
 		}
 
 		public XJN LL (ZALRELIN.Device.SyncCompletedHandler handler, ZALRELIN.Device.SyncItemCompletedHandler itemHandler, object state)
@@ -57,7 +57,7 @@ namespace A
 			PRN itemResult = result;
 			ZALRELIN.Device.SyncItemCompletedHandler syncItemCompletedHandler = GQI.I (state);
 			if (syncItemCompletedHandler != null) {
-				using (IEnumerator<TBase> enumerator = base.GetEnumerator ()) {
+				using (IEnumerator<TBase> enumerator = ((IEnumerable<TBase>)this).GetEnumerator ()) {
 					while (enumerator.MoveNext ()) {
 						// Enumeration yields TBase; the cast holds because TItem derives from
 						// TBase.
@@ -65,17 +65,17 @@ namespace A
 						SRN itemKind;
 						// Item types outside the three listed fall back to the default kind.
 						switch (item.WY) {
-						case RKQ.GA_:
-							itemKind = SRN.CD;
+						case RKQ.Added:
+							itemKind = SRN.Add;
 							break;
-						case RKQ.UV:
-							itemKind = SRN.OD;
+						case RKQ.Modified:
+							itemKind = SRN.Update;
 							break;
-						case RKQ.YV:
-							itemKind = SRN.OH;
+						case RKQ.Deleted:
+							itemKind = SRN.Delete;
 							break;
 						default:
-							itemKind = SRN.pH;
+							itemKind = SRN.None;
 							break;
 						}
 						ZALRELIN.Device.SyncItemCompletedEventArgs e = new ZALRELIN.Device.SyncItemCompletedEventArgs (state, item, itemResult, request.TW, request.WL, itemKind);
@@ -90,13 +90,13 @@ namespace A
 
 		public override KIN DL {
 			get {
-				return base.DL | KIN.mW;
+				return base.DL | KIN.Task;
 			}
 		}
 
 		public virtual UIN WL {
 			get {
-				return UIN.lL;
+				return UIN.I;
 			}
 		}
 	}

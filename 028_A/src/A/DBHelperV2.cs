@@ -4,8 +4,9 @@ using System.IO;
 namespace A
 {
     /// <summary>
-    /// Base for item helpers; LL returns a task that is built with a false flag and is never
-    /// started here.
+    /// Base for item helpers; LL returns a task that is built with a false flag: an item does not
+    /// sync on its own, and the item handler is not called (no task built with its outcome reports
+    /// items).
     /// </summary>
     internal abstract class DWI<TItem> : XKQ<TItem> where TItem : class, ICloneable, new()
     {
@@ -15,17 +16,17 @@ namespace A
 
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
         {
-            return new VJN(false, handler, state);
+            return new VJN(false, null, state);
         }
     }
 
     internal class WWI : TMP
     {
-        private RQI device;
+        private WmRapiConnection device;
 
         private object syncRoot = new object();
 
-        public WWI(RQI device)
+        public WWI(WmRapiConnection device)
         {
             this.device = device;
         }
@@ -76,6 +77,127 @@ namespace A
             return x;
         }
 
+
+        // The rest of TMP on the same local paths that QL opens, as the other devices' file
+        // systems do it (005 WAL, 025 GON): delete, move, copy, size, folders, listings.
+        public bool OL(string path)
+        {
+            bool existed = File.Exists(path);
+            File.Delete(path);
+            return existed;
+        }
+
+        public bool PL(string path, string target)
+        {
+            File.Move(path, target);
+            return true;
+        }
+
+        public XJN SL(string path, string target, bool move, ZALRELIN.Device.SyncCompletedHandler handler, object state)
+        {
+            if (move)
+            {
+                File.Move(path, target);
+            }
+            else
+            {
+                File.Copy(path, target, true);
+            }
+            return new VJN(true, handler, state);
+        }
+
+        public long JL(string path)
+        {
+            return File.Exists(path) ? new FileInfo(path).Length : 0;
+        }
+
+        public bool AL(string path)
+        {
+            Directory.CreateDirectory(path);
+            return true;
+        }
+
+        public bool HL(string path, bool recursive)
+        {
+            Directory.Delete(path, recursive);
+            return true;
+        }
+
+        public bool XL(string path)
+        {
+            return File.Exists(path);
+        }
+
+        public ZMP IL(string path)
+        {
+            return new FileEntry(Directory.Exists(path) ? (FileSystemInfo)new DirectoryInfo(path) : new FileInfo(path));
+        }
+
+        public string NL(string path)
+        {
+            throw new NotSupportedException();
+        }
+
+        public ZMP[] ZL(string path)
+        {
+            return Array.ConvertAll(new DirectoryInfo(path).GetFiles(), f => (ZMP)new FileEntry(f));
+        }
+
+        public ZMP[] GL(string path)
+        {
+            return Array.ConvertAll(new DirectoryInfo(path).GetDirectories(), d => (ZMP)new FileEntry(d));
+        }
+
+        public ZMP[] YL(string path)
+        {
+            return Array.ConvertAll(new DirectoryInfo(path).GetFileSystemInfos(), e => (ZMP)new FileEntry(e));
+        }
+
+        public bool EL(string path)
+        {
+            throw new NotSupportedException();
+        }
+
+        public XJN BL(GDN target, string path, System.Drawing.Size size, ZALRELIN.Device.SyncCompletedHandler handler, object state)
+        {
+            throw new NotSupportedException();
+        }
+
+        public XJN VL(string path, string target, ZALRELIN.Device.SyncCompletedHandler handler, VJP format, object state)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A local file or folder as TMP lists it.
+        /// </summary>
+        private class FileEntry : ZMP
+        {
+            private readonly FileSystemInfo info;
+
+            public FileEntry(FileSystemInfo info)
+            {
+                this.info = info;
+            }
+
+            public string I { get { return info.Name; } }
+
+            public string Z { get { return info.FullName; } }
+
+            public long DL { get { return (info as FileInfo)?.Length ?? 0; } }
+
+            public GMP LL { get { return GMP.I; } }
+
+            public DateTime WL { get { return info.CreationTime; } }
+
+            public DateTime QL { get { return info.LastWriteTime; } }
+
+            public bool BL { get { return info is DirectoryInfo; } }
+
+            public string VL { get { return string.Empty; } }
+
+            public bool OL { get { return (info.Attributes & FileAttributes.ReadOnly) != 0; } }
+        }
 
         private class LWI : HMP
         {

@@ -55,7 +55,7 @@ namespace A
 			// Only success changes the state; a failed reset leaves it as it was.
 			bool flag = this.VZ (request, state);
 			if (flag) {
-				this.syncState = EIN.aA;
+				this.syncState = EIN.Completed;
 			}
 			return flag;
 		}
@@ -73,14 +73,14 @@ namespace A
 			// Skip completes at once; IfNeeded syncs only when the state is not already aA; Reset
 			// runs the reset step.
 			switch (mode) {
-			case SJP.Skip:
+			case SJP.I:
 				return new VJN (true, handler, state);
-			case SJP.IfNeeded:
-				if (this.SyncState == EIN.aA) {
+			case SJP.Z:
+				if (this.SyncState == EIN.Completed) {
 					return new VJN (true, handler, state);
 				}
 				return this.I (handler, state);
-			case SJP.Reset:
+			case SJP.LL:
 				return this.SW (handler, state);
 			default:
 				throw new System.ArgumentOutOfRangeException (ZQI.I (1));
@@ -97,13 +97,13 @@ namespace A
 
 		public override KIN DL {
 			get {
-				return base.DL | KIN.mW;
+				return base.DL | KIN.Task;
 			}
 		}
 
 		public virtual UIN WL {
 			get {
-				return UIN.lL;
+				return UIN.I;
 			}
 		}
 	}

@@ -35,10 +35,10 @@ namespace A
 			// in-progress value set by I.
 			bool result = this.SA (request, state);
 			if (result) {
-				this.syncState = EIN.aA;
+				this.syncState = EIN.Completed;
 			}
 			 else {
-				this.syncState = EIN.cA;
+				this.syncState = EIN.Failed;
 			}
 			// The version rises on failure too, so it counts finished runs, not successful ones.
 			this.syncVersion++;
@@ -48,7 +48,7 @@ namespace A
 		public XJN I (ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
 			// Marked in progress before the request is created and started.
-			this.syncState = EIN.bA;
+			this.syncState = EIN.Running;
 			YMN request = this.JU (handler, state);
 			request.PL ();
 			return request;
@@ -70,7 +70,7 @@ namespace A
 
 		public virtual KIN DL {
 			get {
-				return KIN.NW;
+				return KIN.Task;
 			}
 		}
 	}

@@ -23,7 +23,7 @@ namespace A
 		private bool RunSync (YMN request, object state)
 		{
 			// Called before the work starts, on every run.
-			base.JU ();
+			base.NextLiveConnection ();
 			bool flag = false;
 			bool result;
 			try {
@@ -32,14 +32,14 @@ namespace A
 			 catch (System.Exception) {
 				// Marks failure before rethrowing, so an exception does not leave the state stuck
 				// at in progress.
-				this.syncState = EIN.cA;
+				this.syncState = EIN.Failed;
 				throw;
 			}
 			if (flag) {
-				this.syncState = EIN.aA;
+				this.syncState = EIN.Completed;
 			}
 			 else {
-				this.syncState = EIN.cA;
+				this.syncState = EIN.Failed;
 			}
 			result = flag;
 			return result;
@@ -47,7 +47,7 @@ namespace A
 
 		public XJN I (ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
-			this.syncState = EIN.bA;
+			this.syncState = EIN.Running;
 			YMN request = this.JU (handler, state);
 			request.PL ();
 			return request;
@@ -66,7 +66,7 @@ namespace A
 
 		public virtual KIN DL {
 			get {
-				return KIN.NW;
+				return KIN.Task;
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace A
 		/// </summary>
 		int HIN.SyncVersion {
 			get {
-				return base.AU;
+				return base.LiveConnection;
 			}
 		}
 	}

@@ -48,7 +48,7 @@ namespace A
 				// Every item gets the same result and kind; with an empty list no item events
 				// fire.
 				foreach (TItem current in this) {
-					ZALRELIN.Device.SyncItemCompletedEventArgs e = new ZALRELIN.Device.SyncItemCompletedEventArgs (state, current, itemResult, request.TW, request.WL, SRN.pH);
+					ZALRELIN.Device.SyncItemCompletedEventArgs e = new ZALRELIN.Device.SyncItemCompletedEventArgs (state, current, itemResult, request.TW, request.WL, SRN.None);
 					syncItemCompletedHandler (request, e);
 				}
 			}
@@ -59,13 +59,13 @@ namespace A
 
 		public override KIN DL {
 			get {
-				return base.DL | KIN.mW;
+				return base.DL | KIN.Task;
 			}
 		}
 
 		public virtual UIN WL {
 			get {
-				return UIN.sL;
+				return UIN.I;
 			}
 		}
 	}

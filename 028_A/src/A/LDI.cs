@@ -31,17 +31,17 @@ namespace A
 			// or unmatched paths give WP.
 			if (!string.IsNullOrEmpty (path)) {
 				if (path.StartsWith (device.QA.WL)) {
-					return QNP.QP;
+					return QNP.Memory;
 				}
 				if (path.StartsWith (device.BA.WL)) {
-					return QNP.GP;
+					return QNP.SDCard;
 				}
 				if (path.StartsWith (device.NQ.WL)) {
-					return QNP.FP;
+					return QNP.BuiltinCard;
 				}
-				return QNP.WP;
+				return QNP.Unknown;
 			}
-			return QNP.WP;
+			return QNP.Unknown;
 		}
 	}
 }

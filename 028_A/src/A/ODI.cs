@@ -88,10 +88,11 @@ namespace A
 			base.RemoveAt (index);
 		}
 
-		FIP KIP.get_DR (int index)
-		{
-			FIP result = this[index];
-			return result;
+		FIP KIP.this[int index] {
+			get {
+				FIP result = this[index];
+				return result;
+			}
 		}
 	}
 }

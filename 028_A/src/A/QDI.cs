@@ -41,7 +41,7 @@ namespace A
 		}
 
 		
-		public QDI (string path) : base (path, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, HOB.KZ, string.Empty, string.Empty, false)
+		public QDI (string path) : base (path, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, HOB.Backup, string.Empty, string.Empty, false)
 		{
 		}
 	}

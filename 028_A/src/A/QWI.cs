@@ -10,7 +10,7 @@ namespace A
     /// </summary>
     internal class QWI : BAP, PJP, DRN, CIN, HIN, FIN, ONP, VNP, XNP
     {
-        private RQI device;
+        private WmRapiConnection device;
 
         private BWI media;
 
@@ -24,7 +24,7 @@ namespace A
 
         private readonly object syncLock = new object();
 
-        public QWI(RQI device)
+        public QWI(WmRapiConnection device)
         {
             this.device = device;
 
@@ -56,7 +56,7 @@ namespace A
             return tentTypes;
         }
 
-        public RQI JU
+        public WmRapiConnection JU
         {
             get { return device; }
         }
@@ -70,19 +70,19 @@ namespace A
         {
             switch (option)
             {
-                case SJP.Incremental:
-                case SJP.Merge:
+                case SJP.Z:
+                case SJP.DL:
                     {
                         // A completed download is not repeated; a task built with a true flag is
                         // returned instead.
-                        if (SyncState == EIN.DownloadChangesSucceeded)
+                        if (SyncState == EIN.Completed)
                         {
                             return new VJN(true, handler, state);
                         }
 
                         return I(handler, state);
                     }
-                case SJP.Overwrite:
+                case SJP.LL:
                     // Overwrite goes to SW, which returns null.
                     return SW(handler, state);
                 default:
@@ -149,17 +149,17 @@ namespace A
 
         public KIN DL
         {
-            get { return KIN.Media; }
+            get { return KIN.Task; }
         }
 
         public JXP AW
         {
-            get { return MNS.DL(HOB.WindowsPhone); }
+            get { return MNS.DL(HOB.Windows); }
         }
 
         public NNP TW
         {
-            get { return NNP.Media; }
+            get { return NNP.I; }
         }
 
         protected bool DownloadChanges(YMN task, object state)
@@ -173,7 +173,7 @@ namespace A
                 // two listings.
                 media.ListClear();
                 mediaChanges.Clear();
-                syncState = EIN.DownloadingChanges;
+                syncState = EIN.Running;
 
                 // Success requires at least one device entry even if none are supported, so an
                 // empty device reports failure.
@@ -182,7 +182,7 @@ namespace A
                     Trace.WriteLine(string.Format(ZQI.I(2109)));
                     hasChange = true;
 
-                    foreach (XWS item in device.ZW.I())
+                    foreach (XWS item in device.ZW.I)
                     {
                         if (IsSupportedFile(item.LL))
                         {
@@ -203,11 +203,11 @@ namespace A
 
                 if (hasChange)
                 {
-                    syncState = EIN.DownloadChangesSucceeded;
+                    syncState = EIN.Completed;
                 }
                 else
                 {
-                    syncState = EIN.DownloadChangesFailed;
+                    syncState = EIN.Failed;
                 }
 
                 // Incremented on both success and failure, so the version counts attempts rather
@@ -225,6 +225,19 @@ namespace A
             return xmn;
         }
 
-        public UIN WL { get { return UIN.FileSystem; } }
+        /// <summary>
+        /// Loading the media is the download that I starts.
+        /// </summary>
+        public XJN LL(ZALRELIN.Device.SyncCompletedHandler handler, ZALRELIN.Device.SyncItemCompletedHandler itemHandler, object state)
+        {
+            return I(handler, state);
+        }
+
+        public XJN LL(ZALRELIN.Device.SyncCompletedHandler handler, object state)
+        {
+            return I(handler, state);
+        }
+
+        public UIN WL { get { return UIN.I; } }
     }
 }

@@ -17,13 +17,13 @@ namespace A
 
 		private static string urlArgs = ZQI.I (357);
 
-		private RQI device;
+		private WmRapiConnection device;
 
 		private string serverAddress;
 
 		private object syncRoot = new object ();
 
-		public SDI (RQI device, string serverAddress)
+		public SDI (WmRapiConnection device, string serverAddress)
 		{
 			this.device = device;
 			this.serverAddress = serverAddress;

@@ -25,10 +25,10 @@ namespace A
 		{
 			bool result = this.SA (request, state);
 			if (result) {
-				this.syncState = EIN.aA;
+				this.syncState = EIN.Completed;
 			}
 			 else {
-				this.syncState = EIN.cA;
+				this.syncState = EIN.Failed;
 			}
 			this.syncVersion++;
 			return result;
@@ -49,7 +49,7 @@ namespace A
 
 		public XJN I (ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
-			this.syncState = EIN.bA;
+			this.syncState = EIN.Running;
 			YMN request = this.JU (handler, state);
 			request.PL ();
 			return request;
@@ -71,7 +71,7 @@ namespace A
 
 		public virtual KIN DL {
 			get {
-				return KIN.NW;
+				return KIN.Task;
 			}
 		}
 	}

@@ -11,9 +11,9 @@ namespace A
 		private ODI callLogs;
 
 		
-		private RQI device;
+		private WmRapiConnection device;
 
-		public VDI (RQI device)
+		public VDI (WmRapiConnection device)
 		{
 			this.device = device;
 			this.callLogs = new ODI (this);
@@ -32,8 +32,8 @@ namespace A
 		private bool ResetCallLogs (YMN request, object state)
 		{
 			this.callLogs.ListClear ();
-			this.callLogs.SyncState = EIN.aA;
-			this.callLogs.JU ();
+			this.callLogs.SyncState = EIN.Completed;
+			this.callLogs.NextLiveConnection ();
 			return true;
 		}
 
@@ -42,7 +42,7 @@ namespace A
 			throw new NotSupportedException ();
 		}
 
-		public RQI JU {
+		public WmRapiConnection JU {
 			get {
 				return this.device;
 			}

@@ -447,6 +447,18 @@ namespace A
 				return item;
 			}
 
+			/// <summary>
+			/// The item at the index, or null when the index is outside the list.
+			/// </summary>
+			public TItem UQ(int index)
+			{
+				if (index < 0 || index >= this.Count)
+				{
+					return null;
+				}
+				return (TItem)(object)this[index];
+			}
+
 			TInterface MRP<TInterface>.Z()
 			{
 				return (TInterface)((object)this.Z());
@@ -454,7 +466,7 @@ namespace A
 
 			TInterface MRP<TInterface>.UQ(int index)
 			{
-				return (TInterface)((object)base.UQ(index));
+				return (TInterface)((object)this.UQ(index));
 			}
 
 			void MRP<TInterface>.RejectChanges()
@@ -725,14 +737,14 @@ namespace A
 		private static extern int JU(int index);
 
 		/// <summary>
-		/// Handles three change kinds, and only calls CG while the item is in state RKQ.J.
+		/// Handles three change kinds, and only calls CG while the item is in state RKQ.Unchanged.
 		/// </summary>
 		private void JU(object sender, HKQ args)
 		{
-			MKQ kind = args.I;
-			if (kind == MKQ.Z || kind == MKQ.I || kind == MKQ.J)
+			MKQ kind = args.Action;
+			if (kind == MKQ.Z || kind == MKQ.QL || kind == MKQ.DL)
 			{
-				if (base.WY == RKQ.J)
+				if (base.WY == RKQ.Unchanged)
 				{
 					base.CG();
 				}
@@ -742,6 +754,18 @@ namespace A
 		/// <summary>
 		/// Only the group list gets the owner, because only group items look data up through it.
 		/// </summary>
+		/// <summary>
+		/// A change in any property list reaches the contact through JU(sender, args).
+		/// </summary>
+		private void JU()
+		{
+			PKQ[] lists = new PKQ[] { this.groups, this.emails, this.phoneNumbers, this.imAddresses, this.sips, this.addresses, this.organizations, this.websites, this.nickNames, this.notes, this.dates };
+			foreach (PKQ list in lists)
+			{
+				list.DataChanged += new TKQ(this.JU);
+			}
+		}
+
 		public VLI(XDI source)
 		{
 			this.source = source;

@@ -7,7 +7,7 @@ namespace A
 	{
 		public static YMP I ()
 		{
-			RQI device = new RQI ();
+			WmRapiConnection device = new WmRapiConnection ();
 			return device;
 		}
 	}

@@ -16,7 +16,7 @@ namespace A
         private static string deviceInfoUrl = "http://{0}/api/sys/deviceinfo";
         private static string formatSuffix = "?format=json";
         private static string deviceInfoJsonUrl = (deviceInfoUrl + formatSuffix);
-        private static string powerStatusUrl = string.Format("http://{{0}}/api/sys/powerstatus{0}", deviceInfoUrl);
+        private static string powerStatusUrl = string.Format("http://{{0}}/api/sys/powerstatus{0}", formatSuffix);
         private static string port = ":10179";
 
         /// <summary>
@@ -41,9 +41,8 @@ namespace A
         /// </summary>
         public static string GetDestinationOs(string host)
         {
-            // The host is appended after the "?format=json" suffix, not put into the {0}
-            // placeholder.
-            string str1 = deviceInfoJsonUrl + host;
+            // The host, with the phone's port, goes into the {0} placeholder.
+            string str1 = string.Format(deviceInfoJsonUrl, host + port);
             WebClient client = new WebClient();
             try
             {

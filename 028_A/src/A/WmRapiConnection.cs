@@ -23,12 +23,12 @@ namespace A
         private CLI awPart;
         private QQI qwPart;
         private SDI addressClient;
-        private SWS role;
+        private SyncRole role;
         private WWI session;
         private string roleName;
         private string address;
         private bool isStandalone;
-        private static readonly char[] invalidChars;
+        private static readonly char[] invalidChars = System.IO.Path.GetInvalidFileNameChars();
         /// <summary>
         /// Linked to an existing device connection, so role data comes from that link's sync and is
         /// saved when it closes.
@@ -106,7 +106,7 @@ namespace A
         {
             if (!string.IsNullOrEmpty(this.roleName) && (this.role != null))
             {
-                PWS.I(this.role);
+                SyncRoleStore.I(this.role);
             }
         }
 
@@ -119,7 +119,7 @@ namespace A
             Trace.WriteLine(string.Format("WinMobile_WMRapi导入已经发来Sync事件."));
             if (e.I == YUQ.DONE)
             {
-                this.role = PWS.I(this.roleName, GVI.I);
+                this.role = SyncRoleStore.I(this.roleName, GVI.I);
                 if (this.role != null)
                 {
                     if (this.role.I.Count == 0)
@@ -179,7 +179,7 @@ namespace A
         /// returns the role as it is, which may be null. Because the event resets itself, each Set
         /// releases only one waiter.
         /// </summary>
-        public SWS ZW
+        public SyncRole ZW
         {
             get
             {
@@ -219,6 +219,15 @@ namespace A
             null;
 
         public SIP EL =>
+            null;
+
+        public AAP NL =>
+            null;
+
+        public NTP WW =>
+            null;
+
+        public SNP YL =>
             null;
 
         public YIP KL

@@ -7,7 +7,7 @@ namespace A
 	internal class XDI : WRP, HIN
 	{
 		
-		private RQI device;
+		private WmRapiConnection device;
 
 		
 		private OLI srpItems;
@@ -27,7 +27,7 @@ namespace A
 		
 		private int syncVersion;
 
-		public XDI (RQI device)
+		public XDI (WmRapiConnection device)
 		{
 			this.device = device;
 			this.srpItems = new OLI (this);
@@ -62,7 +62,7 @@ namespace A
 
 		public IRP FB {
 			get {
-				return IRP.FAF_;
+				return IRP.I;
 			}
 		}
 
@@ -81,10 +81,10 @@ namespace A
 		{
 			// Any result other than WP counts as failure.
 			if (e.Result == PRN.WP) {
-				this.syncState = EIN.aA;
+				this.syncState = EIN.Completed;
 			}
 			 else {
-				this.syncState = EIN.cA;
+				this.syncState = EIN.Failed;
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace A
 			this.srpItems.ListClear ();
 			this.xrpItems.ListClear ();
 			this.brpItems.Clear ();
-			this.syncState = EIN.aA;
+			this.syncState = EIN.Completed;
 			this.syncVersion++;
 			return new VJN (true, handler, state);
 		}
@@ -106,7 +106,7 @@ namespace A
 			throw new NotSupportedException ();
 		}
 
-		public RQI JU {
+		public WmRapiConnection JU {
 			get {
 				return this.device;
 			}
@@ -126,7 +126,7 @@ namespace A
 
 		public KIN DL {
 			get {
-				return KIN.NW;
+				return KIN.Task;
 			}
 		}
 	}

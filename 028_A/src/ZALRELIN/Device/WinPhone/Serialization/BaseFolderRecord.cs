@@ -2,15 +2,15 @@ using System.Xml.Serialization;
 
 namespace ZALRELIN.Device.WinPhone.Serialization
 {
-    internal class BaseFolderRecord : RecordBase
+    internal class BaseFolderRecord : A.NKQ
     {
         public string Title;
-        public FolderCategory Category;
+        public A.HNP Category;
         /// <summary>
         /// Attributes are runtime state only and are never written to XML.
         /// </summary>
         [XmlIgnore]
-        public ItemAttributes Attributes;
+        public A.BNP Attributes;
     }
 
     internal class MediaFolderRecord : BaseFolderRecord

@@ -3,18 +3,18 @@ using System.Xml.Serialization;
 
 namespace ZALRELIN.Device.WinPhone.Serialization
 {
-    internal class BaseMediaRecord : RecordBase
+    internal class BaseMediaRecord : A.NKQ
     {
         public string Title;
         public MediaType MediaType;
         public long Size;
         public DateTime AddedTime;
         public DateTime ModifiedTime;
-        public StoreMediumType StoreMedium;
+        public A.QNP StoreMedium;
         /// <summary>
         /// Attributes are runtime state only and are never written to XML.
         /// </summary>
         [XmlIgnore]
-        public ItemAttributes Attributes;
+        public A.BNP Attributes;
     }
 }

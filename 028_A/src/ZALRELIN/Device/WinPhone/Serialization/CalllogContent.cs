@@ -12,14 +12,14 @@ namespace ZALRELIN.Device.WinPhone.Serialization
         public CalllogRecord[] Calllog;
     }
 
-    internal class CalllogRecord : RecordBase
+    internal class CalllogRecord : A.NKQ
     {
 #region Calllog Fields
         public int Id;
         public string Number;
         public DateTime Time;
         public double Duration;
-        public CalllogKind CallType;
+        public A.CIP CallType;
 
         public int ContactId;
         public string ContactName;

@@ -11,11 +11,11 @@ namespace ZALRELIN.Device.WinPhone.Serialization
     /// <summary>
     /// Contact account as serialized. CanAdd is stored as given.
     /// </summary>
-    internal class ContactAccountRecord : RecordBase
+    internal class ContactAccountRecord : A.NKQ
     {
         public string Name;
         public string Type;
-        public ContactAccountKind Kind;
+        public A.URP Kind;
         public bool CanAdd;
     }
 }

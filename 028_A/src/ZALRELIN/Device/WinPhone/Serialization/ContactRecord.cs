@@ -11,7 +11,7 @@ namespace ZALRELIN.Device.WinPhone.Serialization
     /// <summary>
     /// Contact as serialized. Each public field or array becomes an element of the same name.
     /// </summary>
-    internal class ContactRecord : RecordBase
+    internal class ContactRecord : A.NKQ
     {
         #region Basic Fileds
 
@@ -53,7 +53,7 @@ namespace ZALRELIN.Device.WinPhone.Serialization
         /// Property records for contacts. Each array below is typed with the derived class it
         /// holds, so the serializer writes that class's fields.
         /// </summary>
-        internal class PropertyRecord : RecordBase
+        internal class PropertyRecord : A.NKQ
         {
             public int Id;
         }

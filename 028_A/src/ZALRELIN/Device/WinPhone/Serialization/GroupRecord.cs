@@ -10,7 +10,7 @@ namespace ZALRELIN.Device.WinPhone.Serialization
     /// <summary>
     /// Contact group, tied to an account by AccountName and AccountType.
     /// </summary>
-    internal class ContactGroupRecord : RecordBase
+    internal class ContactGroupRecord : A.NKQ
     {
         public int Id;
         public string Name;
@@ -27,12 +27,12 @@ namespace ZALRELIN.Device.WinPhone.Serialization
     /// <summary>
     /// Label entry for contact properties, typed by LabelType and Kind.
     /// </summary>
-    internal class ContactPropertyLabelRecord : RecordBase
+    internal class ContactPropertyLabelRecord : A.NKQ
     {
         public int Id;
         public string Name;
         public string LabelName;
-        public ContactDataPropertyLabelType LabelType;
-        public ContactPropertyLabelKind Kind;
+        public A.PRP LabelType;
+        public A.ORP Kind;
     }
 }

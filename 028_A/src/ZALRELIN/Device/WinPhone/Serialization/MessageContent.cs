@@ -8,7 +8,7 @@ namespace ZALRELIN.Device.WinPhone.Serialization
         public MsgThreadRecord[] Threads;
     }
 
-    internal class MsgThreadRecord : RecordBase
+    internal class MsgThreadRecord : A.NKQ
     {
         public int Id;
         public int MessageCount;
@@ -31,18 +31,18 @@ namespace ZALRELIN.Device.WinPhone.Serialization
         public MsgItemRecord[] Items;
     }
 
-    internal class MsgItemRecord : RecordBase
+    internal class MsgItemRecord : A.NKQ
     {
         public int Id;
 
         public string Content;
         public string Number;
 
-        public SMSType SmsType;
+        public A.LTP SmsType;
 
         public DateTime Time;
 
-        public SendState SendState;
+        public A.VTP SendState;
 
         public string ContactId;
 

@@ -1,0 +1,14 @@
+namespace A
+{
+	/// <summary>
+	/// A phone linked over USB whose sync brings the role data that WmRapiConnection waits for
+	/// (its constructor reads the interface node's GUID and numbers, PL tells it apart). No file
+	/// creates one: the program that loads the connection hands it in.
+	/// </summary>
+	internal abstract class JOI : NDB
+	{
+		protected JOI(DPB device) : base(device)
+		{
+		}
+	}
+}
