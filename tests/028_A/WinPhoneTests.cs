@@ -97,5 +97,17 @@ namespace Tests
 			Assert.Equal(PRP.Number, labels[0].LS);
 			Assert.Equal(ORP.Preset, labels[0].YP);
 		}
+
+		[Fact]
+		public void A_call_added_to_the_log_keeps_its_local_time_and_duration_and_is_found_by_id()
+		{
+			KIP log = WDI.I().KL.TB;
+			DateTime when = new DateTime(2026, 3, 1, 9, 30, 0, DateTimeKind.Local);
+			FIP call = log.Z("5550101", when, TimeSpan.FromSeconds(90), CIP.CalllogOut);
+			Assert.Equal(when, call.WJ);
+			Assert.Equal(TimeSpan.FromSeconds(90), call.FN);
+			Assert.Same(call, log.UQ(((NJP)call).NL));
+			Assert.Null(log.UQ(((NJP)call).NL + 1));
+		}
 	}
 }
