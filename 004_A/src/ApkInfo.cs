@@ -113,8 +113,9 @@ namespace A
                                     string attributeName = xmlTreeReader.WL(i);
                                     // The attribute namespace is mapped to its prefix, so
                                     // "android:versionCode" is matched whatever namespace URI the
-                                    // file uses.
-                                    string fullName = string.Format("{0}:{1}", xmlTreeReader.Z(attributeNamespace), attributeName);
+                                    // file uses; an attribute with no namespace ("package") keeps
+                                    // its bare name.
+                                    string fullName = string.IsNullOrEmpty(attributeNamespace) ? attributeName : string.Format("{0}:{1}", xmlTreeReader.Z(attributeNamespace), attributeName);
                                     if ("android:versionCode".Equals(fullName, StringComparison.OrdinalIgnoreCase))
                                     {
                                         string attributeValue = xmlTreeReader.QL(i);

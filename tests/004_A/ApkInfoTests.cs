@@ -100,8 +100,7 @@ namespace Tests
                 Chunk(0x101, Ints(1, -1), Ints(0, 1))));
         }
 
-        [Fact]
-        public void AnApkGivesItsPackageVersionAndLabelFromManifestAndResourceTable()
+        private static MemoryStream Apk()
         {
             var apk = new MemoryStream();
             using (var zip = new IQM(apk))
@@ -114,14 +113,31 @@ namespace Tests
                 }
                 zip.I();
             }
+            return apk;
+        }
 
-            using (var info = new ApkInfo(apk))
+        [Fact]
+        public void AnApkGivesItsPackageVersionAndLabelFromManifestAndResourceTable()
+        {
+            using (var info = new ApkInfo(Apk()))
             {
                 Assert.True(info.GetApkInfo());
                 Assert.Equal("com.example.demo", info.PackageName);
                 Assert.Equal(3, info.VersionCode);
                 Assert.Equal("1.2", info.VersionName);
                 Assert.Equal("Demo App", info.getAppName(null, null));
+            }
+        }
+
+        // The manifest alone, read from its binary tree: "package" has no namespace.
+        [Fact]
+        public void TheManifestAloneGivesThePackageAndVersion()
+        {
+            using (var info = new ApkInfo(Apk()))
+            {
+                Assert.True(info.GetManifestInfo());
+                Assert.Equal("com.example.demo", info.PackageName);
+                Assert.Equal(3, info.VersionCode);
             }
         }
     }
