@@ -105,3 +105,14 @@ namespace A
 		public int ds;
 	}
 }
+
+namespace A
+{
+	/// <summary>A volume or folder query's answer: its size, and DL above zero for the memory card.</summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct DBN
+	{
+		public int I;
+		public int DL;
+	}
+}

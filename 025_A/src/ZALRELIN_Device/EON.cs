@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using System.IO;
+using A;
+using DevicesUtilities;
 using ZALRELIN;
 
 namespace ZALRELIN_Device
@@ -19,7 +21,7 @@ namespace ZALRELIN_Device
         private bool flushed;
         private long position;
         private long length;
-        private CQN fi;
+        private NativeFileInfo fi;
         private YON yon;
 
     #region EON
@@ -34,10 +36,10 @@ namespace ZALRELIN_Device
             path = m_sysPath;
             access = m_access;
             int mode = 16;
-            CQN info = default(CQN);
-            OIN.I(ref info);
+            NativeFileInfo info = default(NativeFileInfo);
+            info = default(NativeFileInfo);
             fi = info;
-            fi.I = m_sysPath;
+            fi.Name = m_sysPath;
             int returnValue = PBN.I(m_path, ref mode, out fileHandle, ref iofiles);
 
             if (returnValue == 0)
@@ -46,7 +48,7 @@ namespace ZALRELIN_Device
 
                 if (!yon.IsFolder)
                 {
-                    IntPtr FileInfoPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(CQN)));
+                    IntPtr FileInfoPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileInfo)));
                     Marshal.StructureToPtr(fi, FileInfoPtr, false);
                     returnValue = PBN.DL(fileHandle, yon.nosep, FileInfoPtr, yon.syspath);
 
@@ -58,10 +60,10 @@ namespace ZALRELIN_Device
                         fileHandle = IntPtr.Zero;
                     }
 
-                    fi = (CQN)Marshal.PtrToStructure(FileInfoPtr, typeof(CQN));
+                    fi = (NativeFileInfo)Marshal.PtrToStructure(FileInfoPtr, typeof(NativeFileInfo));
                     PBN.VL(FileInfoPtr);
                     Marshal.FreeCoTaskMem(FileInfoPtr);
-                    length = fi.dj;
+                    length = fi.Length;
                     if (m_access == AKN.ReadOnly)
                     {
                         // Read-only streams map the whole file as soon as the stream is opened.
@@ -85,12 +87,12 @@ namespace ZALRELIN_Device
             // the device.
             Flush();
             if (internalMemoryStream != null) internalMemoryStream.Close();
-            if (OXN.I(fileStreamHandle, System.IntPtr.Zero))
+            if (fileStreamHandle != IntPtr.Zero)
             {
                 int fileStreamClosed = PBN.XL(fileStreamHandle);
                 fileStreamHandle = IntPtr.Zero;
             }
-            if (OXN.I(fileHandle, System.IntPtr.Zero))
+            if (fileHandle != IntPtr.Zero)
             {
                 int fileClosed = PBN.Z(fileHandle);
                 fileHandle = IntPtr.Zero;
@@ -183,7 +185,7 @@ namespace ZALRELIN_Device
         public override Int64 Seek(Int64 offset, SeekOrigin origin)
         {
             if (CanSeek == false)
-                throw new System.InvalidOperationException(RSN.I(4167));
+                throw new System.InvalidOperationException(RSN.GetString(4167));
             Int64 ioffset = position;
             switch (origin)
             {
@@ -227,21 +229,21 @@ namespace ZALRELIN_Device
         
         public override Boolean CanRead
         {
-            get { return OXN.I(fileHandle, IntPtr.Zero) && (access == AKN.ReadOnly || access == AKN.ReadWrite); }
+            get { return fileHandle != IntPtr.Zero && (access == AKN.ReadOnly || access == AKN.ReadWrite); }
         }
 
 
 
         public override Boolean CanWrite
         {
-            get { return OXN.I(fileHandle, IntPtr.Zero) && (access == AKN.ReadWrite || access == AKN.WriteOnly); }
+            get { return fileHandle != IntPtr.Zero && (access == AKN.ReadWrite || access == AKN.WriteOnly); }
         }
 
 
 
         public override Boolean CanSeek
         {
-            get { return OXN.I(fileHandle, IntPtr.Zero); }
+            get { return fileHandle != IntPtr.Zero; }
         }
 
 

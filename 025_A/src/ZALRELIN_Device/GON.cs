@@ -6,6 +6,8 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.IO;
+using A;
+using DevicesUtilities;
 
 namespace ZALRELIN_Device
 {
@@ -15,7 +17,7 @@ namespace ZALRELIN_Device
     /// </summary>
     class GON : TMP, IDisposable
     {
-        private SON m_parent;
+        private YMP m_parent;
         private bool m_supportsLongFileNames;
 
     #region IDispose
@@ -50,7 +52,7 @@ namespace ZALRELIN_Device
         /// A failure during native setup is only traced, so the object may exist without being
         /// usable.
         /// </summary>
-        public GON(SON parent)
+        public GON(YMP parent)
         {
             try
             {
@@ -87,7 +89,7 @@ namespace ZALRELIN_Device
         /// </summary>
         internal bool CloseTransfer(IntPtr hFile)
         {
-            if (OXN.I(hFile, IntPtr.Zero))
+            if (hFile != IntPtr.Zero)
             {
                 int returnValue = PBN.Z(hFile);
                 return returnValue == 0;
@@ -147,7 +149,7 @@ namespace ZALRELIN_Device
                 YON parts = new YON(from);
                 YON target = new YON(to);
 
-                int returnValue = PBN.DL(hDrive, parts.nosep, to, KXN.I);
+                int returnValue = PBN.DL(hDrive, parts.nosep, to, IntPtr.Zero);
 
                 return returnValue >= 0;
             }
@@ -315,7 +317,7 @@ namespace ZALRELIN_Device
                     int index = 0;
                     while (index < subFolders.Length)
                     {
-                        bool deleted = HL(JNN.I(path, subFolders[index].I, RSN.I(4106)), force);
+                        bool deleted = HL(path + subFolders[index].I + RSN.GetString(4106), force);
                         if (!deleted)
                         {
                             return deleted;
@@ -356,9 +358,9 @@ namespace ZALRELIN_Device
 
                 if (parts.IsFolder)
                 {
-                    FNN.I(ref ioInfo);
+                    ioInfo = default(DBN);
                     ioInfo.I = Marshal.SizeOf(typeof(DBN));
-                    returnValue = PBN.I(hDrive, 1, (string)null, parts.syspath, ref ioInfo, CNN.I);
+                    returnValue = PBN.I(hDrive, 1, (string)null, parts.syspath, ref ioInfo, IntPtr.Zero);
                     if (returnValue == 0)
                     {
                         PBN.I(ref ioInfo);
@@ -368,7 +370,7 @@ namespace ZALRELIN_Device
                 {
                     // The native info buffer must be released by PBN.VL before the managed memory
                     // is freed, and only when the query succeeded.
-                    IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(CQN)));
+                    IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileInfo)));
                     returnValue = PBN.DL(hDrive, parts.nosep, modelPtr, parts.syspath);
                     if (returnValue == 0)
                     {
@@ -401,7 +403,7 @@ namespace ZALRELIN_Device
 
 
         /// <summary>
-        /// Returns WIN.I for folder paths and for files the device cannot find.
+        /// Returns SharedStateHolder.Instance (null until set) for folder paths and for files the device cannot find.
         /// </summary>
         public TON FL(string path)
         {
@@ -415,12 +417,12 @@ namespace ZALRELIN_Device
 
                 if (!parts.IsFolder)
                 {
-                    CQN fileInfo;
-                    IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(CQN)));
+                    NativeFileInfo fileInfo;
+                    IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileInfo)));
                     returnValue = PBN.DL(hDrive, parts.nosep, modelPtr, parts.syspath);
                     // The structure is read before the result is checked, so it may hold garbage
                     // on failure; it is only used on success.
-                    fileInfo = (CQN)Marshal.PtrToStructure(modelPtr, typeof(CQN));
+                    fileInfo = (NativeFileInfo)Marshal.PtrToStructure(modelPtr, typeof(NativeFileInfo));
                     if (returnValue >= 0)
                     {
                         TON deviceFile = new TON(fileInfo, path);
@@ -431,7 +433,7 @@ namespace ZALRELIN_Device
                     PBN.VL(modelPtr);
                     Marshal.FreeCoTaskMem(modelPtr);
                 }
-                return WIN.I;
+                return SharedStateHolder.Instance;
             }
             catch
             {
@@ -457,7 +459,7 @@ namespace ZALRELIN_Device
         public ZMP[] ZL(string path)
         {
             IntPtr hDrive = IntPtr.Zero;
-            ZMP[] files = LIN.I;
+            ZMP[] files = ZMPArrayHolder.Value;
 
             try
             {
@@ -480,7 +482,7 @@ namespace ZALRELIN_Device
         public ZMP[] GL(string path)
         {
             IntPtr hDrive = IntPtr.Zero;
-            ZMP[] folders = LIN.I;
+            ZMP[] folders = ZMPArrayHolder.Value;
 
             try
             {
@@ -516,11 +518,11 @@ namespace ZALRELIN_Device
 
             if (returnValue >= 0)
             {
-                CQN fileInfo;
-                IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(CQN)));
+                NativeFileInfo fileInfo;
+                IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileInfo)));
 
 
-                returnValue = PBN.Z(DIN.I(iterator), modelPtr);
+                returnValue = PBN.Z(iterator, modelPtr);
 
                 try
                 {
@@ -532,11 +534,11 @@ namespace ZALRELIN_Device
                     }
                     if (returnValue >= 0)
                     {
-                        fileInfo = (CQN)Marshal.PtrToStructure(modelPtr, typeof(CQN));
+                        fileInfo = (NativeFileInfo)Marshal.PtrToStructure(modelPtr, typeof(NativeFileInfo));
 
                         while (returnValue >= 0)
                         {
-                            string fullPath = NSN.I(path, fileInfo.I);
+                            string fullPath = Path.Combine(path, fileInfo.Name);
 
                             TON devFileInfo = new TON(fileInfo, fullPath);
                             rgFiles.Add(devFileInfo);
@@ -549,8 +551,8 @@ namespace ZALRELIN_Device
                                 throw new XON(returnValue);
                             }
 
-                            returnValue = PBN.Z(DIN.I(iterator), modelPtr);
-                            fileInfo = (CQN)Marshal.PtrToStructure(modelPtr, typeof(CQN));
+                            returnValue = PBN.Z(iterator, modelPtr);
+                            fileInfo = (NativeFileInfo)Marshal.PtrToStructure(modelPtr, typeof(NativeFileInfo));
                             
                             if (returnValue == -2144337920)
                             {
@@ -588,7 +590,7 @@ namespace ZALRELIN_Device
             int mode = 16;
             int reqFlags = 0;
 
-            int returnValue = PBN.I(m_parent.AW.PY, ref mode, out hDrive, ref reqFlags);
+            int returnValue = PBN.I(m_parent.AW.SerialNumber, ref mode, out hDrive, ref reqFlags);
 
             if (m_supportsLongFileNames) eFlags = 128;
 
@@ -598,7 +600,7 @@ namespace ZALRELIN_Device
                 throw new XON(returnValue);
             }
 
-            IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(FQN)));
+            IntPtr modelPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileEntry)));
             returnValue = PBN.Z(iterator, modelPtr);
 
             try
@@ -632,7 +634,7 @@ namespace ZALRELIN_Device
 
             int returnValue = PBN.I(hDrive, eFlags, ref iterator, path);
 
-            FQN folderInfo;
+            NativeFileEntry folderInfo;
             IntPtr folderPtr, ioInfoPtr;
             string fullPath;
             int operation;
@@ -640,25 +642,25 @@ namespace ZALRELIN_Device
 
             if (returnValue >= 0)
             {
-                folderPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(Type.GetTypeFromHandle(YNN.I())));
+                folderPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(NativeFileEntry)));
                 ioInfoPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(DBN)));
 
                 try
                 {
                     while ((returnValue = PBN.Z(iterator, folderPtr)) >= 0)
                     {
-                        folderInfo = (FQN)Marshal.PtrToStructure(folderPtr, typeof(FQN));
-                        fullPath = NSN.I(path, folderInfo.I);
+                        folderInfo = (NativeFileEntry)Marshal.PtrToStructure(folderPtr, typeof(NativeFileEntry));
+                        fullPath = Path.Combine(path, folderInfo.Name);
                         // Operation 2 asks for volume information for the folder path.
                         operation = 2;
 
-                        FNN.I(ref ioInfo);
+                        ioInfo = default(DBN);
                         ioInfo.I = Marshal.SizeOf(typeof(DBN));
                         // The size field must be set before every call, since the native side
                         // checks it.
                         Marshal.StructureToPtr(ioInfo, ioInfoPtr, false);
 
-                        returnValue = PBN.I(hDrive, operation, (string)null, fullPath, ioInfoPtr, CNN.I);
+                        returnValue = PBN.I(hDrive, operation, (string)null, fullPath, ioInfoPtr, IntPtr.Zero);
                         if (returnValue == 0)
                         {
                             ioInfo = (DBN)Marshal.PtrToStructure(ioInfoPtr, typeof(DBN));
@@ -715,7 +717,7 @@ namespace ZALRELIN_Device
         public XJN Z(string path, GDN localFile, SyncCompletedHandler callback, Object userData)
         {
             // Copies a device file to a local file in the background.
-            HON operation = new HON(m_parent.AW.PY, path, localFile, callback, userData);
+            HON operation = new HON(m_parent.AW.SerialNumber, path, localFile, callback, userData);
             operation.PL();
             return operation;
         }
@@ -737,13 +739,13 @@ namespace ZALRELIN_Device
                 int mode = 16;
                 int reqFlags = 0;
 
-                int returnValue = PBN.I(m_parent.AW.PY, ref mode, out hDrive, ref reqFlags);
+                int returnValue = PBN.I(m_parent.AW.SerialNumber, ref mode, out hDrive, ref reqFlags);
                 returnValue = PBN.Z(hDrive, fileop, source.nosep, source.syspath, target.Data);
                 return;
             }
             catch
             {
-                throw new ArgumentException(RSN.I(4109));
+                throw new ArgumentException(RSN.GetString(4109));
             }
             finally
             {
@@ -757,7 +759,7 @@ namespace ZALRELIN_Device
         /// </summary>
         public Stream QL(string path, AKN access, System.IO.FileOptions options)
         {
-            EON stream = new EON(m_parent.AW.PY, path, access);
+            EON stream = new EON(m_parent.AW.SerialNumber, path, access);
 
             if ((options & FileOptions.RandomAccess) == FileOptions.RandomAccess)
             {
@@ -789,11 +791,6 @@ namespace ZALRELIN_Device
         #endregion
 
 
-        SON TMP.FL
-        {
-            get { return m_parent; }
-        }
-        
         public HMP KL
         {
             get { return m_pathSeparator; }
@@ -820,7 +817,7 @@ namespace ZALRELIN_Device
 
             private void DisposeFileHandle()
             {
-                if (OXN.I(m_fileHandle, IntPtr.Zero))
+                if (m_fileHandle != IntPtr.Zero)
                 {
                     int returnValue = PBN.Z(m_fileHandle);
                     m_fileHandle = IntPtr.Zero;
@@ -847,21 +844,21 @@ namespace ZALRELIN_Device
                 int returnValue = PBN.I(path, ref mode, out m_fileHandle, ref reqFlags);
                 if (returnValue == 0)
                 {
-                    IntPtr FileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(CQN)));
+                    IntPtr FileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(NativeFileInfo)));
                     returnValue = PBN.DL(m_fileHandle, sysPath.nosep, FileInfoPtr, sysPath.syspath);
                     if (returnValue == 0) // file exists
                     {
                         Stream hFile = localFileStream = this.localFile.ZL(FileOptions.SequentialScan);
                         try
                         {
-                            CQN fileInfo = (CQN)Marshal.PtrToStructure(FileInfoPtr, typeof(CQN));
+                            NativeFileInfo fileInfo = (NativeFileInfo)Marshal.PtrToStructure(FileInfoPtr, typeof(NativeFileInfo));
                             // The local stream is sized to the device file first, so Length is
                             // known when progress is worked out.
-                            localFileStream.SetLength((long)fileInfo.dj);
+                            localFileStream.SetLength((long)fileInfo.Length);
 
                             // The native copy sends data in chunks of up to 0x10000 bytes through
                             // PerformProgress.
-                            returnValue = PBN.I(m_fileHandle, ref fileInfo, 0x06000000, new VBN(PerformProgress), 0x10000, sysPath.syspath);
+                            returnValue = PBN.I(m_fileHandle, ref fileInfo, 0x06000000, new FileSystemCallback(PerformProgress), 0x10000, sysPath.syspath);
                         }
                         finally
                         {
@@ -891,7 +888,7 @@ namespace ZALRELIN_Device
                 {
                     unsafe
                     {
-                        byte* p = (byte*)WXN.I(service);
+                        byte* p = (byte*)(void*)service;
                         for (int i = 0; i < count; i++)
                         {
                             localFileStream.WriteByte(*p);
@@ -907,7 +904,7 @@ namespace ZALRELIN_Device
                 }
                 catch (Exception ex)
                 {
-                   System.Diagnostics.Trace.WriteLine(GSN.I(RSN.I(4120), ex.Message));
+                   System.Diagnostics.Trace.WriteLine(RSN.GetString(4120) + ex.Message);
                 }
                 // Returning this code after a cancel request stops the native copy.
                 if (base.ZL)
@@ -940,7 +937,7 @@ namespace ZALRELIN_Device
             /// </summary>
             public string I(string path, string name)
             {
-                return NSN.I(path, name);
+                return Path.Combine(path, name);
             }
 
 
