@@ -63,7 +63,8 @@ namespace Start
 			try
 			{
 				SymbianDeviceManager.DeviceNotification += OnSymbianDevice;
-				return new SymbianDeviceManager();
+				symbianDevices = new SymbianDeviceManager();
+				return symbianDevices;
 			}
 			catch (Exception ex)
 			{
@@ -72,11 +73,13 @@ namespace Start
 			}
 		}
 
+		private static SymbianDeviceManager symbianDevices;
+
 		private static void OnSymbianDevice(object sender, DeviceNotificationEventArgs e)
 		{
 			if (e.IsConnected)
 			{
-				Console.WriteLine("Symbian device attached: serial {0}", e.SerialNumber);
+				Console.WriteLine("Symbian device attached: serial {0}, version {1}", e.SerialNumber, symbianDevices.GetVersion(e.SerialNumber));
 			}
 			else
 			{
