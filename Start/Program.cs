@@ -89,13 +89,14 @@ namespace Start
 
 		private static void StopSymbianDevices(SymbianDeviceManager symbian)
 		{
+			if (symbian == null)
+			{
+				return;
+			}
 			try
 			{
 				SymbianDeviceManager.DeviceNotification -= OnSymbianDevice;
-				if (symbian != null)
-				{
-					symbian.Dispose();
-				}
+				symbian.Dispose();
 			}
 			catch (Exception ex)
 			{
