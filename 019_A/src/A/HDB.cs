@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Design;
 using ZALRELIN.Device;
 
 namespace A
@@ -9,10 +10,12 @@ namespace A
     /// and FQ when the state changes, and turns the public operations into tasks that call the
     /// engine methods a connection overrides: JL runs an operation (the default opens through QL),
     /// QL opens, BL closes, WL refreshes, VL reboots, PL passes a device event on, OL starts a
-    /// session, LL reads the state flags.
+    /// session, LL reads the state flags. It holds services for its users (IServiceContainer, as
+    /// 002's connections declare it).
     /// </summary>
-    public abstract class HDB : RUQ, LUQ, TUQ, MUQ, AUQ
+    public abstract class HDB : RUQ, LUQ, TUQ, MUQ, AUQ, IServiceProvider, IServiceContainer
     {
+        private readonly ServiceContainer services = new ServiceContainer();
         private readonly TOB device;
         private readonly GUQ kind;
         private readonly object sync = new object();
@@ -295,6 +298,41 @@ namespace A
             if (changed && raise)
                 OnStatusChanged(new QDB(current));
             return true;
+        }
+
+        public object GetService(Type serviceType)
+        {
+            return services.GetService(serviceType);
+        }
+
+        public void AddService(Type serviceType, object serviceInstance)
+        {
+            services.AddService(serviceType, serviceInstance);
+        }
+
+        public void AddService(Type serviceType, object serviceInstance, bool promote)
+        {
+            services.AddService(serviceType, serviceInstance, promote);
+        }
+
+        public void AddService(Type serviceType, ServiceCreatorCallback callback)
+        {
+            services.AddService(serviceType, callback);
+        }
+
+        public void AddService(Type serviceType, ServiceCreatorCallback callback, bool promote)
+        {
+            services.AddService(serviceType, callback, promote);
+        }
+
+        public void RemoveService(Type serviceType)
+        {
+            services.RemoveService(serviceType);
+        }
+
+        public void RemoveService(Type serviceType, bool promote)
+        {
+            services.RemoveService(serviceType, promote);
         }
 
         public void Dispose()

@@ -18,7 +18,7 @@ namespace A
         /// <summary>
         /// A task that restarts the device's USB node (GOB.I); it fails when the device has none.
         /// </summary>
-        protected YMN OB(bool force)
+        protected internal YMN OB(bool force)
         {
             return new YMN(new OMN((task, state) =>
             {
