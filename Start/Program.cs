@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using A;
 
@@ -15,6 +16,7 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			ListAndroidDevices();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
@@ -51,6 +53,26 @@ namespace Start
 			catch (Exception ex)
 			{
 				Report("Windows device nodes", ex);
+			}
+		}
+
+		// Android (002): the adb connection factory lists the devices adb knows (each found device is
+		// one a connection can be made for). adb is found through the settings (its tools folder and
+		// name), so where the settings cannot be loaded the list stops there.
+		private static void ListAndroidDevices()
+		{
+			try
+			{
+				List<ZALRELIN.Device.Connection.Device> devices = new List<ZALRELIN.Device.Connection.Device>();
+				AndroidConnection.AndroidConnectionFactory.AddAdb(new YMN(), devices);
+				foreach (AndroidConnection.AdbWirelessDevice device in devices)
+				{
+					Console.WriteLine("Android device found: {0} ({1}, {2})", device.SerialNumber, device.TransportType, device.Kind);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("Android devices (adb)", ex);
 			}
 		}
 

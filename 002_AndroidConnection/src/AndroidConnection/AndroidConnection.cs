@@ -12,6 +12,28 @@ using System.Security.Cryptography;
 using System.Text;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Connection;
+using A;
+using IConnection = A.RUQ;
+using ConnectionBase = A.HDB;
+using UsbConnectionBase = A.NDB;
+using ConnectionState = A.CUQ;
+using ConnectionStatus = A.YUQ;
+using ConnectionNotification = A.EUQ;
+using StatusKind = A.EUQ;
+using OpenMode = A.KUQ;
+using ConnectionKind = A.GUQ;
+using OpenOptions = A.SDB;
+using RebootMode = A.LDB;
+using RemoveReason = A.UOB;
+using IRemovableConnection = A.TUQ;
+using IConnectable = A.MUQ;
+using IRebootableConnection = A.AUQ;
+using AsyncTask = A.YMN;
+using EngineTask = A.YMN;
+using ProcessTask = A.OJN;
+using IAsyncOperation = A.XJN;
+using DeviceMode = A.ZOB;
+using DeviceNode = A.GOB;
 
 namespace AndroidConnection
 {
@@ -39,7 +61,7 @@ namespace AndroidConnection
                 AdbWirelessDevice device = new AdbWirelessDevice(address);
                 
                 EngineTask task = AdbCommands.CreateCommandTask(string.Format(StringTable.Get(15), address), string.Empty, completedCallback, token);
-                ((TaskBase)task).UserData = device;
+                task.Context = device;
                 
                 return task;
             }
@@ -69,12 +91,12 @@ namespace AndroidConnection
 		public bool Matches(IConnection connection)
 		{
 			bool ret;
-			DeviceInfo info = connection.Device;
+			AndroidDeviceInfo info = (AndroidDeviceInfo)((ConnectionBase)connection).DB;
 			
 			// A match needs the same id, ADB transport and wireless kind. The id comparison is
 			// ordinal and case-sensitive.
 			if (string.Equals(serialNumber, info.Id) && info.Transport == TransportType) 
-			   { ret = connection.Kind == Kind; }
+			   { ret = connection.NQ == Kind; }
 			else
 			   { ret = false; }
 			   
@@ -106,7 +128,7 @@ namespace AndroidConnection
 			this.connection = connection;
 		}
 
-		protected override bool RunImpl(object state)
+		protected override bool I(object state)
 		{
 			string serialNumber = null;
 			bool resolved = false;
@@ -140,7 +162,7 @@ namespace AndroidConnection
 							// it plus the vendor/product suffix, or, when no serial is known yet,
 							// equal to the entry at offset 106. Comparisons ignore case.
 							if (string.Compare(candidate, serial, true) != 0
-								&& string.Compare(candidate, serial + string.Format(StringTable.Get(81), node.VendorId, node.ProductId), true) != 0
+								&& string.Compare(candidate, serial + string.Format(StringTable.Get(81), node.UL, node.DW), true) != 0
 								&& (length != 0 || candidate != StringTable.Get(106)))
 							{
 								// A prefix match needs a known serial longer than two characters.
@@ -180,7 +202,7 @@ namespace AndroidConnection
 
 								if (allOnline)
 								{
-									if (AdbCommands.GetState(candidate) != AdbState.Device) { allOnline = false; }
+									if (AdbCommands.GetState(this, candidate) != AdbState.Device) { allOnline = false; }
 								}
 							}
 
@@ -196,7 +218,7 @@ namespace AndroidConnection
 					}
 					catch (Exception exception)
 					{
-						Log.Error(StringTable.Get(109), exception);
+						JKN.Log(StringTable.Get(109), exception);
 					}
 					finally
 					{
@@ -223,7 +245,7 @@ namespace AndroidConnection
 		/// when the device node is Ok and the ADB interface node is not in the Android USB class,
 		/// and that node is either Ok or has a problem whose flags, masked with 0x402, equal 2.
 		/// </summary>
-		public override ConnectionState GetConnectionState()
+		public override ConnectionState LL()
 		{
 			ConnectionState connectionState = ConnectionState.Opened | ConnectionState.Usable;
 				
@@ -241,11 +263,11 @@ namespace AndroidConnection
 				{
 					usbNode = Device.GetAdbInterfaceNode();
 			
-					if (deviceNode.Status == DeviceNodeStatus.Ok && usbNode != null) 
+					if (deviceNode.PW == DeviceNodeStatus.Ok && usbNode != null) 
 					{
-						if (usbNode.ClassGuid != AndroidUsb.InterfaceClassGuid)
+						if (usbNode.VL != AndroidUsb.InterfaceClassGuid)
 						{
-							if (usbNode.Status == DeviceNodeStatus.Ok || usbNode.Status == DeviceNodeStatus.Problem && ((int)usbNode.ProblemFlags & 0x402) == 2)
+							if (usbNode.PW == DeviceNodeStatus.Ok || usbNode.PW != DeviceNodeStatus.Ok && ((int)usbNode.NW & 0x402) == 2)
 							{
 								connectionState |= ConnectionState.Authorized;
 							}
@@ -268,18 +290,19 @@ namespace AndroidConnection
 		{
 			ResolveSerialTask resolveTask = new ResolveSerialTask(this);
 
-			return task.Run(resolveTask);
+			return task.BB(resolveTask);
 		}
 		
-		public override bool Open(AsyncTask task, bool wait)
+		public bool Open(AsyncTask task, bool wait)
 		{
 			if (wait) { ResolveSerial(task); }
 			
-			return base.Open(task, wait);
+			return base.JL(task, FUQ.LL, IntPtr.Zero, OpenOptions.Normal);
 		}
 
-		protected override bool EngineOpen(AsyncTask task, OpenMode mode, OpenOptions options) 
+		protected override bool QL(GJN parent, OpenMode mode, OpenOptions options) 
 		{
+			AsyncTask task = (AsyncTask)parent;
 			UsbAndroidDevice device = Device;
 			DeviceMode deviceMode = device.Mode;
 			
@@ -287,34 +310,35 @@ namespace AndroidConnection
 			// -1 and WrongMode is reported instead.
 			if (deviceMode == DeviceMode.Bootloader || deviceMode == DeviceMode.Recovery)
 			{
-				base.Status = ConnectionStatus.WrongMode;
-				EndSession(task, -1);
+				base.SQ = ConnectionStatus.WrongMode;
+				PB(task, -1);
 				return false;
 			}
 
 			if (mode == OpenMode.WaitForDevice)
 			{
 				WaitForDeviceTask waitTask = new WaitForDeviceTask(this);
-				return task.Run(waitTask, StringTable.Get(138), StatusKind.WaitingForDevice, 1d);
+				return task.BB(waitTask, StringTable.Get(138), IAN.I, 1d);
 			}
 
 			// The serial is resolved before the state is polled, because AdbStateTask queries by
 			// AdbSerial.
 			ResolveSerial(task);
-			if (((ITask)task).Aborting) { return false; }
+			if (task.ZL) { return false; }
 
 			AdbStateTask stateTask = new AdbStateTask(this, mode);
-			return task.Run(stateTask);
+			return task.BB(stateTask);
 		} // EngineOpen
 
-		protected override bool EngineClose(AsyncTask task, object state) 
+		protected override bool BL(GJN task, object state) 
 		{ 
-            return base.EngineClose(task, state);
+            return base.BL(task, state);
 		}
 
-		protected override bool EngineReboot(AsyncTask task, RebootMode mode)
+		protected override bool VL(GJN parent, RebootMode mode)
 		{
-			if (IsRebootSupported(mode))
+			AsyncTask task = (AsyncTask)parent;
+			if (OB(mode))
 			{
 				string command = string.Empty;
 
@@ -332,18 +356,18 @@ namespace AndroidConnection
 				{
 					case DeviceMode.Normal:
 					case DeviceMode.Recovery:
-						if (CanRebootTo(mode))
+						if (GW(mode))
 						{
 							// In Download mode there is no entry from the first switch, so the
 							// command is chosen here. Any other unmapped mode sends an empty
 							// command.
 							if (mode == RebootMode.Download) { command = StringTable.Get(221); }
-							return task.Run(AdbCommands.CreateCommandTask(command, Device.AdbSerial, null, null));
+							return task.BB(AdbCommands.CreateCommandTask(command, Device.AdbSerial, null, null));
 						}
 						break;
 					case DeviceMode.Sideload:
 					case DeviceMode.Bootloader:
-						if (CanRebootTo(mode))
+						if (GW(mode))
 						{
 							// Fastboot.Run returns error text, so an empty result counts as
 							// success.
@@ -356,17 +380,18 @@ namespace AndroidConnection
 			return false;
 		}
 
-		protected override bool EngineStartSession(AsyncTask task, object state)
+		protected override bool OL(GJN parent, object state)
 		{
+			AsyncTask task = (AsyncTask)parent;
 			EngineTask sessionTask = AdbCommands.CreateSessionTask(Device.AdbSerial, null, null);
 			sessionTasks.Add(sessionTask);
-			return task.Run(sessionTask);
+			return task.BB(sessionTask);
 		}
 
-		protected override bool EngineRemove(AsyncTask task, RemoveReason reason)
+		protected override bool PL(GJN task, RemoveReason reason)
 		{
-			AdbCommands.Reset(task);
-			return base.EngineRemove(task, reason);
+			AdbCommands.Reset((AsyncTask)task);
+			return base.PL(task, reason);
 		}
 
 		public bool CreateForward(AsyncTask task, ref int localPort, int remotePort)
@@ -379,7 +404,7 @@ namespace AndroidConnection
 			return AdbCommands.RemoveForward(task, localPort, Device.AdbSerial);
 		}
 
-		protected override bool EngineConnect(AsyncTask task, IPEndPoint tcpUsbForward)
+		public bool EngineConnect(AsyncTask task, IPEndPoint tcpUsbForward)
 		{
 			int port = 5555;		
 			IPAddress address = null;
@@ -421,13 +446,13 @@ namespace AndroidConnection
 			{
 				Device.IPAddress  = address.ToString();
 				connectString = string.Format(StringTable.Get(343), address, port.ToString());
-				OnConnectionStateChanged(EventArgs.Empty);
+				AW(EventArgs.Empty);
 			}
 			
 			return ret;
 		}
 
-		protected override bool EngineDisconnect(AsyncTask task) 
+		public bool EngineDisconnect(AsyncTask task) 
 		{ 			   
 			string error = null;
 			
@@ -437,15 +462,15 @@ namespace AndroidConnection
 			
 			bool ret = AdbCommands.RunCommand(task, StringTable.Get(387), Device.AdbSerial, ref error);
 									
-			OnConnectionStateChanged(EventArgs.Empty);
+			AW(EventArgs.Empty);
 			return ret;
 		}
 
-		protected override bool EngineRefresh(AsyncTask task, bool force) { return base.EngineRefresh(task, force); }
+		public override bool WL(GJN task, bool force) { return base.WL(task, force); }
 
 		public bool UsesAdb { get { return true; } }
 
-		public new UsbAndroidDevice Device { get { return (UsbAndroidDevice)base.Device; } }
+		public new UsbAndroidDevice Device { get { return (UsbAndroidDevice)base.DB; } }
 	} // UsbAdbConnection
 
 	internal class WaitForDeviceTask : EngineTask
@@ -457,25 +482,25 @@ namespace AndroidConnection
 			this.connection = connection;
 		}
 
-		protected override bool RunImpl(object state)
+		protected override bool I(object state)
 		{
 			bool found = false;
 			UsbAndroidDevice device = connection.Device;
 
 			if (!(found = device.IsAdbOnline()))
 			{
-				connection.Status = ConnectionStatus.WaitingForDevice;
+				connection.SQ = ConnectionStatus.WaitingForDevice;
 				bool restarted = false;
 
 				// Polls every 200 ms until the device shows up online or as a USB node, or until
 				// the status is reset to Idle or the task is aborted. The device node is restarted
 				// once, on the first miss.
-				while (connection.Status != ConnectionStatus.Idle && !Aborting)
+				while (connection.SQ != ConnectionStatus.Idle && !ZL)
 				{
 					found = device.IsAdbOnline() || device.GetUsbNode() != null;
 					if (found) { break; }
 
-					if (connection.Notification != ConnectionNotification.WaitingForDevice)
+					if (connection.XQ != ConnectionNotification.WaitingForDevice)
 					{
 						SetStatus(StringTable.Get(138), StatusKind.WaitingForDevice);
 					}
@@ -483,22 +508,31 @@ namespace AndroidConnection
 					if (!restarted)
 					{
 						restarted = true;
-						device.DeviceNode.Restart();
+						device.DeviceNode.I(true);
 					}
 
-					Sleep(200);
+					TB(200);
 				}
 
 				if (found)
 				{
-					connection.Status = ConnectionStatus.DeviceFound;
+					connection.SQ = ConnectionStatus.DeviceFound;
 					// Once the device is found, the task waits 3 seconds before returning,
 					// presumably to let adb pick it up.
-					Sleep(3000);
+					TB(3000);
 				}
 			}
 
 			return found;
+		}
+
+		/// <summary>
+		/// Shows the status as a step of the task and notes it as the connection's notice.
+		/// </summary>
+		private void SetStatus(string text, StatusKind kind)
+		{
+			WB(text, IAN.I);
+			connection.XQ = kind;
 		}
 	} // WaitForDeviceTask
 
@@ -509,13 +543,13 @@ namespace AndroidConnection
 		/// </summary>
 		private const ConnectionState FullyConnected = ConnectionState.Authorized | ConnectionState.Present | ConnectionState.Opened | ConnectionState.Usable;
 
-		private IDeviceConnection connection;
+		private ConnectionBase connection;
 		private OpenMode mode;
 		private ProcessTask stateTask;
 		private string lastState;
 		private Stopwatch stateTimer;
 
-		public AdbStateTask(IDeviceConnection connection, OpenMode mode)
+		public AdbStateTask(ConnectionBase connection, OpenMode mode)
 		{
 			this.connection = connection;
 			this.mode = mode;
@@ -526,14 +560,14 @@ namespace AndroidConnection
 			ISerialTask serialTask = stateTask as ISerialTask;
 			if (serialTask != null)
 			{
-				string serial = connection.Device.AdbSerial;
+				string serial = Device.AdbSerial;
 				if (!string.IsNullOrEmpty(serial)) { serialTask.Serial = serial; }
 			}
 		}
 
-		protected override bool RunImpl(object state)
+		protected override bool I(object state)
 		{
-			AndroidDeviceInfo device = connection.Device;
+			AndroidDeviceInfo device = Device;
 			// The handler passes later serial changes to the running state watcher. It is detached
 			// in finally so this task does not outlive the device event.
 			device.AdbSerialChanged += OnAdbSerialChanged;
@@ -552,7 +586,7 @@ namespace AndroidConnection
 			bool online = false;
 			bool reconnectTried = false;
 
-			while (!Aborting && !online)
+			while (!ZL && !online)
 			{
 				AdbState state = AdbCommands.GetState(this, device.AdbSerial);
 				ConnectionDataCollector.Add(connection, ConnectionDataCollectorKeys.AdbState, state.ToString());
@@ -569,11 +603,11 @@ namespace AndroidConnection
 				{
 					case AdbState.Bootloader:
 						device.Mode = DeviceMode.Bootloader;
-						connection.Status = ConnectionStatus.WrongMode;
+						connection.SQ = ConnectionStatus.WrongMode;
 						return false;
 					case AdbState.Recovery:
 						device.Mode = DeviceMode.Recovery;
-						connection.Status = ConnectionStatus.WrongMode;
+						connection.SQ = ConnectionStatus.WrongMode;
 						return false;
 					case AdbState.Unauthorized:
 						UsbConnectionBase usbConnection = connection as UsbConnectionBase;
@@ -581,25 +615,25 @@ namespace AndroidConnection
 						{
 							// On Unauthorized, a reconnect is tried only once per wait. If it
 							// succeeds, the loop polls again.
-							if ((usbConnection.GetConnectionState() & FullyConnected) == FullyConnected && !reconnectTried)
+							if ((usbConnection.LL() & FullyConnected) == FullyConnected && !reconnectTried)
 							{
 								reconnectTried = true;
-								if (Run(usbConnection.CreateConnectTask(true))) { continue; }
+								if (BB(usbConnection.OB(true))) { continue; }
 							}
 
-							if (connection.Notification != ConnectionNotification.Unauthorized)
+							if (connection.XQ != ConnectionNotification.Unauthorized)
 							{
-								usbConnection.Status = ConnectionStatus.Unauthorized;
+								usbConnection.SQ = ConnectionStatus.Unauthorized;
 								SetStatus(StringTable.Get(394), StatusKind.Unauthorized);
 							}
 							return false;
 						}
 						break;
 					case AdbState.NoPermissions:
-						connection.Status = ConnectionStatus.NoPermissions;
-						if (connection.Notification != ConnectionNotification.NoPermissions)
+						connection.SQ = ConnectionStatus.NoPermissions;
+						if (connection.XQ != ConnectionNotification.NoPermissions)
 						{
-							Run(connection.CreateRecoverTask(null, null));
+							AdbCommands.Reset(this);
 							SetStatus(StringTable.Get(415), StatusKind.NoPermissions);
 						}
 						break;
@@ -610,17 +644,17 @@ namespace AndroidConnection
 				if (state == AdbState.Device || (online = WatchState(this, device, state)))
 				{
 					online = true;
-					connection.Status = ConnectionStatus.Connected;
-					SetStatus(StringTable.Get(447), StatusKind.Connected);
+					connection.SQ = ConnectionStatus.Connected;
+					SetStatus(StringTable.Get(447), StatusKind.None);
 					ReadDeviceProperties();
 					break;
 				}
 
-				switch (connection.Status)
+				switch (connection.SQ)
 				{
 					case ConnectionStatus.NoPermissions:
 						state = AdbState.NoPermissions;
-						Sleep(500);
+						TB(500);
 						break;
 					case ConnectionStatus.WrongMode:
 						state = AdbState.Recovery;
@@ -634,7 +668,7 @@ namespace AndroidConnection
 						// 3-second pause.
 						if (adbConnection != null) { adbConnection.ResolveSerial(this); }
 						state = AdbCommands.GetState(this, device.AdbSerial);
-						Sleep(3000);
+						TB(3000);
 						break;
 				}
 			}
@@ -665,15 +699,15 @@ namespace AndroidConnection
 						stateTask = (ProcessTask)AdbCommands.CreateStateWatcher(task, serial, null, null);
 					}
 					subscribed = true;
-					stateTask.LineRead += OnStateLineRead;
+					stateTask.FQ += OnStateLineRead;
 					stateTimer = Stopwatch.StartNew();
-					result = task.Run(stateTask);
+					result = task.BB(stateTask);
 				}
 				finally
 				{
 					if (subscribed && stateTask != null)
 					{
-						stateTask.LineRead -= OnStateLineRead;
+						stateTask.FQ -= OnStateLineRead;
 						IStoppableTask stoppable = stateTask as IStoppableTask;
 						if (stoppable != null) { stoppable.Stop(true); }
 					}
@@ -685,13 +719,13 @@ namespace AndroidConnection
 
 		private void OnStateLineRead(object sender, AsyncTaskReadLineEventArgs e)
 		{
-			Log.Write(string.Format(StringTable.Get(467), e.Result), LogLevel.Verbose);
+			JKN.Log(string.Format(StringTable.Get(467), e.Result), MKN.Debug);
 
 			string line = e.Result;
 			if (string.IsNullOrEmpty(line)) { return; }
 			if (!line.StartsWith(StringTable.Get(498), StringComparison.OrdinalIgnoreCase)) { return; }
 
-			AndroidDeviceInfo device = connection.Device;
+			AndroidDeviceInfo device = Device;
 			string stateText = line.Substring(StringTable.Get(498).Length).Trim();
 			AdbState state = AdbCommands.GetState(stateText);
 
@@ -727,50 +761,50 @@ namespace AndroidConnection
 			switch (state)
 			{
 				case AdbState.Device:
-					e.Task.Complete(true);
+					((KMN)e.Task).YB(true);
 					break;
 				case AdbState.Bootloader:
 					if (mode == OpenMode.QueryOnly)
 					{
-						e.Task.Complete(false);
+						((KMN)e.Task).YB(false);
 					}
 					else
 					{
 						device.Mode = DeviceMode.Bootloader;
-						connection.Status = ConnectionStatus.WrongMode;
+						connection.SQ = ConnectionStatus.WrongMode;
 					}
 					break;
 				case AdbState.Recovery:
 					if (mode == OpenMode.QueryOnly)
 					{
-						e.Task.Complete(false);
+						((KMN)e.Task).YB(false);
 					}
 					else
 					{
 						device.Mode = DeviceMode.Recovery;
-						connection.Status = ConnectionStatus.WrongMode;
+						connection.SQ = ConnectionStatus.WrongMode;
 					}
 					break;
 				case AdbState.Unauthorized:
-					connection.Status = ConnectionStatus.Unauthorized;
-					if (connection.Notification != ConnectionNotification.Unauthorized)
+					connection.SQ = ConnectionStatus.Unauthorized;
+					if (connection.XQ != ConnectionNotification.Unauthorized)
 					{
-						e.Task.SetStatus(StringTable.Get(394), StatusKind.Unauthorized);
-						e.Task.Complete(false);
+						SetStatus(StringTable.Get(394), StatusKind.Unauthorized);
+						((KMN)e.Task).YB(false);
 					}
 					break;
 				case AdbState.NoPermissions:
-					Log.Write(string.Format(StringTable.Get(511), e.Result), LogLevel.Verbose);
+					JKN.Log(string.Format(StringTable.Get(511), e.Result), MKN.Debug);
 					if (mode == OpenMode.QueryOnly)
 					{
-						e.Task.Complete(false);
+						((KMN)e.Task).YB(false);
 					}
 					else
 					{
-						connection.Status = ConnectionStatus.NoPermissions;
-						if (connection.Notification != ConnectionNotification.NoPermissions)
+						connection.SQ = ConnectionStatus.NoPermissions;
+						if (connection.XQ != ConnectionNotification.NoPermissions)
 						{
-							e.Task.SetStatus(StringTable.Get(415), StatusKind.NoPermissions);
+							SetStatus(StringTable.Get(415), StatusKind.NoPermissions);
 						}
 					}
 					break;
@@ -780,13 +814,13 @@ namespace AndroidConnection
 		private void ReadDeviceProperties()
 		{
 			string name = null, version = null, model = null;
-			AndroidDeviceInfo device = connection.Device;
+			AndroidDeviceInfo device = Device;
 			UsbAndroidDevice usbDevice = device as UsbAndroidDevice;
 			bool nameFixed = device.IsNameFixed;
 
 			// The name is read over adb for non-USB links. Over USB it is read only when the name
 			// is not fixed and no driver name is present.
-			if (connection.Kind != ConnectionKind.Usb || !nameFixed && (usbDevice == null || !usbDevice.HasDriverName))
+			if (connection.NQ != ConnectionKind.Usb || !nameFixed && (usbDevice == null || !usbDevice.HasDriverName))
 			{
 				if (AdbCommands.TryGetDeviceName(this, device.AdbSerial, ref name)) { device.Name = name; }
 			}
@@ -801,7 +835,7 @@ namespace AndroidConnection
 				}
 				catch (Exception exception)
 				{
-					Log.Warning(StringTable.Get(552), exception);
+					JKN.LogWarning(StringTable.Get(552), exception);
 				}
 			}
 
@@ -829,7 +863,7 @@ namespace AndroidConnection
 					}
 					catch (Exception exception)
 					{
-						Log.Warning(StringTable.Get(608), exception);
+						JKN.LogWarning(StringTable.Get(608), exception);
 					}
 				}
 			}
@@ -838,6 +872,17 @@ namespace AndroidConnection
 			{
 				if (AdbCommands.RunShell(this, device.AdbSerial, StringTable.Get(657), 20000, ref model)) { device.Model = model; }
 			}
+		}
+
+		private AndroidDeviceInfo Device { get { return (AndroidDeviceInfo)connection.DB; } }
+
+		/// <summary>
+		/// Shows the status as a step of the task and notes it as the connection's notice.
+		/// </summary>
+		private void SetStatus(string text, StatusKind kind)
+		{
+			WB(text, IAN.I);
+			connection.XQ = kind;
 		}
 	} // AdbStateTask
 
@@ -849,38 +894,40 @@ namespace AndroidConnection
 		{
 		}
 
-		public override ConnectionState GetConnectionState()
+		public override ConnectionState LL()
 		{
 			ConnectionState connectionState = ConnectionState.Authorized | ConnectionState.Present | ConnectionState.Opened | ConnectionState.Usable;
 			return connectionState;
 		}
 
-		protected override bool EngineOpen(AsyncTask task, OpenMode mode, OpenOptions options)
+		protected override bool QL(GJN parent, OpenMode mode, OpenOptions options)
 		{
-			AndroidDeviceInfo device = base.Device;
+			AsyncTask task = (AsyncTask)parent;
+			AndroidDeviceInfo device = Device;
 			DeviceMode deviceMode = device.Mode;
 
 			if (deviceMode == DeviceMode.Bootloader || deviceMode == DeviceMode.Recovery)
 			{
-				base.Status = ConnectionStatus.WrongMode;
+				base.SQ = ConnectionStatus.WrongMode;
 				return false;
 			}
 
 			string error = null;
 			// The host connects to the device's host:port serial first. The state is polled only
 			// if that connect succeeded.
-			if (AdbCommands.RunCommand(task, string.Format(StringTable.Get(15), base.Device.AdbSerial), string.Empty, ref error))
+			if (AdbCommands.RunCommand(task, string.Format(StringTable.Get(15), Device.AdbSerial), string.Empty, ref error))
 			{
 				AdbStateTask stateTask = new AdbStateTask(this, mode);
-				return task.Run(stateTask);
+				return task.BB(stateTask);
 			}
 
 			return false;
 		}
 
-		protected override bool EngineReboot(AsyncTask task, RebootMode mode)
+		protected override bool VL(GJN parent, RebootMode mode)
 		{
-			if (IsRebootSupported(mode))
+			AsyncTask task = (AsyncTask)parent;
+			if (OB(mode))
 			{
 				string command = string.Empty;
 
@@ -894,21 +941,21 @@ namespace AndroidConnection
 						break;
 				}
 
-				switch (base.Device.Mode)
+				switch (Device.Mode)
 				{
 					case DeviceMode.Normal:
 					case DeviceMode.Recovery:
-						if (CanRebootTo(mode))
+						if (GW(mode))
 						{
 							if (mode == RebootMode.Download) { command = StringTable.Get(221); }
-							return task.Run(AdbCommands.CreateCommandTask(command, base.Device.AdbSerial, null, null));
+							return task.BB(AdbCommands.CreateCommandTask(command, Device.AdbSerial, null, null));
 						}
 						break;
 					case DeviceMode.Sideload:
 					case DeviceMode.Bootloader:
-						if (CanRebootTo(mode))
+						if (GW(mode))
 						{
-							return string.IsNullOrEmpty(Fastboot.Run(task, command, base.Device.AdbSerial));
+							return string.IsNullOrEmpty(Fastboot.Run(task, command, Device.AdbSerial));
 						}
 						break;
 				}
@@ -917,51 +964,55 @@ namespace AndroidConnection
 			return false;
 		}
 
-		protected override bool EngineStartSession(AsyncTask task, object state)
+		protected override bool OL(GJN parent, object state)
 		{
-			EngineTask sessionTask = AdbCommands.CreateSessionTask(base.Device.AdbSerial, null, null);
+			AsyncTask task = (AsyncTask)parent;
+			EngineTask sessionTask = AdbCommands.CreateSessionTask(Device.AdbSerial, null, null);
 			sessionTasks.Add(sessionTask);
-			return task.Run(sessionTask);
+			return task.BB(sessionTask);
 		}
 
 		public bool CreateForward(AsyncTask task, ref int localPort, int remotePort)
 		{
-			return AdbCommands.CreateForward(task, ref localPort, remotePort, base.Device.AdbSerial);
+			return AdbCommands.CreateForward(task, ref localPort, remotePort, Device.AdbSerial);
 		}
 
 		public bool RemoveForward(AsyncTask task, int localPort)
 		{
-			return AdbCommands.RemoveForward(task, localPort, base.Device.AdbSerial);
+			return AdbCommands.RemoveForward(task, localPort, Device.AdbSerial);
 		}
 
-		protected override bool EngineRemove(AsyncTask task, RemoveReason reason)
+		protected override bool PL(GJN parent, RemoveReason reason)
 		{
+			AsyncTask task = (AsyncTask)parent;
 			string error = null;
 			// The connection is removed only if adb reports the disconnect as successful.
-			bool disconnected = AdbCommands.RunCommand(task, string.Format(StringTable.Get(358), base.Device.AdbSerial), string.Empty, ref error);
-			if (disconnected) { base.Remove(); }
+			bool disconnected = AdbCommands.RunCommand(task, string.Format(StringTable.Get(358), Device.AdbSerial), string.Empty, ref error);
+			if (disconnected) { SW(); }
 			return disconnected;
 		}
 
-		protected override bool EngineConnect(AsyncTask task, IPEndPoint tcpUsbForward)
+		public bool EngineConnect(AsyncTask task, IPEndPoint tcpUsbForward)
 		{
 			return false;
 		}
 
-		protected override bool EngineDisconnect(AsyncTask task)
+		public bool EngineDisconnect(AsyncTask task)
 		{
 			string error = null;
 			// The result of the first command is ignored. Only the network disconnect decides the
 			// return value.
-			AdbCommands.RunCommand(task, StringTable.Get(387), base.Device.AdbSerial, ref error);
-			bool disconnected = AdbCommands.RunCommand(task, string.Format(StringTable.Get(358), base.Device.AdbSerial), string.Empty, ref error);
-			if (disconnected) { base.Remove(); }
+			AdbCommands.RunCommand(task, StringTable.Get(387), Device.AdbSerial, ref error);
+			bool disconnected = AdbCommands.RunCommand(task, string.Format(StringTable.Get(358), Device.AdbSerial), string.Empty, ref error);
+			if (disconnected) { SW(); }
 			return disconnected;
 		}
 
 		public bool UsesAdb { get { return true; } }
 
-		public string DeviceId { get { return base.Device.Id; } }
+		public string DeviceId { get { return Device.Id; } }
+
+		public AndroidDeviceInfo Device { get { return (AndroidDeviceInfo)base.DB; } }
 	} // WirelessAdbConnection
 
 	internal class ManualConnection : ConnectionBase, IConnection, IAdbConnection, IDisposable, IServiceProvider, IServiceContainer, IRemovableConnection, IConnectable, IRebootableConnection

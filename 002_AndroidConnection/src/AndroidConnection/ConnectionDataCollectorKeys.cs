@@ -1,0 +1,11 @@
+namespace ZALRELIN.Device.Connection
+{
+	/// <summary>
+	/// What ConnectionDataCollector keeps for a connection.
+	/// </summary>
+	public enum ConnectionDataCollectorKeys
+	{
+		ConnectionState,
+		AdbState,
+	}
+}
