@@ -102,8 +102,9 @@ namespace A
 							XmlAttributeAttribute xaa	= atr as XmlAttributeAttribute;
 							string		name	= xaa.AttributeName;
 							if( string.IsNullOrEmpty( name ) ) name	= info.Name;
+							// An enum is named in the attribute as its XmlEnum says, as Serialize writes it.
 							if( ele.HasAttribute( name ) )
-								this.SetValue( info, parent, ele.GetAttribute( name ) );
+								this.SetValue( info, parent, type.IsEnum ? this.Deserialize( type, ele.GetAttribute( name ) ) : ele.GetAttribute( name ) );
 							doBasicDeserialize	= false;
 							break;
 						}
