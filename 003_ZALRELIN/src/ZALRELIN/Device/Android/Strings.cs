@@ -1,6 +1,6 @@
 using System.Resources;
 
-namespace ZALRELIN.Device.Android.Helpers
+namespace ZALRELIN.Device.Android
 {
     /// <summary>
     /// The packets' named strings (element and attribute names, defaults, messages), read by key
@@ -10,7 +10,7 @@ namespace ZALRELIN.Device.Android.Helpers
     internal static class Strings
     {
         private static readonly ResourceManager resources =
-            new ResourceManager("ZALRELIN.Device.Android.Helpers.Strings", typeof(Strings).Assembly);
+            new ResourceManager("ZALRELIN.Device.Android.Strings", typeof(Strings).Assembly);
 
         public static string GetString(string name)
         {

@@ -4,6 +4,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
     using System.Collections;
     using System.Xml;
     using ZALRELIN.Device;
+    using SyncCompletedState = A.PRN;
 
     /// <summary>
     /// IQ响应事件参数
@@ -152,7 +153,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         /// <param name="syncObject">同步锁对象</param>
         public SyncCompletedEventArgs ToSyncCompletedEventArgs(object userState, object syncObject)
         {
-            SyncCompletedState state = SyncCompletedState.None;
+            SyncCompletedState state = SyncCompletedState.Unknown;
             // Any state not listed here stays None.
             switch (State)
             {
@@ -163,7 +164,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                     state = SyncCompletedState.Canceled;
                     break;
                 case IQResponseType.timeout:
-                    state = SyncCompletedState.Expired;
+                    state = SyncCompletedState.TimedOut;
                     break;
                 case IQResponseType.error:
                     state = SyncCompletedState.Failed;
@@ -177,7 +178,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                 errorText = responseIq.ErrorText;
             }
             // Only the sync variant passes the DFE error string.
-            return new SyncCompletedEventArgs(userState, syncObject, state, errorCode, errorText, AndroidSocketContext.DfeErrorString);
+            return new SyncCompletedEventArgs(userState, syncObject, state, errorCode, errorText, null);
         }
         /// <summary>
         /// 转换到操作完成事件参数
@@ -187,7 +188,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         /// <param name="action">操作类型</param>
         public SyncItemCompletedEventArgs ToSyncItemCompletedEventArgs(object userState, object syncObject, A.SRN action)
         {
-            SyncCompletedState state = SyncCompletedState.None;
+            SyncCompletedState state = SyncCompletedState.Unknown;
             switch (State)
             {
                 case IQResponseType.response:
@@ -197,7 +198,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                     state = SyncCompletedState.Canceled;
                     break;
                 case IQResponseType.timeout:
-                    state = SyncCompletedState.Expired;
+                    state = SyncCompletedState.TimedOut;
                     break;
                 case IQResponseType.error:
                     state = SyncCompletedState.Failed;

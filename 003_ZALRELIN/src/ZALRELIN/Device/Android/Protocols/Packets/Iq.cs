@@ -37,9 +37,9 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                    if (query == null)
                         break;
 
-                    Serialization.XmlObjectSerializer XmlSerializer = new Serialization.XmlObjectSerializer();
-                    NewNode = XmlSerializer.Serialize(Node, query);
-                    ((Packet)query).Save(NewNode);
+                    A.PMX XmlSerializer = new A.PMX();
+                    NewNode = XmlSerializer.SerializeAsChild(Node, query);
+                    query.Save(NewNode);
                     break;
             }
 
@@ -124,7 +124,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                     XmlElement queryNode = Utility.GetElement(Utility.GetChildNode(Node, Language.QueryElementName));
                     if (queryNode != null)
                     {
-                        Serialization.XmlObjectSerializer XmlSerializer = new Serialization.XmlObjectSerializer();
+                        A.PMX XmlSerializer = new A.PMX();
                         response = (IQResponse)XmlSerializer.Deserialize(queryNode, responseType);
                     }
                     break;
@@ -150,7 +150,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                             if(String.Compare(errorText, Language.InstallApkDoneKeyValue, true) == 0)
                             {
                             	iqtype = IQResponseType.response;
-                                Serialization.XmlObjectSerializer XmlSerializer = new Serialization.XmlObjectSerializer();
+                                A.PMX XmlSerializer = new A.PMX();
                                 response = (IQResponse)XmlSerializer.Deserialize(errorNode, responseType);
                             }
 						}

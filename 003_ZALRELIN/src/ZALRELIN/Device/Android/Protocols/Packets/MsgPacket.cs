@@ -3,6 +3,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
     using System.Xml;
     using ZALRELIN.Device.Android;
     using ZALRELIN.Device.Android.Helpers;
+    using XmlSerializer = A.PMX;
 
     /// <summary>
     /// 消息包

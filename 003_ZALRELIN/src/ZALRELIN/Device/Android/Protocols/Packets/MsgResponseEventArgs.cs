@@ -3,6 +3,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
     using System;
     using System.Xml;
     using ZALRELIN.Device;
+    using SyncCompletedState = A.PRN;
 
     /// <summary>
     /// Msg响应事件参数
@@ -100,7 +101,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         /// <param name="userState">用户定义对象</param>
         public SyncCompletedEventArgs ToSyncCompletedEventArgs(object userState)
         {
-            SyncCompletedState state = SyncCompletedState.None;
+            SyncCompletedState state = SyncCompletedState.Unknown;
             // For messages, notify counts as success. Unlisted states stay None.
             switch (State)
             {
@@ -111,7 +112,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                     state = SyncCompletedState.Canceled;
                     break;
                 case MsgResponseType.timeout:
-                    state = SyncCompletedState.Expired;
+                    state = SyncCompletedState.TimedOut;
                     break;
                 case MsgResponseType.error:
                     state = SyncCompletedState.Failed;
@@ -125,7 +126,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                 errorText = responseIq.ErrorText;
             }
             // There is no sync object overload here, so null is always passed.
-            return new SyncCompletedEventArgs(userState, null, state, errorCode, errorText, AndroidSocketContext.DfeErrorString);
+            return new SyncCompletedEventArgs(userState, null, state, errorCode, errorText, null);
         }
 
         /// <summary>

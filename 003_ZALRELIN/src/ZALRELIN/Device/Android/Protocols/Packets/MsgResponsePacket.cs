@@ -4,6 +4,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
     using System.Xml;
     using ZALRELIN.Device.Android;
     using ZALRELIN.Device.Android.Helpers;
+    using XmlSerializer = A.PMX;
 
     /// <summary>
     /// 表示Msg响应
