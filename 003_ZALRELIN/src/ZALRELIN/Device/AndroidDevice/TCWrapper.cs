@@ -15,7 +15,7 @@ namespace ZALRELIN.Device.AndroidDevice
         static TCWrapper()
         {
             length = 1024;
-            debug = ZALRELIN.Utility.AppSettings.Current.Logging.Debug;
+            debug = A.ConfigurationFile.Default.Diagnostics.DebugView;
             if (debug)
             {
                 length = 0;
