@@ -16,11 +16,14 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			SymbianDeviceManager symbian = StartSymbianDevices();
+			StartMacUsbDevices();
 			ListAndroidDevices();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
 			}
+			StopSymbianDevices(symbian);
 			Console.WriteLine("stopped");
 			return 0;
 		}
@@ -54,6 +57,75 @@ namespace Start
 			{
 				Report("Windows device nodes", ex);
 			}
+		}
+
+		// Symbian phones (025): the maker's PC connectivity API reports each phone that attaches or
+		// detaches, by serial number.
+		private static SymbianDeviceManager StartSymbianDevices()
+		{
+			try
+			{
+				SymbianDeviceManager.DeviceNotification += OnSymbianDevice;
+				return new SymbianDeviceManager();
+			}
+			catch (Exception ex)
+			{
+				Report("Symbian devices", ex);
+				return null;
+			}
+		}
+
+		private static void OnSymbianDevice(object sender, DeviceNotificationEventArgs e)
+		{
+			if (e.IsConnected)
+			{
+				Console.WriteLine("Symbian device attached: serial {0}", e.SerialNumber);
+			}
+			else
+			{
+				Console.WriteLine("Symbian device detached: serial {0}", e.SerialNumber);
+			}
+		}
+
+		private static void StopSymbianDevices(SymbianDeviceManager symbian)
+		{
+			try
+			{
+				SymbianDeviceManager.DeviceNotification -= OnSymbianDevice;
+				if (symbian != null)
+				{
+					symbian.Dispose();
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("Symbian devices", ex);
+			}
+		}
+
+		// USB devices on macOS (011): IOKit reports each USB device that attaches or detaches. The
+		// watcher is the Mac's, which the program tells from the system facts (JEN.OL).
+		private static void StartMacUsbDevices()
+		{
+			try
+			{
+				if (!JEN.OL)
+				{
+					Console.WriteLine("macOS USB devices: not available: not a Mac");
+					return;
+				}
+				DeviceWatcher.DeviceChanged += OnMacUsbDevice;
+				DeviceWatcher.Start(null);
+			}
+			catch (Exception ex)
+			{
+				Report("macOS USB devices", ex);
+			}
+		}
+
+		private static void OnMacUsbDevice(NQB.LQB device, bool added)
+		{
+			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
 		}
 
 		// Android (002): the adb connection factory lists the devices adb knows (each found device is
