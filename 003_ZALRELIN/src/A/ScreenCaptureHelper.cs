@@ -86,7 +86,7 @@ namespace A
 			while (socket != null)
 			{
 				// Initiate the screenshot capture mode
-				byte[] requestMessage = this.CreateMessage("framebuffer");
+				byte[] requestMessage = this.CreateMessage("framebuffer:");
 				bool sendSucceeded = this.Send(socket, requestMessage);
 				if (!sendSucceeded)
 				{
