@@ -1,3 +1,8 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using ERX = ZALRELIN.Serialization.NSArray;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using URX = ZALRELIN.Serialization.NSDataType;
 using System;
 using System.Text;
 using System.Xml;
@@ -51,7 +56,7 @@ namespace A
             this.paired = paired;
             try
             {
-                this.Load(FRX.Parse(data, DMX.Xml));
+                this.Load(CRX.FromData(data, 0, data.Length, DMX.Xml).ContentDict);
                 this.invalid = false;
             }
             catch (Exception ex)

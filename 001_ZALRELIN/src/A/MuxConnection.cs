@@ -1,3 +1,8 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using ERX = ZALRELIN.Serialization.NSArray;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using URX = ZALRELIN.Serialization.NSDataType;
 namespace A
 {
     using System;
@@ -129,7 +134,7 @@ namespace A
                     result = DBL.WL;
                     if (plist == null)
                     {
-                        plist = CRX.I(payload);
+                        plist = CRX.FromData(payload, 0, payload.Length, DMX.Xml);
                     }
                     return true;
                 }
@@ -173,7 +178,7 @@ namespace A
         {
             using (MemoryStream stream = new MemoryStream())
             {
-                plist.I(stream, DMX.Xml);
+                plist.Save(stream, DMX.Xml);
                 byte[] buffer = stream.GetBuffer();
                 return this.Send(LBL.VL, tag, buffer, 0, (int) stream.Length);
             }
@@ -197,12 +202,12 @@ namespace A
             {
                 return;
             }
-            plist = CRX.I(payload);
-            FRX dictionary = BXL.I(plist.Z);
+            plist = CRX.FromData(payload, 0, payload.Length, DMX.Xml);
+            FRX dictionary = DIL.I(plist.Root);
             string messageType = string.Empty;
             if (dictionary != null)
             {
-                messageType = dictionary.OL(KOL.I(29799), string.Empty);
+                messageType = dictionary.GetString(KOL.I(29799), string.Empty);
             }
             if (messageType == null)
             {
@@ -211,7 +216,7 @@ namespace A
             if (messageType == KOL.I(29822))
             {
                 header.ml = LBL.I;
-                int number = dictionary.BL(KOL.I(29869), 0);
+                int number = dictionary.GetInt32(KOL.I(29869), 0);
                 payload = BitConverter.GetBytes(number);
                 header.I = Marshal.SizeOf(header) + Marshal.SizeOf(typeof(int));
             }
@@ -228,7 +233,7 @@ namespace A
             }
             else if (messageType == KOL.I(29852))
             {
-                int deviceId = dictionary.BL(KOL.I(29903), 0);
+                int deviceId = dictionary.GetInt32(KOL.I(29903), 0);
                 payload = BitConverter.GetBytes(deviceId);
                 header.I = Marshal.SizeOf(header) + payload.Length;
                 header.ml = LBL.WL;
@@ -239,10 +244,10 @@ namespace A
         {
             OBL deviceInfo = new OBL();
             CNL.I(ref deviceInfo);
-            deviceInfo.I = properties.BL(KOL.I(29903), 0);
-            deviceInfo.mo = (ushort) properties.BL(KOL.I(29920), 0);
-            deviceInfo.mq = (int) properties.PL(KOL.I(29939), 0L);
-            deviceInfo.mp = properties.OL(KOL.I(9160), string.Empty);
+            deviceInfo.I = properties.GetInt32(KOL.I(29903), 0);
+            deviceInfo.mo = (ushort) properties.GetInt32(KOL.I(29920), 0);
+            deviceInfo.mq = (int) properties.GetInt64(KOL.I(29939), 0L);
+            deviceInfo.mp = properties.GetString(KOL.I(9160), string.Empty);
             return deviceInfo;
         }
 
@@ -267,7 +272,7 @@ namespace A
         public bool SendPairRecordRequest(int tag, string messageType, string pairRecordId, byte[] data)
         {
             CRX request = CreateRequest(messageType);
-            FRX dictionary = request.I;
+            FRX dictionary = request.ContentDict;
             dictionary[KOL.I(30057)] = pairRecordId;
             if (data != null)
             {
@@ -293,7 +298,7 @@ namespace A
                     flag = this.ReceiveResult(out result, out plist) && (result == DBL.WL);
                     if (flag)
                     {
-                        buid = plist.I.OL(KOL.I(30174), string.Empty);
+                        buid = plist.ContentDict.GetString(KOL.I(30174), string.Empty);
                     }
                 }
                 this.Close();
@@ -318,7 +323,7 @@ namespace A
                     flag = this.ReceiveResult(out result, out plist) && (result == DBL.WL);
                     if (flag)
                     {
-                        data = plist.I.NL(KOL.I(30082), BPL.I);
+                        data = plist.ContentDict.GetData(KOL.I(30082), BPL.I);
                     }
                 }
                 this.Close();
@@ -389,7 +394,7 @@ namespace A
             if (ProtocolVersion == 1)
             {
                 CRX request = CreateRequest(KOL.I(30776));
-                request.I[KOL.I(30789)] = 1;
+                request.ContentDict[KOL.I(30789)] = 1;
                 flag = this.SendPlist(this.currentTag, request);
             }
             else

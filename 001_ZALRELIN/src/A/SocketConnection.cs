@@ -1,3 +1,8 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using ERX = ZALRELIN.Serialization.NSArray;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using URX = ZALRELIN.Serialization.NSDataType;
 namespace A
 {
     using System;
@@ -109,7 +114,7 @@ namespace A
                 {
                     if (pairRecord != null)
                     {
-                        X509Certificate2Collection certificates = pairRecord.I;
+                        X509Certificate2Collection certificates = pairRecord.Certificates;
                         SslStream stream = new SslStream(this.networkStream, true, new RemoteCertificateValidationCallback(this.ValidateServerCertificate), new LocalCertificateSelectionCallback(this.SelectLocalCertificate));
                         stream.AuthenticateAsClient(this.endPoint.ToString(), certificates, SslProtocols.Default, false);
                         this.sslStream = stream;
@@ -371,7 +376,7 @@ namespace A
             }
             using (MemoryStream stream = new MemoryStream())
             {
-                plist.I(stream, format);
+                plist.Save(stream, format);
                 byte[] buffer = stream.GetBuffer();
                 return this.SendMessage(buffer, 0, (int) stream.Length);
             }
@@ -464,7 +469,7 @@ namespace A
             byte[] buffer;
             if (this.ReceiveMessage(out buffer, timeout))
             {
-                plist = CRX.Z(buffer, 0, buffer.Length, format);
+                plist = CRX.FromData(buffer, 0, buffer.Length, format);
                 if (this.traceEnabled && JKN.I(MKN.Debug))
                 {
                     JKN.I(string.Format(KOL.I(31411), this.name, buffer.Length), MKN.Debug);
@@ -482,7 +487,7 @@ namespace A
         {
             CRX crx;
             bool flag = this.ReceivePlist(out crx, format, timeout);
-            plist = (crx == null) ? null : crx.I;
+            plist = (crx == null) ? null : crx.ContentDict;
             return flag;
         }
 
@@ -490,7 +495,7 @@ namespace A
         {
             CRX crx;
             bool flag = this.ReceivePlist(out crx, format, timeout);
-            plist = (crx == null) ? null : crx.I;
+            plist = (crx == null) ? null : crx.ContentArray;
             return flag;
         }
 

@@ -1,0 +1,22 @@
+namespace A
+{
+    /// <summary>
+    /// Result of a usbmuxd exchange (MuxConnection, DeviceManager, RBL). The named codes are the
+    /// ones usbmuxd answers in its Result message; Z and DL are MuxConnection's and
+    /// DeviceManager's own failures (the socket did not open; a message came without its data).
+    /// The obfuscated copy names success LL or WL and a version mismatch OL.
+    /// </summary>
+    public enum DBL
+    {
+        Success = 0,
+        BadCommand = 1,
+        BadDevice = 2,
+        ConnectionRefused = 3,
+        BadVersion = 6,
+        Z = -1,
+        DL = -2,
+        LL = Success,
+        WL = Success,
+        OL = BadVersion
+    }
+}
