@@ -37,6 +37,37 @@ namespace ZALRELIN.Serialization
         }
 
         /// <summary>
+        /// The typed read the device code makes (001's pair records, lockdown answers and usbmuxd
+        /// messages): the value under key as T, or defaultValue when the key is missing or holds
+        /// another kind. A number of any width converts to a numeric T, and to bool (non-zero).
+        /// </summary>
+        public T TryGetValue<T>(string key, T defaultValue)
+        {
+            object value;
+            if (!TryGetValue(key, out value) || value == null)
+            {
+                return defaultValue;
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            if (IsNumber(value))
+            {
+                long number = NSPropertyList.ToInt64(value);
+                if (typeof(T) == typeof(bool))
+                {
+                    return (T)(object)(number != 0);
+                }
+                if (typeof(T) == typeof(int) || typeof(T) == typeof(long) || typeof(T) == typeof(ulong) || typeof(T) == typeof(uint) || typeof(T) == typeof(short) || typeof(T) == typeof(ushort))
+                {
+                    return (T)Convert.ChangeType(value is NSInt128 ? (object)number : value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
+            return defaultValue;
+        }
+
+        /// <summary>
         /// The typed reads the device code makes (001's pair records and lockdown answers): the
         /// value under key, or defaultValue when the key is missing or holds another kind.
         /// Numbers of any width convert; a boolean also reads from a number.

@@ -118,6 +118,33 @@ namespace ZALRELIN.Serialization
         }
 
         /// <summary>
+        /// The file and byte forms the device code reads and writes (001's plist files, pair
+        /// records and usbmuxd messages), over FromData and Save.
+        /// </summary>
+        public static NSPropertyList FromFile(string path, NSPropertyListFormat format)
+        {
+            byte[] data = File.ReadAllBytes(path);
+            return FromData(data, 0, data.Length, format);
+        }
+
+        public byte[] ToBytes(NSPropertyListFormat format)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                Save(stream, format);
+                return stream.ToArray();
+            }
+        }
+
+        public void Save(string path, NSPropertyListFormat format)
+        {
+            using (FileStream stream = File.Create(path))
+            {
+                Save(stream, format);
+            }
+        }
+
+        /// <summary>
         /// The text form of a date in an XML property list: UTC, to the second, for example
         /// 2001-01-02T00:00:00Z.
         /// </summary>
