@@ -15,10 +15,12 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			Action stopIosDevices = StartIosDevices();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
 			}
+			stopIosDevices();
 			Console.WriteLine("stopped");
 			return 0;
 		}
@@ -52,6 +54,29 @@ namespace Start
 			{
 				Report("Windows device nodes", ex);
 			}
+		}
+
+		// 001/014: the iOS device watcher (usbmuxd), started, its attach and detach events printed
+		// with the device record's values, stopped when the input closes.
+		private static Action StartIosDevices()
+		{
+			try
+			{
+				DeviceManager.DeviceAttached += e => PrintIosDevice("attached", e.Device);
+				DeviceManager.DeviceDetached += e => PrintIosDevice("detached", e.Device);
+				Console.WriteLine("iOS devices: watcher {0}", DeviceManager.Start() ? "started" : "did not start");
+				return () => DeviceManager.Stop();
+			}
+			catch (Exception ex)
+			{
+				Report("iOS devices", ex);
+				return () => { };
+			}
+		}
+
+		private static void PrintIosDevice(string what, ZALRELIN.Device.IOS.Protocols.AMDeviceId device)
+		{
+			Console.WriteLine("iOS device {0}: id {1}, product id {2}, UDID {3}, location {4}", what, device.Id, device.ProductId, device.UDID, device.Location);
 		}
 
 		private static void Report(string what, Exception ex)

@@ -1,10 +1,12 @@
 namespace A
 {
     /// <summary>
-    /// Result of a usbmuxd exchange (MuxConnection, DeviceManager, RBL). The named codes are the
-    /// ones usbmuxd answers in its Result message; Z and DL are MuxConnection's and
-    /// DeviceManager's own failures (the socket did not open; a message came without its data).
-    /// The obfuscated copy names success LL or WL and a version mismatch OL.
+    /// Result of a usbmuxd exchange (MuxConnection, DeviceManager; LockdownClient calls it
+    /// UsbMuxResult). The named codes are the ones usbmuxd answers in its Result message; Z and DL
+    /// are MuxConnection's and DeviceManager's own failures (no answer came, or the socket did
+    /// not open; a message came without its data). The obfuscated copy names success LL or WL and
+    /// a version mismatch OL; LockdownClient names a refused connection ConnectFailed, an unknown
+    /// device DeviceNotConnected, a bad request BadHeader and no answer Timeout.
     /// </summary>
     public enum DBL
     {
@@ -17,6 +19,10 @@ namespace A
         DL = -2,
         LL = Success,
         WL = Success,
-        OL = BadVersion
+        OL = BadVersion,
+        BadHeader = BadCommand,
+        DeviceNotConnected = BadDevice,
+        ConnectFailed = ConnectionRefused,
+        Timeout = Z
     }
 }

@@ -1,3 +1,9 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using ERX = ZALRELIN.Serialization.NSArray;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using URX = ZALRELIN.Serialization.NSDataType;
+using ZALRELIN.Device.IOS.Protocols;
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -66,7 +72,7 @@ namespace A
 					}
 				}
 
-				ProcessStartInfo startInfo = new ProcessStartInfo(OZW.Z.Z.WW);
+				ProcessStartInfo startInfo = new ProcessStartInfo(ConfigurationFile.Default.Paths.AppleDriverFile);
 				startInfo.UseShellExecute = false;
 				startInfo.CreateNoWindow = true;
 				startInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -80,7 +86,7 @@ namespace A
 				{
 					// With a queue the launch runs through it and the result comes back from that
 					// call; without one the task is started here and then waited on directly.
-					result = queue.NB((XJN)task, 0d);
+					result = ((YMN)queue).NB((XJN)task, 0d);
 				}
 				else
 				{
@@ -109,7 +115,7 @@ namespace A
 			// case-insensitively; any other output is ignored.
 			if (string.Equals(e.Result, "Done", StringComparison.OrdinalIgnoreCase))
 			{
-				e.Task.YB(true);
+				((KMN)e.Task).YB(true);
 			}
 		}
 
@@ -141,7 +147,7 @@ namespace A
 
 					// The listen task receives the connected signal and completes it after its
 					// first session attempt, so Start blocks until that attempt succeeds or fails.
-					YMN task = YMN.YV<FMN>(name, new ERN<FMN>(Listen), connected, (ZALRELIN.Device.SyncCompletedHandler)null, MSL.I);
+					YMN task = new YMN(name, new OMN((listener, state) => Listen(listener, (FMN)state)), connected, (ZALRELIN.Device.SyncCompletedHandler)null, MSL.I);
 					task.EV();
 					listenTask = task;
 					result = ((KMN)connected).VB();
@@ -174,7 +180,7 @@ namespace A
 		{
 			// Closing the shared connection first makes a blocking read in Listen fail, which ends
 			// its read loop.
-			connection.aeh();
+			connection.Close();
 			YMN task = listenTask;
 
 			if (task != null)
@@ -195,15 +201,15 @@ namespace A
 		{
 			bool result = false;
 
-			using (UQL client = new UQL(5000))
+			using (MuxConnection client = new MuxConnection(5000))
 			{
-				if (client.aei())
+				if (client.Open())
 				{
-					if (client.LL())
+					if (client.SendListListeners())
 					{
 						DBL error;
 						CRX reply;
-						result = client.I(out error, out reply) && error == DBL.WL;
+						result = client.ReceiveResult(out error, out reply) && error == DBL.WL;
 					}
 				}
 			}
@@ -255,7 +261,7 @@ namespace A
 							JKN.I("failed reading messages", ex);
 							// Closing the connection after a read failure lets the next
 							// OpenSession start from a fresh connection.
-							connection.aeh();
+							connection.Close();
 						}
 					}
 					else
@@ -279,16 +285,16 @@ namespace A
 		{
 			bool result = false;
 
-			if (connection.aei())
+			if (connection.Open())
 			{
 				DBL error;
 
-				// The loop runs again only after a DBL.OL error, once UQL.Z has been switched to
+				// The loop runs again only after a DBL.OL error, once MuxConnection.ProtocolVersion has been switched to
 				// another value; any other failure ends it after one attempt.
-				while (connection.QL())
+				while (connection.Listen())
 				{
 					CRX reply;
-					result = connection.I(out error, out reply) && error == DBL.WL;
+					result = connection.ReceiveResult(out error, out reply) && error == DBL.WL;
 
 					if (result)
 					{
@@ -296,8 +302,8 @@ namespace A
 						{
 							// A "DeviceClass" of "MacIOS", compared case-insensitively, sets
 							// YBL.DL; any other value, including a missing key, sets YBL.Z.
-							FRX root = reply.I;
-							string deviceClass = root.OL("DeviceClass", string.Empty);
+							FRX root = reply.ContentDict;
+							string deviceClass = root.TryGetValue("DeviceClass", string.Empty);
 
 							if (string.Equals(deviceClass, "MacIOS", StringComparison.OrdinalIgnoreCase))
 							{
@@ -314,22 +320,22 @@ namespace A
 
 					if (error == DBL.OL)
 					{
-						// After a DBL.OL error the value of UQL.Z is changed and the session
+						// After a DBL.OL error the value of MuxConnection.ProtocolVersion is changed and the session
 						// retried: 0 becomes 1, 1 becomes 0 and 2 becomes 1, so the retries can
 						// alternate between 0 and 1 for as long as the error repeats.
-						switch (UQL.Z)
+						switch (MuxConnection.ProtocolVersion)
 						{
 							case 0:
-								UQL.Z = 1;
+								MuxConnection.ProtocolVersion = 1;
 								continue;
 							case 1:
-								UQL.Z = 0;
+								MuxConnection.ProtocolVersion = 0;
 								continue;
 							case 2:
-								UQL.Z = 1;
+								MuxConnection.ProtocolVersion = 1;
 								continue;
 							default:
-								// For any other value of UQL.Z the error is logged here and again
+								// For any other value of MuxConnection.ProtocolVersion the error is logged here and again
 								// below before the loop ends.
 								JKN.I(string.Format("failed session; {0}", (object)error), MKN.Error);
 								break;
@@ -383,10 +389,10 @@ namespace A
 			{
 				// Only a dictionary property list is read; its "Attached" and "Detached" messages
 				// update a device that is already tracked and never add or remove one.
-				if (plist.I == URX.OL)
+				if (plist.ContectType == URX.Dictionary)
 				{
-					FRX message = plist.I;
-					string messageType = message.OL("MessageType", string.Empty);
+					FRX message = plist.ContentDict;
+					string messageType = message.TryGetValue("MessageType", string.Empty);
 
 					if (messageType != null)
 					{
@@ -394,21 +400,21 @@ namespace A
 						{
 							case "Attached":
 								{
-									int deviceId = message.BL("DeviceID", 0);
-									SBL device = devices.FindById(deviceId);
+									int deviceId = message.TryGetValue("DeviceID", 0);
+									AMDeviceId device = devices.FindById(deviceId);
 									if (device != null)
 									{
-										device.DL();
+										device.OnPaired();
 									}
 								}
 								break;
 							case "Detached":
 								{
-									int deviceId = message.BL("DeviceID", 0);
-									SBL device = devices.FindById(deviceId);
+									int deviceId = message.TryGetValue("DeviceID", 0);
+									AMDeviceId device = devices.FindById(deviceId);
 									if (device != null)
 									{
-										device.LL();
+										device.OnUnPaired();
 									}
 								}
 								break;
@@ -429,16 +435,16 @@ namespace A
 			bool result = false;
 			OBL info = default(OBL);
 
-			using (UQL client = new UQL(5000))
+			using (MuxConnection client = new MuxConnection(5000))
 			{
 				while (true)
 				{
-					if (!client.aei())
+					if (!client.Open())
 					{
 						break;
 					}
 
-					if (!client.DL())
+					if (!client.SendListDevices())
 					{
 						break;
 					}
@@ -449,10 +455,10 @@ namespace A
 					// A successful reply refreshes the status and adds every listed device;
 					// OnDeviceAdded skips ids that are already tracked, so a repeated refresh adds
 					// no duplicates.
-					if (client.I(out error, out reply) && error == 0)
+					if (client.ReceiveResult(out error, out reply) && error == 0)
 					{
-						FRX root = reply.I;
-						string deviceClass = root.OL("DeviceClass", string.Empty);
+						FRX root = reply.ContentDict;
+						string deviceClass = root.TryGetValue("DeviceClass", string.Empty);
 
 						if (string.Equals(deviceClass, "MacIOS", StringComparison.OrdinalIgnoreCase))
 						{
@@ -474,12 +480,12 @@ namespace A
 								FRX item = DIL.I(entry);
 								FRX properties = DIL.I(((Dictionary<string, object>)item)["Properties"]);
 								CNL.I(ref info);
-								info.I = item.BL("DeviceID", 0);
+								info.I = item.TryGetValue("DeviceID", 0);
 								// ConnectionSpeed is read as a long, and its low 32 bits are kept,
 								// going through uint.
-								info.mq = (int)(uint)properties.PL("ConnectionSpeed", 0L);
-								info.mo = (ushort)properties.BL("ProductID", 0);
-								info.mp = properties.OL("SerialNumber", string.Empty);
+								info.mq = (int)(uint)properties.TryGetValue("ConnectionSpeed", 0L);
+								info.mo = (ushort)properties.TryGetValue("ProductID", 0);
+								info.mp = properties.TryGetValue("SerialNumber", string.Empty);
 								OnDeviceAdded(info);
 							}
 						}
@@ -497,15 +503,15 @@ namespace A
 						break;
 					}
 
-					// After DBL.OL the list read is tried again only when UQL.Z was 1, which is
+					// After DBL.OL the list read is tried again only when MuxConnection.ProtocolVersion was 1, which is
 					// set to 0 first; any other value ends the loop without a result.
-					if (UQL.Z != 1)
+					if (MuxConnection.ProtocolVersion != 1)
 					{
 						break;
 					}
 
-					UQL.Z = 0;
-					client.aeh();
+					MuxConnection.ProtocolVersion = 0;
+					client.Close();
 				}
 			}
 
@@ -523,7 +529,7 @@ namespace A
 				// indexes still to be visited.
 				for (int i = devices.Count - 1; i >= 0; i--)
 				{
-					SBL device = devices[i];
+					AMDeviceId device = devices[i];
 					devices.RemoveAt(i);
 					OnDeviceDetached(new DeviceEventArgs(device));
 				}
@@ -548,7 +554,7 @@ namespace A
 				JKN.I(level, format, args);
 			}
 
-			SBL device = NIL.I;
+			AMDeviceId device = NIL.I;
 			object gate = devices.SyncRoot;
 			Monitor.Enter(gate);
 
@@ -558,7 +564,7 @@ namespace A
 				// event and completes no waiter.
 				if (devices.FindById(info.I) == null)
 				{
-					device = new SBL(info.I, info.mo, info.mp, info.mq);
+					device = new AMDeviceId(info.I, info.mo, info.mp, info.mq);
 					devices.Add(device);
 				}
 			}
@@ -572,13 +578,13 @@ namespace A
 			if (device != null)
 			{
 				OnDeviceAttached(new DeviceEventArgs(device));
-				CompleteWaiters(true, device.Z, device);
+				CompleteWaiters(true, device.UDID, device);
 			}
 		}
 
 		private static void OnDeviceRemoved(int deviceId)
 		{
-			SBL device = NIL.I;
+			AMDeviceId device = NIL.I;
 			object gate = devices.SyncRoot;
 			Monitor.Enter(gate);
 
@@ -606,15 +612,15 @@ namespace A
 					MKN level = MKN.Info;
 					string format = "detached device: {0}; product id {1}";
 					object[] args = CSL.I(2);
-					args[0] = device.Z;
-					args[1] = device.I;
+					args[0] = device.UDID;
+					args[1] = device.Id;
 					JKN.I(level, format, args);
 				}
 
 				OnDeviceDetached(new DeviceEventArgs(device));
 				// device.I() is called only after the detach handlers have run, so they still see
 				// the device before that call.
-				device.I();
+				device.Dispose();
 			}
 		}
 
@@ -629,7 +635,7 @@ namespace A
 
 			if (queue != null)
 			{
-				result = queue.NB((XJN)CreateProbeTask(), 0d);
+				result = ((YMN)queue).NB((XJN)CreateProbeTask(), 0d);
 			}
 			else
 			{
@@ -656,7 +662,7 @@ namespace A
 		private static YMN CreateProbeTask()
 		{
 			string name = string.Empty;
-			YMN task = YMN.YV(name, new OMN(ProbeSession), (object)null, (ZALRELIN.Device.SyncCompletedHandler)null, MSL.I);
+			YMN task = new YMN(name, new OMN(ProbeSession), (object)null, (ZALRELIN.Device.SyncCompletedHandler)null, MSL.I);
 			return task;
 		}
 
@@ -664,16 +670,16 @@ namespace A
 		{
 			bool result = false;
 
-			using (UQL client = new UQL(5000))
+			using (MuxConnection client = new MuxConnection(5000))
 			{
 				while (true)
 				{
-					if (!client.aei())
+					if (!client.Open())
 					{
 						break;
 					}
 
-					if (!client.QL())
+					if (!client.Listen())
 					{
 						break;
 					}
@@ -681,12 +687,12 @@ namespace A
 					DBL error;
 					CRX reply;
 
-					if (client.I(out error, out reply) && error == 0)
+					if (client.ReceiveResult(out error, out reply) && error == 0)
 					{
 						if (reply != null)
 						{
-							FRX root = reply.I;
-							string deviceClass = root.OL("DeviceClass", string.Empty);
+							FRX root = reply.ContentDict;
+							string deviceClass = root.TryGetValue("DeviceClass", string.Empty);
 
 							if (string.Equals(deviceClass, "MacIOS", StringComparison.OrdinalIgnoreCase))
 							{
@@ -707,18 +713,18 @@ namespace A
 						break;
 					}
 
-					// Between retries UQL.Z is switched between 1 and any other value, which then
+					// Between retries MuxConnection.ProtocolVersion is switched between 1 and any other value, which then
 					// becomes 1; a failure other than DBL.OL ends the probe.
-					if (UQL.Z == 1)
+					if (MuxConnection.ProtocolVersion == 1)
 					{
-						UQL.Z = 0;
+						MuxConnection.ProtocolVersion = 0;
 					}
 					else
 					{
-						UQL.Z = 1;
+						MuxConnection.ProtocolVersion = 1;
 					}
 
-					client.aeh();
+					client.Close();
 				}
 			}
 
@@ -740,7 +746,7 @@ namespace A
 		private static YMN CreateDeviceListTask(ZALRELIN.Device.SyncCompletedHandler completed, object state)
 		{
 			string name = string.Empty;
-			return YMN.YV(name, new OMN(ReadDeviceList), (object)null, completed, state);
+			return new YMN(name, new OMN(ReadDeviceList), (object)null, completed, state);
 		}
 
 		private static void OnDeviceAttached(DeviceEventArgs e)
@@ -763,7 +769,7 @@ namespace A
 			}
 		}
 
-		private static void CompleteWaiters(bool success, string serialNumber, SBL device)
+		private static void CompleteWaiters(bool success, string serialNumber, AMDeviceId device)
 		{
 			DeviceWaitTask[] pending;
 			object gate = waitersLock;
@@ -819,7 +825,7 @@ namespace A
 			{
 				// A device that is already attached completes the waiter at once, and it is never
 				// added to the list.
-				SBL device = devices.FindBySerial(waiter.SerialNumber);
+				AMDeviceId device = devices.FindBySerial(waiter.SerialNumber);
 
 				if (device != null)
 				{
@@ -854,7 +860,7 @@ namespace A
 		private class DeviceWaitTask : KMN
 		{
 			private string serialNumber;
-			private SBL device;
+			private AMDeviceId device;
 
 			public DeviceWaitTask(string serialNumber, ZALRELIN.Device.SyncCompletedHandler completed, object state) : base(completed, state)
 			{
@@ -866,16 +872,16 @@ namespace A
 				base.Z(value);
 			}
 
-			internal void Complete(bool success, SBL device)
+			internal void Complete(bool success, AMDeviceId device)
 			{
 				this.device = device;
 				// The result is kept true only when it was already true and this completion
 				// succeeded.
-				EV = EV && success;
+				Succeeded = Succeeded && success;
 				PW();
 			}
 
-			public SBL Device =>
+			public AMDeviceId Device =>
 				device;
 
 			public string SerialNumber =>
@@ -895,7 +901,7 @@ namespace A
 		/// The listen session keeps one connection for its whole life, built with 0, while the
 		/// short checks build their own with 5000.
 		/// </summary>
-		private static UQL connection = new UQL(0);
+		private static MuxConnection connection = new MuxConnection(0);
 		private static DeviceCollection devices = new DeviceCollection();
 		private static readonly object waitersLock = new object();
 		private static readonly object startLock = new object();
@@ -921,41 +927,41 @@ namespace A
 		/// Initializes a new instance of the <see cref="A.DeviceEventArgs"/> class.
 		/// </summary>
 		/// <param name="device"></param>
-		public DeviceEventArgs(SBL device)
+		public DeviceEventArgs(AMDeviceId device)
 		{
 			this.device = device;
 		}
 
-		public SBL Device =>
+		public AMDeviceId Device =>
 			device;
 
-		private SBL device;
+		private AMDeviceId device;
 	}
 
 	/// <summary>
 	/// List of attached devices with lookups by id and serial number.
 	/// </summary>
-	public class DeviceCollection : List<SBL>
+	public class DeviceCollection : List<AMDeviceId>
 	{
 		/// <summary>
 		/// FindById and FindBySerial take the same lock as the manager, which holds it as well
 		/// while changing the list; they return null when nothing matches.
 		/// </summary>
-		public SBL FindById(int id)
+		public AMDeviceId FindById(int id)
 		{
 			object gate = SyncRoot;
 			Monitor.Enter(gate);
 
 			try
 			{
-				SBL device;
-				using (List<SBL>.Enumerator enumerator = GetEnumerator())
+				AMDeviceId device;
+				using (List<AMDeviceId>.Enumerator enumerator = GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						device = enumerator.Current;
 
-						if (device.I == id)
+						if (device.Id == id)
 						{
 							return device;
 						}
@@ -970,21 +976,21 @@ namespace A
 			return null;
 		}
 
-		public SBL FindBySerial(string serialNumber)
+		public AMDeviceId FindBySerial(string serialNumber)
 		{
 			object gate = SyncRoot;
 			Monitor.Enter(gate);
 
 			try
 			{
-				SBL device;
-				using (List<SBL>.Enumerator enumerator = GetEnumerator())
+				AMDeviceId device;
+				using (List<AMDeviceId>.Enumerator enumerator = GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						device = enumerator.Current;
 
-						if (string.Equals(device.Z, serialNumber, StringComparison.OrdinalIgnoreCase))
+						if (string.Equals(device.UDID, serialNumber, StringComparison.OrdinalIgnoreCase))
 						{
 							return device;
 						}
@@ -1021,10 +1027,10 @@ namespace A
 			bool found = false;
 			data = null;
 
-			UQL client = new UQL();
+			MuxConnection client = new MuxConnection();
 			try
 			{
-				found = client.I(name, out data);
+				found = client.ReadPairRecord(name, out data);
 			}
 			finally
 			{
@@ -1064,13 +1070,13 @@ namespace A
 		/// <summary>
 		/// Attempts to load a pairing record from the service or from the legacy lockdown folder.
 		/// </summary>
-		public static JBL Load(string name)
+		public static PairRecordData Load(string name)
 		{
 			byte[] data;
 
 			if (TryRead(name, out data))
 			{
-				return new JBL(data, false);
+				return new PairRecordData(CRX.FromData(data, 0, data.Length, DMX.Auto).ContentDict, false);
 			}
 
 			return null;
@@ -1079,9 +1085,9 @@ namespace A
 		/// <summary>
 		/// Attempts to save a pairing record to the main service cache.
 		/// </summary>
-		public static bool Save(string name, JBL record)
+		public static bool Save(string name, PairRecordData record)
 		{
-			return Save(name, record.I(true));
+			return Save(name, record.ToPList(true));
 		}
 
 		/// <summary>
@@ -1090,11 +1096,11 @@ namespace A
 		public static bool Save(string name, FRX record)
 		{
 			bool saved = false;
-			byte[] data = new CRX(record).I(DMX.LL);
+			byte[] data = new CRX(record).ToBytes(DMX.Binary);
 
-			using (UQL client = new UQL())
+			using (MuxConnection client = new MuxConnection())
 			{
-				saved = client.I(name, data);
+				saved = client.SavePairRecord(name, data);
 			}
 
 			// When the service does not take the record, it is written to the record path under
@@ -1111,9 +1117,9 @@ namespace A
 		/// <summary>
 		/// Attempts to save a host pairing record to a cache file.
 		/// </summary>
-		public static bool SaveHostRecord(string name, JBL record)
+		public static bool SaveHostRecord(string name, PairRecordData record)
 		{
-			FRX data = record.I(true);
+			FRX data = record.ToPList(true);
 			// Host records are kept only in a file named with the "_pairing" suffix and never sent
 			// to the service.
 			string path = GetRecordPath(OPL.I(name, PairingSuffix));
@@ -1135,7 +1141,7 @@ namespace A
 					file.Directory.Create();
 				}
 
-				record.I(path, DMX.I);
+				new CRX(record).Save(path, DMX.Xml);
 
 				written = true;
 			}
@@ -1154,10 +1160,10 @@ namespace A
 		{
 			bool deleted = false;
 
-			UQL client = new UQL();
+			MuxConnection client = new MuxConnection();
 			try
 			{
-				deleted = client.I(name);
+				deleted = client.DeletePairRecord(name);
 			}
 			finally
 			{
@@ -1226,10 +1232,10 @@ namespace A
 		{
 			bool found = false;
 
-			UQL client = new UQL();
+			MuxConnection client = new MuxConnection();
 			try
 			{
-				found = client.I(out buid);
+				found = client.ReadBuid(out buid);
 			}
 			finally
 			{
@@ -1247,8 +1253,8 @@ namespace A
 
 					if (File.Exists(path))
 					{
-						CRX config = CRX.I(path, DMX.DL);
-						buid = config.I.I("SystemBUID");
+						CRX config = CRX.FromFile(path, DMX.Auto);
+						buid = config.ContentDict.TryGetString("SystemBUID");
 						// An empty or missing "SystemBUID" value counts as not found.
 						found = !string.IsNullOrEmpty(buid);
 					}
@@ -1314,8 +1320,8 @@ namespace A
 				}
 
 				FRX config = new FRX();
-				config.I("SystemBUID", buid);
-				config.I(path, DMX.I);
+				config["SystemBUID"] = buid;
+				new CRX(config).Save(path, DMX.Xml);
 
 				written = true;
 			}
@@ -1525,74 +1531,74 @@ namespace A
 	{
 		public static CRX Load(string fileName)
 		{
-			return CRX.I(fileName, DMX.LL);
+			return CRX.FromFile(fileName, DMX.Binary);
 		}
 
 		public static CRX Load(Stream stream)
 		{
-			return CRX.I(stream, DMX.LL);
+			return CRX.FromStream(stream);
 		}
 
 		public static CRX Load(byte[] bytes, int offset, int count)
 		{
-			return CRX.Z(bytes, offset, count, DMX.LL);
+			return CRX.FromData(bytes, offset, count, DMX.Binary);
 		}
 
 		[YYN]
 		public static byte[] ToBytes(CRX file)
 		{
-			return file.I(DMX.LL);
+			return file.ToBytes(DMX.Binary);
 		}
 
 		[YYN]
 		public static byte[] ToBytes(FRX dictionary)
 		{
-			return new CRX(dictionary).I(DMX.LL);
+			return new CRX(dictionary).ToBytes(DMX.Binary);
 		}
 
 		[YYN]
 		public static byte[] ToBytes(ERX array)
 		{
-			return new CRX(array).I(DMX.LL);
+			return new CRX(array).ToBytes(DMX.Binary);
 		}
 
 		[YYN]
 		public static void Save(ERX array, string fileName)
 		{
-			new CRX(array).I(fileName, DMX.LL);
+			new CRX(array).Save(fileName, DMX.Binary);
 		}
 
 		[YYN]
 		public static void Save(CRX file, Stream stream)
 		{
-			file.I(stream, DMX.LL);
+			file.Save(stream, DMX.Binary);
 		}
 
 		[YYN]
 		public static void Save(CRX file, string fileName)
 		{
-			file.I(fileName, DMX.LL);
+			file.Save(fileName, DMX.Binary);
 		}
 
 		[YYN]
 		public static void Save(FRX dictionary, string fileName)
 		{
-			new CRX(dictionary).I(fileName, DMX.LL);
+			new CRX(dictionary).Save(fileName, DMX.Binary);
 		}
 
 		public static CRX Parse(byte[] bytes)
 		{
-			return CRX.I(bytes, DMX.LL);
+			return CRX.FromData(bytes, 0, bytes.Length, DMX.Binary);
 		}
 
 		public static ERX ParseArray(byte[] bytes)
 		{
-			return CRX.I(bytes, DMX.LL).I;
+			return CRX.FromData(bytes, 0, bytes.Length, DMX.Binary).ContentArray;
 		}
 
 		public static FRX ParseDictionary(byte[] bytes)
 		{
-			return CRX.I(bytes, DMX.LL).I;
+			return CRX.FromData(bytes, 0, bytes.Length, DMX.Binary).ContentDict;
 		}
 	}
 }

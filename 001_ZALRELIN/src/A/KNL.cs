@@ -3,6 +3,6 @@ namespace A
     /// <summary>Null sentinel: a detached socket connection (MuxConnection).</summary>
     internal sealed class KNL
     {
-        internal static SocketConnection I = null;
+        internal static ZALRELIN.Device.IOS.Protocols.AppleSocket I = null;
     }
 }

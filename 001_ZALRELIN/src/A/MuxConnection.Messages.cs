@@ -16,7 +16,7 @@ namespace A
         private bool I(WBL header)
         {
             byte[] data = SEN.I(header);
-            return this.connection.Send(data, 0, data.Length) == data.Length;
+            return this.connection.FixSizeSend(data, 0, data.Length) == data.Length;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace A
             tag = 0;
             int size = Marshal.SizeOf(typeof(WBL));
             byte[] buffer = new byte[size];
-            if (this.connection.Receive(buffer, 0, size, this.timeout) != size)
+            if (this.connection.FixSizeReceive(buffer, 0, size, this.timeout) != size)
             {
                 return DBL.Z;
             }
@@ -39,7 +39,7 @@ namespace A
             tag = header.DL;
             int length = header.I - size;
             payload = new byte[Math.Max(length, 0)];
-            if (length > 0 && this.connection.Receive(payload, 0, length, this.timeout) != length)
+            if (length > 0 && this.connection.FixSizeReceive(payload, 0, length, this.timeout) != length)
             {
                 payload = null;
                 return DBL.DL;

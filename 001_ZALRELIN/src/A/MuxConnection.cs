@@ -9,23 +9,29 @@ namespace A
     using System.IO;
     using System.Net;
     using System.Runtime.InteropServices;
+    using ZALRELIN.Device.IOS.Protocols;
 
     internal partial class MuxConnection : IDisposable
     {
         public static readonly int DefaultTimeout = 0;
         private static readonly IPAddress LoopbackAddress = IPAddress.Loopback;
         private static readonly int MuxPort = 27015;
-        private static readonly string MuxSocketPath = KOL.I(30806);
+        // Read where the unix socket is opened: as a static field its lookup ran in the type's
+        // initializer, whose failure left the class unusable and its finalizer throwing.
+        private static string MuxSocketPath
+        {
+            get { return KOL.I(30806); }
+        }
         private static volatile int protocolVersion = 1;
         private static volatile int tagCounter = 0;
-        private SocketConnection connection;
+        private AppleSocket connection;
         private int timeout = 0x4e20;
         private int currentTag;
         private bool connected;
 
         public MuxConnection(EndPoint endPoint, int timeout)
         {
-            this.connection = new SocketConnection(endPoint);
+            this.connection = new AppleSocket(endPoint);
             this.timeout = timeout;
         }
 
@@ -159,7 +165,7 @@ namespace A
             bool flag = this.SendHeader(messageType, tag, length);
             if ((flag && (data != IntPtr.Zero)) && (length > 0))
             {
-                flag = this.connection.Send(data, length) == length;
+                flag = this.connection.FixSizeSend(data, length) == length;
             }
             return flag;
         }
@@ -169,7 +175,7 @@ namespace A
             bool flag = this.SendHeader(messageType, tag, length);
             if ((flag && (data != null)) && (length > 0))
             {
-                flag = this.connection.Send(data, offset, length) == length;
+                flag = this.connection.FixSizeSend(data, offset, length) == length;
             }
             return flag;
         }
@@ -207,7 +213,7 @@ namespace A
             string messageType = string.Empty;
             if (dictionary != null)
             {
-                messageType = dictionary.GetString(KOL.I(29799), string.Empty);
+                messageType = dictionary.TryGetValue(KOL.I(29799), string.Empty);
             }
             if (messageType == null)
             {
@@ -216,7 +222,7 @@ namespace A
             if (messageType == KOL.I(29822))
             {
                 header.ml = LBL.I;
-                int number = dictionary.GetInt32(KOL.I(29869), 0);
+                int number = dictionary.TryGetValue(KOL.I(29869), 0);
                 payload = BitConverter.GetBytes(number);
                 header.I = Marshal.SizeOf(header) + Marshal.SizeOf(typeof(int));
             }
@@ -233,7 +239,7 @@ namespace A
             }
             else if (messageType == KOL.I(29852))
             {
-                int deviceId = dictionary.GetInt32(KOL.I(29903), 0);
+                int deviceId = dictionary.TryGetValue(KOL.I(29903), 0);
                 payload = BitConverter.GetBytes(deviceId);
                 header.I = Marshal.SizeOf(header) + payload.Length;
                 header.ml = LBL.WL;
@@ -244,10 +250,10 @@ namespace A
         {
             OBL deviceInfo = new OBL();
             CNL.I(ref deviceInfo);
-            deviceInfo.I = properties.GetInt32(KOL.I(29903), 0);
-            deviceInfo.mo = (ushort) properties.GetInt32(KOL.I(29920), 0);
-            deviceInfo.mq = (int) properties.GetInt64(KOL.I(29939), 0L);
-            deviceInfo.mp = properties.GetString(KOL.I(9160), string.Empty);
+            deviceInfo.I = properties.TryGetValue(KOL.I(29903), 0);
+            deviceInfo.mo = (ushort) properties.TryGetValue(KOL.I(29920), 0);
+            deviceInfo.mq = (int) properties.TryGetValue(KOL.I(29939), 0L);
+            deviceInfo.mp = properties.TryGetValue(KOL.I(9160), string.Empty);
             return deviceInfo;
         }
 
@@ -298,7 +304,7 @@ namespace A
                     flag = this.ReceiveResult(out result, out plist) && (result == DBL.WL);
                     if (flag)
                     {
-                        buid = plist.ContentDict.GetString(KOL.I(30174), string.Empty);
+                        buid = plist.ContentDict.TryGetValue(KOL.I(30174), string.Empty);
                     }
                 }
                 this.Close();
@@ -323,7 +329,7 @@ namespace A
                     flag = this.ReceiveResult(out result, out plist) && (result == DBL.WL);
                     if (flag)
                     {
-                        data = plist.ContentDict.GetData(KOL.I(30082), BPL.I);
+                        data = plist.ContentDict.TryGetValue(KOL.I(30082), BPL.I);
                     }
                 }
                 this.Close();
@@ -408,15 +414,15 @@ namespace A
         {
             get
             {
-                return (this.connection != null) && this.connection.IsConnected && this.connected;
+                return (this.connection != null) && this.connection.Connected && this.connected;
             }
         }
 
-        public SocketConnection DetachedConnection
+        public AppleSocket DetachedConnection
         {
             get
             {
-                SocketConnection detached = this.connection;
+                AppleSocket detached = this.connection;
                 this.connection = KNL.I;
                 return detached;
             }
@@ -434,7 +440,7 @@ namespace A
             }
         }
 
-        public SocketConnection Connection
+        public AppleSocket Connection
         {
             get
             {

@@ -82,7 +82,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     // Reconnection is tried only once per Open; a second transport failure throws.
                     if (retried)
-                        throw new MobileIOException("AFC file write/read error, reconnecting failed.");
+                        throw new DeviceInfoException("AFC file write/read error, reconnecting failed.");
                     ZALRELIN.Common.Loger.WriteLine("AFC file write/read error detected, attempt reconnecting.", ZALRELIN.Common.LogLevel.Warn);
                     // The service is stopped before it is restarted, then the loop tries the open
                     // again on the new connection.
@@ -108,7 +108,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     if (this.mode == AFCFileMode.WriteNew)
                         throw new MobileFileCreateException(string.Format("Create file faild: {0}.\r\n", this.path), (int)errorCode);
                     else
-                        throw new MobileIOException(string.Format("Read file faild: {0}. AFC error code: {1}\r\n", this.path, (int)errorCode), (int)errorCode);
+                        throw new DeviceInfoException(string.Format("Read file faild: {0}. AFC error code: {1}\r\n", this.path, (int)errorCode), (int)errorCode);
                 }
             }
             return errorCode;

@@ -1,6 +1,7 @@
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
+    using A;
     using System.Threading;
 
     /// <summary>
@@ -193,7 +194,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // a record exists.
                 if (pairRecord == null)
                 {
-                    this.pairRecord = pairRecord = UserPref.ReadPairRecord(this.udid);
+                    this.pairRecord = pairRecord = PairingRecords.Load(this.udid);
                 }
                 if (pairRecord != null)
                 {
@@ -203,7 +204,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         this.hostId = pairRecord.HostID;
                     }
-                    if (StringUtils.IsNullOrWhiteSpace(this.systemBuid))
+                    if (Utility.StringHelper.IsNullOrWhiteSpace(this.systemBuid))
                     {
                         this.systemBuid = pairRecord.SystemBUID;
                     }
@@ -248,13 +249,13 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 // Whitespace-only counts as missing; a newly generated identifier is saved through
                 // UserPref and the save result is not checked.
-                if (StringUtils.IsNullOrWhiteSpace(this.systemBuid))
+                if (Utility.StringHelper.IsNullOrWhiteSpace(this.systemBuid))
                 {
-                    UserPref.ReadSystemBuid(out this.systemBuid);
-                    if (StringUtils.IsNullOrWhiteSpace(this.systemBuid))
+                    PairingRecords.TryReadSystemBuid(out this.systemBuid);
+                    if (Utility.StringHelper.IsNullOrWhiteSpace(this.systemBuid))
                     {
-                        this.systemBuid = UserPref.GenerateSystemBuid();
-                        bool flag = UserPref.SaveSystemBuid(this.systemBuid);
+                        this.systemBuid = PairingRecords.CreateSystemBuid();
+                        bool flag = PairingRecords.WriteSystemBuid(this.systemBuid);
                     }
                 }
                 return this.systemBuid;

@@ -1,3 +1,4 @@
+using AsyncTask = A.YMN;
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
@@ -23,7 +24,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// Returns false when lockdown cannot start or no event name was posted; otherwise loops
         /// until CanContinue turns false.
         /// </summary>
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             bool rs = false;
             using (LockdownClient client = new LockdownClient(mobileDevice))
@@ -38,7 +39,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     }
                     if (rs)
                     {
-                        while (base.CanContinue)
+                        while (base.KB)
                         {
                             NSDictionary packet;
                             // Waits up to 10000 for a packet, so a stop request is seen at least
@@ -59,7 +60,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                     this.OnNotification(string.Empty);
                                 }
                             }
-                            this.Sleep(1);
+                            this.TB(1);
                         }//while
                     }//if
                 }//if

@@ -1,3 +1,4 @@
+using A;
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
@@ -34,7 +35,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         public AppleSocket(IntPtr socketHandle, bool owned)
         {
-            _s = SocketHelper.SocketFromHandle(socketHandle, AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP, true);
+            _s = ByteSocket.FromHandle(socketHandle, AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP, true);
             _stream = new NetworkStream(_s);
         }
 
@@ -126,7 +127,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                         sslStream.Flush();
 
-                        Loger.WriteLine("SSL connection established", LogLevel.Debug);
+                        JKN.I("SSL connection established", MKN.Debug);
                         return true;
                     }
                 }
@@ -240,9 +241,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (bThrow)
                 {
                     string strError = string.Format("[{0}]FixSizeSend protocol SocketException: {1}", _strName, ex);
-                    Loger.WriteLine(strError, LogLevel.Error);
+                    JKN.I(strError, MKN.Error);
 
-                    throw new MobileIOException(strError, ex);
+                    throw new DeviceInfoException(strError, ex);
                 }
             }
             return ret;
@@ -347,9 +348,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (bThrow)
                 {
                     string strError = string.Format("[{0}]FixSizeReceive protocol SocketException: {1}", _strName, ex);
-                    Loger.WriteLine(strError, LogLevel.Error);
+                    JKN.I(strError, MKN.Error);
 
-                    throw new MobileIOException(strError, ex);
+                    throw new DeviceInfoException(strError, ex);
                 }
             }
             return total;
@@ -362,11 +363,11 @@ namespace ZALRELIN.Device.IOS.Protocols
             byte[] buffer; 
             if (_isLittleEndian)
             {
-                buffer = LEBitConverter.GetBytes(value);
+                buffer = A.EndianBitConverter.getBytes(value);
             }
             else
             {
-                buffer = BEBitConverter.GetBytes(value);
+                buffer = BigEndianBitConverter.GetBytes(value);
             }
             result = (FixSizeSend(buffer, 0, size) == size);
             return result;
@@ -383,11 +384,11 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 if (_isLittleEndian)
                 {
-                    value = LEBitConverter.ToUInt32(data, 0);
+                    value = A.EndianBitConverter.toUInt32(data, 0);
                 }
                 else
                 {
-                    value = BEBitConverter.ToUInt32(data, 0);
+                    value = BigEndianBitConverter.ToUInt32(data, 0);
                 }
             }
             else
@@ -417,12 +418,12 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             if (_bWriteLog) //要发送
             {
-                if (Loger.Contain(LogLevel.Debug))
+                if (JKN.I(MKN.Debug))
                 {
-                    Loger.WriteLine(string.Format("***********[{0}]SendPacket***********", _strName), LogLevel.Debug);
+                    JKN.I(string.Format("***********[{0}]SendPacket***********", _strName), MKN.Debug);
                     string strData = plist.ToString();
                     strData = strData.Substring(0, Math.Min(0x400, strData.Length));
-                    Loger.WriteLine(strData, LogLevel.Debug);
+                    JKN.I(strData, MKN.Debug);
                 }
             }
 
@@ -469,8 +470,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (numRecv >= SOCKET_SEND_RECV_MAX_SIZE)
                 {
                     string strError = string.Format("[{0}]Socket too big packet, PacketLength: {1}", _strName, numRecv);
-                    Loger.WriteLine(strError, LogLevel.Error);
-                    throw new MobileIOException(strError);
+                    JKN.I(strError, MKN.Error);
+                    throw new DeviceInfoException(strError);
                 }
 
                 buffer = new byte[numRecv];
@@ -534,12 +535,12 @@ namespace ZALRELIN.Device.IOS.Protocols
                 props = NSPropertyList.FromData(buffer, 0, buffer.Length, format);
                 if (_bWriteLog)
                 {
-                    if (Loger.Contain(LogLevel.Debug))
+                    if (JKN.I(MKN.Debug))
                     {
-                        Loger.WriteLine(string.Format("-----------[{0}]ReceivePacket-----------, Size:{1}", _strName, buffer.Length), LogLevel.Debug);
+                        JKN.I(string.Format("-----------[{0}]ReceivePacket-----------, Size:{1}", _strName, buffer.Length), MKN.Debug);
                         string strData = props.ToString();
                         strData = strData.Substring(0, Math.Min(0x400, strData.Length));
-                        Loger.WriteLine(strData, LogLevel.Debug);
+                        JKN.I(strData, MKN.Debug);
                     }
                 }
                 return true;

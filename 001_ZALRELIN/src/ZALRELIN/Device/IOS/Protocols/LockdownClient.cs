@@ -1,3 +1,6 @@
+using UsbMuxClient = A.MuxConnection;
+using UsbMuxResult = A.DBL;
+using A;
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
@@ -6,7 +9,7 @@ namespace ZALRELIN.Device.IOS.Protocols
     using ZALRELIN.Serialization;
 
     /// <summary>连接iOS lockdownd</summary>
-    public class LockdownClient : IDisposable
+    public partial class LockdownClient : IDisposable
     {
         private const string PacketForName = "2";
         private const int LockdownPort = 62078;
@@ -259,7 +262,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
                 catch (Exception exception)
                 {
-                    Loger.WriteLine("Error closing lockdown client session, lockdown might already be closed.", exception);
+                    JKN.I("Error closing lockdown client session, lockdown might already be closed.", exception);
                 }
                 this.socket.Close();
             }
@@ -449,7 +452,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     missingPairRecord = this.Unpair(pairRecord);
                     this.device.PairRecord = null;
-                    UserPref.DeletePairRecord(this.device.UDID);
+                    PairingRecords.Delete(this.device.UDID);
                 }
             }
             return missingPairRecord;
@@ -568,7 +571,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     UsbMuxClient ed = new UsbMuxClient();
                     if (ed.Connect(this.device.Id, port) == UsbMuxResult.Success)
                     {
-                        socket = ed.Socket;
+                        socket = ed.DetachedConnection;
                         if (flag)
                         {
                             if (socket.StartSSL(this.device.PairRecord))
@@ -606,12 +609,12 @@ namespace ZALRELIN.Device.IOS.Protocols
                 PairRecordData pairRecord = this.device.PairRecord;
                 if (pairRecord == null)
                 {
-                    Loger.WriteError(string.Format("Cannot send escrow bag if the device is not paired. Device UDID:{0}", this.device.UDID));
+                    JKN.Log(string.Format("Cannot send escrow bag if the device is not paired. Device UDID:{0}", this.device.UDID));
                     errorCode = LockdownErrorCode.MissingPairRecord;
                     return false;
                 }
                 request["EscrowBag"] = pairRecord.EscrowBag;
-                Loger.WriteLine(string.Format("Starting service {0} with escrow bag", serviceName), LogLevel.Info);
+                JKN.I(string.Format("Starting service {0} with escrow bag", serviceName), MKN.Info);
             }
             return true;
         }
@@ -685,7 +688,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 // ValidatePair and Unpair called with null fall back to the record saved on disk
                 // for this UDID.
-                pairRecord = UserPref.ReadPairRecord(this.device.UDID);
+                pairRecord = PairingRecords.Load(this.device.UDID);
             }
             NSDictionary dictionary = null;
             if (pairRecord != null)
@@ -721,7 +724,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     pairRecord.HasPaired = true;
                     pairRecord.EscrowBag = response.TryGetValue("EscrowBag", (byte[])null);
-                    bool Result = UserPref.SavePairRecord(this.device.UDID, pairRecord);
+                    bool Result = PairingRecords.Save(this.device.UDID, pairRecord);
                     this.device.OnPaired();
                 }
                 else if (commandName == "ValidatePair")
@@ -732,7 +735,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // again on its own path.
                 if (commandName == "Unpair")
                 {
-                    bool Result = UserPref.DeletePairRecord(this.device.UDID);
+                    bool Result = PairingRecords.Delete(this.device.UDID);
                 }
             }
             return code;
@@ -907,7 +910,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     // The wait uses the socket's own ReceiveTimeout, so one slow reply blocks the
                     // caller for up to that long.
-                    if (this.socket.Connection.ReceivePacket(out response, this.socket.ReceiveTimeout))
+                    if (this.socket.Connection.ReceivePacket(out response, this.socket.Timeout))
                     {
                         return this.ParseResponse(response, requestName);
                     }

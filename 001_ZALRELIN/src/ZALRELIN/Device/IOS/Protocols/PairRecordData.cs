@@ -156,7 +156,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-              ZALRELIN.Common.Loger.WriteLine("{Ext.RsaHelper.ImportPrivateKey}", ex);
+              A.JKN.I("{Ext.RsaHelper.ImportPrivateKey}", ex);
             }
           }
         }

@@ -12,18 +12,19 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.X509.Extension;
 
-namespace A
+namespace ZALRELIN.Device.IOS.Protocols
 {
     /// <summary>
-    /// The pairing certificates of a pair record (JBL.Generate, IsValid, Certificates), through
-    /// BouncyCastle: RSA key pairs, X.509 certificates signed by the root key, and their PEM
-    /// forms. The device's public key comes as PEM (PKCS#1 or SubjectPublicKeyInfo).
+    /// The pairing certificates of a pair record (PairRecordData.Generate, CheckValidate,
+    /// Certificates), through BouncyCastle: RSA key pairs, X.509 certificates signed by the root
+    /// key, and their PEM forms. The device's public key comes as PEM (PKCS#1 or
+    /// SubjectPublicKeyInfo); private keys are written as PKCS#8.
     /// </summary>
-    internal static class BDL
+    internal static class RSAHelper
     {
         private static readonly SecureRandom Random = new SecureRandom();
 
-        internal static RSAParameters ParsePublicKey(byte[] publicKey)
+        internal static RSAParameters ReadDeviceKey(byte[] publicKey)
         {
             using (TextReader reader = new StreamReader(new MemoryStream(publicKey)))
             {
@@ -37,7 +38,7 @@ namespace A
             }
         }
 
-        internal static AsymmetricCipherKeyPair GenerateKeyPair()
+        internal static AsymmetricCipherKeyPair GenerateKey()
         {
             RsaKeyPairGenerator generator = new RsaKeyPairGenerator();
             generator.Init(new KeyGenerationParameters(Random, 2048));
@@ -50,12 +51,12 @@ namespace A
         /// key usage of the host and device certificates; withKeyIdentifier adds the subject key
         /// identifier that the device certificate carries.
         /// </summary>
-        internal static byte[] CreateCertificate(AsymmetricCipherKeyPair subject, AsymmetricCipherKeyPair issuer, bool isAuthority, bool isEndEntity, bool withKeyIdentifier)
+        internal static byte[] convert_key_pair_to_pem(AsymmetricCipherKeyPair subject, AsymmetricCipherKeyPair issuer, bool isAuthority, bool isEndEntity, bool withKeyIdentifier)
         {
             return CreateCertificate(subject.Public, issuer, isAuthority, isEndEntity, withKeyIdentifier);
         }
 
-        internal static byte[] CreateCertificate(RSAParameters subject, AsymmetricCipherKeyPair issuer, bool isAuthority, bool isEndEntity, bool withKeyIdentifier)
+        internal static byte[] convert_key_pair_to_pem(RSAParameters subject, AsymmetricCipherKeyPair issuer, bool isAuthority, bool isEndEntity, bool withKeyIdentifier)
         {
             AsymmetricKeyParameter key = new RsaKeyParameters(false, new BigInteger(1, subject.Modulus), new BigInteger(1, subject.Exponent));
             return CreateCertificate(key, issuer, isAuthority, isEndEntity, withKeyIdentifier);
@@ -83,22 +84,22 @@ namespace A
             return generator.Generate(new Asn1SignatureFactory("SHA1WITHRSA", issuer.Private, Random)).GetEncoded();
         }
 
-        internal static byte[] ToPem(byte[] certificate)
+        internal static byte[] generate_root_certificate(byte[] certificate)
         {
             return WritePem(new X509CertificateParser().ReadCertificate(certificate));
         }
 
-        internal static byte[] ExportPrivateKey(AsymmetricCipherKeyPair pair)
+        internal static byte[] convert_PKSC8_private_key(AsymmetricCipherKeyPair pair)
         {
-            return WritePem(pair.Private);
+            return WritePem(new Pkcs8Generator(pair.Private));
         }
 
-        internal static byte[] FromPem(byte[] certificate)
+        internal static byte[] convert_pem_to_der(byte[] certificate)
         {
             return ((Org.BouncyCastle.X509.X509Certificate)ReadPem(certificate)).GetEncoded();
         }
 
-        internal static RSACryptoServiceProvider CreateRsaProvider(byte[] privateKey)
+        internal static RSACryptoServiceProvider create_rsa_key(byte[] privateKey)
         {
             object key = ReadPem(privateKey);
             AsymmetricCipherKeyPair pair = key as AsymmetricCipherKeyPair;
@@ -113,7 +114,14 @@ namespace A
             using (StringWriter text = new StringWriter())
             {
                 PemWriter writer = new PemWriter(text);
-                writer.WriteObject(value);
+                if (value is Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator)
+                {
+                    writer.WriteObject((Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator)value);
+                }
+                else
+                {
+                    writer.WriteObject(value);
+                }
                 writer.Writer.Flush();
                 return System.Text.Encoding.ASCII.GetBytes(text.ToString());
             }

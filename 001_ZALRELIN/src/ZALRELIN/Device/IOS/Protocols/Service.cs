@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.IO;
 using ZALRELIN.Serialization;
@@ -374,7 +375,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 		}
 	}
 
-	public sealed class ServiceStartException : MobileIOException
+	public sealed class ServiceStartException : DeviceInfoException
 	{
 
 		private string serviceName;

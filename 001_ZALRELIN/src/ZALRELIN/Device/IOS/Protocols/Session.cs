@@ -1,3 +1,4 @@
+using A;
 using System;
 using ZALRELIN.Serialization;
 
@@ -222,7 +223,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 		}
 	}
 
-	public sealed class SessionStartException : MobileIOException
+	public sealed class SessionStartException : DeviceInfoException
 	{
 
 		public SessionStartException(string message, int errorCode)

@@ -1,0 +1,5 @@
+namespace A
+{
+    /// <summary>A device attached or detached (DeviceManager.DeviceAttached/DeviceDetached).</summary>
+    public delegate void HBL(DeviceEventArgs e);
+}
