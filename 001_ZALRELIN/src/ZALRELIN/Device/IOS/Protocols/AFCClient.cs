@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 
 using ZALRELIN.Serialization;
 using ZALRELIN.Common;
-using ZALRELIN.Device.Exception;
 
 namespace ZALRELIN.Device.IOS.Protocols
 {
@@ -868,7 +867,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			AFCErrorCode afcError = GetFileHash(path, out fileHashData);
 			if (AFCErrorCode.Success == afcError)
 			{
-				fileHash = ByteArrayHelper.ToHexString(fileHashData, true);
+				fileHash = A.SEN.I(fileHashData, true);
 			}
 			return afcError;
 		}
@@ -880,7 +879,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			AFCErrorCode afcError = GetFileHashRange(path, start, length, out fileHashData);
 			if (AFCErrorCode.Success == afcError)
 			{
-				fileHash = ByteArrayHelper.ToHexString(fileHashData, true);
+				fileHash = A.SEN.I(fileHashData, true);
 			}
 			return afcError;
 		}

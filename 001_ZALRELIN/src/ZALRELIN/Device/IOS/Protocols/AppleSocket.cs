@@ -13,7 +13,7 @@ namespace ZALRELIN.Device.IOS.Protocols
     using ZALRELIN.Common;
     using ZALRELIN.Serialization;
 
-    public class AppleSocket : IDisposable
+    public partial class AppleSocket : IDisposable
     {
         public const int SOCKET_SEND_RECV_SIZE = 0x10000;
         public const int SOCKET_SEND_RECV_MAX_SIZE = 0x10000000;

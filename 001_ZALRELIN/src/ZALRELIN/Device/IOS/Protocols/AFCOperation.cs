@@ -1,0 +1,51 @@
+namespace ZALRELIN.Device.IOS.Protocols
+{
+	/// <summary>
+	/// Values are positional from INVALID = 0 through FILE_WRITE_OFFSET = 40. Inserting or
+	/// reordering a member shifts every later value.
+	/// </summary>
+	public enum AFCOperation : ulong
+	{
+		INVALID,
+		STATUS,
+		DATA,
+		READ_DIR,
+		READ_FILE,
+		WRITE_FILE,
+		WRITE_PART,
+		TRUNCATE,
+		REMOVE_PATH,
+		MAKE_DIR,
+		GET_FILE_INFO,
+		GET_DEVINFO,
+		WRITE_FILE_ATOM,
+		FILE_OPEN,
+		FILE_OPEN_RES,
+		FILE_READ,
+		FILE_WRITE,
+		FILE_SEEK,
+		FILE_TELL,
+		FILE_TELL_RES,
+		FILE_CLOSE,
+		FILE_SET_SIZE,
+		GET_CON_INFO,
+		SET_CON_OPTIONS,
+		RENAME_PATH,
+		SET_FS_BS,
+		SET_SOCKET_BS,
+		FILE_LOCK,
+		MAKE_LINK,
+		GET_FILE_HASH,
+		SET_FILE_MOD_TIME,
+		GET_FILE_HASH_RANGE,
+		FILE_SET_IMMUTABLE_HINT,
+		GET_SIZE_OF_PATH_CONTENTS,
+		REMOVE_PATH_AND_CONTENTS,
+		DIR_OPEN,
+		DIR_OPEN_RESULT,
+		DIR_READ,
+		DIR_CLOSE,
+		FILE_READ_OFFSET,
+		FILE_WRITE_OFFSET,
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using ZALRELIN.Device.IOS.Protocols;
+using ZALRELIN.Serialization;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Job 3 of 001, the part that runs here: the AFC client (AFCClient over AppleSocket) against a
+    /// loopback socket standing for the device's AFC service: a file's information read from a
+    /// data reply, and a status reply turned into the AFC error.
+    /// </summary>
+    public class AfcClientTests
+    {
+        [Fact]
+        public void ReadsFileInformationAndReportsAStatusError()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
+                Assert.True(socket.Connect());
+                AFCClient afc = new AFCClient(socket);
+                using (NetworkStream device = accepted.Result.GetStream())
+                {
+                    Task<string> served = Task.Run(() =>
+                    {
+                        long id;
+                        string path = ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
+                        Reply(device, AFCOperation.DATA, id, new byte[0], Encoding.UTF8.GetBytes("st_size\u00005\u0000st_ifmt\u0000S_IFREG\u0000"));
+                        string removed = ReadRequest(device, AFCOperation.REMOVE_PATH, out id);
+                        Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.NotFound), new byte[0]);
+                        return path + "|" + removed;
+                    });
+
+                    NSDictionary info;
+                    Assert.Equal(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
+                    Assert.Equal("5", info["st_size"]);
+                    Assert.Equal("S_IFREG", info["st_ifmt"]);
+                    Assert.Equal(AFCErrorCode.NotFound, afc.RemovePath("/missing"));
+                    Assert.Equal("/DCIM/a.jpg|/missing", served.Result);
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // An AFC packet: the header (magic "CFA6LPAA", whole length, header-and-payload length,
+        // packet number, operation; each 8 bytes little-endian), the payload, then the data.
+        private static string ReadRequest(Stream device, AFCOperation expected, out long id)
+        {
+            byte[] header = Read(device, 40);
+            Assert.Equal("CFA6LPAA", Encoding.ASCII.GetString(header, 0, 8));
+            long whole = BitConverter.ToInt64(header, 8);
+            long headerAndPayload = BitConverter.ToInt64(header, 16);
+            id = BitConverter.ToInt64(header, 24);
+            Assert.Equal(expected, (AFCOperation)BitConverter.ToUInt64(header, 32));
+            byte[] payload = Read(device, (int)(whole - 40));
+            Assert.Equal(whole, headerAndPayload);
+            return Encoding.UTF8.GetString(payload).TrimEnd('\0');
+        }
+
+        private static void Reply(Stream device, AFCOperation operation, long id, byte[] payload, byte[] data)
+        {
+            MemoryStream packet = new MemoryStream();
+            packet.Write(Encoding.ASCII.GetBytes("CFA6LPAA"), 0, 8);
+            packet.Write(BitConverter.GetBytes((long)(40 + payload.Length + data.Length)), 0, 8);
+            packet.Write(BitConverter.GetBytes((long)(40 + payload.Length)), 0, 8);
+            packet.Write(BitConverter.GetBytes(id), 0, 8);
+            packet.Write(BitConverter.GetBytes((ulong)operation), 0, 8);
+            packet.Write(payload, 0, payload.Length);
+            packet.Write(data, 0, data.Length);
+            device.Write(packet.ToArray(), 0, (int)packet.Length);
+        }
+
+        private static byte[] Read(Stream stream, int count)
+        {
+            byte[] data = new byte[count];
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(data, read, count - read);
+                if (n <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                read += n;
+            }
+            return data;
+        }
+    }
+}
