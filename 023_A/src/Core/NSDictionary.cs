@@ -67,63 +67,6 @@ namespace ZALRELIN.Serialization
             return defaultValue;
         }
 
-        /// <summary>
-        /// The typed reads the device code makes (001's pair records and lockdown answers): the
-        /// value under key, or defaultValue when the key is missing or holds another kind.
-        /// Numbers of any width convert; a boolean also reads from a number.
-        /// </summary>
-        public string GetString(string key, string defaultValue)
-        {
-            return TryGetString(key) ?? defaultValue;
-        }
-
-        public int GetInt32(string key, int defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value) && IsNumber(value))
-            {
-                return NSPropertyList.GetNumeric(value);
-            }
-            return defaultValue;
-        }
-
-        public long GetInt64(string key, long defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value) && IsNumber(value))
-            {
-                return NSPropertyList.ToInt64(value);
-            }
-            return defaultValue;
-        }
-
-        public bool GetBoolean(string key, bool defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value))
-            {
-                if (value is bool)
-                {
-                    return (bool)value;
-                }
-                if (IsNumber(value))
-                {
-                    return NSPropertyList.ToInt64(value) != 0;
-                }
-            }
-            return defaultValue;
-        }
-
-        public byte[] GetData(string key, byte[] defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value) && value is byte[])
-            {
-                return (byte[])value;
-            }
-            return defaultValue;
-        }
-
         private static bool IsNumber(object value)
         {
             return value is int || value is long || value is short || value is byte || value is sbyte
