@@ -152,6 +152,8 @@ namespace Start
 			{
 				Report("Android devices (adb)", ex);
 			}
+		}
+
 		// 001/014: the iOS device watcher (usbmuxd), started, its attach and detach events printed
 		// with the device record's values, stopped when the input closes.
 		private static Action StartIosDevices()
