@@ -201,16 +201,15 @@ namespace A
                 zipFile.LL = password;
             }
 
-            // The attempt count is set again on every open, including when the archive is already
-            // open.
-            zipFile.DL = tryCount;
+            // The password attempt count (tryCount) has no counterpart in the zip library that
+            // stands in here (SharpZipLib), so it is kept but not handed on.
 
             // Write mode is entered only once and stays on until the archive is closed.
             if (forWrite)
             {
                 if (!zipFile.BL)
                 {
-                    zipFile.LL();
+                    zipFile.BeginUpdate();
                 }
             }
         }
@@ -245,7 +244,7 @@ namespace A
         {
             this.Open(true);
 
-            bool deleted = zipFile.DL(name);
+            bool deleted = zipFile.Delete(name);
         }
 
         /// <summary>

@@ -1207,7 +1207,7 @@ namespace A
                 {
                     jwProvider.FL();
                 }
-                ((HYN)this.backup).Dispose();
+                ((IDisposable)this.backup).Dispose();
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZALRELIN;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using A;
 
 namespace BackupDevice
@@ -729,7 +730,7 @@ namespace BackupDevice
 			{
 				using (System.IO.Stream body = stream.QL())
 				{
-					FRX source = FRX.I(body);
+					FRX source = FRX.FromStream(body);
 					// Extra info is replaced with the stored dictionary before mapping, so keys
 					// from an earlier load do not stay behind.
 					_ExtraInfo = new YSP((System.Collections.Generic.Dictionary<string, object>)source);
