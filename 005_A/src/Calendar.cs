@@ -96,9 +96,12 @@ namespace A
             RemoveAt(I);
         }
 
-        XIP IIP.get_DR(int I)
+        XIP IIP.this[int I]
         {
-            return this[I];
+            get
+            {
+                return this[I];
+            }
         }
     }
     #endregion
@@ -185,9 +188,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        JIP RIP.get_DR(int I)
+        JIP RIP.this[int I]
         {
-            return this[I];
+            get
+            {
+                return this[I];
+            }
         }
     }
     #endregion
@@ -565,9 +571,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        HIP GIP.get_DR(int I)
+        HIP GIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
         #endregion
     }
@@ -649,9 +658,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        AIP TIP.get_DR(int I)
+        AIP TIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
         #endregion
     }

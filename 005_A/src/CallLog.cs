@@ -211,9 +211,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        FIP KIP.get_DR(int I)
+        FIP KIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
     }
     #endregion

@@ -409,9 +409,12 @@ namespace A
                 base.RemoveAt(index);
             }
 
-            FNP KNP.get_DR(int index)
+            FNP KNP.this[int index]
             {
-                return base[index];
+                get
+                {
+                    return base[index];
+                }
             }
 
             #endregion

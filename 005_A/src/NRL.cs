@@ -137,9 +137,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        ENP YNP.get_DR(int index)
+        ENP YNP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
 
         #endregion

@@ -105,9 +105,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        FAP KAP.get_DR(int index)
+        FAP KAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
 
         internal SZL(PZL manager)

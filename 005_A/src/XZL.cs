@@ -119,9 +119,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        DTP EAP.get_DR(int index)
+        DTP EAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

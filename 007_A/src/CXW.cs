@@ -86,9 +86,12 @@ namespace A
 			this.RemoveAt(index);
 		}
 
-		FRP XRP.get_DR(int index)
+		FRP XRP.this[int index]
 		{
-			return this[index];
+			get
+			{
+				return this[index];
+			}
 		}
 
 		#endregion

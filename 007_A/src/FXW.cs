@@ -124,9 +124,12 @@ namespace A
 			this.RemoveAt(index);
 		}
 
-		RRP SRP.get_DR(int index)
+		RRP SRP.this[int index]
 		{
-			return this[index];
+			get
+			{
+				return this[index];
+			}
 		}
 
 		#endregion

@@ -62,9 +62,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        NAP JAP.get_DR(int index)
+        NAP JAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
 
         #endregion

@@ -118,9 +118,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        RAP MAP.get_DR(int index)
+        RAP MAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

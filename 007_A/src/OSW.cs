@@ -81,9 +81,12 @@ namespace A
             this.RemoveAt(index);
         }
 
-        GJP ZJP.get_DR(int index)
+        GJP ZJP.this[int index]
         {
-            return this[index];
+            get
+            {
+                return this[index];
+            }
         }
     }
 }

@@ -101,9 +101,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        AJP HJP.get_DR(int index)
+        AJP HJP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

@@ -136,6 +136,11 @@ namespace BackupDevice
 				return base[index];
 			}
 		}
+
+		VRP BRP.Z(int id, string labelName, string name, PRP labelType, ORP kind)
+		{
+			return this.Add(id, labelName, name, labelType, kind);
+		}
 	}
 
 	class AppleLabel : VRP
@@ -222,6 +227,16 @@ namespace BackupDevice
 		CRP NRP.Z()
 		{
 			return this.AddAccount();
+		}
+
+		CRP NRP.Z(string name)
+		{
+			return this.AddAccount(name);
+		}
+
+		CRP NRP.UQ(string name)
+		{
+			return this.GetAccount(name);
 		}
 
 		public CRP AddAccount(string name)
@@ -837,6 +852,18 @@ namespace BackupDevice
 		}
 		public DateTime BackupTime { get { return _Properties.QW; } }
 		public DateTime ModifiedTime { get { return _Properties.BW; } }
+
+		void OXP.QH(TOB item) { this.Assign(item); }
+		event ZALRELIN.Device.SyncCompletedHandler OXP.SH { add { this.SyncCompleted += value; } remove { this.SyncCompleted -= value; } }
+		event System.EventHandler OXP.XH { add { this.GetFailed += value; } remove { this.GetFailed -= value; } }
+		event NXP OXP.NH { add { this.SyncProgressChanged += value; } remove { this.SyncProgressChanged -= value; } }
+		XJN HIN.I(ZALRELIN.Device.SyncCompletedHandler asyncOp, object tag) { return this.BeginSync(asyncOp, tag); }
+		KIN HIN.DL { get { return this.DeviceType; } }
+		XJN FIN.LL(ZALRELIN.Device.SyncCompletedHandler asyncOp, object tag) { return this.BeginBackup(asyncOp, tag); }
+		string PXP.TL { get { return this.BackupFilename; } set { this.BackupFilename = value; } }
+		DateTime PXP.QW { get { return this.BackupTime; } }
+		DateTime PXP.BW { get { return this.ModifiedTime; } }
+		HOB SXP.OH { get { return this.OSType; } }
 	}
 
 	class FavoriteFolder : SAL<UHL>, AJP, JNP, JJP, RJP, IKQ, WRN
@@ -935,6 +962,8 @@ namespace BackupDevice
 		string JNP.Title { get { return DW; } set { DW = value; } }
 		HNP JNP.Category { get { return DI; } }
 		BNP JNP.GL { get { return GL; } }
+		object AJP.IH { get { return this.CoverMediaId; } }
+		XJN JNP.FL(GDN param, System.Drawing.Size size, ZALRELIN.Device.SyncCompletedHandler asyncOp, object tag) { return this.LoadCover(param, size, asyncOp, tag); }
 
 		XJN WRN.LL(ZALRELIN.Device.SyncItemCompletedHandler asyncOp, object tag)
 		{
@@ -1067,6 +1096,10 @@ namespace BackupDevice
 				return base[index];
 			}
 		}
+
+		AJP HJP.Z(object id, string name) { return this.Add(id, name); }
+		AJP HJP.Z(object id, TJP type, string name) { return this.Add(id, type, name); }
+		AJP HJP.UQ(object id) { return this.Find(id); }
 	}
 
 	class FavoriteItemList : ZALRELIN.Device.DataItemList<FavoriteItem, GJP>, ZJP, System.Collections.ICollection, System.Collections.IEnumerable
@@ -1148,6 +1181,10 @@ namespace BackupDevice
 				return base[index];
 			}
 		}
+
+		GJP ZJP.Z(object playlist, object media) { return this.Add(playlist, media); }
+		GJP ZJP.DN(object id) { return this.Find(id); }
+		bool ZJP.LN(object id) { return this.RemoveById(id); }
 	}
 
 	class FavoriteItem : QAL<DZL>, GJP, RJP, IKQ, WRN
@@ -1199,6 +1236,8 @@ namespace BackupDevice
 		public int Order { get; set; }
 		public UXP Media { get; set; }
 		public ANP Folder { get; set; }
+		object GJP.BZ { get { return this.FolderId; } }
+		object GJP.EX { get { return this.MediaId; } }
 
 		XJN WRN.LL(ZALRELIN.Device.SyncItemCompletedHandler asyncOp, object tag)
 		{
