@@ -1011,6 +1011,10 @@ namespace A {
 
         public class BackupSection : ConfigurationFile.Section {
             const string BackupPathKey = "MobileGoBackupPath";
+            // The keys of the backup file password that 005's backups read (OZW.Z.DL.DL as a
+            // switch, OZW.Z.Z.DL); the string table holds none for them.
+            const string PasswordEnabledKey = "BackupPasswordEnabled";
+            const string PasswordKey = "BackupPassword";
             /// <summary>
             /// Limits the legacy move to once per section instance, but only after a pass that
             /// actually found files.
@@ -1040,6 +1044,28 @@ namespace A {
                 : base(file, Templist.Get(2570)) {
                 string archiveRoot = DefaultArchiveRoot;
                 archiveDirectory = Path.Combine(archiveRoot, Templist.Get(3555));
+            }
+
+            /// <summary>
+            /// Whether backup files are written and read with the stored password (off by
+            /// default).
+            /// </summary>
+            public bool PasswordEnabled {
+                get {
+                    return GetBool(PasswordEnabledKey, false);
+                }
+                set {
+                    base.Set(PasswordEnabledKey, value);
+                }
+            }
+
+            public string Password {
+                get {
+                    return base.GetString(PasswordKey, string.Empty);
+                }
+                set {
+                    Set(PasswordKey, value);
+                }
             }
 
             public bool OverwriteExisting {
