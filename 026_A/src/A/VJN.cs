@@ -15,6 +15,18 @@ namespace A
             PL();
         }
 
+        /// <summary>
+        /// The same for one item (005's message update): once completed, the item handler gets
+        /// the outcome. (The item argument is optional, so that a call with a null handler keeps
+        /// meaning the constructor above.)
+        /// </summary>
+        public VJN(bool succeeded, ZALRELIN.Device.SyncItemCompletedHandler itemHandler, object state, object item = null)
+            : this(succeeded, (ZALRELIN.Device.SyncCompletedHandler)null, state)
+        {
+            if (itemHandler != null)
+                itemHandler(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(state, item, succeeded ? PRN.Success : PRN.Failed, 0, null, SRN.None));
+        }
+
         protected override bool I(object state)
         {
             return outcome;
