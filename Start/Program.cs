@@ -64,7 +64,8 @@ namespace Start
 			try
 			{
 				SymbianDeviceManager.DeviceNotification += OnSymbianDevice;
-				return new SymbianDeviceManager();
+				symbianDevices = new SymbianDeviceManager();
+				return symbianDevices;
 			}
 			catch (Exception ex)
 			{
@@ -73,11 +74,13 @@ namespace Start
 			}
 		}
 
+		private static SymbianDeviceManager symbianDevices;
+
 		private static void OnSymbianDevice(object sender, DeviceNotificationEventArgs e)
 		{
 			if (e.IsConnected)
 			{
-				Console.WriteLine("Symbian device attached: serial {0}", e.SerialNumber);
+				Console.WriteLine("Symbian device attached: serial {0}, version {1}", e.SerialNumber, symbianDevices.GetVersion(e.SerialNumber));
 			}
 			else
 			{
@@ -87,13 +90,14 @@ namespace Start
 
 		private static void StopSymbianDevices(SymbianDeviceManager symbian)
 		{
+			if (symbian == null)
+			{
+				return;
+			}
 			try
 			{
 				SymbianDeviceManager.DeviceNotification -= OnSymbianDevice;
-				if (symbian != null)
-				{
-					symbian.Dispose();
-				}
+				symbian.Dispose();
 			}
 			catch (Exception ex)
 			{
