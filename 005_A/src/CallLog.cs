@@ -136,7 +136,7 @@ namespace A
                     // On G_old devices other than LG, the stored call types are remapped once per
                     // load. When Duration > 0, a missed incoming call becomes outgoing and an
                     // incoming call becomes missed outgoing.
-                    bool convert = _owner.JU.AW.OH == HOB.G_old
+                    bool convert = _owner.JU.AW.OSType == HOB.G_old
                         && !string.Equals(_owner.JU.AW.Manufacturer, "LG", StringComparison.OrdinalIgnoreCase);
 
                     foreach (var record in records.Calllog)

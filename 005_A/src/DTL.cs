@@ -24,7 +24,9 @@ namespace A
 
         public virtual void CQ(object source)
         {
-            var playlist = VKL.I(source);
+            // The playing and smart-list facts are read from a backup playlist (DTL); the playlist
+            // contract EJP does not carry them.
+            var playlist = VKL.I(source) as DTL;
             if (playlist != null)
             {
                 QT.Title = ((JNP)playlist).Title;

@@ -268,13 +268,14 @@ namespace A
 
 		#region Public Methods (3) 
 
-		public void JU()
+		public int JU()
 		{
 			// Clearing the list and marking it out of date must happen together, so a stale list
 			// is never reported as up to date.
 			base.ListClear();
 			ep = EIN.OutOfDate;
 			int reload = base.JU();
+			return reload;
 		}
 
 		public XJN LL(ZALRELIN.Device.SyncCompletedHandler callback, ZALRELIN.Device.SyncItemCompletedHandler itemCallback, Object state)

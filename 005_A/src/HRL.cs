@@ -25,7 +25,7 @@ namespace A
             FullName = entry.I;
             Name = NKN.I(FullName);
             Extension = NKN.QL(FullName);
-            CreationTime = entry.I;
+            CreationTime = entry.DateTime;
             Length = entry.LL;
             // Level is the number of slashes in the full entry name. Example: "Apps/x/y.apk" is
             // level 2.

@@ -89,7 +89,7 @@ namespace A
 
                                     // The full-media style succeeds only when the device read
                                     // succeeds, and only then moves to Loading.
-                                    bool succeeded = I.NB(_device.AW.JU(null, GSN.Code));
+                                    bool succeeded = I.NB(_device.AW.CreateSyncOperation(null, GSN.Code));
                                     if (succeeded)
                                     {
                                         I.WB(G.O(G.Code.ActDecodeAndAccumulate), IAN.Complete);

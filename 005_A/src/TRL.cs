@@ -50,7 +50,7 @@ namespace A
                 FullName = entry.I.TrimEnd('/');
                 Name = NKN.I(FullName);
                 Extension = NKN.QL(FullName);
-                CreationTime = entry.I;
+                CreationTime = entry.DateTime;
                 entryName = entry.I;
                 level = CountSeparators(entry.I);
             }

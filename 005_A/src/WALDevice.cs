@@ -84,7 +84,7 @@ namespace A
 
 			// Only the device read happens under the connection lock. Deserialization below runs
 			// after the lock is released.
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				// If the file does not exist, nothing is read and the stream keeps its initial
 				// value.
@@ -109,7 +109,7 @@ namespace A
 		{
 			FRX stream = YEL.I;
 
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				HRL file = Connection.hf(path);
 				if (file.I)
@@ -139,7 +139,7 @@ namespace A
 			// Serialization happens before taking the connection lock, so the lock is held only
 			// while the bytes are written to the device.
 			serializer_min.Z(stream, type, value);
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				HRL file = Connection.hf(path);
 				using (Stream file_min = file.WL())
@@ -164,7 +164,7 @@ namespace A
 		{
 			// The connection lock is held for the entire transfer, so other device calls that take
 			// it wait until the copy ends.
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				using (Stream srcStream = source.HL(FileOptions.SequentialScan))
 				{
@@ -221,7 +221,7 @@ namespace A
 		}
 		private bool CopyFromDevice(YMN operation, string path, GDN target)
 		{
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				// The device source is opened first, then the local target. Both are disposed in
 				// reverse order when the copy returns.
@@ -240,7 +240,7 @@ namespace A
 
 		public System.IO.Stream QL(string path, AKN mode, FileOptions options)
 		{
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				HRL file = Connection.hf(path);
 				if (mode == AKN.ReadOnlyNoTemp)
@@ -256,7 +256,7 @@ namespace A
 
 		public bool OL(string path)
 		{
-			lock (Connection.QL)
+			lock (Connection.SyncRoot)
 			{
 				HRL file = Connection.hf(path);
 				// Existence is captured before the delete, so the result tells whether there was
@@ -287,7 +287,7 @@ namespace A
 			{
 				// If the directory already exists, this still returns true. Any exception is
 				// traced and reported as false.
-				lock (Connection.QL)
+				lock (Connection.SyncRoot)
 				{
 					TRL dir = Connection.hg(path);
 					if (!dir.I)

@@ -562,7 +562,7 @@ namespace A
 	    public static ERL[] I()
 	    {
 		    List<ERL> list = new List<ERL>();
-		    string[] folders = OZW.Z.DL.WL;
+		    string[] folders = ConfigurationFile.Default.Backup.SchedulePaths;
 		    foreach (string folder in folders)
 		    {
 			    list.Add(new ERL(folder));
@@ -620,7 +620,7 @@ namespace A
 	    {
 		    // The stored password is used only when the setting is on. Otherwise the password is
 		    // empty.
-		    string password = (!OZW.Z.DL.DL) ? string.Empty : OZW.Z.Z.DL;
+		    string password = (!ConfigurationFile.Default.Backup.PasswordEnabled) ? string.Empty : ConfigurationFile.Default.Backup.Password;
 		    return I(device, password);
 	    }
 
@@ -641,8 +641,8 @@ namespace A
             // The name holds the date and time down to the second, so two backups of the same
             // device made in the same second get the same name.
             string text = name + "_iTunes_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + "_.bak";
-            string path = Path.Combine(OZW.Z.DL.DL, MakeValidFileName(text));
-            string password = (!OZW.Z.DL.DL) ? string.Empty : OZW.Z.Z.DL;
+            string path = Path.Combine(ConfigurationFile.Default.Backup.BackupDirectory, MakeValidFileName(text));
+            string password = (!ConfigurationFile.Default.Backup.PasswordEnabled) ? string.Empty : ConfigurationFile.Default.Backup.Password;
             CRL backup = new CRL(path, password, JML.Z);
             bool created = backup.ZW();
             return backup;
@@ -651,7 +651,7 @@ namespace A
         public static string Z(YMP device)
         {
             string text = device.AW.DisplayName + "_iTunes_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + "_.bak";
-            return Path.Combine(OZW.Z.DL.DL, MakeValidFileName(text));
+            return Path.Combine(ConfigurationFile.Default.Backup.BackupDirectory, MakeValidFileName(text));
         }
 
         /// <summary>
@@ -845,7 +845,7 @@ namespace A
                 // moment, and is then kept until LL.
                 if (backup == null)
                 {
-                    string password = (!OZW.Z.DL.DL) ? string.Empty : OZW.Z.Z.DL;
+                    string password = (!ConfigurationFile.Default.Backup.PasswordEnabled) ? string.Empty : ConfigurationFile.Default.Backup.Password;
                     backup = new CRL(file.FullName, password, mode);
                 }
                 return backup;
@@ -951,7 +951,7 @@ namespace A
         {
             get
             {
-                return file.QL;
+                return file.LastWriteTime;
             }
         }
     }
@@ -1455,7 +1455,7 @@ namespace A
         {
             get
             {
-                return backup.OB;
+                return backup.Path;
             }
         }
     }
