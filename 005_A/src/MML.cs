@@ -28,6 +28,12 @@ namespace A
         protected override void IL(bool I)
         {
             base.IL(I);
+            // The backup file node was made by this connection: disposing it closes the archive,
+            // which writes what was added to it.
+            if (I)
+            {
+                DB.Dispose();
+            }
         }
 
         private static GUQ StyleToTask(JML I)
