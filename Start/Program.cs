@@ -17,6 +17,7 @@ namespace Start
 			ListDeviceNodes();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			StartMacUsbDevices();
+			ListBackups();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
@@ -128,6 +129,35 @@ namespace Start
 		private static void OnMacUsbDevice(NQB.LQB device, bool added)
 		{
 			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
+		}
+
+		// Backup files on disk (005, 006): the backup-file devices YRL finds in the configured
+		// backup folders, and the BlackBerry Desktop backups BFL finds; each with the facts the
+		// code reads (file, date, the device it holds).
+		private static void ListBackups()
+		{
+			try
+			{
+				foreach (WXP backup in YRL.hj())
+				{
+					Console.WriteLine("backup file: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					try
+					{
+						YMP device = backup.WL;
+						OXP info = device.AW;
+						info.I(null, null).VB();
+						Console.WriteLine("  device: {0} {1} {2}, serial {3}, {4}", info.DisplayName, info.Manufacturer, info.Model, info.SerialNumber, info.OSVersion);
+					}
+					catch (Exception ex)
+					{
+						Report("  its device", ex);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("backup files (005)", ex);
+			}
 		}
 
 		private static void Report(string what, Exception ex)
