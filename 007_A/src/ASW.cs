@@ -4,9 +4,6 @@ using System.Xml.Serialization;
 
 using ZALRELIN.Device.BlackBerry;
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
-using ZALRELIN.Utility.File;
-using ZALRELIN.Utility.Media;
 
 namespace A
 {

@@ -2,7 +2,6 @@ namespace A
 {
 	using System;
 	using System.Collections.Generic;
-	using B;
 	using ZALRELIN.Device;
 	using MX = ZALRELIN.Device.BlackBerry.Serialization.ContactRecord;
 	partial class KXW : HNW<MX>, RRP

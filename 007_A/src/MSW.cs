@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ZALRELIN.Device;
-using ZALRELIN.Providers.DataAccess;
-using ZALRELIN.Device.Collections;
 
 namespace A
 {

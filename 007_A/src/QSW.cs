@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device;
 
 namespace A

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.IO;
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
-using ZALRELIN.Utility.File;
 
 namespace A
 {

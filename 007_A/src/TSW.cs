@@ -1,5 +1,4 @@
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device.BlackBerry;
 
 namespace A

@@ -1,7 +1,6 @@
 using System;
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
 
 namespace A
 {

@@ -5,11 +5,8 @@ using System.IO;
 
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device.BlackBerry;
-using ZALRELIN.Providers.DataAccess;
 
-using ZALRELIN.Utility.File;
 
 namespace A
 {

@@ -1,6 +1,5 @@
 using System;
 
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device.BlackBerry;
 
 namespace A
