@@ -22,6 +22,9 @@ namespace A
         DL = Manager,
         UsedSpace = 4,
         Synced = 8,
-        Fast = 16
+        Fast = 16,
+        // 006's names for a list and the used-space flag its lists add.
+        JU = Component,
+        Z = UsedSpace
     }
 }

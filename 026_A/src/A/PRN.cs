@@ -22,11 +22,15 @@ namespace A
         Error = Failed,
         Exception = Failed,
         LA = Failed,
+        // 006's name for a failed list sync.
+        Z = Failed,
         Canceled = 3,
         Cancelled = Canceled,
         Cancel = Canceled,
         CancelledByUser = Canceled,
         QA = Canceled,
+        // 006's name for a cancelled list sync.
+        PL = Canceled,
         TimedOut = 4,
         Changed = 5,
         Unchanged = 6

@@ -24,7 +24,9 @@ namespace A
     [Flags]
     public enum UIN:Int32{ I = 0, Z = 3, DL = 1, LL = 2, WL = 4,
         // The names 005's lists give: none, and the flags of its two list bases.
-        None = I, PropertyIni = 8, LinkToEnd = 16 }
+        None = I, PropertyIni = 8, LinkToEnd = 16,
+        // 006's name for the flag of its list base.
+        JU = LinkToEnd }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
