@@ -784,13 +784,6 @@ namespace A
 	{
 		internal static WQW I;
 	}
-	internal sealed class SQW
-	{
-		internal static ZALRELIN.Device.SyncItemCompletedHandler I(object I)
-		{
-			return I as ZALRELIN.Device.SyncItemCompletedHandler;
-		}
-	}
 	internal sealed class SVW
 	{
 		internal static ZUL I(object I)
@@ -921,10 +914,6 @@ namespace A
 		{
 			return (WQW)I;
 		}
-	}
-	internal sealed class XQW
-	{
-		internal static object I;
 	}
 	internal sealed class XVW
 	{

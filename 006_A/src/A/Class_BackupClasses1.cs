@@ -81,12 +81,6 @@ namespace A
         }
     }
 
-    internal class AssemblyInfoAttribute : System.Attribute
-    {
-        public AssemblyInfoAttribute(string str)
-        { }
-    }
-
     /// <summary>
     /// List variant that can also report per-item results. The item handler travels as the
     /// operation's state object and is handed to RunSync.

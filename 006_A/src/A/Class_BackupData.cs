@@ -458,7 +458,7 @@ namespace A
 
             if (JEN.LL == false)
             {
-                desktopPath = OZW.I;
+                desktopPath = ConfigurationFile.AppDirectory;
             }
             else
             {

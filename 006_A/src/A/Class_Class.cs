@@ -160,7 +160,7 @@ namespace A
             string root = string.Empty;
             if (JEN.LL == false)
             {
-                root = OZW.I;
+                root = ConfigurationFile.AppDirectory;
             }
             else
             {

@@ -1,0 +1,7 @@
+namespace A
+{
+    internal sealed class XQW
+    {
+        internal static object I;
+    }
+}
