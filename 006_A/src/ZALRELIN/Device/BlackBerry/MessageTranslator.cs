@@ -1,5 +1,9 @@
 using System;
 using A;
+using TranslationObject = A.NKQ;
+using SmsType = A.LTP;
+using SmsSendState = A.VTP;
+using DeviceMedium = A.QNP;
 
 namespace ZALRELIN.Device.BlackBerry
 {
