@@ -45,5 +45,28 @@ namespace Tests
 				File.Delete(path);
 			}
 		}
+
+		// A backup folder lists its backup devices (*.sbdevice) and nothing else; a missing folder
+		// lists none.
+		[Fact]
+		public void A_backup_folder_lists_its_backup_devices()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "phone.sbdevice"), "");
+				File.WriteAllText(Path.Combine(folder, "notes.txt"), "");
+				WXP[] backups = YRL.I(folder);
+				Assert.Single(backups);
+				Assert.Equal("phone.sbdevice", backups[0].I);
+				Assert.Equal(Path.Combine(folder, "phone.sbdevice"), backups[0].Z);
+				Assert.Empty(YRL.I(Path.Combine(folder, "missing")));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
 	}
 }
