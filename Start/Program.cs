@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using A;
 
@@ -17,6 +18,7 @@ namespace Start
 			ListDeviceNodes();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			StartMacUsbDevices();
+			ListAndroidDevices();
 			ListBackups();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
@@ -129,6 +131,26 @@ namespace Start
 		private static void OnMacUsbDevice(NQB.LQB device, bool added)
 		{
 			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
+		}
+
+		// Android (002): the adb connection factory lists the devices adb knows (each found device is
+		// one a connection can be made for). adb is found through the settings (its tools folder and
+		// name), so where the settings cannot be loaded the list stops there.
+		private static void ListAndroidDevices()
+		{
+			try
+			{
+				List<ZALRELIN.Device.Connection.Device> devices = new List<ZALRELIN.Device.Connection.Device>();
+				AndroidConnection.AndroidConnectionFactory.AddAdb(new YMN(), devices);
+				foreach (AndroidConnection.AdbWirelessDevice device in devices)
+				{
+					Console.WriteLine("Android device found: {0} ({1}, {2})", device.SerialNumber, device.TransportType, device.Kind);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("Android devices (adb)", ex);
+			}
 		}
 
 		// Backup files on disk (005, 006): the backup-file devices YRL finds in the configured
