@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ZALRELIN.Device;
-using ZALRELIN.Providers.DataAccess;
-using ZALRELIN.Device.Collections;
 
 namespace A
 {
@@ -62,9 +60,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        NAP JAP.get_DR(int index)
+        NAP JAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
 
 namespace A
 {
@@ -118,9 +117,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        RAP MAP.get_DR(int index)
+        RAP MAP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

@@ -128,6 +128,17 @@ namespace A
             return this.liveConnection;
         }
 
+        /// <summary>NextLiveConnection and LiveConnection under the names 003's and 005's lists use.</summary>
+        public int JU()
+        {
+            return this.NextLiveConnection();
+        }
+
+        public int AU
+        {
+            get { return this.LiveConnection; }
+        }
+
         public int LiveConnection
         {
             get
@@ -145,6 +156,15 @@ namespace A
         internal void NotifyDataChanged(IKQ dataItem, MKQ dataItemAction)
         {
             HKQ e = new HKQ(dataItem, dataItemAction);
+            this.CX(e);
+        }
+
+        /// <summary>
+        /// The list's hook for a change of one of its items (005's, 007's and 016's lists extend
+        /// it): the base raises DataChanged.
+        /// </summary>
+        protected virtual void CX(HKQ e)
+        {
             this.OnDataChanged(e);
         }
 
