@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
+using A;
+using ZALRELIN.Device.IOS.Protocols;
 
 namespace AMDeviceNET
 {
@@ -35,7 +37,7 @@ namespace AMDeviceNET
         };
 
         private FileInfo dbFileInfo;
-        private GWD dbConnection;
+        private SQLiteHelper dbConnection;
         private SQLiteCommand insertStatement;
         private SQLiteParameter insertFileId;
         private SQLiteParameter insertDomain;
@@ -57,7 +59,7 @@ namespace AMDeviceNET
         /// Applies the page size and auto vacuum settings
         public void ApplyPragmas()
         {
-            int trash8 = dbConnection.I(PragmaStatements, new SQLiteParameter[0]);
+            int trash8 = dbConnection.ExecuteBatch(PragmaStatements, new SQLiteParameter[0]);
         }
 
         private void Open()
@@ -78,20 +80,20 @@ namespace AMDeviceNET
                 builder.PageSize = 4096;
 
                 SQLiteConnection connection = new SQLiteConnection(builder.ToString());
-                dbConnection = new GWD(connection);
+                dbConnection = new SQLiteHelper(connection);
 
-                int trash1 = dbConnection.I("pragma page_size = 4096");
-                int trash2 = dbConnection.I("pragma auto_vacuum = 0");
+                int trash1 = dbConnection.ExecuteNonQuery("pragma page_size = 4096");
+                int trash2 = dbConnection.ExecuteNonQuery("pragma auto_vacuum = 0");
 
-                dbConnection.I(SchemaStatements, new SQLiteParameter[0]);
+                dbConnection.ExecuteBatch(SchemaStatements, new SQLiteParameter[0]);
             }
             else
             {
-                dbConnection = new GWD(dbFileInfo.FullName, SQLiteDateFormats.ISO8601, DateTimeKind.Unspecified, SQLiteJournalModeEnum.Delete);
+                dbConnection = new SQLiteHelper(dbFileInfo.FullName, SQLiteDateFormats.ISO8601, DateTimeKind.Unspecified, SQLiteJournalModeEnum.Delete);
             }
 
-            if (dbConnection.I.State != ConnectionState.Open)
-                dbConnection.I.Open();
+            if (dbConnection.Connection.State != ConnectionState.Open)
+                dbConnection.Connection.Open();
 
             InitInsertStatement();
             InitUpdateStatement();
@@ -102,7 +104,7 @@ namespace AMDeviceNET
         private void InitInsertStatement()
         {
             insertStatement = new SQLiteCommand();
-            insertStatement.Connection = dbConnection.I;
+            insertStatement.Connection = dbConnection.Connection;
 
             insertStatement.CommandText = SqlInsert;
             insertStatement.CommandTimeout = 30;
@@ -131,7 +133,7 @@ namespace AMDeviceNET
         private void InitUpdateStatement()
         {
             updateStatement = new SQLiteCommand();
-            updateStatement.Connection = dbConnection.I;
+            updateStatement.Connection = dbConnection.Connection;
 
             updateStatement.CommandText = SqlUpdate;
             updateStatement.CommandTimeout = 30;
@@ -166,12 +168,12 @@ namespace AMDeviceNET
         /// </summary>
         public IDbTransaction BeginTransaction()
         {
-            return dbConnection.I.BeginTransaction();
+            return dbConnection.Connection.BeginTransaction();
         }
 
-        public bool InsertDomain(string file, string domain, PCB properties, int fileFlags)
+        public bool InsertDomain(string file, string domain, MbdbProtectionClass properties, int fileFlags)
         {
-            OCB oCB = OCB.I((LXJ)null, string.Empty, file, domain);
+            OCB oCB = OCB.I(file, domain);
             oCB.kw = properties;
             // The cast keeps only the low 16 bits, for example 65537 becomes 1.
             oCB.km = (ushort)fileFlags;
@@ -181,15 +183,15 @@ namespace AMDeviceNET
         public bool InsertRecord(OCB record)
         {
             // Domain and path are stored from the same kl and AB values that produce the fileID.
-            string fileName = DBB.adr(record.kl, record.AB);
+            string fileName = BackupService.GetBackupFileName(record.kl, record.AB);
             byte[] array = record.I();
             return InsertIntoTable(fileName, record.kl, record.AB, record.kn, array);
         }
 
-        private bool InsertIntoTable(string fileId, string domain, string path, QCB flags, byte[] propertiesData)
+        private bool InsertIntoTable(string fileId, string domain, string path, MbdbFileType flags, byte[] propertiesData)
         {
-            if (dbConnection.I.State != ConnectionState.Open)
-                dbConnection.I.Open();
+            if (dbConnection.Connection.State != ConnectionState.Open)
+                dbConnection.Connection.Open();
 
             insertFileId.Value = fileId;
             insertDomain.Value = domain;
@@ -204,15 +206,15 @@ namespace AMDeviceNET
 
         public bool UpdateRecord(OCB record)
         {
-            string fileName = DBB.adr(record.kl, record.AB);
+            string fileName = BackupService.GetBackupFileName(record.kl, record.AB);
             byte[] array = record.I();
             return UpdateByFileId(fileName, array);
         }
 
         private bool UpdateByFileId(string fileId, byte[] propertiesData)
         {
-            if (dbConnection.I.State != ConnectionState.Open)
-                dbConnection.I.Open();
+            if (dbConnection.Connection.State != ConnectionState.Open)
+                dbConnection.Connection.Open();
 
             updateFileId.Value = fileId;
             updateProperties.Value = propertiesData;
@@ -225,7 +227,7 @@ namespace AMDeviceNET
         {
             // Unlike insert and update, this builds a fresh, unprepared command on every call.
             SQLiteParameter[] args = new SQLiteParameter[] { new SQLiteParameter("@fileID", fileId) };
-            return dbConnection.I(SqlDelete, args) > 0;
+            return dbConnection.ExecuteNonQuery(SqlDelete, args) > 0;
         }
     }
 }

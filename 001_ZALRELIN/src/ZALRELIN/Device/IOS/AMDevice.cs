@@ -55,7 +55,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 		AllFolder = 2
 	}
 
-	public delegate void AMDeviceListChangeEventHandler(AMDeviceListChangeEventArgs e);
+	public delegate void AMDeviceListChangeEventHandler(A.DeviceEventArgs e);
 
 	public enum AMDeviceSchedulerKey
 	{

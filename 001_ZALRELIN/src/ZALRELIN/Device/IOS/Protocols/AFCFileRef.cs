@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.IO;
 
 namespace ZALRELIN.Device.IOS.Protocols
@@ -83,7 +84,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     // Reconnection is tried only once per Open; a second transport failure throws.
                     if (retried)
                         throw new DeviceInfoException("AFC file write/read error, reconnecting failed.");
-                    ZALRELIN.Common.Loger.WriteLine("AFC file write/read error detected, attempt reconnecting.", ZALRELIN.Common.LogLevel.Warn);
+                    JKN.I("AFC file write/read error detected, attempt reconnecting.", MKN.Warning);
                     // The service is stopped before it is restarted, then the loop tries the open
                     // again on the new connection.
                     service.Stop();

@@ -4,7 +4,16 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using ZALRELIN.Common;
-using ZALRELIN.Tasks;
+using A;
+using AsyncTask = A.YMN;
+using IAsyncTaskExecution = A.YMN;
+using IAsyncTaskScheduler = A.TJN;
+using SingleAsyncTaskScheduler = A.PAN;
+using IStreamSource = A.KDN;
+using IStreamStorage = A.GDN;
+using IFileStreamStorage = A.GUX;
+using FileStorage = A.VCX;
+using FileSource = A.XDN;
 using ZALRELIN.Serialization;
 
 namespace ZALRELIN.Device.IOS.Protocols
@@ -63,7 +72,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				this.mDestStorage = destStorage;
 			}
 
-			protected override bool OnWork(object workUserState)
+			protected override bool I(object workUserState)
 			{
 				// Stays false if the service cannot be started, so the task reports failure
 				// without touching either side.
@@ -77,12 +86,12 @@ namespace ZALRELIN.Device.IOS.Protocols
 					try
                     {
 						using (IOSFileStream srcStream = FileService.OpenRead(mSrcFilePath))
-						using (Stream destStream = this.mDestStorage.Create(FileOptions.SequentialScan))
+						using (Stream destStream = this.mDestStorage.ZL(FileOptions.SequentialScan))
                         {
 							// Downloads copy in fixed 512 KiB chunks.
 							const int bufferSize = 1 << 19;
-							AsyncTask copyTask = StreamHelper.CopyToAsync(srcStream, destStream, bufferSize);
-							bResult = ExecuteTask(copyTask);
+							AsyncTask copyTask = QDN.cu(srcStream, destStream, bufferSize);
+							bResult = BB(copyTask);
 						}
                     }
 					finally
@@ -92,9 +101,9 @@ namespace ZALRELIN.Device.IOS.Protocols
 						if (bResult == false)
                         {
 							IFileStreamStorage fs = this.mDestStorage as IFileStreamStorage;
-							if (fs != null && fs.Exists)
+							if (fs != null && fs.SL)
                             {
-								fs.Delete();
+								fs.IL();
                             }
                         }
                     }
@@ -115,7 +124,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				this.mDestFilePath = destFilePath;
 			}
 
-			protected override bool OnWork(object workUserState)
+			protected override bool I(object workUserState)
 			{
 				bool bResult = false;
 				if (!FileService.Started)
@@ -126,7 +135,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
 					try
                     {
-						using (Stream srcFile = this.mSrcStorage.OpenRead(FileOptions.SequentialScan))
+						using (Stream srcFile = this.mSrcStorage.HL(FileOptions.SequentialScan))
                         {
 							// The device uses '/' separators, so separators produced by
 							// Path.GetDirectoryName are converted back. The parent folder is
@@ -140,14 +149,14 @@ namespace ZALRELIN.Device.IOS.Protocols
 							using (IOSFileStream destFile = FileService.Create(mDestFilePath))
 							{
 								int bufferSize = 1 << 20;
-								long srcPhoneLength = this.mSrcStorage.Length;
+								long srcPhoneLength = this.mSrcStorage.JL;
 								if (srcPhoneLength > 0)
 								{
 									//1/20 of source size
 									bufferSize = Math.Max(bufferSize, Math.Min(1 << 21, (int)(srcPhoneLength / 20 / 4096) * 4096));
 								}
-								AsyncTask copyTask = StreamHelper.CopyToAsync(srcFile, destFile, bufferSize);
-								bResult = ExecuteTask(copyTask, 1.0);
+								AsyncTask copyTask = QDN.cu(srcFile, destFile, bufferSize);
+								bResult = BB(copyTask, 1.0);
 							}
 						}
                     }
@@ -194,8 +203,8 @@ namespace ZALRELIN.Device.IOS.Protocols
 			{
 				//dispose managed resources
 				Stop();
-				taskSendFileScheduler.Clear();
-				taskLibraryScheduler.Clear();
+				taskSendFileScheduler.I();
+				taskLibraryScheduler.I();
 			}
 			//dispose unmanaged resources
 			base.Dispose(disposing);
@@ -281,7 +290,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 					}
 					using (IOSFileStream dest = this.Create(newPath))
 					{
-						result = parentTask.ExecuteTask(StreamHelper.CopyToAsync(src, dest));
+						result = parentTask.BB(QDN.cs(src, dest));
 					}
 				}
 
@@ -376,21 +385,21 @@ namespace ZALRELIN.Device.IOS.Protocols
 					// becomes 1500000000.0 seconds before conversion. A missing or non-numeric
 					// value leaves the field at default(DateTime).
 					double dCreateTime = lngTime / 1000000000.0;
-					vFileInfo.createTime = DateTimeUtils.DateTimeFrom1970(dCreateTime);
+					vFileInfo.createTime = Atlas.Utility.DateTimeHelper.UnixDoubleToDateTime(dCreateTime);
 				}
 
 				string modifyTime = info.TryGetValue("st_mtime", string.Empty);
 				if (long.TryParse(modifyTime, out lngTime))
 				{
 					double dModifyTime = lngTime / 1000000000.0;
-					vFileInfo.modifyTime = DateTimeUtils.DateTimeFrom1970(dModifyTime);
+					vFileInfo.modifyTime = Atlas.Utility.DateTimeHelper.UnixDoubleToDateTime(dModifyTime);
 				}
 
 				string accessTime = info.TryGetValue("st_atime", string.Empty);
 				if (long.TryParse(accessTime, out lngTime))
 				{
 					double dAccessTime = lngTime / 1000000000.0;
-					vFileInfo.accessTime = DateTimeUtils.DateTimeFrom1970(dAccessTime);
+					vFileInfo.accessTime = Atlas.Utility.DateTimeHelper.UnixDoubleToDateTime(dAccessTime);
 				}
 
 				return vFileInfo;
@@ -440,7 +449,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 		{
 			// Converts to nanoseconds since 1970, the unit the device reports in st_mtime. For
 			// example, 1500000000.5 s becomes 1500000000500000000.
-			long epoch = (long)(DateTimeUtils.ToEpoch1970(modifyTime) * 1000000000);
+			long epoch = (long)(Atlas.Utility.DateTimeHelper.DateTimeToUnixDouble(modifyTime) * 1000000000);
 			return this.Client.SetFileModTime(path, epoch) == AFCErrorCode.Success;
 		}
 
@@ -579,7 +588,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 						// within the folder.
 						if (item != "." && item != "..")
 						{
-							string fileFullPath = PathUtils.UnixCombine(directory, item);
+							string fileFullPath = FilePath.Combine(directory, item);
 							DevFileInfo fileInfo = this.GetFileInfo(fileFullPath);
 							// The type is tested bitwise, so a combination of FileType values
 							// selects entries matching any of them. Each entry costs one extra
@@ -594,7 +603,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			}
 			else
 			{
-				Loger.WriteLine(string.Format("Read {0} Error Code:{1}", directory, (int)err), LogLevel.Warning);
+				JKN.I(string.Format("Read {0} Error Code:{1}", directory, (int)err), MKN.Warning);
 			}
 			return result.ToArray();
 		}
@@ -627,7 +636,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 							// applies only at the top level. Recursive calls pass an empty string.
 							if (string.IsNullOrEmpty(excludeDir) || !string.Equals(item, excludeDir))
 							{
-								string fileFullPath = PathUtils.UnixCombine(directory, item);
+								string fileFullPath = FilePath.Combine(directory, item);
 								DevFileInfo fileInfo = this.GetFileInfo(fileFullPath);
 								if (fileInfo != null && (fileInfo.Type & fileType) != 0)
 								{
@@ -651,19 +660,19 @@ namespace ZALRELIN.Device.IOS.Protocols
 			}
 			else
 			{
-				Loger.WriteLine(string.Format("Read {0} Error Code:{1}", directory, (int)err), LogLevel.Warning);
+				JKN.I(string.Format("Read {0} Error Code:{1}", directory, (int)err), MKN.Warning);
 			}
 			return result.ToArray();
 		}
 
 		public void AddReceiveTask(AsyncTask task)
 		{
-			bool bAddsuccess = taskSendFileScheduler.Add(task);
+			bool bAddsuccess = taskSendFileScheduler.QL(task);
 		}
 
 		public void AddSendTask(AsyncTask task)
 		{
-			taskSendFileScheduler.Add(task);
+			taskSendFileScheduler.QL(task);
 		}
 
 		public NSPropertyList ReadPlistFile(string sourcePath)
@@ -701,7 +710,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			AsyncTask task = GetFileTask(sourcePath, destStorage, completed, userState);
 			// Downloads and uploads share one single-task scheduler, so transfers run one at a
 			// time in the order they were added.
-			bool bAddSuccess = taskSendFileScheduler.Add(task);
+			bool bAddSuccess = taskSendFileScheduler.QL(task);
 			return task;
 		}
 
@@ -719,7 +728,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 		public AsyncTask PutFile(string destPath, IStreamSource source, SyncCompletedHandler completed, object userState)
 		{
 			AsyncTask task = PutFileTask(destPath, source, completed, userState);
-			bool bAddSuccess = this.taskSendFileScheduler.Add(task);
+			bool bAddSuccess = this.taskSendFileScheduler.QL(task);
 			return task;
 		}
 

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Threading;
-using ZALRELIN.Assists.IO;
-using ZALRELIN.DataType.Cryptogram;
-using ZALRELIN.Device.IOS.Protocols;
+using A;
+using IAsyncTaskScheduler = A.TJN;
+using IParallelAsyncTaskScheduler = A.EMN;
+using SingleAsyncTaskScheduler = A.PAN;
+using AsyncTaskParallelScheduler = A.EMN;
+using ISchedulableAsyncTask = A.AJN;
 
 namespace ZALRELIN.Device.IOS.Protocols
 {
@@ -24,14 +27,17 @@ namespace ZALRELIN.Device.IOS.Protocols
         Dictionary<AMDeviceResKey, object> Alpha_deviceLocks;
         object Alpha_locker = new object();
 
+        /// <summary>The crash report copy service, which CrashReportCopyMobileService starts.</summary>
+        public static readonly string CrashLogSysPath = "com.apple.crashreportcopymobile";
+
         public AMDevice(string udid)
         {
             Alpha_udid = udid;
             // This is null when the device is not yet in the list. IsArrived then stays false
             // until an Attached event for this UDID.
-            Alpha_id = DeviceListener.Devices.FindDevice(udid);
-            DeviceListener.Attached += OnDeviceAttached;
-            DeviceListener.Detached += OnDeviceDetached;
+            Alpha_id = DeviceManager.Devices.FindBySerial(udid);
+            DeviceManager.DeviceAttached += OnDeviceAttached;
+            DeviceManager.DeviceDetached += OnDeviceDetached;
         }
 
         ~AMDevice()
@@ -56,8 +62,8 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 // Unsubscribe first, so an attach event during teardown cannot install a new id on
                 // an instance being disposed.
-                DeviceListener.Attached -= OnDeviceAttached;
-                DeviceListener.Detached -= OnDeviceDetached;
+                DeviceManager.DeviceAttached -= OnDeviceAttached;
+                DeviceManager.DeviceDetached -= OnDeviceDetached;
                 Alpha_isDisposing = true;
 
                 Dispose_LockdownClient();
@@ -91,7 +97,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 Alpha_schedulers.Values.CopyTo(schedulers, 0);
                 foreach (IAsyncTaskScheduler scheduler in schedulers)
                 {
-                    scheduler.Clear();
+                    scheduler.I();
                     i++;
                 }
             }
@@ -304,13 +310,13 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// 设备添加事件处理
         /// </summary>
         /// <param name="args"></param>
-        void OnDeviceAttached(AMDeviceListChangeEventArgs args)
+        void OnDeviceAttached(DeviceEventArgs args)
         {
             // Listener events cover every device, so only events whose UDID matches this one,
             // ignoring case, are handled.
-            if (string.Equals(args.Id.UDID, this.UDID, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(args.Device.UDID, this.UDID, StringComparison.OrdinalIgnoreCase))
             {
-                SetAMDeviceId(args.Id);
+                SetAMDeviceId(args.Device);
             }
         }
 
@@ -318,9 +324,9 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// 设备丢失处理
         /// </summary>
         /// <param name="args"></param>
-        void OnDeviceDetached(AMDeviceListChangeEventArgs args)
+        void OnDeviceDetached(DeviceEventArgs args)
         {
-            if (string.Equals(args.Id.UDID, this.UDID, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(args.Device.UDID, this.UDID, StringComparison.OrdinalIgnoreCase))
             {
                 this.SetUnArrived();
             }
@@ -409,7 +415,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
             IAsyncTaskScheduler scheduler = GetScheduler(key, maxParallelTaskCount);
 
-            return scheduler.Add(task);
+            return scheduler.QL(task);
         }
         /// <summary>
         /// A scheduler made for a key is kept for later calls. Only a parallel scheduler has its
@@ -431,7 +437,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     IParallelAsyncTaskScheduler parallelScheduler = scheduler as IParallelAsyncTaskScheduler;
                     if (parallelScheduler != null)
                     {
-                        parallelScheduler.MaxParallelTaskCount = maxParallelTaskCount;
+                        parallelScheduler.OL = maxParallelTaskCount;
                     }
                 }
                 else
@@ -566,7 +572,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     // A new Session is built on every read, so callers never share one.
                     Session ret = new Session(Alpha_id);
-                    ret.EnsureSetFields(true);
+                    ret.InternalStart(true);
                     return ret;
                 }
                 return null;

@@ -1,6 +1,7 @@
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
+    using A;
     using System.Collections.Generic;
     using System.IO;
     using ZALRELIN.Common;
@@ -80,7 +81,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 string filepath = System.IO.Path.Combine(backupDir, FolderKeyNames.ManifestPlistFile);
                 if (!System.IO.File.Exists(filepath))
                 {
-                    Loger.WriteLine("Unable to open backup manifest file.", LogLevel.Error);
+                    JKN.I("Unable to open backup manifest file.", MKN.Error);
                     return rs;
                 }
                 NSDictionary dict = NSDictionary.FromFile(filepath);
@@ -89,7 +90,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("IsBackupEncrypted method failed", ex);
+                JKN.I("IsBackupEncrypted method failed", ex);
             }
             return rs;
         }

@@ -1,6 +1,7 @@
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
+    using A;
     using ZALRELIN.Common;
     using System.IO;
 
@@ -50,7 +51,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("PhotoLibrary failed to do rename  to MGBAK directory.", ex);
+                JKN.I("PhotoLibrary failed to do rename  to MGBAK directory.", ex);
             }
             return rs;
         }
@@ -140,7 +141,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.Write("Copy files form device to the directory failed.", ex);
+                JKN.I("Copy files form device to the directory failed.", ex);
             }
             return isSuccess;
         }

@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.Text;
 using ZALRELIN.Common;
@@ -112,7 +113,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			// example, "com.apple.Dock" and "Library/Preferences/com.apple.Dock.plist" are hashed
 			// as "com.apple.Dock-Library/Preferences/com.apple.Dock.plist". Changing the separator
 			// or the encoding changes every derived name.
-			return HashHelper.ComputeSHA1((domain + "-" + filePath), Encoding.UTF8, false);
+			return Hashing.GetSha1Hash((domain + "-" + filePath), Encoding.UTF8, false);
 		}
 		#region Encapsulated plist wrapper functions
 

@@ -1,6 +1,7 @@
 using ZALRELIN.Serialization;
 using ZALRELIN.Device.IOS.Interop;
 using System;
+using A;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Text;
@@ -170,7 +171,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         }
                     }
 
-                    Loger.WriteLine(string.Format("中断重传次数{0}", m_fileCount), LogLevel.Flow);
+                    JKN.I(string.Format("中断重传次数{0}", m_fileCount), MKN.Debug);
                     if (result)
                     {
                         string fileName = MbdbFileName;
@@ -222,7 +223,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                 String name = array[0].ToString();
 
-                Loger.WriteFormat(LogLevel.Flow, "BackUP is received messag. message:{0}", name);
+                JKN.I(MKN.Debug, "BackUP is received messag. message:{0}", name);
 
                 // The name table is built once and kept in a static field shared by all instances.
                 // Several names map to 6, and they all get a plain status reply.
@@ -320,16 +321,16 @@ namespace ZALRELIN.Device.IOS.Protocols
                                         && storage.FileExists(iTunesRestore.BackupMbdb);
                                 }
 
-                                Loger.WriteLine(string.Format("备份产生错误 {0}", base.ErrorCode), LogLevel.Flow);
+                                JKN.I(string.Format("备份产生错误 {0}", base.ErrorCode), MKN.Debug);
                                 if (!string.IsNullOrEmpty(this.ErrorText))
                                 {
-                                    Loger.WriteLine("备份错误信息", LogLevel.Flow);
-                                    Loger.WriteLine(this.ErrorText, LogLevel.Flow);
+                                    JKN.I("备份错误信息", MKN.Debug);
+                                    JKN.I(this.ErrorText, MKN.Debug);
                                 }
                                 if (!string.IsNullOrEmpty(reason))
                                 {
-                                    Loger.WriteLine("备份错误原因", LogLevel.Flow);
-                                    Loger.WriteLine(reason, LogLevel.Flow);
+                                    JKN.I("备份错误原因", MKN.Debug);
+                                    JKN.I(reason, MKN.Debug);
                                 }
 
                                 base.FireCompleted(result);
@@ -385,14 +386,14 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // and the task fails.
                 if (length > 4096)
                 {
-                    Loger.WriteLine("收到数据错误", LogLevel.Error);
-                    Loger.Write(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(length + bytesReceived)), LogLevel.Error);
-                    Loger.WriteLine(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(length, 0x6C), true), LogLevel.Error);
+                    JKN.I("收到数据错误", MKN.Error);
+                    JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(length + bytesReceived)), MKN.Error);
+                    JKN.I(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(length, 0x6C), true), MKN.Error);
                     String error = Encoding.UTF8.GetString(receiveData, 0, Math.Min(256, length));
-                    Loger.WriteLine(string.Format("错误数据长度：{0}", length), LogLevel.Error);
+                    JKN.I(string.Format("错误数据长度：{0}", length), MKN.Error);
                     if (!string.IsNullOrEmpty(error))
                     {
-                        Loger.WriteLine(error, LogLevel.Error);
+                        JKN.I(error, MKN.Error);
                     }
                     result = false;
                     base.FireCompleted(false);
@@ -404,10 +405,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (length > 4096)
                 {
                     String error = Encoding.UTF8.GetString(receiveData, 0, Math.Min(256, length));
-                    Loger.WriteLine(string.Format("错误数据长度：{0}", length), LogLevel.Error);
+                    JKN.I(string.Format("错误数据长度：{0}", length), MKN.Error);
                     if (!string.IsNullOrEmpty(error))
                     {
-                        Loger.WriteLine(error, LogLevel.Error);
+                        JKN.I(error, MKN.Error);
                     }
                     result = false;
                     base.FireCompleted(false);
@@ -428,7 +429,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // The count accumulates across every ClearDirectory message in the run. It is the
             // count checked by the rule for error code 205.
             m_fileCount += fileCount;
-            Loger.WriteLine(string.Format("备份已传输的文件个数 {0}", fileCount), LogLevel.Flow);
+            JKN.I(string.Format("备份已传输的文件个数 {0}", fileCount), MKN.Debug);
 
             return result;
         }
@@ -487,11 +488,11 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         private bool OnCheckDirectory(BackupService service, String domain, String fileName)
         {
-            if (Loger.Contain(LogLevel.Debug))
+            if (JKN.I(MKN.Debug))
             {
-                if (!Loger.Contain(LogLevel.Flow))
+                if (!JKN.I(MKN.Debug))
                 {
-                    Loger.WriteFormat(LogLevel.Debug, "BackUP is received filename.filename:{0}\r\n    domain:{1}", fileName, domain);
+                    JKN.I(MKN.Debug, "BackUP is received filename.filename:{0}\r\n    domain:{1}", fileName, domain);
                 }
             }
 
@@ -508,9 +509,9 @@ namespace ZALRELIN.Device.IOS.Protocols
             // 正确的文件名 
             if (copy && !string.IsNullOrEmpty(realname))
             {
-                if (Loger.Contain(LogLevel.Flow))
+                if (JKN.I(MKN.Debug))
                 {
-                    Loger.WriteFormat(LogLevel.Flow, "BackUP is received filename.filename:{0}\r\n    domain:{1}", fileName, domain);
+                    JKN.I(MKN.Debug, "BackUP is received filename.filename:{0}\r\n    domain:{1}", fileName, domain);
                 }
 
                 bool flag = false;
@@ -539,7 +540,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     }
                     else
                     {
-                        Loger.WriteFormat(LogLevel.Error | LogLevel.Flow, "存储文件 {0} 失败", domain);
+                        JKN.I(MKN.Error | MKN.Debug, "存储文件 {0} 失败", domain);
                         // A file that failed to store is deleted, so a partial copy is not left in
                         // the backup folder.
                         try
@@ -548,13 +549,13 @@ namespace ZALRELIN.Device.IOS.Protocols
                         }
                         catch (Exception deleteEx)
                         {
-                            Loger.WriteLine("删除文件 MobileBackup\\Manifest 失败", deleteEx);
+                            JKN.I("删除文件 MobileBackup\\Manifest 失败", deleteEx);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    Loger.WriteLine("处理文件失败 MobileBackup\\Manifest", ex);
+                    JKN.I("处理文件失败 MobileBackup\\Manifest", ex);
                     if (!flag)
                     {
                         result = ReceiveFileData(service, null, domain);
@@ -591,7 +592,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     case (byte)DeviceLinkPacketType.DL_CODE_ERROR_REMOTE: //0x0B
                         result = true;
-                        Loger.WriteLine(string.Format("DL_CODE_ERROR_REMOTE:{0}，文件{1}", Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), LogLevel.Error);
+                        JKN.I(string.Format("DL_CODE_ERROR_REMOTE:{0}，文件{1}", Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), MKN.Error);
                         // The rest of the error packet is drained so that the next read starts on
                         // a packet boundary.
                         while (base.CanContinue && length > 0 && (bytesReceived = service.Socket.FixSizeReceive(receiveData, 0, Math.Min(length, receiveData.Length))) > 0)
@@ -610,7 +611,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             catch (Exception ex)
                             {
                                 result = false;
-                                Loger.Write("写入文件失败", ex);
+                                JKN.I("写入文件失败", ex);
                                 // After a write fails, the stream is dropped but the incoming data
                                 // is still drained, which keeps the connection in step. The file
                                 // is then reported as failed.
@@ -633,7 +634,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 catch (Exception ex)
                                 {
                                     result = false;
-                                    Loger.Write("写入文件失败", ex);
+                                    JKN.I("写入文件失败", ex);
                                     stream = null;
                                 }
                             }
@@ -646,10 +647,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                         break;
                     default:
                         result = false;
-                        Loger.WriteLine(string.Format("无法处理的网络数据 Type{0} 长度 {1} Data {2}, FileName {3}", type, bytesReceived, Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), LogLevel.Error);
-                        Loger.WriteLine("收到数据错误", LogLevel.Error);
-                        Loger.Write(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(bytesReceived + length)), LogLevel.Error);
-                        Loger.WriteLine(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(bytesReceived, 0x6C), true), LogLevel.Error);
+                        JKN.I(string.Format("无法处理的网络数据 Type{0} 长度 {1} Data {2}, FileName {3}", type, bytesReceived, Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), MKN.Error);
+                        JKN.I("收到数据错误", MKN.Error);
+                        JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(bytesReceived + length)), MKN.Error);
+                        JKN.I(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(bytesReceived, 0x6C), true), MKN.Error);
                         base.FireCompleted(false);
                         break;
                 }
@@ -698,9 +699,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                     foreach (MBFileRecord record in records)
                     {
                         if (base.IsCancelled) break;
-                        if (Loger.Contain(LogLevel.Debug))
+                        if (JKN.I(MKN.Debug))
                         {
-                            Loger.WriteFormat(LogLevel.Debug, "ResourceID:{0}\r\n    Domain:{1}\r\n    Path{2}", record.key, record.Domain, record.Path);
+                            JKN.I(MKN.Debug, "ResourceID:{0}\r\n    Domain:{1}\r\n    Path{2}", record.key, record.Domain, record.Path);
                         }
                         dictionary.Add(record.key, CreateFileRecordPlist(record));
                     }
@@ -709,7 +710,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("不支持iTunes备份", ex);
+                JKN.I("不支持iTunes备份", ex);
             }
             return null;
         }
@@ -757,9 +758,9 @@ namespace ZALRELIN.Device.IOS.Protocols
             foreach (String filename in files)
             {
                 if (!base.CanContinue) break;
-                if (Loger.Contain(LogLevel.Flow))
+                if (JKN.I(MKN.Debug))
                 {
-                    Loger.WriteFormat(LogLevel.Flow, "Send file name :{0}", filename);
+                    JKN.I(MKN.Debug, "Send file name :{0}", filename);
                 }
                 bool result = true;
                 if (service.SendPacket(Encoding.UTF8.GetBytes(filename)))
@@ -841,7 +842,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
                 catch (Exception ex)
                 {
-                    Loger.WriteLine("发送文件异常", ex);
+                    JKN.I("发送文件异常", ex);
                     this._SendSnapshotFileError(service, string.Empty);
                     result = false;
                 }

@@ -1,4 +1,3 @@
-using ZALRELIN.Device.Accessory;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	/// <summary>

@@ -8,6 +8,9 @@ namespace ZALRELIN.Device.IOS.Protocols
     {
         public const string UserDatabases = "UserDatabases";
 
+        /// <summary>The app sandbox service, which HouseArrestService starts.</summary>
+        public const string ServiceName_HouseArrest = "com.apple.mobile.house_arrest";
+
         public const string AddressBookFolder = "AddressBook";
 
         public const string AccountsFolder = "Accounts";

@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -52,11 +53,11 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			}
 			int index = 0;
 			foreach (string folder in includeFolders) {
-				this.includeFolders[index] = System.IO.PathUtils.UnixCombine(mobileLibraryPath, folder);
+				this.includeFolders[index] = FilePath.Combine(mobileLibraryPath, folder);
 				index++;
 			}
-			smsAttachmentsPath = System.IO.PathUtils.UnixCombine(mobileLibraryPath, SMSAttachmentsFolder);
-			smsPartsPath = System.IO.PathUtils.UnixCombine(mobileLibraryPath, SMSPartsFolder);
+			smsAttachmentsPath = FilePath.Combine(mobileLibraryPath, SMSAttachmentsFolder);
+			smsPartsPath = FilePath.Combine(mobileLibraryPath, SMSPartsFolder);
 
 			// Registers with the device scheduler under the FileRelay key; the result is not
 			// checked.
@@ -136,16 +137,16 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					// The archive ends with an entry named TRAILER!!!, which stops the loop
 					// without reading its data.
 					if (string.Equals(filePath, TRAILER_NAME, StringComparison.InvariantCulture)) break;
-					Loger.WriteLine(filePath, LogLevel.Debug);
+					JKN.I(filePath, MKN.Debug);
 					// FileModes.REG is 0x8000, a bit LINK (0xA000) and SOCK (0xC000) also carry,
 					// so those entries take this branch too.
 					if ((fileMode & FileModes.REG) == FileModes.REG) {
 						long timeSinceRawOffset1970 = Convert.ToInt64(bufferString.Substring(48, 11), 8);
-						DateTime fileDateTime = DateTimeUtils.DateTimeFrom1970(timeSinceRawOffset1970);
+						DateTime fileDateTime = Atlas.Utility.DateTimeHelper.UnixDoubleToDateTime(timeSinceRawOffset1970);
 
 						string matchSource;
 						if (IsIncludeSource(filePath, out matchSource)) {
-							string descPath = PathUtils.ReplacePathInvalidChars(filePath, ' ');
+							string descPath = PathUtility.ReplaceInvalidPathChars(filePath, ' ');
 							string filename = Path.GetFileName(descPath);
 							if (!string.IsNullOrEmpty(filename)) {
 								string scanedPath;
@@ -170,8 +171,8 @@ namespace ZALRELIN.Device.IOS.Protocols {
 										scanedPath = scanedPath.Substring(0, 248);
 									}
 									string scanedDirPath = Path.GetDirectoryName(scanedPath).TrimStart(new char[] { Path.DirectorySeparatorChar });
-									filename = Path.ChangeExtension(HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true), extensionName);
-									dirPath = PathUtils.Combine(destPath, scanedDirPath, filename);
+									filename = Path.ChangeExtension(Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true), extensionName);
+									dirPath = PathUtility.Combine(destPath, scanedDirPath, filename);
 								} else if (descPath.StartsWith(smsPartsPath, StringComparison.InvariantCultureIgnoreCase)) {
 									attachmentFiles.Add(filePath);
 								}
@@ -181,14 +182,14 @@ namespace ZALRELIN.Device.IOS.Protocols {
 									try {
 										file = new FileInfo(dirPath);
 									} catch (Exception) {
-										scanedPath = HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true);
+										scanedPath = Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true);
 										dirPath = Path.Combine(destPath, scanedPath);
 										file = new FileInfo(dirPath);
 									}
 									// A device path with ".." could resolve outside destPath; such
 									// files are stored under a hashed name directly in destPath.
 									if (!IsInsideFolder(destPath, file.FullName)) {
-										scanedPath = HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true);
+										scanedPath = Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true);
 										dirPath = Path.Combine(destPath, scanedPath);
 										file = new FileInfo(dirPath);
 									}

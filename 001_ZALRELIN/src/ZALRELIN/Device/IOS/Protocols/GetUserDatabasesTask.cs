@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ZALRELIN.Common;
@@ -30,7 +31,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					// task throws.
 					device.BeginLockRes(resKey);
 					try {
-						outputPath = System.IO.PathUtils.Combine(outputPath, "UserDatabases");
+						outputPath = System.IO.PathUtility.Combine(outputPath, "UserDatabases");
 						FileRelayTask getSmsTask = new FileRelayTask(device, diskPath, includeFolders, fileCount, outputPath, null, null);
 						succeed = base.ExecuteTask(getSmsTask, string.Empty, default(TaskStep), 1d);
 						attachmentFiles = getSmsTask.AttachmentFiles;
@@ -50,7 +51,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			}
 			stopWatch.Stop();
 			TimeSpan timeSpan = stopWatch.Elapsed;
-			Loger.WriteLine(string.Format("定位用户数据库文件文件引用耗时:{0}秒", stopWatch.Elapsed.TotalSeconds), LogLevel.Info);
+			JKN.I(string.Format("定位用户数据库文件文件引用耗时:{0}秒", stopWatch.Elapsed.TotalSeconds), MKN.Info);
 
 			return succeed;
 		}

@@ -1,7 +1,7 @@
 using System;
+using A;
 using ZALRELIN.Common;
 using ZALRELIN.Serialization;
-using ZALRELIN.Device.Accessory;
 using ZALRELIN.Device.IOS.Protocols;
 
 namespace ZALRELIN.Device.IOS.Protocols {
@@ -29,7 +29,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					string status = responseStatus.ContentDict.TryGetValue("Status", string.Empty);
 					bool succeed = string.Equals(status, "Success", StringComparison.OrdinalIgnoreCase);
 					if (!succeed) {
-						Loger.WriteLine(string.Format("连接HouseArrest应用，{0}", responseStatus.ContentDict.TryGetValue("Error", string.Empty)), LogLevel.Error);
+						JKN.I(string.Format("连接HouseArrest应用，{0}", responseStatus.ContentDict.TryGetValue("Error", string.Empty)), MKN.Error);
 					}
 					return succeed;
 				}

@@ -1,4 +1,5 @@
 using System;
+using A;
 
 using ZALRELIN.Serialization;
 using ZALRELIN.Device.IOS;
@@ -41,7 +42,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         public MobileSyncService(AMDevice device, string serviceName)
             : base(device, serviceName)
         {
-            if (Loger.Contain(LogLevel.Debug))
+            if (JKN.I(MKN.Debug))
                 WriteLog = true;
         }
 
@@ -97,7 +98,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // dictionary counts as success. Only a failed write returns false.
             if (Name == MobileSyncService.ServiceName)
             {
-                NSDictionary diagnostics = session.GetValue("com.apple.mobile.backup", "DiagnosticsDisabled") as NSDictionary;
+                NSDictionary diagnostics = session.GetValueObject("com.apple.mobile.backup", "DiagnosticsDisabled") as NSDictionary;
                 if (diagnostics != null)
                 {
                     var trusting = diagnostics.TryGetValue("Trusting", false);
@@ -146,7 +147,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.WriteLine(String.Format("Bad error while stopping service \"{0}\"", this.Name), ex);
+                JKN.I(String.Format("Bad error while stopping service \"{0}\"", this.Name), ex);
             }
 
             // Stop service

@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.IO;
 using ZALRELIN.Common;
@@ -87,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     // A parse or write failure is logged, and ret stays false so the fallback
                     // below runs.
-                    Loger.WriteLine("mbdb", exp);
+                    JKN.I("mbdb", exp);
                 }
             }
 
@@ -129,7 +130,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         // Bad characters become '_' before the prefix is cut. This keeps the same
                         // length, so Substring(item.Key.Length) still removes exactly the prefix.
-                        outFileName = Path.Combine(item.Value, PathUtils.ReplacePathInvalidChars(fileName, '_').Substring(item.Key.Length));
+                        outFileName = Path.Combine(item.Value, PathUtility.ReplaceInvalidPathChars(fileName, '_').Substring(item.Key.Length));
                         ret = true;
                         // The first matching prefix wins, and dictionary order decides between
                         // prefixes that overlap.

@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.IO;
 using System.Text;
 using System.Collections;
@@ -82,7 +83,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             if (ExecuteTask(getdbFileTask))
             {
                 success = OnWork1();
-                Loger.WriteLine($"Total Files = {totalFiles}", LogLevel.Info);
+                JKN.I($"Total Files = {totalFiles}", MKN.Info);
             }
             return success;
         }
@@ -172,7 +173,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
                 catch (Exception ex)
                 {
-                    Loger.Write("IsEncrypted", ex);
+                    JKN.I("IsEncrypted", ex);
                 }
             }
             return false;
@@ -223,7 +224,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
 
                 string messageName = array[0].ToString();
-                Loger.WriteFormat(LogLevel.Info, "Message Name=[{0}]", messageName);
+                JKN.I(MKN.Info, "Message Name=[{0}]", messageName);
                 if (!OnBeforeDLMessage(messageName, array))
                 {
                     break;
@@ -297,11 +298,11 @@ namespace ZALRELIN.Device.IOS.Protocols
                             {
                                 Error = new MobileNotEnoughSpaceException(ErrorText, ErrorCode);
                             }
-                            Loger.WriteLine($"Restore Error Code = {ErrorCode}", LogLevel.Info);
+                            JKN.I($"Restore Error Code = {ErrorCode}", MKN.Info);
                             if (!string.IsNullOrEmpty(ErrorText))
                             {
-                                Loger.WriteLine("Restore Error Text: ", LogLevel.Info);
-                                Loger.WriteLine(ErrorText, LogLevel.Info);
+                                JKN.I("Restore Error Text: ", MKN.Info);
+                                JKN.I(ErrorText, MKN.Info);
                             }
                             // A reboot is expected only if the reboot option was set and the
                             // restore succeeded or the phone ran out of space.
@@ -363,16 +364,16 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // task is ended.
                 if (recved > 4096)
                 {
-                    Loger.WriteLine("Receive Unexcepted Packet:", LogLevel.Error);
-                    Loger.Write(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining))
-                                          , LogLevel.Error);
-                    Loger.WriteLine(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true)
-                                          , LogLevel.Error);
+                    JKN.I("Receive Unexcepted Packet:", MKN.Error);
+                    JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining))
+                                          , MKN.Error);
+                    JKN.I(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true)
+                                          , MKN.Error);
                     var text = Encoding.UTF8.GetString(recvBuffer, 0, Math.Min(256, recved));
-                    Loger.WriteLine($"Packet Length={recved}", LogLevel.Error);
+                    JKN.I($"Packet Length={recved}", MKN.Error);
                     if (!string.IsNullOrEmpty(text))
                     {
-                        Loger.WriteLine(text, LogLevel.Error);
+                        JKN.I(text, MKN.Error);
                     }
                     success = false;
                     this.FireCompleted(completedCanceled: false);
@@ -384,10 +385,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (recved > 4096)
                 {
                     var text = Encoding.UTF8.GetString(recvBuffer, 0, Math.Min(256, recved));
-                    Loger.WriteLine($"ProcessMessage, Unexcepted file name length={recved}", LogLevel.Error);
+                    JKN.I($"ProcessMessage, Unexcepted file name length={recved}", MKN.Error);
                     if (!string.IsNullOrEmpty(text))
                     {
-                        Loger.WriteLine(text, LogLevel.Error);
+                        JKN.I(text, MKN.Error);
                     }
                     success = false;
                     this.FireCompleted(completedCanceled: false);
@@ -404,7 +405,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     break;
                 }
             }
-            Loger.WriteLine($"ProcessMessage, File Count={recvCount}", LogLevel.Info);
+            JKN.I($"ProcessMessage, File Count={recvCount}", MKN.Info);
 
             return success;
         }
@@ -476,11 +477,11 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         private bool OnRestoreFile(BackupService service, string fileName, string hashFileName)
         {
-            if (Loger.Contain(LogLevel.Detail))
+            if (JKN.I(MKN.Debug))
             {
-                if (!Loger.Contain(LogLevel.Info))
+                if (!JKN.I(MKN.Info))
                 {
-                    Loger.WriteFormat(LogLevel.Detail, "File[{0}], Hash File[{1}]", hashFileName, fileName);
+                    JKN.I(MKN.Debug, "File[{0}], Hash File[{1}]", hashFileName, fileName);
                 }
             }
 
@@ -493,9 +494,9 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 if (!string.IsNullOrEmpty(fileInfo))
                 {
-                    if (Loger.Contain(LogLevel.Info))
+                    if (JKN.I(MKN.Info))
                     {
-                        Loger.WriteFormat(LogLevel.Info, "File[{0}], Hash File[{1}]", hashFileName, fileName);
+                        JKN.I(MKN.Info, "File[{0}], Hash File[{1}]", hashFileName, fileName);
                     }
 
                     bool write = false;
@@ -518,7 +519,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     }
                     catch (Exception ex)
                     {
-                        Loger.WriteLine("Restore File OnReceiveStreamData", ex);
+                        JKN.I("Restore File OnReceiveStreamData", ex);
                         // If creating the file threw before any data was read, the file's stream
                         // is still unread and must be drained; if the failure came after reading
                         // began, draining again would consume the next file's packets.
@@ -571,7 +572,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 catch (Exception e1)
                                 {
                                     success = false;
-                                    Loger.Write("Restore File OnReceiveStreamData Error 1", e1);
+                                    JKN.I("Restore File OnReceiveStreamData Error 1", e1);
                                     // After a write failure the stream is dropped but the loop
                                     // keeps reading, so the protocol stays in step and the rest of
                                     // the file is consumed and discarded.
@@ -594,7 +595,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                     catch (Exception e2)
                                     {
                                         success = false;
-                                        Loger.Write("Restore File OnReceiveStreamData Error 1", e2);
+                                        JKN.I("Restore File OnReceiveStreamData Error 1", e2);
                                         stream = null;
                                     }
                                 }
@@ -611,7 +612,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // counts as success so one missing file on the phone does not fail the
                         // whole restore.
                         success = true;
-                        Loger.WriteLine($"StreamType.Error, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", LogLevel.Error);
+                        JKN.I($"StreamType.Error, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", MKN.Error);
                         while (this.CanContinue && remaining > 0 && (recved = service.Socket.FixSizeReceive(recvBuffer, 0, Math.Min(remaining, recvBuffer.Length))) > 0)
                         {
                             remaining -= recved;
@@ -623,10 +624,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                     // data arrives.
                     default:
                         success = false;
-                        Loger.WriteLine($"Exception, Packet Type = {ch:X2}, Packet Length = {recved}, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", LogLevel.Error);
-                        Loger.WriteLine("Receive Unexcepted Packet:", LogLevel.Error);
-                        Loger.Write(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining)), LogLevel.Error);
-                        Loger.WriteLine(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true), LogLevel.Error);
+                        JKN.I($"Exception, Packet Type = {ch:X2}, Packet Length = {recved}, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", MKN.Error);
+                        JKN.I("Receive Unexcepted Packet:", MKN.Error);
+                        JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining)), MKN.Error);
+                        JKN.I(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true), MKN.Error);
                         success = false;
                         FireCompleted(completedCanceled: false);
                         break;
@@ -663,9 +664,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     foreach (var item in fileRecords)
                     {
-                        if (Loger.Contain(LogLevel.Detail))
+                        if (JKN.I(MKN.Debug))
                         {
-                            Loger.WriteFormat(LogLevel.Detail, "Domain=[{0}], Path=[{1}]", item.Domain, item.Path);
+                            JKN.I(MKN.Debug, "Domain=[{0}], Path=[{1}]", item.Domain, item.Path);
                         }
                         info.Add(item.key, GetFileDicInfo(item));
                     }
@@ -675,7 +676,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("GetFileInfo Error", ex);
+                JKN.I("GetFileInfo Error", ex);
             }
             return null;
         }
@@ -723,9 +724,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     break;
                 }
-                if (Loger.Contain(LogLevel.Info))
+                if (JKN.I(MKN.Info))
                 {
-                    Loger.WriteFormat(LogLevel.Info, "OnDLMessageGetFreeDiskSpace, Remoted File = [{0}]", remotedFile);
+                    JKN.I(MKN.Info, "OnDLMessageGetFreeDiskSpace, Remoted File = [{0}]", remotedFile);
                 }
 
                 string fileName = System.IO.Path.GetFileName(remotedFile);
@@ -737,7 +738,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // A domain missing from s_fileDomainPath leaves domainPath null, so the
                         // combined path is built from the record path alone.
                         s_fileDomainPath.TryGetValue(fileRecord.Domain, out var domainPath);
-                        filePath = System.IO.PathUtils.UnixCombine(domainPath, fileRecord.Path);
+                        filePath = FilePath.Combine(domainPath, fileRecord.Path);
                     }
                 }
 
@@ -755,7 +756,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             outFile = fileName;
                         }
 
-                        Loger.WriteFormat(LogLevel.Detail, "Restore File[{0}]", outFile);
+                        JKN.I(MKN.Debug, "Restore File[{0}]", outFile);
                         // Outputs that still carry the UDID prefix are cut to the bare file name,
                         // because source files are looked up by name inside the backup folder.
                         if (outFile.StartsWith(device.UDID, StringComparison.OrdinalIgnoreCase))
@@ -797,7 +798,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 message = "File Not Found:" + fileName;
             }
-            Loger.WriteError(message);
+            JKN.I(message);
 
             // recvBuffer is shared with sending and receiving; this is safe only because each
             // message is fully handled before the next one is read.
@@ -847,7 +848,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
                 catch (Exception ex)
                 {
-                    Loger.WriteLine("Read File Failed:", ex);
+                    JKN.I("Read File Failed:", ex);
                     bool n = OnSendNotFoundStatus(service, string.Empty, streamSource.GetFileName());
                     success = false;
                 }

@@ -104,7 +104,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 					// The failure is logged before any throw, so it is recorded whether the caller
 					// asked for an exception or a return code.
 					string message = string.Format(LanguageUI.LoadString(42587), this.serviceName, LockdownClient.StringFromErrorCode(errorCode));
-					Loger.WriteLine(message, LogLevel.Error);
+					JKN.I(message, MKN.Error);
 					if (throwException)
 					{
 						throw new ServiceStartException(message, serviceName, (int)errorCode);
@@ -147,7 +147,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 					}
 					else
 					{
-						Loger.Write(ex);
+						JKN.I(ex);
 						errorCode = LockdownErrorCode.InvalidPairRecord;
 					}
 				}

@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -98,8 +99,8 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 // These prefixes must be set before base.OnWork runs, because OnCheckBackupFile
                 // compares every file against them.
-                SmsAttachmentsDirectory = PathUtils.UnixCombine(HashDBsDirectory, "Library/SMS/Attachments/");
-                SmsDraftsAttachmentsDirectory = PathUtils.UnixCombine(HashDBsDirectory, "Library/SMS/Drafts/Attachments/");
+                SmsAttachmentsDirectory = FilePath.Combine(HashDBsDirectory, "Library/SMS/Attachments/");
+                SmsDraftsAttachmentsDirectory = FilePath.Combine(HashDBsDirectory, "Library/SMS/Drafts/Attachments/");
             }
             Dictionary<string, string> files = GetUsingFiles(device);
             // Entries from this task overwrite any entry with the same key that was already
@@ -144,19 +145,19 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (fileName.StartsWith(SmsAttachmentsDirectory, StringComparison.OrdinalIgnoreCase))
                 {
                     SmsAttachments.Add(fileName);
-                    string ext = System.IO.Path.GetExtension(PathUtils.ReplacePathInvalidChars(fileName, '_'));
+                    string ext = System.IO.Path.GetExtension(PathUtility.ReplaceInvalidPathChars(fileName, '_'));
                     // The leading separator is trimmed so the combine below yields a relative path
                     // instead of a rooted one.
                     string dir = System.IO.Path.GetDirectoryName(outFileName).TrimStart(System.IO.Path.DirectorySeparatorChar);
 
                     // Attachment backup names are the SHA-1 of the device path hashed as UTF-16
                     // text, so one device path always maps to the same name.
-                    string dirForName = HashHelper.ComputeSHA1(fileName, Encoding.Unicode, true);
+                    string dirForName = Hashing.GetSha1Hash(fileName, Encoding.Unicode, true);
                     // Only the extension survives from the device name, taken after invalid
                     // characters become '_', so "a:b.jpg" keeps ".jpg".
                     string name = System.IO.Path.ChangeExtension(dirForName, ext);
 
-                    outFileName = PathUtils.Combine(dir, name);
+                    outFileName = PathUtility.Combine(dir, name);
                 }
                 else if (fileName.StartsWith(SmsDraftsAttachmentsDirectory, StringComparison.OrdinalIgnoreCase))
                 {
@@ -187,7 +188,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 // The device prefix is swapped for the backup folder, keeping the
                                 // rest of the path, before the last segment is replaced by its
                                 // hash name.
-                                string dbsPath = PathUtils.Combine(PhotoData.Value, fileName.Substring(PhotoData.Key.Length));
+                                string dbsPath = PathUtility.Combine(PhotoData.Value, fileName.Substring(PhotoData.Key.Length));
                                 if (OSUtils.IsWindows)
                                     dbsPath = dbsPath.Replace('/', System.IO.Path.DirectorySeparatorChar);
                                 else
@@ -196,10 +197,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 // This hash input must match the one used when the file was
                                 // stored, or an existing file will not be found and is copied
                                 // again.
-                                var hashbase = PathUtils.UnixCombine(this.domain, fileName);
-                                var ext1 = System.IO.Path.GetExtension(PathUtils.ReplacePathInvalidChars(fileName, '_'));
+                                var hashbase = FilePath.Combine(this.domain, fileName);
+                                var ext1 = System.IO.Path.GetExtension(PathUtility.ReplaceInvalidPathChars(fileName, '_'));
                                 string dir = System.IO.Path.GetDirectoryName(dbsPath);
-                                string dir2 = System.IO.Path.ChangeExtension(HashHelper.ComputeSHA1(hashbase, Encoding.Unicode, true), ext1);
+                                string dir2 = System.IO.Path.ChangeExtension(Hashing.GetSha1Hash(hashbase, Encoding.Unicode, true), ext1);
 
                                 dbsPath = System.IO.Path.Combine(dir, dir2);
 

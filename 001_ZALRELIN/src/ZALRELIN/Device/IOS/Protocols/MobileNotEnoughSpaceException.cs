@@ -1,0 +1,13 @@
+using A;
+
+namespace ZALRELIN.Device.IOS.Protocols
+{
+	/// <summary>
+	/// AFC refused a write: the device is full. Written from its caller (AFCFileRef.Open), a device I/O error as the readable
+	/// copy's others are (012's DeviceInfoException).
+	/// </summary>
+	public class MobileNotEnoughSpaceException : DeviceInfoException
+	{
+		public MobileNotEnoughSpaceException() : base("Not enough space on the device.") { }
+	}
+}
