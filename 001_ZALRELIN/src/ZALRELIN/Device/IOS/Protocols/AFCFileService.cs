@@ -182,6 +182,11 @@ namespace ZALRELIN.Device.IOS.Protocols
 		private object mStubLock = new object();
 		private IntPtr mClientGCHandle = IntPtr.Zero;
 		public static readonly string ServiceName = "com.apple.afc";
+		/// <summary>
+		/// The device file whose presence tells that the device finished its sync setup
+		/// (InitializeiTunesTask waits for it); the path follows the member's name.
+		/// </summary>
+		public static readonly string SyncSetupCompletedPath = "/iTunes_Control/iTunes/SyncSetupCompleted";
 		private readonly IAsyncTaskScheduler taskLibraryScheduler = new SingleAsyncTaskScheduler();
 		private readonly IAsyncTaskScheduler taskSendFileScheduler = new SingleAsyncTaskScheduler();
 		private AFCClient mClient;

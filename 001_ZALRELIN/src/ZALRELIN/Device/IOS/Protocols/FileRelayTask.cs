@@ -5,12 +5,12 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using System.Text.Mapper;
 using ZALRELIN.Serialization;
 using ZALRELIN.Common;
-using ZALRELIN.Device.Asynchronous;
-using ZALRELIN.Device.Database;
-using ZALRELIN.Device.Tasks;
+
+using AsyncTask = A.YMN;
+using IAsyncTaskExecution = A.YMN;
+using IAsyncTask = A.YMN;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	public class FileRelayTask : AsyncTask {
@@ -69,17 +69,17 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		/// </summary>
 		public FileRelayTask(AMDevice device, string sourceName, string includeFolder, int fileCount, string destPath, SyncCompletedHandler completed, object userState) : this(device, sourceName, new string[] { includeFolder }, fileCount, destPath, completed, userState) { }
 
-		protected override bool OnWork(object workUserState) {
+		protected override bool I(object workUserState) {
 			// The relay stream is gzip-compressed; GZipStream leaves it open so the outer using
 			// disposes it.
 			using (FileRelayService service = new FileRelayService(device)) {
 				if (service.Start()) {
 					if (fileCount > 0) {
-						this.StepCount = fileCount + 1;
+						this.TotalSteps = fileCount + 1;
 					}
 					if (service.SendRequestSource(sourceName)) {
 						if (fileCount > 0) {
-							this.IncStep();
+							this.CV();
 						}
 						using (Stream networkStream = service.Stream)
 						using (GZipStream gZipStream = new GZipStream(networkStream, CompressionMode.Decompress, true))
@@ -111,7 +111,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			// Each entry starts with a 76-byte cpio-style header whose numeric fields are octal
 			// text; a short read or a missing magic ends the loop and returns whatever succeed
 			// last held.
-			while (!IsCancelled && (receiveLen = fromStream.Read(buffer, 0, 76)) >= 76) {
+			while (!ZL && (receiveLen = fromStream.Read(buffer, 0, 76)) >= 76) {
 				totalLength += receiveLen;
 				string bufferString = Encoding.UTF8.GetString(buffer, 0, 76);
 
@@ -222,12 +222,12 @@ namespace ZALRELIN.Device.IOS.Protocols {
 									}
 									totalTransferedFileCount++;
 
-									if (this.StepCount > 0) {
-										this.IncStep();
+									if (this.TotalSteps > 0) {
+										this.CV();
 										// When the device sends more files than fileCount, the
 										// step count grows so StepIndex never passes StepCount.
-										if (this.StepIndex >= this.StepCount) {
-											this.IncStepCount();
+										if (this.CurrentStep >= this.TotalSteps) {
+											this.UV();
 										}
 									}
 								}
@@ -266,7 +266,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			int lastPercent = 0;
 			// Reads at most the remaining bytes so the next entry's header is not consumed; a
 			// zero-length entry reads nothing.
-			while (!IsCancelled && (readCount = fromStream.Read(buffer, 0, (int)Math.Min((long)buffer.Length, dataLength - totalReadLength))) > 0) {
+			while (!ZL && (readCount = fromStream.Read(buffer, 0, (int)Math.Min((long)buffer.Length, dataLength - totalReadLength))) > 0) {
 				totalReadLength += readCount;
 				if (toStream != null) {
 					toStream.Write(buffer, 0, readCount);
@@ -276,7 +276,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 						if (percent > lastPercent) {
 							lastPercent = percent;
 							if (fileCount > 0) {
-								this.ReportStepProgress(percent);
+								this.YV(percent);
 							} else {
 								DoProgressChanged(totalLength + totalReadLength);
 							}
@@ -285,7 +285,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				}
 			}
 			if (fileCount > 0) {
-				this.ReportStepProgress(100);
+				this.YV(100);
 			} else {
 				DoProgressChanged(totalLength + totalReadLength);
 			}
@@ -298,7 +298,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		/// </summary>
 		protected void DoProgressChanged(long hasTotalReadLength) {
 			int progress = RoundProgressPercentage(hasTotalReadLength, PROGRESS_BASESEED);
-			this.OnProgress(progress);
+			this.IW(progress);
 		}
 
 		/// <summary>

@@ -3,9 +3,11 @@ using A;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ZALRELIN.Common;
-using ZALRELIN.Device.Accessory;
-using ZALRELIN.Device.Asynchronous;
-using ZALRELIN.Device.IOS.Protocols.Backup;
+
+using AsyncTask = A.YMN;
+using IAsyncTaskExecution = A.YMN;
+using IAsyncTask = A.YMN;
+using TaskStep = A.IAN;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	public class GetUserDatabasesTask : AsyncTask {
@@ -19,7 +21,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		/// Before iOS 8 databases come from the file relay service; later versions use a backup
 		/// instead.
 		/// </summary>
-		protected override bool OnWork(object workUserState) {
+		protected override bool I(object workUserState) {
 			bool succeed = false;
 			Stopwatch   stopWatch = Stopwatch.StartNew();
 			if (device.Info.ProductVersion.Major < 8) {
@@ -31,9 +33,9 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					// task throws.
 					device.BeginLockRes(resKey);
 					try {
-						outputPath = System.IO.PathUtility.Combine(outputPath, "UserDatabases");
+						outputPath = PathUtility.Combine(outputPath, "UserDatabases");
 						FileRelayTask getSmsTask = new FileRelayTask(device, diskPath, includeFolders, fileCount, outputPath, null, null);
-						succeed = base.ExecuteTask(getSmsTask, string.Empty, default(TaskStep), 1d);
+						succeed = base.BB(getSmsTask, string.Empty, default(TaskStep), 1d);
 						attachmentFiles = getSmsTask.AttachmentFiles;
 					} finally {
 						device.EndLockRes(resKey);
@@ -43,7 +45,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				device.BeginLockRes(resKey);
 				try {
 					UserDatabasesBackupTask backupTask = new UserDatabasesBackupTask(device, outputPath, AppleBackupOptions.None, null, null);
-					succeed = base.ExecuteTask(backupTask, string.Empty, default(TaskStep), 1d);
+					succeed = base.BB(backupTask, string.Empty, default(TaskStep), 1d);
 					attachmentFiles = backupTask.AttachmentFiles;
 				} finally {
 					device.EndLockRes(resKey);
@@ -73,9 +75,9 @@ namespace ZALRELIN.Device.IOS.Protocols {
 						// Assigning resKey only changes the local parameter; the caller's key used
 						// for locking is unaffected.
 						resKey = AMDeviceResKey.UserDatabases;
-						return FileRelayService.FileRelaySourceName_UserDatabases;
+						return FileRelayService.UserDatabases;
 					} else {
-						return FileRelayService.FileRelaySourceName_AddressBooks;
+						return FileRelayService.AddressBookFolder;
 					}
 				case AMDeviceResKey.SMS:
 					resKey = AMDeviceResKey.UserDatabases;
@@ -83,7 +85,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				case AMDeviceResKey.Calendar:
 					include = new string[] { "Calendar" };
 					count = 5;
-					return FileRelayService.FileRelaySourceName_UserDatabases;
+					return FileRelayService.UserDatabases;
 				case AMDeviceResKey.UserDatabases:
 					break;
 				case AMDeviceResKey.CallHistory:
@@ -95,12 +97,12 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			// SMS and UserDatabases fetch all user database folders with no expected count, so
 			// progress falls back to byte size.
 			include = new string[] {
-				FileRelayService.UserDatabases_AddressBook,
-				FileRelayService.FileRelaySourceName_AddressBooks,
-				FileRelayService.UserDatabases_SMS,
+				FileRelayService.AddressBookFolder,
+				FileRelayService.AddressBookFolder,
+				FileRelayService.SMSFolder,
 				"Calendar",
 			};
-			return FileRelayService.FileRelaySourceName_UserDatabases;
+			return FileRelayService.UserDatabases;
 		}
 
 		public IList<string> AttachmentFiles {

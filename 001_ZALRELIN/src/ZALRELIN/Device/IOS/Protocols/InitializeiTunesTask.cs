@@ -1,5 +1,5 @@
 using System;
-using ZALRELIN.Device.Asynchronous;
+using AsyncTask = A.YMN;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	public class InitializeiTunesTask : AsyncTask {
@@ -7,7 +7,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			this.device = device;
 		}
 
-		protected override bool OnWork(object workUserState) {
+		protected override bool I(object workUserState) {
 			return PreflightTether();
 		}
 
@@ -21,17 +21,17 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			Session preflightSession = device.NewSession;
 			try {
 				bool value = true;
-				object valueObj = preflightSession.GetValue(string.Empty, "ActivationPreflightTethered");
+				object valueObj = preflightSession.GetValueObject(string.Empty, "ActivationPreflightTethered");
 				// Tethered defaults to true when the device returns no boolean.
 				if (valueObj is bool) {
 					value = (bool)valueObj;
 				}
 				tetheredStatus = preflightSession.SetValue(string.Empty, "ActivationPreflightTethered", value);
 
-				valueObj = preflightSession.GetValue(string.Empty, "ActivationPreflightRequired");
+				valueObj = preflightSession.GetValueObject(string.Empty, "ActivationPreflightRequired");
 				// A non-string value here throws InvalidCastException; null passes through.
 				preflightSession.SetValue(string.Empty, "ActivationPreflightRequired", (string)valueObj);
-				valueObj = preflightSession.GetValue(string.Empty, "ActivationPreflightSupportedUsbProtocolVersion");
+				valueObj = preflightSession.GetValueObject(string.Empty, "ActivationPreflightSupportedUsbProtocolVersion");
 				double doubleValue = 0;
 				if (valueObj is double) {
 					doubleValue = (double)valueObj;
@@ -43,20 +43,20 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				}
 			}
 			using (Session session = device.NewSession) {
-				object obj = session.GetValue("AtlasRelay", "ShouldSuppressMarqueeAlert");
+				object obj = session.GetValueObject("AtlasRelay", "ShouldSuppressMarqueeAlert");
 				session.SetValue("AtlasRelay", "ShouldSuppressMarqueeAlert", (string)obj);
 
-				obj = session.GetValue("AtlasRelay", "AtlasHubAdvertisementPolicy");
+				obj = session.GetValueObject("AtlasRelay", "AtlasHubAdvertisementPolicy");
 				session.SetValue("AtlasRelay", "AtlasHubAdvertisementPolicy", (string)obj);
 
-				obj = session.GetValue("AtlasRelay", "AtlasHubInitializationTriggered");
+				obj = session.GetValueObject("AtlasRelay", "AtlasHubInitializationTriggered");
 				session.SetValue("AtlasRelay", "AtlasHubInitializationTriggered", (string)obj);
 
-				obj = session.GetValue("AtlasRelay", "AtlasHubInitializationTriggerReason");
+				obj = session.GetValueObject("AtlasRelay", "AtlasHubInitializationTriggerReason");
 				session.SetValue("AtlasRelay", "AtlasHubInitializationTriggerReason", (string)obj);
 			}
 			using (Session session = device.NewSession) {
-				object obj = session.GetValue("com.apple.mobile.iTunes", "iTunesCloudUpload");
+				object obj = session.GetValueObject("com.apple.mobile.iTunes", "iTunesCloudUpload");
 				session.SetValue("com.apple.mobile.iTunes", "iTunesCloudUpload", (string)obj);
 			}
 			LockdownErrorCode status;
@@ -67,7 +67,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			if (device.Info.ProductVersion.Major >= 6) {
 				using (Session session = device.NewSession) {
 					bool value = true;
-					object obj = session.GetValue(string.Empty, "ActivationPreflightUpdatesAvailable");
+					object obj = session.GetValueObject(string.Empty, "ActivationPreflightUpdatesAvailable");
 					status3 = session.SetValue(string.Empty, "ActivationPreflightUpdatesAvailable", value);
 				}
 				if (device.Info.ProductVersion.Major >= 7) {
@@ -75,13 +75,13 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					int startTick = Environment.TickCount;
 					// On iOS 7 and later waits up to 5 seconds for the sync setup marker file,
 					// then a fixed 3 seconds more, even after cancellation.
-					while (!this.IsCancelled && (Environment.TickCount - startTick < 5000)) {
+					while (!this.ZL && (Environment.TickCount - startTick < 5000)) {
 						if (fileService.FileExists(AFCFileService.SyncSetupCompletedPath)) {
 							break;
 						}
-						base.Sleep(200);
+						base.TB(200);
 					}
-					base.Sleep(3000);
+					base.TB(3000);
 				}
 			}
 			return ((tetheredStatus == LockdownErrorCode.Success) && (status == LockdownErrorCode.Success) && (status3 == LockdownErrorCode.Success));

@@ -1,10 +1,11 @@
 using System;
 
 using ZALRELIN.Serialization;
+using AsyncTask = A.YMN;
 
 namespace ZALRELIN.Device.IOS.Protocols
 {
-    public delegate void SyncCompletedHandler(MobileSyncTask task, NSPropertyList result, Exception error, object userState);
+    public delegate void MobileSyncCompletedHandler(MobileSyncTask task, NSPropertyList result, Exception error, object userState);
 
     /// <summary>
     /// Async sync task whose Cancel also cancels the current session of the attached service.
@@ -18,13 +19,13 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
         }
 
-        public override void Cancel()
+        public override void DL()
         {
             // The field is read once, so the null check and the call use the same object.
             var task = syncService;
             if (task != null)
                 task.CancelSession();
-            base.Cancel();
+            base.DL();
         }
 
         public MobileSyncService SyncService
@@ -91,21 +92,21 @@ namespace ZALRELIN.Device.IOS.Protocols
             /// Sends the request, then reads the reply unless the task was cancelled in between. In
             /// that case Response stays null.
             /// </summary>
-            protected override bool OnWork(object workUserState)
+            protected override bool I(object workUserState)
             {
                 bool success = SendPacket(request);
                 if (success)
                 {
-                    if (!IsCancelled)
+                    if (!ZL)
                         success = ReceivePacket(out response);
                 }
-                return success && base.OnWork(workUserState);
+                return success && base.I(workUserState);
             }
 
             /// <summary>
             /// Same value as Response: the received property list, or null until a reply arrives.
             /// </summary>
-            public override object Result
+            public override object QL
             {
                 get
                 {
