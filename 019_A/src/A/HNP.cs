@@ -13,5 +13,7 @@ namespace A {
 		Photostream = MyStream,
 		BookCover = 9,
 		Folder = 10,
+		// 025's folder of voice recordings on the phone (its media service and folder list).
+		Recording = 11,
     }
 }
