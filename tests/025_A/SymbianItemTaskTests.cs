@@ -11,11 +11,11 @@ namespace Tests
 		[Fact]
 		public void Item_task_reports_its_item_action_when_its_work_is_done()
 		{
-			List<string> seen = new List<string>();
-			MWN task = new MWN(SRN.Update, new OMN((t, s) => true), null, (s, e) => seen.Add("item " + e.Action), null);
+			List<SRN> seen = new List<SRN>();
+			MWN task = new MWN(SRN.Update, new OMN((t, s) => true), null, (s, e) => seen.Add(e.Action), null);
 			Assert.Empty(seen);
 			Assert.True(task.OB());
-			Assert.Equal(new[] { "item Update" }, seen.ToArray());
+			Assert.Equal(new[] { SRN.Update }, seen.ToArray());
 		}
 	}
 }

@@ -5,6 +5,9 @@ using System.Drawing;
 using ZALRELIN.Device;
 using System.Diagnostics;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A {
 	/// <summary>
 	/// Loads the phone's picture folders on a background task and keeps them as albums; SyncVersion
@@ -22,7 +25,7 @@ namespace A {
 			this.device = device;
 
 			this.albums = new WPN(this);
-			this.syncState = EIN.I;
+			this.syncState = EIN.None;
 		}
 
 		static LPN() {
@@ -39,10 +42,19 @@ namespace A {
 			return this.I(50, null, completed, state);
 		}
 
+		// FIN and DRN name the load LL; this list's load is I, and it reports no single items.
+		XJN FIN.LL(SyncCompletedHandler completed, object state) {
+			return this.I(completed, state);
+		}
+
+		XJN DRN.LL(SyncCompletedHandler completed, SyncItemCompletedHandler itemCompleted, object state) {
+			return this.I(completed, state);
+		}
+
 		public XJN I(int progress, VJP options, SyncCompletedHandler completed, object state) {
 			// Marked as syncing before the task starts, so readers see the in-progress state until
 			// Load sets success or failure.
-			this.syncState = EIN.Z;
+			this.syncState = EIN.Running;
 
 			XMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
@@ -59,33 +71,33 @@ namespace A {
 				// survive.
 				this.albums.ListClear();
 
-				IntPtr handle = this.device.FL();
+				IntPtr handle = this.device.PrepareForTransfer();
 				try {
 					// A zero handle means the device could not be opened; that counts as a failed
 					// load rather than an exception.
 					if (handle != IntPtr.Zero) {
 						this.JU(rootPath, handle);
-						this.syncState = EIN.DL;
+						this.syncState = EIN.Completed;
 					} else {
-						this.syncState = EIN.QL;
+						this.syncState = EIN.Failed;
 					}
 				}
 				catch (Exception ex) {
-					this.syncState = EIN.QL;
+					this.syncState = EIN.Failed;
 					Trace.WriteLine(ex.Message);
 					Trace.WriteLine(ex.StackTrace);
 				}
 				finally {
 					// The handle is passed back even when it is zero or the walk threw, so the
 					// device side always sees the matching release.
-					this.device.FL(handle);
+					this.device.CloseTransfer(handle);
 				}
 				this.syncVersion++;
 			}
 
 			// Read outside the lock, so a second load that finishes in between can change the
 			// result seen here.
-			return this.syncState == EIN.DL;
+			return this.syncState == EIN.Completed;
 		}
 
 		/// <summary>
@@ -106,7 +118,7 @@ namespace A {
 
 					// All DL-category folders share a single album; only the first one met creates
 					// it, and later folders add their photos to it.
-					if (category == HNP.DL) {
+					if (category == HNP.Camera) {
 						album = this.albums.JU();
 
 						if (album == null) {
@@ -116,7 +128,7 @@ namespace A {
 							// album is named after a top-level folder rather than the first leaf
 							// found.
 							if (parts.Length > 3) {
-								albumPath = GSN.I("1UW*^$49@", string.Join("@", parts, 0, 3));
+								albumPath = "1UW*^$49@" + string.Join("@", parts, 0, 3);
 							}
 
 							album = this.albums.JU(Path.GetFileName(albumPath), albumPath, category);
@@ -133,7 +145,7 @@ namespace A {
 							// taken; empty files are skipped even if the extension matches.
 							if (((int)file.LL & 1) == 1 && file.DL > 0) {
 								if (JU(file.I)) {
-									Trace.WriteLine(GSN.I("1UW*^$4Y@", file.Z));
+									Trace.WriteLine("1UW*^$4Y@" + file.Z);
 									NAP photo = (album as BPN).IG.JU(file, this.device);
 									photo.DH();
 								}
@@ -163,19 +175,19 @@ namespace A {
 
 		HNP GetCategory(string path) {
 			if (path.EndsWith("1UW*^$4R")) {
-				return HNP.Z;
+				return HNP.Library;
 			} else {
 				string marker = "1UW*^$4b";
 				if (path.Contains(marker)) {
-					return HNP.DL;
+					return HNP.Camera;
 				}
 
 				marker = "1UW*^$4m";
 				if (path.Contains(marker)) {
-					return HNP.DL;
+					return HNP.Camera;
 				}
 
-				return HNP.I;
+				return HNP.Folder;
 			}
 		}
 
@@ -213,7 +225,7 @@ namespace A {
 
 		public KIN DL {
 			get {
-				return KIN.Z;
+				return KIN.Task;
 			}
 		}
 
@@ -231,7 +243,7 @@ namespace A {
 
 		public NNP TW {
 			get {
-				return NNP.bt;
+				return NNP.PhotoSync;
 			}
 		}
 
@@ -289,10 +301,15 @@ namespace A {
 			return album;
 		}
 
+		// MAP.Z adds an album by its path, as the album loader does (name from the path).
+		RAP MAP.Z(string path, HNP category) {
+			return this.JU(Path.GetFileName(path), path, category);
+		}
+
 		public BPN JU() {
 			foreach (RAP item in this) {
 				BPN album = item as BPN;
-				if (album.Category == HNP.DL) {
+				if (album.Category == HNP.Camera) {
 					return album;
 				}
 			}
@@ -309,7 +326,7 @@ namespace A {
 				BPN album = this.JU();
 				if (album == null) {
 					string path = Path.Combine(this.owner.EQ.FL.QW.QA.WL, "JZ!+!+4o");
-					album = new BPN("JZ!+!+4u", path, HNP.DL);
+					album = new BPN("JZ!+!+4u", path, HNP.Camera);
 					this.Add(album);
 					album.DH();
 				}
@@ -347,8 +364,8 @@ namespace A {
 			base.RemoveAt(index);
 		}
 
-		RAP MAP.get_DR(int index) {
-			return base[index];
+		RAP MAP.this[int index] {
+			get { return base[index]; }
 		}
 	}
 
@@ -362,12 +379,12 @@ namespace A {
 
 			this.category = category;
 			switch (category) {
-			case HNP.DL:
+			case HNP.Camera:
 				// The stored id encodes the category: 3 for DL, 4 for Z and 0 otherwise; the
 				// title-and-path constructor leaves it at 0.
 				this.QT.I = 3;
 				break;
-			case HNP.Z:
+			case HNP.Library:
 				this.QT.I = 4;
 				break;
 			default:
@@ -406,9 +423,9 @@ namespace A {
 			set {
 				// Only renames when the helper accepts the new value; the path is then rebuilt in
 				// the same parent directory from the new title.
-				if (JSN.I(value, this.QT.kr)) {
+				if (value != this.QT.kr) {
 					this.QT.kr = value;
-					this.QT.Z = JNN.I(Path.GetDirectoryName(this.QT.Z), "1UW*^$4&", value);
+					this.QT.Z = Path.GetDirectoryName(this.QT.Z) + "1UW*^$4&" + value;
 				}
 			}
 		}
@@ -521,8 +538,8 @@ namespace A {
 			base.RemoveAt(index);
 		}
 
-		NAP JAP.get_DR(int index) {
-			return base[index];
+		NAP JAP.this[int index] {
+			get { return base[index]; }
 		}
 	}
 
@@ -553,6 +570,11 @@ namespace A {
 		}
 
 		public XJN UL(KDN request, SyncCompletedHandler completed, object state) {
+			throw new NotSupportedException();
+		}
+
+		// A file on the phone has no item sync (MediaFile, its twin, refuses it the same way).
+		XJN WRN.LL(SyncItemCompletedHandler itemCompleted, object state) {
 			throw new NotSupportedException();
 		}
 		
@@ -633,7 +655,7 @@ namespace A {
 
 		public MediaCategoryType DI {
 			get {
-				return MediaCategoryType.Image;
+				return MediaCategoryType.Photo;
 			}
 		}
 
@@ -678,7 +700,7 @@ namespace A {
 		
 		public PhotoOrientation VR {
 			get {
-				return PhotoOrientation.I;
+				return PhotoOrientation.Up;
 			}
 		}
 
@@ -697,8 +719,8 @@ namespace A {
 			public DateTime kx;
 			public double la;
 			public double lb;
-			public QNP ky = QNP.I;
-			public MediaType kz = MediaType.WonderlandImage;
+			public QNP ky = QNP.Memory;
+			public MediaType kz = MediaType.Image;
 
 			public OPN() {}
 
@@ -712,7 +734,7 @@ namespace A {
 				this.kw = file.QL;
 				this.kx = file.QL;
 				// Same rule as for the media entry: paths without the marker are flagged VWp.
-				this.ky = !file.Z.Contains("1UW*^$3Q") ? QNP.VWp : QNP.I;
+				this.ky = !file.Z.Contains("1UW*^$3Q") ? QNP.SDCard : QNP.Memory;
 			}
 		}
 	}
@@ -744,11 +766,20 @@ namespace A {
 		}
 
 		public XJN I(SyncCompletedHandler completed, object state) {
-			this.syncState = EIN.Z;
+			this.syncState = EIN.Running;
 			XMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
 
 			return task;
+		}
+
+		// FIN and DRN name the load LL; this list's load is I, and it reports no single items.
+		XJN FIN.LL(SyncCompletedHandler completed, object state) {
+			return this.I(completed, state);
+		}
+
+		XJN DRN.LL(SyncCompletedHandler completed, SyncItemCompletedHandler itemCompleted, object state) {
+			return this.I(completed, state);
 		}
 
 		bool Load(YMN task, object state) { // parse query from db
@@ -826,21 +857,21 @@ namespace A {
 						entry.IJ = last.DJ;
 					}
 
-					entry.IG.SyncState = EIN.DL;
+					entry.IG.SyncState = EIN.Completed;
 					entry.YG();
 
 					entry.DH();
 				}
 
 				this.SortByDate();
-				this.syncState = EIN.DL;
+				this.syncState = EIN.Completed;
 			} catch {
-				this.syncState = EIN.QL;
+				this.syncState = EIN.Failed;
 			} finally {
 				query.Dispose();
 			}
 
-			return this.syncState == EIN.DL;
+			return this.syncState == EIN.Completed;
 		}
 
 		void SortByDate() {
@@ -895,7 +926,7 @@ namespace A {
 
 		public KIN DL {
 			get {
-				return KIN.Z;
+				return KIN.Task;
 			}
 		}
 
@@ -911,8 +942,8 @@ namespace A {
 			base.RemoveAt(index);
 		}
 
-		FAP KAP.get_DR(int index) {
-			return base[index];
+		FAP KAP.this[int index] {
+			get { return base[index]; }
 		}
 
 		int HIN.SyncVersion {
@@ -984,7 +1015,7 @@ namespace A {
 		}
 
 		public XJN I(SyncCompletedHandler completed, object state) {
-			this.syncState = EIN.Z;
+			this.syncState = EIN.Running;
 			XMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
 
@@ -1032,13 +1063,13 @@ namespace A {
 					index++;
 				}
 
-				this.syncState = EIN.DL;
+				this.syncState = EIN.Completed;
 			}
 			catch {
-				this.syncState = EIN.QL;
+				this.syncState = EIN.Failed;
 			}
 
-			return this.syncState == EIN.DL;
+			return this.syncState == EIN.Completed;
 		}
 
 		internal bool TU(YMN task, object state) {
@@ -1091,13 +1122,13 @@ namespace A {
 				this.group.YG();
 				this.group.DH();
 
-				this.syncState = EIN.DL;
+				this.syncState = EIN.Completed;
 			}
 			catch {
-				this.syncState = EIN.QL;
+				this.syncState = EIN.Failed;
 			}
 
-			return this.syncState == EIN.DL;
+			return this.syncState == EIN.Completed;
 		}
 
 		public XJN LL(SyncCompletedHandler completed, object state) {
@@ -1125,7 +1156,7 @@ namespace A {
 
 		public KIN DL {
 			get {
-				return KIN.Z;
+				return KIN.Task;
 			}
 		}
 
@@ -1141,8 +1172,8 @@ namespace A {
 			base.RemoveAt(index);
 		}
 
-		DTP EAP.get_DR(int index) {
-			return base[index];
+		DTP EAP.this[int index] {
+			get { return base[index]; }
 		}
 
 		int HIN.SyncVersion {

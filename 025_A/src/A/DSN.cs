@@ -1,6 +1,9 @@
 using System;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	class DSN : JTP
@@ -105,6 +108,12 @@ namespace A
 		public ATP QL
 		{
 			get  { return this.source; }
+		}
+
+		// Whether the store can be written: no file tells it for a phone store.
+		bool JTP.BL
+		{
+			get { throw new NotSupportedException(); }
 		}
 
 		#endregion

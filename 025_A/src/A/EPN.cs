@@ -1,6 +1,9 @@
 using System;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal partial class EPN : XKQ<EPN.YPN>, FAP, IKQ, XJP, WRN
@@ -90,7 +93,7 @@ namespace A
 			if (string.IsNullOrEmpty(name) == false && string.IsNullOrEmpty(alias) == false)
 			{
 				GPN item = this.history.Z(kind, name, alias);
-				result = item.JU(handler, VNN.I);
+				result = item.JU(handler, null);
 				return item;
 			}
 			else

@@ -1,6 +1,9 @@
 using System;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	/// <summary>
@@ -10,7 +13,7 @@ namespace A
 	{
 		#region Private Fields
 
-		private SON session;
+		private YMP session;
 
 		private GON store;
 
@@ -37,10 +40,10 @@ namespace A
 
 		#region Constructors
 
-		internal FPN(SON session)
+		internal FPN(YMP session)
 		{
 			this.session = session;
-			this.store = GNN.I(session.JW);
+			this.store = (session.JW as GON);
 
 			this.firstFolderCounter = new CPN();
 			this.secondFolderCounter = new CPN();
@@ -64,7 +67,7 @@ namespace A
 
 		public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
-			this.syncState = EIN.Synchronizing;
+			this.syncState = EIN.Running;
 			YMN result = new YMN(new OMN(this.RunSync), null, handler, state);
 			result.PL();
 
@@ -118,9 +121,9 @@ namespace A
 					this.secondKindCounter.Z = 0;
 					this.thirdKindCounter.Z = 0;
 
-					this.I(RSN.I(4224));
+					this.I(RSN.GetString(4224));
 
-					this.syncState = EIN.Synchronized;
+					this.syncState = EIN.Completed;
 					// The version moves only when the whole run succeeds.
 					this.syncVersion++;
 				}
@@ -130,7 +133,7 @@ namespace A
 				this.syncState = EIN.Failed;
 			}
 
-			return this.syncState == EIN.Synchronized;
+			return this.syncState == EIN.Completed;
 		}
 
 		/// <summary>
@@ -139,14 +142,14 @@ namespace A
 		/// </summary>
 		public void I(string path)
 		{
-			IntPtr handle = store.FL();
+			IntPtr handle = store.PrepareForTransfer();
 
 			try
 			{
-				if (OXN.I(handle, IntPtr.Zero))
+				if (handle != IntPtr.Zero)
 				{
 					this.JU(path, handle);
-					this.syncState = EIN.Synchronized;
+					this.syncState = EIN.Completed;
 				}
 			}
 			catch (Exception ex)
@@ -156,7 +159,7 @@ namespace A
 			}
 			finally
 			{
-				store.FL(handle);
+				store.CloseTransfer(handle);
 			}
 		}
 
@@ -330,7 +333,7 @@ namespace A
 				{
 					get
 					{
-						return KIN.Device;
+						return KIN.Task;
 					}
 				}
 				#endregion

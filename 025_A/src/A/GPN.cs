@@ -5,6 +5,9 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal class GPN : XKQ<GPN.ZPN>, DTP, VON, UAP, IKQ, XJP, WRN
@@ -68,7 +71,7 @@ namespace A
 			this.AppendNames(record.ar, (int)record.aq);
 			// Marshal.Copy writes exactly record.DL bytes from record.au, so the array assigned
 			// here must hold at least that many.
-			this.MMSData = AXN.I(record.DL);
+			this.MMSData = new byte[record.DL];
 			Marshal.Copy(record.au, MMSData, 0, record.DL);
 			this.WJ = MBN.ns(record.at);
 			// Codes not listed leave QJ and PJ untouched. Codes 4 and 5 set PJ instead of QJ.
@@ -100,7 +103,7 @@ namespace A
 			// IU shares its storage with NL, so this replaces the identifier with the location
 			// value.
 			this.IU = location.DL;
-			this.RU = AXN.I(location.LL);
+			this.RU = new byte[location.LL];
 			// The same rule applies as for MMSData: RU must hold at least location.LL bytes before
 			// the copy.
 			Marshal.Copy(location.bo, this.RU, 0, location.LL);
@@ -121,7 +124,7 @@ namespace A
 				// pointer is non-null. Otherwise DJ keeps its prior value.
 				if (AWN.I(record.Z) == 1)
 				{
-					if (OXN.I(record.al, IntPtr.Zero))
+					if (record.al != IntPtr.Zero)
 					{
 						// The length is divided by 2 to get a UTF-16 character count. For example,
 						// 12 gives 6 characters, and an odd count drops its last byte.
@@ -161,7 +164,7 @@ namespace A
 			this.LJ = LTP.PIM;
 			this.BZ = location.Z;
 			this.IU = location.DL;
-			this.RU = AXN.I(location.LL);
+			this.RU = new byte[location.LL];
 			Marshal.Copy(location.bo, this.RU, 0, location.LL);
 
 		}
@@ -193,16 +196,16 @@ namespace A
 		/// </summary>
 		private unsafe void AppendNames(IntPtr names, int count)
 		{
-			if (OXN.I(names, System.IntPtr.Zero))
+			if (names != System.IntPtr.Zero)
 			{
 				System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
-				HWN* entry = (HWN*)WXN.I(names);
+				HWN* entry = (HWN*)(void*)names;
 
 				for (int i = 0; i < count; i++)
 				{
 					builder.Append(Marshal.PtrToStringAuto(entry->s));
-					builder.Append(RSN.I(4610));
+					builder.Append(RSN.GetString(4610));
 					entry++;
 				}
 
@@ -242,6 +245,14 @@ namespace A
 			return result;
 		}
 
+		// WRN names the item's sync LL; it is the same run as JU, reported to an item handler.
+		XJN WRN.LL(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
+		{
+			MWN result = new MWN(SRN.None, new OMN(this.RunSync), null, handler, state);
+			result.PL();
+			return result;
+		}
+
 		/// <summary>
 		/// Reports progress at 0, 20 and 100. QJ is Category while the run is in progress and
 		/// MultiValue once it completes.
@@ -270,7 +281,7 @@ namespace A
 			// value.
 			foreach (BON folder in folders)
 			{
-				if (VXN.I(folder.Name, RSN.I(4613)))
+				if ((folder.Name == RSN.GetString(4613)))
 				{
 					this.BZ = folder.Id;
 					break;

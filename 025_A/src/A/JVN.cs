@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 internal partial class JVN : XKQ<JVN.JBN>, RRP, VON, IKQ, XJP, QRP, WRN
@@ -30,7 +33,7 @@ public JVN(KVN device, EWN record, OQN info)
 {
 this.device = device;
 IU = info.DL;
-RU = AXN.I(info.LL);
+RU = new byte[info.LL];
 Marshal.Copy(info.bo, RU, 0, info.LL);
 CreateLists();
 int index = 0;
@@ -39,25 +42,25 @@ unsafe
 // The native record holds four field arrays, each a pointer plus a count; the pointer names and
 // count names are crossed (y with x, z with Z, aa with DL, ab with LL), matching the order
 // BuildRecord writes them back in.
-YWN* field = (YWN*)WXN.I(record.y);
+YWN* field = (YWN*)(void*)record.y;
 for (index = 0; index < record.x; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.z);
+field = (YWN*)(void*)record.z;
 for (index = 0; index < record.Z; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.aa);
+field = (YWN*)(void*)record.aa;
 for (index = 0; index < record.DL; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.ab);
+field = (YWN*)(void*)record.ab;
 for (index = 0; index < record.LL; index++)
 {
 ReadField(*field);
@@ -73,7 +76,7 @@ if (!string.IsNullOrEmpty(organizationTitle) ||
     !string.IsNullOrEmpty(organizationDepartment) ||
      !string.IsNullOrEmpty(organizationNote))
 {
-UBN organization = new UBN(RCR.I(RSN.I(1351), RSN.I(1368)), organizationTitle, organizationName);
+UBN organization = new UBN(RSN.GetString(1351) + RSN.GetString(1368), organizationTitle, organizationName);
 organization.JP = organizationOffice;
 organization.RP = organizationDepartment;
 organization.NP = organizationNote;
@@ -179,7 +182,7 @@ case 10:
 // The picture bytes are copied out of native memory, and the item id is kept so the same id goes
 // back when the picture is written.
 GWN picture = MBN.nt(field);
-EV = AXN.I(picture.Z);
+EV = new byte[picture.Z];
 Marshal.Copy(picture.v, EV, 0, picture.Z);
 pictureItemId = field.Z;
 break;
@@ -300,7 +303,7 @@ return BuildRecord(this);
 /// </summary>
 private EWN BuildRecord(JVN contact)
 {
-EWN record = default(EWN); FXN.I(ref record);
+EWN record = default(EWN); record = default;
 record.I = Marshal.SizeOf(record);
 WriteBasicFields(ref record.x, ref record.y);
 WritePhoneFields(ref record.Z, ref record.z);
@@ -354,19 +357,19 @@ fields.Add(dateField);
 byte[] picture = EV;
 if (picture != null)
 {
-if (TXN.I(picture) > 0)
+if (picture.Length > 0)
 {
-GWN pictureData = default(GWN); EXN.I(ref pictureData);
+GWN pictureData = default(GWN); pictureData = default;
 pictureData.I = Marshal.SizeOf(pictureData);
 pictureData.u = KXN.I;
-pictureData.Z = (int)TXN.I(picture);
+pictureData.Z = (int)picture.Length;
 // The picture bytes and the wrapping structure are each copied into CoTaskMem, and the field
 // points at the structure, not at the bytes.
-pictureData.v = Marshal.AllocCoTaskMem((int)TXN.I(picture));
-Marshal.Copy(picture, 0, pictureData.v, (int)TXN.I(picture));
+pictureData.v = Marshal.AllocCoTaskMem((int)picture.Length);
+Marshal.Copy(picture, 0, pictureData.v, (int)picture.Length);
 IntPtr pictureBuffer = Marshal.AllocCoTaskMem(pictureData.I);
 Marshal.StructureToPtr(pictureData, pictureBuffer, false);
-YWN pictureField = default(YWN); GXN.I(ref pictureField);
+YWN pictureField = default(YWN); pictureField = default;
 // The picture goes out under the item id it was read with; a new contact passes 0.
 JU(ref pictureField, pictureItemId, 1, 10, pictureBuffer);
 fields.Add(pictureField);
@@ -447,7 +450,7 @@ private bool AddTextField(List<YWN> fields, int fieldType, int fieldId, string t
 {
 if (!string.IsNullOrEmpty(text))
 {
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 // Text is cut to 512 characters before being copied as UTF-16 into CoTaskMem; for example, a
 // 600-character note goes out as its first 512.
 if (text.Length > 512)
@@ -466,7 +469,7 @@ private bool AddValueField(List<YWN> fields, int fieldType, int defaultFieldId, 
 string text = value.KO;
 if (!string.IsNullOrEmpty(text))
 {
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 int fieldId = defaultFieldId;
 // The entry's key is used as the field id when it parses as an integer, so a value read from the
 // device keeps its original id; otherwise the default is used.
@@ -510,7 +513,7 @@ return true;
 
 unsafe private void CopyToNative(YWN[] fields, ref IntPtr buffer)
 {
-if (YXN.I(fields) == 0)
+if (fields.Length == 0)
 {
 buffer = IntPtr.Zero;
 }
@@ -518,10 +521,10 @@ else
 {
 // Fields are copied one by one into a single CoTaskMem block of count times the field size; an
 // empty array gives a zero pointer and allocates nothing.
-int size = YXN.I(fields) * Marshal.SizeOf(typeof(YWN));
+int size = fields.Length * Marshal.SizeOf(typeof(YWN));
 buffer = Marshal.AllocCoTaskMem(size);
-YWN* target = (YWN*)WXN.I(buffer);
-for (int index = 0; index < YXN.I(fields); index++)
+YWN* target = (YWN*)(void*)buffer;
+for (int index = 0; index < fields.Length; index++)
 {
 *target = fields[index];
 target++;
@@ -535,7 +538,7 @@ private bool AddAddressField(List<YWN> fields, KBN address)
 if (!string.IsNullOrEmpty(address.IB))
 {
 int fieldType = 3;
-ZWN addressData = default(ZWN); ZXN.I(ref addressData);
+ZWN addressData = default(ZWN); addressData = default;
 addressData.I = Marshal.SizeOf(addressData);
 addressData.t = address.PP;
 addressData.DL = address.OP;
@@ -544,7 +547,7 @@ addressData.LL = address.BP;
 addressData.WL = address.WP;
 addressData.QL = address.LP;
 addressData.BL = address.SP;
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 if (JU(ref field, address.NL, fieldType, address.IB, 256, addressData))
 {
 fields.Add(field);
@@ -756,10 +759,10 @@ BZ = info.Z;
 // check; otherwise the old bytes stay.
 if (info.LL > 0)
 {
-if (OXN.I(info.bo, IntPtr.Zero))
+if (info.bo != IntPtr.Zero)
 {
-byte[] raw = AXN.I(info.LL);
-Marshal.Copy(info.bo, raw, 0, (int)TXN.I(raw));
+byte[] raw = new byte[info.LL];
+Marshal.Copy(info.bo, raw, 0, (int)raw.Length);
 RU = raw;
 }
 }
@@ -1124,7 +1127,7 @@ public TContract JU(string key)
 foreach (TItem item in this)
 {
 string itemKey = item.IB;
-bool matches = VXN.I(itemKey, key);
+bool matches = (itemKey == key);
 if (matches)
 {
 return item;
@@ -1195,11 +1198,11 @@ return copy;
 
 public bool JU(out YWN field)
 {
-GXN.I(ref field);
+field = default;
 DateTime date = KO;
-if (base.JU && CXN.I(date, DateTime.MinValue))
+if (base.JU && date != DateTime.MinValue)
 {
-TWN time = default(TWN); UXN.I(ref time);
+TWN time = default(TWN); time = default;
 time.I = Marshal.SizeOf(time);
 time.o = (ushort)date.Year;
 time.p = (byte)date.Month;
@@ -1250,8 +1253,8 @@ QT.ge = value;
 
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1377), RSN.I(1394));
-return string.Format(RSN.I(1403), label, IB, KO.ToLongDateString());
+string label = RSN.GetString(1377) + RSN.GetString(1394);
+return string.Format(RSN.GetString(1403), label, IB, KO.ToLongDateString());
 }
 public class ZBN : NKQ
 {
@@ -1625,8 +1628,8 @@ QT.VL = value;
 
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1430), RSN.I(1473));
-return string.Format(RSN.I(1498), label, DW, IP, NP, RP);
+string label = RSN.GetString(1430) + RSN.GetString(1473);
+return string.Format(RSN.GetString(1498), label, DW, IP, NP, RP);
 }
 public class CBN:NKQ
 {
@@ -1873,8 +1876,8 @@ QT.gm = value;
 }
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1543), RSN.I(1556));
-return string.Format(RSN.I(1403), label, IB, KO);
+string label = RSN.GetString(1543) + RSN.GetString(1556);
+return string.Format(RSN.GetString(1403), label, IB, KO);
 }
 public class BVN:NKQ
 {

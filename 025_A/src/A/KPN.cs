@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal class KPN : ZAP
 	{
 		#region Private Fields
 
-		private SON session;
+		private YMP session;
 		private const CAP DefaultSyncType = CAP.Normal;
 
 		private APN entries;
@@ -21,7 +24,7 @@ namespace A
 
 		#region Constructors
 
-		public KPN(SON session)
+		public KPN(YMP session)
 		{
 			this.session = session;
 			this.entries = new APN(this);
@@ -43,7 +46,7 @@ namespace A
 			if (string.IsNullOrEmpty(name) == false && string.IsNullOrEmpty(alias) == false)
 			{
 				GPN item = this.defaultEntry.IG.Z(kind, name, alias);
-				result = item.JU(handler, VNN.I);
+				result = item.JU(handler, null);
 				return item;
 			}
 			else
@@ -98,7 +101,7 @@ namespace A
 		{
 			get
 			{
-				if (this.defaultEntry.IG.SyncState == EIN.Synchronized)
+				if (this.defaultEntry.IG.SyncState == EIN.Completed)
 				{
 					return this.defaultEntry.IG.Count;
 				}
@@ -120,7 +123,7 @@ namespace A
 
 		#region Internal Properties
 
-		public SON JU
+		public YMP JU
 		{
 			get
 			{

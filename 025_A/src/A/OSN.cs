@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
     /// <summary>
@@ -8,14 +11,6 @@ namespace A
     /// comparisons, resets to default and type-handle lookups. Their behaviour is exactly the C#
     /// operator they wrap.
     /// </summary>
-    internal sealed class ByteArrayFactory
-    {
-        internal static byte[] Create(int length)
-        {
-            return new byte[length];
-        }
-    }
-
     internal sealed class PointerToInt64
     {
         /// <summary>
@@ -163,13 +158,6 @@ namespace A
         }
     }
 
-    internal sealed class CharArrayFactory
-    {
-        internal static char[] Create(int length)
-        {
-            return new char[length];
-        }
-    }
 
     internal sealed class MWNCast
     {
@@ -226,21 +214,7 @@ namespace A
         }
     }
 
-    internal sealed class StringInequality
-    {
-        internal static bool Compare(string first, string second)
-        {
-            return first != second;
-        }
-    }
 
-    internal sealed class DateTimeReset
-    {
-        internal static void Clear(ref DateTime value)
-        {
-            value = default(DateTime);
-        }
-    }
 
     internal sealed class NativeFileEntryTypeHandle
     {
@@ -448,13 +422,6 @@ namespace A
         }
     }
 
-    internal sealed class ByteArrayLength
-    {
-        internal static nuint Of(byte[] array)
-        {
-            return (nuint)array.Length;
-        }
-    }
 
     internal sealed class NativeFileInfoTypeHandle
     {
@@ -464,13 +431,6 @@ namespace A
         }
     }
 
-    internal sealed class ObjectArrayFactory
-    {
-        internal static object[] Create(int length)
-        {
-            return new object[length];
-        }
-    }
 
     internal sealed class NativeDateTimeReset
     {
@@ -491,13 +451,6 @@ namespace A
         }
     }
 
-    internal sealed class StringEquality
-    {
-        internal static bool Compare(string first, string second)
-        {
-            return first == second;
-        }
-    }
 
     internal sealed class YVNCast
     {
@@ -563,13 +516,6 @@ namespace A
         }
     }
 
-    internal sealed class StringArrayLength
-    {
-        internal static nuint Of(string[] array)
-        {
-            return (nuint)array.Length;
-        }
-    }
 
     internal sealed class ZWNReset
     {

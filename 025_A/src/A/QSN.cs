@@ -3,9 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
-	internal class QSN : ZALRELIN.Device.DataItemList<VSN, LAP>, QAP, System.Collections.ICollection, System.Collections.IEnumerable
+	internal class QSN : ZALRELIN.Device.DataItemList<MediaFolder, LAP>, QAP, System.Collections.ICollection, System.Collections.IEnumerable
 	{
 		private WSN owner;
 
@@ -23,7 +26,7 @@ namespace A
 			LAP item = UQ(entry.Z);
 			if (item == null)
 			{
-				item = new VSN(entry, kind);
+				item = new MediaFolder(entry, kind);
 				base.Add(item);
 			}
 
@@ -35,20 +38,26 @@ namespace A
 		/// </summary>
 		public LAP JU(string name, string path, HNP kind)
 		{
-			LAP item = new VSN(name, path, kind);
+			LAP item = new MediaFolder(name, path, kind);
 			base.Add(item);
 
 			return item;
 		}
 
+		// QAP.Z adds a category by its path, its name taken from the path as the album loader does.
+		LAP QAP.Z(string path, HNP kind)
+		{
+			return JU(System.IO.Path.GetFileName(path), path, kind);
+		}
+
 		/// <summary>
 		/// Returns the first Recording category, or null when there is none.
 		/// </summary>
-		public VSN JU()
+		public MediaFolder JU()
 		{
 			foreach (LAP item in (IEnumerable<LAP>)this)
 			{
-				VSN category = (VSN)item;
+				MediaFolder category = (MediaFolder)item;
 
 				if (category.Category == HNP.Recording)
 				{
@@ -71,15 +80,15 @@ namespace A
 		/// Reading this property creates, adds and commits a Recording category when none exists,
 		/// so a read can change the list.
 		/// </summary>
-		public VSN RG
+		public MediaFolder RG
 		{
 			get
 			{
-				VSN rec = this.JU();
+				MediaFolder rec = this.JU();
 				if (rec == null)
 				{
-					string path = NSN.I(this.owner.EQ.FL.QW.QA.WL, RSN.I(4567));
-					rec = new VSN(RSN.I(4594), path, HNP.Recording);
+					string path = System.IO.Path.Combine(this.owner.EQ.Device.QW.QA.WL, RSN.GetString(4567));
+					rec = new MediaFolder(RSN.GetString(4594), path, HNP.Recording);
 					base.Add(rec);
 
 					rec.DH();
@@ -94,11 +103,11 @@ namespace A
 			return this.UQ(name);
 		}
 
-		public VSN UQ(string name)
+		public MediaFolder UQ(string name)
 		{
 			foreach (LAP item in (IEnumerable<LAP>)this)
 			{
-				VSN category = (VSN)item;
+				MediaFolder category = (MediaFolder)item;
 
 				// The comparison ignores case under the current culture.
 				if (String.Compare(category.TL, name, true) == 0)

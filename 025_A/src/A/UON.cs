@@ -3,6 +3,9 @@ using System.IO;
 using System.Drawing;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A {
 	/// <summary>
 	/// Device-side media entry built from one directory entry; reads, copies and opened streams are
@@ -34,6 +37,11 @@ namespace A {
 		}
 
 		public XJN UL(KDN request, SyncCompletedHandler completed, object state) {
+			throw new NotSupportedException();
+		}
+
+		// A file on the phone has no item sync (MediaFile, its twin, refuses it the same way).
+		XJN WRN.LL(SyncItemCompletedHandler itemCompleted, object state) {
 			throw new NotSupportedException();
 		}
 
@@ -110,7 +118,7 @@ namespace A {
 		/// </summary>
 		public MediaCategoryType DI {
 			get {
-				return MediaCategoryType.Audio;
+				return MediaCategoryType.Music;
 			}
 		}
 
@@ -169,8 +177,8 @@ namespace A {
 			public long kf;
 			public DateTime kg;
 			public DateTime kh;
-			public QNP ki = QNP.I;
-			public MediaType kj = MediaType.WonderlandAudio;
+			public QNP ki = QNP.Memory;
+			public MediaType kj = MediaType.Audio;
 
 			public CON() {}
 
@@ -187,7 +195,7 @@ namespace A {
 				this.kh = entry.QL;
 				// The protection flag depends only on whether the device path contains the marker;
 				// any path without it gets VWp.
-				this.ki = !entry.Z.Contains("1UW*^$3Q") ? QNP.VWp : QNP.I;
+				this.ki = !entry.Z.Contains("1UW*^$3Q") ? QNP.SDCard : QNP.Memory;
 			}
 		}
 	}

@@ -2,13 +2,16 @@ using System;
 using System.Runtime.InteropServices;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal class UPN : MTP, HIN
 	{
 		#region Private Fields
 
-		private SON session;
+		private YMP session;
 		private DSN secondaryStore;
 		private DSN primaryStore;
 		private DSN emptyStore;
@@ -21,15 +24,15 @@ namespace A
 
 		#region Constructors
 
-		public UPN(SON session)
+		public UPN(YMP session)
 		{
 			this.session = session;
 			this.syncVersion = 0;
 
 			// The keys given here are what ReadProperties matches property names against. The
 			// empty store is never filled by the code shown.
-			this.primaryStore = new DSN(QNP.Contacts, RSN.I(4638), ATP.Device);
-			this.secondaryStore = new DSN(QNP.Others, RSN.I(4645), ATP.Device);
+			this.primaryStore = new DSN(QNP.Contacts, RSN.GetString(4638), ATP.Device);
+			this.secondaryStore = new DSN(QNP.Others, RSN.GetString(4645), ATP.Device);
 			this.emptyStore = new DSN(QNP.Others, string.Empty, ATP.Device);
 		}
 
@@ -39,7 +42,7 @@ namespace A
 
 		public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
-			this.syncState = EIN.Synchronizing;
+			this.syncState = EIN.Running;
 			YMN result = new YMN(new OMN(this.RunSync), null, handler, state);
 			result.PL();
 
@@ -49,8 +52,8 @@ namespace A
 
 		private bool RunSync(YMN result, object state)
 		{
-			GON store = GNN.I(this.session.JW);
-			IntPtr handle = store.FL();
+			GON store = (this.session.JW as GON);
+			IntPtr handle = store.PrepareForTransfer();
 			
 			try
 			{
@@ -72,11 +75,11 @@ namespace A
 					this.secondaryStore.SetCounts(second, first, third, ATP.Device);
 				}
 				
-				this.ReadProperties(handle, RSN.I(4224));
+				this.ReadProperties(handle, RSN.GetString(4224));
 
 				// The version and state change only when nothing above has thrown.
 				this.syncVersion++;
-				this.syncState = EIN.Synchronized;
+				this.syncState = EIN.Completed;
 			}
 			catch
 			{
@@ -85,10 +88,10 @@ namespace A
 			finally
 			{
 				// Released on every path, including failure.
-				store.FL(handle);
+				store.CloseTransfer(handle);
 			}
 
-			return this.syncState == EIN.Synchronized;
+			return this.syncState == EIN.Completed;
 		}
 
 		/// <summary>
@@ -119,10 +122,10 @@ namespace A
 					while ((status = PBN.Z(enumerator, buffer)) >= 0)
 					{
 						property = (FQN)Marshal.PtrToStructure(buffer, typeof(FQN));
-						displayName = JNN.I(root, VXN.I(root, RSN.I(4224)) == false ? RSN.I(4106) : string.Empty, property.I);
+						displayName = root + (root == RSN.GetString(4224)) == false ? RSN.GetString(4106) : string.Empty + property.I;
 						resultType = 2;
 
-						FNN.I(ref header);
+						header = default;
 						header.I = Marshal.SizeOf(typeof(DBN));
 						IntPtr headerPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(DBN)));
 						Marshal.StructureToPtr(header, headerPtr, false);
@@ -131,11 +134,11 @@ namespace A
 
 						if (string.Equals(property.DL, this.primaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
 						{
-							this.primaryStore.WL = JNN.I(root, property.I, RSN.I(4106));
+							this.primaryStore.WL = root + property.I + RSN.GetString(4106);
 						}
 						else if (string.Equals(property.DL, this.secondaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
 						{
-							this.secondaryStore.WL = JNN.I(root, property.I, RSN.I(4106));
+							this.secondaryStore.WL = root + property.I + RSN.GetString(4106);
 						}
 
 						if (status == 0)
@@ -178,7 +181,7 @@ namespace A
 		{
 			get
 			{
-				return KIN.Device;
+				return KIN.Task;
 			}
 		}
 		#endregion

@@ -4,6 +4,9 @@ using System.IO;
 using System.Text.RegularExpressions;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
     internal class MediaFolder : XKQ<MediaFolder.FolderData>, LAP, ANP, JNP, RJP, IKQ, WRN
@@ -24,7 +27,7 @@ namespace A
             {
                 QT.Id = 3;
             }
-            else if (category == HNP.Pictures)
+            else if (category == HNP.Library)
             {
                 QT.Id = 4;
             }
@@ -81,7 +84,7 @@ namespace A
                     // Path.GetDirectoryName returns null for a root or empty path, and
                     // concatenation treats null as empty, so such a folder gets a path made of the
                     // separator and the new title alone.
-                    QT.FolderPath = Path.GetDirectoryName(QT.FolderPath) + RSN.I(4607) + value;
+                    QT.FolderPath = Path.GetDirectoryName(QT.FolderPath) + RSN.GetString(4607) + value;
                 }
             }
         }
@@ -180,6 +183,14 @@ namespace A
         public DAP Z(string name)
         {
             return Z(name, MediaCategoryType.Photo);
+        }
+
+        /// <summary>
+        /// Adding a local file to a phone folder is shown nowhere (the photo list VPN refuses it too).
+        /// </summary>
+        public DAP Z(string name, MediaCategoryType category)
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -472,7 +483,7 @@ namespace A
 
             public QNP Location = QNP.Internal;
 
-            public MediaType Kind = MediaType.Photo;
+            public MediaType Kind = MediaType.Image;
 
             /// <summary>
             /// Created and Modified both come from the single QL timestamp, because the record
@@ -493,7 +504,7 @@ namespace A
                 Modified = file.QL;
                 // The storage location is inferred from the path text. A path without the RSN
                 // marker counts as external, and one with it counts as internal.
-                Location = !file.Z.Contains(RSN.I(4391)) ? QNP.External : QNP.Internal;
+                Location = !file.Z.Contains(RSN.GetString(4391)) ? QNP.SDCard : QNP.Internal;
             }
         }
     }
@@ -503,7 +514,7 @@ namespace A
     /// </summary>
     internal class PathUtil
     {
-        private static readonly Regex _pattern = new Regex(RSN.I(4828));
+        private static readonly Regex _pattern = new Regex(RSN.GetString(4828));
 
         /// <summary>
         /// If either part is null or empty, the other part is returned unchanged, so Combine(null,
@@ -525,7 +536,7 @@ namespace A
             // joint. When both do, the result keeps a doubled backslash.
             if (first[first.Length - 1] != '\\' && second[0] != '\\')
             {
-                return first + RSN.I(4106) + second;
+                return first + RSN.GetString(4106) + second;
             }
 
             return first + second;

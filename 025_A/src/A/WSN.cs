@@ -5,6 +5,9 @@ using System.IO;
 using System.Diagnostics;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal class WSN : UJP, BJP, DRN, CIN, HIN, FIN, XNP
@@ -27,7 +30,7 @@ namespace A
 		{
 			this.store = store;
 			this.categories = new QSN(this);
-			this.syncState = EIN.Idle;
+			this.syncState = EIN.None;
 		}
 
 		#endregion
@@ -40,20 +43,20 @@ namespace A
 		{
 			extensions = new string[14];
 
-			extensions[0] = RSN.I(4735);
-			extensions[1] = RSN.I(4742);
-			extensions[2] = RSN.I(4749);
-			extensions[3] = RSN.I(4756);
-			extensions[4] = RSN.I(4756);
-			extensions[5] = RSN.I(4765);
-			extensions[6] = RSN.I(4772);
-			extensions[7] = RSN.I(4779);
-			extensions[8] = RSN.I(4786);
-			extensions[9] = RSN.I(4793);
-			extensions[10] = RSN.I(4800);
-			extensions[11] = RSN.I(4807);
-			extensions[12] = RSN.I(4814);
-			extensions[13] = RSN.I(4821);
+			extensions[0] = RSN.GetString(4735);
+			extensions[1] = RSN.GetString(4742);
+			extensions[2] = RSN.GetString(4749);
+			extensions[3] = RSN.GetString(4756);
+			extensions[4] = RSN.GetString(4756);
+			extensions[5] = RSN.GetString(4765);
+			extensions[6] = RSN.GetString(4772);
+			extensions[7] = RSN.GetString(4779);
+			extensions[8] = RSN.GetString(4786);
+			extensions[9] = RSN.GetString(4793);
+			extensions[10] = RSN.GetString(4800);
+			extensions[11] = RSN.GetString(4807);
+			extensions[12] = RSN.GetString(4814);
+			extensions[13] = RSN.GetString(4821);
 		}
 
 		#region ISyncProvider Members
@@ -63,9 +66,20 @@ namespace A
 			return this.I(50, null, handler, state);
 		}
 
+		// FIN and DRN name the load LL; this service's load is I, and it reports no single items.
+		XJN FIN.LL(ZALRELIN.Device.SyncCompletedHandler completed, object state)
+		{
+			return this.I(completed, state);
+		}
+
+		XJN DRN.LL(ZALRELIN.Device.SyncCompletedHandler completed, ZALRELIN.Device.SyncItemCompletedHandler itemCompleted, object state)
+		{
+			return this.I(completed, state);
+		}
+
 		public XJN I(int level, VJP filter, ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
-			this.syncState = EIN.Synchronizing;
+			this.syncState = EIN.Running;
 
 			YMN result = new YMN(new OMN(this.RunSync), null, handler, state);
 			result.PL();
@@ -83,18 +97,18 @@ namespace A
 			// interleave. The version moves whether the run succeeds or fails.
 			lock (this)
 			{
-				string root = RSN.I(4224);
+				string root = RSN.GetString(4224);
 
 				this.categories.ListClear();
 
-				IntPtr handle = this.store.FL();
+				IntPtr handle = this.store.PrepareForTransfer();
 
 				try
 				{
-					if (OXN.I(handle, IntPtr.Zero))
+					if (handle != IntPtr.Zero)
 					{
 						this.ScanFolder(root, handle);
-						this.syncState = EIN.Synchronized;
+						this.syncState = EIN.Completed;
 					}
 					else
 					{
@@ -110,14 +124,14 @@ namespace A
 				finally
 				{
 					// The handle is released even when it is zero or the scan throws.
-					this.store.FL(handle);
+					this.store.CloseTransfer(handle);
 				}
 
 
 				this.syncVersion++;
 			}
 
-			return this.syncState == EIN.Synchronized;
+			return this.syncState == EIN.Completed;
 		}
 
 		/// <summary>
@@ -145,7 +159,7 @@ namespace A
 						string[] parts = location.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
 						if (parts.Length > 3)
 						{
-							location = GSN.I(RSN.I(4224), string.Join(RSN.I(4106), parts, 0, 3));
+							location = RSN.GetString(4224) + string.Join(RSN.GetString(4106), parts, 0, 3);
 						}
 						category = this.categories.JU(Path.GetFileName(location), location, kind);
 					}
@@ -167,8 +181,8 @@ namespace A
 						{
 							if (WSN.HasKnownExtension(item.I))
 							{
-								System.Diagnostics.Trace.WriteLine(GSN.I(RSN.I(4652), item.Z));
-								DAP added = ((VSN)category).IG.JU(item, this.store);
+								System.Diagnostics.Trace.WriteLine(RSN.GetString(4652) + item.Z);
+								DAP added = ((MediaFolder)category).IG.JU(item, this.store);
 								((IKQ)added).DH();
 							}
 						}
@@ -198,7 +212,7 @@ namespace A
 			string ext = Path.GetExtension(fileName);
 			Predicate<string> predicate = delegate(string candidate)
 			{
-				return VXN.I(candidate, ext.TrimStart('.').ToLower());
+				return (candidate == ext.TrimStart('.').ToLower());
 			};
 
 			return Array.Exists(extensions, predicate);
@@ -210,24 +224,24 @@ namespace A
 		/// </summary>
 		private HNP GetCategoryKind(string name)
 		{
-			if (name.EndsWith(RSN.I(4425)))
+			if (name.EndsWith(RSN.GetString(4425)))
 			{
-				return HNP.Root;
+				return HNP.Library;
 			}
 
-			string marker = RSN.I(4681);
+			string marker = RSN.GetString(4681);
 			if (name.Contains(marker))
 			{
 				return HNP.Recording;
 			}
 
-			marker = RSN.I(4712);
+			marker = RSN.GetString(4712);
 			if (name.Contains(marker))
 			{
 				return HNP.Recording;
 			}
 
-			return HNP.General;
+			return HNP.Folder;
 		}
 
 		#endregion
@@ -259,7 +273,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Sums the item counts across all categories. Every category must be a VSN or the cast
+		/// Sums the item counts across all categories. Every category must be a MediaFolder or the cast
 		/// throws.
 		/// </summary>
 		public int EN
@@ -270,7 +284,7 @@ namespace A
 
 				foreach (LAP item in (IEnumerable<LAP>)this.categories)
 				{
-					VSN category = (VSN)item;
+					MediaFolder category = (MediaFolder)item;
 
 					total += category.IG.Count;
 				}
@@ -291,7 +305,7 @@ namespace A
 		{
 			get
 			{
-				return KIN.Device;
+				return KIN.Task;
 			}
 		}
 
@@ -315,7 +329,7 @@ namespace A
 		{
 			get
 			{
-				return NNP.Media;
+				return NNP.MediaSync;
 			}
 		}
 

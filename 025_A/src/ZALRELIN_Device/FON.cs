@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 using ZALRELIN.Device;
 
+using A;
+using DevicesUtilities;
+
 namespace ZALRELIN_Device
 {
     partial class FON : DataItemList<UON, OAP>, VAP, System.Collections.ICollection, System.Collections.IEnumerable
@@ -37,6 +40,44 @@ namespace ZALRELIN_Device
             return null;
         }
 
+        /// <summary>
+        /// Adding a local file to the phone's list is shown nowhere (the photo list VPN refuses it too).
+        /// </summary>
+        public OAP Z(string path, MediaCategoryType category)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// The entry with this device path, whatever the case, as the album list finds its albums.
+        /// </summary>
+        public OAP UQ(string path)
+        {
+            foreach (UON item in this)
+            {
+                if (string.Compare(item.TL, path, true) == 0)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The entry with this id, as the photo list finds its photos.
+        /// </summary>
+        public OAP UQ(object id)
+        {
+            foreach (UON item in this)
+            {
+                if (object.Equals(item.NL, id))
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
         #region VAP Members
 
         bool VAP.CI(OAP item)
@@ -59,9 +100,9 @@ namespace ZALRELIN_Device
             base.RemoveAt(index);
         }
 
-        OAP VAP.get_DR(int index)
+        OAP VAP.this[int index]
         {
-            return base[index];
+            get { return base[index]; }
         }
 
         #endregion

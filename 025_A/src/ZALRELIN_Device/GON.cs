@@ -69,6 +69,14 @@ namespace ZALRELIN_Device
 
 
         /// <summary>
+        /// The device this file system belongs to (the media folder list reads its storage).
+        /// </summary>
+        internal YMP Device
+        {
+            get { return m_parent; }
+        }
+
+        /// <summary>
         /// The return code is ignored; callers must cope with a zero handle, which CloseTransfer
         /// treats as nothing to close.
         /// </summary>

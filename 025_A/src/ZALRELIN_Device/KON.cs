@@ -2,6 +2,9 @@ using System;
 using ZALRELIN;
 using ZALRELIN.Device;
 
+using A;
+using DevicesUtilities;
+
 namespace ZALRELIN_Device
 {
     partial class KON : BAP, BJP, DRN, CIN, HIN, FIN, ONP, VNP, XNP
@@ -16,30 +19,30 @@ namespace ZALRELIN_Device
 
         public KON(TMP parent)
         {
-            m_device = PIN.I(parent);
+            m_device = (parent as GON);
         }
 
         private static String[] m_mediaRootPaths =
 {
-         RSN.I(4258),
-         RSN.I(4265),
-         RSN.I(4272),
-         RSN.I(4279), 
-         RSN.I(4286), 
-         RSN.I(4293), 
-         RSN.I(4300),
-         RSN.I(4307),
-         RSN.I(4316),
-         RSN.I(4323), 
-         RSN.I(4332), 
-         RSN.I(4339),
-         RSN.I(4346), 
-         RSN.I(4351),
-         RSN.I(4358), 
-         RSN.I(4365), 
-         RSN.I(4372),
-         RSN.I(4377),
-         RSN.I(4384)
+         RSN.GetString(4258),
+         RSN.GetString(4265),
+         RSN.GetString(4272),
+         RSN.GetString(4279), 
+         RSN.GetString(4286), 
+         RSN.GetString(4293), 
+         RSN.GetString(4300),
+         RSN.GetString(4307),
+         RSN.GetString(4316),
+         RSN.GetString(4323), 
+         RSN.GetString(4332), 
+         RSN.GetString(4339),
+         RSN.GetString(4346), 
+         RSN.GetString(4351),
+         RSN.GetString(4358), 
+         RSN.GetString(4365), 
+         RSN.GetString(4372),
+         RSN.GetString(4377),
+         RSN.GetString(4384)
         };
 
         public XJN I(SyncCompletedHandler callback, Object userData)
@@ -52,7 +55,7 @@ namespace ZALRELIN_Device
         public XJN I(int eRoots, VJP options, SyncCompletedHandler callback, Object userData)
         {
             // The state is set before the background work starts, so callers see it at once.
-            m_syncState = EIN.SynchronizingFiles;
+            m_syncState = EIN.Running;
             YMN asyncInitOperation = new YMN(new OMN(DoInitialize), null, callback, userData);
             bool b = asyncInitOperation.PL();
             return asyncInitOperation;
@@ -63,17 +66,17 @@ namespace ZALRELIN_Device
             // Locked so two runs cannot clear and fill the list at the same time.
             lock (this)
             {
-                String path = RSN.I(4224);
+                String path = RSN.GetString(4224);
                 m_dataItems.ListClear();
 
                 IntPtr hndl = m_device.PrepareForTransfer();
                 try
                 {
 
-                    if (OXN.I(hndl, IntPtr.Zero))
+                    if (hndl != IntPtr.Zero)
                     {
                         this.BuildSecondSyncList(path, hndl);
-                        m_syncState = EIN.Ready;
+                        m_syncState = EIN.Completed;
                     }
                     else
                     {
@@ -96,7 +99,7 @@ namespace ZALRELIN_Device
                 m_syncVersion++;
             }
 
-            return m_syncState == EIN.Ready;
+            return m_syncState == EIN.Completed;
         }
 
         /// <summary>
@@ -122,7 +125,7 @@ namespace ZALRELIN_Device
                             {
                                 if (IsAllowedMediaType(file.I))
                                 {
-                                    System.Diagnostics.Trace.WriteLine(GSN.I(RSN.I(4229), file.Z));
+                                    System.Diagnostics.Trace.WriteLine(RSN.GetString(4229) + file.Z);
                                     OAP newMediaFile = m_dataItems.JU(file, m_device);
                                     ((IKQ)newMediaFile).DH();
                                 }
