@@ -55,23 +55,25 @@ namespace A
 	public struct YWN
 	{
 		public int I;
+		public int Z;
 		public int DL;
 		public int LL;
 		public IntPtr w;
 	}
 
-	/// <summary>An item as four field arrays, each with its count.</summary>
+	/// <summary>An item as four field arrays, each with its byte count (the shape of NT.cs's NativeBufferSet).</summary>
 	[StructLayout(LayoutKind.Sequential)]
 	public struct EWN
 	{
-		public uint x;
+		public int I;
+		public byte x;
 		public IntPtr y;
-		public uint DL;
-		public IntPtr aa;
-		public uint LL;
-		public IntPtr ab;
-		public uint Z;
+		public byte Z;
 		public IntPtr z;
+		public byte DL;
+		public IntPtr aa;
+		public byte LL;
+		public IntPtr ab;
 	}
 
 	/// <summary>A sized, typed pointer to a string.</summary>
@@ -83,14 +85,88 @@ namespace A
 		public IntPtr s;
 	}
 
-	[StructLayout(LayoutKind.Sequential)] public struct GWN { }
-	[StructLayout(LayoutKind.Sequential)] public struct ZWN { }
-	[StructLayout(LayoutKind.Sequential)] public struct OQN { }
+	/// <summary>A contact's picture: size, format name, length and a pointer to its bytes (the shape of NT.cs's NativeTextBuffer).</summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct GWN
+	{
+		public int I;
+		[MarshalAs(UnmanagedType.LPWStr)] public string u;
+		public int Z;
+		public IntPtr v;
+	}
+
+	/// <summary>A postal address: size and its seven parts.</summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct ZWN
+	{
+		public int I;
+		[MarshalAs(UnmanagedType.LPWStr)] public string t;
+		[MarshalAs(UnmanagedType.LPWStr)] public string DL;
+		[MarshalAs(UnmanagedType.LPWStr)] public string Z;
+		[MarshalAs(UnmanagedType.LPWStr)] public string LL;
+		[MarshalAs(UnmanagedType.LPWStr)] public string WL;
+		[MarshalAs(UnmanagedType.LPWStr)] public string QL;
+		[MarshalAs(UnmanagedType.LPWStr)] public string BL;
+	}
+
+	/// <summary>An item's id on the phone: size, folder, id and its raw id bytes (the shape of NT.cs's NativeItemId).</summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct OQN
+	{
+		public int I;
+		public int Z;
+		public int DL;
+		public int LL;
+		public IntPtr bo;
+	}
+
 	[StructLayout(LayoutKind.Sequential)] public struct CWN { }
-	[StructLayout(LayoutKind.Sequential)] public struct UWN { }
-	[StructLayout(LayoutKind.Sequential)] public struct FWN { }
-	[StructLayout(LayoutKind.Sequential)] public struct VQN { }
-	[StructLayout(LayoutKind.Sequential)] public struct PQN { }
+
+	/// <summary>A message with a payload: size, status code, payload length and bytes, the count and array of its names, its time (the shape of NT.cs's NativeTimedBuffer).</summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct UWN
+	{
+		public int I;
+		public int Z;
+		public int DL;
+		public IntPtr au;
+		public byte aq;
+		public IntPtr ar;
+		public TWN at;
+	}
+
+	/// <summary>A message with a text: size, status code, the count and array of its names, its time, the text's length in bytes and the text (the shape of NT.cs's NativeTimedEntry).</summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct FWN
+	{
+		public int I;
+		public int Z;
+		public byte am;
+		public IntPtr an;
+		public TWN ao;
+		public int DL;
+		public IntPtr al;
+	}
+
+	/// <summary>A folder of the data store: size, id, name, and the count and array of its subfolders.</summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct VQN
+	{
+		public int I;
+		public int Z;
+		[MarshalAs(UnmanagedType.LPWStr)] public string DL;
+		public int LL;
+		public IntPtr WL;
+	}
+
+	/// <summary>A list of item ids: size, count and the array of OQN (the shape of NT.cs's NativeDataBlock).</summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct PQN
+	{
+		public int I;
+		public int Z;
+		public IntPtr DL;
+	}
 }
 
 namespace A

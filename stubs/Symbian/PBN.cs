@@ -1,6 +1,6 @@
 // Stand-in for the native file-system library of the phone maker's PC connectivity API that
 // 025_A's Symbian device manager (A/SymbianDevice.cs) starts and ends, and that its file system
-// (ZALRELIN_Device.GON) and file stream (EON) call. No file of the project holds its P/Invoke
+// (ZALRELIN_Device.GON), file stream (EON) and storage service (UPN) call. No file of the project holds its P/Invoke
 // declarations and the library is not on these machines, so each call fails as a missing native
 // library does. Members: those the files call (a record the files pass by reference is any
 // struct here: its layout lives in the library's NT.cs).
@@ -39,5 +39,7 @@ namespace A
 		public static int XL(IntPtr stream) { return Missing(); }
 		public static int I<T>(IntPtr handle, ref T fileInfo, int flags, Delegate progress, int chunk, string folder) where T : struct { return Missing(); }
 		public static int I<T>(IntPtr handle, ref T fileInfo, out IntPtr stream, int flags, string folder) where T : struct { stream = IntPtr.Zero; return Missing(); }
+		public static int DL(IntPtr handle) { return Missing(); }
+		public static int I(IntPtr handle, string drive, out long first, out long second, out long third) { first = second = third = 0; return Missing(); }
 	}
 }

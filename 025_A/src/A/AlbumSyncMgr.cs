@@ -56,7 +56,7 @@ namespace A {
 			// Load sets success or failure.
 			this.syncState = EIN.Running;
 
-			XMN task = new YMN(new OMN(this.Load), null, completed, state);
+			YMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
 
 			return task;
@@ -325,7 +325,7 @@ namespace A {
 			get {
 				BPN album = this.JU();
 				if (album == null) {
-					string path = Path.Combine(this.owner.EQ.FL.QW.QA.WL, "JZ!+!+4o");
+					string path = Path.Combine(this.owner.EQ.Device.QW.QA.WL, "JZ!+!+4o");
 					album = new BPN("JZ!+!+4u", path, HNP.Camera);
 					this.Add(album);
 					album.DH();
@@ -767,7 +767,7 @@ namespace A {
 
 		public XJN I(SyncCompletedHandler completed, object state) {
 			this.syncState = EIN.Running;
-			XMN task = new YMN(new OMN(this.Load), null, completed, state);
+			YMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
 
 			return task;
@@ -785,7 +785,7 @@ namespace A {
 		bool Load(YMN task, object state) { // parse query from db
 			base.ListClear();
 
-			QON query = new QON(this.library, LTP.I);
+			QON query = new QON(this.library, LTP.SMS);
 			try {
 				( query as LON).DL = new CVN(task.IW);
 
@@ -978,7 +978,7 @@ namespace A {
 			item.CM = name;
 			item.DJ = location;
 			item.WJ = DateTime.Now;
-			item.QJ = VTP.I;
+			item.QJ = VTP.Draft;
 
 			this.Add(item);
 			return item;
@@ -1016,7 +1016,7 @@ namespace A {
 
 		public XJN I(SyncCompletedHandler completed, object state) {
 			this.syncState = EIN.Running;
-			XMN task = new YMN(new OMN(this.Load), null, completed, state);
+			YMN task = new YMN(new OMN(this.Load), null, completed, state);
 			task.PL();
 
 			return task;
@@ -1025,7 +1025,7 @@ namespace A {
 		bool Load(YMN task, object state) {
 			// A set JU on the group loads everything from that source; otherwise items are
 			// filtered to this group's name.
-			if (this.group.JU) {
+			if (this.group.IsDefault) {
 				return this.AU(task, state);
 			} else {
 				return this.TU(task, state); 
@@ -1036,12 +1036,12 @@ namespace A {
 			base.ListClear();
 
 			try {
-				QON query = new QON(this.group.JU, LTP.I);
+				QON query = new QON(this.group.Owner, LTP.SMS);
 				(query as LON).DL = new CVN(task.IW);
 				// The first page is read and then ignored; only the second page (offset 25, count
 				// 50) fills the list.
 				List<GPN> firstPage = query.DL(0, 25);
-				query.DL(LTP.DL);
+				query.DL(LTP.MMS);
 				List<GPN> items = query.DL(25, 50);
 
 				(task as KMN).IW(50);
@@ -1076,10 +1076,10 @@ namespace A {
 			base.ListClear();
 
 			try {
-				QON query = new QON(this.group.JU, LTP.I);
+				QON query = new QON(this.group.Owner, LTP.SMS);
 				(query as LON).DL = new CVN(task.IW);
 				List<GPN> firstPage = query.DL(0, 25);
-				query.DL(LTP.DL);
+				query.DL(LTP.MMS);
 				List<GPN> items = query.DL(25, 50);
 
 				(task as KMN).IW(50);

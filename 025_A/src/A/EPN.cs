@@ -109,6 +109,14 @@ namespace A
 			return null;
 		}
 
+		/// <summary>
+		/// Reloads the entry's numbers (JJ, VQ): no file shows where the phone keeps them.
+		/// </summary>
+		internal void JU()
+		{
+			throw new NotSupportedException("where the phone keeps a message entry's numbers is shown by no file");
+		}
+
 		public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
 			return null;

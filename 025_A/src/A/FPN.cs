@@ -195,7 +195,7 @@ namespace A
 							this.firstKindCounter.QL();
 							this.firstKindCounter.QL(item.DL);
 						}
-						else if (KON.JU(item.I))
+						else if (KON.IsAllowedMediaType(item.I))
 						{
 							this.secondKindCounter.QL();
 							this.secondKindCounter.QL(item.DL);

@@ -73,13 +73,13 @@ namespace A
 			// here must hold at least that many.
 			this.MMSData = new byte[record.DL];
 			Marshal.Copy(record.au, MMSData, 0, record.DL);
-			this.WJ = MBN.ns(record.at);
+			this.WJ = NativeDataHelper.ToDateTime(record.at);
 			// Codes not listed leave QJ and PJ untouched. Codes 4 and 5 set PJ instead of QJ.
-			switch (AWN.DL(record.Z))
+			switch (AWN.GetThirdNibble(record.Z))
 			{
 				case 2:
 				case 9:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 4:
 					this.PJ = false;
@@ -88,17 +88,17 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Email;
+					this.QJ = VTP.Draft;
 					break;
 				case 7:
-					this.QJ = VTP.Date;
+					this.QJ = VTP.Pending;
 					break;
 				case 12:
-					this.QJ = VTP.Category;
+					this.QJ = VTP.Sending;
 					break;
 			}
 
-			this.LJ = LTP.Device;
+			this.LJ = LTP.MMS;
 			this.BZ = location.Z;
 			// IU shares its storage with NL, so this replaces the identifier with the location
 			// value.
@@ -122,7 +122,7 @@ namespace A
 			{
 				// The alias is read only when its length is positive, the code is 1 and the
 				// pointer is non-null. Otherwise DJ keeps its prior value.
-				if (AWN.I(record.Z) == 1)
+				if (AWN.GetLowNibble(record.Z) == 1)
 				{
 					if (record.al != IntPtr.Zero)
 					{
@@ -135,11 +135,11 @@ namespace A
 				}
 			}
 
-			this.WJ = MBN.ns(record.ao);
-			switch (AWN.DL(record.Z))
+			this.WJ = NativeDataHelper.ToDateTime(record.ao);
+			switch (AWN.GetThirdNibble(record.Z))
 			{
 				case 2:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 4:
 					this.PJ = false;
@@ -148,20 +148,20 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Email;
+					this.QJ = VTP.Draft;
 					break;
 				case 7:
-					this.QJ = VTP.Date;
+					this.QJ = VTP.Pending;
 					break;
 				case 9:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 12:
-					this.QJ = VTP.Category;
+					this.QJ = VTP.Sending;
 					break;
 			}
 
-			this.LJ = LTP.PIM;
+			this.LJ = LTP.SMS;
 			this.BZ = location.Z;
 			this.IU = location.DL;
 			this.RU = new byte[location.LL];
@@ -226,15 +226,15 @@ namespace A
 			{
 				case 1:
 				case 4:
-					return VTP.SingleValue;
+					return VTP.InBox;
 				case 2:
-					return VTP.Date;
+					return VTP.Pending;
 				case 3:
-					return VTP.MultiValue;
+					return VTP.Sent;
 				case 5:
-					return VTP.Email;
+					return VTP.Draft;
 				default:
-					return VTP.SingleValue;
+					return VTP.InBox;
 			}
 		}
 
@@ -261,14 +261,14 @@ namespace A
 		{
 			((KMN)result).IW(0);
 
-			this.QJ = VTP.Category;
+			this.QJ = VTP.Sending;
 
 			List<BON> folders;
 			LON reader = new LON(this.store.Owner.JU.VW.DB.PY, 4);
 			try
 			{
 				reader.QL(0, 20);
-				folders = reader.DL;
+				folders = reader.Folders;
 			}
 			finally
 			{
@@ -298,7 +298,7 @@ namespace A
 			this.DH();
 
 			((KMN)result).IW(100);
-			this.QJ = VTP.MultiValue;
+			this.QJ = VTP.Sent;
 			return true;
 		}
 

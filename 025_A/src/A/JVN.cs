@@ -144,44 +144,44 @@ switch (fieldId)
 {
 case 2:
 {
-AV = MBN.I(field);
+AV = NativeDataHelper.GetString(field);
 break;
 }
 case 3:
 {
-TV = MBN.I(field);
+TV = NativeDataHelper.GetString(field);
 break;
 }
 case 4:
 {
-HV = MBN.I(field);
+HV = NativeDataHelper.GetString(field);
 break;
 }
 case 5:
 {
-organizationName = MBN.I(field);
+organizationName = NativeDataHelper.GetString(field);
 break;
 }
 case 6:
 {
-UV = MBN.I(field);
+UV = NativeDataHelper.GetString(field);
 break;
 }
 case 7:
 {
-organizationTitle = MBN.I(field);
+organizationTitle = NativeDataHelper.GetString(field);
 break;
 }
 case 8:
 {
-organizationDepartment = MBN.I(field);
+organizationDepartment = NativeDataHelper.GetString(field);
 break;
 }
 case 10:
 {
 // The picture bytes are copied out of native memory, and the item id is kept so the same id goes
 // back when the picture is written.
-GWN picture = MBN.nt(field);
+GWN picture = NativeDataHelper.GetGwnValue(field);
 EV = new byte[picture.Z];
 Marshal.Copy(picture.v, EV, 0, picture.Z);
 pictureItemId = field.Z;
@@ -195,27 +195,27 @@ break;
 }
 case 12:
 {
-GV = MBN.I(field);
+GV = NativeDataHelper.GetString(field);
 break;
 }
 case 15:
 {
-organizationOffice = MBN.I(field);
+organizationOffice = NativeDataHelper.GetString(field);
 break;
 }
 case 13:
 {
-DO = MBN.I(field);
+DO = NativeDataHelper.GetString(field);
 break;
 }
 case 14:
 {
-LO = MBN.I(field);
+LO = NativeDataHelper.GetString(field);
 break;
 }
 case 20:
 {
-organizationNote = MBN.I(field);
+organizationNote = NativeDataHelper.GetString(field);
 break;
 }
 // Field ids 9 and 19 both load as dates, but GBN.JU writes every date back with id 19 unless its
@@ -1174,7 +1174,7 @@ public GBN(YWN field)
 {
 QT.I = field.Z;
 QT.ge = field.LL.ToString();
-TWN time = MBN.nu(field);
+TWN time = NativeDataHelper.GetTimeValue(field);
 DateTime date;
 try
 {
@@ -1319,7 +1319,7 @@ QT.gh = key;
 
 public KBN(YWN field)
 {
-ZWN address = MBN.nv(field);
+ZWN address = NativeDataHelper.GetZwnValue(field);
 IB = field.LL.ToString();
 NL = field.Z;
 LP = address.QL;
@@ -1697,7 +1697,7 @@ public WVN(YWN field)
 {
 QT.I = field.Z;
 QT.gj = field.LL.ToString();
-QT.Z = MBN.I(field);
+QT.Z = NativeDataHelper.GetString(field);
 }
 
 public virtual object Clone()
@@ -2039,7 +2039,7 @@ QT.gn = text;
 public IVN(YWN field)
 {
 QT.I = field.Z;
-QT.gn = MBN.I(field);
+QT.gn = NativeDataHelper.GetString(field);
 }
 
 public virtual object Clone()

@@ -31,9 +31,9 @@ namespace A
 
 			// The keys given here are what ReadProperties matches property names against. The
 			// empty store is never filled by the code shown.
-			this.primaryStore = new DSN(QNP.Contacts, RSN.GetString(4638), ATP.Device);
-			this.secondaryStore = new DSN(QNP.Others, RSN.GetString(4645), ATP.Device);
-			this.emptyStore = new DSN(QNP.Others, string.Empty, ATP.Device);
+			this.primaryStore = new DSN(QNP.Memory, RSN.GetString(4638), ATP.Device);
+			this.secondaryStore = new DSN(QNP.SDCard, RSN.GetString(4645), ATP.Device);
+			this.emptyStore = new DSN(QNP.SDCard, string.Empty, ATP.Device);
 		}
 
 		#endregion
@@ -106,7 +106,7 @@ namespace A
 
 			int status = PBN.I(handle, folderId, ref enumerator, root);
 
-			FQN property;
+			NativeFileEntry property;
 			IntPtr buffer;
 			string displayName;
 			int resultType;
@@ -116,13 +116,13 @@ namespace A
 			{
 				// One buffer is reused for every entry and freed, together with the enumerator, in
 				// the finally block.
-				buffer = Marshal.AllocCoTaskMem(Marshal.SizeOf(Type.GetTypeFromHandle(YNN.I())));
+				buffer = Marshal.AllocCoTaskMem(Marshal.SizeOf(Type.GetTypeFromHandle(typeof(NativeFileEntry).TypeHandle)));
 				try
 				{
 					while ((status = PBN.Z(enumerator, buffer)) >= 0)
 					{
-						property = (FQN)Marshal.PtrToStructure(buffer, typeof(FQN));
-						displayName = root + (root == RSN.GetString(4224)) == false ? RSN.GetString(4106) : string.Empty + property.I;
+						property = (NativeFileEntry)Marshal.PtrToStructure(buffer, typeof(NativeFileEntry));
+						displayName = root + ((root == RSN.GetString(4224)) == false ? RSN.GetString(4106) : string.Empty) + property.Name;
 						resultType = 2;
 
 						header = default;
@@ -130,15 +130,15 @@ namespace A
 						IntPtr headerPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(DBN)));
 						Marshal.StructureToPtr(header, headerPtr, false);
 
-						status = PBN.I(handle, resultType, null, displayName, headerPtr, CNN.I);
+						status = PBN.I(handle, resultType, null, displayName, headerPtr, IntPtr.Zero);
 
-						if (string.Equals(property.DL, this.primaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
+						if (string.Equals(property.Text1, this.primaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
 						{
-							this.primaryStore.WL = root + property.I + RSN.GetString(4106);
+							this.primaryStore.WL = root + property.Name + RSN.GetString(4106);
 						}
-						else if (string.Equals(property.DL, this.secondaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
+						else if (string.Equals(property.Text1, this.secondaryStore.VL, StringComparison.CurrentCultureIgnoreCase))
 						{
-							this.secondaryStore.WL = root + property.I + RSN.GetString(4106);
+							this.secondaryStore.WL = root + property.Name + RSN.GetString(4106);
 						}
 
 						if (status == 0)

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using DevicesUtilities;
+
+namespace A
+{
+	/// <summary>
+	/// One of the phone's data stores, opened on the phone's serial number through the data-access
+	/// library (WQN.OpenCA, its kind as the callers number them: 1 contacts, 4 messages, 5 the third
+	/// store the storage counter reads) and closed when disposed (CloseCA). QL lists its folders, ny
+	/// counts its items, DL receives a read's progress. A failed native call throws XON with its
+	/// result. No file shows the library's operation modes, filters or sort orders: 0 is passed.
+	/// </summary>
+	internal class LON : IDisposable
+	{
+		protected nint session;
+		private List<BON> folders = new List<BON>();
+
+		public LON(string serialNumber, int kind)
+		{
+			int version = ConnApiNative.ApiVersion;
+			Check(WQN.OpenCA(serialNumber, ref version, kind, out session));
+		}
+
+		/// <summary>
+		/// Progress of a read in percent; null reports nothing.
+		/// </summary>
+		public CVN DL { get; set; }
+
+		/// <summary>
+		/// The folders the last QL read.
+		/// </summary>
+		public List<BON> Folders
+		{
+			get { return folders; }
+		}
+
+		protected static void Check(int result)
+		{
+			if (result < 0)
+			{
+				throw new XON(result);
+			}
+		}
+
+		protected void Report(int percentage)
+		{
+			CVN progress = DL;
+			if (progress != null)
+			{
+				progress(percentage);
+			}
+		}
+
+		/// <summary>
+		/// Reads the store's folders, count of them from the first, into Folders.
+		/// </summary>
+		public void QL(int first, int count)
+		{
+			VQN info = default(VQN);
+			info.I = Marshal.SizeOf(typeof(VQN));
+			Check(WQN.GetFolderInfo(session, ref info));
+			try
+			{
+				folders.Clear();
+				int size = Marshal.SizeOf(typeof(VQN));
+				for (int index = first; index < info.LL && index < first + count; index++)
+				{
+					VQN folder = (VQN)Marshal.PtrToStructure(info.WL + index * size, typeof(VQN));
+					folders.Add(new BON(folder.Z, folder.DL));
+				}
+			}
+			finally
+			{
+				WQN.FreeFolderInfoStructure(ref info);
+			}
+		}
+
+		/// <summary>
+		/// The number of items in the store.
+		/// </summary>
+		public int ny()
+		{
+			int count = 0;
+			ReadIds(delegate(nint operation, PQN list) { count = list.Z; });
+			return count;
+		}
+
+		/// <summary>
+		/// Hands the store's item id list to use within one operation, then frees it.
+		/// </summary>
+		protected void ReadIds(Action<nint, PQN> use)
+		{
+			nint operation;
+			Check(WQN.BeginOperation(session, 0, out operation));
+			try
+			{
+				PQN list = default(PQN);
+				list.I = Marshal.SizeOf(typeof(PQN));
+				Check(WQN.GetIDList(operation, 0, 0, ref list));
+				try
+				{
+					use(operation, list);
+				}
+				finally
+				{
+					WQN.FreeIdListStructure(ref list);
+				}
+			}
+			finally
+			{
+				WQN.EndOperation(operation);
+			}
+		}
+
+		public virtual void Dispose()
+		{
+			if (session != 0)
+			{
+				WQN.CloseCA(session);
+				session = 0;
+			}
+		}
+	}
+}
