@@ -17,7 +17,42 @@ namespace A
 
 		public string BL
 		{
-			get { return string.Join(" ", Array.FindAll(this.parts, part => !string.IsNullOrEmpty(part))); }
+			get
+			{
+				if (!string.IsNullOrEmpty(this.fullName))
+				{
+					return this.fullName;
+				}
+				return string.Join(" ", Array.FindAll(this.parts, part => !string.IsNullOrEmpty(part)));
+			}
+			set { this.fullName = value; }
+		}
+
+		// 025's contact record (JVN) keeps its name here, part by part as the phone gives them
+		// (given I, middle Z, family DL), and its full name when one is set (BL, composed otherwise).
+		private string fullName;
+
+		public IMP()
+		{
+			this.parts = new string[3];
+		}
+
+		public string I
+		{
+			get { return this.parts[0]; }
+			set { this.parts[0] = value; }
+		}
+
+		public string Z
+		{
+			get { return this.parts[1]; }
+			set { this.parts[1] = value; }
+		}
+
+		public string DL
+		{
+			get { return this.parts[2]; }
+			set { this.parts[2] = value; }
 		}
 	}
 }
