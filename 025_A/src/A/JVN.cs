@@ -320,7 +320,7 @@ private void WriteBasicFields(ref byte count, ref IntPtr buffer)
 UBN organization = new UBN(string.Empty, string.Empty, string.Empty);
 foreach (UBN item in XO)
 {
-if (item.JU)
+if (item.Exists)
 {
 organization = item; break;
 }
@@ -361,7 +361,7 @@ if (picture.Length > 0)
 {
 GWN pictureData = default(GWN); pictureData = default;
 pictureData.I = Marshal.SizeOf(pictureData);
-pictureData.u = KXN.I;
+pictureData.u = null;
 pictureData.Z = (int)picture.Length;
 // The picture bytes and the wrapping structure are each copied into CoTaskMem, and the field
 // points at the structure, not at the bytes.
@@ -385,7 +385,7 @@ private void WritePhoneFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (WVN number in phoneNumbers)
 {
-if (number.JU)
+if (number.Exists)
 {
 // Phone numbers are written with type 2; a key that parses as a number replaces the id 32.
 AddValueField(fields, 2, 32, number);
@@ -400,21 +400,21 @@ private void WriteListFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (KBN address in postalAddresses)
 {
-if (address.JU)
+if (address.Exists)
 {
 AddAddressField(fields, address);
 }
 }
 foreach (WVN item in mailAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddValueField(fields, 3, 259, item);
 }
 }
 foreach (WVN item in webAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 // Web, e-mail and messaging entries share field type 3; only the default id differs when the key
 // is not numeric.
@@ -423,7 +423,7 @@ AddValueField(fields, 3, 272, item);
 }
 foreach (WVN item in messagingAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddValueField(fields, 3, 288, item);
 }
@@ -437,7 +437,7 @@ private void WriteExtraFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (IVN item in extraValues)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddTextField(fields, 4, 512, item.KO);
 }
@@ -578,7 +578,7 @@ internal class JBN:NKQ
 public int I;
 public int Z;
 public string fv;
-public IMP fw;
+public IMP fw = new IMP();
 public string fx;
 public string DL;
 public byte[] fy;
@@ -610,6 +610,24 @@ return copy;
 }
 
 
+/// <summary>
+/// Hooks OnListChanged to every list of the contact.
+/// </summary>
+void AU()
+{
+groups.DataChanged += OnListChanged;
+mailAddresses.DataChanged += OnListChanged;
+phoneNumbers.DataChanged += OnListChanged;
+customValues.DataChanged += OnListChanged;
+messagingAddresses.DataChanged += OnListChanged;
+postalAddresses.DataChanged += OnListChanged;
+organizations.DataChanged += OnListChanged;
+webAddresses.DataChanged += OnListChanged;
+notes.DataChanged += OnListChanged;
+extraValues.DataChanged += OnListChanged;
+dates.DataChanged += OnListChanged;
+}
+
 void OnListChanged(object sender, HKQ e)
 {
 switch (e.I)
@@ -618,8 +636,8 @@ case MKQ.I:
 case MKQ.Z:
 case MKQ.WL:
 {
-// Edits to a list mark the contact as changed only while its state is RKQ.Z.
-if (WY == RKQ.Z)
+// Edits to a list mark the contact as changed only while its state is RKQ.Unchanged.
+if (WY == RKQ.Unchanged)
 {
 CG();
 }
@@ -651,19 +669,19 @@ return copy;
 
 public YMN JU(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
 {
-// The sync action follows the item state; any other state keeps SRN.I, which ApplyAction does
+// The sync action follows the item state; any other state keeps SRN.None, which ApplyAction does
 // nothing for, so it reports failure.
-SRN action = SRN.I;
+SRN action = SRN.None;
 switch (WY)
 {
-case RKQ.DL:
-action = SRN.Z;
+case RKQ.Added:
+action = SRN.Add;
 break;
-case RKQ.LL:
-action = SRN.DL;
+case RKQ.Deleted:
+action = SRN.Delete;
 break;
-case RKQ.WL:
-action = SRN.LL;
+case RKQ.Modified:
+action = SRN.Update;
 break;
 }
 MWN task = new MWN(action, new OMN(SyncItem), null, handler, state);
@@ -676,7 +694,7 @@ bool succeeded = false;
 WON connection = this.device.JU;
 if (connection != null)
 {
-succeeded = ApplyAction(HXN.I(task).YV, connection);
+succeeded = ApplyAction(((MWN)task).ClonedItem, connection);
 // The connection is released afterwards unless its BL flag is set.
 if (!connection.BL)
 {
@@ -723,22 +741,22 @@ bool ApplyAction(SRN action, WON connection)
 // The write callback is set before any action so the device's reply can update this contact's ids
 // and raw record.
 bool succeeded = false;
-((LON)connection).DL = new UVN(OnItemWritten);
+((LON)connection).Written = new UVN(OnItemWritten);
 switch (action)
 {
-case SRN.Z:
+case SRN.Add:
 succeeded = connection.LL(this);
 // When the contact had no raw device record before the add, the device's JU is called after it
 // succeeds.
 if (succeeded && RU == null)
 {
-this.device.JU();
+this.device.Reload();
 }
 break;
-case SRN.DL:
-succeeded = ((LON)connection).DL((VON)this);
+case SRN.Delete:
+succeeded = ((LON)connection).Delete((VON)this);
 break;
-case SRN.LL:
+case SRN.Update:
 succeeded = connection.DL(this);
 break;
 }
@@ -1085,6 +1103,32 @@ public ABN(JVN owner)
 this.owner = owner;
 }
 
+/// <summary>
+/// A list holding the given items (the contact's copy, RV).
+/// </summary>
+public ABN(IEnumerable<TContract> items)
+{
+foreach (TContract item in items)
+{
+Add(item);
+}
+}
+
+/// <summary>
+/// The item with this id, or null.
+/// </summary>
+public TItem UQ(int id)
+{
+foreach (TItem item in this)
+{
+if (item.NL == id)
+{
+return item;
+}
+}
+return null;
+}
+
 virtual public TItem Z()
 {
 TItem item = new TItem();
@@ -1200,7 +1244,7 @@ public bool JU(out YWN field)
 {
 field = default;
 DateTime date = KO;
-if (base.JU && date != DateTime.MinValue)
+if (base.Exists && date != DateTime.MinValue)
 {
 TWN time = default(TWN); time = default;
 time.I = Marshal.SizeOf(time);

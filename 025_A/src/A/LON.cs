@@ -9,10 +9,13 @@ namespace A
 	/// One of the phone's data stores, opened on the phone's serial number through the data-access
 	/// library (WQN.OpenCA, its kind as the callers number them: 1 contacts, 4 messages, 5 the third
 	/// store the storage counter reads) and closed when disposed (CloseCA). QL lists its folders, ny
-	/// counts its items, DL receives a read's progress. A failed native call throws XON with its
-	/// result. No file shows the library's operation modes, filters or sort orders: 0 is passed.
+	/// counts its items, DL receives a read's progress. As a contact store connection (WON) it adds
+	/// (LL), changes (DL) and deletes (Delete) a contact from its native record (JVN.JU) and tells
+	/// Written of each write; WL releases it unless BL keeps it open. A failed native call throws XON
+	/// with its result. No file shows the library's operation modes, filters, sort orders or record
+	/// type numbers: 0 is passed.
 	/// </summary>
-	internal class LON : IDisposable
+	internal class LON : IDisposable, WON
 	{
 		protected nint session;
 		private List<BON> folders = new List<BON>();
@@ -111,6 +114,94 @@ namespace A
 			finally
 			{
 				WQN.EndOperation(operation);
+			}
+		}
+
+		/// <summary>
+		/// Told of each write.
+		/// </summary>
+		public UVN Written { get; set; }
+
+		/// <summary>
+		/// Keeps the connection open after a write (WL releases it otherwise).
+		/// </summary>
+		public bool BL { get; set; }
+
+		public void WL()
+		{
+			Dispose();
+		}
+
+		public bool LL(VON item)
+		{
+			return Write(item, DON.I);
+		}
+
+		bool WON.DL(VON item)
+		{
+			return Write(item, DON.DL);
+		}
+
+		public bool Delete(VON item)
+		{
+			return Run(item, DON.WL, delegate(nint operation, ref OQN id) { return WQN.DeleteItem(operation, ref id, 0); });
+		}
+
+		private bool Write(VON item, DON status)
+		{
+			JVN contact = item as JVN;
+			if (contact == null)
+			{
+				throw new NotSupportedException("only a contact's native record (JVN.JU) is shown by a file");
+			}
+			EWN record = contact.JU();
+			try
+			{
+				return Run(item, status, delegate(nint operation, ref OQN id) { return WQN.WriteItem(operation, ref id, 0, 0, ref record); });
+			}
+			finally
+			{
+				NativeDataHelper.FreeParameters(ref record);
+			}
+		}
+
+		private delegate int ItemCall(nint operation, ref OQN id);
+
+		/// <summary>
+		/// Runs one call on the item's id (its folder BZ, id IU and raw id bytes RU) within one
+		/// operation, commits it, and tells Written with the id as the store gave it back.
+		/// </summary>
+		private bool Run(VON item, DON status, ItemCall call)
+		{
+			byte[] raw = item.RU ?? new byte[0];
+			OQN id = default(OQN);
+			id.I = Marshal.SizeOf(typeof(OQN));
+			id.Z = item.BZ;
+			id.DL = item.IU;
+			id.LL = raw.Length;
+			id.bo = Marshal.AllocCoTaskMem(Math.Max(raw.Length, 1));
+			Marshal.Copy(raw, 0, id.bo, raw.Length);
+			IntPtr sent = id.bo;
+			nint operation;
+			Check(WQN.BeginOperation(session, 0, out operation));
+			try
+			{
+				if (call(operation, ref id) < 0)
+				{
+					return false;
+				}
+				Check(WQN.CommitOperations(operation, session));
+				UVN written = Written;
+				if (written != null)
+				{
+					written(status, id);
+				}
+				return true;
+			}
+			finally
+			{
+				WQN.EndOperation(operation);
+				Marshal.FreeCoTaskMem(sent);
 			}
 		}
 
