@@ -28,6 +28,12 @@ namespace A
         protected override void IL(bool I)
         {
             base.IL(I);
+            // The backup file node was made by this connection: disposing it closes the archive,
+            // which writes what was added to it.
+            if (I)
+            {
+                DB.Dispose();
+            }
         }
 
         private static GUQ StyleToTask(JML I)
@@ -89,7 +95,7 @@ namespace A
 
                                     // The full-media style succeeds only when the device read
                                     // succeeds, and only then moves to Loading.
-                                    bool succeeded = I.NB(_device.AW.JU(null, GSN.Code));
+                                    bool succeeded = I.NB(_device.AW.CreateSyncOperation(null, GSN.Code));
                                     if (succeeded)
                                     {
                                         I.WB(G.O(G.Code.ActDecodeAndAccumulate), IAN.Complete);

@@ -26,6 +26,9 @@ namespace A
         // The names 017's lists give: a list (its own tasks), and the flag of the lists that
         // write back to the phone.
         Local = Task,
-        Mobile = 32
+        Mobile = 32,
+        // 006's names for a list and the used-space flag its lists add.
+        JU = Component,
+        Z = UsedSpace
     }
 }
