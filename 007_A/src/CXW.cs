@@ -3,7 +3,7 @@ namespace A
 	using System.Collections.Generic;
 	using ZALRELIN.Device;
 
-	class CXW : APW<UXW, FRP>, XRP
+	class CXW : AAL<UXW, FRP>, XRP
 	{
 		LXW device;
 
@@ -12,7 +12,7 @@ namespace A
 			this.device = device;
 		}
 
-		#region APW<UXW,FRP> Methods
+		#region AAL<UXW,FRP> Methods
 
 		/// <summary>
 		/// Each group record becomes a UXW, and DH marks it unchanged once it is added.

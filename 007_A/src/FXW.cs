@@ -3,7 +3,7 @@ namespace A
 	using System.Collections.Generic;
 	using ZALRELIN.Device;
 
-	class FXW : APW<KXW, RRP>, SRP
+	class FXW : AAL<KXW, RRP>, SRP
 	{
 		const string ListFileName = "Contacts.list";
 		LXW device;
@@ -14,7 +14,7 @@ namespace A
 			this.device = device;
 		}
 
-		#region APW<KXW,RRP> Methods
+		#region AAL<KXW,RRP> Methods
 
 		protected override bool SA(YMN session, object state)
 		{

@@ -8,7 +8,7 @@ namespace A
     /// <summary>
     /// A playlist list the phone never fills. Loading only clears it.
     /// </summary>
-    class QSW : JPW<VSW, AJP>, HJP, DRN, CIN, HIN, FIN
+    class QSW : JAL<VSW, AJP>, HJP, DRN, CIN, HIN, FIN
     {
         internal WSW owner;
 

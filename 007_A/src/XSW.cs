@@ -1,5 +1,6 @@
 using System;
 
+using ZALRELIN.Device;
 using ZALRELIN.Device.BlackBerry;
 
 namespace A
