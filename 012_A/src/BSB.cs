@@ -38,6 +38,9 @@ namespace A
   {
     I,
     Z,
+    // 014's name: the connection goes because its device reboots (AppleDeviceConnection
+    // announces it before a forced reboot).
+    Rebooting,
   }
 
   public enum AOB
