@@ -110,7 +110,7 @@ namespace ZALRELIN.Device.IOS.Interop
 		{
 			try
 			{
-				if ( OSUtils.IsWindows )
+				if ( A.SystemInfo.IsWindows )
 				{
 					// The uninstall entry may point to an installer or another file, so the steps
 					// below try the same path with an .exe extension and then iTunes.exe in the
@@ -131,7 +131,7 @@ namespace ZALRELIN.Device.IOS.Interop
 						{
 							// In a 32-bit process on 64-bit Windows, the x86 folder is preferred
 							// when a copy exists there. Otherwise the path found above is kept.
-							if ( OSUtils.IsWoW64 )
+							if ( A.SystemInfo.IsPointerSizeMismatch )
 							{
 								var iTunes64 = data.Replace( "Program Files", "Program Files (x86)" );
 								if ( !File.Exists( iTunes64 ) )
