@@ -10,5 +10,10 @@ namespace A
         // Runs another task as a step of this one (005's backup connection reads the device
         // information so).
         bool NB(XJN task);
+        // The waits 014's iOS connection makes on the task it is given: sleep, run another
+        // task with a time limit, run another task as a step with its share of the progress.
+        void TB(int timeout);
+        bool BB(XJN task, int waitMaxTime, double progressPercent);
+        bool NB(XJN task, double percentAtEnd);
     }
 }
