@@ -1,5 +1,19 @@
 #pragma warning disable 1591
 
+using ZALRELIN.Device;
+using ZALRELIN.Device.Connection;
+using ZALRELIN.Device.IOS.Interop;
+using ZALRELIN.Device.IOS.Protocols;
+using ZALRELIN.Serialization;
+using JVL = ZALRELIN.Device.IOS.Protocols.AMDevice;
+using MBL = ZALRELIN.Device.IOS.Protocols.LockdownErrorCode;
+using POL = ZALRELIN.Device.IOS.Protocols.Session;
+using VOL = ZALRELIN.Device.IOS.Protocols.Service;
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using TBL = A.DeviceManager;
+using VDL = ZALRELIN.Device.IOS.Interop.AppleMobileDevice;
+using CBB = ZALRELIN.Device.Interop.IUSBIOInterface;
+
 namespace A
 {
     internal class AppleDeviceConnection : NDB, RUQ, LDV, TUQ, MUQ, AUQ
@@ -13,6 +27,21 @@ namespace A
         private const string AppleMobileDeviceServiceName = "Apple Mobile Device Service";
         private string primaryServiceName;
         private string secondaryServiceName;
+
+        /// <summary>
+        /// Written from its callers and 002's USB connections (the first commit has none): the
+        /// connection of an iOS device node; its device is the readable AMDevice of the node's
+        /// serial number (the UDID), watched for arrival and removal. The service names start as
+        /// the driver's two Windows services.
+        /// </summary>
+        public AppleDeviceConnection(LPB info) : base(info)
+        {
+            this.primaryServiceName = AppleMobileDeviceServiceName;
+            this.secondaryServiceName = AppleMobileDeviceName;
+            DetectDeviceMode(info);
+            this.device = new JVL(((WOB)info).PY);
+            this.device.Arrived += OnDeviceChanged;
+        }
 
         /// <summary>
         /// The device is disposed only on a managed dispose, before the base releases its own
@@ -80,16 +109,16 @@ namespace A
             string part;
             string[] items = parts;
             int index = 0;
-            while (index < StringArrayLength.Count(items))
+            while (index < ConnectionStringArrayLength.Count(items))
             {
                 part = items[index];
-                if (part.StartsWith(StringTable.Get(1), global::System.StringComparison.InvariantCultureIgnoreCase))
+                if (part.StartsWith(ConnectionStringTable.Get(1), global::System.StringComparison.InvariantCultureIgnoreCase))
                 {
-                    bool parsed = global::System.UInt64.TryParse(part.Substring(StringTable.Get(1).Length), global::System.Globalization.NumberStyles.HexNumber, (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture, out id);
+                    bool parsed = global::System.UInt64.TryParse(part.Substring(ConnectionStringTable.Get(1).Length), global::System.Globalization.NumberStyles.HexNumber, (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture, out id);
                 }
-                else if (part.StartsWith(StringTable.Get(12), global::System.StringComparison.InvariantCultureIgnoreCase))
+                else if (part.StartsWith(ConnectionStringTable.Get(12), global::System.StringComparison.InvariantCultureIgnoreCase))
                 {
-                    string value = part.Substring(StringTable.Get(1).Length);
+                    string value = part.Substring(ConnectionStringTable.Get(1).Length);
                     char[] openBracket = CharBuffer.Create(1);
                     openBracket[0] = '[';
                     string trimmed = value.TrimStart(openBracket);
@@ -105,15 +134,15 @@ namespace A
         /// On arrival, a refresh through OB runs only for a device in mode none whose connection
         /// check passes. On removal, the state changes and AW fires only when VQ is set.
         /// </summary>
-        private void OnDeviceChanged(object sender, ZVL args)
+        private void OnDeviceChanged(object sender, DeviceArriveEventArgs args)
         {
-            if (args.I)
+            if (args.Device.IsArrived)
             {
                 base.FW();
-                AVL connection = this.device.I;
+                AMDeviceInfo connection = this.device.Info;
                 if (((WOB)DB).GY == ZOB.none)
                 {
-                    if (connection.I())
+                    if (connection.Load())
                     {
                         OB(DefaultTask.Value);
                     }
@@ -180,16 +209,16 @@ namespace A
                 }
                 // For version 12.1 and later, the pair of service names comes from the string
                 // table instead.
-                if (VDL.I.CompareTo(new global::System.Version(12, 1)) >= 0)
+                if (VDL.iTunesVersion.CompareTo(new global::System.Version(12, 1)) >= 0)
                 {
-                    primaryServiceName = StringTable.Get(23);
-                    secondaryServiceName = StringTable.Get(78);
+                    primaryServiceName = ConnectionStringTable.Get(23);
+                    secondaryServiceName = ConnectionStringTable.Get(78);
                 }
                 status = status | CUQ.MEN;
                 // If the driver check fails, the primary and secondary services are probed. When
                 // only the secondary answers, the names are swapped so later restarts try the
                 // working service first.
-                if (!TBL.I((GJN)null, ref driverKind))
+                if (!TBL.QueryStatus((GJN)null, ref driverKind))
                 {
                     if (!CheckService(primaryServiceName, ref status))
                     {
@@ -202,7 +231,7 @@ namespace A
                     }
                 }
                 status = status | CUQ.OEN;
-                DUQ.I((HUQ)this, global::ZALRELIN.Device.Connection.ConnectionDataCollectorKeys.Status, status.ToString());
+                ConnectionDataCollector.Add(this, ConnectionDataCollectorKeys.ConnectionState, status.ToString());
                 return status;
             }
             return CUQ.KEN | CUQ.FEN | CUQ.MEN | CUQ.OEN;
@@ -228,10 +257,10 @@ namespace A
             {
                 try
                 {
-                    KBB startMode = EBB.I(serviceName);
-                    if (startMode != KBB.Disabled)
+                    IxvonoDriverStartType startMode = DeviceServiceHelper.GetServiceStartType(serviceName);
+                    if (startMode != IxvonoDriverStartType.Disabled)
                     {
-                        if (startMode != KBB.none)
+                        if (startMode != IxvonoDriverStartType.BootStart)
                         {
                             global::System.ServiceProcess.ServiceController controller = new global::System.ServiceProcess.ServiceController(serviceName);
                             global::System.ServiceProcess.ServiceControllerStatus controllerStatus = controller.Status;
@@ -265,21 +294,21 @@ namespace A
         private bool EnsureDriver(GJN task, bool forceRestart)
         {
             bool serviceRestarted = false;
-            bool loaded = TBL.I();
-            driverKind = TBL.I;
+            bool loaded = TBL.IsServiceAvailable();
+            driverKind = TBL.ServiceStatus;
             if (!loaded)
             {
                 loaded = RestartDriverService(task, out serviceRestarted);
                 if (loaded)
                 {
                     driverKind = YBL.AMDS;
-                    loaded = TBL.I(task, ref driverKind);
+                    loaded = TBL.QueryStatus(task, ref driverKind);
                 }
             }
             if (!loaded)
             {
                 bool alternateRestarted = RestartAlternateDriver(task);
-                loaded = TBL.I(task, ref serviceRestarted);
+                loaded = TBL.StartService(task, out serviceRestarted);
                 if (loaded)
                 {
                     driverKind = YBL.AMRP;
@@ -297,7 +326,7 @@ namespace A
                     // reset.
                     if (serviceRestarted && driverKind == YBL.AMDS || forceRestart)
                     {
-                        bool reset = TBL.Z();
+                        bool reset = TBL.Start();
                         if (task.NB((XJN)base.OB(true), 0d))
                         {
                             driverRestarted = true;
@@ -305,7 +334,7 @@ namespace A
                     }
                 }
                 // Load state is re-read after any reset, and serviceReady mirrors it.
-                loaded = TBL.I();
+                loaded = TBL.IsServiceAvailable();
                 serviceReady = loaded;
             }
             return loaded;
@@ -349,7 +378,7 @@ namespace A
             }
             // Each round waits up to the timeout for the sync task. The loop ends only on
             // connection or cancellation, and every failed round re-runs EnsureDriver.
-            using (XJN syncTask = TBL.I(this.device.I, (global::ZALRELIN.Device.SyncCompletedHandler)null, SyncState.Value))
+            using (XJN syncTask = TBL.WaitForDevice(this.device.UDID, (global::ZALRELIN.Device.SyncCompletedHandler)null, SyncState.Value))
             {
                 while (!((XJN)task).ZL && !(connected = task.BB(syncTask, timeout, 0.0d)))
                 {
@@ -375,23 +404,23 @@ namespace A
         {
             if ((object)task == null || ((XJN)task).KB)
             {
-                AVL connection = this.device.I;
+                AMDeviceInfo connection = this.device.Info;
                 ((WOB)DB).JU();
                 try
                 {
-                    string deviceName = connection.OL;
+                    string deviceName = connection.DeviceName;
                     // Empty name or identifier values never overwrite what is already stored.
                     if (!string.IsNullOrEmpty(deviceName))
                     {
                         ((WOB)DB).MY = deviceName;
                     }
-                    string identifier = this.device.I.BL;
+                    string identifier = this.device.Info.ProductType;
                     if (!string.IsNullOrEmpty(identifier))
                     {
                         ((WOB)DB).XY = identifier;
                     }
-                    ((WOB)DB).HY = connection.I(((WOB)DB).TY);
-                    ((WOB)DB).JY = connection.I;
+                    ((WOB)DB).HY = connection.GetImagePaths(((WOB)DB).TY);
+                    ((WOB)DB).JY = connection.ProductVersion;
                     bool refreshed = CompleteRefresh();
                 }
                 finally
@@ -416,11 +445,11 @@ namespace A
             restarted = false;
             if (IsServiceAvailable(primaryServiceName))
             {
-                started = task.NB(EBB.I(primaryServiceName, ref restarted), 0.0d);
+                started = task.NB(DeviceServiceHelper.StartServiceAsync(primaryServiceName, out restarted), 0.0d);
             }
             if (!started && IsServiceAvailable(secondaryServiceName))
             {
-                started = task.NB(EBB.I(secondaryServiceName, ref restarted), 0.0d);
+                started = task.NB(DeviceServiceHelper.StartServiceAsync(secondaryServiceName, out restarted), 0.0d);
             }
             return started;
         }
@@ -431,13 +460,13 @@ namespace A
             bool restarted = default(bool);
             if (IsServiceAvailable(primaryServiceName))
             {
-                started = task.NB(EBB.Z(primaryServiceName, ref restarted), 0.0d);
+                started = task.NB(DeviceServiceHelper.StopServiceAsync(primaryServiceName, out restarted), 0.0d);
             }
             if (!started)
             {
                 if (IsServiceAvailable(secondaryServiceName))
                 {
-                    started = task.NB(EBB.Z(secondaryServiceName, ref restarted), 0.0d);
+                    started = task.NB(DeviceServiceHelper.StopServiceAsync(secondaryServiceName, out restarted), 0.0d);
                 }
             }
             return started;
@@ -451,14 +480,14 @@ namespace A
             JVL current = this.device;
             if ((object)current != null)
             {
-                MBL closeResult = current.DL();
+                MBL closeResult = current.DisConnect();
             }
             return base.BL(task, state);
         }
 
         private void StartDeviceSession()
         {
-            this.device.LL();
+            this.device.StartSession();
         }
 
         protected override bool PL(GJN task, UOB state)
@@ -523,37 +552,37 @@ namespace A
                         case ZOB.none:
                             {
                                 JVL device = this.owner.BB;
-                                if (device.Z)
+                                if (device.IsArrived)
                                 {
                                     if (this.action == LDB.Extra)
                                     {
-                                        using (POL session = device.I)
+                                        using (POL session = device.NewSession)
                                         {
-                                            result = session.Z.SL() == MBL.success;
+                                            result = session.Client.EnterRecovery() == MBL.Success;
                                         }
                                         return result;
                                     }
                                     if (this.action == LDB.ForceReboot)
                                     {
-                                        using (VOL service = new VOL(device, StringTable.Get(117)))
+                                        using (VOL service = new VOL(device, ConnectionStringTable.Get(117)))
                                         {
-                                            if (service.DL())
+                                            if (service.Start())
                                             {
                                                 FRX request = new FRX();
                                                 if (this.action == LDB.ForceReboot)
                                                 {
-                                                    request.I(StringTable.Get(186), StringTable.Get(201));
+                                                    request.Add(ConnectionStringTable.Get(186), ConnectionStringTable.Get(201));
                                                 }
                                                 else
                                                 {
-                                                    request.I(StringTable.Get(186), StringTable.Get(216));
+                                                    request.Add(ConnectionStringTable.Get(186), ConnectionStringTable.Get(216));
                                                 }
-                                                result = service.QL(request, DMX.NoWait);
+                                                result = service.SendPacket(request, NSPropertyListFormat.Xml);
                                                 if (result)
                                                 {
-                                                    if (service.QL(ref reply))
+                                                    if (service.ReceivePacket(out reply))
                                                     {
-                                                        result = (object)reply != null && TextCompare.AreEqual(reply.I(StringTable.Get(233)), StringTable.Get(246));
+                                                        result = (object)reply != null && TextCompare.AreEqual(reply.TryGetValue<string>(ConnectionStringTable.Get(233), null), ConnectionStringTable.Get(246));
                                                     }
                                                     if (result)
                                                     {
@@ -565,7 +594,7 @@ namespace A
                                                         // to 120 times, about 60 s, while the device stays
                                                         // connected. It stops early on cancel.
                                                         int attempt = 0;
-                                                        while (!base.ZL && device.Z && attempt < 120)
+                                                        while (!base.ZL && device.IsArrived && attempt < 120)
                                                         {
                                                             base.TB(500);
                                                             attempt++;
@@ -580,7 +609,7 @@ namespace A
                             }
                         // Power actions are refused for usbmuxd mode with an exception.
                         case ZOB.usbmuxd:
-                            throw new POB(StringTable.Get(261), 0);
+                            throw new DeviceInfoException(ConnectionStringTable.Get(261), 0);
                         // In AMDS mode only a forced reboot does anything. The recovery device is
                         // found by USB location and released with DL whether or not the calls
                         // succeed.
@@ -588,15 +617,15 @@ namespace A
                             if (this.action == LDB.ForceReboot)
                             {
                                 string location = this.owner.DB.FY.YL;
-                                CBB recoveryDevice = VDL.I(location);
+                                CBB recoveryDevice = VDL.OpenRecoveryModeDevice(location);
                                 if ((object)recoveryDevice != null)
                                 {
-                                    result = VDL.I(recoveryDevice, true);
+                                    result = VDL.AMRecoveryModeDeviceSetAutoBoot(recoveryDevice, true);
                                     if (result)
                                     {
-                                        result = VDL.I(recoveryDevice);
+                                        result = VDL.AMRecoveryModeDeviceReboot(recoveryDevice);
                                     }
-                                    recoveryDevice.DL();
+                                    VDL.CloseRecoveryModeDevice(recoveryDevice);
                                 }
                             }
                             return result;
@@ -608,13 +637,6 @@ namespace A
                 }
                 return result;
             }
-        }
-    }
-
-    internal class AssemblyInfoAttribute : global::System.Attribute
-    {
-        public AssemblyInfoAttribute(string str)
-        {
         }
     }
 
@@ -673,7 +695,7 @@ namespace A
         /// </summary>
         public void OB(string processName)
         {
-            JKN.I(TextJoin.Concat(StringTable.Get(326), processName), MKN.T_INFORMATION);
+            JKN.I(TextJoin.Concat(ConnectionStringTable.Get(326), processName), MKN.T_INFORMATION);
 
             global::System.Diagnostics.Process[] processes = global::System.Diagnostics.Process.GetProcessesByName(processName);
             global::System.Diagnostics.Process process;
@@ -681,9 +703,9 @@ namespace A
             for (int index = 0; index < ProcessList.Count(items); index++)
             {
                 process = items[index];
-                JKN.I(TextJoin.Concat(StringTable.Get(367), process.ProcessName), MKN.T_INFORMATION);
+                JKN.I(TextJoin.Concat(ConnectionStringTable.Get(367), process.ProcessName), MKN.T_INFORMATION);
 
-                YBB.I(process.Id);
+                ControlService.KillAppById(process.Id);
             }
         }
 
@@ -705,8 +727,8 @@ namespace A
                     {
                         if (OB(child))
                         {
-                            OB(StringTable.Get(396));
-                            XJN restartTask = YBB.WL(child.BL);
+                            OB(ConnectionStringTable.Get(396));
+                            XJN restartTask = YBB.WL(child);
                             task.TB(1000);
                             node.I(true);
                             break;
@@ -787,19 +809,19 @@ namespace A
                         // attempt.
                         this.paired = false;
                         connected = false;
-                        while (!connected && (base.KB && this.device.Z))
+                        while (!connected && (base.KB && this.device.IsArrived))
                         {
                             bool sessionStarted;
                             connected = StartSession((GJN)this, this.mode, out sessionStarted);
                             if (connected)
                             {
                                 ((LUQ)this.owner).SQ = YUQ.uhn;
-                                base.WB(StringTable.Get(419), IAN.connected);
+                                base.WB(ConnectionStringTable.Get(419), IAN.connected);
                                 // A connection reached through pairing validation, not a fresh
                                 // session, still waits for the device to sync.
                                 if (!sessionStarted)
                                 {
-                                    XJN syncTask = TBL.I(this.device.I, (global::ZALRELIN.Device.SyncCompletedHandler)null, SyncState.Value);
+                                    XJN syncTask = TBL.WaitForDevice(this.device.UDID, (global::ZALRELIN.Device.SyncCompletedHandler)null, SyncState.Value);
                                     connected = WaitForSync((GJN)this, syncTask, this.options);
                                     ((global::System.IDisposable)syncTask).Dispose();
                                 }
@@ -808,7 +830,7 @@ namespace A
                         if (connected)
                         {
                             ((LUQ)this.owner).SQ = YUQ.uhn;
-                            bool shown = base.WB(StringTable.Get(419), IAN.connected);
+                            bool shown = base.WB(ConnectionStringTable.Get(419), IAN.connected);
                             // After a connect, device info is refreshed and the result taken from
                             // CompleteRefresh.
                             this.owner.OB((GJN)this);
@@ -837,10 +859,10 @@ namespace A
             ((LUQ)this.owner).XW(JUQ.all);
             try
             {
-                if (this.device.I.I.Major == 7)
+                if (this.device.Info.ProductVersion.Major == 7)
                 {
                     int start = global::System.Environment.TickCount;
-                    while (this.device.Z && global::System.Environment.TickCount - start < 10000)
+                    while (this.device.IsArrived && global::System.Environment.TickCount - start < 10000)
                     {
                         task.TB(1000);
                     }
@@ -870,21 +892,21 @@ namespace A
                 return false;
             }
             MBL result;
-            if (this.device.I())
+            if (this.device.HavePairedRecord())
             {
-                result = this.device.LL();
-                MBL closeResult = this.device.DL();
+                result = this.device.StartSession();
+                MBL closeResult = this.device.DisConnect();
             }
             else
             {
-                result = this.device.QL();
-                this.device.DL();
+                result = this.device.ValidatePair();
+                this.device.DisConnect();
             }
             if (((XJN)task).ZL)
             {
                 return false;
             }
-            sessionStarted = result == MBL.success;
+            sessionStarted = result == MBL.Success;
 
             bool ready = sessionStarted;
             if (ready && connectMode == KUQ.soft)
@@ -902,14 +924,14 @@ namespace A
                             ((LUQ)this.owner).SQ = YUQ.LHN;
                             if (((LUQ)this.owner).XQ != EUQ.mre)
                             {
-                                bool shown = task.WB(StringTable.Get(451), IAN.khn);
+                                bool shown = task.WB(ConnectionStringTable.Get(451), IAN.khn);
                             }
                         }
                     }
                 }
                 else if (result == LaunchDenied)
                 {
-                    MBL closeResult = this.device.BL();
+                    MBL closeResult = this.device.StopSession();
                     ready = false;
                 }
                 else if (result == SettingBlocked || result == SettingBlockedAlt)
@@ -918,14 +940,14 @@ namespace A
                     ((LUQ)this.owner).SQ = YUQ.KHN;
                     if (((LUQ)this.owner).XQ != EUQ.FEN)
                     {
-                        task.WB(StringTable.Get(430), IAN.tnr);
+                        task.WB(ConnectionStringTable.Get(430), IAN.tnr);
                     }
                     ready = RetrySpringboard(task, connectMode, -1);
                 }
                 else if (result == ReconnectRequired)
                 {
-                    this.device.DL();
-                    result = MBL.IShutdownServiceConnection2;
+                    this.device.DisConnect();
+                    result = MBL.Undefined;
                     ready = false;
                 }
             }
@@ -945,25 +967,25 @@ namespace A
         /// </summary>
         private MBL OpenSpringboardService(GJN task)
         {
-            MBL result = MBL.IShutdownServiceConnection2;
-            if (this.device.I.I.Major >= 7)
+            MBL result = MBL.Undefined;
+            if (this.device.Info.ProductVersion.Major >= 7)
             {
                 try
                 {
-                    using (VOL service = new VOL(this.device, YLL.I))
+                    using (VOL service = new SpringboardService(this.device))
                     {
-                        result = service.QL(true, false);
+                        result = service.InternalStart(true, false);
                     }
                 }
                 catch (global::System.Exception exception)
                 {
-                    JKN.Z(StringTable.Get(472), exception);
+                    JKN.Z(ConnectionStringTable.Get(472), exception);
                     throw;
                 }
             }
             else
             {
-                result = MBL.success;
+                result = MBL.Success;
             }
             return result;
         }
@@ -984,10 +1006,10 @@ namespace A
 
                     if (((LUQ)this.owner).XQ != EUQ.FEN)
                     {
-                        bool shown = task.WB(StringTable.Get(430), IAN.tnr);
+                        bool shown = task.WB(ConnectionStringTable.Get(430), IAN.tnr);
                     }
                 }
-                opened = result == MBL.success;
+                opened = result == MBL.Success;
 
                 task.TB(250);
             }
@@ -1006,7 +1028,7 @@ namespace A
                 try
                 {
                     MBL result = ValidateSession(task, connectMode);
-                    validated = result == MBL.success;
+                    validated = result == MBL.Success;
                 }
                 catch (global::System.Exception exception)
                 {
@@ -1022,15 +1044,15 @@ namespace A
         /// </summary>
         private MBL ValidateSession(GJN task, KUQ connectMode)
         {
-            MBL result = MBL.IShutdownServiceConnection2;
+            MBL result = MBL.Undefined;
 
-            if (this.device.Z)
+            if (this.device.IsArrived)
             {
-                using (POL session = new POL(this.device.I))
+                using (POL session = new POL(this.device.Id))
                 {
-                    while (result != MBL.success && ((XJN)task).KB)
+                    while (result != MBL.Success && ((XJN)task).KB)
                     {
-                        result = session.Z.QL();
+                        result = session.Client.ValidatePair();
                         // Success and the accepted error codes count as handled and end the loop.
                         // Trust, launch, app-store and settings codes retry after 250 ms.
                         if (HandleResult(task, result))
@@ -1069,7 +1091,7 @@ namespace A
                         ((LUQ)this.owner).SQ = YUQ.LHN;
                         if (((LUQ)this.owner).XQ != EUQ.mre)
                         {
-                            bool shown = task.WB(StringTable.Get(451), IAN.khn);
+                            bool shown = task.WB(ConnectionStringTable.Get(451), IAN.khn);
                         }
                     }
                 }
@@ -1077,7 +1099,7 @@ namespace A
             else if (result == AppStoreOnly)
             {
                 ((LUQ)this.owner).SQ = YUQ.PHN;
-                bool shown = task.WB(StringTable.Get(527), IAN.ehn);
+                bool shown = task.WB(ConnectionStringTable.Get(527), IAN.ehn);
             }
             else if (result == LaunchDeniedAlt || result == LaunchNotSpecified || result == LaunchDenied)
             {
@@ -1085,7 +1107,7 @@ namespace A
 
                 if (((LUQ)this.owner).XQ != EUQ.ehn)
                 {
-                    task.WB(StringTable.Get(556), IAN.phn);
+                    task.WB(ConnectionStringTable.Get(556), IAN.phn);
                 }
             }
             else if (result == SettingBlocked || result == SettingBlockedAlt)
@@ -1094,7 +1116,7 @@ namespace A
 
                 if (((LUQ)this.owner).XQ != EUQ.FEN)
                 {
-                    bool shown = task.WB(StringTable.Get(430), IAN.tnr);
+                    bool shown = task.WB(ConnectionStringTable.Get(430), IAN.tnr);
                 }
             }
             else
@@ -1148,13 +1170,13 @@ namespace A
         private bool WaitForSettings()
         {
             bool blocked = true;
-            while (base.KB && (blocked = this.device.I.QL))
+            while (base.KB && (blocked = this.device.Info.PasswordProtected))
             {
                 ((LUQ)this.owner).SQ = YUQ.KHN;
 
                 if (((LUQ)this.owner).XQ != EUQ.FEN)
                 {
-                    if (!base.WB(StringTable.Get(430), IAN.tnr))
+                    if (!base.WB(ConnectionStringTable.Get(430), IAN.tnr))
                     {
                         this.DL();
                         return false;
@@ -1171,11 +1193,11 @@ namespace A
         }
     }
 
-    internal class StringTable
+    internal class ConnectionStringTable
     {
         internal static readonly byte[] data;
 
-        static StringTable()
+        static ConnectionStringTable()
         {
             if (data == null)
             {
@@ -1185,11 +1207,11 @@ namespace A
                 byte[] nameBytes = global::System.Convert.FromBase64String(resourceName);
                 resourceName = global::System.Text.Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
                 global::System.IO.Stream stream = global::System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-                data = ResourceDecoder.Decode(97L, stream);
+                data = ConnectionResourceDecoder.Decode(97L, stream);
             }
         }
 
-        public StringTable()
+        public ConnectionStringTable()
         {
         }
 
@@ -1233,7 +1255,7 @@ namespace A
         }
     }
 
-    internal class ResourceDecoder
+    internal class ConnectionResourceDecoder
     {
         private static readonly object syncRoot;
         private static readonly int decryptCapacity;
@@ -1246,7 +1268,7 @@ namespace A
         /// Int32.MaxValue and Int32.MinValue mark the capacities as taken from the input: the
         /// source length for decryption, and twice the input length for inflation.
         /// </summary>
-        static ResourceDecoder()
+        static ConnectionResourceDecoder()
         {
             decryptBuffer = EmptyStream.Value;
             inflateBuffer = EmptyStream.Value;
@@ -1257,7 +1279,7 @@ namespace A
             syncRoot = new object();
         }
 
-        public ResourceDecoder()
+        public ConnectionResourceDecoder()
         {
         }
 
@@ -1376,7 +1398,7 @@ namespace A
                 bool emptyKey = true;
                 byte[] keyBytes = key;
                 int position = 0;
-                while (position < ByteArrayLength.Count(keyBytes))
+                while (position < ConnectionByteArrayLength.Count(keyBytes))
                 {
                     byte value = keyBytes[position];
                     if (value != 0)
@@ -1422,7 +1444,7 @@ namespace A
                 }
                 source.Read(inputBlock, 0, (int)(source.Length - offset));
                 byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)(source.Length - offset));
-                decryptBuffer.Write(finalBlock, 0, ByteArrayLength.Count(finalBlock));
+                decryptBuffer.Write(finalBlock, 0, ConnectionByteArrayLength.Count(finalBlock));
                 input = decryptBuffer;
                 input.Position = 0L;
                 output = decryptBuffer;
@@ -1462,7 +1484,7 @@ namespace A
                 return output.ToArray();
             }
             byte[] raw = ByteBuffer.Create(checked((int)(source.Length - source.Position)));
-            int count = source.Read(raw, 0, ByteArrayLength.Count(raw));
+            int count = source.Read(raw, 0, ConnectionByteArrayLength.Count(raw));
             return raw;
         }
     }
@@ -1507,7 +1529,7 @@ namespace A
         }
     }
 
-    internal sealed class StringArrayLength
+    internal sealed class ConnectionStringArrayLength
     {
         internal static int Count(string[] items)
         {
@@ -1539,7 +1561,7 @@ namespace A
         }
     }
 
-    internal sealed class ByteArrayLength
+    internal sealed class ConnectionByteArrayLength
     {
         internal static int Count(byte[] items)
         {

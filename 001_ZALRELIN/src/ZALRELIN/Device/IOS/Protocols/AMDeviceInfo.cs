@@ -34,6 +34,34 @@ namespace ZALRELIN.Device.IOS.Protocols
 			return defaultValue;
 		}
 
+		/// <summary>
+		/// Reads the device's values now (014's connection refreshes its device record after it);
+		/// true when the device gave its product type and a version.
+		/// </summary>
+		public bool Load()
+		{
+			productVersion = null;
+			return !string.IsNullOrEmpty(ProductType) && ProductVersion.Major > 0;
+		}
+
+		/// <summary>
+		/// The pictures to try for the device, for a picture path ("dir/name.ext"): the variant in
+		/// the device's colour (lockdown DeviceColor, "dir/name_color.ext"); none when the colour is
+		/// unknown. The path itself is not given back. Written from 014's connection, which stores
+		/// them on its device record.
+		/// </summary>
+		public string[] GetImagePaths(string path)
+		{
+			string color = Read("DeviceColor", string.Empty).TrimStart('#');
+			if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(color))
+			{
+				return new string[0];
+			}
+			string fileName = System.IO.Path.GetFileName(path);
+			string directory = path.Substring(0, path.Length - fileName.Length);
+			return new string[] { directory + System.IO.Path.GetFileNameWithoutExtension(fileName) + "_" + color + System.IO.Path.GetExtension(fileName) };
+		}
+
 		public Version ProductVersion
 		{
 			get
