@@ -161,7 +161,7 @@ namespace Start
 		{
 			try
 			{
-				DeviceManager.DeviceAttached += e => PrintIosDevice("attached", e.Device);
+				DeviceManager.DeviceAttached += e => { PrintIosDevice("attached", e.Device); PrintIosDeviceValues(e.Device); };
 				DeviceManager.DeviceDetached += e => PrintIosDevice("detached", e.Device);
 				Console.WriteLine("iOS devices: watcher {0}", DeviceManager.Start() ? "started" : "did not start");
 				return () => DeviceManager.Stop();
@@ -176,6 +176,23 @@ namespace Start
 		private static void PrintIosDevice(string what, ZALRELIN.Device.IOS.Protocols.AMDeviceId device)
 		{
 			Console.WriteLine("iOS device {0}: id {1}, product id {2}, UDID {3}, location {4}", what, device.Id, device.ProductId, device.UDID, device.Location);
+		}
+
+		// 001 (job 2): an attached device's lockdown values, read through the readable AMDevice.
+		private static void PrintIosDeviceValues(ZALRELIN.Device.IOS.Protocols.AMDeviceId id)
+		{
+			try
+			{
+				using (ZALRELIN.Device.IOS.Protocols.AMDevice device = new ZALRELIN.Device.IOS.Protocols.AMDevice(id.UDID))
+				{
+					ZALRELIN.Device.IOS.Protocols.AMDeviceInfo info = device.Info;
+					Console.WriteLine("iOS device {0}: name {1}, product {2}, version {3}", id.UDID, info.DeviceName, info.ProductType, info.ProductVersion);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("iOS device values", ex);
+			}
 		}
 
 		// Backup files on disk (005, 006): the backup-file devices YRL finds in the configured
