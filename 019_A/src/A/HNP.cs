@@ -15,5 +15,10 @@ namespace A {
 		Folder = 10,
 		// 025's folder of voice recordings on the phone (its media service and folder list).
 		Recording = 11,
+		// The names 007's BlackBerry media give: the ringtone folder (and the category its albums
+		// are forced to), the call-log recordings its count reads, and its playlists' category.
+		Ringtones = 12,
+		CallLogs = 13,
+		Calendar = 14,
     }
 }

@@ -16,6 +16,11 @@ namespace A
         QL = 32, //20
         // The sync kinds 005's photo and music providers give.
         PhotoSync = 64, //40
-        MediaSync = 128 //80
+        MediaSync = 128, //80
+		// The sync kinds 007's BlackBerry media service gives.
+		CallLogItem = 256,
+		ApplicationData = 512,
+		Note = 1024,
+		File = 2048
     }
 }

@@ -11,5 +11,9 @@ namespace A {
         Cloud = 5,
         // 005's name for the phone's own memory.
         Internal = Memory,
+		// The stores 007's BlackBerry media items name: their default, and the one every item
+		// read from a backup is given.
+		Cover = 6,
+		CallLog = 7,
     }
 }

@@ -12,6 +12,8 @@ namespace A {
         Face = 3,
         Event = 4,
         Library = 5,
+        // 007's kind of a BlackBerry playlist (its VSW).
+        Outlook = 6,
         Selfies = -1,
         Panoramas = -2,
         Videos = -3,

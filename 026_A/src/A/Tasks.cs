@@ -29,7 +29,9 @@ namespace A
         // change) and of its calendar service.
         LooseSync = 32, TightSync = 64, Mobile = 128,
         // 006's name for the flag of its list base.
-        JU = LinkToEnd }
+        JU = LinkToEnd,
+        // 007's flag of its playlist list (QSW).
+        RemoveNoLongerSyncableOnDevice = 1024 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
