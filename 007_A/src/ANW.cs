@@ -48,7 +48,7 @@ namespace A
 					syncCompletedHandler2 = syncCompletedHandler;
 					// Lock-free add: retries until no other thread swapped the delegate between
 					// the read and the exchange, so concurrent subscriptions are never lost.
-					syncCompletedHandler = Interlocked.CompareExchange<ZALRELIN.Device.SyncCompletedHandler>(ref this.syncCompleted, YRW.I((ZALRELIN.Device.SyncCompletedHandler)Delegate.Combine(syncCompletedHandler2, value)), syncCompletedHandler);
+					syncCompletedHandler = Interlocked.CompareExchange<ZALRELIN.Device.SyncCompletedHandler>(ref this.syncCompleted, (ZALRELIN.Device.SyncCompletedHandler)Delegate.Combine(syncCompletedHandler2, value), syncCompletedHandler);
 				}
 				while ((object)syncCompletedHandler != (object)syncCompletedHandler2);
 			}
@@ -61,7 +61,7 @@ namespace A
 					syncCompletedHandler2 = syncCompletedHandler;
 					// Same compare-and-retry loop for removal, so a concurrent add cannot be
 					// overwritten.
-					syncCompletedHandler = Interlocked.CompareExchange<ZALRELIN.Device.SyncCompletedHandler>(ref this.syncCompleted, YRW.I((ZALRELIN.Device.SyncCompletedHandler)Delegate.Remove(syncCompletedHandler2, value)), syncCompletedHandler);
+					syncCompletedHandler = Interlocked.CompareExchange<ZALRELIN.Device.SyncCompletedHandler>(ref this.syncCompleted, (ZALRELIN.Device.SyncCompletedHandler)Delegate.Remove(syncCompletedHandler2, value), syncCompletedHandler);
 				}
 				while ((object)syncCompletedHandler != (object)syncCompletedHandler2);
 			}
@@ -157,7 +157,7 @@ namespace A
 		{
 			get
 			{
-				return KIN.IL;
+				return KIN.Component;
 			}
 		}
 		/// <summary>
@@ -195,7 +195,7 @@ namespace A
 				do
 				{
 					eventHandler2 = eventHandler;
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.changed, GRW.I((EventHandler)Delegate.Combine(eventHandler2, value)), eventHandler);
+					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.changed, (EventHandler)Delegate.Combine(eventHandler2, value), eventHandler);
 				}
 				while ((object)eventHandler != (object)eventHandler2);
 			}
@@ -206,7 +206,7 @@ namespace A
 				do
 				{
 					eventHandler2 = eventHandler;
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.changed, GRW.I((EventHandler)Delegate.Remove(eventHandler2, value)), eventHandler);
+					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.changed, (EventHandler)Delegate.Remove(eventHandler2, value), eventHandler);
 				}
 				while ((object)eventHandler != (object)eventHandler2);
 			}

@@ -94,7 +94,7 @@ namespace A
         /// </summary>
         public ZALRELIN.Device.MediaCategoryType DI
         {
-            get { return this.LW == MediaType.Video ? MediaCategoryType.VideoContent : MediaCategoryType.MusicContent; }
+            get { return this.LW == MediaType.Video ? MediaCategoryType.Movie : MediaCategoryType.Music; }
         }
 
         public class JSW : NKQ

@@ -19,9 +19,9 @@ namespace A
 		/// </summary>
 		protected override bool SA(YMN session, object state)
 		{
-			ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord[] groupRecords
-				= this.device.JU.JW.DW<ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord>();
-			foreach (ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord record in groupRecords)
+			ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord[] groupRecords
+				= this.device.JU.JW.DW<ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord>();
+			foreach (ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord record in groupRecords)
 			{
 				UXW group = new UXW(this.device, record);
 				ListAdd(group);
@@ -72,8 +72,8 @@ namespace A
 		{
 			foreach (FRP group in (IEnumerable<FRP>)this)
 			{
-				// Names are compared with OIW.I, the same test used for entry names on contacts.
-				if (OIW.I(group.IB, name))
+				// Names are compared as the contacts compare their entry names (==).
+				if (group.IB == name)
 				{
 					return group;
 				}

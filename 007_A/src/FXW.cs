@@ -20,10 +20,10 @@ namespace A
 		{
 			ListClear();
 			// A null result means no contacts and is skipped.
-			ZALRELIN.Device.BlackBerry.Serialization.ContactRecord[] records = device.JU.JW.DW<ZALRELIN.Device.BlackBerry.Serialization.ContactRecord>();
+			ZALRELIN.Device.WinPhone.Serialization.ContactRecord[] records = device.JU.JW.DW<ZALRELIN.Device.WinPhone.Serialization.ContactRecord>();
 			if (records != null)
 			{
-				foreach (ZALRELIN.Device.BlackBerry.Serialization.ContactRecord record in records)
+				foreach (ZALRELIN.Device.WinPhone.Serialization.ContactRecord record in records)
 				{
 					// Each contact is added to the list before DH, so it starts in the unchanged
 					// state.
@@ -32,8 +32,8 @@ namespace A
 					contact.DH();
 				}
 			}
-			ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord[] groupRecords = device.JU.JW.DW<ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord>();
-			foreach (ZALRELIN.Device.BlackBerry.Serialization.ContactGroupRecord record in groupRecords)
+			ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord[] groupRecords = device.JU.JW.DW<ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord>();
+			foreach (ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord record in groupRecords)
 			{
 				// Groups loaded here go to the device's group list and get account name and type
 				// from CNW.I(188), so they match the account added below.
@@ -45,7 +45,7 @@ namespace A
 			}
 			// One account is registered per load, and its name matches the one given to the
 			// groups.
-			CRP account = new QNW(CNW.I(188), CNW.I(209), URP.CI, true);
+			CRP account = new BackupDevice.Account(CNW.I(188), CNW.I(209), URP.Local, true);
 			device.CT.Add(account);
 			return true;
 		}

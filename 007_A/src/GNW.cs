@@ -6,12 +6,12 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using ZALRELIN.Device;
-using ZALRELIN.Device.BlackBerry.Serialization;
+using ZALRELIN.Device.WinPhone.Serialization;
 
 
 namespace A
 {
-    internal class GNW : TMP
+    internal partial class GNW : TMP
     {
         public GNW(CPW owner, string path)
         {
@@ -41,7 +41,7 @@ namespace A
                 this.archive = new EWM(this.backupPath);
                 foreach (object obj in this.archive)
                 {
-                    YLM entry = DMW.I(obj);
+                    YLM entry = (YLM)obj;
                     this.archiveEntries.Add(entry);
                     if (JEN.LL)
                     {

@@ -3,7 +3,7 @@ namespace A
 	using System;
 	using System.Collections.Generic;
 	using ZALRELIN.Device;
-	using MX = ZALRELIN.Device.BlackBerry.Serialization.ContactRecord;
+	using MX = ZALRELIN.Device.WinPhone.Serialization.ContactRecord;
 	partial class KXW : HNW<MX>, RRP
 	{
 
@@ -218,16 +218,16 @@ namespace A
 
 		public DateTime FV
 		{
-			// The record keeps times in its own form; ZPW converts both ways, so the setter stores
+			// The record keeps times in its own form; LDI converts both ways, so the setter stores
 			// the converted value, not the DateTime.
-			get { return ZPW.Z(QT.CreateTime); }
-			set { QT.CreateTime = ZPW.I(value); }
+			get { return LDI.Z(QT.CreateTime); }
+			set { QT.CreateTime = LDI.I(value); }
 		}
 
 		public DateTime BW
 		{
-			get { return ZPW.Z(QT.ModifiedTime); }
-			set { QT.ModifiedTime = ZPW.I(value); }
+			get { return LDI.Z(QT.ModifiedTime); }
+			set { QT.ModifiedTime = LDI.I(value); }
 		}
 
 		public string CV
@@ -345,9 +345,9 @@ namespace A
 
 		public string ZV
 		{
-			// Reading passes the stored full name and the name parts to IMP.Z, while writing
+			// Reading passes the stored full name and the name parts to ComposeName, while writing
 			// stores only FullName, so a read may not return what was written.
-			get { return IMP.Z(QT.FullName, AV, TV, HV, CV, UV); }
+			get { return ComposeName(QT.FullName, AV, TV, HV, CV, UV); }
 			set { QT.FullName = value; }
 		}
 
@@ -654,16 +654,16 @@ namespace A
 			public IXW(string name, DateTime date)
 			{
 				QT.Name = name;
-				// The date is stored in record form through ZPW.I, like KO below.
-				QT.Value = ZPW.I(date);
+				// The date is stored in record form through LDI.I, like KO below.
+				QT.Value = LDI.I(date);
 			}
 
 			#region DataItem Members
 
 			public DateTime KO
 			{
-				get { return ZPW.Z(QT.Value); }
-				set { QT.Value = ZPW.I(value); }
+				get { return LDI.Z(QT.Value); }
+				set { QT.Value = LDI.I(value); }
 			}
 
 			#endregion
@@ -695,6 +695,22 @@ namespace A
 				TItem item = Activator.CreateInstance<TItem>();
 				Add(item);
 				return item;
+			}
+
+			/// <summary>
+			/// The entry with the id, or null: MRP's UQ and the renumbering of HXW.GO look entries
+			/// up by their id.
+			/// </summary>
+			public TItem UQ(int id)
+			{
+				foreach (TData entry in (IEnumerable<TData>)this)
+				{
+					if (entry.NL == id)
+					{
+						return (TItem)((Object)entry);
+					}
+				}
+				return null;
 			}
 
 			TData MRP<TData>.Z()
@@ -791,9 +807,9 @@ namespace A
 					{
 						TItem item = (TItem)((Object)enumerator.Current);
 						string itemName = item.IB;
-						// This returns the first entry whose name matches by OIW.I, or null when
+						// This returns the first entry whose name matches, or null when
 						// none does.
-						if (OIW.I(itemName, name))
+						if (itemName == name)
 						{
 							return (TData)((Object)item);
 						}

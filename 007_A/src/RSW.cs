@@ -13,6 +13,21 @@ namespace A
     {
         private MSW items;
 
+        /// <summary>
+        /// An album of the folder at path (NSW.Z makes them): its record holds the id, the folder
+        /// name as its title and the category; a change of its items reaches OnChanged.
+        /// </summary>
+        public RSW(WSW owner, Int32 id, String path, HNP category, BNP flags)
+            : base(new ISW())
+        {
+            this.owner = owner;
+            this.path = path;
+            this.flags = flags;
+            base.QT.BL(id, path, category);
+            this.items = new MSW(this);
+            this.items.DataChanged += new TKQ(this.OnChanged);
+        }
+
         WSW owner;
 
         BNP flags;
@@ -27,8 +42,7 @@ namespace A
         {
             switch (e.I)
             {
-                case MKQ.Move:
-                case MKQ.Rename:
+                // Move, Rename and Update are one change kind (MKQ.DL, an edit committed).
                 case MKQ.Update:
                     if (base.WY == RKQ.SaveChanged)
                     {

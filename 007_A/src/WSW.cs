@@ -14,7 +14,7 @@ namespace A
     /// Exposes the phone's audio and ringtone files as albums, one per folder, plus a playlist list
     /// that always starts empty. Every sync and write entry point throws NotSupportedException.
     /// </summary>
-    class WSW : TPW, XAP, PNP, XNP, DRN, CIN, HIN, FIN
+    class WSW : TAL, XAP, PNP, XNP, DRN, CIN, HIN, FIN
     {
         private static readonly string[] extensions = new string[]
         {
@@ -166,7 +166,7 @@ namespace A
             // Clears the albums first so that a reload replaces them instead of appending
             // duplicates.
             this.albums.ListClear();
-            this.d = EIN.BackupStarted;
+            this.eq = EIN.BackupStarted;
             JNW[] files = this.Device.JW.DW<JNW>();
             Dictionary<string, List<JNW>> folders = new Dictionary<string, List<JNW>>();
 
@@ -212,7 +212,7 @@ namespace A
 
                     foreach (KeyValuePair<string, List<JNW>> pair in folders)
                     {
-                        HNP category = HNP.Unknown;
+                        HNP category = HNP.None;
                         string folderName = Path.GetFileName(pair.Key);
 
                         // Ringtone detection matches only the last folder segment and ignores
@@ -239,7 +239,7 @@ namespace A
 
             // The state goes from BackupStarted to BackupCompleted only after every album is
             // built.
-            this.d = EIN.BackupCompleted;
+            this.eq = EIN.BackupCompleted;
             return true;
         }
     }
