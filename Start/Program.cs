@@ -205,6 +205,25 @@ namespace Start
 			{
 				Report("backup files (005)", ex);
 			}
+			try
+			{
+				// BFL's scan task (what BFL.Instance.I starts on a worker thread), run here on this
+				// thread, so that a failure reaches the report below instead of the worker.
+				YMN scan = new PFL(BFL.Instance, null, null);
+				scan.OB();
+				if (scan.Error != null)
+				{
+					Report("BlackBerry backups (006): the scan", scan.Error);
+				}
+				foreach (YPW backup in BFL.Instance.Backups ?? new YPW[0])
+				{
+					Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("BlackBerry backups (006)", ex);
+			}
 		}
 
 		private static void Report(string what, Exception ex)

@@ -8,7 +8,7 @@ namespace A
     /// them). JU is the device whose reader the lists read from. Written from its callers, as
     /// 005's contacts manager AML is.
     /// </summary>
-    internal class LXW
+    internal class LXW : WRP
     {
         private readonly CPW device;
         private readonly FXW contacts;
@@ -41,6 +41,36 @@ namespace A
         public NRP CT
         {
             get { return this.accounts; }
+        }
+
+        public BRP UT
+        {
+            get { return null; }
+        }
+
+        public IRP FB
+        {
+            get { return IRP.All; }
+        }
+
+        public XJN I(SyncCompletedHandler handler, object state)
+        {
+            return this.contacts.I(handler, state);
+        }
+
+        public EIN SyncState
+        {
+            get { return this.contacts.SyncState; }
+        }
+
+        public int SyncVersion
+        {
+            get { return this.contacts.AU; }
+        }
+
+        public KIN DL
+        {
+            get { return KIN.DL; }
         }
     }
 }

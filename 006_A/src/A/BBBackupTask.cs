@@ -308,15 +308,6 @@ namespace A
 			return (PLW)I;
 		}
 	}
-	internal sealed class AQW
-	{
-		internal static bool I(string I, string Z)
-		{
-			// Ordinal string equality. Two nulls compare equal, and a null and an empty string
-			// compare unequal.
-			return I == Z;
-		}
-	}
 	internal sealed class AVW
 	{
 		internal static LDW I(object I)
@@ -495,13 +486,6 @@ namespace A
 	{
 		internal static System.Collections.Generic.List<string> I;
 	}
-	internal sealed class HQW
-	{
-		internal static bool I(string I, string Z)
-		{
-			return I != Z;
-		}
-	}
 	internal sealed class HVW
 	{
 		internal static QDW I(object I)
@@ -522,26 +506,12 @@ namespace A
 	{
 		internal static MemoryStream I;
 	}
-	internal sealed class IQW
-	{
-		internal static string I(string I, string Z)
-		{
-			return I + Z;
-		}
-	}
 	internal sealed class IVW
 	{
 		internal static KUL I(object I)
 		{
 			return (KUL)I;
 		}
-	}
-	public enum QFL
-	{
-		I = 0,
-		Z = 1,
-		DL = 2,
-		LL = 3
 	}
 	internal sealed class JBW
 	{
@@ -670,10 +640,6 @@ namespace A
 			I = default(Size);
 		}
 	}
-	internal sealed class NQW
-	{
-		internal static YPW I;
-	}
 	internal sealed class NVW
 	{
 		internal static YUL I(object I)
@@ -753,13 +719,6 @@ namespace A
 		internal static EventHandler I(object I)
 		{
 			return (EventHandler)I;
-		}
-	}
-	internal sealed class RQW
-	{
-		internal static WFL I(object I)
-		{
-			return (WFL)I;
 		}
 	}
 	internal sealed class RVW

@@ -480,7 +480,7 @@ namespace A
                     ScanFolder(desktopPath);
                 }
             string plugindevicepath = string.Empty;
-            if (OZW.Z != null) plugindevicepath = OZW.Z.DL.QL;
+            if (ConfigurationFile.Default != null) plugindevicepath = ConfigurationFile.Default.Backup.BackupDirectory;
             if (string.IsNullOrEmpty(plugindevicepath) == false)
             {
                 if (HQW.I(desktopPath, plugindevicepath))

@@ -1,0 +1,10 @@
+namespace A
+{
+	internal sealed class IQW
+	{
+		internal static string I(string I, string Z)
+		{
+			return I + Z;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	internal sealed class NQW
+	{
+		internal static YPW I;
+	}
+}
