@@ -456,7 +456,7 @@ namespace A
                                 List<String> fileNames = new List<String>();
                                 foreach (String file in sourceFiles)
                                 {
-                                    UCV info = LoadCoverArt(TrackId, file, dir, fileNames);
+                                    DeviceTrack info = LoadCoverArt(TrackId, file, dir, fileNames);
                                     if (info != null)
                                         VUV.I(parameter, info, info.DI);
                                     IW((int)(updatedCovers * step));
@@ -473,14 +473,14 @@ namespace A
             /// <summary>
             /// Returns null when the image can't be read; the error is logged rather than thrown.
             /// </summary>
-            private UCV LoadCoverArt(long trackId, String path, String rootDir, List<String> fileNames)
+            private DeviceTrack LoadCoverArt(long trackId, String path, String rootDir, List<String> fileNames)
             {
                 try
                 {
                     String fileName=Path.GetFileName(path);
 
                     Bitmap resultBmp;
-                    UCV info= new UCV();
+                    DeviceTrack info= new DeviceTrack();
                     info.NL=trackId;
                     using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
                     {

@@ -16,168 +16,7 @@ using Syromex.Multimedia.MetaTags;
 using System.Threading;
 
 namespace A {
-	#region Structs
 
-	/// <summary>
-	/// Sequential layout with Unicode strings, so the field order and types here define the native
-	/// memory layout and must not be reordered or retyped.
-	/// </summary>
-	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct BCV
-	{
-		public long I;
-
-		public ulong af;
-
-		public ulong Z;
-
-		public long ag;
-		public ulong DL;
-		public ulong LL;
-		public ulong WL;
-		public ulong QL;
-		public ulong BL;
-		public ulong VL;
-		public ulong OL;
-		public ulong PL;
-		public ulong SL;
-		public ulong XL;
-
-		public uint ah;
-		public uint ai;
-		public uint aj;
-		public uint ak;
-
-		public uint al;
-
-		public int am;
-
-		public uint an;
-
-		public uint ao;
-
-		public uint ap;
-
-		public uint aq;
-
-		public uint ar;
-
-		public uint at;
-
-		public uint au;
-		public uint NL;
-		public uint IL;
-		public uint JL;
-		public short av;
-
-		public byte aw;
-		public byte ax;
-		public int ay;
-
-		/// <summary>
-		/// Each ByValTStr field is stored inline as a fixed buffer of 512 UTF-16 characters, so
-		/// longer strings are truncated when marshalled.
-		/// </summary>
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string az;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string ba;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bb;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bc;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bd;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string be;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bf;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bg;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bh;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bi;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bj;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bk;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bl;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bm;
-
-
-		/// <summary>
-		/// The argument is ignored; this constructor only sets every numeric field to zero and
-		/// every string field to empty.
-		/// </summary>
-		public BCV(int I)
-		{
-			this.I = 0;
-			af = 0;
-			Z = 0;
-
-			ag = 0;
-			DL = 0;
-			LL = 0;
-			WL = 0;
-			QL = 0;
-			BL = 0;
-			VL = 0;
-			OL = 0;
-			PL = 0;
-			SL = 0;
-			XL = 0;
-
-			ah = 0;
-			ai = 0;
-			aj = 0;
-			ak = 0;
-
-			al = 0;
-
-			am = 0;
-
-			an = 0;
-
-			ao = 0;
-			ap = 0;
-
-			aq = 0;
-			ar = 0;
-			at = 0;
-
-			au = 0;
-			NL = 0;
-			IL = 0;
-			JL = 0;
-			av = 0;
-
-			aw = 0;
-			ax = 0;
-			ay = 0;
-
-			az = string.Empty;
-			ba = string.Empty;
-			bb = string.Empty;
-			bc = string.Empty;
-			bd = string.Empty;
-			be = string.Empty;
-			bf = string.Empty;
-			bg = string.Empty;
-			bh = string.Empty;
-			bi = string.Empty;
-			bj = string.Empty;
-			bk = string.Empty;
-			bl = string.Empty;
-			bm = string.Empty;
-
-			az = string.Empty;
-		}
-	}
-
-	#endregion
 
     #region CommonUtilities
     // * Helpers *
@@ -389,77 +228,6 @@ namespace A {
     }
 	#endregion
     
-    /// <summary>
-    /// Holds a BCV value plus BSTR-marshalled strings. The constructor starts every string as
-    /// empty, not null.
-    /// </summary>
-    internal class VCV
-    {
-        public BCV I;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string bt;
-        [MarshalAs(UnmanagedType.BStr)]
-        public string Z;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string DL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string LL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string WL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string QL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string BL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string VL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string OL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string PL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string SL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string XL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string NL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string IL;
-
-        public VCV()
-        {
-            BCV info = default(BCV);
-            // SVO.I fills the zeroed struct before it is copied into I.
-            SVO.I(ref info);
-            I = info;
-            bt = string.Empty;
-            Z = string.Empty;
-            DL = string.Empty;
-            LL = string.Empty;
-            WL = string.Empty;
-            QL = string.Empty;
-            VL = string.Empty;
-            OL = string.Empty;
-            PL = string.Empty;
-            SL = string.Empty;
-            XL = string.Empty;
-            NL = string.Empty;
-            IL = string.Empty;
-        }
-    }
-
     /// <summary>Factory class to create wrappers / pointers to COM objects</summary>
     internal static class FCV
     {
@@ -555,7 +323,7 @@ namespace A {
         /// false only when neither the tags nor the media details could be read. The stream
         /// position is the same on return as on entry.
         /// </summary>
-        public static bool I(UCV item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
+        public static bool I(DeviceTrack item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
         {
             Stopwatch stopwatch = new Stopwatch();
             LUV.I(stopwatch);
@@ -601,7 +369,7 @@ namespace A {
 
             if ((null != metaFile) || (null != mediaInfo))
             {
-                ((BDO)item).JU = stream.Length;
+                item.FileSize = stream.Length;
                 FillMetadata(item, filePath, metaFile, mediaInfo, kind);
                 // The location is generated after FillMetadata and before TL is built, because TL
                 // is derived from it.
@@ -754,7 +522,7 @@ namespace A {
         /// duration and add the sample rate and video size. Any exception is logged and swallowed,
         /// leaving item partly filled.
         /// </summary>
-        private static void FillMetadata(UCV item, string filePath, AbstractMetaFile metaFile, XJR mediaInfo, LDO kind)
+        private static void FillMetadata(DeviceTrack item, string filePath, AbstractMetaFile metaFile, XJR mediaInfo, LDO kind)
         {
             try
             {
@@ -790,27 +558,27 @@ namespace A {
                         }
                     }
                     item.RK = JoinNames(metaFile.Tag.AlbumArtists);
-                    item.JU = JoinNames(metaFile.Tag.AlbumArtistsSort);
+                    item.AlbumArtistSort = JoinNames(metaFile.Tag.AlbumArtistsSort);
                     item.LI = JoinNames(metaFile.Tag.Performers);
-                    item.AU = JoinNames(metaFile.Tag.PerformersSort);
+                    item.ArtistSort = JoinNames(metaFile.Tag.PerformersSort);
 
                     // Kind OL is handled separately below: the title fills a missing artist, and
                     // the sort fields fall back to the display fields.
                     if (LDO.OL != item.DI)
                     {
-                        if (string.IsNullOrEmpty(item.AU))
+                        if (string.IsNullOrEmpty(item.ArtistSort))
                         {
                             if (!string.IsNullOrEmpty(item.LI))
                             {
-                                item.AU = item.LI;
+                                item.ArtistSort = item.LI;
                             }
                         }
 
-                        if (string.IsNullOrEmpty(item.JU))
+                        if (string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
                             if (!string.IsNullOrEmpty(item.RK))
                             {
-                                item.JU = item.RK;
+                                item.AlbumArtistSort = item.RK;
                             }
                         }
                         // These four branches cover every empty or non-empty pair, so both display
@@ -835,17 +603,17 @@ namespace A {
                             item.VirtualArtist = item.VirtualAlbumArtist = AVO.I;
                         }
 
-                        if (!string.IsNullOrEmpty(item.AU))
+                        if (!string.IsNullOrEmpty(item.ArtistSort))
                         {
-                            item.VirtualSortArtist = item.AU;
+                            item.VirtualSortArtist = item.ArtistSort;
                         }
                         else
                         {
                             item.VirtualSortArtist = item.VirtualArtist;
                         }
-                        if (!string.IsNullOrEmpty(item.JU))
+                        if (!string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
-                            item.VirtualSortAlbumArtist = item.JU;
+                            item.VirtualSortAlbumArtist = item.AlbumArtistSort;
                         }
                         else
                         {
@@ -858,13 +626,13 @@ namespace A {
                         {
                             item.LI = item.IB;
                         }
-                        if (string.IsNullOrEmpty(item.AU))
+                        if (string.IsNullOrEmpty(item.ArtistSort))
                         {
-                            item.AU = item.LI;
+                            item.ArtistSort = item.LI;
                         }
 
                         item.VirtualArtist = item.LI;
-                        item.VirtualSortArtist = item.AU;
+                        item.VirtualSortArtist = item.ArtistSort;
 
                         if (string.IsNullOrEmpty(item.RK))
                         {
@@ -877,26 +645,26 @@ namespace A {
                         // When the album artist sort is empty, it is copied from RK even if RK is
                         // empty too, while the displayed sort value uses the resolved album
                         // artist.
-                        if (string.IsNullOrEmpty(item.JU))
+                        if (string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
-                            item.JU = item.RK;
+                            item.AlbumArtistSort = item.RK;
                             item.VirtualSortAlbumArtist = item.VirtualAlbumArtist;
                         }
                         else
                         {
-                            item.VirtualSortAlbumArtist = item.JU;
+                            item.VirtualSortAlbumArtist = item.AlbumArtistSort;
                         }
                     }
 
-                    ((BDO)item).JU = metaFile.Tag.Comment;
+                    item.Comment = metaFile.Tag.Comment;
                     item.WK = (int)metaFile.Tag.DiscCount;
                     item.MK = metaFile.Tag.FirstComposer;
-                    item.HU = metaFile.Tag.FirstComposerSort;
+                    item.ComposerSort = metaFile.Tag.FirstComposerSort;
                     if (!string.IsNullOrEmpty(item.MK))
                     {
-                        if (string.IsNullOrEmpty(item.HU))
+                        if (string.IsNullOrEmpty(item.ComposerSort))
                         {
-                            item.HU = item.MK;
+                            item.ComposerSort = item.MK;
                         }
                     }
 
@@ -1008,7 +776,7 @@ namespace A {
                     item.IsMovie = false;
                 }
 
-                item.JU = GetMediaKind(kind, item.LW);
+                item.MediaKind = GetMediaKind(kind, item.LW);
             }
             catch (Exception ex)
             {

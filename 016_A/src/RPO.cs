@@ -1,11 +1,11 @@
 namespace A {
     /// <summary>
-    /// Soft cast to UCV: a mismatched type yields null rather than an exception.
+    /// Soft cast to DeviceTrack: a mismatched type yields null rather than an exception.
     /// </summary>
     internal sealed class RPO {
-        internal static UCV I(object I)
+        internal static DeviceTrack I(object I)
         {
-            return I as UCV;
+            return I as DeviceTrack;
         }
     }
 }

@@ -8,7 +8,8 @@ namespace A
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Threading;
-    using Syromex.Multimedia.MediaInfo;
+    using ERX = ZALRELIN.Serialization.NSArray;
+    using FRX = ZALRELIN.Serialization.NSDictionary;
     using Syromex.Multimedia.MetaTags;
 
     internal class SLO : PDO, ZUV, IDisposable
@@ -49,9 +50,9 @@ namespace A
         private int transactionDepth;
         private List<LLO> pendingJobs;
         private List<QLO> pendingCopies;
-        private List<UCV> tracks;
-        private List<UCV> videoTracks;
-        private List<UCV> audioTracks;
+        private List<DeviceTrack> tracks;
+        private List<DeviceTrack> videoTracks;
+        private List<DeviceTrack> audioTracks;
         private List<FDO> playlists;
         private ERX commands;
         private bool isShuffle;
@@ -72,8 +73,8 @@ namespace A
             this.artworkDbValid = true;
             this.pendingJobs = new List<LLO>();
             this.pendingCopies = new List<QLO>();
-            this.videoTracks = new List<UCV>();
-            this.audioTracks = new List<UCV>();
+            this.videoTracks = new List<DeviceTrack>();
+            this.audioTracks = new List<DeviceTrack>();
             JKN.I(UBO.I(16594), MKN.All);
             this.commands = new ERX();
             this.fileSystem = devinfo.EL;
@@ -170,7 +171,7 @@ namespace A
             {
                 this.isShuffle = true;
             }
-            this.tracks = new List<UCV>();
+            this.tracks = new List<DeviceTrack>();
             this.playlists = new List<FDO>();
             this.isReady = true;
             this.statusText = string.Empty;
@@ -485,7 +486,7 @@ namespace A
             }
         }
 
-        private UCV FindTrack(long dbId)
+        private DeviceTrack FindTrack(long dbId)
         {
             int index = 0;
             for (index = 0; index < this.tracks.Count; index++)
@@ -520,7 +521,7 @@ namespace A
                 int[] iPodTypes = this.GetMediaTypes(objectType);
                 for (num3 = 0; num3 < num2; num3++)
                 {
-                    UCV ucv = new UCV();
+                    DeviceTrack ucv = new DeviceTrack();
                     ucv = this.FindTrack(itemsID[num3]);
                     if (ucv != null)
                     {
@@ -565,11 +566,11 @@ namespace A
                 int num3 = 0;
                 for (num3 = 0; num3 < this.trackCount; num3++)
                 {
-                    UCV item = new UCV();
+                    DeviceTrack item = new DeviceTrack();
                     VCV record = new VCV();
                     int num2 = VUV.I(num3, this.iTunesDb, out record);
                     item.NL = record.I.I;
-                    ((BDO)item).JU = (long)record.I.QL;
+                    item.FileSize = (long)record.I.QL;
                     item.SK = (int)record.I.ak;
                     item.PK = record.I.av;
                     item.YK = record.I.ay;
@@ -632,13 +633,13 @@ namespace A
                     item.MK = record.VL;
                     item.LI = record.LL;
                     item.RK = record.SL;
-                    ((BDO)item).JU = record.XL;
+                    item.Comment = record.XL;
                     item.WF.Add(DSV.PlaylistId, record.QL);
                     item.WF.Add(DSV.DatabaseId, record.NL);
                     item.WF.Add(DSV.AlbumRating, record.PL);
                     item.WF.Add(DSV.ArtworkCrc, record.OL);
                     item.WF.Add(DSV.CddbId, record.IL);
-                    this.totalSize += ((BDO)item).JU;
+                    this.totalSize += item.FileSize;
                     item.cf = num3;
                     this.nextTrackIndex = num3 + 1;
                     // Video takes priority: a track marked both video and audio goes only into
@@ -663,7 +664,7 @@ namespace A
             return num;
         }
 
-        private void InsertTrack(UCV ucv)
+        private void InsertTrack(DeviceTrack ucv)
         {
             int num = this.GetInsertIndex(ucv.IB);
             this.tracks.Insert(num, ucv);
@@ -822,7 +823,7 @@ namespace A
                 {
                     if ((int)this.tracks[num2].DI == num4)
                     {
-                        totalSizeInMusicDB += ((BDO)this.tracks[num2]).JU;
+                        totalSizeInMusicDB += this.tracks[num2].FileSize;
                         break;
                     }
                 }
@@ -940,7 +941,7 @@ namespace A
 
         public BDO SL(long dbId)
         {
-            foreach (UCV ucv in this.tracks)
+            foreach (DeviceTrack ucv in this.tracks)
             {
                 if (ucv.NL == dbId)
                 {
@@ -1231,7 +1232,7 @@ namespace A
                     return false;
                 }
                 Bitmap bitmap;
-                UCV track = new UCV();
+                DeviceTrack track = new DeviceTrack();
                 track.NL = pid;
                 Stream stream2 = stream.HL(FileOptions.RandomAccess);
                 try
@@ -1261,7 +1262,7 @@ namespace A
                     DriveInfo info2 = new DriveInfo(this.deviceRoot);
                     // Keeps 1 MiB in reserve. For example, with 5,000,000 bytes free, only a track
                     // of at most 3,951,423 bytes is accepted.
-                    if ((info2.AvailableFreeSpace - 1048576L) <= ((BDO)track).JU)
+                    if ((info2.AvailableFreeSpace - 1048576L) <= track.FileSize)
                     {
                         JKN.I(UBO.I(14961), MKN.All);
                         S_DATA.ZW = PRN.Failed;
@@ -1616,7 +1617,7 @@ namespace A
                 if (this.fileSystem.SL(this.localDbPath))
                 {
                     // The old database handle and every list derived from it are dropped before
-                    // reloading, so no stale UCV entries survive next to the new ones.
+                    // reloading, so no stale DeviceTrack entries survive next to the new ones.
                     if (this.iTunesDb != null)
                     {
                         VUV.vy(this.iTunesDb);
@@ -1849,7 +1850,7 @@ namespace A
                             BDO[] bdoArray2 = this.PL(LDO.WL);
                             foreach (BDO bdo in bdoArray2)
                             {
-                                UCV ucv = (UCV)bdo;
+                                DeviceTrack ucv = (DeviceTrack)bdo;
                                 bool flag3 = VUV.I(this.iTunesDb, id, ucv.NL);
                             }
                             break;
@@ -1860,7 +1861,7 @@ namespace A
                             BDO[] bdoArray = this.PL(LDO.BL);
                             for (int i = 0; i < bdoArray.Length; i++)
                             {
-                                UCV ucv2 = (UCV)bdoArray[i];
+                                DeviceTrack ucv2 = (DeviceTrack)bdoArray[i];
                                 VUV.I(this.iTunesDb, id, ucv2.NL);
                             }
                             break;
@@ -2275,7 +2276,7 @@ namespace A
             return flag;
         }
 
-        YCV PDO.XW
+        internal YCV LoadedDatabase
         {
             get
             {
@@ -2296,6 +2297,14 @@ namespace A
             get
             {
                 return KIN.IPOD;
+            }
+        }
+
+        public UIN OW
+        {
+            get
+            {
+                return (UIN)2;
             }
         }
 

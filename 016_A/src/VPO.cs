@@ -1,11 +1,11 @@
 namespace A {
     /// <summary>
-    /// Direct cast to UCV; unlike RPO, a mismatched type throws.
+    /// Direct cast to DeviceTrack; unlike RPO, a mismatched type throws.
     /// </summary>
     internal sealed class VPO {
-        internal static UCV I(object I)
+        internal static DeviceTrack I(object I)
         {
-            return (UCV)I;
+            return (DeviceTrack)I;
         }
     }
 }

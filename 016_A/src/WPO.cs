@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace A {
 	/// <summary>
-	/// Shared static UCV list; it is null until something assigns it.
+	/// Shared static DeviceTrack list; it is null until something assigns it.
 	/// </summary>
 	internal sealed class WPO {
-        internal static List<UCV> I;
+        internal static List<DeviceTrack> I;
 	}
 }

@@ -107,7 +107,7 @@ namespace A
 
 			private bool isOpen = true;
 
-			private static Converter<UCV, UDO> sortConverter;
+			private static Converter<DeviceTrack, UDO> sortConverter;
 
 			private static Converter<YLO, UDO> yloSortConverter;
 
@@ -119,7 +119,7 @@ namespace A
 
 			private static Converter<ELO, UDO> eloSortConverter;
 
-			private static Converter<UCV, UDO> secondarySortConverter;
+			private static Converter<DeviceTrack, UDO> secondarySortConverter;
 
 			public List<ULO> Updates => updates;
 
@@ -220,9 +220,9 @@ namespace A
 				}
 			}
 
-			public List<UCV> GetByType(WDO type)
+			public List<DeviceTrack> GetByType(WDO type)
 			{
-				List<UCV> list = new List<UCV>();
+				List<DeviceTrack> list = new List<DeviceTrack>();
 				try
 				{
 					List<long> list2 = new List<long>();
@@ -238,7 +238,7 @@ namespace A
 					long[] array = ids;
 					foreach (long num in array)
 					{
-						UCV uCV = GetById(num);
+						DeviceTrack uCV = GetById(num);
 						// Keeps an item only if it has every flag requested in type, not just one
 						// of them.
 						if (uCV != null && (uCV.LW & type) == type)
@@ -254,16 +254,16 @@ namespace A
 				return list;
 			}
 
-			public List<UCV> GetByKind(LDO kind)
+			public List<DeviceTrack> GetByKind(LDO kind)
 			{
 				string s = I(kind, ZLO.OL, ZLO.AL, ZLO.TL);
 				return QueryItems(s);
 			}
 
-			public UCV GetById(long id)
+			public DeviceTrack GetById(long id)
 			{
 				string cmd = string.Format(ZLO.HL, id);
-				List<UCV> list = QueryItems(cmd);
+				List<DeviceTrack> list = QueryItems(cmd);
 				if (list.Count != 0)
 				{
 					return list[0];
@@ -320,9 +320,9 @@ namespace A
 				return libraryDb.ExecuteColumn<long>(ZLO.IO, "pid");
 			}
 
-			private List<UCV> QueryItems(string sql)
+			private List<DeviceTrack> QueryItems(string sql)
 			{
-				List<UCV> list = new List<UCV>();
+				List<DeviceTrack> list = new List<DeviceTrack>();
 				if (string.IsNullOrEmpty(sql))
 				{
 					return list;
@@ -338,7 +338,7 @@ namespace A
 						try
 						{
 							num = Convert.ToInt64(item["item_pid"]);
-							UCV uCV = ya(item);
+							DeviceTrack uCV = ya(item);
 							string cmd = string.Format(ZLO.ZL, uCV.NL);
 							List<Dictionary<string, object>> list3 = QWO.I(dynamicDb, cmd, itemPlaylistColumns);
 							// Zero matching rows is allowed and passes null on; more than one is
@@ -469,7 +469,7 @@ namespace A
 				return result;
 			}
 
-			public bool AddItem(UCV item, Bitmap artwork)
+			public bool AddItem(DeviceTrack item, Bitmap artwork)
 			{
 				try
 				{
@@ -538,7 +538,7 @@ namespace A
 
 			public bool DeleteItem(long id, YCV links, ACV artwork, string[] artworkFiles, string root, HFV progress)
 			{
-				UCV uCV = GetById(id);
+				DeviceTrack uCV = GetById(id);
 				if (uCV != null)
 				{
 					RemoveItem(uCV, links, artwork, artworkFiles, root);
@@ -558,7 +558,7 @@ namespace A
 				return false;
 			}
 
-			public void RemoveItem(UCV item, YCV links, ACV artwork, string[] artworkFiles, string root)
+			public void RemoveItem(DeviceTrack item, YCV links, ACV artwork, string[] artworkFiles, string root)
 			{
 				int count;
 				if (links != null)
@@ -656,8 +656,8 @@ namespace A
 			/// </summary>
 			public bool DeleteItems(LDO kind, YCV links, ACV artwork, string[] artworkFiles, string root, HFV progress)
 			{
-				List<UCV> list = GetByKind(kind);
-				foreach (UCV item in list)
+				List<DeviceTrack> list = GetByKind(kind);
+				foreach (DeviceTrack item in list)
 				{
 					RemoveItem(item, links, artwork, artworkFiles, root);
 				}
@@ -675,7 +675,7 @@ namespace A
 			{
 				XLO xLO = new XLO();
 				xLO.vd = entry;
-				UCV uCV = GetById(xLO.vd.NL);
+				DeviceTrack uCV = GetById(xLO.vd.NL);
 				if (uCV.IB != xLO.vd.IB)
 				{
 					SQLiteParameter[] array = new SQLiteParameter[1];
@@ -695,23 +695,23 @@ namespace A
 					{
 						string cmd = string.Format("SELECT sort_title,item_pid FROM item WHERE item.year={0} AND item.is_music_video=0", xLO.vd.NL);
 						List<Dictionary<string, object>> list = QWO.I(libraryDb, cmd, new string[] { "item_pid", "sort_title" });
-						List<UCV> list2 = new List<UCV>();
+						List<DeviceTrack> list2 = new List<DeviceTrack>();
 						foreach (Dictionary<string, object> item in list)
 						{
-							UCV uCV2 = new UCV();
+							DeviceTrack uCV2 = new DeviceTrack();
 							uCV2.SortName = (!(item["sort_title"] is DBNull) ? item["sort_title"].ToString() : string.Empty);
 							uCV2.NL = Convert.ToInt64(item["item_pid"]);
 							list2.Add(uCV2);
 						}
-						UCV uCV3 = new UCV();
+						DeviceTrack uCV3 = new DeviceTrack();
 						uCV3.SortName = xLO.vd.IB;
 						uCV3.NL = xLO.vd.NL;
 						list2.Add(uCV3);
 						int num3 = 0;
-						List<UCV> list3 = list2;
+						List<DeviceTrack> list3 = list2;
 						if (sortConverter == null)
 						{
-							sortConverter = new Converter<UCV, UDO>(xq);
+							sortConverter = new Converter<DeviceTrack, UDO>(xq);
 						}
 						List<UDO> list4 = list3.ConvertAll(sortConverter);
 						list4.Sort(new DLO());

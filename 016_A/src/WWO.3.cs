@@ -233,7 +233,7 @@ namespace A {
             /// Gives the track an artist id and order, creating the artist row when needed, and
             /// keeps the order values of the other artists consistent with the new one.
             /// </summary>
-            public void OL(UCV track) {
+            public void OL(DeviceTrack track) {
                 WWO.HLO.MLO closure = new WWO.HLO.MLO();
                 WWO.FLO existing;
                 string sql;
@@ -588,7 +588,7 @@ namespace A {
             /// Gives the track a genre, in the same way the artist path does. Genre order is kept
             /// as the position times 100.
             /// </summary>
-            private void PL(UCV track) {
+            private void PL(DeviceTrack track) {
                 WWO.HLO.JLO closure = new WWO.HLO.JLO();
                 WWO.KLO unknown = ye(true, string.Empty);
                 if (unknown != null) { QWO.I(ly, WWO.ZLO.SV, false); }
@@ -689,7 +689,7 @@ namespace A {
             /// <summary>
             /// True for every track kind except DL and VL.
             /// </summary>
-            private bool xp(UCV track) {
+            private bool xp(DeviceTrack track) {
                 return !(track.DI == LDO.DL || track.DI == LDO.VL);
             }
 
@@ -846,7 +846,7 @@ namespace A {
             /// Gives the track the next physical order and saves it both to the database and to the
             /// track.
             /// </summary>
-            private void SL(UCV track) {
+            private void SL(DeviceTrack track) {
                 long id = xe();
                 int order = BL();
                 string sql = string.Format

@@ -14,7 +14,7 @@ namespace A
         {
             public List<ULO> I { get; }
 
-            private void XL(UCV track)
+            private void XL(DeviceTrack track)
             {
                 ELO eLO = yf(native: true);
                 if (eLO != null)
@@ -176,7 +176,7 @@ namespace A
                 return result;
             }
 
-            private void NL(UCV track)
+            private void NL(DeviceTrack track)
             {
                 string text = string.Empty;
                 if (track.JU == WUV.BL)
@@ -202,7 +202,7 @@ namespace A
                 QWO.I(ly, text);
             }
 
-            private void IL(UCV track)
+            private void IL(DeviceTrack track)
             {
                 bool flag = true;
                 int num = QWO.I(ly, ZLO.XO, UBO.I(19635), make0inexistence: true);
@@ -230,7 +230,7 @@ namespace A
                 QWO.I(lz, commandText);
             }
 
-            private void JL(UCV track)
+            private void JL(DeviceTrack track)
             {
                 CLO cLO = FindLocationKind(string.Empty, native: false);
                 if (cLO != null)
@@ -287,7 +287,7 @@ namespace A
                 return result;
             }
 
-            private void AL(UCV track)
+            private void AL(DeviceTrack track)
             {
                 ZL(track);
                 HL(track);
@@ -366,7 +366,7 @@ namespace A
                 TL(track);
             }
 
-            private void TL(UCV track)
+            private void TL(DeviceTrack track)
             {
                 List<string> list = new List<string>();
                 switch (track.JU)
@@ -413,7 +413,7 @@ namespace A
                 }
             }
 
-            private void HL(UCV track)
+            private void HL(DeviceTrack track)
             {
                 int num = QWO.I(ly, ZLO.LP, UBO.I(23413), make0inexistence: true);
                 int num2 = QWO.I(ly, ZLO.WP, UBO.I(23436), make0inexistence: true);
@@ -484,16 +484,16 @@ namespace A
                 }
             }
 
-            private void ZL(UCV track)
+            private void ZL(DeviceTrack track)
             {
                 TLO tLO = new TLO();
                 tLO.vk = track;
                 string selectSql = UBO.I(23496);
                 List<object> list = QWO.I(ly, selectSql, UBO.I(19745));
-                List<UCV> list2 = new List<UCV>();
+                List<DeviceTrack> list2 = new List<DeviceTrack>();
                 foreach (object item2 in list)
                 {
-                    UCV uCV = new UCV();
+                    DeviceTrack uCV = new DeviceTrack();
                     uCV.SortName = item2.ToString();
                     list2.Add(uCV);
                 }

@@ -51,7 +51,7 @@ namespace A
                 }
             }
 
-            private static UDO xq(UCV item)
+            private static UDO xq(DeviceTrack item)
             {
                 return item;
             }
@@ -81,16 +81,16 @@ namespace A
                 return item;
             }
 
-            private static UDO xr(UCV item)
+            private static UDO xr(DeviceTrack item)
             {
                 return item;
             }
 
-            UCV ya(Dictionary<string, object> row)
+            DeviceTrack ya(Dictionary<string, object> row)
             {
                 try
                 {
-                    UCV track = new UCV();
+                    DeviceTrack track = new DeviceTrack();
                     track.ItemPid = Convert.ToInt64(row["item_pid"]);
                     if (row["album_artist"] == DBNull.Value)
                     {
@@ -384,7 +384,7 @@ namespace A
             /// ids. The info and detail queries are used only when they return exactly one row;
             /// zero or several rows leave those fields unset.
             /// </summary>
-            private void GL(UCV track)
+            private void GL(DeviceTrack track)
             {
                 if (track.KindText == LDO.WL)
                 {
@@ -425,7 +425,7 @@ namespace A
             /// is looked up inside the stats block but uses LocationKindId from the location row,
             /// so with no location row it looks up the default id.
             /// </summary>
-            private void YL(UCV track, Dictionary<string, object> locationRow, Dictionary<string, object> statsRow)
+            private void YL(DeviceTrack track, Dictionary<string, object> locationRow, Dictionary<string, object> statsRow)
             {
                 if (locationRow != null)
                 {

@@ -1278,7 +1278,7 @@ namespace A
 		/// </summary>
 		private class ItemImageOperation : Operation
 		{
-			private UCV item;
+			private DeviceTrack item;
 
 			private KDN details;
 
@@ -1292,7 +1292,7 @@ namespace A
 				}
 			}
 
-			public UCV Item
+			public DeviceTrack Item
 			{
 				get
 				{
@@ -1308,7 +1308,7 @@ namespace A
 				}
 			}
 
-			public ItemImageOperation(UCV item, KDN details, Bitmap image, HFV state)
+			public ItemImageOperation(DeviceTrack item, KDN details, Bitmap image, HFV state)
 				: base(state)
 			{
 				this.item = item;
@@ -1319,9 +1319,9 @@ namespace A
 
 		private class ItemListOperation : Operation
 		{
-			private List<UCV> items;
+			private List<DeviceTrack> items;
 
-			public List<UCV> Items
+			public List<DeviceTrack> Items
 			{
 				get
 				{
@@ -1335,7 +1335,7 @@ namespace A
 			public ItemListOperation(HFV state)
 				: base(state)
 			{
-				items = new List<UCV>();
+				items = new List<DeviceTrack>();
 			}
 		}
 	}

@@ -391,7 +391,7 @@ namespace A {
 				}
 			}
 
-			private void I(UCV track) {
+			private void I(DeviceTrack track) {
 				string cmd = string.Format(WWO.ZLO.RP, track.NL);
 				string cmd2 = string.Format(WWO.ZLO.MP, track.NL);
 				string cmd3 = string.Format(WWO.ZLO.JP, track.NL);
@@ -448,7 +448,7 @@ namespace A {
 				}
 			}
 
-			private void Z(UCV track) {
+			private void Z(DeviceTrack track) {
 				List<long> ids = new List<long>();
 				List<int> positions = new List<int>();
 				string cmd = string.Format(WWO.ZLO.LS, track.NL);
@@ -497,7 +497,7 @@ namespace A {
 			/// Removes the album-artist and album rows once they have no tracks left; otherwise it
 			/// refreshes their counts.
 			/// </summary>
-			private void DL(UCV track) {
+			private void DL(DeviceTrack track) {
 				WWO.YLO albumArtist = this.wy(track.AlbumArtistId);
 				WWO.GLO album = this.wz(track.AlbumId);
 				// When either record is missing, nothing is changed.
@@ -597,7 +597,7 @@ namespace A {
 				}
 			}
 
-			private void I(int firstCount, int secondCount, int thirdCount, int trackCount, int fifthValue, WWO.GLO album, UCV track, bool artistRemoved) {
+			private void I(int firstCount, int secondCount, int thirdCount, int trackCount, int fifthValue, WWO.GLO album, DeviceTrack track, bool artistRemoved) {
 				string cmd = string.Empty;
 				if (this.mc == 1) {
 					cmd = string.Format(WWO.ZLO.TS, new object[]
@@ -735,7 +735,7 @@ namespace A {
 				firstCount = (secondCount = (thirdCount = (trackCount = (fifthValue = 0))));
 			}
 
-			private void LL(UCV track) {
+			private void LL(DeviceTrack track) {
 				WWO.FLO artist = this.I(track.TrackArtistId);
 				if (track.DI == LDO.OL) {
 					int firstCount = 0;

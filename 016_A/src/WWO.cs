@@ -447,7 +447,7 @@ namespace A
 						bool artworkChanged = false;
 						foreach (WWO.DWO upload in library.I)
 						{
-							UCV media = upload.I;
+							DeviceTrack media = upload.I;
 							// Entries in state AL are only re-registered in the library from their
 							// current record. No file is copied for them.
 							if (upload.I.ZW == PRN.AL)
@@ -669,7 +669,7 @@ namespace A
 						}
 						foreach (WWO.LWO removal in library.I)
 						{
-							foreach (UCV media in removal.I)
+							foreach (DeviceTrack media in removal.I)
 							{
 								if (fileSystem.SL(media.TL))
 								{
@@ -894,14 +894,14 @@ namespace A
 		/// <returns>the array of file info.</returns>
 		public BDO[] PL(LDO type)
 		{
-			System.Collections.Generic.List<UCV> mediaList =
+			System.Collections.Generic.List<DeviceTrack> mediaList =
 				library.I(type);
 			// The id and location caches are filled only on the first call that finds them empty.
 			// Later calls do not add items from other types.
 			if (mediaIds.Count == 0 ||
 				mediaLocations.Count == 0)
 			{
-				foreach (UCV media in mediaList)
+				foreach (DeviceTrack media in mediaList)
 				{
 					mediaIds.Add(media.NL);
 					mediaLocations.Add(media.Location);
@@ -989,7 +989,7 @@ namespace A
 		public bool IL(long id, GDN output, int width, int height, HFV progress)
 		{
 			//determine whether this id is correct.
-			UCV media = library.I(id);
+			DeviceTrack media = library.I(id);
 
 			// progress is dereferenced without a null check on every exit path here.
 			if (media == null)
@@ -1177,7 +1177,7 @@ namespace A
 					LUV.I(stopwatch);
 					long length = stream.Length;
 					System.Drawing.Bitmap artwork;
-					UCV media = new UCV();
+					DeviceTrack media = new DeviceTrack();
 					media.NL = id;
 					if (!CCV.I(media, savePath, stream, type, rootPath,
 						mediaLocations, out artwork))

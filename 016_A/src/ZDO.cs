@@ -1,4 +1,5 @@
 using System;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using System.Text;
 namespace A
 {

@@ -134,7 +134,7 @@ namespace Dalrovan.IOSDevice
             /// had a real order, every composer with a higher id moves down by one id and 100
             /// order. Otherwise only its flag is refreshed from hCount.
             /// </summary>
-            private void WL(UCV track)
+            private void WL(DeviceTrack track)
             {
                 // This code assumes the composer exists. If xt returns null, the next line throws
                 // NullReferenceException.
@@ -231,7 +231,7 @@ namespace Dalrovan.IOSDevice
             /// Called for a track's genre. An empty genre is deleted and its order slot is
             /// released. Otherwise its counts are recomputed with the second query and stored.
             /// </summary>
-            private void QL(UCV track)
+            private void QL(DeviceTrack track)
             {
                 KLO genre = xu(track.GenreId);
 
@@ -383,7 +383,7 @@ namespace Dalrovan.IOSDevice
             /// flag. Otherwise it creates the default-name artist and the extra entry, or inserts a
             /// named artist at its sorted position.
             /// </summary>
-            private void BL(UCV track)
+            private void BL(DeviceTrack track)
             {
                 ILO state = new ILO();
                 if (!string.IsNullOrEmpty(track.VirtualAlbumArtist))
@@ -695,7 +695,7 @@ namespace Dalrovan.IOSDevice
             /// the track has no album name. Otherwise it creates an album, plus the default album
             /// if that is missing. It also updates counts, media flags and sort order.
             /// </summary>
-            private void VL(UCV track)
+            private void VL(DeviceTrack track)
             {
                 GLO defaultAlbum = xs(0);
                 if (defaultAlbum != null)
