@@ -35,7 +35,7 @@ namespace A
 			// item is found.
 			if (((RUQ)context.VW).SQ != YUQ.WL)
 			{
-				EFV item = DSO.I(e.I);
+				EFV item = DSO.I(e.Item);
 				if (item != null)
 				{
 					item.ZW = PRN.LL;

@@ -1,3 +1,4 @@
+using ERX = ZALRELIN.Serialization.NSArray;
 namespace A {
     /// <summary>
     /// Soft cast to ERX: a mismatched type yields null rather than an exception.

@@ -1,20 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ZALRELIN = iPhone.Windows.Multimedia;
-using WT = iPhone.Windows.Multimedia.Task;
-using IPD = iPhone.Windows.IO.Device;
-using WGC = Solbevel.Generic.Collections;
-using WGC2 = Solbevel.Generic.Components;
-using WWC = Solbevel.Windows.Controls;
 using System.Windows.Forms;
 using System.Resources;
-using WMD = EvdeRio.MediaUtilityDevice;
 using System.ComponentModel;
-using WMDC = EvdeRio.MediaUtilityDevice.Components;
-using WMDI = EvdeRio.MediaUtilityDevice.IO;
-using WMU = EvdeRio.MediaUtility;
 using System.IO;
-using ObdaVik;
 using System.Threading;
 
 
@@ -202,10 +191,8 @@ namespace A
                             {
                                 if (!agent.XL(item.QT.BL(this.item.WY), this))
                                 {
-                                    base.YV = UBO.I(69331);
-                                    // This second assignment replaces the message stored just
-                                    // above with a status.
-                                    base.YV = PRN.Failure;
+                                    base.WL = UBO.I(69331);
+                                    base.ZW = PRN.Failure;
                                 }
                             }
                             else
@@ -222,8 +209,8 @@ namespace A
                             {
                                 if (!agent.NL(item.NL, this))
                                 {
-                                    base.YV = UBO.I(69331);
-                                    base.YV = PRN.Failure;
+                                    base.WL = UBO.I(69331);
+                                    base.ZW = PRN.Failure;
                                 }
                             }
                             this.result = SRN.Added;
@@ -269,7 +256,7 @@ namespace A
                 }
                 if (this.itemCompleted != null)
                 {
-                    this.itemCompleted(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(base.AsyncState, this, base.YV, 0, base.YV, this.result));
+                    this.itemCompleted(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(base.AsyncState, this, base.ZW, 0, base.WL, this.result));
                 }
                 // The base completion runs after the item callback, so ItemCompleted subscribers
                 // see the task before the base completion handlers run.

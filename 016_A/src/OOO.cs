@@ -1,3 +1,4 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
 namespace A {
 	/// <summary>
 	/// Shared static FRX reference; it is null until something assigns it.

@@ -1,3 +1,4 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
 namespace A {
     /// <summary>
     /// Direct cast to FRX; a non-null object of another type throws.

@@ -7,15 +7,10 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
 using System.IO;
-#region RELEASE
-using WMLog;
-using WMUtility;
-using DORLAVIO.Localization;
-#endregion
 
-namespace Dalrovan.IOSDevice
+namespace A
 {
-    partial class WWO
+    internal partial class WWO
     {
         private partial class HLO
         {

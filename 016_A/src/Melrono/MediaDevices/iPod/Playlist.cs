@@ -306,7 +306,7 @@ namespace Melrono.MediaDevices.iPod
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(((VMN)this).Z, this.playlist, base.ZW, 0, base.YV, this.syncType));
+                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(((VMN)this).Z, this.playlist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }

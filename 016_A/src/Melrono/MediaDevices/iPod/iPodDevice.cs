@@ -297,14 +297,14 @@ namespace Melrono.MediaDevices.iPod
                         return;
                     }
                     // Loaded and the version bump are set only once every step has passed.
-                    base.YV = PRN.Success;
+                    base.ZW = PRN.Success;
                     this.device.syncVersion++;
                     this.device.syncState = EIN.Loaded;
                     this.device.playlists.AcceptChanges();
                 }
                 catch
                 {
-                    base.YV = PRN.Failure;
+                    base.ZW = PRN.Failure;
                 }
                 base.MW();
             }

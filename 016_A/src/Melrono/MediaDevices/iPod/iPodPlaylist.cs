@@ -229,8 +229,8 @@ namespace Melrono.MediaDevices.iPod
                         }
                         else
                         {
-                            base.YV = PRN.Failure;
-                            base.YV = UBO.I(69955);
+                            base.ZW = PRN.Failure;
+                            base.WL = UBO.I(69955);
                             base.MW();
                         }
                         this.syncType = SRN.Removed;
@@ -247,12 +247,12 @@ namespace Melrono.MediaDevices.iPod
                         }
                         if (string.Equals(this.iPodPlaylist.QY.Title, this.iPodPlaylist.Title))
                         {
-                            base.YV = PRN.Success;
+                            base.ZW = PRN.Success;
                         }
                         else
                         {
-                            base.YV = PRN.Failure;
-                            base.YV = UBO.I(70004);
+                            base.ZW = PRN.Failure;
+                            base.WL = UBO.I(70004);
                         }
                         base.MW();
                         break;
@@ -265,13 +265,13 @@ namespace Melrono.MediaDevices.iPod
             /// </summary>
             protected override void GW(EventArgs e)
             {
-                if (base.YV == PRN.Success)
+                if (base.ZW == PRN.Success)
                 {
                     this.iPodPlaylist.DH();
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.iPodPlaylist, new SyncItemCompletedEventArgs(base.AsyncState, this.iPodPlaylist, base.YV, 0, base.YV, this.syncType));
+                    this.itemCompletedHandler(this.iPodPlaylist, new SyncItemCompletedEventArgs(base.AsyncState, this.iPodPlaylist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }

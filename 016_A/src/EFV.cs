@@ -1,0 +1,78 @@
+using System;
+using ZALRELIN.Device;
+
+namespace A
+{
+    /// <summary>
+    /// The base of 016's library jobs, on the task framework (YMN): created with the object it
+    /// works on, a user state and a completion handler; a worker queue (IBO) runs it through KW,
+    /// which calls the job's work UW. The job reports its progress and outcome as a job result
+    /// (HFV: ZW status, WL message, TW error code, IW progress, JW stop requested) and ends with
+    /// MW, which passes through GW, where a job adds what it does on completion.
+    /// </summary>
+    internal abstract class EFV : YMN, YFV, HFV
+    {
+        private readonly object owner;
+
+        protected EFV(object owner, object state, SyncCompletedHandler completed)
+            : base(completed, state)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>The object the job works on.</summary>
+        public object Owner
+        {
+            get { return this.owner; }
+        }
+
+        /// <summary>The job's work.</summary>
+        protected abstract void UW();
+
+        /// <summary>
+        /// Runs the work; an exception ends the job as failed with its message.
+        /// </summary>
+        public void KW()
+        {
+            try
+            {
+                this.UW();
+            }
+            catch (Exception ex)
+            {
+                JKN.I(ex);
+                this.WL = ex.Message;
+                this.ZW = PRN.Failure;
+                this.MW();
+            }
+        }
+
+        /// <summary>Ends the job.</summary>
+        public void MW()
+        {
+            this.GW(EventArgs.Empty);
+        }
+
+        /// <summary>Completion: raises the task's completion with its status.</summary>
+        protected virtual void GW(EventArgs e)
+        {
+            this.FV();
+        }
+
+        /// <summary>True once the job is asked to stop.</summary>
+        public bool JW
+        {
+            get { return this.ZL; }
+        }
+
+        object HFV.AW
+        {
+            get { return this.AW; }
+        }
+
+        public int RW
+        {
+            get { return this.Progress; }
+        }
+    }
+}
