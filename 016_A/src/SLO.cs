@@ -857,7 +857,7 @@ namespace A
             foreach (BDO bdo in bdoArray)
             {
                 FRX command = new FRX();
-                command.I(UBO.I(14452), UBO.I(14471));
+                command[UBO.I(14452)] = UBO.I(14471);
                 ((Dictionary<string, object>)command).Add(UBO.I(14496), (object)bdo.NL);
                 int num = ((ArrayList)this.commands).Add(command);
             }

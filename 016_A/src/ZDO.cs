@@ -1,4 +1,6 @@
 using System;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
 using FRX = ZALRELIN.Serialization.NSDictionary;
 using System.Text;
 namespace A
@@ -602,7 +604,7 @@ namespace A
                     // has been read.
                     while (string.IsNullOrEmpty(this.modelNumber))
                     {
-                        string toolPath = System.IO.Path.Combine(OZW.I, UBO.I(10212));
+                        string toolPath = System.IO.Path.Combine(ConfigurationFile.AppDirectory, UBO.I(10212));
                         string arguments = string.Format(UBO.I(10249), rootDirectory);
                         XJN process = YBB.Z(arguments, toolPath);
                         process.VB(5000);
@@ -661,19 +663,19 @@ namespace A
             hx.Add(UBO.I(10608), true);
             hx.Add(UBO.I(10615), true);
             FRX v = new FRX();
-            v.I(UBO.I(10634), UBO.I(10608));
+            v[UBO.I(10634)] = UBO.I(10608);
             v.Add(UBO.I(10659), deviceType);
-            v.I(UBO.I(9668), gt);
+            v[UBO.I(9668)] = gt;
             if (!string.IsNullOrEmpty(modelNumber))
             {
-                v.I(UBO.I(8456), modelNumber);
+                v[UBO.I(8456)] = modelNumber;
             }
             v.Add(UBO.I(10676), 3);
             v.Add(UBO.I(10701), hx);
-            v.I(UBO.I(10734), UBO.I(10759));
+            v[UBO.I(10734)] = UBO.I(10759);
             v.Add(UBO.I(10770), true);
             CRX p = new CRX(v);
-            p.I(vaqt, DMX.Write);
+            p.Save(vaqt, DMX.Xml);
         }
 
         /// <summary>
@@ -982,7 +984,7 @@ namespace A
             // is never returned.
             if (string.IsNullOrEmpty(serializedInfo))
             {
-                Properties.I(UBO.I(5673), serializedInfo);
+                Properties[UBO.I(5673)] = serializedInfo;
             }
             return Properties;
         }
@@ -999,11 +1001,11 @@ namespace A
         private FRX GetBasicProperties()
         {
             FRX Properties = new FRX();
-            Properties.I(UBO.I(5598), this.SL);//设备唯一识别
-            Properties.I(UBO.I(5915), this.PL); //设备名
+            Properties[UBO.I(5598)] = this.SL;//设备唯一识别
+            Properties[UBO.I(5915)] = this.PL; //设备名
             // Reading TL and the other getters here can call LL and hit the device files.
             Properties.Add(UBO.I(11926), this.TL);//固件版本
-            Properties.I(UBO.I(6887), this.LW);//FireWire ID
+            Properties[UBO.I(6887)] = this.LW;//FireWire ID
             Properties.Add(UBO.I(6228), this.HasExtraFlag);//是否添加了额外的标志
             return Properties;
         }
