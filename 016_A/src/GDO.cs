@@ -9,9 +9,9 @@ namespace A
     /// </summary>
     internal class GDO : UUV
     {
-        private ZDO device;
+        private GUV device;
 
-        public GDO(ZDO device)
+        public GDO(GUV device)
         {
             this.device = device;
         }

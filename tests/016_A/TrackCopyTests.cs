@@ -1,38 +1,30 @@
 using System.IO;
 using A;
 using Xunit;
-using ZALRELIN.Device;
 
 namespace Tests
 {
     public class TrackCopyTests
     {
-        // A library job as the worker queue runs it (KW): its work copies a track's file from
-        // the iPod's music folder to the computer through the library's copy step, with the job
-        // itself as the job result, as SLO.JL copies a track.
-        private class CopyJob : EFV
+        private class Job : HFV
         {
-            private readonly string source, target;
-
-            public CopyJob(string source, string target, SyncCompletedHandler completed)
-                : base(source, null, completed)
-            {
-                this.source = source;
-                this.target = target;
-            }
-
-            protected override void UW()
-            {
-                using (Stream from = File.OpenRead(source))
-                using (Stream to = File.Create(target))
-                {
-                    new PBO(from, to, this, null, 4096).I();
-                }
-            }
+            public int Percent, Completed;
+            public bool Stop;
+            public void MW() { Completed++; }
+            public bool JW { get { return Stop; } }
+            public object AW { get { return this; } }
+            public string WL { get; set; }
+            public int TW { get; set; }
+            public PRN ZW { get; set; }
+            public void IW(int percent) { Percent = percent; }
+            public int RW { get { return Percent; } }
         }
 
+        // Job 4: a track's file is copied from the disk-mode iPod (its file system over the
+        // mounted folder) to the computer, as a copy task into a target (the media items' EL)
+        // and with a job result (the library's copies of its databases).
         [Fact]
-        public void ATrackIsCopiedFromTheIPodFolderAndAJobAskedToStopCopiesNothing()
+        public void ATrackIsCopiedFromTheIPodToTheComputerAndAJobAskedToStopCopiesNothing()
         {
             string root = Path.Combine(Path.GetTempPath(), "ipod016-" + Path.GetRandomFileName());
             string music = Path.Combine(root, "iPod_Control", "Music", "F00");
@@ -46,19 +38,21 @@ namespace Tests
                 }
                 string track = Path.Combine(music, "ABCD.mp3");
                 File.WriteAllBytes(track, data);
+                UUV iPod = new GDO(null);
 
-                int completions = 0;
-                CopyJob copy = new CopyJob(track, Path.Combine(root, "copy.mp3"), delegate { completions++; });
-                copy.KW();
-                Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "copy.mp3")));
-                Assert.Equal(PRN.Success, copy.ZW);
-                Assert.Equal(100, copy.RW);
-                Assert.True(copy.IsCompleted);
-                Assert.Equal(1, completions);
+                XJN task = MDO.Z(iPod, track, new HDN(Path.Combine(root, "task.mp3")), null, null);
+                Assert.True(task.VB(10000));
+                Assert.Equal(PRN.Success, ((YMN)task).ZW);
+                Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "task.mp3")));
 
-                CopyJob stopped = new CopyJob(track, Path.Combine(root, "stopped.mp3"), null);
-                stopped.DL();
-                stopped.KW();
+                Job job = new Job();
+                Assert.True(MDO.Z(iPod, track, Path.Combine(root, "job.mp3"), job));
+                Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "job.mp3")));
+                Assert.Equal(100, job.Percent);
+                Assert.Equal(1, job.Completed);
+
+                Job stopped = new Job { Stop = true };
+                Assert.False(MDO.Z(iPod, track, Path.Combine(root, "stopped.mp3"), stopped));
                 Assert.Equal(0, new FileInfo(Path.Combine(root, "stopped.mp3")).Length);
                 Assert.Equal(PRN.Canceled, stopped.ZW);
             }
