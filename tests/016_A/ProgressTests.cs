@@ -5,7 +5,7 @@ namespace Tests
 {
     public class ProgressTests
     {
-        private class Job : HFV
+        internal class Job : HFV
         {
             public int Percent, Completed;
             public bool Stop;

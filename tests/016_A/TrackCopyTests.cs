@@ -6,20 +6,6 @@ namespace Tests
 {
     public class TrackCopyTests
     {
-        private class Job : HFV
-        {
-            public int Percent, Completed;
-            public bool Stop;
-            public void MW() { Completed++; }
-            public bool JW { get { return Stop; } }
-            public object AW { get { return this; } }
-            public string WL { get; set; }
-            public int TW { get; set; }
-            public PRN ZW { get; set; }
-            public void IW(int percent) { Percent = percent; }
-            public int RW { get { return Percent; } }
-        }
-
         // Job 4: a track's file is copied from the disk-mode iPod (its file system over the
         // mounted folder) to the computer, as a copy task into a target (the media items' EL)
         // and with a job result (the library's copies of its databases).
@@ -45,13 +31,13 @@ namespace Tests
                 Assert.Equal(PRN.Success, ((YMN)task).ZW);
                 Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "task.mp3")));
 
-                Job job = new Job();
+                ProgressTests.Job job = new ProgressTests.Job();
                 Assert.True(MDO.Z(iPod, track, Path.Combine(root, "job.mp3"), job));
                 Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "job.mp3")));
                 Assert.Equal(100, job.Percent);
                 Assert.Equal(1, job.Completed);
 
-                Job stopped = new Job { Stop = true };
+                ProgressTests.Job stopped = new ProgressTests.Job { Stop = true };
                 Assert.False(MDO.Z(iPod, track, Path.Combine(root, "stopped.mp3"), stopped));
                 Assert.Equal(0, new FileInfo(Path.Combine(root, "stopped.mp3")).Length);
                 Assert.Equal(PRN.Canceled, stopped.ZW);
