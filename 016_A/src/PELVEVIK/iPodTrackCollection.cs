@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,7 @@
 namespace Melrono.MediaDevices.iPod
 {
     using System;
+    using A;
     using System.Drawing;
     using ZALRELIN.Device;
 

@@ -1,6 +1,7 @@
 namespace Melrono.MediaDevices.iPod
 {
     using System;
+    using A;
     using ZALRELIN.Device;
 
     internal class iPodDevice : PWO, UJP, PJP, DRN, CIN, HIN, FIN, XNP
