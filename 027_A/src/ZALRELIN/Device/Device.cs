@@ -34,6 +34,11 @@ namespace ZALRELIN.Device
         // The names another version of the parts uses (003_ZALRELIN's photo/document lists).
         Document = 1024,
 
+        // The media types of 016's device library jobs (MediaTypeTask): TV shows and movies.
+        TV = 2048,
+
+        Movie = 4096,
+
         None = Unknown,
 
         Picture = Image
