@@ -27,8 +27,6 @@ namespace A
         Cancel = Canceled,
         CancelledByUser = Canceled,
         QA = Canceled,
-        // 016's name: a queued job dropped before it runs because its device is gone.
-        LL = Canceled,
         TimedOut = 4,
         Changed = 5,
         Unchanged = 6
