@@ -38,7 +38,7 @@ namespace A
 				EFV item = DSO.I(e.Item);
 				if (item != null)
 				{
-					item.ZW = PRN.LL;
+					item.ZW = PRN.Canceled;
 					item.MW();
 				}
 				e.I = true;

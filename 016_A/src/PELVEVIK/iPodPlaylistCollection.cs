@@ -1,15 +1,16 @@
 using System;
 using A;
+using Melrono.MediaDevices.iPod;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace PELVEVIK
 {
-    internal class iPodPlaylistCollection : ZALRELIN.Device.DataItemList<DQO, EJP>, YJP, ICollection, IEnumerable, DRN, CIN, HIN, FIN
+    internal class iPodPlaylistCollection : ZALRELIN.Device.DataItemList<Playlist, EJP>, YJP, ICollection, IEnumerable, DRN, CIN, HIN, FIN
     {
         #region Fields
 
-        OWO owner;
+        DeviceTask owner;
         IBO readQueue;
         IBO writeQueue;
         EIN syncState;
@@ -17,7 +18,7 @@ namespace PELVEVIK
 
         #endregion
 
-        public iPodPlaylistCollection(OWO owner, IBO readQueue, IBO writeQueue)
+        public iPodPlaylistCollection(DeviceTask owner, IBO readQueue, IBO writeQueue)
         {
             this.owner = owner;
             this.readQueue = readQueue;
@@ -32,7 +33,7 @@ namespace PELVEVIK
         {
             long id;
             Database.EL(out id);
-            DQO playlist = new DQO(id, name);
+            Playlist playlist = new Playlist(id, name);
             Add(playlist);
             return playlist;
         }
@@ -57,7 +58,7 @@ namespace PELVEVIK
             operation.EW += OnOperationFinished;
             // Playlists already uploading or deleting are left out, so they are not queued a
             // second time while their current operation runs.
-            foreach (DQO playlist in GetChanges())
+            foreach (Playlist playlist in GetChanges())
             {
                 // Both flags are checked separately; a playlist with either flag set is skipped.
                 if ((playlist.GL & BNP.Uploading) != BNP.Uploading
@@ -85,9 +86,9 @@ namespace PELVEVIK
             return UQ((long)id);
         }
 
-        public DQO UQ(long id)
+        public Playlist UQ(long id)
         {
-            foreach (DQO playlist in (IEnumerable<EJP>)this)
+            foreach (Playlist playlist in (IEnumerable<EJP>)this)
             {
                 if (playlist.NL == id)
                 {
@@ -97,9 +98,9 @@ namespace PELVEVIK
             return null;
         }
 
-        protected override void JG(HKQ e)
+        protected override void OnDataItemChanged(HKQ e)
         {
-            base.JG(e);
+            base.OnDataItemChanged(e);
         }
 
         protected override void CX(HKQ e)
@@ -108,8 +109,8 @@ namespace PELVEVIK
             // Added or replaced items are pointed back at this collection as their owner.
             if (e.I == MKQ.Replaced || e.I == MKQ.Added)
             {
-                DQO playlist = (DQO)e.I;
-                playlist.JU = this;
+                Playlist playlist = (Playlist)e.DataItem;
+                playlist.Database = this;
             }
         }
 
@@ -135,7 +136,7 @@ namespace PELVEVIK
 
         public PDO Database
         {
-            get { return owner.JU; }
+            get { return owner.Database; }
         }
 
         public IBO ReadQueue
@@ -213,13 +214,13 @@ namespace PELVEVIK
                     {
                         database.WL();
                     }
-                    List<DQO> added = new List<DQO>();
-                    Dictionary<long, DQO> deleted = new Dictionary<long, DQO>();
+                    List<Playlist> added = new List<Playlist>();
+                    Dictionary<long, Playlist> deleted = new Dictionary<long, Playlist>();
                     // New and pending-delete playlists are collected before ListClear, because
                     // after the clear they can no longer be found.
                     for (int index = owner.Count - 1; index >= 0; index--)
                     {
-                        DQO playlist = (DQO)owner[index];
+                        Playlist playlist = (Playlist)owner[index];
                         if ((playlist.GL & BNP.New) == BNP.New)
                         {
                             added.Add(playlist);
@@ -266,7 +267,7 @@ namespace PELVEVIK
                         }
                         if (!deleted.ContainsKey(devicePlaylist.I))
                         {
-                            DQO playlist = new DQO(devicePlaylist);
+                            Playlist playlist = new Playlist(devicePlaylist);
                             int position = 0;
                             LDO categories = database.VW();
                             long[] trackIds = database.YL(devicePlaylist.I, categories);
@@ -283,11 +284,11 @@ namespace PELVEVIK
                             playlist.DH();
                         }
                     }
-                    foreach (DQO playlist in added)
+                    foreach (Playlist playlist in added)
                     {
                         owner.ListAdd(playlist);
                     }
-                    foreach (KeyValuePair<long, DQO> pair in deleted)
+                    foreach (KeyValuePair<long, Playlist> pair in deleted)
                     {
                         owner.ListAdd(pair.Value);
                     }

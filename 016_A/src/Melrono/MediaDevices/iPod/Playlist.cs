@@ -2,6 +2,7 @@ namespace Melrono.MediaDevices.iPod
 {
     using System;
     using A;
+    using PELVEVIK;
     using System.Drawing;
     using ZALRELIN.Device;
 
@@ -11,7 +12,7 @@ namespace Melrono.MediaDevices.iPod
     /// </summary>
     internal class Playlist : XKQ<Playlist.PlaylistState>, EJP, JNP, RJP, IKQ, WRN
     {
-        private FWO database;
+        private iPodPlaylistCollection database;
         private PlaylistItems items;
         private BNP syncFlags;
 
@@ -120,7 +121,7 @@ namespace Melrono.MediaDevices.iPod
         public BNP SyncState =>
         this.syncFlags;
 
-        internal FWO Database
+        internal iPodPlaylistCollection Database
         {
             get => 
         this.database;
@@ -129,13 +130,13 @@ namespace Melrono.MediaDevices.iPod
         }
 
         public PDO Db =>
-        this.database.JU;
+        this.database.Database;
 
         public IBO UsbDevice =>
-        this.database.JU;
+        this.database.ReadQueue;
 
         public IBO AppleDevice =>
-        this.database.AU;
+        this.database.WriteQueue;
 
         public bool Master =>
         base.QT.IsMaster;
@@ -154,6 +155,18 @@ namespace Melrono.MediaDevices.iPod
 
         public object DbContext =>
         base.QT.Context;
+
+        object EJP.EZ =>
+        this.DbContext;
+
+        XJN JNP.FL(GDN I, Size Z, SyncCompletedHandler DL, object LL) =>
+        this.SyncArtwork(I, Z, DL, LL);
+
+        BNP JNP.GL =>
+        this.SyncState;
+
+        XJN WRN.LL(SyncItemCompletedHandler I, object Z) =>
+        this.Sync(I, Z);
 
         public bool IsPodCasts =>
         base.QT.IsPodcasts;

@@ -106,6 +106,21 @@ namespace Melrono.MediaDevices.iPod
         this.track = value;
         }
 
+        int KJP.KX
+        {
+            get => this.Position;
+            set => this.Position = value;
+        }
+
+        IXVONO KJP.FX
+        {
+            get => this.Track;
+            set => this.Track = value;
+        }
+
+        XJN WRN.LL(SyncItemCompletedHandler I, object Z) =>
+        this.Sync(I, Z);
+
         public class PlaylistItemState : NKQ
         {
             public long Id;
