@@ -17,6 +17,12 @@ namespace A
         Uptodate = Completed,
         Cancelled = 4,
         Failed = 5,
-        DL = Failed
+        DL = Failed,
+        // The names 025's device model (RWN), 003 and 016 set: before any sync, while it runs,
+        // once it succeeded, once it failed.
+        Unknown = None,
+        Syncing = Running,
+        Resolved = Completed,
+        Broken = Failed
     }
 }
