@@ -13,8 +13,8 @@ namespace A
         CRL _device;
         IJL _photos;
         RJL _documents;
-        TJL _calendars;
-        JJL _memos;
+        BackupDevice.AccountList _calendars;
+        BackupDevice.AppleLabelList _memos;
         EIN result;
 
         public AML(CRL RT)
@@ -22,8 +22,8 @@ namespace A
             _device = RT;
             _photos = new IJL(this);
             _documents = new RJL(this);
-            _calendars = new TJL(this);
-            _memos = new JJL(this);
+            _calendars = new BackupDevice.AccountList(this);
+            _memos = new BackupDevice.AppleLabelList(this);
         }
 
         public SRP EJ

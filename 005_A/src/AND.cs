@@ -158,14 +158,14 @@ namespace A
         private const string PhotoListName = "Photos.list";
         private CRL device;
         private KAL folders;
-        private KJL library;
+        private BackupDevice.FavoriteFolderList library;
         internal long fc;
 
         public EAL(CRL device)
         {
             this.device = device;
             folders = new KAL(this);
-            library = new KJL(this);
+            library = new BackupDevice.FavoriteFolderList(this);
         }
 
         private static string[] fileTypes = new string[] { UZL.I(16), UZL.I(1284), UZL.I(1291), UZL.I(1300), UZL.I(1307) };

@@ -5,6 +5,9 @@ using System.IO;
 using System.Diagnostics;
 
 using System.Drawing;
+using FRX = ZALRELIN.Serialization.NSDictionary;
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
 
 
 namespace A
@@ -90,7 +93,7 @@ namespace A
 				{
 					using (Stream file_stream = file.QL())
 					{
-						stream = FRX.I(file_stream, DMX.Binary);
+						stream = FRX.FromStream(file_stream);
 					}
 				}
 			}
@@ -113,7 +116,7 @@ namespace A
 				{
 					using (Stream file_stream = file.QL())
 					{
-						stream = FRX.I(file_stream, DMX.Binary);
+						stream = FRX.FromStream(file_stream);
 					}
 				}
 			}
@@ -141,7 +144,7 @@ namespace A
 				HRL file = Connection.hf(path);
 				using (Stream file_min = file.WL())
 				{
-					stream.I(file_min, DMX.Binary);
+					new CRX(stream).Save(file_min, DMX.Binary);
 				}
 			}
 			// This returns true whenever the write does not throw.

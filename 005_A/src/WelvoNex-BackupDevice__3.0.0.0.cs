@@ -1150,7 +1150,7 @@ namespace A
     {
         private MML backup;
 
-        private YJL deviceInfo;
+        private BackupDevice.DeviceInfo deviceInfo;
 
         private JZL wwProvider;
 
@@ -1258,13 +1258,13 @@ namespace A
         /// The device info and every provider below are created on first access and then reused for
         /// the life of this object.
         /// </summary>
-        public YJL AW
+        public BackupDevice.DeviceInfo AW
         {
             get
             {
                 if (deviceInfo == null)
                 {
-                    deviceInfo = new YJL(this, this.backup.DB);
+                    deviceInfo = new BackupDevice.DeviceInfo(this, this.backup.DB);
                 }
                 return deviceInfo;
             }

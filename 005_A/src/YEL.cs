@@ -1,3 +1,4 @@
+using FRX = ZALRELIN.Serialization.NSDictionary;
 namespace A {
     using l;
     using f;

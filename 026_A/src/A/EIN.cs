@@ -23,6 +23,19 @@ namespace A
         Unknown = None,
         Syncing = Running,
         Resolved = Completed,
-        Broken = Failed
+        Broken = Failed,
+        // The names 005's backup device, 006 and 007 set: a list cleared and not yet loaded; while
+        // a load or backup runs; once it succeeded; once it failed.
+        OutOfDate = None,
+        Executing = Running,
+        JU = Running,
+        BackupStarted = Running,
+        Successful = Completed,
+        Synced = Completed,
+        IVL = Completed,
+        BackupCompleted = Completed,
+        Faild = Failed,
+        QVL = Failed,
+        PL = Failed
     }
 }
