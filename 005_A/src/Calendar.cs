@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
-using ZALRELIN.Transport;
-using ZALRELIN.Manager;
-using ZALRELIN.Tools;
 
 namespace A
 {
@@ -29,7 +26,7 @@ namespace A
         /// Writes every calendar record to the archive file. Changes are accepted only when the
         /// write reports success, so a failed save leaves them pending for the next attempt.
         /// </summary>
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new NTL();
             list.Calendars = GetRecords<RTL>();
@@ -40,7 +37,7 @@ namespace A
             return saved;
         }
 
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             // The list is emptied before reading, so a missing or unreadable file leaves it empty
             // and the load still reports success.
@@ -99,9 +96,12 @@ namespace A
             RemoveAt(I);
         }
 
-        XIP IIP.get_DR(int I)
+        XIP IIP.this[int I]
         {
-            return this[I];
+            get
+            {
+                return this[I];
+            }
         }
     }
     #endregion
@@ -123,7 +123,7 @@ namespace A
         /// <summary>
         /// Same save rule as the calendar list: changes are accepted only after a successful write.
         /// </summary>
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new ITL();
             list.Events = GetRecords<ATL>();
@@ -137,7 +137,7 @@ namespace A
         /// <summary>
         /// Clears first and reports success even when the file is absent, leaving an empty list.
         /// </summary>
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             ListClear();
 
@@ -188,9 +188,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        JIP RIP.get_DR(int I)
+        JIP RIP.this[int I]
         {
-            return this[I];
+            get
+            {
+                return this[I];
+            }
         }
     }
     #endregion
@@ -568,9 +571,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        HIP GIP.get_DR(int I)
+        HIP GIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
         #endregion
     }
@@ -652,9 +658,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        AIP TIP.get_DR(int I)
+        AIP TIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
         #endregion
     }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
-using ZALRELIN.Transport;
-using ZALRELIN.Manager;
-using ZALRELIN.Tools;
 
 namespace A
 {
@@ -116,7 +113,7 @@ namespace A
             _owner = owner;
         }
 
-        protected override bool PA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool PA(YMN I, object Z)
         {
             var list = new TTL();
             list.Calllog = GetRecords<HTL>();
@@ -127,7 +124,7 @@ namespace A
             return saved;
         }
 
-        protected override bool SA(ZALRELIN.Device.YMN I, object Z)
+        protected override bool SA(YMN I, object Z)
         {
             ListClear();
 
@@ -139,7 +136,7 @@ namespace A
                     // On G_old devices other than LG, the stored call types are remapped once per
                     // load. When Duration > 0, a missed incoming call becomes outgoing and an
                     // incoming call becomes missed outgoing.
-                    bool convert = _owner.JU.AW.OH == HOB.G_old
+                    bool convert = _owner.JU.AW.OSType == HOB.G_old
                         && !string.Equals(_owner.JU.AW.Manufacturer, "LG", StringComparison.OrdinalIgnoreCase);
 
                     foreach (var record in records.Calllog)
@@ -214,9 +211,12 @@ namespace A
             base.RemoveAt(I);
         }
 
-        FIP KIP.get_DR(int I)
+        FIP KIP.this[int I]
         {
-            return base[I];
+            get
+            {
+                return base[I];
+            }
         }
     }
     #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using DORLAVIO.Zip;
 using A;
 
 namespace A
@@ -51,7 +50,7 @@ namespace A
                 FullName = entry.I.TrimEnd('/');
                 Name = NKN.I(FullName);
                 Extension = NKN.QL(FullName);
-                CreationTime = entry.I;
+                CreationTime = entry.DateTime;
                 entryName = entry.I;
                 level = CountSeparators(entry.I);
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Collections;
 
 namespace A
 {
@@ -81,9 +80,12 @@ namespace A
             this.RemoveAt(index);
         }
 
-        GJP ZJP.get_DR(int index)
+        GJP ZJP.this[int index]
         {
-            return this[index];
+            get
+            {
+                return this[index];
+            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device;
 
 namespace A
@@ -101,9 +100,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        AJP HJP.get_DR(int index)
+        AJP HJP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

@@ -5,6 +5,9 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ZALRELIN.Device;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 	internal class GPN : XKQ<GPN.ZPN>, DTP, VON, UAP, IKQ, XJP, WRN
@@ -68,15 +71,15 @@ namespace A
 			this.AppendNames(record.ar, (int)record.aq);
 			// Marshal.Copy writes exactly record.DL bytes from record.au, so the array assigned
 			// here must hold at least that many.
-			this.MMSData = AXN.I(record.DL);
+			this.MMSData = new byte[record.DL];
 			Marshal.Copy(record.au, MMSData, 0, record.DL);
-			this.WJ = MBN.ns(record.at);
+			this.WJ = NativeDataHelper.ToDateTime(record.at);
 			// Codes not listed leave QJ and PJ untouched. Codes 4 and 5 set PJ instead of QJ.
-			switch (AWN.DL(record.Z))
+			switch (AWN.GetThirdNibble(record.Z))
 			{
 				case 2:
 				case 9:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 4:
 					this.PJ = false;
@@ -85,22 +88,22 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Email;
+					this.QJ = VTP.Draft;
 					break;
 				case 7:
-					this.QJ = VTP.Date;
+					this.QJ = VTP.Pending;
 					break;
 				case 12:
-					this.QJ = VTP.Category;
+					this.QJ = VTP.Sending;
 					break;
 			}
 
-			this.LJ = LTP.Device;
+			this.LJ = LTP.MMS;
 			this.BZ = location.Z;
 			// IU shares its storage with NL, so this replaces the identifier with the location
 			// value.
 			this.IU = location.DL;
-			this.RU = AXN.I(location.LL);
+			this.RU = new byte[location.LL];
 			// The same rule applies as for MMSData: RU must hold at least location.LL bytes before
 			// the copy.
 			Marshal.Copy(location.bo, this.RU, 0, location.LL);
@@ -119,9 +122,9 @@ namespace A
 			{
 				// The alias is read only when its length is positive, the code is 1 and the
 				// pointer is non-null. Otherwise DJ keeps its prior value.
-				if (AWN.I(record.Z) == 1)
+				if (AWN.GetLowNibble(record.Z) == 1)
 				{
-					if (OXN.I(record.al, IntPtr.Zero))
+					if (record.al != IntPtr.Zero)
 					{
 						// The length is divided by 2 to get a UTF-16 character count. For example,
 						// 12 gives 6 characters, and an odd count drops its last byte.
@@ -132,11 +135,11 @@ namespace A
 				}
 			}
 
-			this.WJ = MBN.ns(record.ao);
-			switch (AWN.DL(record.Z))
+			this.WJ = NativeDataHelper.ToDateTime(record.ao);
+			switch (AWN.GetThirdNibble(record.Z))
 			{
 				case 2:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 4:
 					this.PJ = false;
@@ -145,23 +148,23 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Email;
+					this.QJ = VTP.Draft;
 					break;
 				case 7:
-					this.QJ = VTP.Date;
+					this.QJ = VTP.Pending;
 					break;
 				case 9:
-					this.QJ = VTP.MultiValue;
+					this.QJ = VTP.Sent;
 					break;
 				case 12:
-					this.QJ = VTP.Category;
+					this.QJ = VTP.Sending;
 					break;
 			}
 
-			this.LJ = LTP.PIM;
+			this.LJ = LTP.SMS;
 			this.BZ = location.Z;
 			this.IU = location.DL;
-			this.RU = AXN.I(location.LL);
+			this.RU = new byte[location.LL];
 			Marshal.Copy(location.bo, this.RU, 0, location.LL);
 
 		}
@@ -193,16 +196,16 @@ namespace A
 		/// </summary>
 		private unsafe void AppendNames(IntPtr names, int count)
 		{
-			if (OXN.I(names, System.IntPtr.Zero))
+			if (names != System.IntPtr.Zero)
 			{
 				System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
-				HWN* entry = (HWN*)WXN.I(names);
+				HWN* entry = (HWN*)(void*)names;
 
 				for (int i = 0; i < count; i++)
 				{
 					builder.Append(Marshal.PtrToStringAuto(entry->s));
-					builder.Append(RSN.I(4610));
+					builder.Append(RSN.GetString(4610));
 					entry++;
 				}
 
@@ -223,21 +226,29 @@ namespace A
 			{
 				case 1:
 				case 4:
-					return VTP.SingleValue;
+					return VTP.InBox;
 				case 2:
-					return VTP.Date;
+					return VTP.Pending;
 				case 3:
-					return VTP.MultiValue;
+					return VTP.Sent;
 				case 5:
-					return VTP.Email;
+					return VTP.Draft;
 				default:
-					return VTP.SingleValue;
+					return VTP.InBox;
 			}
 		}
 
 		internal XJN JU(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
 			YMN result = new YMN(new OMN(this.RunSync), null, handler, state);
+			result.PL();
+			return result;
+		}
+
+		// WRN names the item's sync LL; it is the same run as JU, reported to an item handler.
+		XJN WRN.LL(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
+		{
+			MWN result = new MWN(SRN.None, new OMN(this.RunSync), null, handler, state);
 			result.PL();
 			return result;
 		}
@@ -250,14 +261,14 @@ namespace A
 		{
 			((KMN)result).IW(0);
 
-			this.QJ = VTP.Category;
+			this.QJ = VTP.Sending;
 
 			List<BON> folders;
 			LON reader = new LON(this.store.Owner.JU.VW.DB.PY, 4);
 			try
 			{
 				reader.QL(0, 20);
-				folders = reader.DL;
+				folders = reader.Folders;
 			}
 			finally
 			{
@@ -270,7 +281,7 @@ namespace A
 			// value.
 			foreach (BON folder in folders)
 			{
-				if (VXN.I(folder.Name, RSN.I(4613)))
+				if ((folder.Name == RSN.GetString(4613)))
 				{
 					this.BZ = folder.Id;
 					break;
@@ -287,7 +298,7 @@ namespace A
 			this.DH();
 
 			((KMN)result).IW(100);
-			this.QJ = VTP.MultiValue;
+			this.QJ = VTP.Sent;
 			return true;
 		}
 
