@@ -15,5 +15,7 @@ namespace A {
 		Folder = 10,
 		// 025's folder of voice recordings on the phone (its media service and folder list).
 		Recording = 11,
+		// 016's name for a playlist, the kind 005 calls BookCover.
+		Playlist = BookCover,
     }
 }

@@ -29,6 +29,8 @@ namespace A
         Mobile = 32,
         // 006's names for a list and the used-space flag its lists add.
         JU = Component,
-        Z = UsedSpace
+        Z = UsedSpace,
+        // 016's flag of its playlist collection: read from and written to the device.
+        ReadWrite = 64
     }
 }

@@ -29,7 +29,9 @@ namespace A
         // change) and of its calendar service.
         LooseSync = 32, TightSync = 64, Mobile = 128,
         // 006's name for the flag of its list base.
-        JU = LinkToEnd }
+        JU = LinkToEnd,
+        // 016's flag of its playlist collection (the device's playlists, read and written there).
+        Remote = 256 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
