@@ -1,3 +1,4 @@
+using System;
 namespace A
 {
     /// <summary>
@@ -23,6 +24,12 @@ namespace A
             {
                 job.MW();
             }
+        }
+
+        /// <summary>A part starts: the job reports the share of the parts already done.</summary>
+        public void TQ()
+        {
+            job.IW(Math.Min(done, parts) * 100 / parts);
         }
 
         public void YV()

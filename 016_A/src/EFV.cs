@@ -8,7 +8,9 @@ namespace A
     /// works on, a user state and a completion handler; a worker queue (IBO) runs it through KW,
     /// which calls the job's work UW. The job reports its progress and outcome as a job result
     /// (HFV: ZW status, WL message, TW error code, IW progress, JW stop requested) and ends with
-    /// MW, which passes through GW, where a job adds what it does on completion.
+    /// MW, which passes through GW, where a job adds what it does on completion. EW and YW are
+    /// raised when its work starts and when it ends (the playlists open and close a library
+    /// transaction on them).
     /// </summary>
     internal abstract class EFV : YMN, YFV, HFV
     {
@@ -26,6 +28,12 @@ namespace A
             get { return this.owner; }
         }
 
+        /// <summary>Raised when the job starts its work.</summary>
+        public event EventHandler EW;
+
+        /// <summary>Raised once, when the job ends.</summary>
+        public event EventHandler YW;
+
         /// <summary>The job's work.</summary>
         protected abstract void UW();
 
@@ -36,6 +44,11 @@ namespace A
         {
             try
             {
+                EventHandler started = this.EW;
+                if (started != null)
+                {
+                    started(this, EventArgs.Empty);
+                }
                 this.UW();
             }
             catch (Exception ex)
@@ -53,9 +66,18 @@ namespace A
             this.GW(EventArgs.Empty);
         }
 
-        /// <summary>Completion: raises the task's completion with its status.</summary>
+        /// <summary>Completion: raises YW and the task's completion with its status, once.</summary>
         protected virtual void GW(EventArgs e)
         {
+            if (this.IsCompleted)
+            {
+                return;
+            }
+            EventHandler finished = this.YW;
+            if (finished != null)
+            {
+                finished(this, e);
+            }
             this.FV();
         }
 

@@ -42,6 +42,10 @@ namespace A
         bool QW();
         bool BW();
         LDO VW();
+        /// <summary>True while the library holds changes not yet written back.</summary>
+        bool LL {
+            get;
+        }
         UIN OW {
             get;
         }

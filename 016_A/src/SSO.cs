@@ -1,11 +1,12 @@
+using Melrono.MediaDevices.iPod;
 namespace A {
     /// <summary>
-    /// Direct cast to BQO; a non-null object of another type throws.
+    /// Direct cast to PlaylistItem; a non-null object of another type throws.
     /// </summary>
     internal sealed class SSO {
-        internal static BQO I(object I)
+        internal static PlaylistItem I(object I)
         {
-            return (BQO)I;
+            return (PlaylistItem)I;
         }
     }
 }

@@ -61,10 +61,10 @@ namespace PELVEVIK
             foreach (Playlist playlist in GetChanges())
             {
                 // Both flags are checked separately; a playlist with either flag set is skipped.
-                if ((playlist.GL & BNP.Uploading) != BNP.Uploading
-                    && (playlist.GL & BNP.Deleting) != BNP.Deleting)
+                if ((playlist.SyncState & BNP.Uploading) != BNP.Uploading
+                    && (playlist.SyncState & BNP.Deleting) != BNP.Deleting)
                 {
-                    operation.YV(playlist.JU(itemCompleted, userState));
+                    operation.YV(playlist.CreateSyncJob(itemCompleted, userState));
                 }
             }
             writeQueue.LL(operation);
@@ -107,7 +107,7 @@ namespace PELVEVIK
         {
             base.CX(e);
             // Added or replaced items are pointed back at this collection as their owner.
-            if (e.I == MKQ.Replaced || e.I == MKQ.Added)
+            if (e.I == MKQ.Modified || e.I == MKQ.Created)
             {
                 Playlist playlist = (Playlist)e.DataItem;
                 playlist.Database = this;
@@ -131,7 +131,7 @@ namespace PELVEVIK
 
         public object SyncRoot
         {
-            get { return readQueue.LL; }
+            get { return readQueue.SyncObject; }
         }
 
         public PDO Database
@@ -221,11 +221,11 @@ namespace PELVEVIK
                     for (int index = owner.Count - 1; index >= 0; index--)
                     {
                         Playlist playlist = (Playlist)owner[index];
-                        if ((playlist.GL & BNP.New) == BNP.New)
+                        if ((playlist.SyncState & BNP.New) == BNP.New)
                         {
                             added.Add(playlist);
                         }
-                        if ((playlist.GL & BNP.Deleting) == BNP.Deleting)
+                        if ((playlist.SyncState & BNP.Deleting) == BNP.Deleting)
                         {
                             // Keyed by id, so device playlists with one of these ids are skipped
                             // and are not loaded beside the local copy that is still waiting to be
@@ -273,11 +273,11 @@ namespace PELVEVIK
                             long[] trackIds = database.YL(devicePlaylist.I, categories);
                             foreach (long trackId in trackIds)
                             {
-                                BQO entry = new BQO(playlist, trackId, position++);
+                                PlaylistItem entry = new PlaylistItem(playlist, trackId, position++);
                                 // Entries are added with their position in device order and marked
                                 // unchanged with DH, so loading them does not make them look like
                                 // local edits.
-                                playlist.IG.ListAdd(entry);
+                                playlist.PlaylistItems.ListAdd(entry);
                                 entry.DH();
                             }
                             owner.ListAdd(playlist);
@@ -311,7 +311,7 @@ namespace PELVEVIK
             /// </summary>
             protected override void GW(EventArgs e)
             {
-                if (YV != PRN.Succeeded)
+                if (ZW != PRN.Succeeded)
                 {
                     owner.syncState = EIN.Failed;
                 }

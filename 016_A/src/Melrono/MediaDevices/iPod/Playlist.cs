@@ -49,7 +49,7 @@ namespace Melrono.MediaDevices.iPod
         public XJN Sync(SyncItemCompletedHandler itemCompletedHandler, object userState)
         {
             YFV job = CreateSyncJob(itemCompletedHandler, userState);
-            this.database.AU.LL(job);
+            this.database.WriteQueue.LL(job);
             return job;
         }
 
@@ -270,18 +270,18 @@ namespace Melrono.MediaDevices.iPod
                 {
                     case RKQ.Added:
                         AddPlaylist(db, this);
-                        this.syncType = SRN.Added;
+                        this.syncType = SRN.Add;
                         break;
 
                     case RKQ.Deleted:
                         RemovePlaylist(db, this);
-                        this.syncType = SRN.Removed;
+                        this.syncType = SRN.Delete;
                         break;
 
                     // syncType is set before UpdatePlaylist is called, unlike the other cases. It
                     // is then in place even if the update completes synchronously.
                     case RKQ.Modified:
-                        this.syncType = SRN.Updated;
+                        this.syncType = SRN.Update;
                         UpdatePlaylist(db, this);
                         break;
 
@@ -320,7 +320,7 @@ namespace Melrono.MediaDevices.iPod
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(((VMN)this).Z, this.playlist, base.ZW, 0, base.WL, this.syncType));
+                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(this.AsyncState, this.playlist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }
@@ -371,9 +371,9 @@ namespace Melrono.MediaDevices.iPod
             private void UpdatePlaylist(PDO db, HFV routine)
             {
                 PlaylistItem[] changes = this.playlist.items.GetChanges();
-                CFV subTasks = new CFV(routine, PSO.I(changes) + 1);
+                CFV subTasks = new CFV(routine, (int)PSO.I(changes) + 1);
                 db.DW(this.playlist.NL, this.playlist.Title, subTasks);
-                for (int i = 0; i < PSO.I(changes); i++)
+                for (int i = 0; i < (int)PSO.I(changes); i++)
                 {
                     PlaylistItem item = changes[i];
                     switch (item.WY)

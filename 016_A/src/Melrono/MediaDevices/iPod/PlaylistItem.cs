@@ -168,16 +168,16 @@ namespace Melrono.MediaDevices.iPod
                 {
                     case RKQ.Added:
                         AddTrack(db, this);
-                        this.syncType = SRN.Added;
+                        this.syncType = SRN.Add;
                         break;
 
                     case RKQ.Deleted:
                         RemoveTrack(db, this);
-                        this.syncType = SRN.Removed;
+                        this.syncType = SRN.Delete;
                         break;
 
                     case RKQ.Modified:
-                        this.syncType = SRN.Updated;
+                        this.syncType = SRN.Update;
                         ReplaceTrack(db, this);
                         break;
 
@@ -200,7 +200,7 @@ namespace Melrono.MediaDevices.iPod
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.item, new SyncItemCompletedEventArgs(((VMN)this).Z, this.playlist, base.ZW, 0, base.WL, this.syncType));
+                    this.itemCompletedHandler(this.item, new SyncItemCompletedEventArgs(this.AsyncState, this.playlist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }

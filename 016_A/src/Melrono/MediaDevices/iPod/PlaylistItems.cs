@@ -21,7 +21,7 @@ namespace Melrono.MediaDevices.iPod
         {
             base.CX(e);
             MKQ action = e.I;
-            if ((action == MKQ.Changed) || (action == MKQ.Removed) || (action == MKQ.Added))
+            if ((action == MKQ.Modified) || (action == MKQ.Removed) || (action == MKQ.Created))
             {
                 if (this.playlist.WY == RKQ.Unchanged)
                 {

@@ -18,7 +18,7 @@ namespace Melrono.MediaDevices.iPod
         private void PlaylistItems_Changed(object sender, HKQ e)
         {
             MKQ action = e.I;
-            if ((action == MKQ.Changed) || (action == MKQ.Added) || (action == MKQ.Removed))
+            if ((action == MKQ.Modified) || (action == MKQ.Created) || (action == MKQ.Removed))
             {
                 if (base.WY == RKQ.Unchanged)
                 {
@@ -214,7 +214,7 @@ namespace Melrono.MediaDevices.iPod
                         ODO playlist;
                         db.KL(this.iPodPlaylist.NL, this.iPodPlaylist.Title, out playlist, this);
                         this.iPodPlaylist.ApplyPlaylist(playlist);
-                        this.syncType = SRN.Added;
+                        this.syncType = SRN.Add;
                         break;
                     }
                     // Id 0 completes without any call. A playlist without Deletable fails with a
@@ -234,7 +234,7 @@ namespace Melrono.MediaDevices.iPod
                             base.WL = UBO.I(69955);
                             base.MW();
                         }
-                        this.syncType = SRN.Removed;
+                        this.syncType = SRN.Delete;
                         break;
 
                     // A rename is written only when Renamable is set and the title differs from
