@@ -30,8 +30,9 @@ namespace A
         LooseSync = 32, TightSync = 64, Mobile = 128,
         // 006's name for the flag of its list base.
         JU = LinkToEnd,
-        // 016's flag of its playlist collection (the device's playlists, read and written there).
-        Remote = 256 }
+        // 016's flag of its playlist collection (the device's playlists, read and written there),
+        // and the support level of its iPhone library (video only).
+        Remote = 256, VideoOnly = 512 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
