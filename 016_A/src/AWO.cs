@@ -1,10 +1,11 @@
+using PELVEVIK;
 using System;
 using System.Collections;
 using ZALRELIN.Device;
 
 namespace A
 {
-    internal class AWO : DataItemList<GWO, IXVONO>, INP, ICollection, IEnumerable
+    internal class AWO : DataItemList<iPodTrack, IXVONO>, INP, ICollection, IEnumerable
     {
         #region Variables
 
@@ -23,7 +24,7 @@ namespace A
         /// </summary>
         public IXVONO UQ(long id)
         {
-            foreach (GWO track in this)
+            foreach (iPodTrack track in this)
             {
                 if (track.NL == id)
                 {
@@ -38,7 +39,7 @@ namespace A
         /// </summary>
         public IXVONO UQ(string name)
         {
-            foreach (GWO track in this)
+            foreach (iPodTrack track in this)
             {
                 if (string.Compare(track.TL, name) == 0)
                 {
@@ -53,7 +54,7 @@ namespace A
         /// </summary>
         public IXVONO Z(string name, MediaCategoryType category)
         {
-            GWO track = new GWO(name, category);
+            iPodTrack track = new iPodTrack(name, category);
             long num;
             ((OWO)owner).JU.AL(out num, JWO.JU(category));
             track.CQ(num);
@@ -69,7 +70,7 @@ namespace A
             base.CX(change);
             if (change.I == MKQ.New || change.I == MKQ.Deleted)
             {
-                GWO changedTrack = change.I as GWO;
+                iPodTrack changedTrack = change.I as iPodTrack;
                 changedTrack.JU = this;
             }
         }
@@ -95,9 +96,9 @@ namespace A
         {
             base.RemoveAt(index);
         }
-        IXVONO INP.get_DR(int index)
+        IXVONO INP.this[int index]
         {
-            return base[index];
+            get { return base[index]; }
         }
     }
 }

@@ -14,10 +14,10 @@ namespace A
     /// </summary>
     internal class BDO
     {
-        private readonly Dictionary<DSV, string> tags = new Dictionary<DSV, string>();
+        private readonly UPV tags = new UPV();
 
         /// <summary>The text tags by key.</summary>
-        public Dictionary<DSV, string> WF
+        public UPV WF
         {
             get { return this.tags; }
         }
@@ -80,8 +80,13 @@ namespace A
         public int HK { get; set; }
         public int ZK { get; set; }
         public int LK { get; set; }
-        public byte CK { get; set; }
-        public byte UK { get; set; }
+        public int CK { get; set; }
+        public int UK { get; set; }
+        public int FK { get; set; }
+        public int GK { get; set; }
+        public bool JK { get; set; }
+        public bool LF { get; set; }
+        public KPV DF { get; set; }
         public DateTime EK { get; set; }
         public DateTime KK { get; set; }
         public DateTime QW { get; set; }

@@ -135,7 +135,7 @@ namespace A
 
             protected override void UW()
             {
-                ((OWO)this.item.JU).JU.IL(this.item.NL, target, Int32.MaxValue, Int32.MaxValue, this);
+                ((DeviceTask)this.item.JU).Database.IL(this.item.NL, target, Int32.MaxValue, Int32.MaxValue, this);
             }
             #endregion
         }
@@ -224,7 +224,7 @@ namespace A
             }
             private PDO GetAgent()
             {
-                PDO agent = ((OWO)this.item.JU).JU;
+                PDO agent = ((DeviceTask)this.item.JU).Database;
                 return agent;
             }
 
@@ -336,7 +336,7 @@ namespace A
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCompleted, object state)
         {
             YFV task = this.GetImportTask(itemCompleted, state);
-            ((OWO)this.JU).AU.LL((RBO)task);
+            ((DeviceTask)this.JU).Secondary.LL((RBO)task);
             return task;
 
         }
@@ -380,7 +380,7 @@ namespace A
                 this.QT.sp = ((EUX)source).JL;
                 this.flags |= BNP.Synchronizing;
                 this.importTask = new ImportTask(this, source, completed, state);
-                ((OWO)this.JU).AU.LL(this.importTask);
+                ((DeviceTask)this.JU).Secondary.LL(this.importTask);
 
 
                 return this.importTask;
@@ -389,7 +389,7 @@ namespace A
         public XJN FL(GDN target, System.Drawing.Size size, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             ArtworkTask task = new ArtworkTask(this, target, completed, state);
-            ((OWO)this.JU).JU.LL(task);
+            ((DeviceTask)this.JU).Primary.LL(task);
             return task;
 
         }
@@ -399,11 +399,11 @@ namespace A
         }
         public XJN EL(GDN target, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
-            return MDO.Z(((OWO)this.JU).JU.ZW.EL, this.TL, target, completed, state);
+            return MDO.Z(((DeviceTask)this.JU).Context.ZW.EL, this.TL, target, completed, state);
         }
         public Stream YL(AKN mode, FileOptions options)
         {
-            return ((OWO)this.JU).JU.JW.QL(this.TL, mode, options);
+            return ((DeviceTask)this.JU).Context.JW.QL(this.TL, mode, options);
         }
         #endregion
 
@@ -573,7 +573,7 @@ namespace A
         #region Implementation of IMediaItem
 
         /// <summary>
-        /// Requires Owner to have been set. Every device operation casts the result to OWO.
+        /// Requires Owner to have been set. Every device operation casts the result to the device library (DeviceTask).
         /// </summary>
         public EQO JU
         {

@@ -1,3 +1,4 @@
+using PELVEVIK;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +8,7 @@ using ZALRELIN.Device;
 
 namespace A
 {
-	internal class JWO : OWO, SNP, LRN, NUV, PJP, DRN, CIN, HIN, FIN, ONP, VNP, XNP
+	internal class JWO : DeviceTask, SNP, LRN, NUV, PJP, DRN, CIN, HIN, FIN, ONP, VNP, XNP
 	{
 		/// <summary>
 		/// get all the allow file types
@@ -16,14 +17,14 @@ namespace A
 		public JWO(JUV device, IBO primaryStore, IBO secondaryStore) : base(device, primaryStore, secondaryStore)
 		{
             tracks = new AWO(this);
-			items = new FWO(this, primaryStore, secondaryStore);
+			items = new iPodPlaylistCollection(this, primaryStore, secondaryStore);
 		}
-		protected override void WT(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
-			base.WT(disposing);
-			if (disposing && (base.JU != null))
+			base.Dispose(disposing);
+			if (disposing && (base.Database != null))
 			{
-				base.JU.Dispose();
+				base.Database.Dispose();
 			}
 		}
 		public string[] CS(MediaCategoryType category)
@@ -72,13 +73,13 @@ namespace A
 					mediaType = MediaType.Video;
                     break;
 			}
-            return MNS.DL(ox.AW.ScreenSize, mediaType, HOB.CHAR);
+            return MNS.DL(context.AW.ScreenSize, mediaType, HOB.CHAR);
 		}
 		public JXP AW
 		{
 			get
 			{
-				return MNS.DL(ox.AW.ScreenSize, MediaType.Video, HOB.CHAR);
+				return MNS.DL(context.AW.ScreenSize, MediaType.Video, HOB.CHAR);
 			}
 		}
 		public NNP TW
@@ -105,7 +106,7 @@ namespace A
 		{
 			syncState = EIN.SYNCHRONIZING;
 			LibraryLoadTask items = CreateLibraryLoad(handler, state);
-			oy.LL(items);
+			primary.LL(items);
 			return items;
 		}
 
@@ -122,7 +123,7 @@ namespace A
 			// Every pending track change becomes one item of the batch; the batch start and end
 			// events open and close the device session around them.
 			KFV XfvSpl = CreateChangeSync(handler, itemHandler, state);
-			oz.LL(XfvSpl);
+			secondary.LL(XfvSpl);
 			return XfvSpl;
 		}
 		private KFV CreateChangeSync(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, object state)
@@ -130,8 +131,8 @@ namespace A
 			KFV Xfv = new KFV(handler, state);
             Xfv.EW += new EventHandler(this.OnBatchEnded);
 			Xfv.YW += new EventHandler(this.OnBatchStarted);
-			GWO changedItem;
-			GWO[] changedItems = tracks.GetChanges();
+			iPodTrack changedItem;
+			iPodTrack[] changedItems = tracks.GetChanges();
 			for (int index = 0; index < changedItems.Length; index++)
 			{
 				changedItem = changedItems[index];
@@ -141,11 +142,11 @@ namespace A
 		}
 		private void OnBatchStarted(object sender, EventArgs e)
 		{
-			base.JU.DL();
+			base.Database.DL();
 		}
 		private void OnBatchEnded(object sender, EventArgs e)
 		{
-			base.JU.Z();
+			base.Database.Z();
 		}
 		/// <summary>
 		/// When already synchronized only a rebuild is queued; otherwise a library load and a
@@ -156,14 +157,14 @@ namespace A
             if (syncState == EIN.SYNCHRONIZED)
             {
                 YFV tfv=yo(handler, state);
-                oz.LL((RBO)tfv);
+                secondary.LL((RBO)tfv);
                 return tfv;
             }
 			
 			KFV Xfv=new KFV(handler, state);
             Xfv.YV(CreateLibraryLoad(null, null));
             Xfv.YV(yo(null, null));
-			base.AU.LL(Xfv);
+			base.Secondary.LL(Xfv);
             return Xfv;
 		}
         public YFV yo(SyncCompletedHandler handler, object state)
@@ -207,7 +208,7 @@ namespace A
         public bool OM()
         {
             EndSessionTask terminateSyncFeedback = new EndSessionTask(this, null);
-            oz.LL(terminateSyncFeedback);
+            secondary.LL(terminateSyncFeedback);
             return true;
         }
         public void PM()
@@ -217,13 +218,13 @@ namespace A
         public XJN SM(SyncCompletedHandler handler, object state)
         {
             BeginSessionTask beginTask = new BeginSessionTask(this, handler, state);
-			oz.LL(beginTask);
+			secondary.LL(beginTask);
 			return beginTask;
         }
 		public XJN UC(SyncCompletedHandler handler)
 		{
 			UsageTask usageTask = new UsageTask(this, handler);
-			oy.LL(usageTask);
+			primary.LL(usageTask);
 			return usageTask;
 		}
 
@@ -299,13 +300,13 @@ namespace A
 			return MediaType.Unknown;
 		}
 
-		internal YWO FS
+		internal iPodCategoryCollection FS
 		{
 			get
 			{
 				if (schemaAdapter == null)
 				{
-					schemaAdapter = new YWO(this);
+					schemaAdapter = new iPodCategoryCollection(this);
 				}
 				return schemaAdapter;
 			}
@@ -384,12 +385,12 @@ namespace A
 		{
 			get
 			{
-				return base.JU.PW;
+				return base.Database.PW;
 			}
 		}
-		private YWO schemaAdapter;
+		private iPodCategoryCollection schemaAdapter;
 		private AWO tracks;
-		private FWO items;
+		private iPodPlaylistCollection items;
 		private const UIN supportLevel = UIN.VideoOnly;
 		private LBO lxValues = new LBO();
 		private LBO wxValues = new LBO();
@@ -404,7 +405,7 @@ namespace A
 			}
 			protected override void UW()
 			{
-				((OWO)owner).JU.Z();
+				((DeviceTask)owner).Database.Z();
 				MW();
 			}
 			private JWO owner;
@@ -417,7 +418,7 @@ namespace A
 			}
 			protected override void UW()
 			{
-				((OWO)owner).JU.DL();
+				((DeviceTask)owner).Database.DL();
 				MW();
 			}
 			private JWO owner;
@@ -430,7 +431,7 @@ namespace A
 			}
 			protected override void UW()
 			{
-                JUV onj = owner.ox;
+                JUV onj = owner.Context;
                 // Only the first entry of VW is searched. Nothing is imported when it is empty,
                 // when the search fails (null), or when no image is found.
                 if (onj.VW.DB.FY.VW.Length > 0)
@@ -544,7 +545,7 @@ namespace A
 			}
 			protected override void UW()
 			{
-				PDO pdo = ((OWO)owner).JU;
+				PDO pdo = ((DeviceTask)owner).Database;
 				ZW = PRN.Success;
 				// When pdo.LL is true the track list is left as it is and the state is set to
 				// SYNCHRONIZED without reading the device.
@@ -571,8 +572,8 @@ namespace A
                     System.Threading.Monitor.Enter(owner.tracks.SyncRoot);
 					try
 					{
-						Dictionary<long, GWO> dictionary = new Dictionary<long, GWO>();
-						Dictionary<long, GWO> dictionary2 = new Dictionary<long, GWO>();
+						Dictionary<long, iPodTrack> dictionary = new Dictionary<long, iPodTrack>();
+						Dictionary<long, iPodTrack> dictionary2 = new Dictionary<long, iPodTrack>();
 						// Tracks flagged MenuLink or SessionInit are set aside by id before the
 						// list is cleared, so device entries with the same id are skipped and the
 						// held objects are re-added afterwards. Dictionary.Add throws on a
@@ -580,7 +581,7 @@ namespace A
 						// NOTREADY.
 						for (int i = owner.tracks.Count - 1; i >= 0; i--)
 						{
-                            GWO item = owner.tracks[i] as GWO;
+                            iPodTrack item = owner.tracks[i] as iPodTrack;
 							if ((item.GL & CTriggerFlags.MenuLink) == CTriggerFlags.MenuLink)
 							{
 								dictionary.Add(item.NL, item);
@@ -613,7 +614,7 @@ namespace A
 							{
 								if (!dictionary.ContainsKey(bdo.NL))
 								{
-									GWO track = new GWO(bdo);
+									iPodTrack track = new iPodTrack(bdo);
 									owner.tracks.Add(track);
 									track.DH();
 									AddDistinct(bdo.LI, dictionary3, owner.lxValues);
@@ -630,7 +631,7 @@ namespace A
 						}
 						// Held-back items are appended after the device tracks, and those marked
 						// Deleted are dropped. MenuLink items come before SessionInit items.
-						foreach (KeyValuePair<long, GWO> keyValuePair in dictionary)
+						foreach (KeyValuePair<long, iPodTrack> keyValuePair in dictionary)
 						{
 							if (keyValuePair.Value.WY != RKQ.Deleted)
 							{
@@ -640,7 +641,7 @@ namespace A
 								AddDistinct(keyValuePair.Value.QI, dictionary5, owner.qxValues);
 							}
 						}
-						foreach (KeyValuePair<long, GWO> keyValuePair2 in dictionary2)
+						foreach (KeyValuePair<long, iPodTrack> keyValuePair2 in dictionary2)
 						{
 							if (keyValuePair2.Value.WY != RKQ.Deleted)
 							{
@@ -708,7 +709,7 @@ namespace A
 					throw new ArgumentNullException("owner");
 				}
 				this.owner = owner;
-				device = owner.ox;
+				device = owner.Context;
 			}
 			/// <summary>
 			/// Clears the item list and the value sets before reading the device, so a failed
@@ -722,7 +723,7 @@ namespace A
 				owner.lxValues.Clear();
 				owner.qxValues.Clear();
 				owner.items.Clear();
-				PDO pdo = ((OWO)owner).JU;
+				PDO pdo = ((DeviceTask)owner).Database;
 				try
 				{
 					pdo.Z();
@@ -776,11 +777,11 @@ namespace A
             {
                 int num = 0;
                 long num2 = 0L;
-                PDO pdo = ((OWO)owner).JU;
+                PDO pdo = ((DeviceTask)owner).Database;
                 // The per-category counts and sizes from owner.FS are summed into a new MUV that
                 // replaces the previous usage.
                 bool flag = ((ZUV)pdo).I(new ZFV());
-                foreach (EWO Qxo in owner.FS)
+                foreach (iPodCategory Qxo in owner.FS)
                 {
                     int num3;
                     long num4;

@@ -1,11 +1,12 @@
+using PELVEVIK;
 using System;
 
 namespace A {
     /// <summary>
-    /// Returns the length of a GWO array as nuint; a null array throws.
+    /// Returns the length of a iPodTrack array as nuint; a null array throws.
     /// </summary>
     internal sealed class LSO {
-        internal static nuint I(GWO[] I)
+        internal static nuint I(iPodTrack[] I)
         {
             return (nuint)I.Length;
         }

@@ -1,11 +1,12 @@
+using PELVEVIK;
 namespace A {
     /// <summary>
-    /// Direct cast to EWO; a non-null object of another type throws.
+    /// Direct cast to iPodCategory; a non-null object of another type throws.
     /// </summary>
     internal sealed class QSO {
-        internal static EWO I(object I)
+        internal static iPodCategory I(object I)
         {
-            return (EWO)I;
+            return (iPodCategory)I;
         }
     }
 }

@@ -1,11 +1,12 @@
+using PELVEVIK;
 namespace A {
     /// <summary>
-    /// Direct cast to GWO; a non-null object of another type throws.
+    /// Direct cast to iPodTrack; a non-null object of another type throws.
     /// </summary>
     internal sealed class WSO {
-        internal static GWO I(object I)
+        internal static iPodTrack I(object I)
         {
-            return (GWO)I;
+            return (iPodTrack)I;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace PELVEVIK
             YFV operation = JU(completed, userState);
             if (operation != null)
             {
-                ((OWO)MediaLibrary).AU.LL((RBO)operation);
+                ((DeviceTask)MediaLibrary).Secondary.LL((RBO)operation);
             }
             return operation;
         }
@@ -104,12 +104,12 @@ namespace PELVEVIK
         /// </summary>
         private void OnOperationStarting(object sender, EventArgs e)
         {
-            ((OWO)MediaLibrary).JU.DL();
+            ((DeviceTask)MediaLibrary).Database.DL();
         }
 
         private void OnOperationFinished(object sender, EventArgs e)
         {
-            ((OWO)MediaLibrary).JU.Z();
+            ((DeviceTask)MediaLibrary).Database.Z();
         }
 
         public XJN KL(KDN source, ZALRELIN.Device.SyncCompletedHandler completed, object userState)
@@ -125,14 +125,14 @@ namespace PELVEVIK
             WW = ((EUX)source).JL;
             state |= BNP.Uploading;
             pendingUpload = new TrackSyncOperation(this, source, completed, userState);
-            ((OWO)MediaLibrary).AU.LL(pendingUpload);
+            ((DeviceTask)MediaLibrary).Secondary.LL(pendingUpload);
             return pendingUpload;
         }
 
         public XJN FL(GDN target, Size size, ZALRELIN.Device.SyncCompletedHandler completed, object userState)
         {
             var operation = new ArtworkOperation(this, target, completed, userState);
-            ((OWO)MediaLibrary).JU.LL(operation);
+            ((DeviceTask)MediaLibrary).Primary.LL(operation);
             return operation;
         }
 
@@ -145,12 +145,12 @@ namespace PELVEVIK
         {
             // The artwork size argument is not used here; IL is always called with int.MaxValue as
             // the width and height bound.
-            return MDO.Z(((OWO)MediaLibrary).JU.ZW.EL, TL, target, completed, userState);
+            return MDO.Z(((DeviceTask)MediaLibrary).Context.ZW.EL, TL, target, completed, userState);
         }
 
         public Stream YL(AKN access, FileOptions options)
         {
-            return ((OWO)MediaLibrary).JU.JW.QL(TL, access, options);
+            return ((DeviceTask)MediaLibrary).Context.JW.QL(TL, access, options);
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace PELVEVIK
 
         public int WK { get { return QT.Properties.WK; } set { QT.Properties.WK = value; } }
 
-        public long WW { get { return QT.Properties.JU; } set { QT.Properties.JU = value; } }
+        public long WW { get { return QT.Properties.FileSize; } set { QT.Properties.FileSize = value; } }
 
         public DateTime QW { get { return QT.Properties.QW; } set { QT.Properties.QW = value; } }
 
@@ -438,7 +438,7 @@ namespace PELVEVIK
 
             private PDO GetDatabase()
             {
-                PDO database = ((OWO)track.MediaLibrary).JU;
+                PDO database = ((DeviceTask)track.MediaLibrary).Database;
                 return database;
             }
 
@@ -506,7 +506,7 @@ namespace PELVEVIK
             /// </summary>
             protected override void UW()
             {
-                if (((OWO)track.MediaLibrary).JU.IL(track.NL, target, int.MaxValue, int.MaxValue, this))
+                if (((DeviceTask)track.MediaLibrary).Database.IL(track.NL, target, int.MaxValue, int.MaxValue, this))
                 {
                     YV = PRN.Succeeded;
                 }
