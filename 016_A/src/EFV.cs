@@ -44,11 +44,7 @@ namespace A
         {
             try
             {
-                EventHandler started = this.EW;
-                if (started != null)
-                {
-                    started(this, EventArgs.Empty);
-                }
+                this.FW(EventArgs.Empty);
                 this.UW();
             }
             catch (Exception ex)
@@ -73,12 +69,39 @@ namespace A
             {
                 return;
             }
+            this.CW(e);
+            this.FV();
+        }
+
+        /// <summary>Before the work: raises EW.</summary>
+        protected virtual void FW(EventArgs e)
+        {
+            EventHandler started = this.EW;
+            if (started != null)
+            {
+                started(this, e);
+            }
+        }
+
+        /// <summary>At the end, before the completion: raises YW.</summary>
+        protected virtual void CW(EventArgs e)
+        {
             EventHandler finished = this.YW;
             if (finished != null)
             {
                 finished(this, e);
             }
-            this.FV();
+        }
+
+        /// <summary>The task's completion with its outcome (the task framework's IL).</summary>
+        protected virtual void LQ(SyncCompletedEventArgs e)
+        {
+            base.IL(e);
+        }
+
+        protected sealed override void IL(SyncCompletedEventArgs e)
+        {
+            this.LQ(e);
         }
 
         /// <summary>True once the job is asked to stop.</summary>
