@@ -1,11 +1,12 @@
+using Melrono.MediaDevices.iPod;
 namespace A {
     /// <summary>
-    /// Direct cast to DQO; a non-null object of another type throws.
+    /// Direct cast to Playlist; a non-null object of another type throws.
     /// </summary>
     internal sealed class VSO {
-        internal static DQO I(object I)
+        internal static Playlist I(object I)
         {
-            return (DQO)I;
+            return (Playlist)I;
         }
     }
 }
