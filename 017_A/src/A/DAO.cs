@@ -144,7 +144,7 @@ namespace A
                 content_loc = attachment.fileName;
                 content_type = source.ZL;
 
-                int index = source.JU;
+                int index = source.PartIndex;
                 // A negative index leaves part_id at 0 and content_id null. piecesSql skips pieces
                 // with a null content_id.
                 if (index >= 0)
@@ -155,7 +155,7 @@ namespace A
 
                 // A piece with no content type, or a VCARD piece, is stored as inline text with
                 // flags 4. Its data is the UTF-8 text, if there is any.
-                if (string.IsNullOrEmpty(source.ZL) || source.LW == MediaType.VCARD)
+                if (string.IsNullOrEmpty(source.ZL) || source.LW == MediaType.vCard)
                 {
                     flags = 4;
                     if (!string.IsNullOrEmpty(attachment.text))
