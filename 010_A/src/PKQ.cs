@@ -128,6 +128,17 @@ namespace A
             return this.liveConnection;
         }
 
+        /// <summary>NextLiveConnection and LiveConnection under the names 003's and 005's lists use.</summary>
+        public int JU()
+        {
+            return this.NextLiveConnection();
+        }
+
+        public int AU
+        {
+            get { return this.LiveConnection; }
+        }
+
         public int LiveConnection
         {
             get
