@@ -18,5 +18,7 @@ namespace A
 
         public MKQ Action { get { return this.dataItemAction; } }
         public IKQ DataItem { get { return this.dataItem; } }
+        /// <summary>The action, under the name 005's and 007's lists read it.</summary>
+        public MKQ I { get { return this.dataItemAction; } }
     }
 }

@@ -14,6 +14,19 @@ namespace A
 		LL = 4,
 		WL = 8,
 		QL = 16,
+		// The names 005's and 007's lists test, on the values 010's items raise: added (QL),
+		// deleted (Z), an edit committed (DL), changes accepted (WL).
+		Created = QL,
+		Insert = QL,
+		XL = QL,
+		Removed = Z,
+		Delete = Z,
+		Modified = DL,
+		Update = DL,
+		QO = DL,
+		Move = DL,
+		Rename = DL,
+		Clean = WL,
 	}
 
 }

@@ -156,6 +156,15 @@ namespace A
         internal void NotifyDataChanged(IKQ dataItem, MKQ dataItemAction)
         {
             HKQ e = new HKQ(dataItem, dataItemAction);
+            this.CX(e);
+        }
+
+        /// <summary>
+        /// The list's hook for a change of one of its items (005's, 007's and 016's lists extend
+        /// it): the base raises DataChanged.
+        /// </summary>
+        protected virtual void CX(HKQ e)
+        {
             this.OnDataChanged(e);
         }
 

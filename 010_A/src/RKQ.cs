@@ -28,6 +28,16 @@ namespace A
 		// unchanged and modified (KSP/FSP.SL, exists).
 		PublicVFS = DL,
 		UsersGroup = QL,
+		// The names 005's backup items, 006 and 007 test: an item saved and unchanged, one that
+		// still has to be transferred (added) and one whose thumbnail has to be made (modified).
+		Completed = DL,
+		CI = DL,
+		SaveChanged = DL,
+		cr_trans_done = DL,
+		cr_need_tr = LL,
+		PL = LL,
+		cr_need_generate = QL,
+		BL = QL,
 	}
 }
 

@@ -9,6 +9,13 @@ namespace A
         None = 0,
         Add = 1,
         Update = 2,
-        Delete = 3
+        Delete = 3,
+        // What 005's and 006's lists report for an item still to be transferred or waiting for
+        // its thumbnail, and 006's names for those and for an update.
+        Transfer = 4,
+        WaitForThumbnail = 5,
+        I = Update,
+        PL = Transfer,
+        BL = WaitForThumbnail
     }
 }
