@@ -14,6 +14,14 @@ namespace A
         All = Task | Manager,
         // The scope a mobile device gives (019's GSP, 005's backup device): it manages the syncs
         // of its lists.
-        MobileDevice = Manager
+        MobileDevice = Manager,
+        // The names 005's backup device gives: a list (its own tasks), a provider that manages
+        // lists, and the flags its lists add: they count used space, they were synced, and a
+        // grouped provider that loads at once.
+        Component = Task,
+        DL = Manager,
+        UsedSpace = 4,
+        Synced = 8,
+        Fast = 16
     }
 }
