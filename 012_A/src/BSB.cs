@@ -25,6 +25,13 @@ namespace A
     Z = 143,
     // The six phone platforms combined (I); 019's device base calls it Phone.
     Phone = I,
+    // 005's names: the Android devices whose call types its call log remaps (G_old), and the
+    // profile sizes it asks a music profile for (MNS does not read them).
+    G_old = Android,
+    H640x360 = 256,
+    H320x180 = 512,
+    H256x144 = 1024,
+    HDefault = 2048,
   }
 
   public enum UOB

@@ -16,6 +16,8 @@ namespace A
         // (IFileEntry.Attributes) numbers them: read-only 1, hidden 2, system 4.
         RDONLY = Z,
         HIDDEN = DL,
-        SYSTEM = WL
+        SYSTEM = WL,
+		// 005's name for an archive entry's attributes: none.
+		item = I
     }
 }

@@ -9,5 +9,9 @@ namespace A {
         SharedStream = 6,
         CloudCamera = 7,
         RecentlyDeleted = 8,
+		// The names 005's backup uses: its photo stream album, a playlist, a folder.
+		Photostream = MyStream,
+		BookCover = 9,
+		Folder = 10,
     }
 }

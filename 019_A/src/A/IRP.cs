@@ -13,6 +13,8 @@ namespace A {
         WL = 16, //10
         QL = 32, //20
         BL = 64, //40
-        VL = 128 //80
+        VL = 128, //80
+        // 005's name for every bit.
+        All = 255 //ff
     }
 }

@@ -13,6 +13,9 @@ namespace A
         DL = 4, //4
         LL = 8, //8
         WL = 16, //10
-        QL = 32 //20
+        QL = 32, //20
+        // The sync kinds 005's photo and music providers give.
+        PhotoSync = 64, //40
+        MediaSync = 128 //80
     }
 }

@@ -9,5 +9,7 @@ namespace A {
         BuiltinCard = 3,
         Local = 4,
         Cloud = 5,
+        // 005's name for the phone's own memory.
+        Internal = Memory,
     }
 }

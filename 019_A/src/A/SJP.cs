@@ -6,6 +6,17 @@ namespace A {
         I = 1,
         Z = 2,
         DL = 3,
-        LL = 4
+        LL = 4,
+        // The names 005's backup providers use for the three directions they take: nothing to
+        // load, load when not loaded yet, clear and reload.
+        Server = I,
+        Enabled = I,
+        Import = I,
+        Client = Z,
+        Auto = Z,
+        Export = Z,
+        Both = DL,
+        Forced = DL,
+        ImportAndExport = DL
     }
 }

@@ -7,6 +7,8 @@ namespace A {
         None = 0,
         User = 0,
         Default = 1,
+		// 005's name for the default subclass of a folder.
+		DC = Default,
         Face = 3,
         Event = 4,
         Library = 5,

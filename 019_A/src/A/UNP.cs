@@ -12,6 +12,8 @@ namespace A {
         CanntMove = 16, //10
         IsBoot = 32, //20
         IsUser = 64, //40
-        IsIllegal = 128 //80
+        IsIllegal = 128, //80
+        // 005's name for the state of a backed-up package: a user's package.
+        DL = IsUser
     }
 }

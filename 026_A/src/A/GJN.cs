@@ -7,5 +7,8 @@ namespace A
     {
         bool WB(string stepName, IAN stepValues);
         bool WB(string stepName, IAN stepValues, string elementName);
+        // Runs another task as a step of this one (005's backup connection reads the device
+        // information so).
+        bool NB(XJN task);
     }
 }

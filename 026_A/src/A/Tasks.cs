@@ -22,7 +22,9 @@ namespace A
     public delegate OL ZRN<in I, in Z, in DL, in LL, in WL, in QL, in BL, in VL, out OL>(I arg1, Z arg2, DL arg3, LL arg4, WL arg5, QL arg6, BL arg7, VL arg8);
     public enum YIN:Int32{ I = 0, Z = 1, DL = 2 }
     [Flags]
-    public enum UIN:Int32{ I = 0, Z = 3, DL = 1, LL = 2, WL = 4 }
+    public enum UIN:Int32{ I = 0, Z = 3, DL = 1, LL = 2, WL = 4,
+        // The names 005's lists give: none, and the flags of its two list bases.
+        None = I, PropertyIni = 8, LinkToEnd = 16 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>

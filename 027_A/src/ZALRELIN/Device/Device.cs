@@ -36,7 +36,9 @@ namespace ZALRELIN.Device
 
         None = Unknown,
 
-        Picture = Image
+        Picture = Image,
+        // 005's name for an item whose type is not known yet.
+        Invalid = Unknown
     }
 
     [Flags]
@@ -57,6 +59,8 @@ namespace ZALRELIN.Device
         Tones = 32,
 
         VoiceMemos = 64,
+        // 005's name for a recorded track (its music list adds every track so).
+        Recording = VoiceMemos,
 
         Podcast = 128,
 
