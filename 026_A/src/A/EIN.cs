@@ -36,6 +36,9 @@ namespace A
         BackupCompleted = Completed,
         Faild = Failed,
         QVL = Failed,
-        PL = Failed
+        PL = Failed,
+        // The names 017's sync objects set: before any sync, once it failed.
+        NotSynced = None,
+        Error = Failed
     }
 }

@@ -22,6 +22,10 @@ namespace A
         DL = Manager,
         UsedSpace = 4,
         Synced = 8,
-        Fast = 16
+        Fast = 16,
+        // The names 017's lists give: a list (its own tasks), and the flag of the lists that
+        // write back to the phone.
+        Local = Task,
+        Mobile = 32
     }
 }

@@ -16,6 +16,10 @@ namespace A
         WaitForThumbnail = 5,
         I = Update,
         PL = Transfer,
-        BL = WaitForThumbnail
+        BL = WaitForThumbnail,
+        // The names 017's list base reports an added, modified and deleted item by.
+        TypeI = Add,
+        TypeII = Update,
+        TypeIII = Delete
     }
 }

@@ -24,7 +24,10 @@ namespace A
     [Flags]
     public enum UIN:Int32{ I = 0, Z = 3, DL = 1, LL = 2, WL = 4,
         // The names 005's lists give: none, and the flags of its two list bases.
-        None = I, PropertyIni = 8, LinkToEnd = 16 }
+        None = I, PropertyIni = 8, LinkToEnd = 16,
+        // The flags of 017's two list bases (every item reported alike, or each by its own
+        // change) and of its calendar service.
+        LooseSync = 32, TightSync = 64, Mobile = 128 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
