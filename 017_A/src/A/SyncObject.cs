@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -500,7 +501,7 @@ namespace A
 																// the records set them.
 																try
 																{
-																				FRX info = FRX.I(infoPath);
+																				FRX info = FRX.FromFile(infoPath);
 
 																				if (info.ContainsKey(OHO.I (141)))
 																								manifest.IMEI = info[OHO.I (141)].ToString ();
@@ -552,8 +553,8 @@ namespace A
 																				location = alternateIndexPath;
 																else
 																				location = indexPath;
-																WQL index=new WQL(location);
-																files = new List<BQL>(index.I.Values);
+																BackupManifest index=new BackupManifest(location);
+																files = new List<BQL>(index.Files.Values);
 																return true;
 												}
 												catch(Exception ex)
@@ -576,7 +577,7 @@ namespace A
 												{
 																string path=Path.Combine(folder,fileName);
 
-																FRX plist =FRX.I(path);
+																FRX plist =FRX.FromFile(path);
 																if (plist!=null)
 																{
 																				FRX cleaned = new FRX();
@@ -710,7 +711,7 @@ namespace A
 																				string path = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyMusic),OHO.I (840));
 																				if (File.Exists(path))
 																				{
-																								Trace.WriteLine(XHO.I(OHO.I (891),path));
+																								Trace.WriteLine(OHO.I (891) + path);
 																								return path;
 																				}
 																				Trace.WriteLine(OHO.I (950));
@@ -770,7 +771,7 @@ namespace A
 								public string FindFile(string name)
 								{
 												FileMatcher matcher=new FileMatcher();
-												matcher.pattern = XHO.I(OHO.I(1088) ,name);
+												matcher.pattern = OHO.I(1088) + name;
 												BQL entry = Files.Find(new Predicate<BQL>(matcher.IsMatch));
 												if (entry==null)
 												{
@@ -778,7 +779,7 @@ namespace A
 												}
 												if (string.IsNullOrEmpty(entry.I))
 												{
-																matcher.pattern = XHO.I(OHO.I(1101) ,name);
+																matcher.pattern = OHO.I(1101) + name;
 																List<BQL> candidates=Files.FindAll(new Predicate<BQL>(matcher.ContainsPattern));
 																foreach (BQL candidate in candidates)
 																{
@@ -791,7 +792,7 @@ namespace A
 																								}
 																				}
 																}
-																matcher.pattern = XHO.I(OHO.I(1162) ,name);
+																matcher.pattern = OHO.I(1162) + name;
 																candidates=Files.FindAll(new Predicate<BQL>(matcher.ContainsAlternatePattern));
 																foreach (BQL candidate in candidates)
 																{
@@ -814,7 +815,7 @@ namespace A
 												{
 																return matcher.pattern;
 												}
-												Trace.WriteLine(XHO.I (OHO.I(1223),name));
+												Trace.WriteLine(OHO.I(1223) + name);
 												return null;
 								}
 						
@@ -827,7 +828,7 @@ namespace A
 												public string pattern = string.Empty;
 												public bool IsMatch(BQL file)
 												{
-																return DZO.I(file.DL, this.pattern);
+																return file.DL == this.pattern;
 												}
 
 												public bool ContainsPattern(BQL file)
@@ -988,13 +989,6 @@ namespace A
 																Calendars.AcceptChanges();
 																Events.AcceptChanges();
 												}
-								}
-				}
-
-				internal class AssemblyInfoAttribute	: Attribute
-				{
-								public AssemblyInfoAttribute(string str)
-								{
 								}
 				}
 }
