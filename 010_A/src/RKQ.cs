@@ -38,10 +38,6 @@ namespace A
 		PL = LL,
 		cr_need_generate = QL,
 		BL = QL,
-		// The names 017's list base reports an item's change by: added, modified, deleted.
-		D = LL,
-		H = QL,
-		L = WL,
 	}
 }
 

@@ -17,9 +17,6 @@ namespace A {
         Export = Z,
         Both = DL,
         Forced = DL,
-        ImportAndExport = DL,
-        // 017's names: nothing to load, load when not loaded yet; both together clear and reload.
-        Local = I,
-        Mobile = Z
+        ImportAndExport = DL
     }
 }

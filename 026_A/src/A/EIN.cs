@@ -36,9 +36,6 @@ namespace A
         BackupCompleted = Completed,
         Faild = Failed,
         QVL = Failed,
-        PL = Failed,
-        // The names 017's sync objects set: before any sync, once it failed.
-        NotSynced = None,
-        Error = Failed
+        PL = Failed
     }
 }

@@ -23,9 +23,7 @@ namespace A
         UsedSpace = 4,
         Synced = 8,
         Fast = 16,
-        // The names 017's lists give: a list (its own tasks), and the flag of the lists that
-        // write back to the phone.
-        Local = Task,
+        // The flag of 017's lists that write back to the phone.
         Mobile = 32
     }
 }

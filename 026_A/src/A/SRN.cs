@@ -16,10 +16,6 @@ namespace A
         WaitForThumbnail = 5,
         I = Update,
         PL = Transfer,
-        BL = WaitForThumbnail,
-        // The names 017's list base reports an added, modified and deleted item by.
-        TypeI = Add,
-        TypeII = Update,
-        TypeIII = Delete
+        BL = WaitForThumbnail
     }
 }
