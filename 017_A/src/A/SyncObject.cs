@@ -30,7 +30,7 @@ namespace A
 												if (success)
 																a=EIN.Synced;
 												else
-																a=EIN.Error;
+																a=EIN.Failed;
 												// The version goes up after every run, failed ones
 												// included, so a change in the version does not mean
 												// the data succeeded.
@@ -56,7 +56,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -129,7 +129,7 @@ namespace A
 				internal abstract class QXO<TItem,TBase>:ZALRELIN.Device.DataItemList<TItem,TBase>,HIN
 								where TItem:class,IKQ,TBase
 				{
-								protected EIN c=EIN.NotSynced;
+								protected EIN c=EIN.None;
 								protected QXO():base(){}
 								internal YMN JU(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 								{
@@ -151,13 +151,13 @@ namespace A
 												}
 												catch (Exception)
 												{
-																c = EIN.Error;
+																c = EIN.Failed;
 																throw;
 												}
 												if (success)
 																c=EIN.Synced;
 												else
-																c=EIN.Error;
+																c=EIN.Failed;
 												return success;
 								}
 								public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
@@ -181,7 +181,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -196,7 +196,7 @@ namespace A
 								public void JU()
 								{
 												base.ListClear();
-												c=EIN.NotSynced;
+												c=EIN.None;
 												int version = base.JU();
 								}
 								
@@ -235,20 +235,20 @@ namespace A
 												if (itemHandler!=null)
 												{
 																// Items are reported with a type taken from WY; any
-																// value other than D, H or L is reported as None.
+																// value other than added, modified or deleted is reported as None.
 																foreach (TItem item in this)
 																{
 																				SRN type;
 																				switch (item.WY)
 																				{
-																								case RKQ.D:
-																												type = SRN.TypeI;
+																								case RKQ.Added:
+																												type = SRN.Add;
 																												break;
-																								case RKQ.H:
-																												type = SRN.TypeII;
+																								case RKQ.Modified:
+																												type = SRN.Update;
 																												break;
-																								case RKQ.L:
-																												type = SRN.TypeIII;
+																								case RKQ.Deleted:
+																												type = SRN.Delete;
 																												break;
 																								default:
 																												type = SRN.None;
@@ -297,7 +297,7 @@ namespace A
 												if (success)
 																d=EIN.Synced;
 												else
-																d=EIN.Error;
+																d=EIN.Failed;
 												e+=1;
 												return success;
 								}
@@ -333,7 +333,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -396,7 +396,7 @@ namespace A
 												return true;
 								}
 								/// <summary>
-								/// Local only finishes at once without reading anything. Mobile
+								/// I (local) only finishes at once without reading anything. Z (mobile)
 								/// downloads only when not already Synced. Both flags together run
 								/// the local pass. Any other value throws.
 								/// </summary>
@@ -404,9 +404,9 @@ namespace A
 								{
 												switch (mode)
 												{
-																case SJP.Local:
+																case SJP.I:
 																				return new VJN(true, handler, state);
-																case SJP.Mobile:
+																case SJP.Z:
 																				if (SyncState == EIN.Synced)
 																				{
 																								return new VJN(true, handler, state); //then don't download anything
@@ -415,7 +415,7 @@ namespace A
 																				{
 																								return this.I(handler, state);//go retrieve from mobile
 																				}
-																case SJP.Local | SJP.Mobile:
+																case SJP.I | SJP.Z:
 																				return SW(handler, state);
 																default:
 																				throw new ArgumentOutOfRangeException(OHO.I(1));
@@ -852,7 +852,7 @@ namespace A
 								[DebuggerBrowsable(DebuggerBrowsableState.Never)] 
 								FRO device=null;
 								[DebuggerBrowsable(DebuggerBrowsableState.Never)] 
-								EIN syncState=EIN.NotSynced;
+								EIN syncState=EIN.None;
 						
 								/// <summary>
 								/// The device is set first so that the calendar and event lists can
@@ -953,7 +953,7 @@ namespace A
 												if (success)
 																SyncState=EIN.Synced;
 												else
-																SyncState=EIN.Error;
+																SyncState=EIN.Failed;
 												return success;
 								}
 								public XJN SW(ZALRELIN.Device.SyncCompletedHandler handler, object state)
@@ -974,7 +974,7 @@ namespace A
 												}
 												else
 												{
-																SyncState=EIN.Error;
+																SyncState=EIN.Failed;
 												}
 								}
 								public UIN WL{get{return UIN.Mobile;}}
