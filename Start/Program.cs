@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using A;
 
@@ -17,11 +18,15 @@ namespace Start
 			ListDeviceNodes();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			StartMacUsbDevices();
+			ListAndroidDevices();
+			Action stopIosDevices = StartIosDevices();
+			ListBackups();
 			Console.WriteLine("running; close standard input to stop");
 			while (Console.In.ReadLine() != null)
 			{
 			}
 			StopSymbianDevices(symbian);
+			stopIosDevices();
 			Console.WriteLine("stopped");
 			return 0;
 		}
@@ -128,6 +133,78 @@ namespace Start
 		private static void OnMacUsbDevice(NQB.LQB device, bool added)
 		{
 			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
+		}
+
+		// Android (002): the adb connection factory lists the devices adb knows (each found device is
+		// one a connection can be made for). adb is found through the settings (its tools folder and
+		// name), so where the settings cannot be loaded the list stops there.
+		private static void ListAndroidDevices()
+		{
+			try
+			{
+				List<ZALRELIN.Device.Connection.Device> devices = new List<ZALRELIN.Device.Connection.Device>();
+				AndroidConnection.AndroidConnectionFactory.AddAdb(new YMN(), devices);
+				foreach (AndroidConnection.AdbWirelessDevice device in devices)
+				{
+					Console.WriteLine("Android device found: {0} ({1}, {2})", device.SerialNumber, device.TransportType, device.Kind);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("Android devices (adb)", ex);
+			}
+		}
+
+		// 001/014: the iOS device watcher (usbmuxd), started, its attach and detach events printed
+		// with the device record's values, stopped when the input closes.
+		private static Action StartIosDevices()
+		{
+			try
+			{
+				DeviceManager.DeviceAttached += e => PrintIosDevice("attached", e.Device);
+				DeviceManager.DeviceDetached += e => PrintIosDevice("detached", e.Device);
+				Console.WriteLine("iOS devices: watcher {0}", DeviceManager.Start() ? "started" : "did not start");
+				return () => DeviceManager.Stop();
+			}
+			catch (Exception ex)
+			{
+				Report("iOS devices", ex);
+				return () => { };
+			}
+		}
+
+		private static void PrintIosDevice(string what, ZALRELIN.Device.IOS.Protocols.AMDeviceId device)
+		{
+			Console.WriteLine("iOS device {0}: id {1}, product id {2}, UDID {3}, location {4}", what, device.Id, device.ProductId, device.UDID, device.Location);
+		}
+
+		// Backup files on disk (005, 006): the backup-file devices YRL finds in the configured
+		// backup folders, and the BlackBerry Desktop backups BFL finds; each with the facts the
+		// code reads (file, date, the device it holds).
+		private static void ListBackups()
+		{
+			try
+			{
+				foreach (WXP backup in YRL.hj())
+				{
+					Console.WriteLine("backup file: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					try
+					{
+						YMP device = backup.WL;
+						OXP info = device.AW;
+						info.I(null, null).VB();
+						Console.WriteLine("  device: {0} {1} {2}, serial {3}, {4}", info.DisplayName, info.Manufacturer, info.Model, info.SerialNumber, info.OSVersion);
+					}
+					catch (Exception ex)
+					{
+						Report("  its device", ex);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("backup files (005)", ex);
+			}
 		}
 
 		private static void Report(string what, Exception ex)

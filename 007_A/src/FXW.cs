@@ -3,7 +3,7 @@ namespace A
 	using System.Collections.Generic;
 	using ZALRELIN.Device;
 
-	class FXW : APW<KXW, RRP>, SRP
+	class FXW : AAL<KXW, RRP>, SRP
 	{
 		const string ListFileName = "Contacts.list";
 		LXW device;
@@ -14,7 +14,7 @@ namespace A
 			this.device = device;
 		}
 
-		#region APW<KXW,RRP> Methods
+		#region AAL<KXW,RRP> Methods
 
 		protected override bool SA(YMN session, object state)
 		{
@@ -124,9 +124,12 @@ namespace A
 			this.RemoveAt(index);
 		}
 
-		RRP SRP.get_DR(int index)
+		RRP SRP.this[int index]
 		{
-			return this[index];
+			get
+			{
+				return this[index];
+			}
 		}
 
 		#endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ZALRELIN.Device.Collections;
 using ZALRELIN.Device;
 
 namespace A
@@ -9,7 +8,7 @@ namespace A
     /// <summary>
     /// A playlist list the phone never fills. Loading only clears it.
     /// </summary>
-    class QSW : JPW<VSW, AJP>, HJP, DRN, CIN, HIN, FIN
+    class QSW : JAL<VSW, AJP>, HJP, DRN, CIN, HIN, FIN
     {
         internal WSW owner;
 
@@ -101,9 +100,12 @@ namespace A
             base.RemoveAt(index);
         }
 
-        AJP HJP.get_DR(int index)
+        AJP HJP.this[int index]
         {
-            return base[index];
+            get
+            {
+                return base[index];
+            }
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-using ZALRELIN.Device.Collections;
+using ZALRELIN.Device;
 using ZALRELIN.Device.BlackBerry;
 
 namespace A

@@ -37,58 +37,32 @@ namespace ZALRELIN.Serialization
         }
 
         /// <summary>
-        /// The typed reads the device code makes (001's pair records and lockdown answers): the
-        /// value under key, or defaultValue when the key is missing or holds another kind.
-        /// Numbers of any width convert; a boolean also reads from a number.
+        /// The typed read the device code makes (001's pair records, lockdown answers and usbmuxd
+        /// messages): the value under key as T, or defaultValue when the key is missing or holds
+        /// another kind. A number of any width converts to a numeric T, and to bool (non-zero).
         /// </summary>
-        public string GetString(string key, string defaultValue)
-        {
-            return TryGetString(key) ?? defaultValue;
-        }
-
-        public int GetInt32(string key, int defaultValue)
+        public T TryGetValue<T>(string key, T defaultValue)
         {
             object value;
-            if (TryGetValue(key, out value) && IsNumber(value))
+            if (!TryGetValue(key, out value) || value == null)
             {
-                return NSPropertyList.GetNumeric(value);
+                return defaultValue;
             }
-            return defaultValue;
-        }
-
-        public long GetInt64(string key, long defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value) && IsNumber(value))
+            if (value is T)
             {
-                return NSPropertyList.ToInt64(value);
+                return (T)value;
             }
-            return defaultValue;
-        }
-
-        public bool GetBoolean(string key, bool defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value))
+            if (IsNumber(value))
             {
-                if (value is bool)
+                long number = NSPropertyList.ToInt64(value);
+                if (typeof(T) == typeof(bool))
                 {
-                    return (bool)value;
+                    return (T)(object)(number != 0);
                 }
-                if (IsNumber(value))
+                if (typeof(T) == typeof(int) || typeof(T) == typeof(long) || typeof(T) == typeof(ulong) || typeof(T) == typeof(uint) || typeof(T) == typeof(short) || typeof(T) == typeof(ushort))
                 {
-                    return NSPropertyList.ToInt64(value) != 0;
+                    return (T)Convert.ChangeType(value is NSInt128 ? (object)number : value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
                 }
-            }
-            return defaultValue;
-        }
-
-        public byte[] GetData(string key, byte[] defaultValue)
-        {
-            object value;
-            if (TryGetValue(key, out value) && value is byte[])
-            {
-                return (byte[])value;
             }
             return defaultValue;
         }

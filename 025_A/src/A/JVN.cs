@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
+using ZALRELIN_Device;
+using DevicesUtilities;
+
 namespace A
 {
 internal partial class JVN : XKQ<JVN.JBN>, RRP, VON, IKQ, XJP, QRP, WRN
@@ -30,7 +33,7 @@ public JVN(KVN device, EWN record, OQN info)
 {
 this.device = device;
 IU = info.DL;
-RU = AXN.I(info.LL);
+RU = new byte[info.LL];
 Marshal.Copy(info.bo, RU, 0, info.LL);
 CreateLists();
 int index = 0;
@@ -39,25 +42,25 @@ unsafe
 // The native record holds four field arrays, each a pointer plus a count; the pointer names and
 // count names are crossed (y with x, z with Z, aa with DL, ab with LL), matching the order
 // BuildRecord writes them back in.
-YWN* field = (YWN*)WXN.I(record.y);
+YWN* field = (YWN*)(void*)record.y;
 for (index = 0; index < record.x; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.z);
+field = (YWN*)(void*)record.z;
 for (index = 0; index < record.Z; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.aa);
+field = (YWN*)(void*)record.aa;
 for (index = 0; index < record.DL; index++)
 {
 ReadField(*field);
 field++;
 }
-field = (YWN*)WXN.I(record.ab);
+field = (YWN*)(void*)record.ab;
 for (index = 0; index < record.LL; index++)
 {
 ReadField(*field);
@@ -73,7 +76,7 @@ if (!string.IsNullOrEmpty(organizationTitle) ||
     !string.IsNullOrEmpty(organizationDepartment) ||
      !string.IsNullOrEmpty(organizationNote))
 {
-UBN organization = new UBN(RCR.I(RSN.I(1351), RSN.I(1368)), organizationTitle, organizationName);
+UBN organization = new UBN(RSN.GetString(1351) + RSN.GetString(1368), organizationTitle, organizationName);
 organization.JP = organizationOffice;
 organization.RP = organizationDepartment;
 organization.NP = organizationNote;
@@ -141,45 +144,45 @@ switch (fieldId)
 {
 case 2:
 {
-AV = MBN.I(field);
+AV = NativeDataHelper.GetString(field);
 break;
 }
 case 3:
 {
-TV = MBN.I(field);
+TV = NativeDataHelper.GetString(field);
 break;
 }
 case 4:
 {
-HV = MBN.I(field);
+HV = NativeDataHelper.GetString(field);
 break;
 }
 case 5:
 {
-organizationName = MBN.I(field);
+organizationName = NativeDataHelper.GetString(field);
 break;
 }
 case 6:
 {
-UV = MBN.I(field);
+UV = NativeDataHelper.GetString(field);
 break;
 }
 case 7:
 {
-organizationTitle = MBN.I(field);
+organizationTitle = NativeDataHelper.GetString(field);
 break;
 }
 case 8:
 {
-organizationDepartment = MBN.I(field);
+organizationDepartment = NativeDataHelper.GetString(field);
 break;
 }
 case 10:
 {
 // The picture bytes are copied out of native memory, and the item id is kept so the same id goes
 // back when the picture is written.
-GWN picture = MBN.nt(field);
-EV = AXN.I(picture.Z);
+GWN picture = NativeDataHelper.GetGwnValue(field);
+EV = new byte[picture.Z];
 Marshal.Copy(picture.v, EV, 0, picture.Z);
 pictureItemId = field.Z;
 break;
@@ -192,27 +195,27 @@ break;
 }
 case 12:
 {
-GV = MBN.I(field);
+GV = NativeDataHelper.GetString(field);
 break;
 }
 case 15:
 {
-organizationOffice = MBN.I(field);
+organizationOffice = NativeDataHelper.GetString(field);
 break;
 }
 case 13:
 {
-DO = MBN.I(field);
+DO = NativeDataHelper.GetString(field);
 break;
 }
 case 14:
 {
-LO = MBN.I(field);
+LO = NativeDataHelper.GetString(field);
 break;
 }
 case 20:
 {
-organizationNote = MBN.I(field);
+organizationNote = NativeDataHelper.GetString(field);
 break;
 }
 // Field ids 9 and 19 both load as dates, but GBN.JU writes every date back with id 19 unless its
@@ -300,7 +303,7 @@ return BuildRecord(this);
 /// </summary>
 private EWN BuildRecord(JVN contact)
 {
-EWN record = default(EWN); FXN.I(ref record);
+EWN record = default(EWN); record = default;
 record.I = Marshal.SizeOf(record);
 WriteBasicFields(ref record.x, ref record.y);
 WritePhoneFields(ref record.Z, ref record.z);
@@ -317,7 +320,7 @@ private void WriteBasicFields(ref byte count, ref IntPtr buffer)
 UBN organization = new UBN(string.Empty, string.Empty, string.Empty);
 foreach (UBN item in XO)
 {
-if (item.JU)
+if (item.Exists)
 {
 organization = item; break;
 }
@@ -354,19 +357,19 @@ fields.Add(dateField);
 byte[] picture = EV;
 if (picture != null)
 {
-if (TXN.I(picture) > 0)
+if (picture.Length > 0)
 {
-GWN pictureData = default(GWN); EXN.I(ref pictureData);
+GWN pictureData = default(GWN); pictureData = default;
 pictureData.I = Marshal.SizeOf(pictureData);
-pictureData.u = KXN.I;
-pictureData.Z = (int)TXN.I(picture);
+pictureData.u = null;
+pictureData.Z = (int)picture.Length;
 // The picture bytes and the wrapping structure are each copied into CoTaskMem, and the field
 // points at the structure, not at the bytes.
-pictureData.v = Marshal.AllocCoTaskMem((int)TXN.I(picture));
-Marshal.Copy(picture, 0, pictureData.v, (int)TXN.I(picture));
+pictureData.v = Marshal.AllocCoTaskMem((int)picture.Length);
+Marshal.Copy(picture, 0, pictureData.v, (int)picture.Length);
 IntPtr pictureBuffer = Marshal.AllocCoTaskMem(pictureData.I);
 Marshal.StructureToPtr(pictureData, pictureBuffer, false);
-YWN pictureField = default(YWN); GXN.I(ref pictureField);
+YWN pictureField = default(YWN); pictureField = default;
 // The picture goes out under the item id it was read with; a new contact passes 0.
 JU(ref pictureField, pictureItemId, 1, 10, pictureBuffer);
 fields.Add(pictureField);
@@ -382,7 +385,7 @@ private void WritePhoneFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (WVN number in phoneNumbers)
 {
-if (number.JU)
+if (number.Exists)
 {
 // Phone numbers are written with type 2; a key that parses as a number replaces the id 32.
 AddValueField(fields, 2, 32, number);
@@ -397,21 +400,21 @@ private void WriteListFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (KBN address in postalAddresses)
 {
-if (address.JU)
+if (address.Exists)
 {
 AddAddressField(fields, address);
 }
 }
 foreach (WVN item in mailAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddValueField(fields, 3, 259, item);
 }
 }
 foreach (WVN item in webAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 // Web, e-mail and messaging entries share field type 3; only the default id differs when the key
 // is not numeric.
@@ -420,7 +423,7 @@ AddValueField(fields, 3, 272, item);
 }
 foreach (WVN item in messagingAddresses)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddValueField(fields, 3, 288, item);
 }
@@ -434,7 +437,7 @@ private void WriteExtraFields(ref byte count, ref IntPtr buffer)
 List<YWN> fields = new List<YWN>();
 foreach (IVN item in extraValues)
 {
-if (item.JU)
+if (item.Exists)
 {
 AddTextField(fields, 4, 512, item.KO);
 }
@@ -447,7 +450,7 @@ private bool AddTextField(List<YWN> fields, int fieldType, int fieldId, string t
 {
 if (!string.IsNullOrEmpty(text))
 {
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 // Text is cut to 512 characters before being copied as UTF-16 into CoTaskMem; for example, a
 // 600-character note goes out as its first 512.
 if (text.Length > 512)
@@ -466,7 +469,7 @@ private bool AddValueField(List<YWN> fields, int fieldType, int defaultFieldId, 
 string text = value.KO;
 if (!string.IsNullOrEmpty(text))
 {
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 int fieldId = defaultFieldId;
 // The entry's key is used as the field id when it parses as an integer, so a value read from the
 // device keeps its original id; otherwise the default is used.
@@ -510,7 +513,7 @@ return true;
 
 unsafe private void CopyToNative(YWN[] fields, ref IntPtr buffer)
 {
-if (YXN.I(fields) == 0)
+if (fields.Length == 0)
 {
 buffer = IntPtr.Zero;
 }
@@ -518,10 +521,10 @@ else
 {
 // Fields are copied one by one into a single CoTaskMem block of count times the field size; an
 // empty array gives a zero pointer and allocates nothing.
-int size = YXN.I(fields) * Marshal.SizeOf(typeof(YWN));
+int size = fields.Length * Marshal.SizeOf(typeof(YWN));
 buffer = Marshal.AllocCoTaskMem(size);
-YWN* target = (YWN*)WXN.I(buffer);
-for (int index = 0; index < YXN.I(fields); index++)
+YWN* target = (YWN*)(void*)buffer;
+for (int index = 0; index < fields.Length; index++)
 {
 *target = fields[index];
 target++;
@@ -535,7 +538,7 @@ private bool AddAddressField(List<YWN> fields, KBN address)
 if (!string.IsNullOrEmpty(address.IB))
 {
 int fieldType = 3;
-ZWN addressData = default(ZWN); ZXN.I(ref addressData);
+ZWN addressData = default(ZWN); addressData = default;
 addressData.I = Marshal.SizeOf(addressData);
 addressData.t = address.PP;
 addressData.DL = address.OP;
@@ -544,7 +547,7 @@ addressData.LL = address.BP;
 addressData.WL = address.WP;
 addressData.QL = address.LP;
 addressData.BL = address.SP;
-YWN field = default(YWN); GXN.I(ref field);
+YWN field = default(YWN); field = default;
 if (JU(ref field, address.NL, fieldType, address.IB, 256, addressData))
 {
 fields.Add(field);
@@ -575,7 +578,7 @@ internal class JBN:NKQ
 public int I;
 public int Z;
 public string fv;
-public IMP fw;
+public IMP fw = new IMP();
 public string fx;
 public string DL;
 public byte[] fy;
@@ -607,6 +610,24 @@ return copy;
 }
 
 
+/// <summary>
+/// Hooks OnListChanged to every list of the contact.
+/// </summary>
+void AU()
+{
+groups.DataChanged += OnListChanged;
+mailAddresses.DataChanged += OnListChanged;
+phoneNumbers.DataChanged += OnListChanged;
+customValues.DataChanged += OnListChanged;
+messagingAddresses.DataChanged += OnListChanged;
+postalAddresses.DataChanged += OnListChanged;
+organizations.DataChanged += OnListChanged;
+webAddresses.DataChanged += OnListChanged;
+notes.DataChanged += OnListChanged;
+extraValues.DataChanged += OnListChanged;
+dates.DataChanged += OnListChanged;
+}
+
 void OnListChanged(object sender, HKQ e)
 {
 switch (e.I)
@@ -615,8 +636,8 @@ case MKQ.I:
 case MKQ.Z:
 case MKQ.WL:
 {
-// Edits to a list mark the contact as changed only while its state is RKQ.Z.
-if (WY == RKQ.Z)
+// Edits to a list mark the contact as changed only while its state is RKQ.Unchanged.
+if (WY == RKQ.Unchanged)
 {
 CG();
 }
@@ -648,19 +669,19 @@ return copy;
 
 public YMN JU(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
 {
-// The sync action follows the item state; any other state keeps SRN.I, which ApplyAction does
+// The sync action follows the item state; any other state keeps SRN.None, which ApplyAction does
 // nothing for, so it reports failure.
-SRN action = SRN.I;
+SRN action = SRN.None;
 switch (WY)
 {
-case RKQ.DL:
-action = SRN.Z;
+case RKQ.Added:
+action = SRN.Add;
 break;
-case RKQ.LL:
-action = SRN.DL;
+case RKQ.Deleted:
+action = SRN.Delete;
 break;
-case RKQ.WL:
-action = SRN.LL;
+case RKQ.Modified:
+action = SRN.Update;
 break;
 }
 MWN task = new MWN(action, new OMN(SyncItem), null, handler, state);
@@ -673,7 +694,7 @@ bool succeeded = false;
 WON connection = this.device.JU;
 if (connection != null)
 {
-succeeded = ApplyAction(HXN.I(task).YV, connection);
+succeeded = ApplyAction(((MWN)task).ClonedItem, connection);
 // The connection is released afterwards unless its BL flag is set.
 if (!connection.BL)
 {
@@ -720,22 +741,22 @@ bool ApplyAction(SRN action, WON connection)
 // The write callback is set before any action so the device's reply can update this contact's ids
 // and raw record.
 bool succeeded = false;
-((LON)connection).DL = new UVN(OnItemWritten);
+((LON)connection).Written = new UVN(OnItemWritten);
 switch (action)
 {
-case SRN.Z:
+case SRN.Add:
 succeeded = connection.LL(this);
 // When the contact had no raw device record before the add, the device's JU is called after it
 // succeeds.
 if (succeeded && RU == null)
 {
-this.device.JU();
+this.device.Reload();
 }
 break;
-case SRN.DL:
-succeeded = ((LON)connection).DL((VON)this);
+case SRN.Delete:
+succeeded = ((LON)connection).Delete((VON)this);
 break;
-case SRN.LL:
+case SRN.Update:
 succeeded = connection.DL(this);
 break;
 }
@@ -756,10 +777,10 @@ BZ = info.Z;
 // check; otherwise the old bytes stay.
 if (info.LL > 0)
 {
-if (OXN.I(info.bo, IntPtr.Zero))
+if (info.bo != IntPtr.Zero)
 {
-byte[] raw = AXN.I(info.LL);
-Marshal.Copy(info.bo, raw, 0, (int)TXN.I(raw));
+byte[] raw = new byte[info.LL];
+Marshal.Copy(info.bo, raw, 0, (int)raw.Length);
 RU = raw;
 }
 }
@@ -1082,6 +1103,32 @@ public ABN(JVN owner)
 this.owner = owner;
 }
 
+/// <summary>
+/// A list holding the given items (the contact's copy, RV).
+/// </summary>
+public ABN(IEnumerable<TContract> items)
+{
+foreach (TContract item in items)
+{
+Add(item);
+}
+}
+
+/// <summary>
+/// The item with this id, or null.
+/// </summary>
+public TItem UQ(int id)
+{
+foreach (TItem item in this)
+{
+if (item.NL == id)
+{
+return item;
+}
+}
+return null;
+}
+
 virtual public TItem Z()
 {
 TItem item = new TItem();
@@ -1124,7 +1171,7 @@ public TContract JU(string key)
 foreach (TItem item in this)
 {
 string itemKey = item.IB;
-bool matches = VXN.I(itemKey, key);
+bool matches = (itemKey == key);
 if (matches)
 {
 return item;
@@ -1171,7 +1218,7 @@ public GBN(YWN field)
 {
 QT.I = field.Z;
 QT.ge = field.LL.ToString();
-TWN time = MBN.nu(field);
+TWN time = NativeDataHelper.GetTimeValue(field);
 DateTime date;
 try
 {
@@ -1195,11 +1242,11 @@ return copy;
 
 public bool JU(out YWN field)
 {
-GXN.I(ref field);
+field = default;
 DateTime date = KO;
-if (base.JU && CXN.I(date, DateTime.MinValue))
+if (base.Exists && date != DateTime.MinValue)
 {
-TWN time = default(TWN); UXN.I(ref time);
+TWN time = default(TWN); time = default;
 time.I = Marshal.SizeOf(time);
 time.o = (ushort)date.Year;
 time.p = (byte)date.Month;
@@ -1250,8 +1297,8 @@ QT.ge = value;
 
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1377), RSN.I(1394));
-return string.Format(RSN.I(1403), label, IB, KO.ToLongDateString());
+string label = RSN.GetString(1377) + RSN.GetString(1394);
+return string.Format(RSN.GetString(1403), label, IB, KO.ToLongDateString());
 }
 public class ZBN : NKQ
 {
@@ -1316,7 +1363,7 @@ QT.gh = key;
 
 public KBN(YWN field)
 {
-ZWN address = MBN.nv(field);
+ZWN address = NativeDataHelper.GetZwnValue(field);
 IB = field.LL.ToString();
 NL = field.Z;
 LP = address.QL;
@@ -1625,8 +1672,8 @@ QT.VL = value;
 
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1430), RSN.I(1473));
-return string.Format(RSN.I(1498), label, DW, IP, NP, RP);
+string label = RSN.GetString(1430) + RSN.GetString(1473);
+return string.Format(RSN.GetString(1498), label, DW, IP, NP, RP);
 }
 public class CBN:NKQ
 {
@@ -1694,7 +1741,7 @@ public WVN(YWN field)
 {
 QT.I = field.Z;
 QT.gj = field.LL.ToString();
-QT.Z = MBN.I(field);
+QT.Z = NativeDataHelper.GetString(field);
 }
 
 public virtual object Clone()
@@ -1873,8 +1920,8 @@ QT.gm = value;
 }
 public override string ToString()
 {
-string label = RCR.I(RSN.I(1543), RSN.I(1556));
-return string.Format(RSN.I(1403), label, IB, KO);
+string label = RSN.GetString(1543) + RSN.GetString(1556);
+return string.Format(RSN.GetString(1403), label, IB, KO);
 }
 public class BVN:NKQ
 {
@@ -2036,7 +2083,7 @@ QT.gn = text;
 public IVN(YWN field)
 {
 QT.I = field.Z;
-QT.gn = MBN.I(field);
+QT.gn = NativeDataHelper.GetString(field);
 }
 
 public virtual object Clone()

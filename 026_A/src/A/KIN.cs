@@ -23,7 +23,12 @@ namespace A
         UsedSpace = 4,
         Synced = 8,
         Fast = 16,
-        // The flag of 017's lists that write back to the phone.
-        Mobile = 32
+        // The names 017's lists give: a list (its own tasks), and the flag of the lists that
+        // write back to the phone.
+        Local = Task,
+        Mobile = 32,
+        // 006's names for a list and the used-space flag its lists add.
+        JU = Component,
+        Z = UsedSpace
     }
 }

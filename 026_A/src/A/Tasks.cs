@@ -27,7 +27,9 @@ namespace A
         None = I, PropertyIni = 8, LinkToEnd = 16,
         // The flags of 017's two list bases (every item reported alike, or each by its own
         // change) and of its calendar service.
-        LooseSync = 32, TightSync = 64, Mobile = 128 }
+        LooseSync = 32, TightSync = 64, Mobile = 128,
+        // 006's name for the flag of its list base.
+        JU = LinkToEnd }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
