@@ -16,6 +16,7 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			ListItunesBackups();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			StartMacUsbDevices();
 			ListAndroidDevices();
@@ -59,6 +60,23 @@ namespace Start
 			catch (Exception ex)
 			{
 				Report("Windows device nodes", ex);
+			}
+		}
+
+		// iTunes backups on disk (017): the backup folders XXO finds in the iTunes backup folder of
+		// this system, each with its device name, folder, date and whether it is encrypted.
+		private static void ListItunesBackups()
+		{
+			try
+			{
+				foreach (WXP backup in XXO.I())
+				{
+					Console.WriteLine("iTunes backup: {0} ({1}), made {2}, {3}", backup.I, backup.Z, backup.DL, backup.QL ? "encrypted" : "not encrypted");
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("iTunes backups (017)", ex);
 			}
 		}
 

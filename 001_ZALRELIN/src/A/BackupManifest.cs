@@ -126,8 +126,7 @@ namespace A
                     FRX root = CRX.FromData(data, 0, data.Length, DMX.Binary).ContentDict;
                     if (root != null)
                     {
-                        object objectsValue;
-                        ERX objects = root.TryGetValue(KOL.I(25459), out objectsValue) ? objectsValue as ERX : null;
+                        ERX objects = root.TryGetValue<ERX>(KOL.I(25459), null);
                         if (objects != null)
                         {
                             foreach (object item in objects)
@@ -146,7 +145,7 @@ namespace A
                                     byte[] dt;
                                     if (nestDic != null && nestDic.ContainsKey(KOL.I(25491)))
                                     {
-                                        dt = nestDic.GetData(KOL.I(25491), COL.I(1));
+                                        dt = nestDic.TryGetValue<byte[]>(KOL.I(25491), COL.I(1));
                                         if (dt != null)
                                         {
                                             // Only a 20-byte value is accepted as the digest.
@@ -182,15 +181,15 @@ namespace A
         {
             if (attributes != null)
             {
-                entry.kq = attributes.GetInt64(KOL.I(25555), 0L);
-                entry.kp = GYN.I(attributes.GetInt64(KOL.I(25564), 0L));
-                entry.kn = GYN.I(attributes.GetInt64(KOL.I(25575), 0L));
-                entry.ko = GYN.I(attributes.GetInt64(KOL.I(25600), 0L));
-                entry.km = (uint)attributes.GetInt32(KOL.I(25476), 0);
-                entry.kh = (ushort)attributes.GetInt32(KOL.I(25633), 0);
-                entry.kl = (uint)attributes.GetInt32(KOL.I(25642), 0);
-                entry.kk = (uint)attributes.GetInt32(KOL.I(25655), 0);
-                entry.kr = (VQL)(byte)attributes.GetInt32(KOL.I(25678), 0);
+                entry.kq = attributes.TryGetValue<long>(KOL.I(25555), 0L);
+                entry.kp = GYN.I(attributes.TryGetValue<long>(KOL.I(25564), 0L));
+                entry.kn = GYN.I(attributes.TryGetValue<long>(KOL.I(25575), 0L));
+                entry.ko = GYN.I(attributes.TryGetValue<long>(KOL.I(25600), 0L));
+                entry.km = (uint)attributes.TryGetValue<int>(KOL.I(25476), 0);
+                entry.kh = (ushort)attributes.TryGetValue<int>(KOL.I(25633), 0);
+                entry.kl = (uint)attributes.TryGetValue<int>(KOL.I(25642), 0);
+                entry.kk = (uint)attributes.TryGetValue<int>(KOL.I(25655), 0);
+                entry.kr = (VQL)(byte)attributes.TryGetValue<int>(KOL.I(25678), 0);
                 // kc is static, so it tracks the highest id across every manifest loaded in the
                 // process, not just this one.
                 if (entry.kk > BQL.kc)
