@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 
 namespace A
 {
@@ -29,7 +30,7 @@ namespace A
 												if (success)
 																a=EIN.Synced;
 												else
-																a=EIN.Error;
+																a=EIN.Failed;
 												// The version goes up after every run, failed ones
 												// included, so a change in the version does not mean
 												// the data succeeded.
@@ -55,7 +56,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -128,7 +129,7 @@ namespace A
 				internal abstract class QXO<TItem,TBase>:ZALRELIN.Device.DataItemList<TItem,TBase>,HIN
 								where TItem:class,IKQ,TBase
 				{
-								protected EIN c=EIN.NotSynced;
+								protected EIN c=EIN.None;
 								protected QXO():base(){}
 								internal YMN JU(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 								{
@@ -150,13 +151,13 @@ namespace A
 												}
 												catch (Exception)
 												{
-																c = EIN.Error;
+																c = EIN.Failed;
 																throw;
 												}
 												if (success)
 																c=EIN.Synced;
 												else
-																c=EIN.Error;
+																c=EIN.Failed;
 												return success;
 								}
 								public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
@@ -180,7 +181,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -195,7 +196,7 @@ namespace A
 								public void JU()
 								{
 												base.ListClear();
-												c=EIN.NotSynced;
+												c=EIN.None;
 												int version = base.JU();
 								}
 								
@@ -234,20 +235,20 @@ namespace A
 												if (itemHandler!=null)
 												{
 																// Items are reported with a type taken from WY; any
-																// value other than D, H or L is reported as None.
+																// value other than added, modified or deleted is reported as None.
 																foreach (TItem item in this)
 																{
 																				SRN type;
 																				switch (item.WY)
 																				{
-																								case RKQ.D:
-																												type = SRN.TypeI;
+																								case RKQ.Added:
+																												type = SRN.Add;
 																												break;
-																								case RKQ.H:
-																												type = SRN.TypeII;
+																								case RKQ.Modified:
+																												type = SRN.Update;
 																												break;
-																								case RKQ.L:
-																												type = SRN.TypeIII;
+																								case RKQ.Deleted:
+																												type = SRN.Delete;
 																												break;
 																								default:
 																												type = SRN.None;
@@ -296,7 +297,7 @@ namespace A
 												if (success)
 																d=EIN.Synced;
 												else
-																d=EIN.Error;
+																d=EIN.Failed;
 												e+=1;
 												return success;
 								}
@@ -332,7 +333,7 @@ namespace A
 								{ 
 												get
 																{ 
-																return KIN.Local; 
+																return KIN.Task; 
 																} 
 								}
 				}
@@ -395,7 +396,7 @@ namespace A
 												return true;
 								}
 								/// <summary>
-								/// Local only finishes at once without reading anything. Mobile
+								/// I (local) only finishes at once without reading anything. Z (mobile)
 								/// downloads only when not already Synced. Both flags together run
 								/// the local pass. Any other value throws.
 								/// </summary>
@@ -403,9 +404,9 @@ namespace A
 								{
 												switch (mode)
 												{
-																case SJP.Local:
+																case SJP.I:
 																				return new VJN(true, handler, state);
-																case SJP.Mobile:
+																case SJP.Z:
 																				if (SyncState == EIN.Synced)
 																				{
 																								return new VJN(true, handler, state); //then don't download anything
@@ -414,7 +415,7 @@ namespace A
 																				{
 																								return this.I(handler, state);//go retrieve from mobile
 																				}
-																case SJP.Local | SJP.Mobile:
+																case SJP.I | SJP.Z:
 																				return SW(handler, state);
 																default:
 																				throw new ArgumentOutOfRangeException(OHO.I(1));
@@ -500,7 +501,7 @@ namespace A
 																// the records set them.
 																try
 																{
-																				FRX info = FRX.I(infoPath);
+																				FRX info = FRX.FromFile(infoPath);
 
 																				if (info.ContainsKey(OHO.I (141)))
 																								manifest.IMEI = info[OHO.I (141)].ToString ();
@@ -552,8 +553,8 @@ namespace A
 																				location = alternateIndexPath;
 																else
 																				location = indexPath;
-																WQL index=new WQL(location);
-																files = new List<BQL>(index.I.Values);
+																BackupManifest index=new BackupManifest(location);
+																files = new List<BQL>(index.Files.Values);
 																return true;
 												}
 												catch(Exception ex)
@@ -576,7 +577,7 @@ namespace A
 												{
 																string path=Path.Combine(folder,fileName);
 
-																FRX plist =FRX.I(path);
+																FRX plist =FRX.FromFile(path);
 																if (plist!=null)
 																{
 																				FRX cleaned = new FRX();
@@ -710,7 +711,7 @@ namespace A
 																				string path = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyMusic),OHO.I (840));
 																				if (File.Exists(path))
 																				{
-																								Trace.WriteLine(XHO.I(OHO.I (891),path));
+																								Trace.WriteLine(OHO.I (891) + path);
 																								return path;
 																				}
 																				Trace.WriteLine(OHO.I (950));
@@ -770,7 +771,7 @@ namespace A
 								public string FindFile(string name)
 								{
 												FileMatcher matcher=new FileMatcher();
-												matcher.pattern = XHO.I(OHO.I(1088) ,name);
+												matcher.pattern = OHO.I(1088) + name;
 												BQL entry = Files.Find(new Predicate<BQL>(matcher.IsMatch));
 												if (entry==null)
 												{
@@ -778,7 +779,7 @@ namespace A
 												}
 												if (string.IsNullOrEmpty(entry.I))
 												{
-																matcher.pattern = XHO.I(OHO.I(1101) ,name);
+																matcher.pattern = OHO.I(1101) + name;
 																List<BQL> candidates=Files.FindAll(new Predicate<BQL>(matcher.ContainsPattern));
 																foreach (BQL candidate in candidates)
 																{
@@ -791,7 +792,7 @@ namespace A
 																								}
 																				}
 																}
-																matcher.pattern = XHO.I(OHO.I(1162) ,name);
+																matcher.pattern = OHO.I(1162) + name;
 																candidates=Files.FindAll(new Predicate<BQL>(matcher.ContainsAlternatePattern));
 																foreach (BQL candidate in candidates)
 																{
@@ -814,7 +815,7 @@ namespace A
 												{
 																return matcher.pattern;
 												}
-												Trace.WriteLine(XHO.I (OHO.I(1223),name));
+												Trace.WriteLine(OHO.I(1223) + name);
 												return null;
 								}
 						
@@ -827,7 +828,7 @@ namespace A
 												public string pattern = string.Empty;
 												public bool IsMatch(BQL file)
 												{
-																return DZO.I(file.DL, this.pattern);
+																return file.DL == this.pattern;
 												}
 
 												public bool ContainsPattern(BQL file)
@@ -851,7 +852,7 @@ namespace A
 								[DebuggerBrowsable(DebuggerBrowsableState.Never)] 
 								FRO device=null;
 								[DebuggerBrowsable(DebuggerBrowsableState.Never)] 
-								EIN syncState=EIN.NotSynced;
+								EIN syncState=EIN.None;
 						
 								/// <summary>
 								/// The device is set first so that the calendar and event lists can
@@ -952,7 +953,7 @@ namespace A
 												if (success)
 																SyncState=EIN.Synced;
 												else
-																SyncState=EIN.Error;
+																SyncState=EIN.Failed;
 												return success;
 								}
 								public XJN SW(ZALRELIN.Device.SyncCompletedHandler handler, object state)
@@ -973,7 +974,7 @@ namespace A
 												}
 												else
 												{
-																SyncState=EIN.Error;
+																SyncState=EIN.Failed;
 												}
 								}
 								public UIN WL{get{return UIN.Mobile;}}
@@ -988,13 +989,6 @@ namespace A
 																Calendars.AcceptChanges();
 																Events.AcceptChanges();
 												}
-								}
-				}
-
-				internal class AssemblyInfoAttribute	: Attribute
-				{
-								public AssemblyInfoAttribute(string str)
-								{
 								}
 				}
 }
