@@ -35,10 +35,10 @@ namespace A
 			// item is found.
 			if (((RUQ)context.VW).SQ != YUQ.WL)
 			{
-				EFV item = DSO.I(e.I);
+				EFV item = DSO.I(e.Item);
 				if (item != null)
 				{
-					item.ZW = PRN.LL;
+					item.ZW = PRN.Canceled;
 					item.MW();
 				}
 				e.I = true;

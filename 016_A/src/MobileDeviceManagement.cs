@@ -16,535 +16,9 @@ using Syromex.Multimedia.MetaTags;
 using System.Threading;
 
 namespace A {
-	#region Structs
-
-	/// <summary>
-	/// Sequential layout with Unicode strings, so the field order and types here define the native
-	/// memory layout and must not be reordered or retyped.
-	/// </summary>
-	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct BCV
-	{
-		public long I;
-
-		public ulong af;
-
-		public ulong Z;
-
-		public long ag;
-		public ulong DL;
-		public ulong LL;
-		public ulong WL;
-		public ulong QL;
-		public ulong BL;
-		public ulong VL;
-		public ulong OL;
-		public ulong PL;
-		public ulong SL;
-		public ulong XL;
-
-		public uint ah;
-		public uint ai;
-		public uint aj;
-		public uint ak;
-
-		public uint al;
-
-		public int am;
-
-		public uint an;
-
-		public uint ao;
-
-		public uint ap;
-
-		public uint aq;
-
-		public uint ar;
-
-		public uint at;
-
-		public uint au;
-		public uint NL;
-		public uint IL;
-		public uint JL;
-		public short av;
-
-		public byte aw;
-		public byte ax;
-		public int ay;
-
-		/// <summary>
-		/// Each ByValTStr field is stored inline as a fixed buffer of 512 UTF-16 characters, so
-		/// longer strings are truncated when marshalled.
-		/// </summary>
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string az;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string ba;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bb;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bc;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bd;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string be;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bf;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bg;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bh;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bi;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bj;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bk;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bl;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-		public string bm;
 
 
-		/// <summary>
-		/// The argument is ignored; this constructor only sets every numeric field to zero and
-		/// every string field to empty.
-		/// </summary>
-		public BCV(int I)
-		{
-			this.I = 0;
-			af = 0;
-			Z = 0;
-
-			ag = 0;
-			DL = 0;
-			LL = 0;
-			WL = 0;
-			QL = 0;
-			BL = 0;
-			VL = 0;
-			OL = 0;
-			PL = 0;
-			SL = 0;
-			XL = 0;
-
-			ah = 0;
-			ai = 0;
-			aj = 0;
-			ak = 0;
-
-			al = 0;
-
-			am = 0;
-
-			an = 0;
-
-			ao = 0;
-			ap = 0;
-
-			aq = 0;
-			ar = 0;
-			at = 0;
-
-			au = 0;
-			NL = 0;
-			IL = 0;
-			JL = 0;
-			av = 0;
-
-			aw = 0;
-			ax = 0;
-			ay = 0;
-
-			az = string.Empty;
-			ba = string.Empty;
-			bb = string.Empty;
-			bc = string.Empty;
-			bd = string.Empty;
-			be = string.Empty;
-			bf = string.Empty;
-			bg = string.Empty;
-			bh = string.Empty;
-			bi = string.Empty;
-			bj = string.Empty;
-			bk = string.Empty;
-			bl = string.Empty;
-			bm = string.Empty;
-
-			az = string.Empty;
-		}
-	}
-
-	#endregion
-
-    #region CommonUtilities
-    // * Helpers *
-    internal class CBO
-    {
-        /// <summary>
-        /// Guards the two shared static buffers below, which Z clears and refills on every call.
-        /// </summary>
-        static readonly object syncRoot;
-        private static readonly System.IO.MemoryStream decryptBuffer;
-        private static readonly System.IO.MemoryStream inflateBuffer;
-        /// <summary>
-        /// Both buffers start empty and are reused across calls, so the contents of one result are
-        /// overwritten by the next decode.
-        /// </summary>
-        static CBO()
-        {
-            decryptBuffer = new System.IO.MemoryStream(0);
-            inflateBuffer = new System.IO.MemoryStream(0);
-            syncRoot = new object();
-        }
-
-        public CBO ()
-		{
-
-		}
-
-        /// <summary>
-        /// Reads the PublicKeyToken value from the assembly's display name and returns it as 8
-        /// bytes in the order they are written there, for example "0123456789abcdef" gives 01 23 45
-        /// 67 89 ab cd ef.
-        /// </summary>
-        private static byte[] GetPublicKeyToken(System.Reflection.Assembly assembly)
-        {
-            try
-            {
-                string fullName = assembly.FullName;
-                // Both capitalisations are tried because the name is searched with a
-                // case-sensitive IndexOf.
-                int index = fullName.IndexOf("PublicKeyToken=");
-                if (index < 0)
-                {
-                    index = fullName.IndexOf("publickeytoken=");
-                }
-                if (index < 0)
-                {
-                    // A name without any token returns BVO.I instead of null.
-                    return BVO.I;
-                }
-                // Skips the 15 characters of "PublicKeyToken=" so the index points at the value.
-                index += 15;
-                // An unsigned assembly shows its token as "null", detected here by the first
-                // letter.
-                if ('n' == fullName[index] || 'N' == fullName[index])
-                {
-                    return BVO.I;
-                }
-                // A token is always 16 hex digits, which is 8 bytes and fits in a long.
-                string value = fullName.Substring(index, 16);
-                long result = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
-                byte[] bytes = BitConverter.GetBytes(result);
-                // BitConverter writes the long least significant byte first on little-endian
-                // machines, so the bytes are reversed to match the text order.
-                Array.Reverse(bytes);
-                return bytes;
-            }
-            catch
-            {
-            }
-            // Any parse or range failure ends up here, so callers can get null as well as BVO.I.
-            return null;
-        }
-
-        /// <summary>
-        /// Serialises decoding, because Z writes into the shared static buffers and two concurrent
-        /// calls would mix their output.
-        /// </summary>
-        internal static byte[] I(System.IO.Stream stream)
-        {
-            byte[] result;
-            object obj;
-            System.Threading.Monitor.Enter(obj = syncRoot);
-            try
-            {
-                result = Z(97L, stream);
-            }
-            finally
-            {
-                System.Threading.Monitor.Exit(obj);
-            }
-            return result;
-        }
-
-        internal static byte[] I(long seed, System.IO.Stream stream)
-        {
-            try
-            {
-                return CBO.I(stream);
-            }
-            catch (System.Security.HostProtectionException)
-            {
-                return CBO.Z(97L, stream);
-            }
-        }
-
-        /// <summary>
-        /// Stream layout: 3 skipped bytes, then one flags byte, then an optional 8-byte IV and
-        /// 8-byte key, then the payload. Bit 2 of the inverted flags means DES-encrypted, and bit 8
-        /// means deflate-compressed. The bytes are read from the stream's current position.
-        /// </summary>
-        internal static byte[] Z(long seed, System.IO.Stream stream)
-        {
-            System.IO.Stream source = stream;
-            System.IO.MemoryStream memoryStream = DXO.I;
-            // Starting at 1 and stopping before 4 discards exactly 3 header bytes.
-            for (int i = 1; i < 4; i++)
-            {
-                stream.ReadByte();
-            }
-            ushort flags = (ushort)stream.ReadByte();
-            // The flags are stored inverted. For example, a stored 0xF5 becomes 0xFF0A, which sets
-            // both bit 2 and bit 8, so the data is decrypted and then inflated.
-            flags = (ushort)~flags;
-            if ((flags & 2) != 0)
-            {
-                System.Security.Cryptography.DESCryptoServiceProvider des = new System.Security.Cryptography.DESCryptoServiceProvider();
-                byte[] iv = QVO.I(8);
-                // The IV and key are read from the stream itself, in that order, before the
-                // ciphertext.
-                stream.Read(iv, 0, 8);
-                des.IV = iv;
-                byte[] key = QVO.I(8);
-                stream.Read(key, 0, 8);
-                // An all-zero stored key means the key is the executing assembly's public key
-                // token instead.
-                bool keyIsEmpty = true;
-                byte[] keyBytes = key;
-                for (int j = 0; j < (int)OVO.I(keyBytes); j++)
-                {
-                    byte b = keyBytes[j];
-                    if (0 != b)
-                    {
-                        keyIsEmpty = false;
-                        break;
-                    }
-                }
-                if (keyIsEmpty)
-                {
-                    key = GetPublicKeyToken(System.Reflection.Assembly.GetExecutingAssembly());
-                }
-                // A DES key must be 8 bytes, so the token fallback only works for a signed
-                // assembly.
-                des.Key = key;
-                decryptBuffer.SetLength(0L);
-                System.Security.Cryptography.ICryptoTransform decryptor = des.CreateDecryptor();
-                int inputBlockSize = decryptor.InputBlockSize;
-                byte[] outputBlock = QVO.I(decryptor.OutputBlockSize);
-                byte[] inputBlock = QVO.I(decryptor.InputBlockSize);
-                // All blocks except the last go through TransformBlock. The remainder, which may
-                // be a full block, goes to TransformFinalBlock so the padding is removed.
-                int position = (int)stream.Position;
-                while (position + inputBlockSize < stream.Length)
-                {
-                    stream.Read(inputBlock, 0, inputBlockSize);
-                    int count = decryptor.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
-                    decryptBuffer.Write(outputBlock, 0, count);
-                    position += inputBlockSize;
-                }
-                stream.Read(inputBlock, 0, (int)(stream.Length - position));
-                byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)(stream.Length - position));
-                decryptBuffer.Write(finalBlock, 0, (int)OVO.I(finalBlock));
-                // Rewinds the decrypted buffer so that the inflate step, when set, reads the
-                // plaintext from the start.
-                source = decryptBuffer;
-                source.Position = 0L;
-                memoryStream = decryptBuffer;
-            }
-            if ((flags & 8) != 0)
-            {
-                inflateBuffer.SetLength(0L);
-                // Inflates from the decrypted buffer when bit 2 was set, and otherwise directly
-                // from the input stream at its current position.
-                System.IO.Compression.DeflateStream deflateStream = new System.IO.Compression.DeflateStream(source, System.IO.Compression.CompressionMode.Decompress);
-                int bufferSize = 1000;
-                byte[] buffer = QVO.I(bufferSize);
-                int read;
-                do
-                {
-                    read = deflateStream.Read(buffer, 0, bufferSize);
-                    if (0 < read)
-                    {
-                        inflateBuffer.Write(buffer, 0, read);
-                    }
-                }
-                while (read >= bufferSize);
-                memoryStream = inflateBuffer;
-            }
-            // When neither flag took effect, the result depends on DXO.I. If it is null, the rest
-            // of the stream is returned as read.
-            if (memoryStream != null)
-            {
-                return memoryStream.ToArray();
-            }
-            byte[] remaining = QVO.I((int)(stream.Length - stream.Position));
-            stream.Read(remaining, 0, (int)OVO.I(remaining));
-            return remaining;
-        }
-
-    }
-	#endregion
     
-    /// <summary>
-    /// Holds a BCV value plus BSTR-marshalled strings. The constructor starts every string as
-    /// empty, not null.
-    /// </summary>
-    internal class VCV
-    {
-        public BCV I;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string bt;
-        [MarshalAs(UnmanagedType.BStr)]
-        public string Z;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string DL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string LL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string WL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string QL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string BL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string VL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string OL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string PL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string SL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string XL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string NL;
-
-        [MarshalAs(UnmanagedType.BStr)]
-        public string IL;
-
-        public VCV()
-        {
-            BCV info = default(BCV);
-            // SVO.I fills the zeroed struct before it is copied into I.
-            SVO.I(ref info);
-            I = info;
-            bt = string.Empty;
-            Z = string.Empty;
-            DL = string.Empty;
-            LL = string.Empty;
-            WL = string.Empty;
-            QL = string.Empty;
-            VL = string.Empty;
-            OL = string.Empty;
-            PL = string.Empty;
-            SL = string.Empty;
-            XL = string.Empty;
-            NL = string.Empty;
-            IL = string.Empty;
-        }
-    }
-
-    /// <summary>Factory class to create wrappers / pointers to COM objects</summary>
-    internal static class FCV
-    {
-        /// <summary>
-        /// Maps an interface Type to the class GUID used to create its object. Only the three types
-        /// registered below can be created.
-        /// </summary>
-        static Hashtable classIds;
-
-        [DllImport("iMobileDevice.dll", EntryPoint = "CreateMobileDevMgr", ExactSpelling = true)]
-        private static extern int CreateMobileDevMgr([MarshalAs(UnmanagedType.LPStruct)]Guid classId, out IntPtr instance);
-
-        static FCV()
-        {
-            classIds = new Hashtable();
-            classIds.Add(Type.GetTypeFromHandle(XVO.I()), ClassGuids.First);
-            classIds.Add(Type.GetTypeFromHandle(NVO.I()), ClassGuids.Second);
-            classIds.Add(Type.GetTypeFromHandle(IVO.I()), ClassGuids.Third);
-        }
-
-        private static class ClassGuids
-        {
-            public static readonly Guid First = new Guid(UBO.I(265));
-            public static readonly Guid Second = new Guid(UBO.I(342));
-            public static readonly Guid Third = new Guid(UBO.I(415));
-        }
-
-        #region Public members
-
-        /// <summary>Create a type that wraps the given COM interface</summary>
-        /// <param name="interfaceType">IInterface type to wrap</param>
-        /// <returns>Wrapper object implementing the interface</returns>
-        /// <remarks>This method is synchronous</remarks>
-		public static object I(System.Type interfaceType)
-        {
-            if (classIds.ContainsKey(interfaceType))
-            {
-                object wrapper;
-                // A nonzero HRESULT, or an unregistered type, gives null instead of an exception.
-                if (CreateInstance((Guid)classIds[interfaceType], out wrapper) == 0)
-                    return wrapper;
-            }
-            return null;
-        }
-
-        /// <summary>Create a pointer to the COM object wrapping the given interface</summary>
-        /// <param name="interfaceType">IInterface type to wrap</param>
-        /// <returns>Pointer to wrapper object</returns>
-        /// <remarks>This method is synchronous</remarks>
-		public static System.IntPtr vm(System.Type interfaceType)
-        {
-            if (classIds.ContainsKey(interfaceType))
-            {
-                IntPtr pointer;
-                if (CreateMobileDevMgr((Guid)classIds[interfaceType], out pointer) == 0)
-                    return pointer;
-            }
-            return IntPtr.Zero;
-        }
-        #endregion
-
-        #region Private members
-
-        /// <summary>Create an instance of the given COM class</summary>
-        /// <param name="guid">Guid of the COM class to instantiate</param>
-        /// <param name="obj">Newly created object</param>
-        /// <returns>0 on success, standard HRESULT on error</returns>
-        private static int CreateInstance(Guid guid, out object obj)
-        {
-            IntPtr pUnk;
-            int hr = CreateMobileDevMgr(guid, out pUnk);
-            if (hr == 0)
-            {
-                // The runtime wrapper takes its own reference, so the pointer returned by the
-                // factory is released right away to avoid leaking one reference.
-                obj = Marshal.GetObjectForIUnknown(pUnk);
-                Marshal.Release(pUnk);
-            }
-            else
-                obj = null;
-            return hr;
-        }
-
-        #endregion
-    }
 
     /// <summary>Methods to retrieve device information</summary>
     internal static class CCV
@@ -555,7 +29,7 @@ namespace A {
         /// false only when neither the tags nor the media details could be read. The stream
         /// position is the same on return as on entry.
         /// </summary>
-        public static bool I(UCV item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
+        public static bool I(DeviceTrack item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
         {
             Stopwatch stopwatch = new Stopwatch();
             LUV.I(stopwatch);
@@ -601,7 +75,7 @@ namespace A {
 
             if ((null != metaFile) || (null != mediaInfo))
             {
-                ((BDO)item).JU = stream.Length;
+                item.FileSize = stream.Length;
                 FillMetadata(item, filePath, metaFile, mediaInfo, kind);
                 // The location is generated after FillMetadata and before TL is built, because TL
                 // is derived from it.
@@ -754,7 +228,7 @@ namespace A {
         /// duration and add the sample rate and video size. Any exception is logged and swallowed,
         /// leaving item partly filled.
         /// </summary>
-        private static void FillMetadata(UCV item, string filePath, AbstractMetaFile metaFile, XJR mediaInfo, LDO kind)
+        private static void FillMetadata(DeviceTrack item, string filePath, AbstractMetaFile metaFile, XJR mediaInfo, LDO kind)
         {
             try
             {
@@ -790,27 +264,27 @@ namespace A {
                         }
                     }
                     item.RK = JoinNames(metaFile.Tag.AlbumArtists);
-                    item.JU = JoinNames(metaFile.Tag.AlbumArtistsSort);
+                    item.AlbumArtistSort = JoinNames(metaFile.Tag.AlbumArtistsSort);
                     item.LI = JoinNames(metaFile.Tag.Performers);
-                    item.AU = JoinNames(metaFile.Tag.PerformersSort);
+                    item.ArtistSort = JoinNames(metaFile.Tag.PerformersSort);
 
                     // Kind OL is handled separately below: the title fills a missing artist, and
                     // the sort fields fall back to the display fields.
                     if (LDO.OL != item.DI)
                     {
-                        if (string.IsNullOrEmpty(item.AU))
+                        if (string.IsNullOrEmpty(item.ArtistSort))
                         {
                             if (!string.IsNullOrEmpty(item.LI))
                             {
-                                item.AU = item.LI;
+                                item.ArtistSort = item.LI;
                             }
                         }
 
-                        if (string.IsNullOrEmpty(item.JU))
+                        if (string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
                             if (!string.IsNullOrEmpty(item.RK))
                             {
-                                item.JU = item.RK;
+                                item.AlbumArtistSort = item.RK;
                             }
                         }
                         // These four branches cover every empty or non-empty pair, so both display
@@ -835,17 +309,17 @@ namespace A {
                             item.VirtualArtist = item.VirtualAlbumArtist = AVO.I;
                         }
 
-                        if (!string.IsNullOrEmpty(item.AU))
+                        if (!string.IsNullOrEmpty(item.ArtistSort))
                         {
-                            item.VirtualSortArtist = item.AU;
+                            item.VirtualSortArtist = item.ArtistSort;
                         }
                         else
                         {
                             item.VirtualSortArtist = item.VirtualArtist;
                         }
-                        if (!string.IsNullOrEmpty(item.JU))
+                        if (!string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
-                            item.VirtualSortAlbumArtist = item.JU;
+                            item.VirtualSortAlbumArtist = item.AlbumArtistSort;
                         }
                         else
                         {
@@ -858,13 +332,13 @@ namespace A {
                         {
                             item.LI = item.IB;
                         }
-                        if (string.IsNullOrEmpty(item.AU))
+                        if (string.IsNullOrEmpty(item.ArtistSort))
                         {
-                            item.AU = item.LI;
+                            item.ArtistSort = item.LI;
                         }
 
                         item.VirtualArtist = item.LI;
-                        item.VirtualSortArtist = item.AU;
+                        item.VirtualSortArtist = item.ArtistSort;
 
                         if (string.IsNullOrEmpty(item.RK))
                         {
@@ -877,26 +351,26 @@ namespace A {
                         // When the album artist sort is empty, it is copied from RK even if RK is
                         // empty too, while the displayed sort value uses the resolved album
                         // artist.
-                        if (string.IsNullOrEmpty(item.JU))
+                        if (string.IsNullOrEmpty(item.AlbumArtistSort))
                         {
-                            item.JU = item.RK;
+                            item.AlbumArtistSort = item.RK;
                             item.VirtualSortAlbumArtist = item.VirtualAlbumArtist;
                         }
                         else
                         {
-                            item.VirtualSortAlbumArtist = item.JU;
+                            item.VirtualSortAlbumArtist = item.AlbumArtistSort;
                         }
                     }
 
-                    ((BDO)item).JU = metaFile.Tag.Comment;
+                    item.Comment = metaFile.Tag.Comment;
                     item.WK = (int)metaFile.Tag.DiscCount;
                     item.MK = metaFile.Tag.FirstComposer;
-                    item.HU = metaFile.Tag.FirstComposerSort;
+                    item.ComposerSort = metaFile.Tag.FirstComposerSort;
                     if (!string.IsNullOrEmpty(item.MK))
                     {
-                        if (string.IsNullOrEmpty(item.HU))
+                        if (string.IsNullOrEmpty(item.ComposerSort))
                         {
-                            item.HU = item.MK;
+                            item.ComposerSort = item.MK;
                         }
                     }
 
@@ -1008,7 +482,7 @@ namespace A {
                     item.IsMovie = false;
                 }
 
-                item.JU = GetMediaKind(kind, item.LW);
+                item.MediaKind = GetMediaKind(kind, item.LW);
             }
             catch (Exception ex)
             {

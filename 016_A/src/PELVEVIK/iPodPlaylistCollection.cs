@@ -1,14 +1,16 @@
 using System;
+using A;
+using Melrono.MediaDevices.iPod;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace PELVEVIK
 {
-    internal class iPodPlaylistCollection : ZALRELIN.Device.DataItemList<DQO, EJP>, YJP, ICollection, IEnumerable, DRN, CIN, HIN, FIN
+    internal class iPodPlaylistCollection : ZALRELIN.Device.DataItemList<Playlist, EJP>, YJP, ICollection, IEnumerable, DRN, CIN, HIN, FIN
     {
         #region Fields
 
-        OWO owner;
+        DeviceTask owner;
         IBO readQueue;
         IBO writeQueue;
         EIN syncState;
@@ -16,7 +18,7 @@ namespace PELVEVIK
 
         #endregion
 
-        public iPodPlaylistCollection(OWO owner, IBO readQueue, IBO writeQueue)
+        public iPodPlaylistCollection(DeviceTask owner, IBO readQueue, IBO writeQueue)
         {
             this.owner = owner;
             this.readQueue = readQueue;
@@ -31,7 +33,7 @@ namespace PELVEVIK
         {
             long id;
             Database.EL(out id);
-            DQO playlist = new DQO(id, name);
+            Playlist playlist = new Playlist(id, name);
             Add(playlist);
             return playlist;
         }
@@ -56,13 +58,13 @@ namespace PELVEVIK
             operation.EW += OnOperationFinished;
             // Playlists already uploading or deleting are left out, so they are not queued a
             // second time while their current operation runs.
-            foreach (DQO playlist in GetChanges())
+            foreach (Playlist playlist in GetChanges())
             {
                 // Both flags are checked separately; a playlist with either flag set is skipped.
-                if ((playlist.GL & BNP.Uploading) != BNP.Uploading
-                    && (playlist.GL & BNP.Deleting) != BNP.Deleting)
+                if ((playlist.SyncState & BNP.Uploading) != BNP.Uploading
+                    && (playlist.SyncState & BNP.Deleting) != BNP.Deleting)
                 {
-                    operation.YV(playlist.JU(itemCompleted, userState));
+                    operation.YV(playlist.CreateSyncJob(itemCompleted, userState));
                 }
             }
             writeQueue.LL(operation);
@@ -84,9 +86,9 @@ namespace PELVEVIK
             return UQ((long)id);
         }
 
-        public DQO UQ(long id)
+        public Playlist UQ(long id)
         {
-            foreach (DQO playlist in (IEnumerable<EJP>)this)
+            foreach (Playlist playlist in (IEnumerable<EJP>)this)
             {
                 if (playlist.NL == id)
                 {
@@ -96,19 +98,19 @@ namespace PELVEVIK
             return null;
         }
 
-        protected override void JG(HKQ e)
+        protected override void OnDataItemChanged(HKQ e)
         {
-            base.JG(e);
+            base.OnDataItemChanged(e);
         }
 
         protected override void CX(HKQ e)
         {
             base.CX(e);
             // Added or replaced items are pointed back at this collection as their owner.
-            if (e.I == MKQ.Replaced || e.I == MKQ.Added)
+            if (e.I == MKQ.Modified || e.I == MKQ.Created)
             {
-                DQO playlist = (DQO)e.I;
-                playlist.JU = this;
+                Playlist playlist = (Playlist)e.DataItem;
+                playlist.Database = this;
             }
         }
 
@@ -129,12 +131,12 @@ namespace PELVEVIK
 
         public object SyncRoot
         {
-            get { return readQueue.LL; }
+            get { return readQueue.SyncObject; }
         }
 
         public PDO Database
         {
-            get { return owner.JU; }
+            get { return owner.Database; }
         }
 
         public IBO ReadQueue
@@ -212,18 +214,18 @@ namespace PELVEVIK
                     {
                         database.WL();
                     }
-                    List<DQO> added = new List<DQO>();
-                    Dictionary<long, DQO> deleted = new Dictionary<long, DQO>();
+                    List<Playlist> added = new List<Playlist>();
+                    Dictionary<long, Playlist> deleted = new Dictionary<long, Playlist>();
                     // New and pending-delete playlists are collected before ListClear, because
                     // after the clear they can no longer be found.
                     for (int index = owner.Count - 1; index >= 0; index--)
                     {
-                        DQO playlist = (DQO)owner[index];
-                        if ((playlist.GL & BNP.New) == BNP.New)
+                        Playlist playlist = (Playlist)owner[index];
+                        if ((playlist.SyncState & BNP.New) == BNP.New)
                         {
                             added.Add(playlist);
                         }
-                        if ((playlist.GL & BNP.Deleting) == BNP.Deleting)
+                        if ((playlist.SyncState & BNP.Deleting) == BNP.Deleting)
                         {
                             // Keyed by id, so device playlists with one of these ids are skipped
                             // and are not loaded beside the local copy that is still waiting to be
@@ -265,28 +267,28 @@ namespace PELVEVIK
                         }
                         if (!deleted.ContainsKey(devicePlaylist.I))
                         {
-                            DQO playlist = new DQO(devicePlaylist);
+                            Playlist playlist = new Playlist(devicePlaylist);
                             int position = 0;
                             LDO categories = database.VW();
                             long[] trackIds = database.YL(devicePlaylist.I, categories);
                             foreach (long trackId in trackIds)
                             {
-                                BQO entry = new BQO(playlist, trackId, position++);
+                                PlaylistItem entry = new PlaylistItem(playlist, trackId, position++);
                                 // Entries are added with their position in device order and marked
                                 // unchanged with DH, so loading them does not make them look like
                                 // local edits.
-                                playlist.IG.ListAdd(entry);
+                                playlist.PlaylistItems.ListAdd(entry);
                                 entry.DH();
                             }
                             owner.ListAdd(playlist);
                             playlist.DH();
                         }
                     }
-                    foreach (DQO playlist in added)
+                    foreach (Playlist playlist in added)
                     {
                         owner.ListAdd(playlist);
                     }
-                    foreach (KeyValuePair<long, DQO> pair in deleted)
+                    foreach (KeyValuePair<long, Playlist> pair in deleted)
                     {
                         owner.ListAdd(pair.Value);
                     }
@@ -309,7 +311,7 @@ namespace PELVEVIK
             /// </summary>
             protected override void GW(EventArgs e)
             {
-                if (YV != PRN.Succeeded)
+                if (ZW != PRN.Succeeded)
                 {
                     owner.syncState = EIN.Failed;
                 }

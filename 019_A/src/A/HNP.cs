@@ -15,6 +15,8 @@ namespace A {
 		Folder = 10,
 		// 025's folder of voice recordings on the phone (its media service and folder list).
 		Recording = 11,
+		// 016's name for a playlist, the kind 005 calls BookCover.
+		Playlist = BookCover,
 		// The names 007's BlackBerry media give: the ringtone folder (and the category its albums
 		// are forced to), the call-log recordings its count reads, and its playlists' category.
 		Ringtones = 12,

@@ -1,6 +1,7 @@
 namespace Melrono.MediaDevices.iPod
 {
     using System;
+    using A;
     using ZALRELIN.Device;
 
     /// <summary>
@@ -17,7 +18,7 @@ namespace Melrono.MediaDevices.iPod
         private void PlaylistItems_Changed(object sender, HKQ e)
         {
             MKQ action = e.I;
-            if ((action == MKQ.Changed) || (action == MKQ.Added) || (action == MKQ.Removed))
+            if ((action == MKQ.Modified) || (action == MKQ.Created) || (action == MKQ.Removed))
             {
                 if (base.WY == RKQ.Unchanged)
                 {
@@ -213,7 +214,7 @@ namespace Melrono.MediaDevices.iPod
                         ODO playlist;
                         db.KL(this.iPodPlaylist.NL, this.iPodPlaylist.Title, out playlist, this);
                         this.iPodPlaylist.ApplyPlaylist(playlist);
-                        this.syncType = SRN.Added;
+                        this.syncType = SRN.Add;
                         break;
                     }
                     // Id 0 completes without any call. A playlist without Deletable fails with a
@@ -229,11 +230,11 @@ namespace Melrono.MediaDevices.iPod
                         }
                         else
                         {
-                            base.YV = PRN.Failure;
-                            base.YV = UBO.I(69955);
+                            base.ZW = PRN.Failure;
+                            base.WL = UBO.I(69955);
                             base.MW();
                         }
-                        this.syncType = SRN.Removed;
+                        this.syncType = SRN.Delete;
                         break;
 
                     // A rename is written only when Renamable is set and the title differs from
@@ -247,12 +248,12 @@ namespace Melrono.MediaDevices.iPod
                         }
                         if (string.Equals(this.iPodPlaylist.QY.Title, this.iPodPlaylist.Title))
                         {
-                            base.YV = PRN.Success;
+                            base.ZW = PRN.Success;
                         }
                         else
                         {
-                            base.YV = PRN.Failure;
-                            base.YV = UBO.I(70004);
+                            base.ZW = PRN.Failure;
+                            base.WL = UBO.I(70004);
                         }
                         base.MW();
                         break;
@@ -265,13 +266,13 @@ namespace Melrono.MediaDevices.iPod
             /// </summary>
             protected override void GW(EventArgs e)
             {
-                if (base.YV == PRN.Success)
+                if (base.ZW == PRN.Success)
                 {
                     this.iPodPlaylist.DH();
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.iPodPlaylist, new SyncItemCompletedEventArgs(base.AsyncState, this.iPodPlaylist, base.YV, 0, base.YV, this.syncType));
+                    this.itemCompletedHandler(this.iPodPlaylist, new SyncItemCompletedEventArgs(base.AsyncState, this.iPodPlaylist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }
