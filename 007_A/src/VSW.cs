@@ -108,11 +108,11 @@ namespace A
         #region AJP 成员
 
         /// <summary>
-        /// Always returns Calendar, whatever the record holds.
+        /// Always returns Playlist, whatever the record holds.
         /// </summary>
         public HNP Category
         {
-            get { return HNP.Calendar; }
+            get { return HNP.Playlist; }
         }
 
         #endregion
