@@ -18,9 +18,8 @@ namespace A {
 		// 016's name for a playlist, the kind 005 calls BookCover.
 		Playlist = BookCover,
 		// The names 007's BlackBerry media give: the ringtone folder (and the category its albums
-		// are forced to), the call-log recordings its count reads, and its playlists' category.
+		// are forced to) and the call-log recordings its count reads.
 		Ringtones = 12,
 		CallLogs = 13,
-		Calendar = 14,
     }
 }
