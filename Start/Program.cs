@@ -16,6 +16,7 @@ namespace Start
 		{
 			LoadSettings();
 			ListDeviceNodes();
+			ListItunesBackups();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			StartMacUsbDevices();
 			ListAndroidDevices();
@@ -59,6 +60,23 @@ namespace Start
 			catch (Exception ex)
 			{
 				Report("Windows device nodes", ex);
+			}
+		}
+
+		// iTunes backups on disk (017): the backup folders XXO finds in the iTunes backup folder of
+		// this system, each with its device name, folder, date and whether it is encrypted.
+		private static void ListItunesBackups()
+		{
+			try
+			{
+				foreach (WXP backup in XXO.I())
+				{
+					Console.WriteLine("iTunes backup: {0} ({1}), made {2}, {3}", backup.I, backup.Z, backup.DL, backup.QL ? "encrypted" : "not encrypted");
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("iTunes backups (017)", ex);
 			}
 		}
 
@@ -221,6 +239,25 @@ namespace Start
 			catch (Exception ex)
 			{
 				Report("backup files (005)", ex);
+			}
+			try
+			{
+				// BFL's scan task (what BFL.Instance.I starts on a worker thread), run here on this
+				// thread, so that a failure reaches the report below instead of the worker.
+				YMN scan = new PFL(BFL.Instance, null, null);
+				scan.OB();
+				if (scan.Error != null)
+				{
+					Report("BlackBerry backups (006): the scan", scan.Error);
+				}
+				foreach (YPW backup in BFL.Instance.Backups ?? new YPW[0])
+				{
+					Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+				}
+			}
+			catch (Exception ex)
+			{
+				Report("BlackBerry backups (006)", ex);
 			}
 		}
 

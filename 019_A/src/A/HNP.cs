@@ -15,5 +15,11 @@ namespace A {
 		Folder = 10,
 		// 025's folder of voice recordings on the phone (its media service and folder list).
 		Recording = 11,
+		// 016's name for a playlist, the kind 005 calls BookCover.
+		Playlist = BookCover,
+		// The names 007's BlackBerry media give: the ringtone folder (and the category its albums
+		// are forced to) and the call-log recordings its count reads.
+		Ringtones = 12,
+		CallLogs = 13,
     }
 }

@@ -1,6 +1,8 @@
 namespace Melrono.MediaDevices.iPod
 {
     using System;
+    using A;
+    using PELVEVIK;
     using System.Drawing;
     using ZALRELIN.Device;
 
@@ -10,7 +12,7 @@ namespace Melrono.MediaDevices.iPod
     /// </summary>
     internal class Playlist : XKQ<Playlist.PlaylistState>, EJP, JNP, RJP, IKQ, WRN
     {
-        private FWO database;
+        private iPodPlaylistCollection database;
         private PlaylistItems items;
         private BNP syncFlags;
 
@@ -47,7 +49,7 @@ namespace Melrono.MediaDevices.iPod
         public XJN Sync(SyncItemCompletedHandler itemCompletedHandler, object userState)
         {
             YFV job = CreateSyncJob(itemCompletedHandler, userState);
-            this.database.AU.LL(job);
+            this.database.WriteQueue.LL(job);
             return job;
         }
 
@@ -119,7 +121,7 @@ namespace Melrono.MediaDevices.iPod
         public BNP SyncState =>
         this.syncFlags;
 
-        internal FWO Database
+        internal iPodPlaylistCollection Database
         {
             get => 
         this.database;
@@ -128,13 +130,13 @@ namespace Melrono.MediaDevices.iPod
         }
 
         public PDO Db =>
-        this.database.JU;
+        this.database.Database;
 
         public IBO UsbDevice =>
-        this.database.JU;
+        this.database.ReadQueue;
 
         public IBO AppleDevice =>
-        this.database.AU;
+        this.database.WriteQueue;
 
         public bool Master =>
         base.QT.IsMaster;
@@ -153,6 +155,18 @@ namespace Melrono.MediaDevices.iPod
 
         public object DbContext =>
         base.QT.Context;
+
+        object EJP.EZ =>
+        this.DbContext;
+
+        XJN JNP.FL(GDN I, Size Z, SyncCompletedHandler DL, object LL) =>
+        this.SyncArtwork(I, Z, DL, LL);
+
+        BNP JNP.GL =>
+        this.SyncState;
+
+        XJN WRN.LL(SyncItemCompletedHandler I, object Z) =>
+        this.Sync(I, Z);
 
         public bool IsPodCasts =>
         base.QT.IsPodcasts;
@@ -256,18 +270,18 @@ namespace Melrono.MediaDevices.iPod
                 {
                     case RKQ.Added:
                         AddPlaylist(db, this);
-                        this.syncType = SRN.Added;
+                        this.syncType = SRN.Add;
                         break;
 
                     case RKQ.Deleted:
                         RemovePlaylist(db, this);
-                        this.syncType = SRN.Removed;
+                        this.syncType = SRN.Delete;
                         break;
 
                     // syncType is set before UpdatePlaylist is called, unlike the other cases. It
                     // is then in place even if the update completes synchronously.
                     case RKQ.Modified:
-                        this.syncType = SRN.Updated;
+                        this.syncType = SRN.Update;
                         UpdatePlaylist(db, this);
                         break;
 
@@ -306,7 +320,7 @@ namespace Melrono.MediaDevices.iPod
                 }
                 if (this.itemCompletedHandler != null)
                 {
-                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(((VMN)this).Z, this.playlist, base.ZW, 0, base.YV, this.syncType));
+                    this.itemCompletedHandler(this.playlist, new SyncItemCompletedEventArgs(this.AsyncState, this.playlist, base.ZW, 0, base.WL, this.syncType));
                 }
                 base.GW(e);
             }
@@ -357,9 +371,9 @@ namespace Melrono.MediaDevices.iPod
             private void UpdatePlaylist(PDO db, HFV routine)
             {
                 PlaylistItem[] changes = this.playlist.items.GetChanges();
-                CFV subTasks = new CFV(routine, PSO.I(changes) + 1);
+                CFV subTasks = new CFV(routine, (int)PSO.I(changes) + 1);
                 db.DW(this.playlist.NL, this.playlist.Title, subTasks);
-                for (int i = 0; i < PSO.I(changes); i++)
+                for (int i = 0; i < (int)PSO.I(changes); i++)
                 {
                     PlaylistItem item = changes[i];
                     switch (item.WY)

@@ -1,6 +1,7 @@
 namespace Melrono.MediaDevices.iPod
 {
     using System;
+    using A;
     using ZALRELIN.Device;
 
     internal class iPodDevice : PWO, UJP, PJP, DRN, CIN, HIN, FIN, XNP
@@ -297,14 +298,14 @@ namespace Melrono.MediaDevices.iPod
                         return;
                     }
                     // Loaded and the version bump are set only once every step has passed.
-                    base.YV = PRN.Success;
+                    base.ZW = PRN.Success;
                     this.device.syncVersion++;
                     this.device.syncState = EIN.Loaded;
                     this.device.playlists.AcceptChanges();
                 }
                 catch
                 {
-                    base.YV = PRN.Failure;
+                    base.ZW = PRN.Failure;
                 }
                 base.MW();
             }
