@@ -728,7 +728,7 @@ namespace A
                         if (OB(child))
                         {
                             OB(ConnectionStringTable.Get(396));
-                            XJN restartTask = YBB.WL(child);
+                            XJN restartTask = DeviceNodeRestart.Start(child);
                             task.TB(1000);
                             node.I(true);
                             break;
