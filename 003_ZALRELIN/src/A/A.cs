@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using ZALRELIN.Device;
+using ZALRELIN.Device.Android;
 using ZALRELIN.Device.Android.Protocols.Packets;
 
 namespace A

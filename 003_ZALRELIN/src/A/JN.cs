@@ -1,5 +1,7 @@
 namespace A
 {
+    using UR = ZALRELIN.Device.Android.Connection;
+    using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
     using System.ComponentModel;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols.Packets;
@@ -33,7 +35,7 @@ namespace A
         {
             responseCallback = responseHandler;
             jq = packet;
-            base.Z = userState;
+            base.y = userState;
         }
 
         public JN(IQPacket packet, SyncCompletedHandler completedHandler, object userState) : base(completedHandler, userState)
@@ -55,11 +57,11 @@ namespace A
             DM request;
             if (responseHandler != null)
             {
-                request = connection.VL(this.XL, responseHandler, progress, new SyncCompletedHandler(OnCompleted), base.Z);
+                request = connection.Query(this.XL, responseHandler, progress, new SyncCompletedHandler(OnCompleted), base.y);
             }
             else
             {
-                request = connection.VL(this.XL, new IQResponseEventHandler(this.SL), progress, new SyncCompletedHandler(OnCompleted), base.Z);
+                request = connection.Query(this.XL, new IQResponseEventHandler(this.SL), progress, new SyncCompletedHandler(OnCompleted), base.y);
             }
             ((NJN) request).UB += new ProgressChangedEventHandler(this.IW);
             return request;
@@ -75,7 +77,7 @@ namespace A
             {
                 if (base.CB == MJN.I)
                 {
-                    DM request = jp.VL(this.XL, new IQResponseEventHandler(this.SL), progress, new SyncCompletedHandler(OnCompleted), base.Z);
+                    DM request = jp.Query(this.XL, new IQResponseEventHandler(this.SL), progress, new SyncCompletedHandler(OnCompleted), base.y);
                     ((NJN) request).UB += new ProgressChangedEventHandler(this.IW);
                     return base.BB(request);
                 }

@@ -1,3 +1,5 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using System;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using ZALRELIN.Device;
@@ -14,7 +16,7 @@ namespace A
         {
             // A get request whose body carries only the file path, so the phone scans one file at
             // a time.
-            return client.VL(IQPacketType.get, new MediaScanerQuery(filePath), itemEventHandler, tag);
+            return client.Query(IQPacketType.get, new MediaScanerQuery(filePath), itemEventHandler, tag);
         }
 
         public static XJN GetPhotoInfo(UR client, int id, IQResponseEventHandler itemEventHandler, 
@@ -22,7 +24,7 @@ namespace A
         {
             // Photo, video and audio info share this shape: a get query with the media id, plus a
             // completed handler and encoding that the simpler VL overload does not take.
-            return client.VL(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6413), id)),
+            return client.Query(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6413), id)),
                 itemEventHandler, enc, completedEventHandler, tag);
         }
 
@@ -32,21 +34,21 @@ namespace A
         /// </summary>
         public static XJN SendSetQuery(UR client, IQQuery query, IQResponseEventHandler itemEventHandler, Object tag)
         {
-            return client.VL(IQPacketType.set, query, itemEventHandler, tag);
+            return client.Query(IQPacketType.set, query, itemEventHandler, tag);
         }
 
         public static XJN GetVideoInfo(UR client, int id, IQResponseEventHandler itemEventHandler,
             VJP enc, SyncCompletedHandler completedEventHandler, Object tag)
         {
 
-            return client.VL(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6319), id)),
+            return client.Query(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6319), id)),
                     itemEventHandler, enc, completedEventHandler, tag);
         }
 
         public static XJN GetAudioInfo(UR client, int id, IQResponseEventHandler itemEventHandler,
             VJP enc, SyncCompletedHandler completedEventHandler, Object tag)
         {
-            return client.VL(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6169), id)),
+            return client.Query(new IQPacket(IQPacketType.get, new IQQuery(IJ.I(6169), id)),
                 itemEventHandler, enc, completedEventHandler, tag);
         }
 
@@ -55,7 +57,7 @@ namespace A
         {
             // Uses the same namespace key as PlaylistQuery, so reading and changing playlists go
             // to one endpoint, told apart only by packet type and action.
-            return client.VL(IQPacketType.get, new IQQuery(IJ.I(6302)), itemEventHandler, completedEventHandler, tag);
+            return client.Query(IQPacketType.get, new IQQuery(IJ.I(6302)), itemEventHandler, completedEventHandler, tag);
         }
 
         public static DM GetThumbnail(UR client, int id, string localFile, ThumbnailType type,
@@ -63,7 +65,7 @@ namespace A
         {
             // Forwards every argument unchanged; width, height and seekTime reach VR.I as given,
             // with no range check here.
-            return VR.I(client, id, localFile, type, width, height, seekTime, itemEventHandler, tag);
+            return FileRequests.QueryThumbnail(client, id, localFile, type, width, height, seekTime, itemEventHandler, tag);
         }
     }
 }

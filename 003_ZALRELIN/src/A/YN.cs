@@ -1,5 +1,6 @@
 namespace A
 {
+    using UR = ZALRELIN.Device.Android.Connection;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

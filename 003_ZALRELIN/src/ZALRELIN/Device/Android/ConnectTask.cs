@@ -1,3 +1,4 @@
+using A;
 using System;
 using ZALRELIN.Device.Tasks;
 using ZALRELIN.Device.Android;

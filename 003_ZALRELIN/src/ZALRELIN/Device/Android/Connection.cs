@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android
 {
+	using A;
 	using System;
 	using System.Diagnostics;
 	using System.Net.Sockets;
@@ -281,7 +282,7 @@ namespace ZALRELIN.Device.Android
 			CloseImpl(true, EventArgs.Empty);
 		}
 
-		public bool StartSynchronous()
+		public override bool StartSynchronous()
 		{
 			// Reuses a connected client; a new socket and threads are made only when none is
 			// usable.
@@ -925,7 +926,7 @@ namespace ZALRELIN.Device.Android
         {
             // With the collector on, the whole packet is logged; errors are always logged in full;
             // otherwise only type, id and the first child's rcpt.
-            if (ConnectionDataCollector.Default.Enabled)
+            if (DataCollector.Enabled)
             {
                 AddText(ele.OuterXml, ETEchoKind.EchoReason);
             }
@@ -1017,7 +1018,7 @@ namespace ZALRELIN.Device.Android
 			}
 		}
 
-		public int SendTimeout
+		public override int SendTimeout
 		{
 			get
 			{
@@ -1573,7 +1574,7 @@ namespace ZALRELIN.Device.Android
                 writer.Flush();
 
                 // Echo with simple formatting
-                if (ConnectionDataCollector.Default.Enabled)
+                if (DataCollector.Enabled)
                 {
                     con.AddText(str, ETEchoKind.EchoPlain);
                 }
@@ -1609,8 +1610,8 @@ namespace ZALRELIN.Device.Android
             {
                 this._eventResponse = response;
                 this._progress = progress;
-                SyncCompleted += syncCompleted;
-                _syncState = sync;
+                DV += syncCompleted;
+                y = sync;
             }
 
             public SendQuery(IQPacket packet, IQResponseEventHandler response, SyncCompletedHandler syncCompleted, object sync)
@@ -1621,15 +1622,15 @@ namespace ZALRELIN.Device.Android
             public SendQuery(IQPacket packet, SyncCompletedHandler syncCompleted, object sync)
                 : base(packet)
             {
-                this.SyncCompleted += syncCompleted;
-                _syncState = sync;
+                this.DV += syncCompleted;
+                y = sync;
             }
  
             public SendQuery(Packet packet, IQResponseEventHandler response, object sync)
                 : base(packet)
             {
                 _eventResponse = response;
-                _syncState = sync;
+                y = sync;
             }
  
             protected internal override void OndoSend(Connection con, StreamWriter writer)
@@ -1637,7 +1638,7 @@ namespace ZALRELIN.Device.Android
                 this._connection = con;
                 // Progress is 5 on dequeue and 10 after writing, so replies fill the range from 10
                 // to 100.
-                EndTrigger(5);
+                IW(5);
                 if (string.IsNullOrEmpty(_id))
                 {
                     _id = con.GetSequenceNumber();
@@ -1647,16 +1648,16 @@ namespace ZALRELIN.Device.Android
                 // handler to take it.
                 con.AddPacketHandler(_id, this);
                 base.OndoSend(con, writer);
-                EndTrigger(10);
+                IW(10);
             }
 
-            public override void CancelAsync()
+            public override void DL()
             {
-                if (!CancellationPending)
+                if (!ZL)
                 {
                     if (!IsCompleted)
                     {
-                        base.CancelAsync();
+                        base.DL();
                         Connection c = _connection;
                         if (c != null && _id != null)
                         {
@@ -1665,8 +1666,8 @@ namespace ZALRELIN.Device.Android
                         }
                         // The cancelled result is raised before completion so waiters see the
                         // cancelled state.
-                        TriggerSync(new IQResponseEventArgs(IQResponseType.cancelled, _syncState));
-                        SendCompleted();
+                        TriggerSync(new IQResponseEventArgs(IQResponseType.cancelled, y));
+                        PW();
                         _connection = null;
                     }
                 }
@@ -1674,11 +1675,11 @@ namespace ZALRELIN.Device.Android
 
             private void TriggerSync(IQResponseEventArgs e)
             {
-                if (_progressPercentage < 100)
+                if (Progress < 100)
                 {
                     if (e.State == IQResponseType.response)
                     {
-                        EndTrigger(100);
+                        IW(100);
                     }
                 }
  
@@ -1687,25 +1688,25 @@ namespace ZALRELIN.Device.Android
                 {
                     handler(this, e);
                 }
-                TriggerSync(e.ToSyncCompletedEventArgs(_progressPercentage));
+                TriggerSync(e.ToSyncCompletedEventArgs(Progress));
             }
 
             /// <summary>
             /// Empty so completion is raised only through TriggerSync, not by the base class.
             /// </summary>
-            protected override void OnCompleted(SyncCompletedEventArgs args)
+            protected override void IL(SyncCompletedEventArgs args)
             {
             }
 
             protected void TriggerSync(SyncCompletedEventArgs args)
             {
-                base.OnCompleted(args);
+                base.IL(args);
             }
 
             private void TriggerSync(IQResponseEventArgs e, IQResponse r)
             {
                 // Maps page progress 0–100 onto 10–100; a page at 50% gives 10 + 50*90/100 = 55.
-                EndTrigger(10 + r.ProgressPercentage * 90 / 100);
+                IW(10 + r.ProgressPercentage * 90 / 100);
  
                 IQResponseEventHandler handler = _eventResponse;
                 if (_eventResponse != null)
@@ -1719,7 +1720,7 @@ namespace ZALRELIN.Device.Android
                 }
                 if (r.IsLastPage)
                 {
-                    TriggerSync(e.ToSyncCompletedEventArgs(_progressPercentage));
+                    TriggerSync(e.ToSyncCompletedEventArgs(Progress));
                 }
             }
  
@@ -1729,12 +1730,12 @@ namespace ZALRELIN.Device.Android
                 {
                     if (result != null)
                     {
-                        _querySyncArgs = new IQResponseEventArgs(result, _syncState);
-                        _ErrSucceed = _querySyncArgs.State == IQResponseType.response;
-                        if (!_ErrSucceed)
+                        _querySyncArgs = new IQResponseEventArgs(result, y);
+                        Succeeded = _querySyncArgs.State == IQResponseType.response;
+                        if (!Succeeded)
                         {
-                            _ErrCode = _querySyncArgs.ErrorCode;
-                            _ErrText = _querySyncArgs.ErrorText;
+                            TW = _querySyncArgs.ErrorCode;
+                            WL = _querySyncArgs.ErrorText;
                         }
                         IQResponse response = _querySyncArgs.ResponsePacket.Response;
                         if (response != null)
@@ -1762,8 +1763,8 @@ namespace ZALRELIN.Device.Android
                     {
                         // A null result comes from a closing connection and is reported as an
                         // error.
-                        _querySyncArgs = new IQResponseEventArgs(IQResponseType.error, _syncState);
-                        _ErrSucceed = _querySyncArgs.State == IQResponseType.response;
+                        _querySyncArgs = new IQResponseEventArgs(IQResponseType.error, y);
+                        Succeeded = _querySyncArgs.State == IQResponseType.response;
                         TriggerSync(_querySyncArgs);
                     }
                 }
@@ -1772,7 +1773,7 @@ namespace ZALRELIN.Device.Android
                     Trace.WriteLine(x.Message);
                 }
                 // Completion is signalled for every final reply, even if a callback threw.
-                SendCompleted();
+                PW();
                 return true;
             }
 
@@ -1790,7 +1791,7 @@ namespace ZALRELIN.Device.Android
                 {
                     if (_querySyncArgs == null)
                     {
-                        _querySyncArgs = new IQResponseEventArgs(IQResponseType.error, _syncState);
+                        _querySyncArgs = new IQResponseEventArgs(IQResponseType.error, y);
                     }
                     return _querySyncArgs;
                 }
@@ -1808,7 +1809,7 @@ namespace ZALRELIN.Device.Android
             {
                 get
                 {
-                    return _progressPercentage;
+                    return Progress;
                 }
             }
 
@@ -1824,7 +1825,7 @@ namespace ZALRELIN.Device.Android
             {
                 get
                 {
-                    return CancellationPending;
+                    return ZL;
                 }
             }
         }
@@ -1839,22 +1840,22 @@ namespace ZALRELIN.Device.Android
             public SendMessage(MsgPacket packet, SyncCompletedHandler syncCompleted, object sync)
                 : base(packet)
             {
-                SyncCompleted += syncCompleted;
-                _syncState = sync;
+                DV += syncCompleted;
+                y = sync;
             }
 
             public SendMessage(MsgPacket packet, MsgResponseEventHandler response, object sync)
                 : base(packet)
             {
                 _eventResponse = response;
-                _syncState = sync;
+                y = sync;
             }
 
             protected internal override void OndoSend(Connection con, StreamWriter writer)
             {
                 _connection = con;
                 // Messages go 25 on dequeue, 50 after writing, 75 on reply and 100 once handled.
-                EndTrigger(25);
+                IW(25);
                 if (string.IsNullOrEmpty(_id))
                 {
                     _id = con.GetSequenceNumber();
@@ -1862,22 +1863,22 @@ namespace ZALRELIN.Device.Android
                 }
                 con.AddPacketHandler(_id, this);
                 base.OndoSend(con, writer);
-                EndTrigger(50);
+                IW(50);
             }
  
-            public override void CancelAsync()
+            public override void DL()
             {
                 if (!IsCompleted)
                 {
-                    base.CancelAsync();
+                    base.DL();
                     Connection c = _connection;
                     if (c != null && _id != null)
                     {
                         _connection.Cancel(this);
                         bool b = c.TryRemovePacketHandler(_id);
                     }
-                    TriggerSync(new MsgResponseEventArgs(MsgResponseType.cancelled, _syncState));
-                    SendCompleted();
+                    TriggerSync(new MsgResponseEventArgs(MsgResponseType.cancelled, y));
+                    PW();
                     _connection = null;
                 }
             }
@@ -1895,25 +1896,25 @@ namespace ZALRELIN.Device.Android
             {
                 try
                 {
-                    EndTrigger(75);
+                    IW(75);
                     if (result != null)
                     {
-                        _syncArgs = new MsgResponseEventArgs(result, _syncState);
+                        _syncArgs = new MsgResponseEventArgs(result, y);
                     }
                     else
                     {
-                        _syncArgs = new MsgResponseEventArgs(MsgResponseType.error, _syncState);
+                        _syncArgs = new MsgResponseEventArgs(MsgResponseType.error, y);
                     }
                     // A message succeeds only on a notify reply.
-                    _ErrSucceed = _syncArgs.State == MsgResponseType.notify;
-                    EndTrigger(100);
+                    Succeeded = _syncArgs.State == MsgResponseType.notify;
+                    IW(100);
                     TriggerSync(_syncArgs);
                 }
                 catch (Exception x)
                 {
                     Trace.WriteLine(x.Message);
                 }
-                SendCompleted();
+                PW();
                 return true;
             }
 
@@ -1931,7 +1932,7 @@ namespace ZALRELIN.Device.Android
                 {
                     if (_syncArgs == null)
                     {
-                        _syncArgs = new MsgResponseEventArgs(MsgResponseType.error, _syncState);
+                        _syncArgs = new MsgResponseEventArgs(MsgResponseType.error, y);
                     }
                     return _syncArgs;
                 }
@@ -1957,7 +1958,7 @@ namespace ZALRELIN.Device.Android
             {
                 get
                 {
-                    return CancellationPending;
+                    return ZL;
                 }
             }
         }

@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android
 {
+    using A;
     using System.Security.Cryptography;
     using System.Xml;
 

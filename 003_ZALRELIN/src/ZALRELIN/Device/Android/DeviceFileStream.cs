@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android
 {
+    using A;
     using System;
     using System.Runtime.InteropServices;
     using System.IO;

@@ -1,3 +1,4 @@
+using A;
 using ZALRELIN.Reflection;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using ZALRELIN.Device.Tasks;

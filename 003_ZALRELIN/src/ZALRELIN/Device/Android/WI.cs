@@ -1,3 +1,4 @@
+using A;
 namespace ZALRELIN.Device.Android
 {
     /// <summary>

@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android.Data
 {
+    using A;
     using System;
     using System.Collections.Generic;
     using System.Text;

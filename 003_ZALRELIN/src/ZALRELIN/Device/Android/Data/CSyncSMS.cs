@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android.Data
 {
+    using A;
     using System;
     using ZALRELIN.Device.Android.Protocols.Packets;
     using System.Collections.Generic;

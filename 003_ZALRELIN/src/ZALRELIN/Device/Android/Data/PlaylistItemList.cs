@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android.Data
 {
+    using A;
     using ZALRELIN.Device.Android.Protocols;
     using ZALRELIN.Device.Android.Protocols.Packets;
     using ZALRELIN.Device;

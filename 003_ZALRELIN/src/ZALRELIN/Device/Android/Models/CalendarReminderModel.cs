@@ -1,3 +1,4 @@
+using A;
 using System;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using ZALRELIN.Device.Calendar;

@@ -1,3 +1,4 @@
+using A;
 using System.Collections.Generic;
 using System.Collections;
 using ZALRELIN.Device.Android.Protocols.Packets;

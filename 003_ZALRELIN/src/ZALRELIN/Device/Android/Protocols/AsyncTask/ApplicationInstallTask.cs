@@ -1,3 +1,4 @@
+using A;
 using ZALRELIN.Device.Android.Protocols.Packets;
 
 namespace ZALRELIN.Device.Android.Protocols.AsyncTask

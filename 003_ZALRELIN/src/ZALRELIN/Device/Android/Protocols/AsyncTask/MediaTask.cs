@@ -1,3 +1,4 @@
+using A;
 using System.Diagnostics;
 using ZALRELIN.Device.Android.Protocols.Packets;
 

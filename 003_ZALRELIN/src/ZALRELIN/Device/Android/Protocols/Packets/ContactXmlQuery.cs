@@ -1,3 +1,4 @@
+using A;
 using System.Xml;
 using System.Xml.Serialization;
 

@@ -1,0 +1,7 @@
+using System.Xml;
+
+namespace ZALRELIN.Device.Android
+{
+	/// <summary>A packet the connection received (Connection.PacketReceived).</summary>
+	internal delegate void NR(object sender, XmlElement packet);
+}
