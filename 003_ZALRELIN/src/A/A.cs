@@ -1,5 +1,12 @@
 #define TRACE
 
+using UR = ZALRELIN.Device.Android.Connection;
+using TB = AndroidConnection.IAdbConnection;
+using PM = A.DeviceConnectionManager;
+using FM = A.FileManager;
+using OM = A.ScreenCaptureHelper;
+using QI = ZALRELIN.Device.Android.ImageDataSource;
+using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -522,13 +529,6 @@ namespace A
 		public event EventHandler UL;
 		
 		public event EventHandler DW;
-	}
-
-	internal class AssemblyInfoAttribute : Attribute
-	{
-		public AssemblyInfoAttribute(string str)
-		{
-		}
 	}
 
 	internal class CV : QIP

@@ -1,3 +1,4 @@
+using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using System;
 
 namespace A

@@ -1,3 +1,5 @@
+using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
+using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Xml;
 using Microsoft.Win32;

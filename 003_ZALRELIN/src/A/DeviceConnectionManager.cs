@@ -1,3 +1,7 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
+using TB = AndroidConnection.IAdbConnection;
+using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

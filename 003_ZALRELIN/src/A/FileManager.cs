@@ -1,3 +1,4 @@
+using UR = ZALRELIN.Device.Android.Connection;
 using System.Collections.Generic;
 using System.Xml;
 using ZALRELIN.Device;

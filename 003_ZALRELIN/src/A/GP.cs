@@ -1,4 +1,5 @@
 namespace A {
+    using UR = ZALRELIN.Device.Android.Connection;
     using System;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols;

@@ -1,3 +1,4 @@
+using UR = ZALRELIN.Device.Android.Connection;
 using ZALRELIN.Device;
 using A;
 namespace A

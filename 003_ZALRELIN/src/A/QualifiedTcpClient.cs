@@ -4,13 +4,14 @@ using System.Net.Sockets;
 using System.Diagnostics;
 
 using DORLAVIO.Localization;
+using ZALRELIN.Device.Android;
 
 namespace A
 {
 	/// <summary>
 	/// Wraps a <see cref="TcpClient"/> connection.
 	/// </summary>
-	internal class QualifiedTcpClient : ConnectionState, IDisposable
+	internal class QualifiedTcpClient : ConnectionBase, IDisposable
 	{
 		#region .ctor
 
@@ -155,7 +156,7 @@ namespace A
 					}
 					catch (Exception ex)
 					{
-						this.Trace(ex);
+						this.Error(ex.Message);
 					}
 					tcpClient.Close();
 

@@ -1,3 +1,4 @@
+using FM = A.FileManager;
 using System;
 using System.Collections.Generic;
 using System.Collections;

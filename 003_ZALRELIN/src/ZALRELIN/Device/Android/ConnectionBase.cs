@@ -53,10 +53,13 @@ namespace ZALRELIN.Device.Android
 		{
 		}
 
-		/// <summary>Opens the socket and its reader and writer; true when it is connected.</summary>
-		public abstract bool StartSynchronous();
+		/// <summary>Opens the socket and its reader and writer (Connection); true when it is connected.</summary>
+		public virtual bool StartSynchronous()
+		{
+			return false;
+		}
 
-		public abstract int SendTimeout { get; set; }
+		public virtual int SendTimeout { get; set; }
 
 		/// <summary>
 		/// Opens again with the wait the phone asked for (its iq element's wait attribute) as the

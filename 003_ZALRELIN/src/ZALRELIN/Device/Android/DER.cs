@@ -1,6 +1,8 @@
 namespace ZALRELIN.Device.Android
 {
     using A;
+    using AsyncRequest = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
+    using DataConnection = ZALRELIN.Device.Android.Connection;
     using System.Security.Cryptography;
     using System.Xml;
 
@@ -29,7 +31,7 @@ namespace ZALRELIN.Device.Android
             // mtpId goes in as the page size with the system flag set, so it is encoded into the
             // query's param. Stop uses the read action.
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(startOrStop ? MediaAction.bootapp : MediaAction.read, mtpId, true));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 检测指定包名程序是否已启动程序
@@ -38,7 +40,7 @@ namespace ZALRELIN.Device.Android
         {
             // Same query as SetAppState with startOrStop false.
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(MediaAction.read, mtpId, true));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 获取指定包名程序的信息
@@ -51,7 +53,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest GetAppInfo(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(MediaAction.read, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 清空应用数据
@@ -64,7 +66,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest ClearAppData(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.set, new AppInfoQuery(MediaAction.clearappdata, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 设置程序是否自动启动
@@ -77,7 +79,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest BootApp(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.set, new AppInfoQuery(MediaAction.bootapp, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 获取图标
@@ -90,7 +92,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest GetAppIcon(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(MediaAction.thumbnail, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 安装指定的程序
@@ -105,7 +107,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest InstallApp(this DataConnection connection, string packagePath, AppInstallLocation location, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.set, new AppQuery(Packets.MediaAction.add, packagePath, location));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 卸载指定的程序
@@ -119,7 +121,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest UninstallApp(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.set, new AppInfoQuery(MediaAction.remove, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 移动指定的程序
@@ -133,7 +135,7 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest MoveApp(this DataConnection connection, string packageName, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.set, new AppInfoQuery(MediaAction.app2sd, packageName));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
         /// 获取正在运行的程序
@@ -148,7 +150,7 @@ namespace ZALRELIN.Device.Android
             // An empty package name writes no installedappinfo element, so the query covers all
             // running apps.
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(Packets.MediaAction.runningapp, string.Empty));
-            return connection.SendIQAsync(packet, callback, completed, userState);
+            return connection.Query(packet, callback, completed, userState);
         }
 
         #endregion

@@ -1,8 +1,7 @@
 using A;
 using System;
 using System.Xml.Serialization;
-using ZALRELIN.Device.Android.Multimedia;
-using ZALRELIN.MobileDevice.Android.WMB;
+using StorageKind = A.QNP;
 
 namespace ZALRELIN.Device.Android
 {
