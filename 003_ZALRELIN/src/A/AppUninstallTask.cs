@@ -1,5 +1,6 @@
 namespace A
 {
+    using UR = ZALRELIN.Device.Android.Connection;
     using System.ComponentModel;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols.Packets;

@@ -1,3 +1,4 @@
+using TB = AndroidConnection.IAdbConnection;
 using System;
 using ZALRELIN.Device;
 

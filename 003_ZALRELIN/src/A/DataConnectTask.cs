@@ -1,3 +1,4 @@
+using TB = AndroidConnection.IAdbConnection;
 using ZALRELIN.Device;
 
 namespace A

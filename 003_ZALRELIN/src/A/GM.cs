@@ -1,3 +1,4 @@
+using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Drawing;
 using System.IO;

@@ -1,5 +1,7 @@
 namespace A
 {
+    using QI = ZALRELIN.Device.Android.ImageDataSource;
+    using BW = ZALRELIN.Device.Connection.AdbCommands;
     using System;
     using System.Drawing;
     using System.IO;

@@ -1,3 +1,4 @@
+using UR = ZALRELIN.Device.Android.Connection;
 using System;
 using System.Xml;
 using System.Xml.XPath;

@@ -1,3 +1,4 @@
+using UR = ZALRELIN.Device.Android.Connection;
 using System;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Android.Protocols.Packets;

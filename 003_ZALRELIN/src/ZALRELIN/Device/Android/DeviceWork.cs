@@ -1,3 +1,5 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using PM = A.DeviceConnectionManager;
 using A;
 using ZALRELIN.Device;
 
