@@ -1,3 +1,5 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using A;
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
