@@ -67,6 +67,11 @@ namespace AdbStandIn
 				{
 					return;
 				}
+				catch (InvalidOperationException)
+				{
+					// Mono's listener says "Not listening" once it is stopped.
+					return;
+				}
 				using (client)
 				{
 					try
