@@ -2,7 +2,7 @@ namespace A
 {
     /// <summary>
     /// Value of a task step (NAN.Value, YMN.WB/QB/BB/NB); I is the plain step. The named values
-    /// are the steps the parts report (003, 005, 014); callers also cast raw numbers.
+    /// are the steps the parts report (003, 005, 014; 001's backup and restore: Download, ReceivingFiles); callers also cast raw numbers.
     /// </summary>
     public enum IAN : int
     {
@@ -15,6 +15,8 @@ namespace A
         ehn,
         phn,
         Installing,
-        Launching
+        Launching,
+        Download,
+        ReceivingFiles
     }
 }
