@@ -89,6 +89,28 @@ namespace ZALRELIN.Device.IOS.Protocols
 			get { return Read("DeviceName", string.Empty); }
 		}
 
+		/// <summary>
+		/// The device name, else the model its product type names, else the product type (the
+		/// order of the obfuscated copy's DisplayName; the backup's Info.plist writes it).
+		/// </summary>
+		public string DisplayName
+		{
+			get
+			{
+				string name = DeviceName;
+				if (string.IsNullOrEmpty(name))
+				{
+					name = ProductTypeModelConverter.ModelFromProductType(ProductType);
+				}
+				return string.IsNullOrEmpty(name) ? ProductType : name;
+			}
+		}
+
+		public string IMEI
+		{
+			get { return Read("InternationalMobileEquipmentIdentity", string.Empty); }
+		}
+
 		public string ProductType
 		{
 			get { return Read("ProductType", string.Empty); }

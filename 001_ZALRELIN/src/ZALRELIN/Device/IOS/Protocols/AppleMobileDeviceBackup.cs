@@ -1,3 +1,8 @@
+using AsyncTask = A.YMN;
+using IAsyncTask = A.YMN;
+using DirectorySource = A.BCX;
+using DirectoryStorage = A.BCX;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;
@@ -20,7 +25,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         public static IAsyncTask Backup(AMDevice device, string savepath, SyncCompletedHandler completed, object userState)
         {
             FullBackupTask task = new FullBackupTask(device, savepath, AppleBackupOptions.None, completed, userState);
-            task.Start();
+            task.PL();
             return task;
         }
 
@@ -32,7 +37,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // The same folder serves as both read source and write storage, and the Start result
             // is not passed back to the caller.
             RestoreTask task = new RestoreTask(device, new DirectorySource(savepath), new DirectoryStorage(savepath), password, AppleRestoreOptions.Default, completed, userState);
-            bool rs = task.Start();
+            bool rs = task.PL();
             return task;
         }
 
@@ -44,7 +49,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         public static IAsyncTask ChangePassword(AMDevice device, string oldpass, string newpass, SyncCompletedHandler completed, object userState)
         {
             BackupPasswordTask task = new BackupPasswordTask(device, oldpass, newpass, completed, userState);
-            task.Start();
+            task.PL();
             return task;
         }
 
@@ -121,7 +126,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             bool rs = device.AddTask(AMDeviceSchedulerKey.Backup, this);
         }
 
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             bool rs = false;
 
@@ -132,7 +137,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (client.StartChangePassword(this.oldPassword, this.newPassword))
                 {
                     NSPropertyList resultList;
-                    while (base.CanContinue && client.ReceiveBinaryPacket(out resultList))
+                    while (base.KB && client.ReceiveBinaryPacket(out resultList))
                     {
                         NSPropertyList response = null;
 
@@ -140,7 +145,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // FireCompleted may run more than once.
                         if (resultList.ContectType != NSDataType.Array)
                         {
-                            base.FireCompleted(false);
+                            base.YB(false);
                             continue;
                         }
 
@@ -212,10 +217,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                                             {
                                                 // When the dictionary is missing, nothing completes
                                                 // here and the loop waits for the next message.
-                                                base.ErrorCode = result.TryGetValue(MobileDeviceProtocol.KCFErrorCode, -1);
-                                                this.ErrorText = result.TryGetValue("ErrorString", string.Empty);
-                                                rs = base.ErrorCode == 0;
-                                                base.FireCompleted(rs);
+                                                base.TW = result.TryGetValue(MobileDeviceProtocol.KCFErrorCode, -1);
+                                                this.WL = result.TryGetValue("ErrorString", string.Empty);
+                                                rs = base.TW == 0;
+                                                base.YB(rs);
                                             }
                                             break;
                                         }
@@ -229,13 +234,13 @@ namespace ZALRELIN.Device.IOS.Protocols
                                     case 5:
                                         {
                                             rs = true;
-                                            base.FireCompleted(true);
+                                            base.YB(true);
                                             break;
                                         }
                                     case 6:
                                         {
                                             rs = true;
-                                            base.FireCompleted(true);
+                                            base.YB(true);
                                             break;
                                         }
                                 }//switch
@@ -258,13 +263,13 @@ namespace ZALRELIN.Device.IOS.Protocols
                             object progress = backupArray[2];
                             if (progress is double)
                             {
-                                base.OnProgress((int)(double)progress);
+                                base.IW((int)(double)progress);
                             }
                         }
 
                         // A failed send ends the loop; the result then stays whatever the last
                         // finishing message set.
-                        if (base.CanContinue && response != null)
+                        if (base.KB && response != null)
                         {
                             if (!client.SendBinaryPacket(response))
                             {

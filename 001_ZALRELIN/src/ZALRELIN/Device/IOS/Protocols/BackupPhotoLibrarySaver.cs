@@ -1,3 +1,5 @@
+using IAsyncTaskExecution = A.YMN;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     using System;

@@ -8,6 +8,16 @@ using System.Text;
 using System.IO;
 using ZALRELIN.Common;
 
+using AsyncTask = A.YMN;
+using TaskStep = A.IAN;
+using MBFileRecord = A.BQL;
+using IDirectoryInfoSource = A.AUX;
+using IDirectoryStorage = A.AUX;
+using IFileStreamSource = A.GUX;
+using IFileSystemInfo = A.YUX;
+using IStreamSource = A.KDN;
+using IStreamStorage = A.GUX;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     /// <summary>
@@ -72,12 +82,12 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// <summary>
         /// 取消当前任务的执行
         /// </summary>
-        public override void Cancel()
+        public override void DL()
         {
             // The service is stopped after the base cancel so that a receive that is blocked on
             // the device returns. The field is read once into a local so that the null check and
             // the Stop call act on the same instance.
-            base.Cancel();
+            base.DL();
 
             BackupService service = m_backupService;
             if (service != null)
@@ -90,7 +100,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         private void BackupUserDataToDirectory()
         {
-            if (!base.CanContinue) return;
+            if (!base.KB) return;
             m_outFileNameMap = new Dictionary<string, string>();
             m_outFileNameMap.Add(MbdbFileName, MbdbFileName);
             m_outFileNameMap.Add(SnapshotFileName, SnapshotFileName);
@@ -101,26 +111,25 @@ namespace ZALRELIN.Device.IOS.Protocols
             // plist files are deleted from the source first, and the results of those deletions
             // are ignored.
             m_fullBackup = (m_backupOptions & AppleBackupOptions.ForceFullBackup) == AppleBackupOptions.ForceFullBackup
-                || !source.FileExists(iTunesRestore.BackupMbdb);
+                || !source.DW(iTunesRestore.BackupMbdb).SL;
             if (m_fullBackup)
             {
-                bool flag;
-                flag = source.Delete(MbdbFileName);
-                flag = source.Delete(SnapshotFileName);
-                flag = source.Delete(iTunesRestore.StatusPlist);
-                flag = source.Delete(iTunesRestore.BackupPlist);
+                source.DW(MbdbFileName).IL();
+                source.DW(SnapshotFileName).IL();
+                source.DW(iTunesRestore.StatusPlist).IL();
+                source.DW(iTunesRestore.BackupPlist).IL();
             }
             else
             {
                 String fileName = MbdbFileName;
-                using (Stream fs = storage.GetFileStorage(fileName).Create(FileOptions.RandomAccess))
+                using (Stream fs = storage.DW(fileName).ZL(FileOptions.RandomAccess))
                 {
                     NSPropertyList plist = CreateInfoPlist();
                     plist.Save(fs, NSPropertyListFormat.Binary, new UTF8Encoding(false), true, false);
                 }
 
                 fileName = SnapshotFileName;
-                using (Stream fs = storage.GetFileStorage(fileName).Create(FileOptions.RandomAccess))
+                using (Stream fs = storage.DW(fileName).ZL(FileOptions.RandomAccess))
                 {
                     NSPropertyList plist;
                     if (m_fullBackup)
@@ -135,7 +144,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
 
                 fileName = iTunesRestore.StatusPlist;
-                using (Stream fs = storage.GetFileStorage(fileName).Create(FileOptions.RandomAccess))
+                using (Stream fs = storage.DW(fileName).ZL(FileOptions.RandomAccess))
                 {
                     NSPropertyList plist = BackupService.GetManifestPlist(device);
                     PListHelper.SavePlistFile(plist, fs);
@@ -145,7 +154,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         #endregion
 
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             bool result = false;
 
@@ -153,9 +162,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // The erase task must succeed before any backup traffic starts. If it fails,
                 // OnWork returns false without opening the backup service.
                 EraseTask task = new EraseTask(device, null, null);
-                if (base.ExecuteTask(task))
+                if (base.BB(task))
                 {
-                    base.OnStepChanging(base.Name, TaskStep.Download);
+                    base.WB(base.FB, TaskStep.Download);
                     using (BackupService service = new BackupService(device))
                     {
                         // The service is kept in a field only so that Cancel can stop it while the
@@ -178,9 +187,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // After a successful run the info file is written only if the device did
                         // not already deliver one under the same name, so a file that came from
                         // the device is kept as received.
-                        if (!storage.FileExists(fileName))
+                        if (!storage.DW(fileName).SL)
                         {
-                            using (Stream fs = storage.GetFileStorage(fileName).Create(FileOptions.RandomAccess))
+                            using (Stream fs = storage.DW(fileName).ZL(FileOptions.RandomAccess))
                             {
                                 NSPropertyList plist = CreateInfoPlist();
                                 plist.Save(fs, NSPropertyListFormat.Binary, new UTF8Encoding(false), true, false);
@@ -198,7 +207,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             bool result = false;
             NSPropertyList plist;
 
-            while (base.CanContinue && service.ReceiveBinaryPacket(out plist))
+            while (base.KB && service.ReceiveBinaryPacket(out plist))
             {
                 NSPropertyList response = null;
                 NSDataType type = plist.ContectType;
@@ -207,7 +216,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // failed. The loop condition then decides whether reading goes on.
                 if (type != NSDataType.Array)
                 {
-                    base.FireCompleted(false);
+                    base.YB(false);
                     continue;
                 }
 
@@ -218,7 +227,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     Object progressValue = array[2];
                     if (progressValue is double)
-                        base.OnProgress((int)(double)progressValue);
+                        base.IW((int)(double)progressValue);
                 }
 
                 String name = array[0].ToString();
@@ -283,15 +292,15 @@ namespace ZALRELIN.Device.IOS.Protocols
                             // to its last path segment, so "x/y/z" creates the subdirectory "z".
                             if (string.Equals(targetname, device.UDID, StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!storage.Exists)
-                                    storage.Create();
+                                if (!storage.SL)
+                                    storage.ZL();
                             }
                             else
                             {
                                 targetname = Path.GetFileName(targetname);
                                 if (!string.IsNullOrEmpty(targetname))
                                 {
-                                    storage.GetDirStorage(targetname).Create();
+                                    storage.UL(targetname).ZL();
                                 }
                             }
                             response = service.GetStatusResponse("___EmptyParameterString___");
@@ -302,30 +311,30 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 dict = array[1] as NSDictionary;
                             if (dict != null)
                             {
-                                base.ErrorCode = dict.TryGetValue<int>("ErrorCode", -1);
-                                this.ErrorText = dict.TryGetValue<string>("ErrorDescription", string.Empty);
+                                base.TW = dict.TryGetValue<int>("ErrorCode", -1);
+                                this.WL = dict.TryGetValue<string>("ErrorDescription", string.Empty);
                                 string reason = dict.TryGetValue<string>("Reason", string.Empty);
 
                                 // Success requires ErrorCode 0 and no cancellation. When the
                                 // dictionary has no ErrorCode the value defaults to -1, which
                                 // counts as failure.
-                                result = base.ErrorCode == 0 && !base.IsCancelled;
+                                result = base.TW == 0 && !base.ZL;
                                 // Code 205 still counts as success, but only when three conditions
                                 // all hold. More than three files must have been transferred
                                 // across all ClearDirectory rounds, the device must have sent its
                                 // manifest database during this run, and that file must exist in
                                 // storage.
-                                if (base.ErrorCode == 205)
+                                if (base.TW == 205)
                                 {
                                     result = m_fileCount > 3 && m_deviceHasFileRecords
-                                        && storage.FileExists(iTunesRestore.BackupMbdb);
+                                        && storage.DW(iTunesRestore.BackupMbdb).SL;
                                 }
 
-                                JKN.I(string.Format("备份产生错误 {0}", base.ErrorCode), MKN.Debug);
-                                if (!string.IsNullOrEmpty(this.ErrorText))
+                                JKN.I(string.Format("备份产生错误 {0}", base.TW), MKN.Debug);
+                                if (!string.IsNullOrEmpty(this.WL))
                                 {
                                     JKN.I("备份错误信息", MKN.Debug);
-                                    JKN.I(this.ErrorText, MKN.Debug);
+                                    JKN.I(this.WL, MKN.Debug);
                                 }
                                 if (!string.IsNullOrEmpty(reason))
                                 {
@@ -333,7 +342,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                     JKN.I(reason, MKN.Debug);
                                 }
 
-                                base.FireCompleted(result);
+                                base.YB(result);
                             }
                             break;
                         case 6: // DLMessageCopyItem, DLMessageCreateDirectory, DLMessageRemoveDirectory, DLMessageRemoveFile 等操作
@@ -345,7 +354,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             if (!base.IsCompleted)
                             {
                                 result = false;
-                                base.FireCompleted(result);
+                                base.YB(result);
                             }
                             break;
                     }
@@ -359,7 +368,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // No reply is sent once the task can no longer continue, or when a handler left
                 // the response null, as the purge and disconnect handlers do. A failed send ends
                 // the loop.
-                if (base.CanContinue && response != null)
+                if (base.KB && response != null)
                 {
                     if (!service.SendBinaryPacket(response))
                         break;
@@ -379,7 +388,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // This message carries pairs of string packets, a domain followed by a file name. The
             // file's data packets follow each pair and are consumed by OnCheckDirectory. A
             // zero-length packet ends the list.
-            while (base.CanContinue && (length = service.ReceivePacket(receiveData, 0, receiveData.Length, out bytesReceived)) > 0)
+            while (base.KB && (length = service.ReceivePacket(receiveData, 0, receiveData.Length, out bytesReceived)) > 0)
             {
                 // A name longer than 4096 bytes is treated as a desynchronised stream. The length
                 // word and up to 0x6C bytes are logged in hex, up to 256 bytes are logged as text,
@@ -387,8 +396,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (length > 4096)
                 {
                     JKN.I("收到数据错误", MKN.Error);
-                    JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(length + bytesReceived)), MKN.Error);
-                    JKN.I(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(length, 0x6C), true), MKN.Error);
+                    JKN.I(SEN.I(BigEndianBitConverter.GetBytes(length + bytesReceived)), MKN.Error);
+                    JKN.I(SEN.Z(receiveData, 0, Math.Min(length, 0x6C), true), MKN.Error);
                     String error = Encoding.UTF8.GetString(receiveData, 0, Math.Min(256, length));
                     JKN.I(string.Format("错误数据长度：{0}", length), MKN.Error);
                     if (!string.IsNullOrEmpty(error))
@@ -396,7 +405,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(error, MKN.Error);
                     }
                     result = false;
-                    base.FireCompleted(false);
+                    base.YB(false);
                     break;
                 }
                 String key1 = Encoding.UTF8.GetString(receiveData, 0, length);
@@ -411,7 +420,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(error, MKN.Error);
                     }
                     result = false;
-                    base.FireCompleted(false);
+                    base.YB(false);
                     break;
                 }
                 if (length > 0)
@@ -477,7 +486,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 flag = !e.Skip;
                 if (e.Cancel)
                 {
-                    base.FireCompleted(false);
+                    base.YB(false);
                     return false;
                 }
                 outFileName = e.OutFileName;
@@ -525,8 +534,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                         fileRecords = null;
                         m_deviceHasFileRecords = true;
                     }
-                    IStreamStorage fileStorage = storage.GetFileStorage(realname);
-                    using (Stream fs = fileStorage.Create(FileOptions.SequentialScan))
+                    IStreamStorage fileStorage = storage.DW(realname);
+                    using (Stream fs = fileStorage.ZL(FileOptions.SequentialScan))
                     {
                         flag = true;
                         result = ReceiveFileData(service, fs, domain);
@@ -535,7 +544,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         IFileSystemInfo info = fileStorage as IFileSystemInfo;
                         if (info != null)
-                            info.CreationTime = DateTime.Now;
+                            info.LL = DateTime.Now;
                         backupedFiles.Add(realname);
                     }
                     else
@@ -545,7 +554,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // the backup folder.
                         try
                         {
-                            fileStorage.Delete();
+                            fileStorage.IL();
                         }
                         catch (Exception deleteEx)
                         {
@@ -585,7 +594,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // buffer, and length is how much of the same packet is still pending on the socket.
             // The loop ends on a 0x00 terminator or a remote error, on a failed read, or on
             // cancellation.
-            while (base.CanContinue && !correct && (bytesReceived = service.ReceivePacket(receiveData, 0, receiveData.Length, out length)) > 0)
+            while (base.KB && !correct && (bytesReceived = service.ReceivePacket(receiveData, 0, receiveData.Length, out length)) > 0)
             {
                 byte type = receiveData[0];
                 switch (type)
@@ -595,7 +604,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(string.Format("DL_CODE_ERROR_REMOTE:{0}，文件{1}", Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), MKN.Error);
                         // The rest of the error packet is drained so that the next read starts on
                         // a packet boundary.
-                        while (base.CanContinue && length > 0 && (bytesReceived = service.Socket.FixSizeReceive(receiveData, 0, Math.Min(length, receiveData.Length))) > 0)
+                        while (base.KB && length > 0 && (bytesReceived = service.Socket.FixSizeReceive(receiveData, 0, Math.Min(length, receiveData.Length))) > 0)
                         {
                             length -= bytesReceived;
                         }
@@ -622,7 +631,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // The remainder is read in chunks of at most the buffer size. For example,
                         // with 300,000 bytes pending, one read of min(300,000, 524,288) is needed,
                         // while 600,000 pending bytes need two reads.
-                        while (base.CanContinue && length > 0
+                        while (base.KB && length > 0
                             && (bytesReceived = service.Socket.FixSizeReceive(receiveData, 0, Math.Min(length, receiveData.Length))) > 0)
                         {
                             if (stream != null)
@@ -649,9 +658,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                         result = false;
                         JKN.I(string.Format("无法处理的网络数据 Type{0} 长度 {1} Data {2}, FileName {3}", type, bytesReceived, Encoding.UTF8.GetString(receiveData, 1, bytesReceived - 1), fileName), MKN.Error);
                         JKN.I("收到数据错误", MKN.Error);
-                        JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(bytesReceived + length)), MKN.Error);
-                        JKN.I(ByteArrayHelper.ToHexString(receiveData, 0, Math.Min(bytesReceived, 0x6C), true), MKN.Error);
-                        base.FireCompleted(false);
+                        JKN.I(SEN.I(BigEndianBitConverter.GetBytes(bytesReceived + length)), MKN.Error);
+                        JKN.I(SEN.Z(receiveData, 0, Math.Min(bytesReceived, 0x6C), true), MKN.Error);
+                        base.YB(false);
                         break;
                 }
             }
@@ -684,11 +693,11 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (records == null)
                 {
                     string fileName = iTunesRestore.BackupMbdb;
-                    IFileStreamSource fi = source.GetFileSource(fileName);
-                    if (fi.Exists)
+                    IFileStreamSource fi = source.DW(fileName);
+                    if (fi.SL)
                     {
-                        Mbdb m = new Mbdb(fi);
-                        records = m.Records.Values;
+                        BackupManifest m = new BackupManifest(fi);
+                        records = m.Files.Values;
                         fileRecords = records;
                     }
                 }
@@ -698,12 +707,12 @@ namespace ZALRELIN.Device.IOS.Protocols
                     NSDictionary dictionary = new NSDictionary();
                     foreach (MBFileRecord record in records)
                     {
-                        if (base.IsCancelled) break;
+                        if (base.ZL) break;
                         if (JKN.I(MKN.Debug))
                         {
-                            JKN.I(MKN.Debug, "ResourceID:{0}\r\n    Domain:{1}\r\n    Path{2}", record.key, record.Domain, record.Path);
+                            JKN.I(MKN.Debug, "ResourceID:{0}\r\n    Domain:{1}\r\n    Path{2}", record.I, record.kg, record.DL);
                         }
-                        dictionary.Add(record.key, CreateFileRecordPlist(record));
+                        dictionary.Add(record.I, CreateFileRecordPlist(record));
                     }
                     return dictionary;
                 }
@@ -718,19 +727,19 @@ namespace ZALRELIN.Device.IOS.Protocols
         private NSDictionary CreateFileRecordPlist(MBFileRecord record)
         {
             NSDictionary dictionary = new NSDictionary();
-            dictionary.Add("fileModificationTime", record.TimeModify);
-            dictionary.Add("fileSize", record.FileLength);
+            dictionary.Add("fileModificationTime", record.kn);
+            dictionary.Add("fileSize", record.kq);
 
             String fileType;
-            if (record.FileType == MbdbFileType.File)
+            if ((MbdbFileType)record.ki == MbdbFileType.File)
             {
                 fileType = "FILE";
             }
-            else if (record.FileType == MbdbFileType.Folder)
+            else if ((MbdbFileType)record.ki == MbdbFileType.Folder)
             {
                 fileType = "DIRECTORY";
             }
-            else if (record.FileType == MbdbFileType.Symlink)
+            else if ((MbdbFileType)record.ki == MbdbFileType.Symlink)
             {
                 fileType = "SYMLINK";
             }
@@ -757,7 +766,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             int fileCount = 0;
             foreach (String filename in files)
             {
-                if (!base.CanContinue) break;
+                if (!base.KB) break;
                 if (JKN.I(MKN.Debug))
                 {
                     JKN.I(MKN.Debug, "Send file name :{0}", filename);
@@ -766,7 +775,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (service.SendPacket(Encoding.UTF8.GetBytes(filename)))
                 {
                     string sendFn = Path.GetFileName(filename);
-                    result = SendFileData(service, source.GetFileSource(sendFn));
+                    result = SendFileData(service, source.DW(sendFn));
                     fileCount++;
                 }
                 else
@@ -811,16 +820,16 @@ namespace ZALRELIN.Device.IOS.Protocols
         private bool SendFileData(BackupService service, IStreamSource fileSource)
         {
             bool result = false;
-            if (fileSource.Exists)
+            if (fileSource.SL)
             {
                 try
                 {
-                    using (Stream fs = fileSource.OpenRead(FileOptions.SequentialScan))
+                    using (Stream fs = fileSource.HL(FileOptions.SequentialScan))
                     {
                         receiveData[0] = (byte)DeviceLinkPacketType.DL_CODE_FILE_DATA;//12 0x0C
                         long sendLength = 0;
                         int count;
-                        while (!base.IsCancelled && (count = fs.Read(receiveData, 1, receiveData.Length - 1)) > 0)
+                        while (!base.ZL && (count = fs.Read(receiveData, 1, receiveData.Length - 1)) > 0)
                         {
                             bool sendResult = service.SendPacket(receiveData, 0, count + 1);
                             if (sendResult)
@@ -833,7 +842,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             }
                         }
                         result = sendLength == fs.Length;
-                        if (!base.IsCancelled)
+                        if (!base.ZL)
                         {
                             byte type = (byte)(result ? 0x00 : 0x06);
                             service.SendPacket(new byte[] { type });

@@ -4,6 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using ZALRELIN.Common;
 
+using MBFileRecord = A.BQL;
+using IDirectoryInfoSource = A.AUX;
+using IDirectoryStorage = A.AUX;
+using IFileStreamSource = A.GUX;
+using IStreamStorage = A.GDN;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     /// <summary>
@@ -38,12 +44,12 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// The manifest record has to be written before the base work runs. The result of
         /// AddFileRecord is not checked, so base.OnWork runs either way.
         /// </summary>
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             // add Data,MBFile section
             bool ret = this.AddFileRecord();
 
-            return base.OnWork(workUserState);
+            return base.I(workUserState);
         }
 
         /// <summary>
@@ -61,7 +67,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 try
                 {
-                    MBManifestRecord mbdbManifest = new MBManifestRecord(mbdbSource);
+                    BackupManifest mbdbManifest = new BackupManifest(mbdbSource);
 
                     List<MBFileRecord> list = new List<MBFileRecord>();
 
@@ -69,7 +75,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         // OnCheckIncBackupFile returns false for hashes in usefiles, so those
                         // records are dropped from the copied manifest.
-                        if (OnCheckIncBackupFile(_v.Domain, _v.Path, _v.key))
+                        if (OnCheckIncBackupFile(_v.kg, _v.DL, _v.I))
                         {
                             list.Add(_v);
                         }
@@ -82,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                     IStreamStorage mbdbDest = this.storage.GetFileStorage(fileName);
 
-                    ret = this.ExecuteTask(new AddMBFileTask(mbdbDest, list, false));
+                    ret = this.BB(new AddMBFileTask(mbdbDest, list, false));
                 }
                 catch (Exception exp)
                 {
@@ -97,7 +103,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 IStreamStorage mbdbDest = this.storage.GetFileStorage(fileName);
 
-                ret = this.ExecuteTask(new CreateMBFileRecordTask(this.device, mbdbDest));
+                ret = this.BB(new CreateMBFileRecordTask(this.device, mbdbDest));
             }
 
             return ret;

@@ -9,6 +9,13 @@ using ZALRELIN.Tasks;
 using ZALRELIN.Common;
 using ZALRELIN.Serialization;
 
+using AsyncTask = A.YMN;
+using TaskStep = A.IAN;
+using MBFileRecord = A.BQL;
+using IDirectoryInfoSource = A.AUX;
+using IDirectoryInfoStorage = A.AUX;
+using IStreamSource = A.KDN;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     public class RestoreTask : AsyncTask

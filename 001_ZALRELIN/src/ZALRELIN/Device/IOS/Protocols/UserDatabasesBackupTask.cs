@@ -6,6 +6,12 @@ using System.Text;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
 
+using IDirectoryInfoSource = A.AUX;
+using IDirectoryStorage = A.AUX;
+using IDirectorySource = A.AUX;
+using DirectorySource = A.BCX;
+using DirectoryStorage = A.BCX;
+
 namespace ZALRELIN.Device.IOS.Protocols
 {
     public class UserDatabasesBackupTask : PartialBackupTask
@@ -74,7 +80,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             return UserDBs_Classic;
         }
 
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             {
                 // Version 5 and later read from /private/var/mobile/, earlier versions from
@@ -132,7 +138,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 usedirs = UserDirs_Classic;
             }
 
-            return base.OnWork(workUserState);
+            return base.I(workUserState);
         }
 
         protected override bool OnCheckBackupFile(string fileName, string hashFileName, ref string outFileName)
