@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using A;
+
+using RLK = A.YMN;
+using WXJ = A.GUX;
 
 namespace AMDeviceNET.Data
 {
@@ -23,7 +27,7 @@ namespace AMDeviceNET.Data
 
         protected override bool I(object State)
         {
-            OUK.I("Optimizing manifest database", NUK.Info);
+            JKN.I("Optimizing manifest database", MKN.Info);
             bool success = false;
             try
             {
@@ -31,18 +35,18 @@ namespace AMDeviceNET.Data
                 // new unless the manifest is copied in below.
                 string m_NewFile = Path.GetTempFileName();
 
-                if (((XXJ)this._ManifestDb).IB)
+                if (this._ManifestDb.SL)
                 {
                     // An existing non-empty manifest is copied first, so records are added on top
                     // of its rows. A record whose fileID is already present fails and is only
                     // logged.
-                    if (((YXJ)this._ManifestDb).MB > 0L)
+                    if (this._ManifestDb.JL > 0L)
                     {
-                        using (Stream src = ((ZYJ)this._ManifestDb).PB(FileOptions.SequentialScan))
+                        using (Stream src = this._ManifestDb.HL(FileOptions.SequentialScan))
                         {
                             using (FileStream dest = File.Create(m_NewFile))
                             {
-                                bool copied = this.KE(FYJ.I(src, dest));
+                                bool copied = this.BB(QDN.cs(src, dest));
                             }
                         }
                     }
@@ -58,7 +62,7 @@ namespace AMDeviceNET.Data
                     var t = this._OptWriter.BeginTransaction();
                     foreach (var record in this._ReadList)
                     {
-                        if (this.QB)
+                        if (this.ZL)
                             break;
 
                         // A failing record is logged and skipped so the rest still go in.
@@ -68,12 +72,12 @@ namespace AMDeviceNET.Data
                         }
                         catch (Exception e)
                         {
-                            OUK.I(e);
+                            JKN.I(e);
                         }
                     }
                     // After a rollback the temp file still holds only the copied original, and
                     // that is what gets written back below.
-                    if (!this.QB)
+                    if (!this.ZL)
                         t.Commit();
                     else
                         t.Rollback();
@@ -87,26 +91,26 @@ namespace AMDeviceNET.Data
                 // DeleteOnClose removes the temp file when this stream closes.
                 using (FileStream src = new FileStream(m_NewFile, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose))
                 {
-                    ((AYJ)this._ManifestDb).LB();
-                    using (Stream dest = ((VYJ)this._ManifestDb).QB(FileOptions.SequentialScan))
+                    this._ManifestDb.IL();
+                    using (Stream dest = this._ManifestDb.ZL(FileOptions.SequentialScan))
                     {
                         // The old manifest is truncated and rewound so nothing of its previous,
                         // possibly longer, content remains.
                         dest.SetLength(0);
                         dest.Position = 0;
 
-                        success = this.KE(FYJ.I(src, dest));
+                        success = this.BB(QDN.cs(src, dest));
                     }
                 }
                 // This overrides the copy result, so success depends only on whether the manifest
                 // exists afterwards.
-                success = ((XXJ)this._ManifestDb).IB;
-                OUK.I("Finished optimizing manifest database", NUK.Info);
+                success = this._ManifestDb.SL;
+                JKN.I("Finished optimizing manifest database", MKN.Info);
             }
             catch (Exception e)
             {
-                OUK.I("Error while optimizing manifest database", e);
-                ((AYJ)this._ManifestDb).LB();
+                JKN.I("Error while optimizing manifest database", e);
+                this._ManifestDb.IL();
                 // The exception is rethrown after the cleanup call, so callers still see the
                 // failure.
                 throw;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using ZALRELIN.Tasks;
 using ZALRELIN.Common;
 using ZALRELIN.Serialization;
 
@@ -70,9 +69,9 @@ namespace ZALRELIN.Device.IOS.Protocols
             {"InstallDomain", "/var/installd"},
         };
 
-        protected override void OnPreExecute()
+        protected override void OW()
         {
-            base.OnPreExecute();
+            base.OW();
 
             // Fixed backup files are mapped to themselves; they are found by name rather than
             // through the file records.
@@ -83,7 +82,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             manifestFiles.Add("Status.plist", "Status.plist");
         }
 
-        protected override bool OnWork(object workUserState)
+        protected override bool I(object workUserState)
         {
             bool success = false;
             GetDbFilesTask getdbFileTask = new GetDbFilesTask(device, null, null);
@@ -119,7 +118,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         private bool OnWork1()
         {
             bool success = false;
-            while (!this.IsCancelled && !success)
+            while (!this.ZL && !success)
             {
                 if (string.IsNullOrEmpty(password) && IsBackupEncrypted())
                 {
@@ -213,7 +212,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             bool shouldExit = false;
 
             NSPropertyList plist;
-            while (this.CanContinue && !shouldExit && service.ReceiveBinaryPacket(out plist))
+            while (this.KB && !shouldExit && service.ReceiveBinaryPacket(out plist))
             {
                 NSPropertyList response = null;
                 if (plist.ContectType != NSDataType.Array)
@@ -227,7 +226,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 object value;
                 if (array.Count > 2 && (value = array[2]) is double)
                 {
-                    this.OnProgress((int)(double)value);
+                    this.IW((int)(double)value);
                 }
 
                 string messageName = array[0].ToString();
@@ -298,8 +297,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                         if (dict != null)
                         {
                             shouldExit = true;
-                            this.ErrorCode = dict.TryGetValue("ErrorCode", -1);
-                            this.ErrorText = dict.TryGetValue("ErrorDescription", string.Empty);
+                            this.TW = dict.TryGetValue("ErrorCode", -1);
+                            this.WL = dict.TryGetValue("ErrorDescription", string.Empty);
                             success = ErrorCode == 0;
                             if (ErrorCode == (int)MobileErrorCodeForMac.ENOSPC)
                             {
@@ -340,7 +339,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                 // Replies are not sent after a cancel, and messages that set no response get no
                 // reply.
-                if (this.CanContinue && response != null)
+                if (this.KB && response != null)
                 {
                     if (!service.SendBinaryPacket(response))
                     {
@@ -364,7 +363,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             int remaining;
             int recved;
             int recvCount = 0;
-            while (this.CanContinue && (recved = service.ReceivePacket(recvBuffer, 0, recvBuffer.Length, out remaining)) > 0)
+            while (this.KB && (recved = service.ReceivePacket(recvBuffer, 0, recvBuffer.Length, out remaining)) > 0)
             {
                 // Names are short, so a first packet over 4096 bytes means the stream is not where
                 // a name was expected; the packet is logged in hex and text for diagnosis and the
@@ -383,7 +382,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(text, MKN.Error);
                     }
                     success = false;
-                    this.FireCompleted(completedCanceled: false);
+                    this.YB(completedCanceled: false);
                     break;
                 }
                 var fileName = Encoding.UTF8.GetString(recvBuffer, 0, recved);
@@ -398,7 +397,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(text, MKN.Error);
                     }
                     success = false;
-                    this.FireCompleted(completedCanceled: false);
+                    this.YB(completedCanceled: false);
                     break;
                 }
                 if (recved > 0)
@@ -563,7 +562,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
             bool hasCompleted = false;
 
-            while (this.CanContinue && !hasCompleted && (recved = service.ReceivePacket(recvBuffer, 0, recvBuffer.Length, out remaining)) > 0)
+            while (this.KB && !hasCompleted && (recved = service.ReceivePacket(recvBuffer, 0, recvBuffer.Length, out remaining)) > 0)
             {
                 byte ch = recvBuffer[0];
                 switch (ch)
@@ -591,7 +590,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             // of this packet still on the socket, so they must be drained here
                             // even when no stream is written, or the next read would start
                             // mid-packet.
-                            while (this.CanContinue && remaining > 0 && (recved = service.Socket.FixSizeReceive(recvBuffer, 0, Math.Min(remaining, recvBuffer.Length))) > 0)
+                            while (this.KB && remaining > 0 && (recved = service.Socket.FixSizeReceive(recvBuffer, 0, Math.Min(remaining, recvBuffer.Length))) > 0)
                             {
                                 if (stream != null)
                                 {
@@ -620,7 +619,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // whole restore.
                         success = true;
                         JKN.I($"StreamType.Error, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", MKN.Error);
-                        while (this.CanContinue && remaining > 0 && (recved = service.Socket.FixSizeReceive(recvBuffer, 0, Math.Min(remaining, recvBuffer.Length))) > 0)
+                        while (this.KB && remaining > 0 && (recved = service.Socket.FixSizeReceive(recvBuffer, 0, Math.Min(remaining, recvBuffer.Length))) > 0)
                         {
                             remaining -= recved;
                         }
@@ -727,7 +726,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             int processed = 0;
             foreach (string remotedFile in remotedFilePathes)
             {
-                if (!this.CanContinue)
+                if (!this.KB)
                 {
                     break;
                 }
@@ -833,7 +832,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         int send;
                         // Data starts at offset 1 because byte 0 holds the packet type; e.g. a
                         // 1,000,000-byte file goes out as 524,287 bytes then 475,713 bytes.
-                        while (!this.IsCancelled && (send = stream.Read(recvBuffer, 1, recvBuffer.Length - 1)) > 0)
+                        while (!this.ZL && (send = stream.Read(recvBuffer, 1, recvBuffer.Length - 1)) > 0)
                         {
                             bool sendSuccess = service.SendPacket(recvBuffer, 0, send + 1);
                             if (sendSuccess)
@@ -847,7 +846,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         }
                         success = sendCount == stream.Length;
                     }
-                    if (!this.IsCancelled)
+                    if (!this.ZL)
                     {
                         byte type = success ? (byte)StreamType.End : (byte)StreamType.Error;
                         success &= service.SendPacket(new[] { type });
