@@ -126,6 +126,19 @@ namespace ZALRELIN.Device.IOS.Protocols
 			get { return device.UDID; }
 		}
 
+		/// <summary>
+		/// Whether the device encrypts its backups (backup domain's WillEncrypt, as the obfuscated
+		/// copy reads it); asked each time, as clearing the backup password changes it.
+		/// </summary>
+		public bool IsBackupEncrypted
+		{
+			get
+			{
+				object value;
+				return device.IsArrived && device.GetValue("com.apple.mobile.backup", "WillEncrypt", out value) == LockdownErrorCode.Success && value is bool && (bool)value;
+			}
+		}
+
 		public bool PasswordProtected
 		{
 			get { return Read("PasswordProtected", false); }

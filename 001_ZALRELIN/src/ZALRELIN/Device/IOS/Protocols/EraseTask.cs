@@ -1,42 +1,45 @@
 using System;
+using A;
 using AsyncTask = A.YMN;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	/// <summary>
 	/// The step BackupTask runs before it opens the backup service: the backup starts only when
-	/// this task succeeds. No file holds it; written from that caller and the files beside it. The
-	/// photo library saver (BackupPhotoLibrarySaver) moves the device's PhotoData/Sync and
-	/// PhotoData/Thumbnails under PhotoLibrary_MGBAK while it works; a run that stopped half way
-	/// leaves them there, where a backup would miss them. This task erases that leftover as the
-	/// saver's Delete does: the moved folders go back to their places, then PhotoLibrary_MGBAK is
-	/// deleted. It succeeds when no PhotoLibrary_MGBAK is left on the device.
+	/// this task succeeds. No file of the readable copy holds it; its twin in the obfuscated copy
+	/// (A.ZLL, which that copy's backup task CLL runs at the same place) shows what it does: while
+	/// the device encrypts its backups, it asks for the backup password (a step whose answer is
+	/// the password) and erases it, running the password change from it to none
+	/// (BackupPasswordTask, the obfuscated GLL); a failed change asks again. It fails when the step
+	/// is refused or answers no password.
 	/// </summary>
 	public class EraseTask : AsyncTask {
-		private const string BackupFolder = "PhotoLibrary_MGBAK";
-		private const string PhotoDataSync = "PhotoData/Sync";
-		private const string PhotoDataThumbnails = "PhotoData/Thumbnails";
-		private const string BackupPhotoDataSync = "PhotoLibrary_MGBAK/PhotoData_Sync";
-		private const string BackupPhotoDataThumbnails = "PhotoLibrary_MGBAK/PhotoData_Thumbnails";
-
 		private readonly AMDevice device;
 
-		public EraseTask(AMDevice device, SyncCompletedHandler completed, object userState) : base("Erase", completed, userState) {
+		public EraseTask(AMDevice device, SyncCompletedHandler completed, object userState) : base(completed, userState) {
 			this.device = device;
 		}
 
 		protected override bool I(object workUserState) {
-			AFCFileService fileService = device.FileService;
-			if (fileService == null) {
-				return false;
+			bool result = false;
+			object reply;
+			while (!ZL) {
+				if (!device.Info.IsBackupEncrypted) {
+					result = true;
+					break;
+				}
+				if (!WB(FB, IAN.I, string.Empty, false, out reply)) {
+					return false;
+				}
+				string password = reply as string;
+				if (string.IsNullOrEmpty(password)) {
+					return false;
+				}
+				result = BB(new BackupPasswordTask(device, password, string.Empty, null, null));
+				if (result) {
+					break;
+				}
 			}
-			if (!fileService.DirectoryExists(BackupFolder)) {
-				return true;
-			}
-			if (fileService.DirectoryExists(BackupPhotoDataSync)) {
-				fileService.Rename(BackupPhotoDataSync, PhotoDataSync);
-				fileService.Rename(BackupPhotoDataThumbnails, PhotoDataThumbnails);
-			}
-			return fileService.DeleteDirectory(BackupFolder);
+			return result;
 		}
 	}
 }
