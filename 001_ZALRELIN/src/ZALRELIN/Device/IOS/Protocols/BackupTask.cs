@@ -111,13 +111,13 @@ namespace ZALRELIN.Device.IOS.Protocols
             // plist files are deleted from the source first, and the results of those deletions
             // are ignored.
             m_fullBackup = (m_backupOptions & AppleBackupOptions.ForceFullBackup) == AppleBackupOptions.ForceFullBackup
-                || !source.DW(iTunesRestore.BackupMbdb).SL;
+                || !SCX.Z(source, iTunesRestore.BackupMbdb);
             if (m_fullBackup)
             {
-                source.DW(MbdbFileName).IL();
-                source.DW(SnapshotFileName).IL();
-                source.DW(iTunesRestore.StatusPlist).IL();
-                source.DW(iTunesRestore.BackupPlist).IL();
+                TCX.Z(source, MbdbFileName);
+                TCX.Z(source, SnapshotFileName);
+                TCX.Z(source, iTunesRestore.StatusPlist);
+                TCX.Z(source, iTunesRestore.BackupPlist);
             }
             else
             {
@@ -187,7 +187,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // After a successful run the info file is written only if the device did
                         // not already deliver one under the same name, so a file that came from
                         // the device is kept as received.
-                        if (!storage.DW(fileName).SL)
+                        if (!SCX.Z(storage, fileName))
                         {
                             using (Stream fs = storage.DW(fileName).ZL(FileOptions.RandomAccess))
                             {
@@ -327,7 +327,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 if (base.TW == 205)
                                 {
                                     result = m_fileCount > 3 && m_deviceHasFileRecords
-                                        && storage.DW(iTunesRestore.BackupMbdb).SL;
+                                        && SCX.Z(storage, iTunesRestore.BackupMbdb);
                                 }
 
                                 JKN.I(string.Format("备份产生错误 {0}", base.TW), MKN.Debug);

@@ -167,11 +167,11 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// </summary>
         private bool IsBackupEncrypted()
         {
-            if (source.FileExists(ManifestDbName))
+            if (SCX.Z(source, ManifestDbName))
             {
                 try
                 {
-                    using (Stream stream = source.OpenRead(ManifestDbName, FileOptions.SequentialScan))
+                    using (Stream stream = SCX.I(source, ManifestDbName, FileOptions.SequentialScan))
                     {
                         NSDictionary dict = NSDictionary.FromStream(stream);
                         return dict.TryGetValue("IsEncrypted", false);

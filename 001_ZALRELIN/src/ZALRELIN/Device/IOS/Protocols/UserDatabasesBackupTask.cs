@@ -8,7 +8,6 @@ using ZALRELIN.Device;
 
 using IDirectoryInfoSource = A.AUX;
 using IDirectoryStorage = A.AUX;
-using IDirectorySource = A.AUX;
 using DirectorySource = A.BCX;
 using DirectoryStorage = A.BCX;
 
@@ -211,7 +210,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 dbsPath = System.IO.Path.Combine(dir, dir2);
 
                                 // When several prefixes match, the last match decides the result.
-                                result = IDirectorySourceHelper.FileExists((IDirectorySource)source, dbsPath);
+                                result = SCX.Z(source, dbsPath);
                             }
                         }
                     }
