@@ -16,6 +16,8 @@ namespace A
         QL = 32, //20
         // The sync kinds 005's photo and music providers give.
         PhotoSync = 64, //40
-        MediaSync = 128 //80
+        MediaSync = 128, //80
+        // The sync kind 016's iPod library gives (new value, after 007's up to 2048).
+        AppleIPod = 4096 //1000
     }
 }

@@ -85,6 +85,16 @@ namespace ZALRELIN.Device
 
         Keybag = 32768,
 
+        // The categories 016's iPod library (JWO, its track collection) lists apart from the ones
+        // above: any audio, any video, the playlists, the video podcasts.
+        Audio = 65536,
+
+        Video = 131072,
+
+        Playlist = 262144,
+
+        VideoPodcast = 524288,
+
         /// <summary>
         /// These composite values overlap. Podcast, iTunesU and MusicVideo appear in both AllVideo
         /// and AllAudio.
