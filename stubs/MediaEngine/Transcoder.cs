@@ -81,6 +81,11 @@ namespace A
     {
         NonblockingMediaDetection = 0,
         WL = 4,
+        // The flags 016's media probes give (CCV under the readable name RunningFlags, SLO): read
+        // the WMA attributes, read the first video frame, hand the frame back as JPEG.
+        ReadWMAAttributes = 1,
+        ReadVideoFirstFrame = 2,
+        FrameTypeJPEG = 8,
     }
 
 }
