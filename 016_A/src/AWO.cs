@@ -56,7 +56,7 @@ namespace A
         {
             iPodTrack track = new iPodTrack(name, category);
             long num;
-            ((OWO)owner).JU.AL(out num, JWO.JU(category));
+            ((DeviceTask)owner).Database.AL(out num, JWO.JU(category));
             track.CQ(num);
             Add(track);
             return track;
@@ -68,10 +68,10 @@ namespace A
         protected override void CX(HKQ change)
         {
             base.CX(change);
-            if (change.I == MKQ.New || change.I == MKQ.Deleted)
+            if (change.I == MKQ.Created || change.I == MKQ.Removed)
             {
-                iPodTrack changedTrack = change.I as iPodTrack;
-                changedTrack.JU = this;
+                iPodTrack changedTrack = change.DataItem as iPodTrack;
+                changedTrack.Owner = this;
             }
         }
         public JWO JU

@@ -35,7 +35,7 @@ namespace A
 					return EQO.rz;
 				case MediaCategoryType.Playlist:
 					return EQO.rz;
-				case MediaCategoryType.Unknow:
+				case MediaCategoryType.Unknown:
 					return pa;
 				case MediaCategoryType.Podcast:
 					return pa;
@@ -61,7 +61,7 @@ namespace A
 				case MediaCategoryType.Playlist:
 					mediaType = MediaType.Audio;
                     break;
-				case MediaCategoryType.Unknow:
+				case MediaCategoryType.Unknown:
 				case MediaCategoryType.Podcast:
                     if (sourceType == MediaType.Audio)
                         mediaType = MediaType.Audio;
@@ -73,13 +73,13 @@ namespace A
 					mediaType = MediaType.Video;
                     break;
 			}
-            return MNS.DL(context.AW.ScreenSize, mediaType, HOB.CHAR);
+            return MNS.DL(context.AW.ScreenSize, mediaType, HOB.iPod);
 		}
 		public JXP AW
 		{
 			get
 			{
-				return MNS.DL(context.AW.ScreenSize, MediaType.Video, HOB.CHAR);
+				return MNS.DL(context.AW.ScreenSize, MediaType.Video, HOB.iPod);
 			}
 		}
 		public NNP TW
@@ -104,7 +104,7 @@ namespace A
 		/// </summary>
 		public XJN I(SyncCompletedHandler handler, object state)
 		{
-			syncState = EIN.SYNCHRONIZING;
+			syncState = EIN.Running;
 			LibraryLoadTask items = CreateLibraryLoad(handler, state);
 			primary.LL(items);
 			return items;
@@ -154,7 +154,7 @@ namespace A
 		/// </summary>
 		public XJN SW(SyncCompletedHandler handler, object state)
 		{
-            if (syncState == EIN.SYNCHRONIZED)
+            if (syncState == EIN.Completed)
             {
                 YFV tfv=yo(handler, state);
                 secondary.LL((RBO)tfv);
@@ -180,14 +180,14 @@ namespace A
 		{
 			switch (type)
 			{
-				case SJP.Library:
-				case SJP.Update:
-                    if (SyncState == EIN.SYNCHRONIZED)
+				case SJP.I:
+				case SJP.Z:
+                    if (SyncState == EIN.Completed)
                     {
                         return new VJN(true, handler, state);
                     }
                     return I(handler, state);
-				case SJP.Full:
+				case SJP.DL:
 					return SW(handler, state);
 				default:
                     throw new ArgumentOutOfRangeException("SychronizingType");
@@ -243,7 +243,7 @@ namespace A
 					return LDO.LL;
 				case MediaCategoryType.Video:
 					return LDO.LL;
-				case MediaCategoryType.Unknow:
+				case MediaCategoryType.Unknown:
 					return LDO.WL;
 				case MediaCategoryType.Playlist:
 					return LDO.QL;
@@ -268,7 +268,7 @@ namespace A
 				case LDO.LL:
 					return MediaCategoryType.Movie;
 				case LDO.WL:
-					return MediaCategoryType.Unknow;
+					return MediaCategoryType.Unknown;
 				case LDO.QL:
 					return MediaCategoryType.Playlist;
 				case LDO.BL:
@@ -451,9 +451,9 @@ namespace A
                                 // and failed files still advance the progress.
                                 double step = 100.0 / sourceFiles.Length;
                                 int updatedCovers = 1;
-                                // Ids are consecutive from the value returned by LUV.I, one per
+                                // Ids are consecutive from the value returned by MediaFileHelper.NewRandomId, one per
                                 // file, including files that fail to load.
-                                long TrackId = LUV.I();
+                                long TrackId = MediaFileHelper.NewRandomId();
                                 List<String> fileNames = new List<String>();
                                 foreach (String file in sourceFiles)
                                 {
@@ -551,7 +551,7 @@ namespace A
 				// SYNCHRONIZED without reading the device.
 				if (pdo.LL)
 				{
-					owner.syncState = EIN.SYNCHRONIZED;
+					owner.syncState = EIN.Completed;
 					MW();
 					return;
 				}
@@ -561,7 +561,7 @@ namespace A
 				if (!((ZUV)pdo).I(progress))
 				{
 					MW();
-					owner.syncState = EIN.NOTREADY;
+					owner.syncState = EIN.Failed;
 					return;
 				}
 				// pdo.WL is paired with pdo.QL in the finally block, so QL runs on success, on
@@ -574,7 +574,7 @@ namespace A
 					{
 						Dictionary<long, iPodTrack> dictionary = new Dictionary<long, iPodTrack>();
 						Dictionary<long, iPodTrack> dictionary2 = new Dictionary<long, iPodTrack>();
-						// Tracks flagged MenuLink or SessionInit are set aside by id before the
+						// Tracks flagged New or Uploading are set aside by id before the
 						// list is cleared, so device entries with the same id are skipped and the
 						// held objects are re-added afterwards. Dictionary.Add throws on a
 						// duplicate id, which lands in the outer catch and leaves the state
@@ -582,11 +582,11 @@ namespace A
 						for (int i = owner.tracks.Count - 1; i >= 0; i--)
 						{
                             iPodTrack item = owner.tracks[i] as iPodTrack;
-							if ((item.GL & CTriggerFlags.MenuLink) == CTriggerFlags.MenuLink)
+							if ((item.GL & BNP.New) == BNP.New)
 							{
 								dictionary.Add(item.NL, item);
 							}
-							if ((item.GL & CTriggerFlags.SessionInit) == CTriggerFlags.SessionInit)
+							if ((item.GL & BNP.Uploading) == BNP.Uploading)
 							{
 								dictionary2.Add(item.NL, item);
 							}
@@ -605,7 +605,7 @@ namespace A
 						if (GFV.I(progress, 10))
 						{
 							progress.YV();
-							owner.syncState = EIN.NONE;
+							owner.syncState = EIN.None;
 							return;
 						}
 						foreach (BDO bdo in array)
@@ -626,11 +626,11 @@ namespace A
 						if (GFV.I(progress, 60))
 						{
 							progress.YV();
-							owner.syncState = EIN.NONE;
+							owner.syncState = EIN.None;
 							return;
 						}
 						// Held-back items are appended after the device tracks, and those marked
-						// Deleted are dropped. MenuLink items come before SessionInit items.
+						// Deleted are dropped. New items come before Uploading items.
 						foreach (KeyValuePair<long, iPodTrack> keyValuePair in dictionary)
 						{
 							if (keyValuePair.Value.WY != RKQ.Deleted)
@@ -660,8 +660,8 @@ namespace A
 				catch (Exception E)
 				{
                     JKN.I(string.Format("Sync Error:{0}", E.Message), MKN.Error);
-					YV = PRN.Failure;
-					owner.syncState = EIN.NOTREADY;
+					ZW = PRN.Failure;
+					owner.syncState = EIN.Failed;
 					MW();
 					return;
 				}
@@ -669,7 +669,7 @@ namespace A
 				{
 					pdo.QL();
 				}
-				owner.syncState = EIN.SYNCHRONIZED;
+				owner.syncState = EIN.Completed;
 				MW();
 			}
 			/// <summary>
@@ -717,7 +717,7 @@ namespace A
 			/// </summary>
 			protected override void UW()
 			{
-				owner.syncState = EIN.SYNCHRONISING;
+				owner.syncState = EIN.Running;
                 owner.items.ListClear();
 				owner.wxValues.Clear();
 				owner.lxValues.Clear();
@@ -748,19 +748,19 @@ namespace A
 			}
 			/// <summary>
 			/// The final state depends on the task result: success accepts the item changes and
-			/// sets SYNCHRONIZED, anything else sets NOTREADY.
+			/// sets Completed, anything else sets Failed.
 			/// </summary>
 			protected override void GW(EventArgs e)
 			{
-                if (YV == PRN.Success)
+                if (ZW == PRN.Success)
 				{
-					owner.syncState = EIN.SYNCHRONIZED;
+					owner.syncState = EIN.Completed;
                     owner.items.AcceptChanges();
                     owner.items.AcceptChanges();
 				}
 				else
 				{
-					owner.syncState = EIN.NOTREADY;
+					owner.syncState = EIN.Failed;
 				}
 				base.GW(e);
 			}

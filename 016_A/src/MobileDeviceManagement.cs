@@ -5,7 +5,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Text;
 using Syromex.Multimedia;
-using Syromex.Multimedia.MediaInfo;
 using System.Collections;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
@@ -21,7 +20,7 @@ namespace A {
     
 
     /// <summary>Methods to retrieve device information</summary>
-    internal static class CCV
+    internal static partial class CCV
     {
         /// <summary>
         /// Reads the tags and media details of one file into item, assigns it a new unique location
@@ -32,11 +31,11 @@ namespace A {
         public static bool I(DeviceTrack item, string filePath, System.IO.Stream stream, LDO kind, string rootPath, List<string> usedLocations, out Bitmap artwork)
         {
             Stopwatch stopwatch = new Stopwatch();
-            LUV.I(stopwatch);
+            MediaFileHelper.TraceElapsed(stopwatch);
             artwork = null;
  
             long position = stream.Position;
-            AbstractMetaFile metaFile = LUV.I(filePath, stream);
+            AbstractMetaFile metaFile = MediaFileHelper.OpenMetaFile(filePath, stream);
             // Tag reading moves the stream, so the position is restored before the stream is
             // handed on.
             stream.Position = position;
@@ -44,16 +43,16 @@ namespace A {
             XJR mediaInfo = GVO.I;
             // Media details are probed only when there are no readable tags or the file is a
             // movie. Audio with tags relies on the tags alone.
-            if ((null == metaFile) || (MediaTypes.Movie == (metaFile.Properties.MediaTypes & MediaTypes.Movie)))
+            if ((null == metaFile) || (Syromex.Multimedia.MetaTags.MediaTypes.Movie == (metaFile.Properties.MediaTypes & Syromex.Multimedia.MetaTags.MediaTypes.Movie)))
             {
                 IRemoteMediaInfo remoteInfo = ZVO.I;
                 try
                 {
                     remoteInfo = ESR.I();
-                    XJR info = remoteInfo.GetMediaInfo(filePath, new LTW(stream, filePath, false), SafeModeFlags.None, (RunningFlags.ReadWMAAttributes | RunningFlags.ReadVideoFirstFrame));
+                    XJR info = remoteInfo.GetMediaInfo(filePath, new LTW(stream, filePath, false), SafeModeFlags.None, (FAR.ReadWMAAttributes | FAR.ReadVideoFirstFrame));
                     if (null != info)
                     {
-                        mediaInfo = new YJR(info);
+                        mediaInfo = new MediaInfo(info);
                         XJW.I(info);
                     }
                 }
@@ -61,7 +60,7 @@ namespace A {
                 {
                     // A failed probe is only logged, so processing continues with whatever the
                     // tags gave.
-                    JKN.I(string.Format(UBO.I(492), ex.StackTrace), LogLevel.Error);
+                    JKN.I(string.Format(UBO.I(492), ex.StackTrace), MKN.Error);
                 }
                 finally
                 {
@@ -70,8 +69,8 @@ namespace A {
                 }
             }
 
-            LUV.I(stopwatch, UBO.I(547) + Path.GetFileName(filePath));
-            LUV.I(stopwatch);
+            MediaFileHelper.TraceElapsed(stopwatch, UBO.I(547) + Path.GetFileName(filePath));
+            MediaFileHelper.TraceElapsed(stopwatch);
 
             if ((null != metaFile) || (null != mediaInfo))
             {
@@ -98,9 +97,9 @@ namespace A {
                 }
                 catch (Exception ex)
                 {
-                    JKN.I(string.Format(UBO.I(597), ex.StackTrace), LogLevel.Error);
+                    JKN.I(string.Format(UBO.I(597), ex.StackTrace), MKN.Error);
                 }
-                LUV.I(stopwatch, UBO.I(648));
+                MediaFileHelper.TraceElapsed(stopwatch, UBO.I(648));
                 return true;
             }
 
@@ -118,7 +117,7 @@ namespace A {
 
             if (null != metaFile)
             {
-                if (0 < metaFile.Tag.Pictures.Count)
+                if (0 < metaFile.Tag.Pictures.Length)
                 {
                     IPicture picture = metaFile.Tag.Pictures[0];
                     byte[] data = picture.Data.Data;
@@ -152,10 +151,10 @@ namespace A {
                         if ((null == artwork) && (WDO.Z != (mediaFlags & WDO.Z)))
                         {
                             double frameWidth = 0.0;
-                            ONR thumbnail = remoteManager.GetThumbnail(filePath, new LTW(stream, filePath, false), 480, 240, (RunningFlags.ReadWMAAttributes | RunningFlags.ReadVideoFirstFrame), ref frameWidth);
+                            ONR thumbnail = remoteManager.GetThumbnail(filePath, new LTW(stream, filePath, false), 480, 240, (FAR.ReadWMAAttributes | FAR.ReadVideoFirstFrame), ref frameWidth);
                             if (null != thumbnail)
                             {
-                                using (Bitmap thumbnailBitmap = PNR.I(thumbnail))
+                                using (Bitmap thumbnailBitmap = PNR.kr(PNR.I(PNR.I(thumbnail))))
                                 {
                                     artwork = new Bitmap(thumbnailBitmap);
                                 }
@@ -165,7 +164,7 @@ namespace A {
                     }
                     catch (Exception ex)
                     {
-                        JKN.I(string.Format(UBO.I(492), ex.StackTrace), LogLevel.Error);
+                        JKN.I(string.Format(UBO.I(492), ex.StackTrace), MKN.Error);
                     }
                     finally
                     {
@@ -404,18 +403,18 @@ namespace A {
                     item.XK = (int)metaFile.Tag.Track;
                     item.BI = (int)metaFile.Tag.Year;
                     item.LW = WDO.I;
-                    if (MetaTags.MediaTypes.Movie == (metaFile.Properties.MediaTypes & MetaTags.MediaTypes.Movie))
+                    if (Syromex.Multimedia.MetaTags.MediaTypes.Movie == (metaFile.Properties.MediaTypes & Syromex.Multimedia.MetaTags.MediaTypes.Movie))
                     {
                         item.LW |= WDO.DL;
                     }
-                    if (MetaTags.MediaTypes.Audio == (metaFile.Properties.MediaTypes & MetaTags.MediaTypes.Audio))
+                    if (Syromex.Multimedia.MetaTags.MediaTypes.Audio == (metaFile.Properties.MediaTypes & Syromex.Multimedia.MetaTags.MediaTypes.Audio))
                     {
                         item.LW |= WDO.Z;
                     }
 
                     // Feed and purchase data are taken from the iPod tag, or from the QuickTime
                     // tag when no iPod tag is present.
-                    MetaTag tag = metaFile.GetTag(MetaTags.TagTypes.iPod);
+                    MetaTag tag = metaFile.GetTag(TagTypes.iPod);
                     if (null == tag)
                     {
                         tag = metaFile.GetTag(TagTypes.QuickTime);
@@ -581,33 +580,6 @@ namespace A {
                 }
             }
             return null;
-        }
-
-        /// <summary>
-        /// Returns true only when free space on the system drive is strictly greater than the total
-        /// size of the files directly in the device folder. Subfolders are not counted, and a
-        /// missing folder counts as 0 bytes.
-        /// </summary>
-        public static bool I(ZDO device)
-        {
-            long totalSize = 0L;
-            string folder = Path.Combine(device.ZL, UBO.I(740));
-            if (Directory.Exists(folder))
-            {
-                string[] files = Directory.GetFiles(folder);
-                foreach (string path in files)
-                {
-                    FileInfo fileInfo = new FileInfo(path);
-                    totalSize += fileInfo.Length;
-                }
-            }
-            // The system drive is measured, not the drive of device.ZL.
-            DriveInfo driveInfo = new DriveInfo(Directory.GetDirectoryRoot(Environment.SystemDirectory));
-            if ((driveInfo.AvailableFreeSpace) > totalSize)
-            {
-                return true;
-            }
-            return false;
         }
     }
 }

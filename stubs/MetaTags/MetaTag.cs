@@ -54,6 +54,52 @@ namespace Syromex.Multimedia.MetaTags
             }
         }
 
+        /// <summary>
+        /// A podcast's feed address: the MP4 item 'purl' of its iTunes tag; null when the file has
+        /// none (016's CCV stores it as the track's feed address).
+        /// </summary>
+        public string FeedUrl
+        {
+            get { return AppleText("purl"); }
+        }
+
+        /// <summary>
+        /// When the track was released: the MP4 item "\xA9day" of its iTunes tag read as a
+        /// date (a year alone gives 1 January of that year); default when the file has none.
+        /// </summary>
+        public System.DateTime ReleaseDate
+        {
+            get
+            {
+                string text = AppleText(new TagLib.ByteVector(new byte[] { 0xA9, (byte)'d', (byte)'a', (byte)'y' }));
+                System.DateTime date;
+                int year;
+                if (text == null)
+                {
+                    return default(System.DateTime);
+                }
+                if (int.TryParse(text, out year) && year > 0 && year < 10000)
+                {
+                    return new System.DateTime(year, 1, 1);
+                }
+                return System.DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out date) ? date : default(System.DateTime);
+            }
+        }
+
+        private string AppleText(TagLib.ByteVector item)
+        {
+            TagLib.Tag[] tags = tag is TagLib.CombinedTag ? ((TagLib.CombinedTag)tag).Tags : new[] { tag };
+            foreach (TagLib.Mpeg4.AppleTag apple in tags.OfType<TagLib.Mpeg4.AppleTag>())
+            {
+                string[] text = apple.GetText(item);
+                if (text.Length > 0)
+                {
+                    return text[0];
+                }
+            }
+            return null;
+        }
+
         public IPicture[] Pictures
         {
             get { return tag.Pictures.Select(p => (IPicture)new Picture(p)).ToArray(); }

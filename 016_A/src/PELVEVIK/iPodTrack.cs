@@ -208,7 +208,7 @@ namespace PELVEVIK
 
         public int VK { get { return QT.Properties.VK; } set { QT.Properties.VK = value; } }
 
-        public int PK { get { return QT.Properties.PK; } set { QT.Properties.PK = value; } }
+        public int PK { get { return QT.Properties.PK; } set { QT.Properties.PK = (short)value; } }
 
         public int SK { get { return QT.Properties.SK; } set { QT.Properties.SK = value; } }
 
@@ -323,7 +323,7 @@ namespace PELVEVIK
             public string RelativePath;
             public string Ext;
             public string PersistentId = string.Empty;
-            public QNP Location = QNP.Default;
+            public QNP Location = QNP.Unknown;
 
             public TrackData()
             {
@@ -404,13 +404,13 @@ namespace PELVEVIK
                             if (!database.NL(track.NL, this))
                             {
                                 WL = UBO.I(69331);
-                                YV = PRN.Failed;
+                                ZW = PRN.Failed;
                             }
                         }
                         else
                         {
-                            YV = PRN.Succeeded;
-                            reason = SRN.Deleted;
+                            ZW = PRN.Succeeded;
+                            reason = SRN.Delete;
                             MW();
                         }
                         break;
@@ -422,12 +422,12 @@ namespace PELVEVIK
                             if (!database.XL(track.QT.BL(track.WY), this))
                             {
                                 WL = UBO.I(69331);
-                                YV = PRN.Failed;
+                                ZW = PRN.Failed;
                             }
                             return;
                         }
-                        YV = PRN.Succeeded;
-                        reason = SRN.Modified;
+                        ZW = PRN.Succeeded;
+                        reason = SRN.Update;
                         MW();
                         break;
                     default:
@@ -469,7 +469,7 @@ namespace PELVEVIK
                 }
                 if (itemCompleted != null)
                 {
-                    itemCompleted(track, new ZALRELIN.Device.SyncItemCompletedEventArgs(AsyncState, track, YV, 0, WL, reason));
+                    itemCompleted(track, new ZALRELIN.Device.SyncItemCompletedEventArgs(AsyncState, track, ZW, 0, WL, reason));
                 }
                 // isSyncing is cleared only after the callbacks and base completion run, so a new
                 // sync started from inside a callback is refused.
@@ -508,7 +508,7 @@ namespace PELVEVIK
             {
                 if (((DeviceTask)track.MediaLibrary).Database.IL(track.NL, target, int.MaxValue, int.MaxValue, this))
                 {
-                    YV = PRN.Succeeded;
+                    ZW = PRN.Succeeded;
                 }
             }
         }

@@ -20,7 +20,7 @@ namespace PELVEVIK
 
             // Only categories whose flag the device reports are listed. Their order is fixed by
             // this sequence, and each id is its position in the list, starting at 0.
-            LDO categoryTypes = ((OWO)owner).JU.VW();
+            LDO categoryTypes = ((DeviceTask)owner).Database.VW();
             if ((categoryTypes & LDO.DL) == LDO.DL)
                 categories.Add(ZALRELIN.Device.MediaCategoryType.Audio);
 
@@ -43,7 +43,7 @@ namespace PELVEVIK
                 categories.Add(ZALRELIN.Device.MediaCategoryType.MusicVideo);
 
             if ((categoryTypes & LDO.SL) == LDO.SL)
-                categories.Add(ZALRELIN.Device.MediaCategoryType.Audiobook);
+                categories.Add(ZALRELIN.Device.MediaCategoryType.AudioBook);
 
             int count = 0;
 
@@ -93,7 +93,7 @@ namespace PELVEVIK
                     switchOn = UBO.I(69538);
                     englishString = UBO.I(69581);
                     break;
-                case ZALRELIN.Device.MediaCategoryType.Audiobook:
+                case ZALRELIN.Device.MediaCategoryType.AudioBook:
                     switchOn = UBO.I(69734);
                     englishString = UBO.I(69779);
                     break;
