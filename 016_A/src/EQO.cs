@@ -4,7 +4,7 @@ namespace A
     /// The audio side of the iPod's media library: rz, the file types (extensions without the
     /// dot) the iPod plays as audio, which JWO offers for its audio and playlist categories.
     /// </summary>
-    internal static class EQO
+    internal class EQO
     {
         internal static string[] rz = new string[] { "mp3", "m4a", "m4b", "aac", "wav", "aif", "aiff" };
     }

@@ -5,7 +5,7 @@ namespace A
     /// dot) the iPod plays as video, which JWO offers for its movie, music video, TV show and
     /// iTunes U categories.
     /// </summary>
-    internal static class PQO
+    internal class PQO
     {
         internal static string[] qw = new string[] { "mp4", "m4v", "mov" };
     }
