@@ -17,6 +17,11 @@ namespace A
         // The sync kinds 005's photo and music providers give.
         PhotoSync = 64, //40
         MediaSync = 128, //80
+		// The sync kinds 007's BlackBerry media service gives.
+		CallLogItem = 256,
+		ApplicationData = 512,
+		Note = 1024,
+		File = 2048,
         // The sync kind 016's iPod library gives (new value, after 007's up to 2048).
         AppleIPod = 4096 //1000
     }

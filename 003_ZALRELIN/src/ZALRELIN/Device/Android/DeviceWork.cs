@@ -1,3 +1,6 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using PM = A.DeviceConnectionManager;
+using A;
 using ZALRELIN.Device;
 
 namespace ZALRELIN.Device.Android

@@ -1,15 +1,16 @@
 using System;
+using A;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using System.Text.Mapper;
 using ZALRELIN.Serialization;
 using ZALRELIN.Common;
-using ZALRELIN.Device.Asynchronous;
-using ZALRELIN.Device.Database;
-using ZALRELIN.Device.Tasks;
+
+using AsyncTask = A.YMN;
+using IAsyncTaskExecution = A.YMN;
+using IAsyncTask = A.YMN;
 
 namespace ZALRELIN.Device.IOS.Protocols {
 	public class FileRelayTask : AsyncTask {
@@ -52,11 +53,11 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			}
 			int index = 0;
 			foreach (string folder in includeFolders) {
-				this.includeFolders[index] = System.IO.PathUtils.UnixCombine(mobileLibraryPath, folder);
+				this.includeFolders[index] = FilePath.Combine(mobileLibraryPath, folder);
 				index++;
 			}
-			smsAttachmentsPath = System.IO.PathUtils.UnixCombine(mobileLibraryPath, SMSAttachmentsFolder);
-			smsPartsPath = System.IO.PathUtils.UnixCombine(mobileLibraryPath, SMSPartsFolder);
+			smsAttachmentsPath = FilePath.Combine(mobileLibraryPath, SMSAttachmentsFolder);
+			smsPartsPath = FilePath.Combine(mobileLibraryPath, SMSPartsFolder);
 
 			// Registers with the device scheduler under the FileRelay key; the result is not
 			// checked.
@@ -68,17 +69,17 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		/// </summary>
 		public FileRelayTask(AMDevice device, string sourceName, string includeFolder, int fileCount, string destPath, SyncCompletedHandler completed, object userState) : this(device, sourceName, new string[] { includeFolder }, fileCount, destPath, completed, userState) { }
 
-		protected override bool OnWork(object workUserState) {
+		protected override bool I(object workUserState) {
 			// The relay stream is gzip-compressed; GZipStream leaves it open so the outer using
 			// disposes it.
 			using (FileRelayService service = new FileRelayService(device)) {
 				if (service.Start()) {
 					if (fileCount > 0) {
-						this.StepCount = fileCount + 1;
+						this.TotalSteps = fileCount + 1;
 					}
 					if (service.SendRequestSource(sourceName)) {
 						if (fileCount > 0) {
-							this.IncStep();
+							this.CV();
 						}
 						using (Stream networkStream = service.Stream)
 						using (GZipStream gZipStream = new GZipStream(networkStream, CompressionMode.Decompress, true))
@@ -110,7 +111,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			// Each entry starts with a 76-byte cpio-style header whose numeric fields are octal
 			// text; a short read or a missing magic ends the loop and returns whatever succeed
 			// last held.
-			while (!IsCancelled && (receiveLen = fromStream.Read(buffer, 0, 76)) >= 76) {
+			while (!ZL && (receiveLen = fromStream.Read(buffer, 0, 76)) >= 76) {
 				totalLength += receiveLen;
 				string bufferString = Encoding.UTF8.GetString(buffer, 0, 76);
 
@@ -136,16 +137,16 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					// The archive ends with an entry named TRAILER!!!, which stops the loop
 					// without reading its data.
 					if (string.Equals(filePath, TRAILER_NAME, StringComparison.InvariantCulture)) break;
-					Loger.WriteLine(filePath, LogLevel.Debug);
+					JKN.I(filePath, MKN.Debug);
 					// FileModes.REG is 0x8000, a bit LINK (0xA000) and SOCK (0xC000) also carry,
 					// so those entries take this branch too.
 					if ((fileMode & FileModes.REG) == FileModes.REG) {
 						long timeSinceRawOffset1970 = Convert.ToInt64(bufferString.Substring(48, 11), 8);
-						DateTime fileDateTime = DateTimeUtils.DateTimeFrom1970(timeSinceRawOffset1970);
+						DateTime fileDateTime = Atlas.Utility.DateTimeHelper.UnixDoubleToDateTime(timeSinceRawOffset1970);
 
 						string matchSource;
 						if (IsIncludeSource(filePath, out matchSource)) {
-							string descPath = PathUtils.ReplacePathInvalidChars(filePath, ' ');
+							string descPath = PathUtility.ReplaceInvalidPathChars(filePath, ' ');
 							string filename = Path.GetFileName(descPath);
 							if (!string.IsNullOrEmpty(filename)) {
 								string scanedPath;
@@ -170,8 +171,8 @@ namespace ZALRELIN.Device.IOS.Protocols {
 										scanedPath = scanedPath.Substring(0, 248);
 									}
 									string scanedDirPath = Path.GetDirectoryName(scanedPath).TrimStart(new char[] { Path.DirectorySeparatorChar });
-									filename = Path.ChangeExtension(HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true), extensionName);
-									dirPath = PathUtils.Combine(destPath, scanedDirPath, filename);
+									filename = Path.ChangeExtension(Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true), extensionName);
+									dirPath = PathUtility.Combine(destPath, scanedDirPath, filename);
 								} else if (descPath.StartsWith(smsPartsPath, StringComparison.InvariantCultureIgnoreCase)) {
 									attachmentFiles.Add(filePath);
 								}
@@ -181,14 +182,14 @@ namespace ZALRELIN.Device.IOS.Protocols {
 									try {
 										file = new FileInfo(dirPath);
 									} catch (Exception) {
-										scanedPath = HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true);
+										scanedPath = Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true);
 										dirPath = Path.Combine(destPath, scanedPath);
 										file = new FileInfo(dirPath);
 									}
 									// A device path with ".." could resolve outside destPath; such
 									// files are stored under a hashed name directly in destPath.
 									if (!IsInsideFolder(destPath, file.FullName)) {
-										scanedPath = HashHelper.ComputeSHA1(filePath, System.Text.Encoding.Unicode, true);
+										scanedPath = Hashing.GetSha1Hash(filePath, System.Text.Encoding.Unicode, true);
 										dirPath = Path.Combine(destPath, scanedPath);
 										file = new FileInfo(dirPath);
 									}
@@ -221,12 +222,12 @@ namespace ZALRELIN.Device.IOS.Protocols {
 									}
 									totalTransferedFileCount++;
 
-									if (this.StepCount > 0) {
-										this.IncStep();
+									if (this.TotalSteps > 0) {
+										this.CV();
 										// When the device sends more files than fileCount, the
 										// step count grows so StepIndex never passes StepCount.
-										if (this.StepIndex >= this.StepCount) {
-											this.IncStepCount();
+										if (this.CurrentStep >= this.TotalSteps) {
+											this.UV();
 										}
 									}
 								}
@@ -265,7 +266,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			int lastPercent = 0;
 			// Reads at most the remaining bytes so the next entry's header is not consumed; a
 			// zero-length entry reads nothing.
-			while (!IsCancelled && (readCount = fromStream.Read(buffer, 0, (int)Math.Min((long)buffer.Length, dataLength - totalReadLength))) > 0) {
+			while (!ZL && (readCount = fromStream.Read(buffer, 0, (int)Math.Min((long)buffer.Length, dataLength - totalReadLength))) > 0) {
 				totalReadLength += readCount;
 				if (toStream != null) {
 					toStream.Write(buffer, 0, readCount);
@@ -275,7 +276,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 						if (percent > lastPercent) {
 							lastPercent = percent;
 							if (fileCount > 0) {
-								this.ReportStepProgress(percent);
+								this.YV(percent);
 							} else {
 								DoProgressChanged(totalLength + totalReadLength);
 							}
@@ -284,7 +285,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				}
 			}
 			if (fileCount > 0) {
-				this.ReportStepProgress(100);
+				this.YV(100);
 			} else {
 				DoProgressChanged(totalLength + totalReadLength);
 			}
@@ -297,7 +298,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		/// </summary>
 		protected void DoProgressChanged(long hasTotalReadLength) {
 			int progress = RoundProgressPercentage(hasTotalReadLength, PROGRESS_BASESEED);
-			this.OnProgress(progress);
+			this.IW(progress);
 		}
 
 		/// <summary>
