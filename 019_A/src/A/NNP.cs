@@ -21,6 +21,8 @@ namespace A
 		CallLogItem = 256,
 		ApplicationData = 512,
 		Note = 1024,
-		File = 2048
+		File = 2048,
+        // The sync kind 016's iPod library gives (new value, after 007's up to 2048).
+        AppleIPod = 4096 //1000
     }
 }
