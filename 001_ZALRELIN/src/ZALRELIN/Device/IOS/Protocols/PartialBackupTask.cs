@@ -61,9 +61,9 @@ namespace ZALRELIN.Device.IOS.Protocols
             bool ret = false;
             string fileName = "Manifest.mbdb";
 
-            IFileStreamSource mbdbSource = this.source.GetFileSource(fileName);
+            IFileStreamSource mbdbSource = this.source.DW(fileName);
 
-            if (mbdbSource.Exists)
+            if (mbdbSource.SL)
             {
                 try
                 {
@@ -83,10 +83,10 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                     // The filtered list becomes the stored record set, so later steps see only the
                     // files that were kept.
-                    oriRecord = list;
+                    fileRecords = list;
 
 
-                    IStreamStorage mbdbDest = this.storage.GetFileStorage(fileName);
+                    IStreamStorage mbdbDest = this.storage.DW(fileName);
 
                     ret = this.BB(new AddMBFileTask(mbdbDest, list, false));
                 }
@@ -101,7 +101,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             // Runs both when the source has no manifest and when copying it failed.
             if (!ret)
             {
-                IStreamStorage mbdbDest = this.storage.GetFileStorage(fileName);
+                IStreamStorage mbdbDest = this.storage.DW(fileName);
 
                 ret = this.BB(new CreateMBFileRecordTask(this.device, mbdbDest));
             }

@@ -14,6 +14,8 @@ using MBFileRecord = A.BQL;
 using IDirectoryInfoSource = A.AUX;
 using IDirectoryInfoStorage = A.AUX;
 using IStreamSource = A.KDN;
+using IFileSystemInfo = A.YUX;
+using StreamType = ZALRELIN.Device.IOS.Protocols.DeviceLinkPacketType;
 
 namespace ZALRELIN.Device.IOS.Protocols
 {
@@ -86,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             bool success = false;
             GetDbFilesTask getdbFileTask = new GetDbFilesTask(device, null, null);
-            if (ExecuteTask(getdbFileTask))
+            if (BB(getdbFileTask))
             {
                 success = OnWork1();
                 JKN.I($"Total Files = {totalFiles}", MKN.Info);
@@ -98,7 +100,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         private bool OnWork2()
         {           
-            bool continueTask = OnStepChanging(this.Name, TaskStep.ReceivingFiles);
+            bool continueTask = WB(this.FB, TaskStep.ReceivingFiles);
             bool success = false;
             using (BackupService service = new BackupService(device))
             {
@@ -123,7 +125,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (string.IsNullOrEmpty(password) && IsBackupEncrypted())
                 {
                     object res = null;
-                    if (!OnStepChanging("等待输入备份密码", TaskStep.ReceivingFiles, string.Empty, false, ref res))
+                    if (!WB("等待输入备份密码", TaskStep.ReceivingFiles, string.Empty, false, out res))
                     {
                         return false;
                     }
@@ -133,10 +135,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                         return false;
                     }
                     success = OnWork2();
-                    if (ErrorCode == (int)MobileErrorCodeForWindows.ErrBadPassword)
+                    if (TW == (int)MobileErrorCodeForWindows.ErrBadPassword)
                     {
                         password = null;
-                        OnStepChanged("密码错误, 请重新输入密码", TaskStep.ReceivingFiles, TaskCompletedStatus.Error);
+                        QB("密码错误, 请重新输入密码", TaskStep.ReceivingFiles, JJN.DL);
                         continue;
                     }
                     else
@@ -147,10 +149,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // Reached for unencrypted backups or when a password was already given; if the
                 // given password is wrong it is cleared and the loop prompts on the next pass.
                 success = OnWork2();
-                if (ErrorCode == (int)MobileErrorCodeForWindows.ErrBadPassword)
+                if (TW == (int)MobileErrorCodeForWindows.ErrBadPassword)
                 {
                     password = null;
-                    OnStepChanged("密码错误, 请重新输入密码", TaskStep.ReceivingFiles, TaskCompletedStatus.Error);
+                    QB("密码错误, 请重新输入密码", TaskStep.ReceivingFiles, JJN.DL);
                 }
                 else
                 {
@@ -270,9 +272,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // directories are made using only their last path part under the root.
                         if (string.Equals(dirPath, device.UDID, StringComparison.OrdinalIgnoreCase))
                         {
-                            if (!storage.Exists)
+                            if (!storage.SL)
                             {
-                                storage.Create();
+                                storage.ZL();
                             }
                         }
                         else
@@ -280,7 +282,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             dirPath = System.IO.Path.GetFileName(dirPath);
                             if (!string.IsNullOrEmpty(dirPath))
                             {
-                                storage.GetDirStorage(dirPath).Create();
+                                storage.UL(dirPath).ZL();
                             }
                         }
                         response = service.GetStatusResponse("DLMessageCreateDirectory");
@@ -299,20 +301,20 @@ namespace ZALRELIN.Device.IOS.Protocols
                             shouldExit = true;
                             this.TW = dict.TryGetValue("ErrorCode", -1);
                             this.WL = dict.TryGetValue("ErrorDescription", string.Empty);
-                            success = ErrorCode == 0;
-                            if (ErrorCode == (int)MobileErrorCodeForMac.ENOSPC)
+                            success = TW == 0;
+                            if (TW == (int)MobileErrorCodeForMac.ENOSPC)
                             {
-                                Error = new MobileNotEnoughSpaceException(ErrorText, ErrorCode);
+                                Error = new MobileNotEnoughSpaceException(WL, TW);
                             }
-                            JKN.I($"Restore Error Code = {ErrorCode}", MKN.Info);
-                            if (!string.IsNullOrEmpty(ErrorText))
+                            JKN.I($"Restore Error Code = {TW}", MKN.Info);
+                            if (!string.IsNullOrEmpty(WL))
                             {
                                 JKN.I("Restore Error Text: ", MKN.Info);
-                                JKN.I(ErrorText, MKN.Info);
+                                JKN.I(WL, MKN.Info);
                             }
                             // A reboot is expected only if the reboot option was set and the
                             // restore succeeded or the phone ran out of space.
-                            wasRebooted = (success || ErrorCode == (int)MobileErrorCodeForMac.ENOSPC) && (this.options & AppleRestoreOptions.RestoreShouldReboot) == AppleRestoreOptions.RestoreShouldReboot;
+                            wasRebooted = (success || TW == (int)MobileErrorCodeForMac.ENOSPC) && (this.options & AppleRestoreOptions.RestoreShouldReboot) == AppleRestoreOptions.RestoreShouldReboot;
                             
                         }
                         break;
@@ -371,9 +373,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 if (recved > 4096)
                 {
                     JKN.I("Receive Unexcepted Packet:", MKN.Error);
-                    JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining))
+                    JKN.I(SEN.I(BigEndianBitConverter.GetBytes(recved + remaining))
                                           , MKN.Error);
-                    JKN.I(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true)
+                    JKN.I(SEN.Z(recvBuffer, 0, Math.Min(recved, 108), true)
                                           , MKN.Error);
                     var text = Encoding.UTF8.GetString(recvBuffer, 0, Math.Min(256, recved));
                     JKN.I($"Packet Length={recved}", MKN.Error);
@@ -382,7 +384,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(text, MKN.Error);
                     }
                     success = false;
-                    this.YB(completedCanceled: false);
+                    this.YB(false);
                     break;
                 }
                 var fileName = Encoding.UTF8.GetString(recvBuffer, 0, recved);
@@ -397,7 +399,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         JKN.I(text, MKN.Error);
                     }
                     success = false;
-                    this.YB(completedCanceled: false);
+                    this.YB(false);
                     break;
                 }
                 if (recved > 0)
@@ -446,7 +448,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 success = !e.Skip;
                 if (e.Cancel)
                 {
-                    FireCompleted(completedCanceled: false);
+                    YB(false);
                     return false;
                 }
                 outFileName = e.OutFileName;
@@ -508,8 +510,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                     bool write = false;
                     try
                     {
-                        var streamStorage = storage.GetFileStorage(fileInfo);
-                        using (Stream stream = streamStorage.Create(FileOptions.SequentialScan))
+                        var streamStorage = storage.DW(fileInfo);
+                        using (Stream stream = streamStorage.ZL(FileOptions.SequentialScan))
                         {
                             write = true;
                             success = OnReceiveStreamData(service, stream, fileName);
@@ -519,7 +521,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                             var file = streamStorage as IFileSystemInfo;
                             if (file != null)
                             {
-                                file.CreationTime = DateTime.Now;
+                                file.LL = DateTime.Now;
                             }
                         }
                     }
@@ -632,16 +634,16 @@ namespace ZALRELIN.Device.IOS.Protocols
                         success = false;
                         JKN.I($"Exception, Packet Type = {ch:X2}, Packet Length = {recved}, {Encoding.UTF8.GetString(recvBuffer, 1, recved - 1)}, File[{fileName}]", MKN.Error);
                         JKN.I("Receive Unexcepted Packet:", MKN.Error);
-                        JKN.I(ByteArrayHelper.ToHexString(BEBitConverter.GetBytes(recved + remaining)), MKN.Error);
-                        JKN.I(ByteArrayHelper.ToHexString(recvBuffer, 0, Math.Min(recved, 108), true), MKN.Error);
+                        JKN.I(SEN.I(BigEndianBitConverter.GetBytes(recved + remaining)), MKN.Error);
+                        JKN.I(SEN.Z(recvBuffer, 0, Math.Min(recved, 108), true), MKN.Error);
                         success = false;
-                        FireCompleted(completedCanceled: false);
+                        YB(false);
                         break;
                 }
             }
             if (success && stream is FileStream fs)
             {
-                fs.SetCreationTime(DateTime.Now); 
+                FileStreamHelper.SetCreationTime(fs, DateTime.Now); 
             }
 
             return success;
@@ -672,9 +674,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         if (JKN.I(MKN.Debug))
                         {
-                            JKN.I(MKN.Debug, "Domain=[{0}], Path=[{1}]", item.Domain, item.Path);
+                            JKN.I(MKN.Debug, "Domain=[{0}], Path=[{1}]", item.kg, item.DL);
                         }
-                        info.Add(item.key, GetFileDicInfo(item));
+                        info.Add(item.I, GetFileDicInfo(item));
                     }
                 }
 
@@ -690,18 +692,18 @@ namespace ZALRELIN.Device.IOS.Protocols
         protected NSDictionary GetFileDicInfo(MBFileRecord fileItem)
         {
             NSDictionary item = new NSDictionary();
-            item.Add("LastModified", fileItem.TimeModify);
-            item.Add("Filesize", fileItem.FileLength);
+            item.Add("LastModified", fileItem.kn);
+            item.Add("Filesize", fileItem.kq);
             string type;
-            if (fileItem.FileType == MbdbFileType.File)
+            if ((MbdbFileType)fileItem.ki == MbdbFileType.File)
             {
                 type = "kAFC_FILE_TYPE_FILE";
             }
-            else if (fileItem.FileType == MbdbFileType.Folder)
+            else if ((MbdbFileType)fileItem.ki == MbdbFileType.Folder)
             {
                 type = "kAFC_FILE_TYPE_DIRECTORY";
             }
-            else if (fileItem.FileType == MbdbFileType.Symlink)
+            else if ((MbdbFileType)fileItem.ki == MbdbFileType.Symlink)
             {
                 type = "kAFC_FILE_TYPE_LNK";
             }
@@ -743,8 +745,8 @@ namespace ZALRELIN.Device.IOS.Protocols
                     {
                         // A domain missing from s_fileDomainPath leaves domainPath null, so the
                         // combined path is built from the record path alone.
-                        s_fileDomainPath.TryGetValue(fileRecord.Domain, out var domainPath);
-                        filePath = FilePath.Combine(domainPath, fileRecord.Path);
+                        s_fileDomainPath.TryGetValue(fileRecord.kg, out var domainPath);
+                        filePath = FilePath.Combine(domainPath, fileRecord.DL);
                     }
                 }
 
@@ -769,7 +771,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         {
                             outFile = System.IO.Path.GetFileName(outFile);
                         }
-                        success2 = OnSendFile(service, source.GetFileSource(outFile));             //write backup restore file
+                        success2 = OnSendFile(service, source.DW(outFile));             //write backup restore file
                         processed++;
                         if (success2)
                         {
@@ -821,11 +823,11 @@ namespace ZALRELIN.Device.IOS.Protocols
         private bool OnSendFile(BackupService service, IStreamSource streamSource)
         {
             bool success = false;
-            if (streamSource.Exists)
+            if (streamSource.SL)
             {
                 try
                 {
-                    using (Stream stream = streamSource.OpenRead(FileOptions.SequentialScan))
+                    using (Stream stream = streamSource.HL(FileOptions.SequentialScan))
                     {
                         long sendCount = 0;
                         recvBuffer[0] = (byte)StreamType.File;
@@ -855,13 +857,13 @@ namespace ZALRELIN.Device.IOS.Protocols
                 catch (Exception ex)
                 {
                     JKN.I("Read File Failed:", ex);
-                    bool n = OnSendNotFoundStatus(service, string.Empty, streamSource.GetFileName());
+                    bool n = OnSendNotFoundStatus(service, string.Empty, streamSource.XL);
                     success = false;
                 }
             }
             else
             {
-                bool n = OnSendNotFoundStatus(service, string.Empty, streamSource.GetFileName());
+                bool n = OnSendNotFoundStatus(service, string.Empty, streamSource.XL);
                 success = false;
             }
             return success;

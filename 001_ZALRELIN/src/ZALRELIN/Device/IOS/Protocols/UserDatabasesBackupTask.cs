@@ -10,6 +10,7 @@ using IDirectoryInfoSource = A.AUX;
 using IDirectoryStorage = A.AUX;
 using DirectorySource = A.BCX;
 using DirectoryStorage = A.BCX;
+using OSUtils = A.SystemInfo;
 
 namespace ZALRELIN.Device.IOS.Protocols
 {
