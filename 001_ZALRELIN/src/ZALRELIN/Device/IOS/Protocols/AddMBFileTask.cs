@@ -32,9 +32,11 @@ namespace ZALRELIN.Device.IOS.Protocols {
 
 		protected override bool I(object workUserState) {
 			using (Stream stream = append ? storage.GL(AKN.ReadWrite, FileOptions.SequentialScan) : storage.ZL(FileOptions.SequentialScan)) {
-				stream.Seek(0, SeekOrigin.End);
 				BinaryWriter writer = new BinaryWriter(stream);
-				if (stream.Length == 0) {
+				if (append) {
+					stream.Seek(0, SeekOrigin.End);
+				}
+				if (!append || stream.Length == 0) {
 					writer.Write(Start);
 				}
 				foreach (MBFileRecord record in records) {
