@@ -243,7 +243,7 @@ namespace A
                     item.kn = GYN.DL(RYN.I(hdbuff, 18));
                     item.ko = GYN.DL(RYN.I(hdbuff, 22));
                     item.kp = GYN.DL(RYN.I(hdbuff, 26));
-                    item.kq = RYN.I(hdbuff, 30);
+                    item.kq = BigEndianBitConverter.ToInt64(hdbuff, 30);
                     item.kr = (VQL)hdbuff[38];
                     item.ks = hdbuff[39];
 
