@@ -84,7 +84,7 @@ namespace A
             }
         }
 
-        public SRN YV =>
+        public SRN Action =>
             action;
     }
 }

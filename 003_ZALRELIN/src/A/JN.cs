@@ -16,6 +16,8 @@ namespace A
         private IQResponseEventHandler responseCallback;
         private VJP progress;
         internal int jt = 100;
+        /// <summary>The item this command is about (AN and its item tasks set it).</summary>
+        private object item;
 
         public JN(IQPacket packet, IQResponseEventHandler responseHandler, VJP progress, SyncCompletedHandler completedHandler, object userState, int weight) : base(completedHandler, userState)
         {
@@ -41,6 +43,12 @@ namespace A
         public JN(IQPacket packet, SyncCompletedHandler completedHandler, object userState) : base(completedHandler, userState)
         {
             jq = packet;
+        }
+
+        public object YV
+        {
+            get { return item; }
+            set { item = value; }
         }
 
         public XJN PL(UR connection) =>

@@ -17,14 +17,14 @@ namespace A
 
         protected internal override void SL(object sender, IQResponseEventArgs e)
         {
-            // For a remove on a file item with a known oc path, the file is deleted directly; if
+            // For a remove on a file item with a known device serial (_uid), the file is deleted directly; if
             // that succeeds, the reply is treated as a success.
-            if ((base.YV == SRN.PP) && (BY.I(YV) != null) && (jp != null))
+            if ((base.Action == SRN.Delete) && ((YV as CXP) != null) && (jp != null))
             {
-                if (!string.IsNullOrEmpty(jp.oc))
+                if (!string.IsNullOrEmpty(jp._uid))
                 {
-                    CXP file = VY.I(YV);
-                    YMN task = A.I.I(jp.oc, file.TL, null, AJ.I);
+                    CXP file = (CXP)YV;
+                    YMN task = A.I.DeleteFile(jp._uid, file.TL, null, AJ.I);
                     if ((task != null) && base.BB(task))
                     {
                         e.State = IQResponseType.response;
@@ -56,25 +56,25 @@ namespace A
         }
 
         /// <summary>
-        /// Item states without a mapping give SRN.DP.
+        /// Item states without a mapping give SRN.None.
         /// </summary>
         private static SRN GetAction(RKQ state)
         {
             switch (state)
             {
-                case RKQ.PP:
-                    return SRN.I;
+                case RKQ.Modified:
+                    return SRN.Update;
 
-                case RKQ.AU:
-                    return SRN.PP;
+                case RKQ.Deleted:
+                    return SRN.Delete;
 
-                case RKQ.HL:
-                    return SRN.AU;
+                case RKQ.Added:
+                    return SRN.Add;
             }
-            return SRN.DP;
+            return SRN.None;
         }
 
         public IKQ YV =>
-            QY.I(base.YV);
+            (IKQ)((JN)this).YV;
     }
 }
