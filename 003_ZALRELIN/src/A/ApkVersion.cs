@@ -46,9 +46,9 @@ namespace A
 				{
 					if (fileExists = System.IO.File.Exists(path))
 					{
-						using (TK y = new TK(path))
+						using (ApkInfo y = new ApkInfo(path))
 						{
-							if (y.I())
+							if (y.GetManifestInfo())
 							{
 								version = new Version(y.VersionName);
 								versionCode = y.VersionCode;
@@ -98,7 +98,7 @@ namespace A
 			string x = string.Empty;
 			try
 			{
-				x = UYN.I.I(url, 10000);
+				x = UYN.DownloadString(url, 10000);
 				string y;
 				if (x.IndexOf("{,:,.}") < 0)
 				{
