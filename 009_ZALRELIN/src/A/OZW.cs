@@ -246,6 +246,9 @@ namespace A {
             const string RegKeyNKey = "RegKeyN";
             const string RegKeyDKey = "RegKeyD";
             const string RegGuidKey = "RegGuid";
+            // The Android helper app's package that 003's ConnectorProfile reads (OZW.Z.Z.PW); the
+            // string table holds no key for it.
+            const string HelperAppPackageKey = "AndroidHelperPackage";
             int defaultProductId;
             string productName;
             string productInfo;
@@ -296,6 +299,16 @@ namespace A {
             public string AppKey {
                 get {
                     return appKey;
+                }
+            }
+
+            /// <summary>
+            /// The package of the helper app to talk to on Android devices; empty means the main
+            /// app.
+            /// </summary>
+            public string HelperAppPackage {
+                get {
+                    return GetString(HelperAppPackageKey, string.Empty);
                 }
             }
 
@@ -746,6 +759,16 @@ namespace A {
 
             public string UserCacheDirectory {
                 get { return userCacheDirectory; }
+            }
+
+            /// <summary>
+            /// Where downloaded files go (003's ConnectorProfile keeps the downloaded helper app
+            /// there, OZW.Z.Z.VL); the per-user cache folder unless set.
+            /// </summary>
+            public string DownloadDirectory {
+                get {
+                    return GetString(DownloadPathKey, userCacheDirectory);
+                }
             }
 
             public bool RestartFlag {
