@@ -32,7 +32,7 @@ namespace A
 		{
 			Connector = FromKind(LJ.DL);
 			Main = FromKind(LJ.Z);
-			Current = FromPackage(OZW.Z.Z.PW);
+			Current = FromPackage(ConfigurationFile.Default.Device.HelperAppPackage);
 		}
 
 		#region 构造函数
@@ -44,12 +44,12 @@ namespace A
 		#region 公共静态方法
 		public static ConnectorProfile Create()
 		{
-			return Build(OZW.Z.Z.PW);
+			return Build(ConfigurationFile.Default.Device.HelperAppPackage);
 		}
 
 		private static ConnectorProfile FromPackage(string packageName)
 		{
-			string v = EKN.I(packageName);
+			string v = EKN.Z(packageName);
 			if (v == null || GJ.I(v, string.Empty) || GJ.I(v, "com.syromex.mobilego"))
 			{
 				return Main;
@@ -94,7 +94,7 @@ namespace A
 		{
 			ConnectorProfile v = new ConnectorProfile();
 			v.allowResumeService = true;
-			string x = EKN.I(packageName);
+			string x = EKN.Z(packageName);
 			if (x == null || (GJ.I(x, "com.syromex.mobilego") || !GJ.I(x, "com.syromex.mobilego.connector")))
 			{
 				if (string.IsNullOrEmpty(packageName))
@@ -123,17 +123,17 @@ namespace A
 				v.usbConnectResultAction = "MobileGoConnector://action_usb_connect_state";
 				v.apkFileName = "MobileGoConnectorProd.apk";
 			}
-			OZW.FHW y = OZW.Z.Z(packageName);
-			v.appKey = y.I("app_key", v.appKey);
-			v.port = y.DL("port", v.port);
-			v.address = y.I("moloc", v.address);
-			v.initConnectAction = y.I("init_connect_action", v.initConnectAction);
-			v.serviceName = y.I("service_name", v.serviceName);
-			v.usbConnectResultAction = y.I("conn_result_usb_action", v.usbConnectResultAction);
-			v.apkFileName = y.I("apk_file_name", v.apkFileName);
-			v.allowResumeService = y.Z("allow_resume_service", v.allowResumeService);
-			v.bundledApkPath = System.IO.Path.Combine(OZW.Z.Z.BL, v.serviceName);
-			v.localApkPath = System.IO.Path.Combine(OZW.Z.Z.VL, v.serviceName);
+			ConfigurationFile.Section y = ConfigurationFile.Default.GetSection(packageName);
+			v.appKey = y.GetString("app_key", v.appKey);
+			v.port = y.GetInt("port", v.port);
+			v.address = y.GetString("moloc", v.address);
+			v.initConnectAction = y.GetString("init_connect_action", v.initConnectAction);
+			v.serviceName = y.GetString("service_name", v.serviceName);
+			v.usbConnectResultAction = y.GetString("conn_result_usb_action", v.usbConnectResultAction);
+			v.apkFileName = y.GetString("apk_file_name", v.apkFileName);
+			v.allowResumeService = y.GetBool("allow_resume_service", v.allowResumeService);
+			v.bundledApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.RedistDirectory, v.serviceName);
+			v.localApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.DownloadDirectory, v.serviceName);
 			return v;
 		}
 		#endregion
