@@ -762,6 +762,19 @@ namespace A {
             }
 
             /// <summary>
+            /// Whether the helper (daemon) app was downloaded (003's DeviceConnectionManager then
+            /// takes the connector app's port when it does not forward through adb, OZW.Z.Z.PL).
+            /// </summary>
+            public bool DaemonDownloadOK {
+                get {
+                    return GetBool(DaemonDownloadOKKey, false);
+                }
+                set {
+                    Set(DaemonDownloadOKKey, value);
+                }
+            }
+
+            /// <summary>
             /// Where downloaded files go (003's ConnectorProfile keeps the downloaded helper app
             /// there, OZW.Z.Z.VL); the per-user cache folder unless set.
             /// </summary>
