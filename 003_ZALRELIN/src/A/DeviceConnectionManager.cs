@@ -34,6 +34,26 @@ namespace A
 		#endregion
 
 
+		#region .ctor
+
+		/// <summary>
+		/// The helper app's connection over this device's adb connection, on the current profile's
+		/// port; its opening, closing and loss are reported to the handlers below.
+		/// </summary>
+		public DeviceConnectionManager(TB portForwarder)
+		{
+			_portForwarder = portForwarder;
+			_remotePort = ConnectorConstants.Port;
+			_clients = new List<QualifiedTcpClient>();
+			_connection = new UR();
+			_connection.Received += new EventHandler(this.OnConnectionOpened);
+			_connection.Closed += new EventHandler(this.OnConnectionClosed);
+			_connection.Disconnected += new EventHandler(this.OnConnectionLost);
+		}
+
+		#endregion
+
+
 		#region IDisposable implementation
 
 		~DeviceConnectionManager()
@@ -64,27 +84,27 @@ namespace A
 
 			// Forwarding removal also runs from the finalizer, because it releases adb forwards
 			// rather than managed objects.
-			if (_portForwarder.I)
+			if (_portForwarder.UsesAdb)
 			{
 				try
 				{
 					if (_localPort != 0)
 					{
-						BW.Z((GJN)null, _localPort, _serialNumber);
+						BW.RemoveForward(null, _localPort, _serialNumber);
 					}
 					if (_localDataPort != 0)
 					{
-						BW.Z((GJN)null, _localDataPort, _serialNumber);
+						BW.RemoveForward(null, _localDataPort, _serialNumber);
 					}
 					if (_remoteMediaPort != 0)
 					{
 						// The check uses the remote media port while the removal uses the local
 						// one; both are set together in BindMediaPort.
-						bool removed = BW.Z((GJN)null, _localMediaPort, _serialNumber);
+						bool removed = BW.RemoveForward(null, _localMediaPort, _serialNumber);
 					}
 					if (_localStreamPort != 0)
 					{
-						BW.Z((GJN)null, _localStreamPort, _serialNumber);
+						BW.RemoveForward(null, _localStreamPort, _serialNumber);
 					}
 				}
 				catch (ObjectDisposedException)
@@ -113,36 +133,37 @@ namespace A
 			bool connected = true;
 			// The port is forwarded and the connection opened only when one of the two states is
 			// off; otherwise it counts as connected.
-			if (!((ConnectionState)this.Connection).VL || !_connection.PL)
+			if (!this.Connection.DrainAndClose || !_connection.Active)
 			{
 				_serialNumber = serialNumber;
 				// A local port is picked once and reused on later connects.
 				if (_localPort == 0)
 				{
-					if (!_portForwarder.I && OZW.Z.Z.PL)
+					if (!_portForwarder.UsesAdb && ConfigurationFile.Default.Paths.DaemonDownloadOK)
 					{
-						_localPort = WJ.sp.I;
+						_localPort = ConnectorProfile.Connector.Port;
 					}
 					else
 					{
-						_localPort = VJ.tn;
+						_localPort = ConnectorConstants.Port;
 					}
 				}
 
-				bool forwarded = _portForwarder.Z(owner, ref _localPort, _remotePort);
+				bool forwarded = _portForwarder.CreateForward((YMN)owner, ref _localPort, _remotePort);
 				if (forwarded)
 				{
-					this.Connection.oc = serialNumber;
-					((ConnectionState)this.Connection).VL(host, _localPort);
-					bool started = this.Connection.VL(mode, 0);
+					this.Connection._uid = serialNumber;
+					this.Connection.Hostname = host;
+					this.Connection.PortNumber = _localPort;
+					bool started = this.Connection.BeginSynchronous(mode, 0);
 					// Waits up to 20 seconds for the connection.
-					connected = _connection.VL(20000);
+					connected = _connection.WaitResponse(20000);
 				}
 			}
 
 			if (!connected)
 			{
-				this.Connection.PL();
+				this.Connection.Close();
 			}
 			return connected;
 		}
@@ -157,9 +178,9 @@ namespace A
 			if (_remoteStreamPort != remotePort)
 			{
 				_remoteStreamPort = remotePort;
-				if (_portForwarder.I)
+				if (_portForwarder.UsesAdb)
 				{
-					bool forwarded = BW.I((GJN)null, ref localPort, _remoteStreamPort, _serialNumber);
+					bool forwarded = BW.CreateForward(null, ref localPort, _remoteStreamPort, _serialNumber);
 				}
 				_localStreamPort = localPort;
 			}
@@ -176,16 +197,16 @@ namespace A
 				_remoteMediaPort = 0;
 				// The bind handler may set _remoteMediaPort to a port the device assigned; the
 				// requested port is used only when it does not.
-				DM task = VR.Z(connection, remotePort, BindOption, new IQResponseEventHandler(this.OnMediaPortBound));
+				DM task = FileRequests.BindMmsPort(connection, remotePort, BindOption, new IQResponseEventHandler(this.OnMediaPortBound));
 				if (((XJN)task).VB(30000))
 				{
 					if (_remoteMediaPort == 0)
 					{
 						_remoteMediaPort = remotePort;
 					}
-					if (_portForwarder.I)
+					if (_portForwarder.UsesAdb)
 					{
-						BW.I((GJN)null, ref localPort, _remoteMediaPort, _serialNumber);
+						BW.CreateForward(null, ref localPort, _remoteMediaPort, _serialNumber);
 					}
 					_localMediaPort = localPort;
 				}
@@ -206,16 +227,16 @@ namespace A
 					this.ReleaseDataPort(connection);
 				}
 				_remoteDataPort = 0;
-				DM task = VR.I(connection, remotePort, BindOption, new IQResponseEventHandler(this.OnDataPortBound));
+				DM task = FileRequests.BindPort(connection, remotePort, BindOption, new IQResponseEventHandler(this.OnDataPortBound));
 				if (((XJN)task).VB(30000))
 				{
 					if (_remoteDataPort == 0)
 					{
 						_remoteDataPort = remotePort;
 					}
-					if (_portForwarder.I)
+					if (_portForwarder.UsesAdb)
 					{
-						BW.I((GJN)null, ref localPort, _remoteDataPort, _serialNumber);
+						BW.CreateForward(null, ref localPort, _remoteDataPort, _serialNumber);
 						_localDataPort = localPort;
 					}
 					else
@@ -236,17 +257,17 @@ namespace A
 			bool released = false;
 			if (_remoteDataPort != 0)
 			{
-				if (connection.PL)
+				if (connection.Active)
 				{
-					XJN task = VR.DL(connection, _remoteDataPort, BindOption, null);
+					XJN task = FileRequests.UnbindPort(connection, _remoteDataPort, BindOption, null);
 					// A release that does not finish within 20 seconds is aborted.
 					if (!task.VB(20000))
 					{
 						task.DL();
 					}
-					if (_portForwarder.I)
+					if (_portForwarder.UsesAdb)
 					{
-						bool removed = BW.Z((GJN)null, _localDataPort, _serialNumber);
+						bool removed = BW.RemoveForward(null, _localDataPort, _serialNumber);
 					}
 					_remoteDataPort = 0;
 					released = true;
@@ -267,7 +288,7 @@ namespace A
 		/// </summary>
 		public void Start()
 		{
-			_connection.VL();
+			_connection.StartSynchronous();
 		}
 
 		/// <summary>
@@ -275,7 +296,7 @@ namespace A
 		/// </summary>
 		public bool Connect(GJN owner, string host)
 		{
-			return this.Connect(owner, host, (GUQ)2, TT.I);
+			return this.Connect(owner, host, (GUQ)2, null);
 		}
 
 		/// <summary>
@@ -292,13 +313,13 @@ namespace A
 		public void Disconnect()
 		{
 			this.CloseClients();
-			if (((ConnectionState)_connection).VL)
+			if (_connection.DrainAndClose)
 			{
-				_connection.OL();
+				_connection.EndSynchronous();
 			}
 			else
 			{
-				_connection.PL();
+				_connection.Close();
 			}
 		}
 
@@ -389,20 +410,20 @@ namespace A
 
 		private void OnPortReleased(object sender, int port)
 		{
-			if (_portForwarder.I)
+			if (_portForwarder.UsesAdb)
 			{
-				bool removed = BW.I((GJN)null, port, _serialNumber);
+				bool removed = BW.RemoveForward(null, port, _serialNumber);
 			}
 		}
 
 		private void OnConnectionOpened(object sender, EventArgs e)
 		{
-			XX.I("Device connection opened.");
+			Trace.WriteLine("Device connection opened.");
 		}
 
 		private void OnConnectionClosed(object sender, EventArgs e)
 		{
-			XX.I("Device connection closed.");
+			Trace.WriteLine("Device connection closed.");
 		}
 
 		private void OnConnectionLost(object sender, EventArgs e)
