@@ -17,6 +17,9 @@ namespace A
         RDONLY = Z,
         HIDDEN = DL,
         SYSTEM = WL,
+        // 003's Android files name a file's access: readable 1, writable 2 (LL = both).
+        Read = Z,
+        Write = DL,
 		// 005's name for an archive entry's attributes: none.
 		item = I
     }
