@@ -17,8 +17,8 @@ namespace A
             this.name = NKN.I(node.name);
             this.path = node.path;
             this.length = node.length;
-            this.addedTime = UM.I((double)node.addtime);
-            this.modifiedTime = UM.I((double)node.lastmodified);
+            this.addedTime = ConvertHelper.FromUnixTime(node.addtime);
+            this.modifiedTime = ConvertHelper.FromUnixTime(node.lastmodified);
             if (node.canread)
             {
                 this.access |= GMP.Read;
@@ -47,8 +47,8 @@ namespace A
                 this.path = node.name;
             }
             this.length = node.length;
-            this.addedTime = UM.I((double)node.addtime);
-            this.modifiedTime = UM.I((double)node.lastmodified);
+            this.addedTime = ConvertHelper.FromUnixTime(node.addtime);
+            this.modifiedTime = ConvertHelper.FromUnixTime(node.lastmodified);
             if (node.canread)
             {
                 this.access |= GMP.Read;

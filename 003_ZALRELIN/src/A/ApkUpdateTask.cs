@@ -1,3 +1,4 @@
+using UMN = A.DownloadTask;
 using System;
 using System.IO;
 using ZALRELIN.Device;
