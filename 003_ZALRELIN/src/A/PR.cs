@@ -1,0 +1,28 @@
+using UR = ZALRELIN.Device.Android.Connection;
+using System.Threading;
+using ZALRELIN.Device;
+using ZALRELIN.Device.Android.Protocols.Packets;
+
+namespace A
+{
+	/// <summary>
+	/// Device requests of the hub and its services: a work item run as a task (the hub's
+	/// connection check) and the phone's statistics (the note service EM), the latter over the
+	/// built DeviceInfoRequests. The storage requests FileManager also calls here (PR.I, WL, QL)
+	/// are not written: their query names are in the hidden table and no built request holds them.
+	/// </summary>
+	internal static class PR
+	{
+		/// <summary>Runs the callback on the thread pool as a task (FV.ZW's connection check).</summary>
+		internal static XJN LL(WaitCallback callback, object callbackState, SyncCompletedHandler completed, object state)
+		{
+			return YMN.FromThreadPool(string.Empty, callback, callbackState, completed, state);
+		}
+
+		/// <summary>The phone's counts and sizes (StatisticsResponse).</summary>
+		internal static XJN Z(UR client, IQResponseEventHandler responseHandler, SyncCompletedHandler completed, object state)
+		{
+			return DeviceInfoRequests.GetStatistics(client, responseHandler, completed, state);
+		}
+	}
+}
