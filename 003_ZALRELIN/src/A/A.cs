@@ -226,7 +226,7 @@ namespace A
 			}
 		}
 		
-		public XJN ZW(SyncCompletedHandler completed, object state)
+		public XJN ScheduleConnectionCheck(SyncCompletedHandler completed, object state)
 		{
 			// Refuses to schedule a check unless the device state is DeviceConnected.
 			if (((RUQ)device).SQ != YUQ.DeviceConnected) throw new InvalidOperationException (IJ.I (1));

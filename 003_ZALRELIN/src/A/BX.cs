@@ -18,7 +18,7 @@ namespace A
 		{
 			IQPacket packet = new IQPacket(IQPacketType.get, new IQQuery(IJ.I(3401)));
 
-			DM task = this.device.ZW.VL(packet, new IQResponseEventHandler(OnDaemonResponse), completed, state);
+			DM task = this.device.Client.VL(packet, new IQResponseEventHandler(OnDaemonResponse), completed, state);
 
 			return task;
 		}
@@ -99,7 +99,7 @@ namespace A
 
 			// The root-confirm handler is registered here, so every instance listens from creation
 			// on.
-			device.ZW.VL.I(IJ.I(3455), new DR(OnRootConfirmMessage));
+			device.Client.VL.I(IJ.I(3455), new DR(OnRootConfirmMessage));
 		}
 
 		private void OnRootConfirmMessage(object sender, XmlElement message)

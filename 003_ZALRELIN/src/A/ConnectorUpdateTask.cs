@@ -108,7 +108,7 @@ namespace A
 										{
 											bool wu = WB("WDA0010", (IAN)90);
 										}
-										if (!x.ZW.PL)
+										if (!x.Client.PL)
 										{
 											@if = false;
 											break;

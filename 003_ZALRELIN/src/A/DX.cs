@@ -143,7 +143,7 @@ namespace A
 
 			if (task != null)
 			{
-				XJN started = task.PL(this.manager.JU.ZW);
+				XJN started = task.PL(this.manager.JU.Client);
 			}
 
 			return task;

@@ -28,7 +28,7 @@ namespace A
 					break;
 				}
 				WB("MTP.A0050", (IAN)60);
-				if (device.ZW.I(this, deviceInfo.DB.PY))
+				if (device.Client.I(this, deviceInfo.DB.PY))
 				{
 					PGW.Z(device);
 					if (ZL)
@@ -44,7 +44,7 @@ namespace A
 					{
 						break;
 					}
-					if (((JR)device.ZW.I).VL)
+					if (((JR)device.Client.I).VL)
 					{
 						if (ZL)
 						{
@@ -53,12 +53,12 @@ namespace A
 						WB("MTP.B0020", (IAN)100);
 						if (BB(device.QW.I((SyncCompletedHandler)null, AJ.I), 20000))
 						{
-							device.ZW.pn = new DR(device.LW.JU);
+							device.Client.pn = new DR(device.LW.JU);
 							connectState = (YUQ)4;
 							WB("MTP.B0024", (IAN)200);
 							return true;
 						}
-						device.ZW.I.PL();
+						device.Client.I.PL();
 					}
 					else
 					{

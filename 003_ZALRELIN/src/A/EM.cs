@@ -41,7 +41,7 @@ namespace A {
 			this.extraStatistics = new KM();
 			// Registers for statistics notifications at construction; the handler ignores every
 			// element it receives.
-			owner.ZW.VL.I(IJ.I(9004), new DR(this.OnStatisticsNotification));
+			owner.Client.VL.I(IJ.I(9004), new DR(this.OnStatisticsNotification));
 			return;
 		}
 
@@ -76,7 +76,7 @@ namespace A {
 		}
 
 		public XJN I(SyncCompletedHandler handler, object state) {
-			return PR.Z(this.owner.ZW, new IQResponseEventHandler(this.OnStatisticsResponse), handler, state);
+			return PR.Z(this.owner.Client, new IQResponseEventHandler(this.OnStatisticsResponse), handler, state);
 		}
 
 		private void OnStatisticsResponse(object sender, IQResponseEventArgs e) {

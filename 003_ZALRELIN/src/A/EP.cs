@@ -17,7 +17,7 @@ namespace A {
 
         public XJN I(SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
-            return BR.Z(device.ZW, JU, callback, state);
+            return BR.Z(device.Client, JU, callback, state);
         }
 
         internal void JU(object sender, IQResponseEventArgs e) {
@@ -108,7 +108,7 @@ namespace A {
 
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
             syncState = EIN.Uploading;
-            YN upload = new YN(device.ZW, OnUploadCompleted, callback, state);
+            YN upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));
             }

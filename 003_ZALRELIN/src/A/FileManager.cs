@@ -30,7 +30,7 @@ namespace A
 			internalStorage = new StorageDrive();
 			sdCardStorage = new StorageDrive();
 			usbStorage = new StorageDrive();
-			connection = device.ZW;
+			connection = device.Client;
 			connection.VL.I("IQ_MSG_BODY_KEY", new DR(OnMessageBody));
 		}
 

@@ -39,7 +39,7 @@ namespace A {
 				return null;
 			}
 			if (kind == AKN.Original) {
-				return CI.I(this.message.JU.JU.JU.ZW, this.NL);
+				return CI.I(this.message.JU.JU.JU.Client, this.NL);
 			}
 			return null;
 		}

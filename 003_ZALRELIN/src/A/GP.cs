@@ -40,7 +40,7 @@ namespace A {
         /// from the group list.
         /// </summary>
         public XJN I(int pageSize, VJP pager, SyncCompletedHandler callback, object state) {
-            YN v = new YN(this.device.ZW, OnSyncCompleted, callback, state);
+            YN v = new YN(this.device.Client, OnSyncCompleted, callback, state);
 
             v.YV(
                 new IQPacket(IQPacketType.get, new IQQuery(IJ.I(2228))),
@@ -116,7 +116,7 @@ namespace A {
         public XJN SW(SyncCompletedHandler callback, object state) {
             // Fetches the accounts first, then removes contacts and then groups. Each list is
             // emptied only when its own remove succeeds.
-            YN v = new YN(this.device.ZW, OnRemoveCompleted, callback, state);
+            YN v = new YN(this.device.Client, OnRemoveCompleted, callback, state);
             v.YV(
                 new IQPacket(IQPacketType.get, new IQQuery(IJ.I(2228))),
                 this.accounts.JU, state);
@@ -192,7 +192,7 @@ namespace A {
         }
 
         UR WRP.JU {
-            get { return this.device.ZW; }
+            get { return this.device.Client; }
         }
 
         public EIN SyncState {

@@ -22,9 +22,9 @@ namespace A
                     foreach (NAP node in folder.IG)
                     {
                         PI item = PY.I(node);
-                        base.BB(OR.I(folder.JU.JU.ZW, item.TL, null, AJ.I));
+                        base.BB(OR.I(folder.JU.JU.Client, item.TL, null, AJ.I));
                         string newPath = KEN.DL(folder.TL, item.AL);
-                        if (base.BB(OR.I(folder.JU.JU.ZW, newPath, null, AJ.I)))
+                        if (base.BB(OR.I(folder.JU.JU.Client, newPath, null, AJ.I)))
                         {
                             item.GG();
                             item.TL = newPath;

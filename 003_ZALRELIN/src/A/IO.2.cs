@@ -22,7 +22,7 @@ namespace A
 
         public UR Syncor
         {
-            get { return _manager.ZW; }
+            get { return _manager.Client; }
         }
 
         public KIN DL

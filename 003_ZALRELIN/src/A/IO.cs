@@ -23,9 +23,9 @@ namespace A
             _manager = owner;
             _appList = new AO(this);
 
-            owner.ZW.VL.I(IJ.I(570), new DR(AppAddMsgHandler));
-            owner.ZW.VL.I(IJ.I(625), new DR(AppRemoveMsgHandler));
-            owner.ZW.VL.I(IJ.I(686), new DR(AppSummarytextHandler));
+            owner.Client.VL.I(IJ.I(570), new DR(AppAddMsgHandler));
+            owner.Client.VL.I(IJ.I(625), new DR(AppRemoveMsgHandler));
+            owner.Client.VL.I(IJ.I(686), new DR(AppSummarytextHandler));
 
         }
 

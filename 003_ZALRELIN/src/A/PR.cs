@@ -13,7 +13,7 @@ namespace A
 	/// </summary>
 	internal static class PR
 	{
-		/// <summary>Runs the callback on the thread pool as a task (FV.ZW's connection check).</summary>
+		/// <summary>Runs the callback on the thread pool as a task (the hub's ScheduleConnectionCheck).</summary>
 		internal static XJN LL(WaitCallback callback, object callbackState, SyncCompletedHandler completed, object state)
 		{
 			return YMN.FromThreadPool(string.Empty, callback, callbackState, completed, state);

@@ -72,7 +72,7 @@ namespace A
 				// The message is added to the cached thread before sending, so it shows up even if
 				// sending fails.
 				JM message = _computerSmsThreads.IG.Z(type, number, content);
-				task = message.JU(_androidDevice.ZW, completedHandler);
+				task = message.JU(_androidDevice.Client, completedHandler);
 				return message;
 			}
 
@@ -181,7 +181,7 @@ namespace A
 			}
 			else
 			{
-				XJN task = message.PL(_androidDevice.ZW);
+				XJN task = message.PL(_androidDevice.Client);
 			}
 		}
 
@@ -332,7 +332,7 @@ namespace A
 		/// </summary>
 		public UR Connection
 		{
-			get { return _androidDevice.ZW; }
+			get { return _androidDevice.Client; }
 		}
 
 		/// <summary>

@@ -36,7 +36,7 @@ namespace A {
         public XJN I(int pageSize, VJP pager, SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
             var packet = new IQPacket(IQPacketType.get, new ContactQuery(MediaAction.sync, pageSize));
-            return this.device.ZW.VL(packet, JU, pager, callback, state);
+            return this.device.Client.VL(packet, JU, pager, callback, state);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace A {
 
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
             syncState = EIN.Uploading;
-            var upload = new YN(device.ZW, OnUploadCompleted, callback, state);
+            var upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));
             }

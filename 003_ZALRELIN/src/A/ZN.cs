@@ -21,9 +21,9 @@ namespace A
                     foreach (DAP node in folder.IG)
                     {
                         IN video = FG.I(node);
-                        base.BB(OR.I(folder.JU.JU.ZW, video.TL, null, AJ.I));
+                        base.BB(OR.I(folder.JU.JU.Client, video.TL, null, AJ.I));
                         string newPath = KEN.DL(folder.TL, video.AL);
-                        if (base.BB(OR.I(folder.JU.JU.ZW, newPath, null, AJ.I)))
+                        if (base.BB(OR.I(folder.JU.JU.Client, newPath, null, AJ.I)))
                         {
                             video.GG();
                             video.TL = newPath;

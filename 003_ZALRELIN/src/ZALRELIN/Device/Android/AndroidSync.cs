@@ -47,14 +47,14 @@ namespace ZALRELIN.Device.Android
             // Status is set before the request starts, so it reads Listing until OnListResult
             // reports otherwise.
             this._syncStatus = SyncStatus.Listing;
-            return OR.I(device.ZW, pageSize, new IQResponseEventHandler(OnListResult), options, totalCompletedHandle, userToken);
+            return OR.I(device.Client, pageSize, new IQResponseEventHandler(OnListResult), options, totalCompletedHandle, userToken);
         }
 
         public XJN SyncChanges(SyncCompletedHandler totalCompletedHandle, SyncItemCompletedHandler itemCompletedHandle, object userToken)
         {
             this._syncStatus = SyncStatus.Synchronizing;
 
-            YN operation = new YN(device.ZW, new SyncCompletedHandler(OnSyncDataResult), totalCompletedHandle, userToken);
+            YN operation = new YN(device.Client, new SyncCompletedHandler(OnSyncDataResult), totalCompletedHandle, userToken);
             // Every category is walked and only photo changes are queued; category changes are not
             // sent by this method.
             foreach (RAP item in (IEnumerable<RAP>)_ResultList)
@@ -316,7 +316,7 @@ namespace ZALRELIN.Device.Android
         {
             get
             {
-                return device.ZW;
+                return device.Client;
             }
         }
 

@@ -14,9 +14,9 @@ namespace ZALRELIN.Device.Android
             : base(completedHandle, userToken)
         {
             _device = device;
-            // The connection is captured once at construction, so a later change of device.ZW is
+            // The connection is captured once at construction, so a later change of device.Client is
             // not seen by this work.
-            _connection = device.ZW;
+            _connection = device.Client;
         }
 
         public void ResetState()

@@ -94,7 +94,7 @@ namespace ZALRELIN.Device.Android
             // Each page of the response arrives in GetListIQResponseEventHandler; the state only
             // becomes Readed after the last page.
             return OR.Z(
-                device.ZW, count,
+                device.Client, count,
                 new IQResponseEventHandler(GetListIQResponseEventHandler),
                 progress,
                 completed, state
@@ -114,7 +114,7 @@ namespace ZALRELIN.Device.Android
 
             // Collects one request per changed item; AsyncItemsChanged marks the list Readed only
             // if the whole batch completes.
-            YN il = new YN(device.ZW,
+            YN il = new YN(device.Client,
                 new ZALRELIN.Device.SyncCompletedHandler(AsyncItemsChanged),
                 completed,
                 state);
@@ -261,7 +261,7 @@ namespace ZALRELIN.Device.Android
         public XJN SW(ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             // 先清除所有，再重新设置。
-            YN il = new YN(device.ZW,
+            YN il = new YN(device.Client,
                 new ZALRELIN.Device.SyncCompletedHandler(SetListItemsChanged),
                 completed,
                 state);
@@ -381,7 +381,7 @@ namespace ZALRELIN.Device.Android
 
         public UR JU
         {
-            get { return device.ZW; }
+            get { return device.Client; }
         }
 
         public FV Device
