@@ -35,7 +35,7 @@ namespace A
 			{
 				DaemonPacket packet = e.GetResponse<DaemonPacket>();
 
-				this.daemon.I(packet.daemon.versionname, packet.daemon.versioncode);
+				this.daemon.SetVersion(packet.daemon.versionname, packet.daemon.versioncode);
 
 				this.syncVersion++;
 
@@ -46,10 +46,10 @@ namespace A
 				string versionName;
 				int versionCode;
 
-				if (BW.I((GJN)null, ((RUQ)this.device.VW).DB.PY, WJ.sr.I, out versionName, out versionCode))
+				if (BW.I((GJN)null, ((RUQ)this.device.VW).DB.PY, ConnectorProfile.Current.PackageName, out versionName, out versionCode))
 				{
 					this.syncState = EIN.Ready;
-					this.daemon.I(versionName, versionCode);
+					this.daemon.SetVersion(versionName, versionCode);
 				}
 				else
 				{
@@ -68,8 +68,8 @@ namespace A
 		private bool marked = false;
 
 		private bool enabled = true;
-		private WJ settings;
-		private QJ daemon;
+		private ConnectorProfile settings;
+		private ApkVersion daemon;
 		private PJ backgroundTask;
 
 		public event EventHandler XS;
@@ -91,11 +91,11 @@ namespace A
 		public BX(FV device)
 		{
 			this.enabled = true;
-			this.settings = WJ.sr;
+			this.settings = ConnectorProfile.Current;
 
 			this.device = device;
 
-			this.daemon = QJ.I(string.Empty);
+			this.daemon = ApkVersion.FromFile(string.Empty);
 
 			// The root-confirm handler is registered here, so every instance listens from creation
 			// on.
@@ -160,7 +160,7 @@ namespace A
 
 		public YMN JU(WIP request, SyncCompletedHandler completed, object state)
 		{
-			KW task = new KW(((RUQ)this.device.VW).DB.PY, WJ.sr.I, request, completed, state);
+			KW task = new KW(((RUQ)this.device.VW).DB.PY, ConnectorProfile.Current.PackageName, request, completed, state);
 
 			return task;
 		}
@@ -262,7 +262,7 @@ namespace A
 			if (e.Result == PRN.Success)
 			{
 				this.daemon.I(this.settings.Z);
-				this.device.AW.JU = this.daemon.DL;
+				this.device.AW.JU = this.daemon.VersionName;
 			}
 			else
 			{
@@ -300,7 +300,7 @@ namespace A
 		{
 			if (this.backgroundTask == null)
 			{
-				if (this.settings.I != LJ.DL)
+				if (this.settings.Kind != LJ.DL)
 				{
 					if (OZW.Z.Z.OL)
 					{
@@ -315,7 +315,7 @@ namespace A
 		{
 			get
 			{
-				return this.settings.I;
+				return this.settings.PackageName;
 			}
 		}
 
@@ -455,7 +455,7 @@ namespace A
 			}
 		}
 
-		public QJ Daemon
+		public ApkVersion Daemon
 		{
 			get
 			{
@@ -467,7 +467,7 @@ namespace A
 		{
 			get
 			{
-				return this.daemon.DL;
+				return this.daemon.VersionName;
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace A
 		{
 			get
 			{
-				return this.daemon.I;
+				return this.daemon.VersionCode;
 			}
 		}
 	}

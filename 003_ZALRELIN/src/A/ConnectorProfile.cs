@@ -12,6 +12,7 @@ namespace A
 		public static readonly ConnectorProfile Current;
 		public static ConnectorProfile Custom;
 		private static string customPackage;
+		private string packageName;
 		private string appKey;
 		private string serviceName;
 		private int port;
@@ -123,6 +124,7 @@ namespace A
 				v.usbConnectResultAction = "MobileGoConnector://action_usb_connect_state";
 				v.apkFileName = "MobileGoConnectorProd.apk";
 			}
+			v.packageName = packageName;
 			ConfigurationFile.Section y = ConfigurationFile.Default.GetSection(packageName);
 			v.appKey = y.GetString("app_key", v.appKey);
 			v.port = y.GetInt("port", v.port);
@@ -138,6 +140,15 @@ namespace A
 		}
 		#endregion
 		#region 公共实例属性
+		/// <summary>The helper app's package (BX uninstalls and checks it under this name).</summary>
+		public string PackageName
+		{
+			get
+			{
+				return packageName;
+			}
+		}
+
 		public string AppKey
 		{
 			get
