@@ -604,9 +604,9 @@ namespace A
 			throw new NotSupportedException ();
 		}
 		
-		VIP BIP.get_DR(int index)
+		VIP BIP.this[int index]
 		{
-			return base[index];
+			get { return base[index]; }
 		}
 		
 		int HIN.SyncVersion {

@@ -1064,9 +1064,9 @@ namespace A
             base.RemoveAt(index);
         }
 
-        FNP KNP.get_DR(int index)
+        FNP KNP.this[int index]
         {
-            return base[index];
+            get { return base[index]; }
         }
     }
 

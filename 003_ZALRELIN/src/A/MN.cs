@@ -55,7 +55,7 @@ namespace A
             base.RemoveAt(index);
         }
 
-        DAP WAP.get_DR(int index) =>
+        DAP WAP.this[int index] =>
             base[index];
     }
 }

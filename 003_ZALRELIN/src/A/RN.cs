@@ -84,7 +84,7 @@ namespace A
             base.RemoveAt(index);
         }
 
-        LAP QAP.get_DR(int index) =>
+        LAP QAP.this[int index] =>
             base[index];
     }
 }

@@ -430,10 +430,9 @@ namespace A
         {
             this.RemoveAt(index);
         }
-        ENP YNP.get_DR(int index)
+        ENP YNP.this[int index]
         {
-            return this[index];
-
+            get { return this[index]; }
         }
         #endregion SyncableCollection
 
