@@ -1,5 +1,6 @@
 using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
+using OJ = A.ConnectorUpdateTask;
 using System;
 using System.Xml;
 using Microsoft.Win32;
@@ -262,7 +263,7 @@ namespace A
 			if (e.Result == PRN.Success)
 			{
 				this.daemon.I(this.settings.Z);
-				this.device.AW.JU = this.daemon.VersionName;
+				this.device.AW.HelperVersion = this.daemon.VersionName;
 			}
 			else
 			{

@@ -10,7 +10,7 @@ namespace A
 	/// The hub's device information service (OXP): what the device node tells (019's GSP), and what
 	/// the helper app reports when it is synchronised (DeviceInfoRequests.GetDeviceInfo). Callers
 	/// read the adb serial (PY), the Android SDK level (IS), the device node (DB), and set the
-	/// helper app's version (JU).
+	/// helper app's version (HelperVersion).
 	/// </summary>
 	internal class OX : GSP
 	{
@@ -42,10 +42,16 @@ namespace A
 		}
 
 		/// <summary>The version of the helper app on the device (BX sets it once the app answers).</summary>
-		public new string JU
+		public string HelperVersion
 		{
 			get { return helperVersion; }
 			set { helperVersion = value; }
+		}
+
+		/// <summary>The hub releases its services (FV's JU() calls): the information read is stale.</summary>
+		internal void JU()
+		{
+			SyncState = EIN.Unknown;
 		}
 
 		public override XJN I(SyncCompletedHandler handler, object state)
