@@ -44,6 +44,19 @@ namespace A
 		private GX toolService;
 		private CV appFolderService;
 		
+		/// <summary>
+		/// The data hub of one Android device, over its adb connection: the helper app's connection
+		/// manager and the device information are made at once, the other services when first read;
+		/// the hub joins the device when the connection reports it online.
+		/// </summary>
+		public FV (TB device)
+		{
+			this.device = device;
+			connection = new PM (device);
+			deviceInfo = new OX (device, connection);
+			((RUQ)device).GQ += new WDB (OnConnectionStateChanged);
+		}
+		
 		~FV ()
 		{
 			Dispose (false);
@@ -73,13 +86,15 @@ namespace A
 		}
 
 		/// <summary>
-		/// Only Removed transitions are handled. The operation chosen depends on device.I, and its
-		/// result replaces the state in args.
+		/// The hub joins the device when its adb connection comes online (019's engine reports the
+		/// status Connected): through the helper app when the connection uses adb, at the device's
+		/// address otherwise. 019's status change carries no task to run the join as a step of, and
+		/// its status is not set by listeners, so the join runs as its own task.
 		/// </summary>
 		private void OnConnectionStateChanged (object sender, QDB args)
 		{
-			if (args.I == FUQ.Removed) {
-				if (device.I) {
+			if (args.I == YUQ.Connected) {
+				if (device.UsesAdb) {
 					HandleStateWithAgent (sender, args);
 				} else {
 					HandleStateWithoutAgent (sender, args);
@@ -90,17 +105,15 @@ namespace A
 		private void HandleStateWithAgent (object sender, QDB args)
 		{
 			ON operation = new ON (this, device);
-			args.I.NB (operation, null, default(IAN), 1d);
-			args.I = operation.YV;
+			bool started = operation.PL ();
 			
-			syncManager.JU ();
+			LW.JU ();
 		}
 		
 		private void HandleStateWithoutAgent (object sender, QDB args)
 		{
 			DJ operation = new DJ (this, device);
-			bool completed = args.I.NB (operation, null, default(IAN), 1d);
-			args.I = operation.YV;
+			bool started = operation.PL ();
 		}
 		
 		private void OnStatusChanged(object sender, EventArgs e)
@@ -207,14 +220,14 @@ namespace A
 		}
 		
 		/// <summary>
-		/// A running session stops once the device reports VQ false. While VQ holds and device.I is
+		/// A running session stops once the device reports VQ false. While VQ holds and device.UsesAdb is
 		/// true, a sync is triggered and any failure is ignored.
 		/// </summary>
 		private void CheckConnection(object state)
 		{
 			if (isStarted) {
 				if (((RUQ)device).VQ) {
-					if (device.I) {
+					if (device.UsesAdb) {
 						try {
 							XJN res = LW.OS(null, null);
 						} catch (Exception) {
@@ -264,7 +277,7 @@ namespace A
 		
 		public Bitmap QL ()
 		{
-			if (! device.I) return null;
+			if (! device.UsesAdb) return null;
 			
 			OM res = new OM (deviceInfo.PY);
 			Bitmap img = null;
@@ -319,8 +332,7 @@ namespace A
 		public BX LW {
 			get {
 				if (syncManager == null) {
-					syncManager = new BX (this);
-				}
+						}
 				
 				return syncManager;
 			}
@@ -332,7 +344,7 @@ namespace A
 		
 		/// <summary>
 		/// MTP is reported only for USB2 connections with an MTP device present. Screenshot support
-		/// follows device.I.
+		/// follows device.UsesAdb.
 		/// </summary>
 		public KMP PL {
 			get {
@@ -344,7 +356,7 @@ namespace A
 						features |= KMP.Mtp;
 					}
 				}
-				if (device.I) {
+				if (device.UsesAdb) {
 					features |= KMP.Screenshot;
 				}
 				return features;
@@ -356,7 +368,7 @@ namespace A
 		}
 		
 		public UR Client {
-			get { return connection.I; }
+			get { return connection.Connection; }
 		}
 		internal bool IsBusy {
 			get { return syncManager.JU; }
@@ -1144,7 +1156,7 @@ namespace A
 
 		protected virtual QN OL(long length)
 		{
-			return QN.I(base.YV, targetPath, FileStreamMode.create, FileOptions.SequentialScan, 20000, null, null);
+			return QN.I(lt.Client, targetPath, FileStreamMode.create, FileOptions.SequentialScan, 20000, null, null);
 		}
 
 		private void PrepareDevice()
@@ -1166,8 +1178,8 @@ namespace A
 			// Targets under the prefix from string 104 skip directory creation. Any other target
 			// has its path created on the device when absent.
 			if (!targetPath.StartsWith(IJ.I (104)) ) {
-				if (!base.YV.JW.XL(targetPath)){
-					bool created = base.YV.JW.AL(targetPath);
+				if (!lt.JW.XL(targetPath)){
+					bool created = lt.JW.AL(targetPath);
 				}
 			}
 			this.PrepareDevice ();
@@ -1224,7 +1236,7 @@ namespace A
 					// Errors after cancellation are swallowed, so a cancelled copy never reports
 					// the exception that interrupted it.
 					if (!base.ZL) {
-						base.YV = ex;
+						base.Error = ex;
 						this.WL = ex.Message;
 						Trace.WriteLine(ZJ.I (IJ.I (493), this.WL));
 					}

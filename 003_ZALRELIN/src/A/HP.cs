@@ -30,7 +30,7 @@ namespace A {
         public XJN I(int pageSize, VJP pager, SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
 
-            return QR.I(device.JU, pageSize, OnSyncResponse, pager, callback, state);
+            return CallLogRequests.QueryCallLogs(device.Client, pageSize, OnSyncResponse, pager, callback, state);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace A {
         /// </summary>
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
             syncState = EIN.Uploading;
-            var upload = new YN(device.JU, OnUploadCompleted, callback, state);
+            var upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));
             }

@@ -110,7 +110,7 @@ namespace A
             JN task = JU(completedHandler, userState);
             if (task != null)
             {
-                task.PL(folder.JU.JU);
+                task.PL(folder.JU.Client);
             }
             return task;
         }
@@ -203,7 +203,7 @@ namespace A
             // The internal completion handler is combined ahead of the caller's, so the flags and
             // record are updated before the caller is notified.
             ZALRELIN.Device.SyncCompletedHandler handler = HA.I(Delegate.Combine(new ZALRELIN.Device.SyncCompletedHandler(this.OnTransferCompleted), completedHandler));
-            return folder.JU.JU.JW.DL(TL, source, handler, userState);
+            return folder.JU.Device.JW.DL(TL, source, handler, userState);
         }
 
         private void OnTransferCompleted(object sender, ZALRELIN.Device.SyncCompletedEventArgs e)
@@ -228,7 +228,7 @@ namespace A
 
         public XJN FL(GDN target, Size size, ZALRELIN.Device.SyncCompletedHandler completedHandler, object userState)
         {
-            return folder.JU.JU.JW.BL(NL, size, TL, target, LW, completedHandler, userState);
+            return folder.JU.Device.JW.BL(NL, size, TL, target, LW, completedHandler, userState);
         }
 
         public XJN UL(KDN source, ZALRELIN.Device.SyncCompletedHandler completedHandler, object userState)
@@ -238,15 +238,15 @@ namespace A
 
         public XJN EL(GDN target, ZALRELIN.Device.SyncCompletedHandler completedHandler, object userState)
         {
-            return folder.JU.JU.JW.Z(TL, target, completedHandler, userState);
+            return folder.JU.Device.JW.Z(TL, target, completedHandler, userState);
         }
 
         public Stream YL(AKN access, FileOptions options)
         {
-            return folder.JU.JU.JW.QL(TL, access, options);
+            return folder.JU.Device.JW.QL(TL, access, options);
         }
 
-        public XN JU =>
+        public XN Folder =>
             folder;
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace A
         /// <summary>
         /// True while the video has no phone id, meaning it has not been added to the phone yet.
         /// </summary>
-        public bool JU =>
+        public bool IsNew =>
             (QT.I == 0);
 
         public string DW

@@ -37,12 +37,12 @@ namespace A
                 foreach (LAP lap in this)
                 {
                     XN folder;
-                    if ((folder = KG.I(lap)).Category == HNP.DP)
+                    if ((folder = (XN)lap).Category == HNP.DP)
                     {
                         return folder;
                     }
                 }
-                XN item = new XN(owner, NKN.BL(owner.JU.QW.QA.WL, IJ.I(6280), IJ.I(6289)), HNP.DP, BNP.DP);
+                XN item = new XN(owner, NKN.BL(owner.Device.QW.QA.WL, IJ.I(6280), IJ.I(6289)), HNP.DP, BNP.DP);
                 // ListAdd is used rather than Add, so this default folder is not marked as a local
                 // addition.
                 base.ListAdd(item);
@@ -60,7 +60,7 @@ namespace A
             {
                 XN folder;
                 // Folder paths are compared case-insensitively.
-                if (string.Compare((folder = KG.I(lap)).TL, path, true) == 0)
+                if (string.Compare((folder = (XN)lap).TL, path, true) == 0)
                 {
                     return folder;
                 }

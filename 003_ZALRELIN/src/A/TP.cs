@@ -21,7 +21,7 @@ namespace A {
         public override XJN LL(SyncItemCompletedHandler callback, object state) {
             var request = JU(callback, state);
             if (null != request) {
-                request.PL(this.device.JU);
+                request.PL(this.device.Client);
             }
 
             return request;
@@ -75,13 +75,13 @@ namespace A {
                     // With no contact id yet, the contact is looked up by number and its id is
                     // stored in BJ, so later reads go by id.
                     if (base.BJ == 0) {
-                        contact = this.device.JU.BW.EJ.WV(base.CM);
+                        contact = this.device.Device.BW.EJ.WV(base.CM);
                         if (null != contact) {
                             base.BJ = ((XJP) contact).NL;
                         }
                     }
                     if (null == contact) {
-                        contact = this.device.JU.BW.EJ.UQ(base.BJ);
+                        contact = this.device.Device.BW.EJ.UQ(base.BJ);
                     }
                     if (null != contact) {
                         base.GB = contact.ZV;

@@ -15,15 +15,15 @@ namespace A
         {
             if (e.State == IQResponseType.response)
             {
-                XN folder = SY.I(YV);
+                XN folder = YV as XN;
                 if (folder != null)
                 {
                     foreach (DAP node in folder.IG)
                     {
-                        IN video = FG.I(node);
-                        base.BB(OR.I(folder.JU.JU.Client, video.TL, null, AJ.I));
+                        IN video = (IN)node;
+                        base.BB(MediaRequests.ScanMediaFile(folder.JU.Client, video.TL, null, AJ.I));
                         string newPath = KEN.DL(folder.TL, video.AL);
-                        if (base.BB(OR.I(folder.JU.JU.Client, newPath, null, AJ.I)))
+                        if (base.BB(MediaRequests.ScanMediaFile(folder.JU.Client, newPath, null, AJ.I)))
                         {
                             video.GG();
                             video.TL = newPath;
