@@ -818,6 +818,42 @@ namespace A
             get { return this.storageList; }
         }
 
+        // The contracts' members (ENP, CXP, FXP, WRN, XJP), which the hub and its services read
+        // under their obfuscated names, answered by the readable members above.
+        string ENP.BQ { get { return this.PackageName; } }
+        string ENP.VQ { get { return this.AppName; } }
+        byte[] ENP.OQ { get { return this.Icon; } }
+        string ENP.PQ { get { return this.DataDir; } }
+        string ENP.XL { get { return this.VersionName; } }
+        int ENP.SQ { get { return this.VersionCode; } }
+        long ENP.XQ { get { return this.Size; } }
+        long ENP.IL { get { return this.CacheSize; } }
+        long ENP.NQ { get { return this.DataSize; } }
+        bool ENP.RQ { get { return this.IsSystem; } }
+        UNP ENP.IQ { get { return this.AppFlags; } }
+        IDictionary<string, string> ENP.MQ { get { return this.Permissions; } }
+        event EventHandler ENP.AQ { add { this.Installed += value; } remove { this.Installed -= value; } }
+        event EventHandler ENP.TQ { add { this.Uninstalled += value; } remove { this.Uninstalled -= value; } }
+        XJN ENP.KL(KDN file, DIP location, LIP mode, SyncCompletedHandler handler, object state) { return this.Install(file, location, mode, handler, state); }
+        string CXP.AL { get { return this.FileName; } }
+        string CXP.TL { get { return this.SourceDir; } }
+        string CXP.HL { get { return this.Extension; } }
+        string CXP.ZL { get { return this.TypeName; } }
+        QNP CXP.JL { get { return this.StorageKind; } }
+        BNP CXP.GL { get { return this.OperationFlags; } }
+        Stream CXP.YL(AKN access, FileOptions options) { return this.OpenPackage(access, options); }
+        XJN CXP.EL(GDN file, SyncCompletedHandler handler, object state) { return this.ExportPackage(file, handler, state); }
+        XJN CXP.KL(KDN file, SyncCompletedHandler handler, object state) { return this.Install(file, handler, state); }
+        XJN CXP.FL(GDN file, Size size, SyncCompletedHandler handler, object state) { return this.SaveIcon(file, size, handler, state); }
+        XJN CXP.UL(KDN file, SyncCompletedHandler handler, object state) { return this.Upgrade(file, handler, state); }
+        string FXP.DW { get { return this.DisplayName; } set { this.DisplayName = value; } }
+        MediaType FXP.LW { get { return this.MediaKind; } }
+        long FXP.WW { get { return this.Size; } }
+        DateTime FXP.QW { get { return this.InstallTime; } }
+        DateTime FXP.BW { get { return this.ModifiedTime; } }
+        XJN WRN.LL(SyncItemCompletedHandler handler, object state) { return this.Uninstall(handler, state); }
+        int XJP.NL { get { return this.UserId; } }
+
         public event EventHandler Installed;
 
         public event EventHandler Uninstalled;
@@ -1054,6 +1090,16 @@ namespace A
             return item;
         }
 
+        XJN KNP.HQ(SyncCompletedHandler handler, object state)
+        {
+            return this.Reload(handler, state);
+        }
+
+        FNP KNP.Z(string name, QNP kind)
+        {
+            return this.Create(name, kind);
+        }
+
         bool KNP.UI(FNP item)
         {
             return base.Remove(item);
@@ -1103,6 +1149,10 @@ namespace A
                 return this.QT.Name;
             }
         }
+
+        TMP FNP.EQ { get { return this.FileSystem; } }
+        QNP FNP.JL { get { return this.Kind; } }
+        string FNP.VW { get { return this.Name; } }
 
         internal class AppStorageParams : NKQ
         {

@@ -1,3 +1,4 @@
+using ZO = A.AppInfo;
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
@@ -187,9 +188,9 @@ namespace A
             for (int i = _appList.Count - 1; i >= 0; i--)
             {
                 var app = (ZO)_appList[i];
-                if (string.Compare(app.BQ, packageName, true) == 0)
+                if (string.Compare(app.PackageName, packageName, true) == 0)
                 {
-                    app.JU(EventArgs.Empty);
+                    app.RaiseInstalled(EventArgs.Empty);
                 }
             }
         }
@@ -206,9 +207,9 @@ namespace A
             for (int i = _appList.Count - 1; i >= 0; i--)
             {
                 var app = _appList[i] as ZO;
-                if (app != null && string.Compare(app.BQ, packageName, true) == 0)
+                if (app != null && string.Compare(app.PackageName, packageName, true) == 0)
                 {
-                    app.AU(EventArgs.Empty);
+                    app.RaiseUninstalled(EventArgs.Empty);
                 }
             }
         }

@@ -1,4 +1,5 @@
 using FM = A.FileManager;
+using ZO = A.AppInfo;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -162,7 +163,7 @@ namespace A
                         var ao = new ZO(_owner, node);
                         if (isRoot)//root
                         {
-                            var apkConfig = FO.I().I(ao.BQ, ao.XL);
+                            var apkConfig = FO.I().I(ao.PackageName, ao.VersionName);
                             if (apkConfig != null)
                             {
                                 foreach (var dataPath in apkConfig.AppDataPathList)
@@ -170,18 +171,18 @@ namespace A
                                     var kind = PathKindCheck(ao, dataPath);
                                     if (kind != QNP.@NULL)
                                     {
-                                        var obj = ao.QU.Z(dataPath.Path, kind);
+                                        var obj = ao.StorageList.Create(dataPath.Path, kind);
                                     }
                                 }
                             }
                             else
                             {
-                                var obj = ao.QU.Z(string.Format(IJ.I(740), ao.BQ), QNP.Container);
+                                var obj = ao.StorageList.Create(string.Format(IJ.I(740), ao.PackageName), QNP.Container);
                             }
                         }
                         else
                         {
-                            var obj = ao.QU.Z(string.Format(IJ.I(740), ao.BQ), QNP.Container);
+                            var obj = ao.StorageList.Create(string.Format(IJ.I(740), ao.PackageName), QNP.Container);
                         }
                         this.ListAdd(ao);
                         ao.DH();
@@ -246,9 +247,9 @@ namespace A
         {
             foreach (ZO obj in this)
             {
-                if (obj.RQ)
+                if (obj.IsSystem)
                     continue;
-                if (obj.BQ == packageName)
+                if (obj.PackageName == packageName)
                 {
                     obj.IsBoot = true;
                 }
@@ -337,7 +338,7 @@ namespace A
             var cs = this.GetChanges();
             foreach (ZO app in cs)
             {
-                grp.YV(app.JU(itemHandler, userData));
+                grp.YV(app.CreateUninstallTask(itemHandler, userData));
             }
 
             grp.PL();
@@ -401,7 +402,7 @@ namespace A
         {
             foreach (ZO app in this)
             {
-                if (string.Compare(app.BQ, appName, true) == 0)
+                if (string.Compare(app.PackageName, appName, true) == 0)
                 {
 
                     return app;
