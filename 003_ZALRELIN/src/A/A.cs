@@ -150,7 +150,7 @@ namespace A
 			}
 			
 			if (messageService != null) {
-				messageService.JU ();
+				messageService.Clear ();
 			}
 			if (callLogService != null) {
 				callLogService.JU ();
@@ -162,7 +162,7 @@ namespace A
 				bookmarkService.JU ();
 			}
 			if (applicationService != null) {
-				applicationService.AU ();
+				applicationService.ResetAppList ();
 			}
 			if (calendarService != null) {
 				calendarService.JU ();
@@ -171,10 +171,10 @@ namespace A
 				settingsService.JU ();
 			}
 			if (storageService != null) {
-				storageService.AU ();
+				storageService.Reset ();
 			}
 			if (noteService != null) {
-				noteService.JU ();
+				noteService.Reset ();
 			}
 		}
 
@@ -256,15 +256,15 @@ namespace A
 			get {
 				bool hasStorage = false;
 				
-				if (QW.QA != null) {
-					hasStorage = QW.QA.I > 0L;
+				if (QW.SDCardStorage != null) {
+					hasStorage = QW.SDCardStorage.I > 0L;
 				}
 				
-				// The null test is on storageService.BA but the value is read through QW, which
+				// The null test is on storageService.UsbStorage but the value is read through QW, which
 				// creates storageService when it is null. This line throws if storageService has
 				// not been created before.
-				if (! hasStorage && storageService.BA != null) {
-					hasStorage = QW.BA.I > 0L;
+				if (! hasStorage && storageService.UsbStorage != null) {
+					hasStorage = QW.UsbStorage.I > 0L;
 				}
 				
 				return hasStorage;

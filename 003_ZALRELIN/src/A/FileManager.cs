@@ -294,6 +294,16 @@ namespace A
 			}
 		}
 
+		// The contracts' members (MTP, HIN) that the hub and its services read under their
+		// obfuscated names: the storages in the order the class lists them (internal, SD card,
+		// USB), the storage change, the storage sync and the kind.
+		JTP MTP.NQ { get { return this.InternalStorage; } }
+		JTP MTP.QA { get { return this.SDCardStorage; } }
+		JTP MTP.BA { get { return this.UsbStorage; } }
+		event System.EventHandler MTP.VA { add { this.StorageChanged += value; } remove { this.StorageChanged -= value; } }
+		XJN HIN.I(SyncCompletedHandler handler, object state) { return this.SyncStorageInfo(handler, state); }
+		KIN HIN.DL { get { return this.Kind; } }
+
 		public string InstallTitle
 		{
 			get

@@ -191,7 +191,7 @@ namespace A {
             get { return this.device; }
         }
 
-        UR WRP.JU {
+        public UR Client {
             get { return this.device.Client; }
         }
 

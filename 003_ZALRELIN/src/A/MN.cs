@@ -17,9 +17,9 @@ namespace A
             this.folder = folder;
         }
 
-        protected override void II(AKQ item)
+        protected override void OnBeforeDataChanged(AKQ item)
         {
-            base.II(item);
+            base.OnBeforeDataChanged(item);
             ((PKQ)folder.JU.HZ).JU();
         }
 

@@ -42,7 +42,7 @@ namespace A
                         return folder;
                     }
                 }
-                XN item = new XN(owner, NKN.BL(owner.Device.QW.QA.WL, IJ.I(6280), IJ.I(6289)), HNP.DP, BNP.DP);
+                XN item = new XN(owner, NKN.BL(owner.Device.QW.SDCardStorage.WL, IJ.I(6280), IJ.I(6289)), HNP.DP, BNP.DP);
                 // ListAdd is used rather than Add, so this default folder is not marked as a local
                 // addition.
                 base.ListAdd(item);
