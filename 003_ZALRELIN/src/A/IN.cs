@@ -1,6 +1,5 @@
 namespace A
 {
-    using QI = ZALRELIN.Device.Android.ImageDataSource;
     using BW = ZALRELIN.Device.Connection.AdbCommands;
     using System;
     using System.Drawing;
