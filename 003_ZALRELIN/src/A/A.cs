@@ -282,7 +282,7 @@ namespace A
 			OM res = new OM (deviceInfo.PY);
 			Bitmap img = null;
 			try {
-				img = res.I ();
+				img = res.Capture ();
 			} catch {
 			}
 			if (img != null) {

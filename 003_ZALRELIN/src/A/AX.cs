@@ -121,7 +121,7 @@ namespace A
         /// </summary>
         public XJN VL(string path, string pattern, ZALRELIN.Device.SyncCompletedHandler completed, VJP progress, object userState)
         {
-            return VR.I(this.device.Client, 50, path, pattern, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnSearchResponse), progress, completed, userState);
+            return FileRequests.SearchFiles(this.device.Client, 50, path, pattern, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnSearchResponse), progress, completed, userState);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace A
         {
             XJN request;
             bool succeeded = false;
-            request = VR.LL(this.device.Client, path, KZ.I);
+            request = FileRequests.DeleteFile(this.device.Client, path, KZ.I);
             succeeded = request.VB(60000);
             if (!succeeded && this.device.VW.I)
             {
@@ -148,7 +148,7 @@ namespace A
         /// </summary>
         public bool PL(string sourcePath, string targetPath)
         {
-            XJN request = VR.I(this.device.Client, sourcePath, targetPath, KZ.I);
+            XJN request = FileRequests.RenameFile(this.device.Client, sourcePath, targetPath, KZ.I);
             return request.VB(20000);
         }
 
@@ -187,7 +187,7 @@ namespace A
                         md5 = md5Response.MD5;
                     }
                 });
-                XJN request = VR.QL(this.device.Client, path, handler);
+                XJN request = FileRequests.QueryFileMd5(this.device.Client, path, handler);
                 bool completed = request.VB(60000);
             }
             return md5;
@@ -201,7 +201,7 @@ namespace A
         {
             if (!string.IsNullOrEmpty(path))
             {
-                DM request = VR.WL(this.device.Client, path, KZ.I);
+                DM request = FileRequests.QueryFileProperties(this.device.Client, path, KZ.I);
                 if (request.VB())
                 {
                     ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse filePropResponse = request.TL.GetResponse<ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse>();
@@ -233,7 +233,7 @@ namespace A
         /// </summary>
         public bool AL(string path)
         {
-            DM request = VR.I(this.device.Client, path, null, null, AJ.I);
+            DM request = FileRequests.CreateDirectory(this.device.Client, path, null, null, AJ.I);
             bool succeeded = request.VB();
             if (!succeeded && this.device.VW.I)
             {
@@ -248,13 +248,13 @@ namespace A
         /// </summary>
         public DM AL(string path, ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler responseHandler, ZALRELIN.Device.SyncCompletedHandler completed, object userState)
         {
-            DM request = VR.I(this.device.Client, path, responseHandler, completed, userState);
+            DM request = FileRequests.CreateDirectory(this.device.Client, path, responseHandler, completed, userState);
             return request;
         }
 
         public bool TL(int index, string path)
         {
-            DM request = VR.Z(this.device.Client, index, path, KZ.I);
+            DM request = FileRequests.UpdateFileId(this.device.Client, index, path, KZ.I);
             return request.VB();
         }
 
@@ -277,7 +277,7 @@ namespace A
                     return false;
                 }
             }
-            XJN request = VR.LL(this.device.Client, path, KZ.I);
+            XJN request = FileRequests.DeleteFile(this.device.Client, path, KZ.I);
             bool succeeded = request.VB();
             if (!succeeded && this.device.VW.I)
             {
@@ -296,7 +296,7 @@ namespace A
         {
             System.Collections.Generic.List<AndroidFile> files = new System.Collections.Generic.List<AndroidFile>();
             AX.SearchState state = new AX.SearchState(path, files);
-            DM request = VR.I(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.file, false, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
+            DM request = FileRequests.ListDirectory(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.file, false, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
             if (!request.VB())
             {
                 if (state.LastResponse != null)
@@ -317,7 +317,7 @@ namespace A
         {
             System.Collections.Generic.List<AndroidFile> files = new System.Collections.Generic.List<AndroidFile>();
             AX.SearchState state = new AX.SearchState(path, files);
-            DM request = VR.I(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.dir, true, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
+            DM request = FileRequests.ListDirectory(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.dir, true, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
             if (!request.VB())
             {
                 if (state.LastResponse != null)
@@ -338,7 +338,7 @@ namespace A
         {
             System.Collections.Generic.List<AndroidFile> files = new System.Collections.Generic.List<AndroidFile>();
             AX.SearchState state = new AX.SearchState(path, files);
-            DM request = VR.I(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.all, true, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
+            DM request = FileRequests.ListDirectory(this.device.Client, 50, path, ZALRELIN.Device.Android.Protocols.Packets.FileSearchOption.all, true, new ZALRELIN.Device.Android.Protocols.Packets.IQResponseEventHandler(this.OnFileListResponse), null, null, state);
             if (!request.VB())
             {
                 if (state.LastResponse != null)

@@ -958,7 +958,7 @@ namespace A
                     // The node gives memory in thousands; for example 250 becomes 250000, and
                     // ToNode divides by 1000 again.
                     this.MemorySize = node.memory * 1000;
-                    this.InstallTime = UM.I((double)node.installdate);
+                    this.InstallTime = ConvertHelper.FromUnixTime((double)node.installdate);
                     // The two listed package names are marked protected (flag 4) regardless of the
                     // node.
                     if (string.Equals(this.PackageName, IJ.I(915), StringComparison.OrdinalIgnoreCase))
@@ -1045,7 +1045,7 @@ namespace A
                     appNode.size = this.Size;
                     appNode.cachesize = this.CacheSize;
                     appNode.datasize = this.DataSize;
-                    appNode.installdate = UM.I(this.InstallTime);
+                    appNode.installdate = ConvertHelper.ToUnixMilliseconds(this.InstallTime);
                     // The cast binds before the division, so sizes above int range overflow before
                     // being scaled down.
                     appNode.memory = (int)this.MemorySize / 1000;

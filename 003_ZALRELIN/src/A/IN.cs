@@ -76,8 +76,8 @@ namespace A
             // The phone reports duration in milliseconds, so 90500 becomes 90.5 seconds.
             QT.jk = ((double)node.duration) / 1000.0;
             QT.jl = UM.Z(node.resolution);
-            QT.ji = UM.DL(node.addtime);
-            QT.jj = UM.DL(node.lastmodified);
+            QT.ji = ConvertHelper.FromUnixTimestamp(node.addtime);
+            QT.jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
             if (folder.Category == HNP.DP)
             {
                 QT.jo = ZALRELIN.Device.MediaCategoryType.I;
@@ -405,8 +405,8 @@ namespace A
                 jk = ((double)node.duration) / 1000.0;
                 jl = UM.Z(node.resolution);
                 jm = QNP.I;
-                ji = UM.DL(node.addtime);
-                jj = UM.DL(node.lastmodified);
+                ji = ConvertHelper.FromUnixTimestamp(node.addtime);
+                jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 WL = node.mimetype;
                 jo = ZALRELIN.Device.MediaCategoryType.PP;
             }
@@ -426,9 +426,9 @@ namespace A
                     // The duration is truncated to whole seconds before conversion back to
                     // milliseconds, so 90.5 becomes 90000.
                     node.duration = ((long)jk) * 1000L;
-                    node.resolution = UM.I(jl);
-                    node.addtime = UM.I(ji);
-                    node.lastmodified = UM.I(jj);
+                    node.resolution = ConvertHelper.FormatSize(jl);
+                    node.addtime = ConvertHelper.ToUnixMilliseconds(ji);
+                    node.lastmodified = ConvertHelper.ToUnixMilliseconds(jj);
                 }
                 if ((state == RKQ.PP) || (state == RKQ.HL))
                 {

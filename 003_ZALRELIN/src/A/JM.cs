@@ -578,7 +578,7 @@ namespace A
                 this.qg = Node.smstype;
                 // Plain messages convert time with UM.I; the multimedia branch below overwrites it
                 // with UM.Z.
-                this.qh = A.UM.I(Node.time);
+                this.qh = ConvertHelper.FromUnixTime(Node.time);
                 this.qi = Node.type;
                 // The contact id is stored as invariant-culture text.
                 this.LL = (Node.contactid).ToString(CultureInfo.InvariantCulture);
@@ -590,7 +590,7 @@ namespace A
                     if (Node.parts.LongCount() > 0)
                     {
                         this.qg = LTP.MMS;
-                        this.qh = A.UM.Z(Node.time);
+                        this.qh = ConvertHelper.FromUnixSeconds(Node.time);
                         
                         for (var i = 0; i < Node.parts.LongCount(); i++)
                         {
@@ -642,7 +642,7 @@ namespace A
                         SmsNode.content = !string.IsNullOrEmpty(this.Z) ? this.Z : "无内容";
                         SmsNode.number = this.DL;
                         SmsNode.smstype = LTP.SMS;
-                        SmsNode.time = A.UM.I(this.qh);
+                        SmsNode.time = ConvertHelper.ToUnixMilliseconds(this.qh);
                         SmsNode.type = qi;
                         SmsNode.threadid = Owner.Conversation.NL;
                         SmsNode.locked = qk ? 1 : 0;
@@ -656,7 +656,7 @@ namespace A
                             SmsNode.smstype = LTP.MMS;
                             SmsNode.pdu = new APW::SmsResponse.pdu();
                             SmsNode.pdu.sub = this.qf;
-                            SmsNode.time = A.UM.Z(qh);
+                            SmsNode.time = ConvertHelper.ToUnixSeconds(qh);
                             // XG always creates the list, so when the message is loaded or
                             // accessed the placeholder text part below is not used.
                             if (Owner.AttachmentList != null)

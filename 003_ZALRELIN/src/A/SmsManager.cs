@@ -465,7 +465,7 @@ namespace A
 						// A thread that is not known yet is created from this first message.
 						if (deviceSmsThread == null)
 						{
-							deviceSmsThread = _account.Z(deviceThreadId, msgBody.sms.number, deviceContactId, deviceContactName, msgBody.sms.content, UM.I(msgBody.sms.time));
+							deviceSmsThread = _account.Z(deviceThreadId, msgBody.sms.number, deviceContactId, deviceContactName, msgBody.sms.content, ConvertHelper.FromUnixTime(msgBody.sms.time));
 						}
 						// Update SMS database.
 						if (deviceSmsThread != null)

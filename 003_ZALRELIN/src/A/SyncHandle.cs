@@ -51,7 +51,7 @@ namespace A
             Title = msg.item.title;
             Text = msg.item.text;
             PackageName = msg.item.packagename;
-            Time = UM.I((double)msg.item.time);
+            Time = ConvertHelper.FromUnixTime((double)msg.item.time);
             SummaryText = msg.item.summarytext;
             MultiText = msg.item.textlines;
         }

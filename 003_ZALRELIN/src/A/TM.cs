@@ -357,7 +357,7 @@ namespace A {
 				} else {
 					this.qs = IA.I(0);
 				}
-				this.qq = UM.I((double)node.time);
+				this.qq = ConvertHelper.FromUnixTime((double)node.time);
 			}
 
 			/// <summary>
@@ -377,7 +377,7 @@ namespace A {
 						if (this.qs != null) {
 							node.numbers = string.Join(A.IJ.I(8672), this.qs);
 						}
-						node.time = UM.I(this.qq);
+						node.time = ConvertHelper.ToUnixMilliseconds(this.qq);
 						break;
 					case RKQ.BK:
 						node.state = DataUpdateState.Remove;

@@ -93,7 +93,7 @@ namespace ZALRELIN.Device.Android
 
             // Each page of the response arrives in GetListIQResponseEventHandler; the state only
             // becomes Readed after the last page.
-            return OR.Z(
+            return MediaRequests.GetAudioInfo(
                 device.Client, count,
                 new IQResponseEventHandler(GetListIQResponseEventHandler),
                 progress,

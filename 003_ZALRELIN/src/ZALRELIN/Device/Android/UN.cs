@@ -417,8 +417,8 @@ namespace ZALRELIN.Device.Android
                 // becomes 215.0.
                 Duration = node.duration / 1000.0;
                 Size = node.filesize;
-                Add = UM.DL(node.addtime);
-                LastModify = UM.DL(node.lastmodified);
+                Add = ConvertHelper.FromUnixTimestamp(node.addtime);
+                LastModify = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 Album = album == null ? string.Empty : album.DW;
                 Artist = artist == null ? string.Empty : artist.DW;
                 Genre = genre == null ? string.Empty : genre.DW;
@@ -449,8 +449,8 @@ namespace ZALRELIN.Device.Android
                 ID = node.id;
                 Duration = node.duration / 1000.0;
                 Size = node.size;
-                Add = UM.DL(node.addtime);
-                LastModify = UM.DL(node.lastmodified);
+                Add = ConvertHelper.FromUnixTimestamp(node.addtime);
+                LastModify = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 // "<unknown>" is the phone's placeholder for a missing tag and is stored as empty.
                 Album = (node.album != null) && node.album.name != "<unknown>" ? node.album.name : string.Empty;
                 Artist = (node.artist != null) && node.artist.name != "<unknown>" ? node.artist.name : string.Empty;
@@ -489,8 +489,8 @@ namespace ZALRELIN.Device.Android
                     // 215.7 becomes 215000.
                     rd.duration = (long)Duration * 1000;
                     rd.size = Size;
-                    rd.addtime = UM.I(Add);
-                    rd.lastmodified = UM.I(LastModify);
+                    rd.addtime = ConvertHelper.ToUnixMilliseconds(Add);
+                    rd.lastmodified = ConvertHelper.ToUnixMilliseconds(LastModify);
                     rd.mimetype = Mime;
                 }
                 // Update sends only the name, the categories and the year; Delete sends only the
