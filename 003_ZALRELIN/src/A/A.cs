@@ -577,7 +577,7 @@ namespace A
 		{
 			lock (SyncRoot) {
 				base.ListClear ();
-				syncState = EIN.Processing;
+				syncState = EIN.Running;
 				return SO.I (owner, this, completed, state);
 			}
 		}
@@ -876,7 +876,7 @@ namespace A
 		private void OnSyncCompleted(object sender, SyncCompletedEventArgs e)
 		{
 			if (e.Result == PRN.Success) {
-				syncState = EIN.Processed;
+				syncState = EIN.Completed;
 			}
 		}
 		
@@ -884,7 +884,7 @@ namespace A
 		{
 			// The state is set to Cancelling while changes are queued. The completion handler sets
 			// it to Processed only on success.
-			syncState = EIN.Cancelling;
+			syncState = EIN.Running;
 			QAN batch = new QAN(completed, OnSyncCompleted, itemCompleted, state);
 			foreach (QO folder in base.GetChanges())
 			{
@@ -929,7 +929,7 @@ namespace A
 		/// </summary>
 		protected override bool I(object state)
 		{
-			this.app.BU.SyncState = EIN.Processing;
+			this.app.BU.SyncState = EIN.Running;
 			
 			Dictionary<QNP, string> folders = new Dictionary<QNP, string> ();
 			folders.Add (QNP.DCIM, IJ.I (104));
@@ -947,7 +947,7 @@ namespace A
 				}
 			}
 			
-			this.app.BU.SyncState = EIN.Processed;
+			this.app.BU.SyncState = EIN.Completed;
 			
 			return true;
 		}
@@ -1011,12 +1011,12 @@ namespace A
 		/// </summary>
 		protected override bool I(object state)
 		{
-			items.SyncState = EIN.Processing;
+			items.SyncState = EIN.Running;
 			bool result = false;
 			
 			FO.I().ue ();
 			while (true) {
-				if (((HIN)device.JL.OA).SyncState == EIN.Processed) {
+				if (((HIN)device.JL.OA).SyncState == EIN.Completed) {
 					// The static lock serialises list rebuilding across every instance of this
 					// operation, not just one device.
 					lock (syncLock) {
@@ -1040,7 +1040,7 @@ namespace A
 						
 						items.ListSort (new OrderComparer());
 					}
-					items.SyncState = EIN.Processed;
+					items.SyncState = EIN.Completed;
 					result = true;
 					break;
 				}

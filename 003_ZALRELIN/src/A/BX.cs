@@ -40,7 +40,7 @@ namespace A
 
 				this.syncVersion++;
 
-				this.syncState = EIN.Ready;
+				this.syncState = EIN.Completed;
 			}
 			else
 			{
@@ -49,7 +49,7 @@ namespace A
 
 				if (BW.I((GJN)null, ((RUQ)this.device.VW).DB.PY, ConnectorProfile.Current.PackageName, out versionName, out versionCode))
 				{
-					this.syncState = EIN.Ready;
+					this.syncState = EIN.Completed;
 					this.daemon.SetVersion(versionName, versionCode);
 				}
 				else

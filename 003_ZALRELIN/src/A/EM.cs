@@ -106,7 +106,7 @@ namespace A {
 				// A reply without device info still counts as a successful sync and bumps the
 				// version.
 				this.syncVersion++;
-				this.syncState = EIN.SK;
+				this.syncState = EIN.Completed;
 			} else {
 				this.syncState = EIN.Error;
 			}

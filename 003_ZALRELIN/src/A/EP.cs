@@ -34,7 +34,7 @@ namespace A {
                 syncState = EIN.Synced;
             }
             else {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
             }
         }
 
@@ -107,7 +107,7 @@ namespace A {
         }
 
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
-            syncState = EIN.Uploading;
+            syncState = EIN.Running;
             YN upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));
@@ -125,7 +125,7 @@ namespace A {
                 syncState = EIN.Synced;
             }
             else {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
             }
         }
         #endregion

@@ -35,7 +35,7 @@ namespace A {
                 syncState = EIN.Synced;
             }
             else {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
             }
         }
 

@@ -87,10 +87,10 @@ namespace A {
         /// Resets every list to Idle and empties accounts, groups and contacts.
         /// </summary>
         internal void uf() {
-            this.syncState = EIN.Idle;
-            this.contacts.SyncState = EIN.Idle;
-            this.accounts.SyncState = EIN.Idle;
-            this.groups.SyncState = EIN.Idle;
+            this.syncState = EIN.None;
+            this.contacts.SyncState = EIN.None;
+            this.accounts.SyncState = EIN.None;
+            this.groups.SyncState = EIN.None;
             this.accounts.Clear();
             this.groups.ListClear();
             this.contacts.ListClear();
@@ -103,7 +103,7 @@ namespace A {
                 this.syncState = EIN.Synced;
             }
             else {
-                this.syncState = EIN.SyncFailed;
+                this.syncState = EIN.Failed;
             }
         }
 
@@ -133,7 +133,7 @@ namespace A {
                 this.syncState = EIN.Synced;
             }
             else {
-                this.syncState = EIN.SyncFailed;
+                this.syncState = EIN.Failed;
             }
         }
 
@@ -170,7 +170,7 @@ namespace A {
                 this.contacts.SyncState = EIN.Synced;
             }
             else {
-                this.contacts.SyncState = EIN.SyncFailed;
+                this.contacts.SyncState = EIN.Failed;
             }
         }
 
@@ -180,7 +180,7 @@ namespace A {
                 this.groups.SyncState = EIN.Synced;
             }
             else {
-                this.groups.SyncState = EIN.SyncFailed;
+                this.groups.SyncState = EIN.Failed;
             }
         }
         #endregion

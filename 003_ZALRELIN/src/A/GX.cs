@@ -67,7 +67,7 @@ namespace A
         public XJN I(ZALRELIN.Device.SyncCompletedHandler completed, object userState)
         {
             YMN request = this.CreateSyncRequest(completed, userState);
-            this.syncState = EIN.gi;
+            this.syncState = EIN.Running;
             bool started = request.PL();
             return request;
         }
@@ -118,7 +118,7 @@ namespace A
                             }
                         }
                     }
-                    this.syncState = EIN.gj;
+                    this.syncState = EIN.Completed;
                     return true;
                 }
                 Trace.WriteLine(IJ.I(4720));
@@ -126,7 +126,7 @@ namespace A
             else
             {
                 Trace.WriteLine(IJ.I(4753));
-                this.syncState = EIN.gl;
+                this.syncState = EIN.Failed;
                 return false;
             }
             return false;

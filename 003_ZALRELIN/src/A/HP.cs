@@ -18,7 +18,7 @@ namespace A {
         /// Returns the list to Idle and drops all entries.
         /// </summary>
         internal void JU() {
-            syncState = EIN.Idle;
+            syncState = EIN.None;
             base.ListClear();
         }
 
@@ -53,7 +53,7 @@ namespace A {
                 syncState = EIN.Synced;
             }
             else {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
             }
         }
 
@@ -66,7 +66,7 @@ namespace A {
         /// phone id finishes locally inside JU and sends nothing.
         /// </summary>
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
-            syncState = EIN.Uploading;
+            syncState = EIN.Running;
             var upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));

@@ -99,7 +99,7 @@ namespace A
             }
             else
             {
-                _appList.SyncState = EIN.SyncError;
+                _appList.SyncState = EIN.Failed;
             }
         }
 

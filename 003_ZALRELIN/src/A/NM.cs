@@ -11,21 +11,21 @@ namespace A
     class NM : DataItemList<TM, FAP>, KAP, XTP, DRN, CIN, HIN, FIN
     {
         XM Device = null;
-        EIN SyncStateValue = EIN.Ready;
+        EIN SyncStateValue = EIN.None;
         internal NM(XM device)
         {
             this.Device = device;
         }
         internal void Transport_OnDisconnected()
         {
-            this.SyncStateValue = EIN.Ready;
+            this.SyncStateValue = EIN.None;
             ListClear();
         }
         public XJN I(SyncCompletedHandler handler, Object state)
         {
             // Busy is set before the request goes out; only Call moves it on to Completed or
             // Error.
-            SyncStateValue = EIN.Busy;
+            SyncStateValue = EIN.Running;
             return XR.I(this.Device.JU, Call, handler, state);
         }
 
@@ -79,7 +79,7 @@ namespace A
         {
             // Sync state stays Sync until AsyncCallback sees success; a failed queue leaves it at
             // Sync.
-            SyncStateValue = EIN.Sync;
+            SyncStateValue = EIN.Completed;
             // Sorting before GetChanges sends changed threads oldest first, with ties ordered by
             // id.
             ListSort(OnCompare);
@@ -198,7 +198,7 @@ namespace A
         {
             // Adding a thread through KAP resets the list state to Ready, unlike the public Z
             // overload.
-            this.SyncState = EIN.Ready;
+            this.SyncState = EIN.None;
             TM Entity = new TM(Device, id, numbers, time);
             Add(Entity);
             return Entity;

@@ -28,7 +28,7 @@ namespace A
         /// </summary>
         internal void JU()
         {
-            syncState = EIN.Idle;
+            syncState = EIN.None;
             count = 0;
             folders.ListClear();
         }
@@ -71,7 +71,7 @@ namespace A
         {
             if (e.State != IQResponseType.response)
             {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
                 return;
             }
             VideoResponse response = e.GetResponse<VideoResponse>();

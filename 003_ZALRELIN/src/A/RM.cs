@@ -12,14 +12,14 @@ namespace A
     class RM : DataItemList<JM, DTP>, EAP, DRN, CIN, HIN, FIN
     {
         TM Thread = null;
-        EIN SyncStateValue = EIN.Ready;
+        EIN SyncStateValue = EIN.None;
         internal RM(TM thread)
         {
             this.Thread = thread;
         }
         public XJN I(SyncCompletedHandler handler, Object state)
         {
-            SyncStateValue = EIN.Busy;
+            SyncStateValue = EIN.Running;
             // When the owner thread's flag is set, loading goes through XR.Z without a thread id;
             // otherwise it loads by the thread's NL.
             if (((XKQ<TM.AM>)Thread).JU)
@@ -97,7 +97,7 @@ namespace A
             SyncItemCompletedHandler itemHandler,
             Object state)
         {
-            SyncStateValue = EIN.Sync;
+            SyncStateValue = EIN.Completed;
             // Oldest first, ties by id, so messages added offline reach the phone in the order
             // they were written.
             ListSort(Call);

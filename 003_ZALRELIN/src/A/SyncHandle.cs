@@ -193,7 +193,7 @@ namespace A
             }
             else
             {
-                _syncState = EIN.SyncError;
+                _syncState = EIN.Failed;
             }
         }
 
@@ -219,7 +219,7 @@ namespace A
             }
             else
             {
-                _syncState = EIN.SyncError;
+                _syncState = EIN.Failed;
             }
         }
 
@@ -239,7 +239,7 @@ namespace A
             }
             else
             {
-                _syncState = EIN.SyncError;
+                _syncState = EIN.Failed;
             }
         }
 

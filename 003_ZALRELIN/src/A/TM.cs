@@ -174,7 +174,7 @@ namespace A {
 				this.manager.OG.AU();
 				// Counts are rebuilt from local messages only when the message list is fully
 				// synced, since a partial list would give wrong totals.
-				if (this.IG.SyncState == EIN.SK) {
+				if (this.IG.SyncState == EIN.Completed) {
 					int unread = 0;
 					int total = 0;
 					foreach (DTP message in this.IG) {

@@ -85,7 +85,7 @@ namespace A {
                 }
             }
             else {
-                syncState = EIN.SyncFailed;
+                syncState = EIN.Failed;
             }
         }
 
@@ -94,7 +94,7 @@ namespace A {
         }
 
         public XJN LL(SyncCompletedHandler callback, SyncItemCompletedHandler itemCallback, object state) {
-            syncState = EIN.Uploading;
+            syncState = EIN.Running;
             var upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
                 upload.YV(change.JU(itemCallback, state));

@@ -89,7 +89,7 @@ namespace ZALRELIN.Device.Android
         public XJN I(int count, VJP progress, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             // 变更索引状态。
-            syncState = EIN.Working;
+            syncState = EIN.Running;
 
             // Each page of the response arrives in GetListIQResponseEventHandler; the state only
             // becomes Readed after the last page.
@@ -110,7 +110,7 @@ namespace ZALRELIN.Device.Android
         public XJN LL(ZALRELIN.Device.SyncCompletedHandler completed, ZALRELIN.Device.SyncItemCompletedHandler itemCompleted, object state)
         {
             // 变更索引状态。
-            syncState = EIN.Updateing;
+            syncState = EIN.Running;
 
             // Collects one request per changed item; AsyncItemsChanged marks the list Readed only
             // if the whole batch completes.
@@ -145,7 +145,7 @@ namespace ZALRELIN.Device.Android
             if (e.Result == PRN.Completed)
             {
                 // 更新索引状态。
-                syncState = EIN.Readed;
+                syncState = EIN.Completed;
             }
         }
 
@@ -245,7 +245,7 @@ namespace ZALRELIN.Device.Android
                 // 是否接收到最后的包。
                 if (e.IsLastPage)
                 {
-                    syncState = EIN.Readed;
+                    syncState = EIN.Completed;
                 }
             }
             else
@@ -294,7 +294,7 @@ namespace ZALRELIN.Device.Android
             {
                 XJN req;
                 // 初始化新的同步。
-                if (((HIN)DX).SyncState != EIN.Readed)
+                if (((HIN)DX).SyncState != EIN.Completed)
                 {
                     // 读取文件信息。
                     req = ((HIN)DX).I(null, AJ.I);
@@ -311,12 +311,12 @@ namespace ZALRELIN.Device.Android
                     e.State = IQResponseType.response;
                 }
                 iconCategories.ListClear();
-                iconCategories.SyncState = EIN.Readed;
+                iconCategories.SyncState = EIN.Completed;
             }
             else
             {
                 iconCategories.ListClear();
-                iconCategories.SyncState = EIN.Readed;
+                iconCategories.SyncState = EIN.Completed;
             }
         }
 
@@ -334,7 +334,7 @@ namespace ZALRELIN.Device.Android
                 artists.Clear();
                 albums.Clear();
                 genres.Clear();
-                syncState = EIN.Readed;
+                syncState = EIN.Completed;
             }
             else
             {
@@ -357,7 +357,7 @@ namespace ZALRELIN.Device.Android
                 case SJP.Used:
                     return new VJN(true, completed, state);
                 case SJP.Present:
-                    if (SyncState == EIN.Readed) // 已读取数据列表。
+                    if (SyncState == EIN.Completed) // 已读取数据列表。
                     {
                         // 直接返回，使用已读取数据。
                         return new VJN(true, completed, state);
