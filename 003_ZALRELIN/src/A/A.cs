@@ -570,7 +570,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Clears the list under SyncRoot and marks it Processing before the background rebuild
+		/// Clears the list under SyncRoot and marks it Running before the background rebuild
 		/// starts, so readers never see stale entries marked current.
 		/// </summary>
 		public XJN I(SyncCompletedHandler completed, object state)
@@ -882,8 +882,8 @@ namespace A
 		
 		public XJN LL(SyncCompletedHandler completed, SyncItemCompletedHandler itemCompleted, object state)
 		{
-			// The state is set to Cancelling while changes are queued. The completion handler sets
-			// it to Processed only on success.
+			// The state is set to Running while changes are queued. The completion handler sets
+			// it to Completed only on success.
 			syncState = EIN.Running;
 			QAN batch = new QAN(completed, OnSyncCompleted, itemCompleted, state);
 			foreach (QO folder in base.GetChanges())
@@ -1006,7 +1006,7 @@ namespace A
 		
 		static object syncLock = new object();
 		/// <summary>
-		/// Polls every 500 ms until the application list reports Processed. Nothing bounds the
+		/// Polls every 500 ms until the application list reports Completed. Nothing bounds the
 		/// wait, so this never returns if that state never arrives.
 		/// </summary>
 		protected override bool I(object state)
