@@ -27,6 +27,11 @@ namespace A {
         UL = 8388608,
         DW = 16777216,
         LW = 33554432,
-        WW = 67108864
+        WW = 67108864,
+        // The features 003's Android hub reports (new values): its standard set, MTP over USB,
+        // screenshots over adb.
+        Standard = 134217728,
+        Mtp = 268435456,
+        Screenshot = 536870912
     }
 }

@@ -15,5 +15,12 @@ namespace A {
 		// read from a backup is given.
 		Cover = 6,
 		CallLog = 7,
+		// The folder kinds 003's Android hub picks a storage root for (new values), and the app
+		// storage kinds of its app lists: the app's container and its data.
+		DCIM = 8,
+		Videos = 9,
+		Pictures = 10,
+		Container = 11,
+		Data = 12,
     }
 }

@@ -31,6 +31,13 @@ namespace A
         JU = Component,
         Z = UsedSpace,
         // 016's flag of its playlist collection: read from and written to the device.
-        ReadWrite = 64
+        ReadWrite = 64,
+        // The scopes 003's Android hub and its lists give (new values): the hub (upgrade only),
+        // its supported lists, the device information and helper app, apps, message summaries,
+        // music, contact attachments, third-party read-only files; GL as the obfuscated flags
+        // count (I = 0, Z = 1, DL = 2 ... GL = 1 << 18).
+        Supported = 128, UpgradeOnly = 256, Android = 512, Application = 1024,
+        PropertySummary = 2048, Audio = 4096, Attachments = 8192, ReadOnlyThirdParty = 16384,
+        GL = 262144
     }
 }

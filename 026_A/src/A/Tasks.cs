@@ -34,7 +34,12 @@ namespace A
         // and the support level of its iPhone library (video only).
         Remote = 256, VideoOnly = 512,
         // 007's flag of its playlist list (QSW).
-        RemoveNoLongerSyncableOnDevice = 1024 }
+        RemoveNoLongerSyncableOnDevice = 1024,
+        // The sync modes 003's Android hub and its lists give (new values, after 007's): the hub
+        // pulls, its device is synced both ways, its lists are read and written, and the
+        // contacts, music, messages, message threads and app storage lists and GX's gg.
+        Pull = 2048, TwoWay = 4096, ReadWrite = 8192, Contacts = 16384, Music = 32768, Sms = 65536,
+        SmsThread = 131072, Application = 262144, gg = 524288 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
