@@ -160,7 +160,7 @@ namespace A {
 
 		public QNP JL {
 			get {
-				return QNP.Picture;
+				return QNP.Pictures;
 			}
 		}
 

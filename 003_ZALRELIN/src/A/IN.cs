@@ -404,7 +404,7 @@ namespace A
                 }
                 jk = ((double)node.duration) / 1000.0;
                 jl = UM.Z(node.resolution);
-                jm = QNP.I;
+                jm = QNP.Unknown;
                 ji = ConvertHelper.FromUnixTimestamp(node.addtime);
                 jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 WL = node.mimetype;

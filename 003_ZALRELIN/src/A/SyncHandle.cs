@@ -71,7 +71,7 @@ namespace A
         {
             get
             {
-                return UIN.@Application;
+                return UIN.Application;
             }
         }
 
@@ -169,7 +169,7 @@ namespace A
                                 foreach (var dataPath in apkConfig.AppDataPathList)
                                 {
                                     var kind = PathKindCheck(ao, dataPath);
-                                    if (kind != QNP.@NULL)
+                                    if (kind != QNP.Unknown)
                                     {
                                         var obj = ao.StorageList.Create(dataPath.Path, kind);
                                     }
@@ -264,9 +264,9 @@ namespace A
         /// <returns></returns>
         private QNP PathKindCheck(ZO app, ZALRELIN.Device.Android.ApkDataPath dataPath)
         {
-            QNP kind1 = QNP.@NULL;
-            QNP kind2 = QNP.@NULL;
-            QNP kind3 = QNP.@NULL;
+            QNP kind1 = QNP.Unknown;
+            QNP kind2 = QNP.Unknown;
+            QNP kind3 = QNP.Unknown;
 
             switch (dataPath.Kind)
             {
@@ -292,7 +292,7 @@ namespace A
                 {
                     if (string.IsNullOrEmpty(GetAppDataPath(dataPath, kind3)))
                     {
-                        return QNP.@NULL;
+                        return QNP.Unknown;
                     }
                     return kind3;
                 }

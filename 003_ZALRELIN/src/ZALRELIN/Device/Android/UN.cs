@@ -371,7 +371,7 @@ namespace ZALRELIN.Device.Android
         #region 数据类
 
         /// <summary>
-        /// Plain field record behind UN; Cover defaults to QNP.Empty and OwnerType to Audio.
+        /// Plain field record behind UN; Cover defaults to QNP.Unknown and OwnerType to Audio.
         /// </summary>
         public class b : NKQ
         {
@@ -389,7 +389,7 @@ namespace ZALRELIN.Device.Android
             public string Artist;
             public string Genre;
             public int Year;
-            public QNP Cover = QNP.Empty;
+            public QNP Cover = QNP.Unknown;
             public MediaType Type = ZALRELIN.Device.MediaType.Unknown;
             public ZALRELIN.Device.MediaCategoryType OwnerType = ZALRELIN.Device.MediaCategoryType.Audio;
 
