@@ -21,10 +21,10 @@ namespace A
         public String I(String path1, String path2, String path3) { return KEN.I(path1, path2, path3); }
         public String I(params String[] paths) { return KEN.I(paths); }
 
-        public String Z(String path) { return IO.Path.GetDirectoryName(path); }
-        public String DL(String path) { return IO.Path.GetFileName(path); }
-        public String LL(String path) { return IO.Path.GetFileNameWithoutExtension(path); }
-        public String WL(String path) { return IO.Path.GetExtension(path); }
+        public String Z(String path) { return System.IO.Path.GetDirectoryName(path); }
+        public String DL(String path) { return System.IO.Path.GetFileName(path); }
+        public String LL(String path) { return System.IO.Path.GetFileNameWithoutExtension(path); }
+        public String WL(String path) { return System.IO.Path.GetExtension(path); }
 
         //以前面的路径为根目录确定该路径下的子目录或文件名
         public String QL(String root, String path)
@@ -51,12 +51,12 @@ namespace A
             return path;
         }
 
-        public Boolean BL(String path) { return IO.Path.HasExtension(path); }
+        public Boolean BL(String path) { return System.IO.Path.HasExtension(path); }
 
-        public String VL(String path, String extension) { return IO.Path.ChangeExtension(path, extension); }
+        public String VL(String path, String extension) { return System.IO.Path.ChangeExtension(path, extension); }
 
         //返回路径是否为绝对路径
-        public Boolean OL(String path) { return IO.Path.IsPathRooted(path); }
+        public Boolean OL(String path) { return System.IO.Path.IsPathRooted(path); }
 
         public Boolean PL(String path1, String path2) { return KEN.I(path1, path2); }
 
@@ -64,19 +64,19 @@ namespace A
         public String XL(String path, Char separator) { return KEN.Z(path, separator); }
 
         //无效的文件名字符
-        public Char[] NL() { return IO.Path.GetInvalidFileNameChars(); }
+        public Char[] NL() { return System.IO.Path.GetInvalidFileNameChars(); }
 
         //无效的路径字符
-        public Char[] IL() { return IO.Path.GetInvalidPathChars(); }
+        public Char[] IL() { return System.IO.Path.GetInvalidPathChars(); }
 
         //Pather字符
-        public Char JL { get { return IO.Path.PathSeparator; } }
+        public Char JL { get { return System.IO.Path.PathSeparator; } }
         //非系统目录分割字符
-        public Char AL { get { return IO.Path.AltDirectorySeparatorChar; } }
+        public Char AL { get { return System.IO.Path.AltDirectorySeparatorChar; } }
         //目录分割字符
-        public Char TL { get { return IO.Path.DirectorySeparatorChar; } }
+        public Char TL { get { return System.IO.Path.DirectorySeparatorChar; } }
         //卷名字符
-        public Char HL { get { return IO.Path.VolumeSeparatorChar; } }
+        public Char HL { get { return System.IO.Path.VolumeSeparatorChar; } }
 
         #endregion IPath 成员
     }
