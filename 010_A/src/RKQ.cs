@@ -42,6 +42,9 @@ namespace A
 		D = LL,
 		H = QL,
 		L = WL,
+		// 003's message state (new value): a message merged into its thread, deleted on the phone
+		// only when the thread says so.
+		Integrated = 32,
 	}
 }
 

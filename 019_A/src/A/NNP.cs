@@ -23,6 +23,11 @@ namespace A
 		Note = 1024,
 		File = 2048,
         // The sync kind 016's iPod library gives (new value, after 007's up to 2048).
-        AppleIPod = 4096 //1000
+        AppleIPod = 4096, //1000
+        // The sync kinds 003's Android hub gives (new values): its app and video services (All),
+        // its music (CategoryIQ) and cloud media (GX's BL).
+        All = 8192,
+        CategoryIQ = 16384,
+        BL = 32768
     }
 }
