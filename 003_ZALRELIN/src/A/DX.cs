@@ -172,7 +172,7 @@ namespace A
 
 						if (completed != null)
 						{
-							completed(this, new SyncItemCompletedEventArgs(state, this, PRN.Success, 0, string.Empty, SRN.Removed));
+							completed(this, new SyncItemCompletedEventArgs(state, this, PRN.Success, 0, string.Empty, SRN.Delete));
 						}
 					}
 

@@ -263,7 +263,7 @@ namespace A {
 			public SmsResponse.part BL(RKQ action, int index) {
 				SmsResponse.part part = new SmsResponse.part();
 				part.id = this.qv;
-				if (action == RKQ.AK || action == RKQ.DK) {
+				if (action == RKQ.Added || action == RKQ.Modified) {
 					if (this.qz != MediaType.Text && !string.IsNullOrEmpty(this.DL)) {
 						part.cid = YT.I(IJ.I(8752), Path.GetFileNameWithoutExtension(this.DL), IJ.I(8755));
 						part.cl = this.DL;

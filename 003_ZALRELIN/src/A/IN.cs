@@ -23,13 +23,13 @@ namespace A
         {
             folder = owner;
             QT = new NN(node);
-            if (owner.Category == HNP.DP)
+            if (owner.Category == HNP.Camera)
             {
-                QT.jo = ZALRELIN.Device.MediaCategoryType.I;
+                QT.jo = ZALRELIN.Device.MediaCategoryType.CameraVideo;
             }
             else
             {
-                QT.jo = ZALRELIN.Device.MediaCategoryType.PP;
+                QT.jo = ZALRELIN.Device.MediaCategoryType.Movie;
             }
         }
 
@@ -48,9 +48,9 @@ namespace A
             QT.DL = Path.GetExtension(path).TrimStart(new char[] { '.' });
             QT.ji = addTime;
             QT.jj = modifiedTime;
-            if (owner.Category == HNP.DP)
+            if (owner.Category == HNP.Camera)
             {
-                QT.jo = ZALRELIN.Device.MediaCategoryType.I;
+                QT.jo = ZALRELIN.Device.MediaCategoryType.CameraVideo;
             }
             flags |= BNP.RP;
         }
@@ -78,9 +78,9 @@ namespace A
             QT.jl = UM.Z(node.resolution);
             QT.ji = ConvertHelper.FromUnixTimestamp(node.addtime);
             QT.jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
-            if (folder.Category == HNP.DP)
+            if (folder.Category == HNP.Camera)
             {
-                QT.jo = ZALRELIN.Device.MediaCategoryType.I;
+                QT.jo = ZALRELIN.Device.MediaCategoryType.CameraVideo;
             }
         }
 
@@ -118,7 +118,7 @@ namespace A
         {
             switch (base.WY)
             {
-                case RKQ.AU:
+                case RKQ.Deleted:
                     // An id of 0 means the phone never had this video, so removal needs no command
                     // and completes locally.
                     if (NL != 0)
@@ -128,11 +128,11 @@ namespace A
                     DH();
                     if (completedHandler != null)
                     {
-                        completedHandler(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(userState, this, PRN.PP, 0, string.Empty, SRN.PP));
+                        completedHandler(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(userState, this, PRN.Success, 0, string.Empty, SRN.Delete));
                     }
                     break;
 
-                case RKQ.HL:
+                case RKQ.Modified:
                     // A rename is only sent for a video the phone knows; with id 0 there is
                     // nothing to update.
                     if (NL != 0)
@@ -214,7 +214,7 @@ namespace A
                 MI mi = A.WY.I(sender);
                 // The record is refreshed from the scan data only on success and only if the item
                 // was not dropped meanwhile.
-                if ((e.Result == PRN.PP) && (base.WY != RKQ.I))
+                if ((e.Result == PRN.Success) && (base.WY != RKQ.I))
                 {
                     if ((mi.YV != null) && (mi.YV.mediascanner != null))
                     {
@@ -377,7 +377,7 @@ namespace A
             public QNP jm;
             public string WL;
             public ZALRELIN.Device.MediaType jn = ZALRELIN.Device.MediaType.PP;
-            public ZALRELIN.Device.MediaCategoryType jo = ZALRELIN.Device.MediaCategoryType.PP;
+            public ZALRELIN.Device.MediaCategoryType jo = ZALRELIN.Device.MediaCategoryType.Movie;
 
             public NN()
             {
@@ -393,12 +393,12 @@ namespace A
                 jh = node.size;
                 if (node.folder != null)
                 {
-                    // Folder id 3 sets category I, but line 351 resets the category to PP in every
+                    // Folder id 3 sets category CameraVideo, but the last line resets the category to Movie in every
                     // case.
                     switch (node.folder.id)
                     {
                         case 3:
-                            jo = ZALRELIN.Device.MediaCategoryType.I;
+                            jo = ZALRELIN.Device.MediaCategoryType.CameraVideo;
                             break;
                     }
                 }
@@ -408,7 +408,7 @@ namespace A
                 ji = ConvertHelper.FromUnixTimestamp(node.addtime);
                 jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 WL = node.mimetype;
-                jo = ZALRELIN.Device.MediaCategoryType.PP;
+                jo = ZALRELIN.Device.MediaCategoryType.Movie;
             }
 
             /// <summary>
@@ -419,7 +419,7 @@ namespace A
             {
                 VideoNode node = new VideoNode();
                 node.id = I;
-                if (state == RKQ.PP)
+                if (state == RKQ.Added)
                 {
                     node.path = LL;
                     node.size = jh;
@@ -430,7 +430,7 @@ namespace A
                     node.addtime = ConvertHelper.ToUnixMilliseconds(ji);
                     node.lastmodified = ConvertHelper.ToUnixMilliseconds(jj);
                 }
-                if ((state == RKQ.PP) || (state == RKQ.HL))
+                if ((state == RKQ.Added) || (state == RKQ.Modified))
                 {
                     node.name = jg;
                 }

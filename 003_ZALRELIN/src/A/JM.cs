@@ -76,15 +76,15 @@ namespace A
         {
             switch (WY)
             {
-                case RKQ.Add:
+                case RKQ.Added:
                     {
                         return Sync(APW::MediaAction.add, Call, Handler, AsyncState);
                     }
-                case RKQ.Differ:
+                case RKQ.Modified:
                     {
                         return Sync(APW::MediaAction.update, Updated, Handler, AsyncState);
                     }
-                case RKQ.Remove:
+                case RKQ.Deleted:
                     {
                         // A removed message with id 0 was never on the phone, so it is settled
                         // locally and reported as success without a request.
@@ -103,7 +103,7 @@ namespace A
                                     , PRN.Success
                                     , 0
                                     , string.Empty
-                                    , SRN.Object));
+                                    , SRN.Delete));
                             }
                         }
                         break;
@@ -201,9 +201,9 @@ namespace A
         {
             APW::MsgBody MsgBody = new APW::SmsMsgBody(CM, DJ);
             APW::MsgPacket Msg = new APW::MsgPacket(APW::MsgPacketType.chat, MsgBody);
-            // WaitOutput is set before sending; progress and the response then move it to
-            // LoadOutput, Output or Error.
-            QJ = VTP.WaitOutput;
+            // Pending is set before sending; progress and the response then move it to
+            // Sending, Sent or Fail.
+            QJ = VTP.Pending;
             NJN Result = Sender.VL(Msg, Call, Handler) as NJN;
             Result.UB += ts_OnStateChanged;
             return Result;
@@ -217,13 +217,13 @@ namespace A
             {
                 if (e.ProgressPercentage >= 50)
                 {
-                    QJ = VTP.LoadOutput;
+                    QJ = VTP.Sending;
                     return;
                 }
             }
             if (e.ProgressPercentage >= 25)
             {
-                QJ = VTP.LoadOutput;
+                QJ = VTP.Sending;
             }
         }
 
@@ -268,12 +268,12 @@ namespace A
             if (e.State == APW::MsgResponseType.notify)
             {
                 APW::ReceiveSmsMsgBody msgObj = e.GetBody<APW::ReceiveSmsMsgBody>();
-                QJ = VTP.Output;
+                QJ = VTP.Sent;
                 OnReceived(msgObj);
             }
             else
             {
-                QJ = VTP.Error;
+                QJ = VTP.Fail;
             }
             if (RZ.I(e.UserState) != null)
             {
@@ -627,13 +627,13 @@ namespace A
                 {
                     // Integrated and removed messages send only id and the Remove state.
                     case RKQ.Integrated:
-                    case RKQ.Remove:
+                    case RKQ.Deleted:
                         SmsNode.state = APW::DataUpdateState.Remove;
                         break;
-                    case RKQ.Add:
-                    case RKQ.Differ:
+                    case RKQ.Added:
+                    case RKQ.Modified:
                         // Differ shares this branch but leaves the state at its default.
-                        if (State == RKQ.Add)
+                        if (State == RKQ.Added)
                         {
                             SmsNode.state = APW::DataUpdateState.Add;
                         }

@@ -24,7 +24,7 @@ namespace A
         }
 
         public DAP Z(string path) =>
-            this.Z(path, ZALRELIN.Device.MediaCategoryType.PP);
+            this.Z(path, ZALRELIN.Device.MediaCategoryType.Movie);
 
         public DAP Z(string path, ZALRELIN.Device.MediaCategoryType category)
         {

@@ -49,7 +49,7 @@ namespace A
                         JM Item = new JM(this.Thread, item);
                         // Only incoming messages that are not read count as unread; outgoing ones
                         // never do.
-                        if (Item.QJ == VTP.Input)
+                        if (Item.QJ == VTP.InBox)
                         {
                             if (!Item.PJ)
                                 UnreadCount += 1;
@@ -124,7 +124,7 @@ namespace A
             {
                 // Read before the thread is changed below, so GG and YG bracket the count and
                 // preview updates only when the thread was already changed.
-                Boolean IsChanged = Thread.WY == RKQ.Changed;
+                Boolean IsChanged = Thread.WY == RKQ.Modified;
                 if (IsChanged)
                 {
                     Thread.GG();
@@ -181,7 +181,7 @@ namespace A
             Entity.CM = Address;
             Entity.DJ = Body;
             Entity.WJ = DateTime.Now;
-            Entity.QJ = VTP.Input;
+            Entity.QJ = VTP.InBox;
             Add(Entity);
             return Entity;
         }

@@ -37,12 +37,12 @@ namespace A
                 foreach (LAP lap in this)
                 {
                     XN folder;
-                    if ((folder = (XN)lap).Category == HNP.DP)
+                    if ((folder = (XN)lap).Category == HNP.Camera)
                     {
                         return folder;
                     }
                 }
-                XN item = new XN(owner, NKN.BL(owner.Device.QW.SDCardStorage.WL, IJ.I(6280), IJ.I(6289)), HNP.DP, BNP.DP);
+                XN item = new XN(owner, NKN.BL(owner.Device.QW.SDCardStorage.WL, IJ.I(6280), IJ.I(6289)), HNP.Camera, BNP.DP);
                 // ListAdd is used rather than Add, so this default folder is not marked as a local
                 // addition.
                 base.ListAdd(item);

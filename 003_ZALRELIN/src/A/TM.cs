@@ -52,7 +52,7 @@ namespace A {
 		/// </summary>
 		public XJN I(SyncCompletedHandler handler, object state) {
 			if (this.NL == 0) {
-				if (base.WY != RKQ.LK) {
+				if (base.WY != RKQ.Deleted) {
 					int count = this.IG.Count;
 					if (count > 0) {
 						DTP last = this.IG[count - 1];
@@ -89,7 +89,7 @@ namespace A {
 					this.QT.BL(node);
 					this.DH();
 				} else {
-					if (base.WY != RKQ.LK) {
+					if (base.WY != RKQ.Deleted) {
 						if (this.IG.Count == 0) {
 							// The field resets are bracketed by GG and YG, the same pair used
 							// around the id change after an add.
@@ -122,9 +122,9 @@ namespace A {
 		public JN JU(SyncItemCompletedHandler handler, object state) {
 			RKQ action = base.WY;
 			switch (action) {
-				case RKQ.AK:
+				case RKQ.Added:
 					return this.CreateRequest(MediaAction.@add, new IQResponseEventHandler(this.OnAddResponse), handler, state);
-				case RKQ.BK:
+				case RKQ.Deleted:
 					// A removal of a conversation the phone never had (id 0) completes at once,
 					// with no request sent.
 					if (this.NL != 0) {
@@ -132,10 +132,10 @@ namespace A {
 					}
 					this.DH();
 					if (handler != null) {
-						handler(this, new SyncItemCompletedEventArgs(state, this, PRN.@add, 0, string.Empty, SRN.@true));
+						handler(this, new SyncItemCompletedEventArgs(state, this, PRN.Success, 0, string.Empty, SRN.Delete));
 					}
 					return null;
-				case RKQ.DK:
+				case RKQ.Modified:
 					return this.CreateRequest(MediaAction.update, new IQResponseEventHandler(this.OnUpdateResponse), handler, state);
 			}
 			return null;
@@ -368,7 +368,7 @@ namespace A {
 				SmsThreadResponse.SmsThreadNode node = new SmsThreadResponse.SmsThreadNode();
 				node.id = this.I;
 				switch (action) {
-					case RKQ.AK:
+					case RKQ.Added:
 						node.state = DataUpdateState.Add;
 						node.msgcount = this.Z;
 						node.unreadcount = this.DL;
@@ -379,10 +379,10 @@ namespace A {
 						}
 						node.time = ConvertHelper.ToUnixMilliseconds(this.qq);
 						break;
-					case RKQ.BK:
+					case RKQ.Deleted:
 						node.state = DataUpdateState.Remove;
 						break;
-					case RKQ.DK:
+					case RKQ.Modified:
 						node.read = this.qr ? 1 : 0;
 						break;
 				}

@@ -29,11 +29,11 @@ namespace A {
 
         public JN JU(SyncItemCompletedHandler callback, object state) {
             switch (this.WY) {
-                case RKQ.New:
+                case RKQ.Added:
                     // Only an add passes JU as its response handler, so the phone's reply to the
                     // add is handled by this same entry.
                     return CreateRequest(MediaAction.add, JU, callback, state);
-                case RKQ.Removed:
+                case RKQ.Deleted:
                     // An NL of zero means the phone never gave this entry an id, so there is
                     // nothing to delete there. The entry is finished locally with DH and the
                     // callback reports success without a round trip.
@@ -43,13 +43,13 @@ namespace A {
                     else {
                         this.DH();
                         if (null != callback) {
-                            callback(this, new SyncItemCompletedEventArgs(state, this, PRN.Successful, 0, string.Empty, SRN.PhoneTreat));
+                            callback(this, new SyncItemCompletedEventArgs(state, this, PRN.Successful, 0, string.Empty, SRN.Delete));
                         }
                     }
                     // Falls through to return null, because the removal has already completed
                     // locally.
                     break;
-                case RKQ.Changed:
+                case RKQ.Modified:
                     return CreateRequest(MediaAction.update, null, callback, state);
             }
 

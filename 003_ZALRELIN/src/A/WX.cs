@@ -77,7 +77,7 @@ namespace A
 
 		internal QX Z(int id, string name, string text, PRP category)
 		{
-			return Z(id, name, text, category, ORP.Predefined);
+			return Z(id, name, text, category, ORP.Preset);
 		}
 
 		public VRP UQ(int id, PRP category)
@@ -109,7 +109,7 @@ namespace A
 				return UQ(id, category);
 			}
 
-			return UQ(name, category, ORP.All);
+			return UQ(name, category, ORP.ALL);
 		}
 
 		public VRP UQ(string name, PRP category, ORP kind)
@@ -146,7 +146,7 @@ namespace A
 			{
 				if (!int.TryParse(name, out id))
 				{
-					VRP label = UQ(name, category, ORP.All);
+					VRP label = UQ(name, category, ORP.ALL);
 
 					if (label != null)
 					{
@@ -154,7 +154,7 @@ namespace A
 					}
 					else
 					{
-						label = Z(id, name, name, category, ORP.Custom);
+						label = Z(id, name, name, category, ORP.User);
 					}
 
 					return label;
@@ -175,11 +175,11 @@ namespace A
 			{
 				if (!int.TryParse(name, out id))
 				{
-					VRP label = UQ(name, PRP.All, ORP.Custom);
+					VRP label = UQ(name, PRP.All, ORP.User);
 
 					if (label == null)
 					{
-						label = Z(id, name, name, PRP.All, ORP.Custom);
+						label = Z(id, name, name, PRP.All, ORP.User);
 					}
 
 					return label;

@@ -142,7 +142,7 @@ namespace ZALRELIN.Device.Android
 
         private void AsyncItemsChanged(object sender, ZALRELIN.Device.SyncCompletedEventArgs e)
         {
-            if (e.Result == PRN.Completed)
+            if (e.Result == PRN.Success)
             {
                 // 更新索引状态。
                 syncState = EIN.Completed;
@@ -326,7 +326,7 @@ namespace ZALRELIN.Device.Android
         /// </summary>
         private void SetListItemsChanged(object sender, ZALRELIN.Device.SyncCompletedEventArgs e)
         {
-            if (e.Result == PRN.Completed)
+            if (e.Result == PRN.Success)
             {
                 // 更新后已经重新获取，直接返回。
                 items.ListClear();

@@ -80,7 +80,7 @@ namespace ZALRELIN.Device.Android
             MI request = sender as MI;
             if (request != null)
             {
-                if (e.Result == PRN.Completed)
+                if (e.Result == PRN.Success)
                 {
                     if (WY != RKQ.Unchanged)
                     {
@@ -140,7 +140,7 @@ namespace ZALRELIN.Device.Android
         {
             switch (WY)
             {
-                case RKQ.Delete:
+                case RKQ.Deleted:
                     // Id 0 means the phone never knew the file, so a delete completes locally with
                     // a success callback instead of a request.
                     if (NL != 0)
@@ -155,11 +155,11 @@ namespace ZALRELIN.Device.Android
                         DH();
                         if (I != null)
                         {
-                            I(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(J, this, PRN.Completed, 0, string.Empty, SRN.Save));
+                            I(this, new ZALRELIN.Device.SyncItemCompletedEventArgs(J, this, PRN.Success, 0, string.Empty, SRN.Delete));
                         }
                     }
                     break;
-                case RKQ.Update:
+                case RKQ.Modified:
                     if (NL != 0)
                     {
                         return _InnerSync(MediaAction.update,
@@ -481,7 +481,7 @@ namespace ZALRELIN.Device.Android
                 AudioNode rd = new AudioNode();
                 rd.id = ID;
 
-                if (state == RKQ.Append)
+                if (state == RKQ.Added)
                 {
                     rd.name = Name;
                     rd.path = Path;
@@ -495,7 +495,7 @@ namespace ZALRELIN.Device.Android
                 }
                 // Update sends only the name, the categories and the year; Delete sends only the
                 // id.
-                if (state == RKQ.Append || state == RKQ.Update)
+                if (state == RKQ.Added || state == RKQ.Modified)
                 {
                     rd.name = Name;
                     // Empty strings are still sent as categories; only null fields are left out.
