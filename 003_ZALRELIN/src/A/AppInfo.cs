@@ -62,7 +62,7 @@ namespace A
 
         public AX FileSystem
         {
-            get { return this.device.JU.JW; }
+            get { return this.device.Manager.JW; }
         }
 
         public XJN Move(DIP location, SyncCompletedHandler handler, object state)
@@ -71,23 +71,23 @@ namespace A
             // callers can see a move in progress.
             this.operationFlags |= (BNP)16;
             this.operationFlags |= (BNP)64;
-            VXP workQueue = this.device.JU.LW;
-            bool hasRootQueue = this.device.JU.AW.HasRoot && workQueue != null && workQueue.SS;
+            VXP workQueue = this.device.Manager.LW;
+            bool hasRootQueue = this.device.Manager.AW.HasRoot && workQueue != null && workQueue.SS;
             // The device protocol path is used when the VW link is unavailable, when a root work
             // queue is ready, or for system apps; otherwise the move goes through the EW transfer
             // with move mode 3.
-            if (!this.device.JU.VW.I || hasRootQueue || this.IsSystem)
+            if (!this.device.Manager.VW.I || hasRootQueue || this.IsSystem)
             {
                 // Created before the request goes out so WaitForOperation has a handle to block on
                 // while the move runs.
                 this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
-                return WR.QL(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnMoveResponse), handler, state);
+                return WR.QL(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnMoveResponse), handler, state);
             }
             SyncCompletedHandler func = new SyncCompletedHandler(this.OnMoveCompleted);
             // OnMoveCompleted is combined ahead of the caller's handler so the flags are cleared
             // and the app refreshed before the caller sees completion.
             func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-            return EW.I(((RUQ)this.device.JU.VW).DB.PY, this.SourceDir, location, (NW)3, func, state);
+            return EW.I(((RUQ)this.device.Manager.VW).DB.PY, this.SourceDir, location, (NW)3, func, state);
         }
 
         private void OnMoveResponse(object sender, IQResponseEventArgs e)
@@ -123,14 +123,14 @@ namespace A
             this.installFile = file;
             // With the VW link available the package is handed to EW directly; otherwise it is
             // first pushed into an install directory on the phone.
-            if (this.device.JU.VW.I)
+            if (this.device.Manager.VW.I)
             {
                 SyncCompletedHandler func = new SyncCompletedHandler(this.OnInstallCompleted);
                 func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-                return EW.I(this.device.JU.AW.PY, file, location, mode, func, state);
+                return EW.I(this.device.Manager.AW.PY, file, location, mode, func, state);
             }
 
-            string watchPath = this.GetInstallDirectory(this.device.JU.LL);
+            string watchPath = this.GetInstallDirectory(this.device.Manager.LL);
             string text = IDN.I(file);
             Guid guid;
             // With no name derived from the file, a fresh GUID-based name is used so concurrent
@@ -148,7 +148,7 @@ namespace A
             // Set before the push starts so a waiter cannot miss it; ReleaseWait releases it once
             // installation is confirmed.
             this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
-            return this.device.JU.JW.LL(this.installPath, file, location, func2, state);
+            return this.device.Manager.JW.LL(this.installPath, file, location, func2, state);
         }
 
         private bool WaitForRefresh(YMN handle, object state)
@@ -225,9 +225,9 @@ namespace A
         /// </summary>
         private string GetInstallDirectory(bool preferAlternate)
         {
-            string defaultDirectory = this.device.JU.QW.JU;
-            string alternateDirectory = this.device.JU.QW.AU;
-            if (preferAlternate && this.device.JU.QW.QA.Z > this.device.JU.QW.NQ.Z)
+            string defaultDirectory = this.device.Manager.QW.JU;
+            string alternateDirectory = this.device.Manager.QW.AU;
+            if (preferAlternate && this.device.Manager.QW.QA.Z > this.device.Manager.QW.NQ.Z)
             {
                 return alternateDirectory;
             }
@@ -239,7 +239,7 @@ namespace A
         {
             if (!string.IsNullOrEmpty(this.installPath))
             {
-                this.device.JU.JW.OL(this.installPath);
+                this.device.Manager.JW.OL(this.installPath);
             }
         }
 
@@ -314,7 +314,7 @@ namespace A
         /// </summary>
         public XJN SaveIcon(GDN file, Size size, SyncCompletedHandler handler, object state)
         {
-            return WR.LL(this.device.JU, this.PackageName, delegate (object sender, IQResponseEventArgs e)
+            return WR.LL(this.device.Manager, this.PackageName, delegate (object sender, IQResponseEventArgs e)
             {
                 if (e.State == IQResponseType.response)
                 {
@@ -346,7 +346,7 @@ namespace A
 
         public XJN Refresh(SyncCompletedHandler handler, object state)
         {
-            return WR.I(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnRefreshResponse), handler, state);
+            return WR.I(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnRefreshResponse), handler, state);
         }
 
         private void OnRefreshResponse(object sender, IQResponseEventArgs e)
@@ -368,7 +368,7 @@ namespace A
         {
             if (this.IsSystem)
             {
-                return WR.Z(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnDetailsResponse), handler, state);
+                return WR.Z(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnDetailsResponse), handler, state);
             }
             VJN completed = new VJN(true, handler, state);
             return completed;
@@ -385,7 +385,7 @@ namespace A
         {
             if (!this.IsSystem)
             {
-                return WR.DL(this.device.JU, this.PackageName, new IQResponseEventHandler(this.OnStopResponse), handler, state);
+                return WR.DL(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnStopResponse), handler, state);
             }
             return null;
         }
@@ -396,12 +396,12 @@ namespace A
 
         public XJN ExportPackage(GDN file, SyncCompletedHandler handler, object state)
         {
-            return this.device.JU.JW.Z(this.SourceDir, file, handler, state);
+            return this.device.Manager.JW.Z(this.SourceDir, file, handler, state);
         }
 
         public Stream OpenPackage(AKN filepath, FileOptions options)
         {
-            return this.device.JU.JW.QL(this.SourceDir, filepath, options);
+            return this.device.Manager.JW.QL(this.SourceDir, filepath, options);
         }
 
         public XJN Install(KDN file, SyncCompletedHandler handler, object state)
@@ -435,18 +435,18 @@ namespace A
                 }
                 else
                 {
-                    VXP workQueue = this.device.JU.LW;
-                    bool hasRootQueue = this.device.JU.AW.HasRoot && workQueue != null && workQueue.SS;
+                    VXP workQueue = this.device.Manager.LW;
+                    bool hasRootQueue = this.device.Manager.AW.HasRoot && workQueue != null && workQueue.SS;
                     // Same path choice as Move: device protocol remove packet, otherwise an
                     // AppUninstallTask through the AW link.
-                    if (!this.device.JU.VW.I || hasRootQueue || this.IsSystem)
+                    if (!this.device.Manager.VW.I || hasRootQueue || this.IsSystem)
                     {
                         IQPacket packet = new IQPacket(IQPacketType.@set, new AppInfoQuery(MediaAction.@remove, this.PackageName));
                         result = new AN(packet, new IQResponseEventHandler(this.OnUninstallResponse), handler, state, this, (SRN)2);
                     }
                     else
                     {
-                        result = new AppUninstallTask(this, this.device.JU.AW.PY, this.PackageName, (IW)0, handler, state);
+                        result = new AppUninstallTask(this, this.device.Manager.AW.PY, this.PackageName, (IW)0, handler, state);
                     }
                 }
             }
@@ -474,7 +474,7 @@ namespace A
             JN task = this.CreateUninstallTask(handler, state);
             if (task != null)
             {
-                task.PL(this.device.JU);
+                task.PL(this.device.Manager);
             }
 
             return task;
