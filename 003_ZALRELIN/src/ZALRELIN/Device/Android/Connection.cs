@@ -39,10 +39,13 @@ namespace ZALRELIN.Device.Android
 		internal string _uid;
 		private int _maxTimeoutIQspecified = 30000;
 
+		private readonly ZALRELIN.Device.Android.Protocols.PacketDispatcher _dispatcher;
+
 		public Connection()
 		{
 			_dictHandlers = new PerPacketHandlerCollection();
 			_collector = new DataCollector();
+			_dispatcher = new ZALRELIN.Device.Android.Protocols.PacketDispatcher();
 			_list = new SenderQueue();
 			_lPerQ = new PacketHandlerQueue();
 			_evWr = new AutoResetEvent(false);
@@ -973,6 +976,9 @@ namespace ZALRELIN.Device.Android
                             }
                         }
                         _collector.TryAdd(e);
+                        // The helper app's notices reach the handlers that the services register
+                        // by XPath on the dispatcher.
+                        _dispatcher.Dispatch(e);
 
                         NR h = PacketReceived;
                         if (h != null)
@@ -1046,6 +1052,17 @@ namespace ZALRELIN.Device.Android
 				_maxTimeoutIQspecified = value;
 			}
 		}
+
+        /// <summary>
+        /// The packets' dispatcher by XPath, where the hub's services register their notice handlers.
+        /// </summary>
+        public ZALRELIN.Device.Android.Protocols.PacketDispatcher Dispatcher
+        {
+            get
+            {
+                return _dispatcher;
+            }
+        }
 
         public DataCollector Collector
         {
