@@ -135,7 +135,7 @@ namespace A
             bool succeeded = false;
             request = FileRequests.DeleteFile(this.device.Client, path, KZ.I);
             succeeded = request.VB(60000);
-            if (!succeeded && this.device.VW.I)
+            if (!succeeded && this.device.VW.UsesAdb)
             {
                 request = A.I.I(((RUQ)this.device.VW).DB.PY, path, null, AJ.I);
                 return request.VB(60000);
@@ -158,7 +158,7 @@ namespace A
         /// </summary>
         public XJN SL(string sourcePath, string targetPath, bool copy, ZALRELIN.Device.SyncCompletedHandler completed, object userState)
         {
-            return this.device.Client.VL(new ZALRELIN.Device.Android.Protocols.Packets.IQPacket(ZALRELIN.Device.Android.Protocols.Packets.IQPacketType.set, new ZALRELIN.Device.Android.Protocols.Packets.CopyFileQuery(copy ? ZALRELIN.Device.Android.Protocols.Packets.FileAction.copy : ZALRELIN.Device.Android.Protocols.Packets.FileAction.move, sourcePath, targetPath)), completed, userState);
+            return this.device.Client.Query(new ZALRELIN.Device.Android.Protocols.Packets.IQPacket(ZALRELIN.Device.Android.Protocols.Packets.IQPacketType.set, new ZALRELIN.Device.Android.Protocols.Packets.CopyFileQuery(copy ? ZALRELIN.Device.Android.Protocols.Packets.FileAction.copy : ZALRELIN.Device.Android.Protocols.Packets.FileAction.move, sourcePath, targetPath)), completed, userState);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace A
         {
             DM request = FileRequests.CreateDirectory(this.device.Client, path, null, null, AJ.I);
             bool succeeded = request.VB();
-            if (!succeeded && this.device.VW.I)
+            if (!succeeded && this.device.VW.UsesAdb)
             {
                 YMN remoteRequest = A.I.DL(((RUQ)this.device.VW).DB.PY, path, null, AJ.I);
                 return remoteRequest.VB();
@@ -279,7 +279,7 @@ namespace A
             }
             XJN request = FileRequests.DeleteFile(this.device.Client, path, KZ.I);
             bool succeeded = request.VB();
-            if (!succeeded && this.device.VW.I)
+            if (!succeeded && this.device.VW.UsesAdb)
             {
                 request = A.I.Z(((RUQ)this.device.VW).DB.PY, path, null, AJ.I);
                 return request.VB();

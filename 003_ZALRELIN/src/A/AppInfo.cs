@@ -76,7 +76,7 @@ namespace A
             // The device protocol path is used when the VW link is unavailable, when a root work
             // queue is ready, or for system apps; otherwise the move goes through the EW transfer
             // with move mode 3.
-            if (!this.device.Manager.VW.I || hasRootQueue || this.IsSystem)
+            if (!this.device.Manager.VW.UsesAdb || hasRootQueue || this.IsSystem)
             {
                 // Created before the request goes out so WaitForOperation has a handle to block on
                 // while the move runs.
@@ -123,7 +123,7 @@ namespace A
             this.installFile = file;
             // With the VW link available the package is handed to EW directly; otherwise it is
             // first pushed into an install directory on the phone.
-            if (this.device.Manager.VW.I)
+            if (this.device.Manager.VW.UsesAdb)
             {
                 SyncCompletedHandler func = new SyncCompletedHandler(this.OnInstallCompleted);
                 func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
@@ -439,7 +439,7 @@ namespace A
                     bool hasRootQueue = this.device.Manager.AW.HasRoot && workQueue != null && workQueue.SS;
                     // Same path choice as Move: device protocol remove packet, otherwise an
                     // AppUninstallTask through the AW link.
-                    if (!this.device.Manager.VW.I || hasRootQueue || this.IsSystem)
+                    if (!this.device.Manager.VW.UsesAdb || hasRootQueue || this.IsSystem)
                     {
                         IQPacket packet = new IQPacket(IQPacketType.@set, new AppInfoQuery(MediaAction.@remove, this.PackageName));
                         result = new AN(packet, new IQResponseEventHandler(this.OnUninstallResponse), handler, state, this, (SRN)2);

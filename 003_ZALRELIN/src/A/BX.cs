@@ -19,7 +19,7 @@ namespace A
 		{
 			IQPacket packet = new IQPacket(IQPacketType.get, new IQQuery(IJ.I(3401)));
 
-			DM task = this.device.Client.VL(packet, new IQResponseEventHandler(OnDaemonResponse), completed, state);
+			DM task = this.device.Client.Query(packet, new IQResponseEventHandler(OnDaemonResponse), completed, state);
 
 			return task;
 		}
@@ -100,7 +100,7 @@ namespace A
 
 			// The root-confirm handler is registered here, so every instance listens from creation
 			// on.
-			device.Client.VL.I(IJ.I(3455), new DR(OnRootConfirmMessage));
+			device.Client.Dispatcher.Register(IJ.I(3455), new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(OnRootConfirmMessage));
 		}
 
 		private void OnRootConfirmMessage(object sender, XmlElement message)

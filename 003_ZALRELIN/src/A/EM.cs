@@ -41,7 +41,7 @@ namespace A {
 			this.extraStatistics = new KM();
 			// Registers for statistics notifications at construction; the handler ignores every
 			// element it receives.
-			owner.Client.VL.I(IJ.I(9004), new DR(this.OnStatisticsNotification));
+			owner.Client.Dispatcher.Register(IJ.I(9004), new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(this.OnStatisticsNotification));
 			return;
 		}
 

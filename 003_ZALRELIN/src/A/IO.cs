@@ -24,9 +24,9 @@ namespace A
             _manager = owner;
             _appList = new AO(this);
 
-            owner.Client.VL.I(IJ.I(570), new DR(AppAddMsgHandler));
-            owner.Client.VL.I(IJ.I(625), new DR(AppRemoveMsgHandler));
-            owner.Client.VL.I(IJ.I(686), new DR(AppSummarytextHandler));
+            owner.Client.Dispatcher.Register(IJ.I(570), new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(AppAddMsgHandler));
+            owner.Client.Dispatcher.Register(IJ.I(625), new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(AppRemoveMsgHandler));
+            owner.Client.Dispatcher.Register(IJ.I(686), new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(AppSummarytextHandler));
 
         }
 
@@ -49,7 +49,7 @@ namespace A
             var query = new RunAppQuery(packageName);
             var pk = new IQPacket(IQPacketType.set, query);
 
-            XJN result = Syncor.VL(pk, (IQResponseEventHandler)null, completedHandler, userData);
+            XJN result = Syncor.Query(pk, (IQResponseEventHandler)null, completedHandler, userData);
 
             return result;
         }
@@ -59,7 +59,7 @@ namespace A
             var query = new MediaIQQuery(IJ.I(522), MediaAction.remove);
             var pk = new IQPacket(IQPacketType.set, query);
 
-            XJN result = Syncor.VL(pk, new IQResponseEventHandler(InstalledAppQueryResultReceived), completedHandler, userData);
+            XJN result = Syncor.Query(pk, new IQResponseEventHandler(InstalledAppQueryResultReceived), completedHandler, userData);
 
             return result;
         }
@@ -148,7 +148,7 @@ namespace A
 
                 var pk = new IQPacket(IQPacketType.get, query);
 
-                XJN td = Syncor.VL(pk, completedHandler, this);
+                XJN td = Syncor.Query(pk, completedHandler, this);
                 _currentSession = td;
                 if (td != null)
                 {
@@ -178,7 +178,7 @@ namespace A
 
         void AppAddMsgHandler(object source, XmlElement message)
         {
-            if (_manager.VW.I) return;
+            if (_manager.VW.UsesAdb) return;
             if (message == null) return;
             var packet = new MsgResponsePacket(message, typeof(AppPackageAddMsgBody));
             var body = packet.Body as AppPackageAddMsgBody;
@@ -197,7 +197,7 @@ namespace A
 
         void AppRemoveMsgHandler(object source, XmlElement message)
         {
-            if (_manager.VW.I) return;
+            if (_manager.VW.UsesAdb) return;
             if (message == null) return;
             var packet = new MsgResponsePacket(message, typeof(AppPackageRemoveMsgBody));
             var body = packet.Body as AppPackageRemoveMsgBody;

@@ -204,7 +204,7 @@ namespace A
             // Pending is set before sending; progress and the response then move it to
             // Sending, Sent or Fail.
             QJ = VTP.Pending;
-            NJN Result = Sender.VL(Msg, Call, Handler) as NJN;
+            NJN Result = Sender.Query(Msg, Call, Handler) as NJN;
             Result.UB += ts_OnStateChanged;
             return Result;
         }

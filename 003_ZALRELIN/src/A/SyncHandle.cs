@@ -375,7 +375,7 @@ namespace A
 
                             var pk = new IQPacket(IQPacketType.get, query);
 
-                            XJN td = this._owner.Syncor.VL(pk, completedHandler, AJ.I);
+                            XJN td = this._owner.Syncor.Query(pk, completedHandler, AJ.I);
                             if (td != null)
                             {
                                 bool completed = td.VB(20000);

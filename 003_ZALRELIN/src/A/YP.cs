@@ -36,7 +36,7 @@ namespace A {
         public XJN I(int pageSize, VJP pager, SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
             var packet = new IQPacket(IQPacketType.get, new ContactQuery(MediaAction.sync, pageSize));
-            return this.device.Client.VL(packet, JU, pager, callback, state);
+            return this.device.Client.Query(packet, JU, pager, callback, state);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace A {
                 // The method queries the current messaging app and sets the target if it differs.
                 // It keeps repeating until the query reports the target or KB turns false.
                 while (base.KB && !done) {
-                    var response = this.device.JU.Client.VL(
+                    var response = this.device.JU.Client.Query(
                         new IQPacket(IQPacketType.get, new MediaIQQuery("com.max2.smsapp", MediaAction.smsapp)), OnSmsAppResponse, AJ.I);
                     if (base.BB(response)) {
                         // packageName holds whatever OnSmsAppResponse stored from the reply just
@@ -40,7 +40,7 @@ namespace A {
                             // before the first change.
                             this.changed = true;
                             var timer = Stopwatch.StartNew();
-                            response = this.device.JU.Client.VL(
+                            response = this.device.JU.Client.Query(
                                 new IQPacket(
                                     IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, this.targetPackage)), null, AJ.I);
                             bool failed = !base.WB("ElapsTimer", default(IAN), this.targetPackage);
