@@ -1,4 +1,5 @@
 using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
+using ZALRELIN.Device.Android.Protocols.Packets;
 using System;
 
 namespace A

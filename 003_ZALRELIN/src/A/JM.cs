@@ -29,7 +29,7 @@ namespace A
             this.Conversation = Owner;
             // Local messages take the next id from the device-wide counter py so they do not
             // collide before the phone assigns a real id.
-            this.QT.I = (++Owner.JU.py);
+            this.QT.I = (++Owner.Manager.py);
             this.QT.qj = Owner.NL;
         }
         internal JM(TM Owner, String Number, String Body, LTP Type)
@@ -48,9 +48,9 @@ namespace A
             this.QT.BL(Node, this);
             // Phone ids above the counter push it 1000 past that id, so later local ids stay clear
             // of loaded ones; e.g. id 5000 sets py to 6000.
-            if (Node.id > Thread.JU.py)
+            if (Node.id > Thread.Manager.py)
             {
-                Thread.JU.py = Node.id + 1000;
+                Thread.Manager.py = Node.id + 1000;
             }
         }
         #endregion
@@ -65,7 +65,7 @@ namespace A
             JN Result = Sync(Handler, AsyncState);
             if (Result != null)
             {
-                this.Conversation.JU.JU(Result);
+                this.Conversation.Manager.JU(Result);
                 return Result;
             }
             return null;
@@ -114,7 +114,7 @@ namespace A
                         // device flag is set, and with no callback.
                         if (NL != 0)
                         {
-                            if (Conversation.JU.JU)
+                            if (Conversation.Manager.JU)
                             {
                                 return Sync(APW::MediaAction.remove, null, Handler, AsyncState);
                             }
@@ -141,7 +141,7 @@ namespace A
         {
             if (e.State == APW::IQResponseType.response)
             {
-                Conversation.JU.OG.AU();
+                Conversation.Manager.OG.AU();
                 APW::SmsResponse Response = e.GetResponse<APW::SmsResponse>();
                 if (Response.items == null)
                 {
@@ -193,7 +193,7 @@ namespace A
         {
             // After a delete the conversations list is marked through AU so it reflects the
             // removal.
-            Conversation.JU.OG.AU();
+            Conversation.Manager.OG.AU();
         }
 
         public XJN BeginSend(UR Sender,
@@ -204,7 +204,7 @@ namespace A
             // Pending is set before sending; progress and the response then move it to
             // Sending, Sent or Fail.
             QJ = VTP.Pending;
-            NJN Result = Sender.Query(Msg, Call, Handler) as NJN;
+            NJN Result = Sender.Post(Msg, Call, Handler) as NJN;
             Result.UB += ts_OnStateChanged;
             return Result;
         }
@@ -237,10 +237,10 @@ namespace A
                 // absent; it is added there only if no message with its id exists.
                 if (Conversation.NL == 0)
                 {
-                    TM Thread = Conversation.JU.OG.UQ(ID);
+                    TM Thread = Conversation.Manager.OG.UQ(ID);
                     if (Thread == null)
                     {
-                        Thread = Conversation.JU.OG.Z(ID, QT.DL, Body.sms.contactid, Body.sms.name, QT.Z, QT.qh);
+                        Thread = Conversation.Manager.OG.Z(ID, QT.DL, Body.sms.contactid, Body.sms.name, QT.Z, QT.qh);
                     }
                     Conversation.IG.ListRemove(this);
                     if (Thread.IG.UQ(NL) == null)
@@ -258,7 +258,7 @@ namespace A
                 this.DH();
                 // Announces the message as incoming whether it came from the phone or is the reply
                 // to a send.
-                Conversation.JU.JU(new YAP(Conversation, this, this.CM, PhoneNumber, this.DJ, PTP.Input));
+                Conversation.Manager.JU(new YAP(Conversation, this, this.CM, PhoneNumber, this.DJ, PTP.Input));
             }
         }
 

@@ -105,12 +105,12 @@ namespace A
 
         public XJN I(ZALRELIN.Device.SyncCompletedHandler completedHandler, object userData)
         {
-            return this.BuildTableSource(20, GNP.@NULL, null, completedHandler, userData);
+            return this.BuildTableSource(20, GNP.I, null, completedHandler, userData);
         }
 
         public XJN I(int count, VJP soInfo, ZALRELIN.Device.SyncCompletedHandler completedHandler, object userData)
         {
-            return this.BuildTableSource(count, GNP.@NULL, soInfo, completedHandler, userData);
+            return this.BuildTableSource(count, GNP.I, soInfo, completedHandler, userData);
         }
 
         private XJN BuildTableSource(
@@ -122,7 +122,7 @@ namespace A
         {
             switch (type)
             {
-                case GNP.@NULL:
+                case GNP.I:
 
                     _syncState = EIN.Syncing;
 
