@@ -5,6 +5,7 @@ using TB = AndroidConnection.IAdbConnection;
 using PM = A.DeviceConnectionManager;
 using FM = A.FileManager;
 using OM = A.ScreenCaptureHelper;
+using XM = A.SmsManager;
 using QI = ZALRELIN.Device.Android.ImageDataSource;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
@@ -159,7 +160,7 @@ namespace A
 				mediaService.uf ();
 			}
 			if (bookmarkService != null) {
-				bookmarkService.JU ();
+				bookmarkService.Reset ();
 			}
 			if (applicationService != null) {
 				applicationService.ResetAppList ();

@@ -1,3 +1,4 @@
+using XM = A.SmsManager;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Drawing;
@@ -39,13 +40,13 @@ namespace A {
 				return null;
 			}
 			if (kind == AKN.Original) {
-				return CI.I(this.message.JU.Manager.JU.Client, this.NL);
+				return CI.I(this.message.JU.Manager.Device.Client, this.NL);
 			}
 			return null;
 		}
 
 		public XJN EL(GDN target, SyncCompletedHandler handler, object state) {
-			return this.message.JU.Manager.JU.JW.Z(this.TL, target, handler, state);
+			return this.message.JU.Manager.Device.JW.Z(this.TL, target, handler, state);
 		}
 
 		public XJN KL(KDN target, SyncCompletedHandler handler, object state) {
@@ -61,7 +62,7 @@ namespace A {
 			// The internal completion handler runs first, so the stored download is replaced
 			// before the caller's handler runs.
 			completed = (SyncCompletedHandler)Delegate.Combine(completed, handler);
-			XJN request = this.message.JU.Manager.JU.JW.FL(target, this.NL, completed, state);
+			XJN request = this.message.JU.Manager.Device.JW.FL(target, this.NL, completed, state);
 			this.download = request;
 			return request;
 		}

@@ -1,3 +1,4 @@
+using XM = A.SmsManager;
 using UR = ZALRELIN.Device.Android.Connection;
 using System;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace A
             this.Conversation = Owner;
             // Local messages take the next id from the device-wide counter py so they do not
             // collide before the phone assigns a real id.
-            this.QT.I = (++Owner.Manager.py);
+            this.QT.I = (++Owner.Manager.NextId);
             this.QT.qj = Owner.NL;
         }
         internal JM(TM Owner, String Number, String Body, LTP Type)
@@ -48,9 +49,9 @@ namespace A
             this.QT.BL(Node, this);
             // Phone ids above the counter push it 1000 past that id, so later local ids stay clear
             // of loaded ones; e.g. id 5000 sets py to 6000.
-            if (Node.id > Thread.Manager.py)
+            if (Node.id > Thread.Manager.NextId)
             {
-                Thread.Manager.py = Node.id + 1000;
+                Thread.Manager.NextId = Node.id + 1000;
             }
         }
         #endregion
@@ -65,7 +66,7 @@ namespace A
             JN Result = Sync(Handler, AsyncState);
             if (Result != null)
             {
-                this.Conversation.Manager.JU(Result);
+                this.Conversation.Manager.Send(Result);
                 return Result;
             }
             return null;
@@ -141,7 +142,7 @@ namespace A
         {
             if (e.State == APW::IQResponseType.response)
             {
-                Conversation.Manager.OG.AU();
+                Conversation.Manager.Account.AU();
                 APW::SmsResponse Response = e.GetResponse<APW::SmsResponse>();
                 if (Response.items == null)
                 {
@@ -193,7 +194,7 @@ namespace A
         {
             // After a delete the conversations list is marked through AU so it reflects the
             // removal.
-            Conversation.Manager.OG.AU();
+            Conversation.Manager.Account.AU();
         }
 
         public XJN BeginSend(UR Sender,
@@ -237,10 +238,10 @@ namespace A
                 // absent; it is added there only if no message with its id exists.
                 if (Conversation.NL == 0)
                 {
-                    TM Thread = Conversation.Manager.OG.UQ(ID);
+                    TM Thread = Conversation.Manager.Account.UQ(ID);
                     if (Thread == null)
                     {
-                        Thread = Conversation.Manager.OG.Z(ID, QT.DL, Body.sms.contactid, Body.sms.name, QT.Z, QT.qh);
+                        Thread = Conversation.Manager.Account.Z(ID, QT.DL, Body.sms.contactid, Body.sms.name, QT.Z, QT.qh);
                     }
                     Conversation.IG.ListRemove(this);
                     if (Thread.IG.UQ(NL) == null)
@@ -258,7 +259,7 @@ namespace A
                 this.DH();
                 // Announces the message as incoming whether it came from the phone or is the reply
                 // to a send.
-                Conversation.Manager.JU(new YAP(Conversation, this, this.CM, PhoneNumber, this.DJ, PTP.Input));
+                Conversation.Manager.RaiseMessageChanged(new YAP(Conversation, this, this.CM, PhoneNumber, this.DJ, PTP.Input));
             }
         }
 

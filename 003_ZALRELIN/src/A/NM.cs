@@ -1,3 +1,4 @@
+using XM = A.SmsManager;
 using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
@@ -26,7 +27,7 @@ namespace A
             // Busy is set before the request goes out; only Call moves it on to Completed or
             // Error.
             SyncStateValue = EIN.Running;
-            return XR.I(this.Device.JU, Call, handler, state);
+            return XR.I(this.Device.Device, Call, handler, state);
         }
 
         void Call(Object sender, IQResponseEventArgs e)
@@ -40,7 +41,7 @@ namespace A
                 SmsThreadResponse Response = e.GetResponse<SmsThreadResponse>();
                 if (Response.items != null)
                 {
-                    Boolean HAS_SMS = this.Device.JU.BW.JU();
+                    Boolean HAS_SMS = this.Device.Device.BW.JU();
                     foreach (SmsThreadResponse.SmsThreadNode items in Response.items)
                     {
                         // DH is called after Add so each thread loaded from the phone starts
@@ -83,7 +84,7 @@ namespace A
             // Sorting before GetChanges sends changed threads oldest first, with ties ordered by
             // id.
             ListSort(OnCompare);
-            YN QueueObject = new YN(Device.JU, this.AsyncCallback, handler, state);
+            YN QueueObject = new YN(Device.Device, this.AsyncCallback, handler, state);
             foreach (TM Item in GetChanges())
             {
                 // Each changed thread queues its own item sync; PL starts the queue only after
@@ -248,7 +249,7 @@ namespace A
 
         public ITP RM
         {
-            get { return Device.JU.WW.JU; }
+            get { return Device.Device.WW.JU; }
         }
         #endregion
 
@@ -261,12 +262,12 @@ namespace A
         /// </summary>
         internal void AU()
         {
-            LK.I(this.Device.JU.WW.JU).WL = true;
+            LK.I(this.Device.Device.WW.JU).WL = true;
         }
 
         public XJN MM(SyncCompletedHandler handler, Object state)
         {
-            return this.Device.JU.WW.I(handler, state);
+            return this.Device.Device.WW.I(handler, state);
         }
 
         /// <summary>
@@ -276,7 +277,7 @@ namespace A
         {
             get
             {
-                return this.Device.JU.WW.SyncState;
+                return this.Device.Device.WW.SyncState;
             }
         }
 

@@ -44,6 +44,28 @@ namespace A
 
 		internal int PendingCount;
 
+		/// <summary>
+		/// The next id a message made here is given; each message read from the phone moves it
+		/// beyond its own id.
+		/// </summary>
+		internal int NextId;
+
+		private GAP _messageChanged;
+
+		/// <summary>
+		/// The message service of the hub: the phone's threads (the account), the computer's
+		/// thread of messages received and sent here, the send queue (off: each message is sent at
+		/// once) and the handler of the messages the phone pushes.
+		/// </summary>
+		internal SmsManager(FV device)
+		{
+			_androidDevice = device;
+			_account = new NM(this);
+			_computerSmsThreads = new TM(this, 0, new string[0], DateTime.Now);
+			_sendQueue = new JAN(new OMN(this.SendQueuedIfAny), false);
+			device.Client.Dispatcher.Register(_expression, new PacketReceivedHandler(this.OnBulkSmsReceivedEventHandler));
+		}
+
 
 		#region Public methods
 
@@ -87,7 +109,7 @@ namespace A
 		/// <param name="stateInfo">The state object of the request.</param>
 		public XJN RemoveAll(SyncCompletedHandler completedHandler, object stateInfo)
 		{
-			return this.Connection.VL(new IQPacket(IQPacketType.set, new MediaIQQuery("sms", MediaAction.remove)), new IQResponseEventHandler(this.OnRemoveAllResponse), completedHandler, stateInfo);
+			return this.Connection.Query(new IQPacket(IQPacketType.set, new MediaIQQuery("sms", MediaAction.remove)), new IQResponseEventHandler(this.OnRemoveAllResponse), completedHandler, stateInfo);
 		}
 
 		/// <summary>
@@ -175,7 +197,7 @@ namespace A
 		/// <param name="message">The message to send.</param>
 		internal void Send(JN message)
 		{
-			if (_sendQueue.I)
+			if (_sendQueue.Enabled)
 			{
 				_sendQueue.Z(message);
 			}
@@ -275,7 +297,7 @@ namespace A
 						}
 					};
 					// Send packet
-					XJN handler = this.Connection.VL(new IQPacket(IQPacketType.get, new MediaIQQuery(Const.ID_ANDROID_SMS, MediaAction.smsapp)), responseEventHandler, this);
+					XJN handler = this.Connection.Query(new IQPacket(IQPacketType.get, new MediaIQQuery(Const.ID_ANDROID_SMS, MediaAction.smsapp)), responseEventHandler, this);
 					if (handler != null)
 					{
 						// Wait for execution (no exception handling needed)
@@ -294,7 +316,7 @@ namespace A
 				if (this.CanSetDefaultApplication)
 				{
 					// Send packet
-					XJN handler = this.Connection.VL(new IQPacket(IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, value)), null, null);
+					XJN handler = this.Connection.Query(new IQPacket(IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, value)), null, null);
 				}
 			}
 		}
@@ -409,7 +431,7 @@ namespace A
 		/// </summary>
 		public bool IsQueueEnabled
 		{
-			get { return _sendQueue.I; }
+			get { return _sendQueue.Enabled; }
 		}
 
 		/// <summary>
@@ -540,6 +562,64 @@ namespace A
 		/// <summary>
 		/// Raises the <see cref="SmsReceived"/> event.
 		/// </summary>
+		/// <summary>
+		/// Raises ZAP's message notice (a message sent or received on one of the threads).
+		/// </summary>
+		internal void RaiseMessageChanged(YAP e)
+		{
+			GAP handler = _messageChanged;
+			if (handler != null)
+			{
+				handler(this, e);
+			}
+		}
+
+		event GAP ZAP.QM
+		{
+			add { _messageChanged += value; }
+			remove { _messageChanged -= value; }
+		}
+
+		DTP ZAP.YR(string number, string content, LTP type, SyncCompletedHandler completedHandler, out XJN task)
+		{
+			return this.SendSms(number, content, type, completedHandler, out task);
+		}
+
+		CAP ZAP.TW
+		{
+			get { return this.MaxFilterableRecordCount; }
+		}
+
+		int ZAP.UR
+		{
+			get { return this.SmsCount; }
+		}
+
+		string[] XNP.JW
+		{
+			get { return this.SmsApplications; }
+		}
+
+		JXP XNP.AW
+		{
+			get { return this.MediaFormat; }
+		}
+
+		XJN PJP.SW(SyncCompletedHandler completedHandler, object stateInfo)
+		{
+			return this.RemoveAll(completedHandler, stateInfo);
+		}
+
+		XJN PJP.XW(SJP mode, SyncCompletedHandler completedHandler, object stateInfo)
+		{
+			return this.Transfer(mode, completedHandler, stateInfo);
+		}
+
+		XJN PJP.NW(SJP mode, SyncCompletedHandler completedHandler, object stateInfo)
+		{
+			return this.ChangeDefaultApplication(mode, completedHandler, stateInfo);
+		}
+
 		internal void RaiseSmsReceived(SmsReceivedEventArgs e)
 		{
 			// AU runs before handlers are called, and it runs even when nobody is subscribed.

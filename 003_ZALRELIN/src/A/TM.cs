@@ -1,3 +1,4 @@
+using XM = A.SmsManager;
 using UR = ZALRELIN.Device.Android.Connection;
 using System;
 using ZALRELIN.Device;
@@ -22,8 +23,8 @@ namespace A {
 			this.JU();
 			// Pushes the manager's id counter past any id the phone has already used, leaving a
 			// gap of 1000. For example, node id 42 with a counter of 10 moves the counter to 1042.
-			if (node.id > manager.py) {
-				manager.py = node.id + 1000;
+			if (node.id > manager.NextId) {
+				manager.NextId = node.id + 1000;
 			}
 			return;
 		}
@@ -111,7 +112,7 @@ namespace A {
 
 		public XJN LL(SyncItemCompletedHandler handler, object state) {
 			JN request = this.JU(handler, state);
-			this.manager.JU(request);
+			this.manager.Send(request);
 			return request;
 		}
 
@@ -171,7 +172,7 @@ namespace A {
 
 		private void OnUpdateResponse(object sender, IQResponseEventArgs e) {
 			if (e.State == IQResponseType.response) {
-				this.manager.OG.AU();
+				this.manager.Account.AU();
 				// Counts are rebuilt from local messages only when the message list is fully
 				// synced, since a partial list would give wrong totals.
 				if (this.IG.SyncState == EIN.Completed) {
@@ -193,7 +194,7 @@ namespace A {
 
 		private void OnRemoveResponse(object sender, IQResponseEventArgs e) {
 			if (e.State == IQResponseType.response) {
-				this.manager.OG.AU();
+				this.manager.Account.AU();
 			}
 			return;
 		}
@@ -206,7 +207,7 @@ namespace A {
 			if (!string.IsNullOrEmpty(address)) {
 				if (!string.IsNullOrEmpty(text)) {
 					JM message = this.IG.Z(kind, address, text);
-					request = message.JU(this.manager.JU, handler);
+					request = message.JU(this.manager.Connection, handler);
 					return message;
 				}
 			}
@@ -222,7 +223,7 @@ namespace A {
 
 		public UR Source {
 			get {
-				return this.manager.JU;
+				return this.manager.Connection;
 			}
 		}
 

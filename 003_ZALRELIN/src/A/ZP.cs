@@ -1,3 +1,4 @@
+using XM = A.SmsManager;
 namespace A {
     using System.Diagnostics;
     using ZALRELIN.Device;
@@ -23,12 +24,12 @@ namespace A {
 
             // The switch runs only when IS is at least 9. Below that the method returns true
             // without contacting the phone.
-            if ((int)this.device.JU.AW.IS >= 9) {
+            if ((int)this.device.Device.AW.IS >= 9) {
                 done = false;
                 // The method queries the current messaging app and sets the target if it differs.
                 // It keeps repeating until the query reports the target or KB turns false.
                 while (base.KB && !done) {
-                    var response = this.device.JU.Client.Query(
+                    var response = this.device.Device.Client.Query(
                         new IQPacket(IQPacketType.get, new MediaIQQuery("com.max2.smsapp", MediaAction.smsapp)), OnSmsAppResponse, AJ.I);
                     if (base.BB(response)) {
                         // packageName holds whatever OnSmsAppResponse stored from the reply just
@@ -40,7 +41,7 @@ namespace A {
                             // before the first change.
                             this.changed = true;
                             var timer = Stopwatch.StartNew();
-                            response = this.device.JU.Client.Query(
+                            response = this.device.Device.Client.Query(
                                 new IQPacket(
                                     IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, this.targetPackage)), null, AJ.I);
                             bool failed = !base.WB("ElapsTimer", default(IAN), this.targetPackage);
