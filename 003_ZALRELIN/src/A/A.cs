@@ -6,7 +6,6 @@ using PM = A.DeviceConnectionManager;
 using FM = A.FileManager;
 using OM = A.ScreenCaptureHelper;
 using XM = A.SmsManager;
-using QI = ZALRELIN.Device.Android.ImageDataSource;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using System;
 using System.Collections;
