@@ -81,7 +81,7 @@ namespace A
                 // Created before the request goes out so WaitForOperation has a handle to block on
                 // while the move runs.
                 this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
-                return WR.QL(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnMoveResponse), handler, state);
+                return WR.QL(this.device.Syncor, this.PackageName, new IQResponseEventHandler(this.OnMoveResponse), handler, state);
             }
             SyncCompletedHandler func = new SyncCompletedHandler(this.OnMoveCompleted);
             // OnMoveCompleted is combined ahead of the caller's handler so the flags are cleared
@@ -186,9 +186,9 @@ namespace A
                         // still goes ahead.
                         using (Stream stream = this.installFile.HL(FileOptions.RandomAccess))
                         {
-                            using (TK decoder = new TK(stream))
+                            using (ApkInfo decoder = new ApkInfo(stream))
                             {
-                                if (decoder.I())
+                                if (decoder.GetManifestInfo())
                                 {
                                     this.QT.PackageName = decoder.PackageName;
                                 }
@@ -227,7 +227,7 @@ namespace A
         {
             string defaultDirectory = this.device.Manager.QW.JU;
             string alternateDirectory = this.device.Manager.QW.AU;
-            if (preferAlternate && this.device.Manager.QW.QA.Z > this.device.Manager.QW.NQ.Z)
+            if (preferAlternate && this.device.Manager.QW.SDCardStorage.Z > this.device.Manager.QW.InternalStorage.Z)
             {
                 return alternateDirectory;
             }
@@ -314,7 +314,7 @@ namespace A
         /// </summary>
         public XJN SaveIcon(GDN file, Size size, SyncCompletedHandler handler, object state)
         {
-            return WR.LL(this.device.Manager, this.PackageName, delegate (object sender, IQResponseEventArgs e)
+            return WR.LL(this.device.Syncor, this.PackageName, delegate (object sender, IQResponseEventArgs e)
             {
                 if (e.State == IQResponseType.response)
                 {
@@ -346,7 +346,7 @@ namespace A
 
         public XJN Refresh(SyncCompletedHandler handler, object state)
         {
-            return WR.I(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnRefreshResponse), handler, state);
+            return WR.I(this.device.Syncor, this.PackageName, new IQResponseEventHandler(this.OnRefreshResponse), handler, state);
         }
 
         private void OnRefreshResponse(object sender, IQResponseEventArgs e)
@@ -474,7 +474,7 @@ namespace A
             JN task = this.CreateUninstallTask(handler, state);
             if (task != null)
             {
-                task.PL(this.device.Manager);
+                task.PL(this.device.Syncor);
             }
 
             return task;
@@ -889,29 +889,29 @@ namespace A
             /// </summary>
             public void Load(string path)
             {
-                TK decoder = new TK(path);
-                if (decoder.Z())
+                ApkInfo decoder = new ApkInfo(path);
+                if (decoder.GetApkInfo())
                 {
                     this.PackageName = decoder.PackageName;
-                    this.Name = decoder.I(string.Empty, string.Empty);
-                    this.Icon = decoder.I;
+                    this.Name = decoder.getAppName(string.Empty, string.Empty);
+                    this.Icon = decoder.AppIcon;
                     this.VersionName = decoder.VersionName;
                     this.VersionCode = decoder.VersionCode;
-                    this.Size = decoder.I;
+                    this.Size = decoder.FileLen;
                 }
             }
 
             public void Load(Stream stream)
             {
-                TK decoder = new TK(stream);
-                if (decoder.Z())
+                ApkInfo decoder = new ApkInfo(stream);
+                if (decoder.GetApkInfo())
                 {
                     this.PackageName = decoder.PackageName;
-                    this.Name = decoder.I(string.Empty, string.Empty);
-                    this.Icon = decoder.I;
+                    this.Name = decoder.getAppName(string.Empty, string.Empty);
+                    this.Icon = decoder.AppIcon;
                     this.VersionName = decoder.VersionName;
                     this.VersionCode = decoder.VersionCode;
-                    this.Size = decoder.I;
+                    this.Size = decoder.FileLen;
                 }
             }
 

@@ -84,7 +84,7 @@ namespace A
             // Sorting before GetChanges sends changed threads oldest first, with ties ordered by
             // id.
             ListSort(OnCompare);
-            YN QueueObject = new YN(Device.Device, this.AsyncCallback, handler, state);
+            YN QueueObject = new YN(Device.Connection, this.AsyncCallback, handler, state);
             foreach (TM Item in GetChanges())
             {
                 // Each changed thread queues its own item sync; PL starts the queue only after
