@@ -20,6 +20,9 @@ namespace A {
         ImportAndExport = DL,
         // 017's names: nothing to load, load when not loaded yet; both together clear and reload.
         Local = I,
-        Mobile = Z
+        Mobile = Z,
+        // 003's message service: switch the default SMS application back to the one recorded
+        // before (its other modes make this tool the default).
+        Restore = 5
     }
 }
