@@ -188,7 +188,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// A null source falls back to the VL file, then the OL file, and only to files that exist.
+		/// A null source falls back to the downloaded APK, then the bundled one, and only to files that exist.
 		/// With neither, it builds the task from completed and state alone.
 		/// </summary>
 		public YMN uk(KDN source, LIP options, SyncCompletedHandler completed, object state)
@@ -197,21 +197,21 @@ namespace A
 
 			if (source == null)
 			{
-				if (!string.IsNullOrEmpty(this.settings.VL))
+				if (!string.IsNullOrEmpty(this.settings.LocalApkPath))
 				{
-					if (System.IO.File.Exists(this.settings.VL))
+					if (System.IO.File.Exists(this.settings.LocalApkPath))
 					{
-						source = new XDN(this.settings.VL);
+						source = new XDN(this.settings.LocalApkPath);
 					}
 				}
 
 				if (source == null)
 				{
-					if (!string.IsNullOrEmpty(this.settings.OL))
+					if (!string.IsNullOrEmpty(this.settings.BundledApkPath))
 					{
-						if (System.IO.File.Exists(this.settings.OL))
+						if (System.IO.File.Exists(this.settings.BundledApkPath))
 						{
-							source = new XDN(this.settings.OL);
+							source = new XDN(this.settings.BundledApkPath);
 						}
 					}
 				}
@@ -262,7 +262,7 @@ namespace A
 		{
 			if (e.Result == PRN.Success)
 			{
-				this.daemon.I(this.settings.Z);
+				this.daemon.I(this.settings.ApkPath);
 				this.device.AW.HelperVersion = this.daemon.VersionName;
 			}
 			else
@@ -324,7 +324,7 @@ namespace A
 		{
 			get
 			{
-				return this.settings.WL;
+				return this.settings.ApkFileName;
 			}
 		}
 
@@ -337,7 +337,7 @@ namespace A
 			{
 				try
 				{
-					VW result = BW.I(this.settings.Z, ((RUQ)this.device.VW).DB.PY, PZ.I);
+					VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, PZ.I);
 
 					return !(result == VW.NotInstalled);
 				}
@@ -350,7 +350,7 @@ namespace A
 
 		public bool OS(GJN package)
 		{
-			VW result = BW.I(this.settings.Z, ((RUQ)this.device.VW).DB.PY, package);
+			VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, package);
 
 			return result == VW.Same;
 		}
@@ -364,7 +364,7 @@ namespace A
 
 			try
 			{
-				VW result = BW.Z(this.settings.LL, ((RUQ)this.device.VW).DB.PY, package);
+				VW result = BW.Z(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, package);
 
 				same = result == VW.Same;
 			}
@@ -377,7 +377,7 @@ namespace A
 
 		public XJN OS(SyncCompletedHandler completed, object state)
 		{
-			VW result = BW.I(this.settings.Z, ((RUQ)this.device.VW).DB.PY, PZ.I);
+			VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, PZ.I);
 
 			XJN task = new VJN(result == VW.Same, string.Empty, completed, state);
 
@@ -390,7 +390,7 @@ namespace A
 
 			try
 			{
-				VW result = BW.Z(this.settings.LL, ((RUQ)this.device.VW).DB.PY, PZ.I);
+				VW result = BW.Z(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, PZ.I);
 
 				same = result == VW.Same;
 			}

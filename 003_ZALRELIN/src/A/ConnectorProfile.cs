@@ -246,6 +246,22 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// The helper app's APK that an install takes: the downloaded one when it is on disk, else
+		/// the bundled one (the order BX.uk tries them in).
+		/// </summary>
+		public string ApkPath
+		{
+			get
+			{
+				if (!string.IsNullOrEmpty(localApkPath) && System.IO.File.Exists(localApkPath))
+				{
+					return localApkPath;
+				}
+				return bundledApkPath;
+			}
+		}
+
 		public ApkVersion BundledApk
 		{
 			get

@@ -138,14 +138,14 @@ namespace A {
         }
 
         /// <summary>
-        /// PhoneOnly completes at once. PCOnly downloads only when the lists are not yet Synced.
-        /// PhoneDeleteComputer wipes the contact data on the phone.
+        /// I (keep) completes at once. Z downloads only when the lists are not yet Synced.
+        /// DL (clear) wipes the contact data on the phone.
         /// </summary>
         public XJN XW(SJP option, SyncCompletedHandler callback, object state) {
             switch (option) {
-                case SJP.PhoneOnly:
+                case SJP.I:
                     return new VJN(true, callback, state);
-                case SJP.PCOnly:
+                case SJP.Z:
                     if (SyncState == EIN.Synced) {
                         return new VJN(true, callback, state);
                     }
@@ -153,7 +153,7 @@ namespace A {
                         return I(callback, state);
                     }
 
-                case SJP.PhoneDeleteComputer:
+                case SJP.DL:
                     return SW(callback, state);
                 default:
                     throw new ArgumentOutOfRangeException(IJ.I(555));

@@ -69,15 +69,15 @@ namespace A
             AO dataset = _appList;
             switch (op)
             {
-                case SJP.UPDATE:
+                case SJP.I: // keep
                     return new VJN(true, completedHandler, userData);
 
-                case SJP.READ:
+                case SJP.Z: // load when not loaded yet
                     if (dataset.SyncState == EIN.Synced)
                         return new VJN(true, completedHandler, userData);
                     return dataset.I(completedHandler, userData);
 
-                case SJP.DELETE:
+                case SJP.DL: // clear
                     return SW(completedHandler, userData);
 
                 default:

@@ -122,16 +122,16 @@ namespace A
 		{
 			switch (mode)
 			{
-				case SJP.Ignore:
+				case SJP.I: // keep what is loaded
 					return new VJN(true, completedHandler, stateInfo);
-				case SJP.Backup:
+				case SJP.Z: // load when not loaded yet
 					// A backup already completed returns a finished task instead of syncing again.
-					if (_account.SyncState == SyncState.Completed)
+					if (_account.SyncState == EIN.Completed)
 					{
 						return new VJN(true, completedHandler, stateInfo);
 					}
 					return _account.I(completedHandler, stateInfo);
-				case SJP.Delete:
+				case SJP.DL: // clear
 					return this.RemoveAll(completedHandler, stateInfo);
 				default:
 					throw new ArgumentOutOfRangeException("mode");
@@ -330,11 +330,11 @@ namespace A
 			{
 				// Counts come from the most complete source: the synced cache, then the account
 				// total, then a sum over threads.
-				if (_computerSmsThreads.IG.SyncState == SyncState.Completed)
+				if (_computerSmsThreads.IG.SyncState == EIN.Completed)
 				{
 					return _computerSmsThreads.IG.Count;
 				}
-				if (_account.JU == SyncState.Completed)
+				if (_account.JU == EIN.Completed)
 				{
 					return _account.RM.Z;
 				}
@@ -548,11 +548,11 @@ namespace A
 				// completed so a backup is not repeated.
 				_account.ListClear();
 				_account.AU();
-				_account.SyncState = SyncState.Completed;
+				_account.SyncState = EIN.Completed;
 			}
 			else
 			{
-				_account.SyncState = SyncState.Failed;
+				_account.SyncState = EIN.Failed;
 			}
 		}
 

@@ -347,16 +347,16 @@ namespace ZALRELIN.Device.Android
 
 
         /// <summary>
-        /// Used keeps the current data, Present reads only if the list is not loaded yet, and
-        /// Latest wipes the phone library.
+        /// I keeps the current data, Z reads only if the list is not loaded yet, and
+        /// DL wipes the phone library.
         /// </summary>
         public XJN XW(SJP mode, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             switch (mode)
             {
-                case SJP.Used:
+                case SJP.I:
                     return new VJN(true, completed, state);
-                case SJP.Present:
+                case SJP.Z:
                     if (SyncState == EIN.Completed) // 已读取数据列表。
                     {
                         // 直接返回，使用已读取数据。
@@ -366,7 +366,7 @@ namespace ZALRELIN.Device.Android
                     {
                         return I(completed, state);
                     }
-                case SJP.Latest:
+                case SJP.DL:
                     return SW(completed, state);
                 default:
                     // The parameter name given does not match mode.
