@@ -215,7 +215,7 @@ namespace A
 
             // The file reference is dropped and waiters released on every path, success or
             // failure.
-            this.installFile = TA.I;
+            this.installFile = null;
             this.ReleaseWait();
         }
 
@@ -245,7 +245,7 @@ namespace A
 
         private void OnPushInstallCompleted(object sender, SyncCompletedEventArgs e)
         {
-            AI pushTask = AA.I(sender);
+            AI pushTask = (AI)sender;
             this.operationFlags &= (BNP)~8;
             this.operationFlags &= (BNP)~16;
             if (e.Result == (PRN)1)
@@ -272,7 +272,7 @@ namespace A
                 this.RemoveInstallFile();
             }
 
-            this.installFile = TA.I;
+            this.installFile = null;
         }
 
         /// <summary>

@@ -177,7 +177,7 @@ namespace A
 
 		public YMN JU(string path, LIP options, SyncCompletedHandler completed, object state)
 		{
-			KDN source = TA.I;
+			KDN source = null;
 
 			if (!string.IsNullOrEmpty(path))
 			{

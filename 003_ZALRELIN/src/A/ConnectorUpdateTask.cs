@@ -94,7 +94,7 @@ namespace A
 						if (ct || x.JL.RW)
 						{
 							bool wf = WB(GJ.I(71619), (IAN)70);
-							ZO fn = RA.I(x.JL.OA.Z(profile.LocalApk.FilePath));
+							ZO fn = (ZO)(x.JL.OA.Z(profile.LocalApk.FilePath));
 							XJN id = fn.KL(XDN.BW(profile.LocalApk.FilePath), (DIP)0, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (id != null)
 							{

@@ -88,12 +88,12 @@ namespace A {
 		}
 
 		private void OnDownloadCompleted(object sender, SyncCompletedEventArgs e) {
-			this.download = LA.I;
+			this.download = null;
 			return;
 		}
 
 		public virtual void CQ(object source) {
-			WTP item = NK.I(source);
+			WTP item = (WTP)source;
 			if (item != null) {
 				this.QT.qy = ((FXP)item).WW;
 				this.QT.qw = ((FXP)item).QW;
@@ -246,7 +246,7 @@ namespace A {
 					if (string.IsNullOrEmpty(extension)) {
 						extension = YKN.DL(this.LL);
 						if (!string.IsNullOrEmpty(extension)) {
-							this.DL = YT.I(this.DL, IJ.I(2283), extension);
+							this.DL = string.Concat(this.DL, IJ.I(2283), extension);
 						}
 					}
 					if (!string.IsNullOrEmpty(extension)) {
@@ -266,7 +266,7 @@ namespace A {
 				part.id = this.qv;
 				if (action == RKQ.Added || action == RKQ.Modified) {
 					if (this.qz != MediaType.Text && !string.IsNullOrEmpty(this.DL)) {
-						part.cid = YT.I(IJ.I(8752), Path.GetFileNameWithoutExtension(this.DL), IJ.I(8755));
+						part.cid = string.Concat(IJ.I(8752), Path.GetFileNameWithoutExtension(this.DL), IJ.I(8755));
 						part.cl = this.DL;
 						part.name = this.DL;
 						part.data = IJ.I(8758) + new Random(Guid.NewGuid().GetHashCode()).Next(10000, 999999999) + IJ.I(8875) + this.DL;

@@ -98,7 +98,7 @@ namespace A {
 
         private void OnSyncCompleted(object sender, SyncCompletedEventArgs e) {
             // Clears the pending batch so EnsureSynced stops waiting on a finished sync.
-            this.pendingSync = LA.I;
+            this.pendingSync = null;
             if (e.Result == PRN.Successful) {
                 this.syncState = EIN.Synced;
             }

@@ -16,12 +16,12 @@ namespace A
         {
             if (e.State == IQResponseType.response)
             {
-                VI folder = OY.I(YV);
+                VI folder = (VI)YV;
                 if (folder != null)
                 {
                     foreach (NAP node in folder.IG)
                     {
-                        PI item = PY.I(node);
+                        PI item = (PI)node;
                         base.BB(OR.I(folder.JU.JU.Client, item.TL, null, AJ.I));
                         string newPath = KEN.DL(folder.TL, item.AL);
                         if (base.BB(OR.I(folder.JU.JU.Client, newPath, null, AJ.I)))

@@ -201,7 +201,7 @@ namespace A
             QT.jh = ((EUX)source).JL;
             // The internal completion handler is combined ahead of the caller's, so the flags and
             // record are updated before the caller is notified.
-            ZALRELIN.Device.SyncCompletedHandler handler = HA.I(Delegate.Combine(new ZALRELIN.Device.SyncCompletedHandler(this.OnTransferCompleted), completedHandler));
+            ZALRELIN.Device.SyncCompletedHandler handler = (ZALRELIN.Device.SyncCompletedHandler)(Delegate.Combine(new ZALRELIN.Device.SyncCompletedHandler(this.OnTransferCompleted), completedHandler));
             return folder.JU.Device.JW.DL(TL, source, handler, userState);
         }
 

@@ -141,7 +141,7 @@ namespace A
                            var resp = e.GetResponse<InstallAppResponse>();
                            unmarket = resp.unmarket;
                        }
-                       _currentSession = LA.I;
+                       _currentSession = null;
                    });
 
                 var query = new MediaIQQuery(IJ.I(522), MediaAction.prop);
@@ -158,7 +158,7 @@ namespace A
                         td.DL();
                     }
                 }
-                _currentSession = LA.I;
+                _currentSession = null;
                 return unmarket;
             }
         }
@@ -170,7 +170,7 @@ namespace A
             var current = _currentSession;
             if (current != null)
             {
-                _currentSession = LA.I;
+                _currentSession = null;
                 current.DL();
             }
 

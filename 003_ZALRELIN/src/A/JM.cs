@@ -172,7 +172,7 @@ namespace A
                                     {
                                         if (i < this.XG.Count)
                                         {
-                                            GM Attachment = RG.I(this.XG[i]);
+                                            GM Attachment = (GM)this.XG[i];
                                             Attachment.NL = item.parts[i].id;
                                             Attachment.DH();
                                         }
@@ -276,9 +276,9 @@ namespace A
             {
                 QJ = VTP.Fail;
             }
-            if (RZ.I(e.UserState) != null)
+            if (e.UserState as ZALRELIN.Device.SyncCompletedHandler != null)
             {
-                HA.I(e.UserState)(this, e.ToSyncCompletedEventArgs(AJ.I));
+                ((ZALRELIN.Device.SyncCompletedHandler)e.UserState)(this, e.ToSyncCompletedEventArgs(AJ.I));
             }
         }
 
@@ -666,7 +666,7 @@ namespace A
                                 Int32 i = 0;
                                 foreach (WTP Entity in Owner.AttachmentList)
                                 {
-                                    GM Attachment = RG.I(Entity);
+                                    GM Attachment = (GM)Entity;
                                     // Index i numbers the parts in attachment order, matching the
                                     // cid:a index used in BuildSmil.
                                     APW::SmsResponse.part part = Attachment.QT.BL(Attachment.WY, i);

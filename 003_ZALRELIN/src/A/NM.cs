@@ -166,7 +166,7 @@ namespace A
         {
             foreach (FAP Entity in this)
             {
-                TM Item = KE.I(Entity);
+                TM Item = (TM)Entity;
                 if (Item.NL == id)
                 {
 
@@ -185,7 +185,7 @@ namespace A
         {
             foreach (FAP Entity in this)
             {
-                TM Item = KE.I(Entity);
+                TM Item = (TM)Entity;
                 // Matching by number set goes through EKN.I against the thread's MJ; the first
                 // match wins.
                 if (EKN.I(Item.MJ, numbers))

@@ -84,9 +84,9 @@ namespace A
             }
             // The caller's completion handler is taken from UserState and runs on both success and
             // error.
-            if (RZ.I(e.UserState) != null)
+            if (e.UserState as ZALRELIN.Device.SyncCompletedHandler != null)
             {
-                HA.I(e.UserState)(this, e.ToSyncCompletedEventArgs(AJ.I));
+                ((ZALRELIN.Device.SyncCompletedHandler)e.UserState)(this, e.ToSyncCompletedEventArgs(AJ.I));
             }
         }
         public XJN LL(SyncCompletedHandler handler, Object state)
@@ -159,7 +159,7 @@ namespace A
         {
             foreach (DTP Entity in this)
             {
-                JM Item = BK.I(Entity);
+                JM Item = (JM)Entity;
                 if (Item.NL == id)
                 {
 

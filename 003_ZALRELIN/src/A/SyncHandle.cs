@@ -305,7 +305,7 @@ namespace A
         {
             FM root = this._owner.Manager.QW;
             TMP pathManager = this._owner.Manager.JW;
-            JTP appRoot = FJ.I;
+            JTP appRoot = null;
 
             switch (kind)
             {

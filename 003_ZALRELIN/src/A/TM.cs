@@ -70,8 +70,8 @@ namespace A {
 						this.QT.DL = 0;
 						this.QT.qp = String.Empty;
 						this.QT.qq = DateTime.MinValue;
-						this.QT.qs = IA.I(0);
-						this.QT.qt = SK.I(0);
+						this.QT.qs = new string[0];
+						this.QT.qt = new BTP[0];
 					}
 				}
 				return new VJN(true, handler, state);
@@ -85,7 +85,7 @@ namespace A {
 				// An empty reply is read as the conversation being gone from the phone. Local
 				// fields are cleared only when no local messages remain and the conversation is
 				// not being removed.
-				if (response.items != null && NG.I(response.items) > 0) {
+				if (response.items != null && response.items.Length > 0) {
 					SmsThreadResponse.SmsThreadNode node = response.items[0];
 					this.QT.BL(node);
 					this.DH();
@@ -99,8 +99,8 @@ namespace A {
 							this.QT.DL = 0;
 							this.QT.qp = String.Empty;
 							this.QT.qq = DateTime.MinValue;
-							this.QT.qs = IA.I(0);
-							this.QT.qt = SK.I(0);
+							this.QT.qs = new string[0];
+							this.QT.qt = new BTP[0];
 							base.YG();
 							this.DH();
 						}
@@ -152,7 +152,7 @@ namespace A {
 		private void OnAddResponse(object sender, IQResponseEventArgs e) {
 			if (e.State == IQResponseType.response) {
 				SmsThreadResponse response = e.GetResponse<SmsThreadResponse>();
-				if (response.items != null && NG.I(response.items) > 0) {
+				if (response.items != null && response.items.Length > 0) {
 					SmsThreadResponse.SmsThreadNode node = response.items[0];
 					base.GG();
 					// A successful add takes the id the phone assigned. Any failure or empty reply
@@ -289,11 +289,11 @@ namespace A {
 
 		public string VQ {
 			get {
-				if (this.QT.qt == null || PK.I(this.QT.qt) == 0) {
+				if (this.QT.qt == null || this.QT.qt.Length == 0) {
 					this.JU();
 				}
 				if (this.QT.qt != null) {
-					if (PK.I(this.QT.qt) > 0) {
+					if (this.QT.qt.Length > 0) {
 						BTP contact = this.QT.qt[0];
 						return string.IsNullOrEmpty(contact.Z) ? contact.I : contact.Z;
 					}
@@ -304,7 +304,7 @@ namespace A {
 
 		public BTP[] JJ {
 			get {
-				if (this.QT.qt == null || PK.I(this.QT.qt) == 0) {
+				if (this.QT.qt == null || this.QT.qt.Length == 0) {
 					this.JU();
 				}
 				return this.QT.qt;
@@ -356,7 +356,7 @@ namespace A {
 					// value becomes an empty array, never null.
 					this.qs = node.numbers.Split(';');
 				} else {
-					this.qs = IA.I(0);
+					this.qs = new string[0];
 				}
 				this.qq = ConvertHelper.FromUnixTime((double)node.time);
 			}

@@ -1,4 +1,5 @@
 namespace A {
+    using System;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols.Packets;
 
@@ -56,6 +57,25 @@ namespace A {
             return null;
         }
 
+        /// <summary>
+        /// The phone's reply to an add: as the contact groups do (DX), the first record's id is
+        /// adopted when it maps the add (oldid nonzero).
+        /// </summary>
+        private void JU(object sender, IQResponseEventArgs e) {
+            if (e.State == IQResponseType.response) {
+                CallLogResponse response = e.GetResponse<CallLogResponse>();
+                if (response.items != null) {
+                    foreach (CallLogNode node in response.items) {
+                        if (node.oldid != 0) {
+                            this.NL = node.id;
+                            this.DH();
+                        }
+                        break;
+                    }
+                }
+            }
+        }
+
         private JN CreateRequest(MediaAction action, IQResponseEventHandler responseHandler, SyncItemCompletedHandler callback, object state) {
             // The packet body is built from the entry's current state, so the same node data
             // serves add, update and remove.
@@ -71,7 +91,7 @@ namespace A {
         public override string GB {
             get {
                 if (string.IsNullOrEmpty(base.GB)) {
-                    var contact = QH.I;
+                    RRP contact = null;
                     // With no contact id yet, the contact is looked up by number and its id is
                     // stored in BJ, so later reads go by id.
                     if (base.BJ == 0) {
@@ -98,7 +118,36 @@ namespace A {
 
         #region Nested type: AP
 
-        internal class AP : HSP { }
+        /// <summary>
+        /// The entry's state (HSP: I id, a number, b time, c duration, d kind, Z contact id, f
+        /// name) read from and written to the phone's call-log record.
+        /// </summary>
+        internal class AP : HSP {
+            internal void BL(CallLogNode node) {
+                this.I = node.id;
+                this.a = node.number;
+                this.b = ConvertHelper.FromUnixTime(node.time);
+                this.c = TimeSpan.FromSeconds(node.duration);
+                this.d = (CIP) node.type;
+                this.Z = node.contactid;
+                this.f = node.name;
+            }
+
+            internal CallLogNode BL(RKQ state) {
+                var node = new CallLogNode();
+                node.id = this.I;
+                // As the contact groups' state does (DX): a removal sends the id alone.
+                if (state == RKQ.Added || state == RKQ.Modified) {
+                    node.number = this.a;
+                    node.time = ConvertHelper.ToUnixMilliseconds(this.b);
+                    node.duration = (long) this.c.TotalSeconds;
+                    node.type = (CallLogType) this.d;
+                    node.contactid = this.Z;
+                    node.name = this.f;
+                }
+                return node;
+            }
+        }
 
         #endregion
     }

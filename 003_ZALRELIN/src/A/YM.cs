@@ -61,7 +61,7 @@ namespace A {
 					extension = YKN.DL(contentType);
 					if (!string.IsNullOrEmpty(extension)) {
 						Guid guid = Guid.NewGuid();
-						fileName = YT.I(guid.ToString().Replace(IJ.I(9001), string.Empty), IJ.I(2283), extension);
+						fileName = string.Concat(guid.ToString().Replace(IJ.I(9001), string.Empty), IJ.I(2283), extension);
 					}
 				} else {
 					Guid guid = Guid.NewGuid();
@@ -98,7 +98,7 @@ namespace A {
 		public XJN LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, object state) {
 			QAN batch = new QAN(handler, state);
 			foreach (WTP item in this) {
-				GM part = RG.I(item);
+				GM part = (GM)item;
 				batch.YV(part.JU(itemHandler, state));
 			}
 			((YMN)batch).PL();

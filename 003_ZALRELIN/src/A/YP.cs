@@ -55,8 +55,8 @@ namespace A {
                         this.owner.BO.NS();
                     }
                     // A fresh list of page items is created only for paged responses. Otherwise
-                    // XH.I is passed on unchanged.
-                    System.Collections.ArrayList pageItems = XH.I;
+                    // null is passed on unchanged.
+                    System.Collections.ArrayList pageItems = null;
                     if (response.items != null) {
                         if (paging) {
                             pageItems = new System.Collections.ArrayList(response.items.Length);

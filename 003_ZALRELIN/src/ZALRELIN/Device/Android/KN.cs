@@ -152,11 +152,11 @@ namespace ZALRELIN.Device.Android
         /// <summary>
         /// Returns the shared WI for a category id, creating and registering it on first sight so
         /// that songs with the same album, artist or genre id share one object. A null node yields
-        /// IY.I.
+        /// null.
         /// </summary>
         private WI GetCategory(MediaCategoryNode node, Dictionary<int, WI> known, LI list)
         {
-            WI category = IY.I;
+            WI category = null;
             if (node != null)
             {
                 if (!known.TryGetValue(node.id, out category))
