@@ -1,4 +1,5 @@
 using TB = AndroidConnection.IAdbConnection;
+using ZO = A.AppInfo;
 using System;
 using ZALRELIN.Device;
 
@@ -18,9 +19,9 @@ namespace A
 		{
 			this.manager = manager;
 			profile = ConnectorProfile.Current;
-			if (!manager.JU.VW.I)
+			if (!manager.Device.VW.UsesAdb)
 			{
-				if (OZW.Z.Z.PL)
+				if (ConfigurationFile.Default.Paths.DaemonDownloadOK)
 				{
 					profile = ConnectorProfile.Connector;
 				}
@@ -36,7 +37,7 @@ namespace A
 				return true;
 			}
 			bool v = false;
-			FV x = manager.JU;
+			FV x = manager.Device;
 			if (manager.SyncState != (EIN)2)
 			{
 				bool rr = NB(manager.I(null, AJ.I));
@@ -48,13 +49,13 @@ namespace A
 				if (profile.LocalApk.VersionCode > y)
 				{
 					JKN.I(string.Format("手机端依赖检测结果为{0}小于电脑端{1}需要更新", y, profile.LocalApk.VersionCode), (MKN)1);
-					if (x.VW.I)
+					if (x.VW.UsesAdb)
 					{
 						bool by = false;
 						bool vo = NB(manager.QS((WIP)1, null, AJ.I));
 						while (true)
 						{
-							bool vp = WB(GJ.I(71619), (IAN)70);
+							bool vp = WB(IJ.I(71619), (IAN)70);
 							YMN cd = manager.JU(profile.LocalApk.FilePath, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (NB(cd))
 							{
@@ -82,7 +83,7 @@ namespace A
 							{
 								if (x.VW.XQ != (EUQ)7)
 								{
-									bool wb = WB(GJ.I(71651), (IAN)80);
+									bool wb = WB(IJ.I(71651), (IAN)80);
 								}
 							}
 							else
@@ -93,7 +94,7 @@ namespace A
 						}
 						if (ct || x.JL.RW)
 						{
-							bool wf = WB(GJ.I(71619), (IAN)70);
+							bool wf = WB(IJ.I(71619), (IAN)70);
 							ZO fn = (ZO)(x.JL.OA.Z(profile.LocalApk.FilePath));
 							XJN id = fn.KL(XDN.BW(profile.LocalApk.FilePath), (DIP)0, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (id != null)
@@ -108,7 +109,7 @@ namespace A
 										{
 											bool wu = WB("WDA0010", (IAN)90);
 										}
-										if (!x.Client.PL)
+										if (!x.Client.Active)
 										{
 											@if = false;
 											break;

@@ -171,7 +171,7 @@ namespace A
 
         /// <summary>
         /// After the phone confirms a rename, the local path is rebuilt from the new name with the
-        /// old extension, and it is updated only if FH.I accepts the new path.
+        /// old extension, and it is updated only if the new path differs.
         /// </summary>
         private void OnUpdateResponse(object sender, IQResponseEventArgs e)
         {
@@ -179,7 +179,7 @@ namespace A
             {
                 string extension = NKN.QL(QT.LL);
                 string newPath = NKN.Z(NKN.DL(QT.LL), NKN.I(QT.jg, extension));
-                if (FH.I(newPath, QT.LL))
+                if (newPath != QT.LL)
                 {
                     // The path change is bracketed by GG and YG so the change is reported as a
                     // single edit.

@@ -310,13 +310,13 @@ namespace A
             switch (kind)
             {
                 case QNP.Container:
-                    appRoot = root.NQ;
+                    appRoot = root.InternalStorage;
                     break;
                 case QNP.Data:
-                    appRoot = root.BA;
+                    appRoot = root.UsbStorage;
                     break;
                 case QNP.SDCard:
-                    appRoot = root.QA;
+                    appRoot = root.SDCardStorage;
                     break;
             }
             if (appRoot != null)
@@ -356,9 +356,9 @@ namespace A
             bool isSupported = false;
             using (Stream stream = file.HL(FileOptions.RandomAccess))
             {
-                using (var decoder = new TK(stream))
+                using (var decoder = new ApkInfo(stream))
                 {
-                    if (decoder.I())
+                    if (decoder.GetManifestInfo())
                     {
                         if (!string.IsNullOrEmpty(decoder.PackageName))
                         {

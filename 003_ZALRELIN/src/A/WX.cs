@@ -231,8 +231,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// A label is kept only when it holds every bit of the category, and FH.I decides whether
-		/// to keep it given the text last kept. Order follows the table, so reordering the
+		/// A label is kept only when it holds every bit of the category, and only when its text differs
+		/// from the text last kept. Order follows the table, so reordering the
 		/// constructor changes which duplicates remain.
 		/// </summary>
 		public VRP[] CP(PRP category)
@@ -245,7 +245,7 @@ namespace A
 			{
 				if ((label.LS & category) == category)
 				{
-					if (FH.I(label.IB, lastText))
+					if (label.IB != lastText)
 					{
 						lastText = label.IB;
 

@@ -47,9 +47,9 @@ namespace A {
 				fileName = IJ.I(8642);
 			}
 			string extension = string.Empty;
-			// Only matching content types get a generated file name. A GUID without separators
+			// Content types other than the one named get a generated file name. A GUID without separators
 			// keeps names unique while the extension is preserved.
-			if (FH.I(contentType, IJ.I(8604))) {
+			if (contentType != IJ.I(8604)) {
 				extension = Path.GetExtension(fileName);
 				if (string.IsNullOrEmpty(extension)) {
 					try {
