@@ -155,6 +155,25 @@ namespace A
 			});
 		}
 
+		/// <summary>
+		/// Reads a size as FormatSize writes it ("width,height"); other text gives an empty size.
+		/// </summary>
+		public static Size ParseSize(string text)
+		{
+			if (!string.IsNullOrEmpty(text))
+			{
+				string[] parts = text.Split(',');
+				int width, height;
+				if (parts.Length == 2
+					&& int.TryParse(parts[0], System.Globalization.NumberStyles.Integer, System.Globalization.NumberFormatInfo.InvariantInfo, out width)
+					&& int.TryParse(parts[1], System.Globalization.NumberStyles.Integer, System.Globalization.NumberFormatInfo.InvariantInfo, out height))
+				{
+					return new Size(width, height);
+				}
+			}
+			return Size.Empty;
+		}
+
 		public static string FormatSize(Size size)
 		{
 			return string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "{0},{1}", new object[]

@@ -75,7 +75,7 @@ namespace A
             QT.jh = node.size;
             // The phone reports duration in milliseconds, so 90500 becomes 90.5 seconds.
             QT.jk = ((double)node.duration) / 1000.0;
-            QT.jl = UM.Z(node.resolution);
+            QT.jl = ConvertHelper.ParseSize(node.resolution);
             QT.ji = ConvertHelper.FromUnixTimestamp(node.addtime);
             QT.jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
             if (folder.Category == HNP.Camera)
@@ -376,7 +376,7 @@ namespace A
             public Size jl;
             public QNP jm;
             public string WL;
-            public ZALRELIN.Device.MediaType jn = ZALRELIN.Device.MediaType.PP;
+            public ZALRELIN.Device.MediaType jn = ZALRELIN.Device.MediaType.Video;
             public ZALRELIN.Device.MediaCategoryType jo = ZALRELIN.Device.MediaCategoryType.Movie;
 
             public NN()
@@ -403,7 +403,7 @@ namespace A
                     }
                 }
                 jk = ((double)node.duration) / 1000.0;
-                jl = UM.Z(node.resolution);
+                jl = ConvertHelper.ParseSize(node.resolution);
                 jm = QNP.Unknown;
                 ji = ConvertHelper.FromUnixTimestamp(node.addtime);
                 jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);

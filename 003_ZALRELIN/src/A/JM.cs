@@ -207,7 +207,7 @@ namespace A
             QJ = VTP.Pending;
             NJN Result = Sender.Post(Msg, Call, Handler) as NJN;
             Result.UB += ts_OnStateChanged;
-            return Result;
+            return (XJN)Result;
         }
 
         void ts_OnStateChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
@@ -317,7 +317,7 @@ namespace A
                                 PartInfo.SetAttribute("xmlns", "http://www.w3.org/2000/SMIL20/CR/Language");
                                 break;
                             }
-                        case MediaType.Sound:
+                        case MediaType.Audio:
                             {
                                 PartInfo = xml.CreateElement("AudioPart");
                                 PartInfo.SetAttribute("xmlns", "http://www.w3.org/2000/SMIL20/CR/Language");
@@ -330,7 +330,7 @@ namespace A
                                 break;
                             }
                         case MediaType.Text:
-                        case MediaType.Message:
+                        case MediaType.TextFile:
                             {
                                 // Parts with the VCard content type get no entry, though their
                                 // index i still advances.
@@ -580,7 +580,7 @@ namespace A
                 // Plain messages convert time with UM.I; the multimedia branch below overwrites it
                 // with UM.Z.
                 this.qh = ConvertHelper.FromUnixTime(Node.time);
-                this.qi = Node.type;
+                this.qi = (VTP)Node.type;
                 // The contact id is stored as invariant-culture text.
                 this.LL = (Node.contactid).ToString(CultureInfo.InvariantCulture);
                 this.qj = Node.threadid;
@@ -644,7 +644,7 @@ namespace A
                         SmsNode.number = this.DL;
                         SmsNode.smstype = LTP.SMS;
                         SmsNode.time = ConvertHelper.ToUnixMilliseconds(this.qh);
-                        SmsNode.type = qi;
+                        SmsNode.type = (APW::PacketSmsSendState)qi;
                         SmsNode.threadid = Owner.Conversation.NL;
                         SmsNode.locked = qk ? 1 : 0;
                         SmsNode.read = ql ? 1 : 0;

@@ -89,7 +89,7 @@ namespace A
             {
                 // Each changed thread queues its own item sync; PL starts the queue only after
                 // every item is added.
-                QueueObject.YV(Item.Sync(itemHandler, state));
+                QueueObject.YV(Item.JU(itemHandler, state));
             }
             QueueObject.PL();
             return QueueObject;

@@ -94,7 +94,7 @@ namespace A
 				// The message is added to the cached thread before sending, so it shows up even if
 				// sending fails.
 				JM message = _computerSmsThreads.IG.Z(type, number, content);
-				task = message.JU(_androidDevice.Client, completedHandler);
+				task = message.BeginSend(_androidDevice.Client, completedHandler);
 				return message;
 			}
 
@@ -316,7 +316,7 @@ namespace A
 				if (this.CanSetDefaultApplication)
 				{
 					// Send packet
-					XJN handler = this.Connection.Query(new IQPacket(IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, value)), null, null);
+					XJN handler = this.Connection.Query(new IQPacket(IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, value)), (IQResponseEventHandler)null, null);
 				}
 			}
 		}

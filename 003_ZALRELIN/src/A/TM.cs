@@ -48,6 +48,23 @@ namespace A {
 		}
 
 		/// <summary>
+		/// Builds a conversation with one address (numbers separated by semicolons, as the phone
+		/// sends them), its message count, snippet, time and read flag. No field of the record
+		/// holds the text beside the snippet.
+		/// </summary>
+		internal TM(XM manager, int id, string address, int count, string snippet, string text, DateTime time, bool read) : base() {
+			this.manager = manager;
+			this.messages = new RM(this);
+			this.QT.I = id;
+			this.QT.qs = string.IsNullOrEmpty(address) ? new string[0] : address.Split(';');
+			this.QT.Z = count;
+			this.QT.qp = snippet;
+			this.QT.qq = time;
+			this.QT.qr = read;
+			this.JU();
+		}
+
+		/// <summary>
 		/// An id of 0 means the phone has never assigned one, so nothing is queried. The header is
 		/// rebuilt from the local messages instead, unless the conversation is marked for removal.
 		/// </summary>
@@ -76,7 +93,7 @@ namespace A {
 				}
 				return new VJN(true, handler, state);
 			}
-			return A.JU.VL(new IQPacket(IQPacketType.@get, new SmsThreadQuery(MediaAction.@read, this.NL)), new IQResponseEventHandler(this.OnReadResponse), handler, state);
+			return this.manager.Connection.Query(new IQPacket(IQPacketType.@get, new SmsThreadQuery(MediaAction.@read, this.NL)), new IQResponseEventHandler(this.OnReadResponse), handler, state);
 		}
 
 		private void OnReadResponse(object sender, IQResponseEventArgs e) {
@@ -120,6 +137,23 @@ namespace A {
 		/// Picks the phone request from the pending action. Any action other than add, remove or
 		/// update yields no request.
 		/// </summary>
+		/// <summary>
+		/// Fills the conversation's contacts from its numbers: each number with the name of the
+		/// phone contact that has it (TP names a call the same way), or no name.
+		/// </summary>
+		private void JU() {
+			string[] numbers = this.QT.qs ?? new string[0];
+			BTP[] contacts = new BTP[numbers.Length];
+			for (int i = 0; i < numbers.Length; i++) {
+				contacts[i].I = numbers[i];
+				RRP contact = this.manager.Device.BW.EJ.WV(numbers[i]);
+				if (null != contact) {
+					contacts[i].Z = contact.ZV;
+				}
+			}
+			this.QT.qt = contacts;
+		}
+
 		public JN JU(SyncItemCompletedHandler handler, object state) {
 			RKQ action = base.WY;
 			switch (action) {
@@ -207,7 +241,7 @@ namespace A {
 			if (!string.IsNullOrEmpty(address)) {
 				if (!string.IsNullOrEmpty(text)) {
 					JM message = this.IG.Z(kind, address, text);
-					request = message.JU(this.manager.Connection, handler);
+					request = message.BeginSend(this.manager.Connection, handler);
 					return message;
 				}
 			}

@@ -43,7 +43,7 @@ namespace A {
                             var timer = Stopwatch.StartNew();
                             response = this.device.Device.Client.Query(
                                 new IQPacket(
-                                    IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, this.targetPackage)), null, AJ.I);
+                                    IQPacketType.set, new AppInfoQuery(MediaAction.smsapp, this.targetPackage)), (IQResponseEventHandler)null, AJ.I);
                             bool failed = !base.WB("ElapsTimer", default(IAN), this.targetPackage);
                             if (failed) {
                                 ((KMN)this).DL();
@@ -71,7 +71,7 @@ namespace A {
                 var response = e.GetResponse<InstallAppResponse>();
                 this.packageName = response.item.packagename;
                 if (!changed) {
-                    this.device.Z = this.packageName;
+                    this.device.DefaultSmsApplication = this.packageName;
                 }
             }
         }
