@@ -334,7 +334,7 @@ namespace A
                             {
                                 // Parts with the VCard content type get no entry, though their
                                 // index i still advances.
-                                if (!string.Equals(Attachment.ZL, VCard.ContentType, StringComparison.OrdinalIgnoreCase))
+                                if (!string.Equals(Attachment.ZL, Utility.MimeTypeHelper.TextXVCard, StringComparison.OrdinalIgnoreCase))
                                 {
                                     PartInfo = xml.CreateElement("TextPart");
                                     PartInfo.SetAttribute("xmlns", "http://www.w3.org/2000/SMIL20/CR/Language");
@@ -577,8 +577,8 @@ namespace A
                 this.qf = Node.pdu !=null ? Node.pdu.sub : Node.subject;
                 this.DL = Node.number;
                 this.qg = Node.smstype;
-                // Plain messages convert time with UM.I; the multimedia branch below overwrites it
-                // with UM.Z.
+                // Plain messages convert time with FromUnixTime; the multimedia branch below overwrites it
+                // with FromUnixSeconds.
                 this.qh = ConvertHelper.FromUnixTime(Node.time);
                 this.qi = (VTP)Node.type;
                 // The contact id is stored as invariant-culture text.
@@ -598,7 +598,7 @@ namespace A
                             var item = Node.parts[i];
                             // Parts with the VCard content type are skipped, so the list can be
                             // shorter than the parts the phone sent.
-                            if (!string.Equals(item.ct, VCard.ContentType, StringComparison.OrdinalIgnoreCase))
+                            if (!string.Equals(item.ct, Utility.MimeTypeHelper.TextXVCard, StringComparison.OrdinalIgnoreCase))
                             {
 
                                 GM Attachment = new GM(Owner, item);
@@ -691,7 +691,7 @@ namespace A
                             part1.text = Owner.BuildSmil();
                             part1.cl = part1.name = "<null>";
                             part1.cid = "text";
-                            part1.ct = VCard.ContentType;
+                            part1.ct = Utility.MimeTypeHelper.TextXVCard;
                             Attachments.Add(part1);
                             SmsNode.parts = Attachments.ToArray();
                         }

@@ -10,6 +10,17 @@ namespace A {
             this.device = device;
         }
 
+        /// <summary>
+        /// A call added on the computer (HP's FIP.Z): its number, date, duration and kind.
+        /// </summary>
+        public TP(JP device, string number, DateTime date, TimeSpan duration, CIP callType) {
+            this.device = device;
+            this.CM = number;
+            this.WJ = date;
+            this.FN = duration;
+            this.FT = callType;
+        }
+
         public TP(JP device, CallLogNode node) {
             this.device = device;
             this.QT.BL(node);
