@@ -126,7 +126,7 @@ namespace A
 
 				switch (type)
 				{
-					case ConfirmOnPhoneType.granted:
+					case ConfirmOnPhoneType.ElevationRoot:
 						{
 							this.OnRootGranted(EventArgs.Empty);
 						}

@@ -133,7 +133,7 @@ namespace A
                         soInfo,
                         completedHandler,
                         userData);
-                case GNP.@Raw:
+                case GNP.Z:
 
                     var handler = new YN(_owner.Syncor, null, completedHandler, userData);
 
