@@ -27,7 +27,7 @@ namespace A
             // Busy is set before the request goes out; only Call moves it on to Completed or
             // Error.
             SyncStateValue = EIN.Running;
-            return XR.I(this.Device.Device, Call, handler, state);
+            return SmsRequests.GetSmsThreads(this.Device.Device.Client, Call, handler, state);
         }
 
         void Call(Object sender, IQResponseEventArgs e)

@@ -20,15 +20,15 @@ namespace A
         public XJN I(SyncCompletedHandler handler, Object state)
         {
             SyncStateValue = EIN.Running;
-            // When the owner thread's flag is set, loading goes through XR.Z without a thread id;
+            // When the owner thread's flag is set, loading reads all messages (GetSmsMessages) without a thread id;
             // otherwise it loads by the thread's NL.
             if (((XKQ<TM.AM>)Thread).JU)
             {
-                return XR.Z(Thread.JU, Call, handler, state);
+                return SmsRequests.GetSmsMessages(Thread.Manager.Connection, Call, handler, state);
             }
             else
             {
-                return XR.I(Thread.JU, Thread.NL, Call, handler, state);
+                return SmsRequests.QueryThread(Thread.Manager.Connection, Thread.NL, Call, handler, state);
             }
         }
 
@@ -101,7 +101,7 @@ namespace A
             // Oldest first, ties by id, so messages added offline reach the phone in the order
             // they were written.
             ListSort(Call);
-            YN QueueObject = new YN(Thread.JU, this.AsyncCallback, handler, state);
+            YN QueueObject = new YN(Thread.Manager.Connection, this.AsyncCallback, handler, state);
             foreach (JM Item in GetChanges())
             {
                 QueueObject.YV(Item.Sync(itemHandler, state));
