@@ -17,7 +17,7 @@ namespace A {
 
         public XJN I(SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
-            return BR.Z(device.Client, JU, callback, state);
+            return ContactRequests.QueryContactGroups(device.Client, JU, callback, state);
         }
 
         internal void JU(object sender, IQResponseEventArgs e) {

@@ -14,7 +14,7 @@ namespace A {
 
         public XJN I(SyncCompletedHandler callback, object state) {
             syncState = EIN.Syncing;
-            return BR.I(device.Client, JU, callback, state);
+            return ContactRequests.QueryContactAccounts(device.Client, JU, callback, state);
         }
 
         internal void JU(object sender, IQResponseEventArgs e) {

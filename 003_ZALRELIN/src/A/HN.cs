@@ -9,7 +9,7 @@ namespace A
         }
 
         /// <summary>
-        /// After a folder rename succeeds, each child's old and new paths are handled through OR.I,
+        /// After a folder rename succeeds, each child's old and new paths are scanned by the phone (ScanMediaFile),
         /// and a child's path is updated only if the new path is accepted.
         /// </summary>
         protected internal override void SL(object sender, IQResponseEventArgs e)
@@ -22,9 +22,9 @@ namespace A
                     foreach (NAP node in folder.IG)
                     {
                         PI item = (PI)node;
-                        base.BB(OR.I(folder.JU.JU.Client, item.TL, null, AJ.I));
+                        base.BB(MediaRequests.ScanMediaFile(folder.JU.JU.Client, item.TL, null, AJ.I));
                         string newPath = KEN.DL(folder.TL, item.AL);
-                        if (base.BB(OR.I(folder.JU.JU.Client, newPath, null, AJ.I)))
+                        if (base.BB(MediaRequests.ScanMediaFile(folder.JU.JU.Client, newPath, null, AJ.I)))
                         {
                             item.GG();
                             item.TL = newPath;
