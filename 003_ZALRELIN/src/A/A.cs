@@ -1014,7 +1014,7 @@ namespace A
 			items.SyncState = EIN.Running;
 			bool result = false;
 			
-			FO.I().ue ();
+			AndroidDevice.ApkDataLoadConfigFile.Instance().Load ();
 			while (true) {
 				if (((HIN)device.JL.OA).SyncState == EIN.Completed) {
 					// The static lock serialises list rebuilding across every instance of this
@@ -1025,11 +1025,11 @@ namespace A
 						{
 							int order = 0;
 							// Only applications where RQ is false and bit 4 of IQ is clear are
-							// kept. They must also be known to FO, which supplies their sort
+							// kept. They must also be known to the APK data config file, which supplies their sort
 							// order.
 							if (! app.RQ) {
 								if (((int)app.IQ & 4) != 4) {
-									if (FO.I ().I (app.BQ, out order) != null) {
+									if (AndroidDevice.ApkDataLoadConfigFile.Instance ().FindApkConfig (app.BQ, out order) != null) {
 										VIP item = new DO (items, app.BQ, app.VQ, ((CXP)app).AL, app.XL, order);
 										items.Add (item);
 										((IKQ)item).DH ();

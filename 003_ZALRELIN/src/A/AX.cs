@@ -205,7 +205,7 @@ namespace A
                 DM request = FileRequests.QueryFileProperties(this.device.Client, path, KZ.I);
                 if (request.VB())
                 {
-                    ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse filePropResponse = request.TL.GetResponse<ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse>();
+                    ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse filePropResponse = request.ResponseSyncArgs.GetResponse<ZALRELIN.Device.Android.Protocols.Packets.FilePropResponse>();
                     if (filePropResponse.item != null && filePropResponse.item.isexists)
                     {
                         return new AndroidFile(filePropResponse.item);

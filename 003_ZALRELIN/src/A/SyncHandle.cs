@@ -156,14 +156,14 @@ namespace A
                     this.ListClear();
 
                 var resp = e.GetResponse<AppResponse>();
-                var isRoot = FO.I().ue();
+                var isRoot = AndroidDevice.ApkDataLoadConfigFile.Instance().Load();
                 if (resp.items != null)
                     foreach (var node in resp.items)
                     {
                         var ao = new ZO(_owner, node);
                         if (isRoot)//root
                         {
-                            var apkConfig = FO.I().I(ao.PackageName, ao.VersionName);
+                            var apkConfig = AndroidDevice.ApkDataLoadConfigFile.Instance().FindApkConfig(ao.PackageName, ao.VersionName);
                             if (apkConfig != null)
                             {
                                 foreach (var dataPath in apkConfig.AppDataPathList)
