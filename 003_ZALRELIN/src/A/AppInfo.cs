@@ -148,7 +148,7 @@ namespace A
             // Set before the push starts so a waiter cannot miss it; ReleaseWait releases it once
             // installation is confirmed.
             this.waitHandle = new YMN(new OMN(this.WaitForRefresh), AJ.I);
-            return this.device.Manager.JW.LL(this.installPath, file, location, func2, state);
+            return this.device.Manager.JW.LL(this.installPath, file, (AppInstallLocation)location, func2, state);
         }
 
         private bool WaitForRefresh(YMN handle, object state)
@@ -220,13 +220,13 @@ namespace A
         }
 
         /// <summary>
-        /// The alternate directory is chosen only when asked for and its QA value exceeds the
-        /// default's NQ value; otherwise the default is used.
+        /// The SD card's root is chosen only when asked for and its Z value exceeds the internal
+        /// storage's; otherwise the internal storage's root is used.
         /// </summary>
         private string GetInstallDirectory(bool preferAlternate)
         {
-            string defaultDirectory = this.device.Manager.QW.JU;
-            string alternateDirectory = this.device.Manager.QW.AU;
+            string defaultDirectory = this.device.Manager.QW.InternalStorage.WL;
+            string alternateDirectory = this.device.Manager.QW.SDCardStorage.WL;
             if (preferAlternate && this.device.Manager.QW.SDCardStorage.Z > this.device.Manager.QW.InternalStorage.Z)
             {
                 return alternateDirectory;

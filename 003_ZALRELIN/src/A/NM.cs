@@ -41,7 +41,9 @@ namespace A
                 SmsThreadResponse Response = e.GetResponse<SmsThreadResponse>();
                 if (Response.items != null)
                 {
-                    Boolean HAS_SMS = this.Device.Device.BW.JU();
+                    // The contacts are loaded first: each thread built below names its numbers
+                    // from them (TM.JU()).
+                    Boolean HAS_SMS = this.Device.Device.BW.EnsureSynced();
                     foreach (SmsThreadResponse.SmsThreadNode items in Response.items)
                     {
                         // DH is called after Add so each thread loaded from the phone starts
