@@ -110,13 +110,15 @@ namespace A
             YN batch = new YN(device.Client, completed, state);
             foreach (XN folder in folders.GetChanges())
             {
-                batch.YV(folder.LL(itemCompleted, state));
+                // A folder sends nothing of its own (XN.LL gives null), which the batch skips.
+                batch.YV((JN)folder.LL(itemCompleted, state));
             }
             foreach (XN folder in folders)
             {
                 foreach (IN video in folder.IG.GetChanges())
                 {
-                    batch.YV(video.LL(itemCompleted, state));
+                    // JU builds the video's command unsent; LL would also send it on its own.
+                    batch.YV(video.JU(itemCompleted, state));
                 }
             }
             batch.PL();

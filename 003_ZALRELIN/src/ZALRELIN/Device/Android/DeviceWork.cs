@@ -14,9 +14,9 @@ namespace ZALRELIN.Device.Android
             : base(completedHandle, userToken)
         {
             _device = device;
-            // The connection is captured once at construction, so a later change of device.Client is
+            // The connection is captured once at construction, so a later change of the hub's connection is
             // not seen by this work.
-            _connection = device.Client;
+            _connection = device.ProtocolManager;
         }
 
         public void ResetState()
@@ -37,7 +37,7 @@ namespace ZALRELIN.Device.Android
 
         public UR Channel
         {
-            get { return _connection.I; }
+            get { return _connection.Connection; }
         }
     }
 }
