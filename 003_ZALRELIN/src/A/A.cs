@@ -1167,9 +1167,9 @@ namespace A
 			// Their results are ignored.
 			if (!lt.JW.XL(IJ.I (188))) {
 				command = string.Format(IJ.I (235), OZW.Z);
-				bool installed = BW.I (null, command, lt.AW.PY, ref output);
+				bool installed = BW.RunCommand (null, command, lt.AW.PY, ref output);
 				command = IJ.I (316);
-				bool started = BW.I (null, command, lt.AW.PY, ref output);
+				bool started = BW.RunCommand (null, command, lt.AW.PY, ref output);
 			}
 		}
 		

@@ -138,7 +138,7 @@ namespace A
             succeeded = request.VB(60000);
             if (!succeeded && this.device.VW.UsesAdb)
             {
-                request = A.I.I(((RUQ)this.device.VW).DB.PY, path, null, AJ.I);
+                request = A.I.DeleteFile(((RUQ)this.device.VW).DB.PY, path, null, AJ.I);
                 return request.VB(60000);
             }
             return succeeded;
