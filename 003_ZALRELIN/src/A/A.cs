@@ -7,6 +7,7 @@ using FM = A.FileManager;
 using OM = A.ScreenCaptureHelper;
 using XM = A.SmsManager;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
+using QN = ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -769,7 +770,7 @@ namespace A
 		public Stream YL (AKN mode, FileOptions options)
 		{
 			// Opens the device file with a 60-second timeout.
-			return QN.I(owner.JU.JU.JU.Client, TL, mode, options, 60000, null, null);
+			return QN.Create(owner.JU.JU.JU.Client, TL, mode, options, 60000, null, null);
 		}
 		
 		public XJN EL (GDN target, SyncCompletedHandler completed, object state)
@@ -1156,7 +1157,7 @@ namespace A
 
 		protected virtual QN OL(long length)
 		{
-			return QN.I(lt.Client, targetPath, FileStreamMode.create, FileOptions.SequentialScan, 20000, null, null);
+			return QN.Create(lt.Client, targetPath, FileStreamMode.create, FileOptions.SequentialScan, 20000, null, null);
 		}
 
 		private void PrepareDevice()

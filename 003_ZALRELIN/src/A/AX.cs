@@ -1,4 +1,8 @@
 using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
+using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
+using GI = ZALRELIN.Device.Android.Protocols.AsyncTask.PicSyncTask;
+using ZI = ZALRELIN.Device.Android.Protocols.AsyncTask.DataTask;
+using RI = ZALRELIN.Device.Android.Protocols.AsyncTask.FileSendTask;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using System;
 
@@ -69,7 +73,7 @@ namespace A
         /// </summary>
         public System.IO.Stream QL(string path, AKN mode, System.IO.FileOptions options)
         {
-            return CI.I(this.device.Client, path, mode, options, 60000, null, AJ.I);
+            return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.device.Client, path, mode, options, 60000, null, AJ.I);
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
+
 namespace A
 {
     using System;

@@ -40,7 +40,7 @@ namespace A {
 				return null;
 			}
 			if (kind == AKN.Original) {
-				return CI.I(this.message.JU.Manager.Device.Client, this.NL);
+				return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.message.JU.Manager.Device.Client, this.NL);
 			}
 			return null;
 		}
