@@ -1,3 +1,5 @@
+using AndroidConnectionManager = A.FV;
+using LocalFile = A.KDN;
 using A;
 using System.Diagnostics;
 using ZALRELIN.Device.Android.Protocols.Packets;

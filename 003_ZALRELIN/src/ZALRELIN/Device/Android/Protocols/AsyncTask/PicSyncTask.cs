@@ -1,3 +1,5 @@
+using AndroidConnectionManager = A.FV;
+using TargetFile = A.GDN;
 using A;
 using System.Drawing;
 using ZALRELIN.Device;  

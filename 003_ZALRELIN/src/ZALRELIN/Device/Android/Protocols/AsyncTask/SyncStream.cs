@@ -1,3 +1,4 @@
+using DeviceConnection = ZALRELIN.Device.Android.Connection;
 using A;
 using System;
 using System.Drawing;
