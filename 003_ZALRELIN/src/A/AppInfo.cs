@@ -370,7 +370,7 @@ namespace A
         {
             if (this.IsSystem)
             {
-                return WR.Z(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnDetailsResponse), handler, state);
+                return WR.Z(this.device.Syncor, this.PackageName, new IQResponseEventHandler(this.OnDetailsResponse), handler, state);
             }
             VJN completed = new VJN(true, handler, state);
             return completed;
@@ -387,7 +387,7 @@ namespace A
         {
             if (!this.IsSystem)
             {
-                return WR.DL(this.device.Manager, this.PackageName, new IQResponseEventHandler(this.OnStopResponse), handler, state);
+                return WR.DL(this.device.Syncor, this.PackageName, new IQResponseEventHandler(this.OnStopResponse), handler, state);
             }
             return null;
         }
@@ -1078,7 +1078,7 @@ namespace A
         public XJN Reload(SyncCompletedHandler handler, object state)
         {
             base.ListClear();
-            return WR.Z(this.app.Device.JU, this.app.PackageName, new IQResponseEventHandler(this.OnReloadResponse), handler, state);
+            return WR.Z(this.app.Device.Syncor, this.app.PackageName, new IQResponseEventHandler(this.OnReloadResponse), handler, state);
         }
 
         private void OnReloadResponse(object sender, IQResponseEventArgs e)

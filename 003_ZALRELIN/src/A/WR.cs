@@ -1,3 +1,4 @@
+using System;
 using UR = ZALRELIN.Device.Android.Connection;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Android;
@@ -8,8 +9,9 @@ namespace A
 	/// <summary>
 	/// App requests of the app service (IO) and its apps (AppInfo), over the built app requests
 	/// DER: the app's record, its icon, its move to the SD card, the running apps. AppInfo's
-	/// details and stop (WR.Z, WR.DL by package) and the paged app list (WR.Z by count) are not
-	/// written: no built request says which query they send.
+	/// details and stop (WR.Z, WR.DL by package) send queries whose names are only in the hidden
+	/// table at no known offset, so they fail plainly; the paged app list (WR.Z by count) is not
+	/// written (its info type VJP is in no file).
 	/// </summary>
 	internal static class WR
 	{
@@ -35,6 +37,18 @@ namespace A
 		internal static IQuerySyncResult QL(UR client, string packageName, IQResponseEventHandler responseHandler, SyncCompletedHandler completed, object state)
 		{
 			return client.MoveApp(packageName, responseHandler, completed, state);
+		}
+	
+		/// <summary>The app's details (AppInfo.RequestDetails, its storage list's Reload, the hub's app list).</summary>
+		internal static IQuerySyncResult Z(UR client, string packageName, IQResponseEventHandler responseHandler, SyncCompletedHandler completed, object state)
+		{
+			throw new NotSupportedException("The app details query name is unknown (it is only in the hidden string table).");
+		}
+
+		/// <summary>Stops the app (AppInfo.Stop).</summary>
+		internal static IQuerySyncResult DL(UR client, string packageName, IQResponseEventHandler responseHandler, SyncCompletedHandler completed, object state)
+		{
+			throw new NotSupportedException("The app stop query name is unknown (it is only in the hidden string table).");
 		}
 	}
 }
