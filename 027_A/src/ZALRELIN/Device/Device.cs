@@ -95,6 +95,24 @@ namespace ZALRELIN.Device
 
         VideoPodcast = 524288,
 
+        // The categories 003's Android tool service (MediaCategoryCollection) names: their meanings
+        // are only in the part's hidden string table, so they keep the obfuscated names.
+        gh = 1048576,
+
+        gi = 2097152,
+
+        gw = 4194304,
+
+        gx = 8388608,
+
+        gy = 16777216,
+
+        gz = 33554432,
+
+        ha = 67108864,
+
+        hb = 134217728,
+
         /// <summary>
         /// These composite values overlap. Podcast, iTunesU and MusicVideo appear in both AllVideo
         /// and AllAudio.
