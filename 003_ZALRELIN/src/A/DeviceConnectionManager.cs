@@ -284,6 +284,15 @@ namespace A
 		#region Public methods
 
 		/// <summary>
+		/// The battery notice the hub hands on (FV.GW and its battery-changed handler). No file shows
+		/// what the connection manager does with it, so it fails plainly.
+		/// </summary>
+		public void Z()
+		{
+			throw new NotSupportedException("The battery notice of the connection manager is not known.");
+		}
+
+		/// <summary>
 		/// Starts the connection.
 		/// </summary>
 		public void Start()

@@ -188,7 +188,7 @@ namespace A
 						sdCardStorage.BL = true;
 						sdCardStorage.QL = (ATP)2;
 					}
-					textPrefix = LXP.I(this);
+					textPrefix = LXP.cs(this);
 				}
 				syncVersion++;
 				syncState = (EIN)2;
