@@ -15,6 +15,10 @@ namespace A {
         BL = 64, //40
         VL = 128, //80
         // 005's name for every bit.
-        All = 255 //ff
+        All = 255, //ff
+        // The names 003's contact service (GP.FB) gives its capabilities, of another version: no
+        // file says which of the bits above they are, so they are new bits.
+        DeviceStorage = 256, //100
+        CopyApp = 512 //200
     }
 }

@@ -39,6 +39,9 @@ namespace ZALRELIN.Device
 
         Movie = 4096,
 
+        // The folder kind 003's file item (YM) compares a content type's media type with.
+        Directory = 8192,
+
         None = Unknown,
 
         Picture = Image,
