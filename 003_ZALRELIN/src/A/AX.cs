@@ -3,6 +3,8 @@ using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
 using GI = ZALRELIN.Device.Android.Protocols.AsyncTask.PicSyncTask;
 using ZI = ZALRELIN.Device.Android.Protocols.AsyncTask.DataTask;
 using RI = ZALRELIN.Device.Android.Protocols.AsyncTask.FileSendTask;
+using II = ZALRELIN.Device.Android.Protocols.AsyncTask.FileRetrieveTask;
+using MI = ZALRELIN.Device.Android.Protocols.AsyncTask.MediaScanTask;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using System;
 

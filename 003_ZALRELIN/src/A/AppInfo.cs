@@ -1,4 +1,5 @@
 using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
+using II = ZALRELIN.Device.Android.Protocols.AsyncTask.FileRetrieveTask;
 
 namespace A
 {

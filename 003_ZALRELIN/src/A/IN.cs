@@ -1,6 +1,7 @@
 namespace A
 {
     using BW = ZALRELIN.Device.Connection.AdbCommands;
+    using MI = ZALRELIN.Device.Android.Protocols.AsyncTask.MediaScanTask;
     using System;
     using System.Drawing;
     using System.IO;
@@ -209,9 +210,9 @@ namespace A
         {
             flags &= ~BNP.RP;
             flags &= ~BNP.RJP;
-            if (LY.I(sender) != null)
+            if (sender is MI)
             {
-                MI mi = A.WY.I(sender);
+                MI mi = (MI)sender;
                 // The record is refreshed from the scan data only on success and only if the item
                 // was not dropped meanwhile.
                 if ((e.Result == PRN.Success) && (base.WY != RKQ.I))

@@ -461,7 +461,8 @@ namespace ZALRELIN.Device.Android
         {
             get
             {
-                return MNS.DL(HOB.IQRescanMediaScanner);
+                // The audio defaults for this device's platform (MNS.DL does not read it).
+                return MNS.DL(HOB.Android);
             }
         }
 

@@ -1,4 +1,5 @@
 using A;
+using MI = ZALRELIN.Device.Android.Protocols.AsyncTask.MediaScanTask;
 using System;
 using System.Drawing;
 using System.IO;
