@@ -96,14 +96,14 @@ namespace A
 						{
 							bool wf = WB(IJ.I(71619), (IAN)70);
 							ZO fn = (ZO)(x.JL.OA.Z(profile.LocalApk.FilePath));
-							XJN id = fn.KL(XDN.BW(profile.LocalApk.FilePath), (DIP)0, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
+							XJN id = fn.Install(XDN.BW(profile.LocalApk.FilePath), (DIP)0, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (id != null)
 							{
 								bool @if = BB(id);
 								if (@if)
 								{
 									int @in = Environment.TickCount;
-									while (!ZL && Environment.TickCount - @in < 60000 && !(@if = fn.JU(300)))
+									while (!ZL && Environment.TickCount - @in < 60000 && !(@if = fn.WaitForOperation(300)))
 									{
 										if (x.VW.XQ != (EUQ)8)
 										{
