@@ -146,6 +146,27 @@ namespace ZALRELIN.Device.Connection
 			return true;
 		}
 
+		/// <summary>
+		/// The version of an installed package, from the package manager's dump of it
+		/// (versionName=, versionCode=); false when the dump names no version (not installed).
+		/// </summary>
+		public static bool TryGetPackageVersion(YMN task, string serial, string packageName, out string versionName, out int versionCode)
+		{
+			versionName = null;
+			versionCode = 0;
+			string output = null;
+			if (!RunShell(task, serial, "dumpsys package " + packageName, 20000, ref output))
+				return false;
+			foreach (string field in output.Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (versionName == null && field.StartsWith("versionName=", StringComparison.Ordinal))
+					versionName = field.Substring("versionName=".Length);
+				else if (versionCode == 0 && field.StartsWith("versionCode=", StringComparison.Ordinal))
+					int.TryParse(field.Substring("versionCode=".Length), out versionCode);
+			}
+			return versionName != null;
+		}
+
 		public static bool TryGetSerialNumber(YMN task, string serial, int timeout, ref string serialNumber)
 		{
 			return GetProperty(task, serial, "ro.serialno", timeout, ref serialNumber);

@@ -47,7 +47,7 @@ namespace A
 				string versionName;
 				int versionCode;
 
-				if (BW.I((GJN)null, ((RUQ)this.device.VW).DB.PY, ConnectorProfile.Current.PackageName, out versionName, out versionCode))
+				if (BW.TryGetPackageVersion((YMN)null, ((RUQ)this.device.VW).DB.PY, ConnectorProfile.Current.PackageName, out versionName, out versionCode))
 				{
 					this.syncState = EIN.Completed;
 					this.daemon.SetVersion(versionName, versionCode);
@@ -262,7 +262,10 @@ namespace A
 		{
 			if (e.Result == PRN.Success)
 			{
-				this.daemon.I(this.settings.ApkPath);
+				// The installed helper app's version is read from the APK the install took.
+				ApkVersion installed = ApkVersion.FromFile(this.settings.ApkPath);
+				installed.Load();
+				this.daemon.CopyFrom(installed);
 				this.device.AW.HelperVersion = this.daemon.VersionName;
 			}
 			else
