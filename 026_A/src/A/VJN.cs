@@ -16,6 +16,15 @@ namespace A
         }
 
         /// <summary>
+        /// The same with a task name (003's helper-app checks, BX, give theirs an empty one).
+        /// </summary>
+        public VJN(bool succeeded, string taskId, ZALRELIN.Device.SyncCompletedHandler handler, object state) : base(taskId, handler, state)
+        {
+            outcome = succeeded;
+            PL();
+        }
+
+        /// <summary>
         /// The same for one item (005's message update): once completed, the item handler gets
         /// the outcome. (The item argument is optional, so that a call with a null handler keeps
         /// meaning the constructor above.)
