@@ -449,7 +449,7 @@ namespace A
                     }
                     else
                     {
-                        result = new AppUninstallTask(this, this.device.Manager.AW.PY, this.PackageName, (IW)0, handler, state);
+                        result = new AppUninstallTask(this, this.device.Manager.AW.PY, this.PackageName, (WIP)0, handler, state);
                     }
                 }
             }

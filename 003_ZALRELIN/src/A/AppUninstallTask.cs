@@ -17,7 +17,7 @@ namespace A
 
         private string deviceSerial;
 
-        private IW options;
+        private WIP options;
 
         private XJN task;
 
@@ -27,7 +27,7 @@ namespace A
 
         private SyncItemCompletedHandler itemHandler;
 
-        internal AppUninstallTask(AppInfo app, string deviceSerial, string packageName, IW options, SyncItemCompletedHandler handler, object state) : base((IQPacket)null, (IQResponseEventHandler)null, state)
+        internal AppUninstallTask(AppInfo app, string deviceSerial, string packageName, WIP options, SyncItemCompletedHandler handler, object state) : base((IQPacket)null, (IQResponseEventHandler)null, state)
         {
             this.deviceSerial = deviceSerial;
             this.packageName = packageName;
