@@ -333,7 +333,8 @@ namespace A
 		public BX LW {
 			get {
 				if (syncManager == null) {
-						}
+					syncManager = new BX (this);
+				}
 				
 				return syncManager;
 			}
