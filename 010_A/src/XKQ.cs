@@ -306,5 +306,19 @@ namespace A
                 return this.original != this.current;
             }
         }
+
+        /// <summary>
+        /// Whether the item was never accepted: made here, with no original data loaded from or
+        /// confirmed by the device. Written from 003's uses (JU in the version its hub was built
+        /// against): the message service's own thread, which is in no list and holds every
+        /// message, loads them with no thread id while the phone's threads load by id (RM.I); an
+        /// app made from a local package reads its package name and is accepted once installed
+        /// (AppInfo); a message names its thread's id through it (JM.VJ). A guess from those uses:
+        /// no file shows the member itself.
+        /// </summary>
+        public bool JU
+        {
+            get { return this.original == null; }
+        }
     }
 }
