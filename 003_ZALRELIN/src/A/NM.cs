@@ -259,12 +259,12 @@ namespace A
 
 
         /// <summary>
-        /// Marks the shared WW collection through LK.I; conversations and messages share that
-        /// object with the device.
+        /// Marks the message count of the hub's statistics (WW.JU, a KM) unknown again, so it is
+        /// read anew; LK.I was the cast proxy to KM, whose WL is settable.
         /// </summary>
         internal void AU()
         {
-            LK.I(this.Device.Device.WW.JU).WL = true;
+            ((KM)this.Device.Device.WW.JU).WL = true;
         }
 
         public XJN MM(SyncCompletedHandler handler, Object state)
