@@ -373,7 +373,7 @@ namespace A
 			get { return connection.Connection; }
 		}
 		internal bool IsBusy {
-			get { return syncManager.JU; }
+			get { return syncManager.IsBusy; }
 		}
 		
 		MTP YMP.QW {

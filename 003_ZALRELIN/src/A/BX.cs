@@ -435,6 +435,19 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// Whether the helper app's background update (PJ, which JU() starts once) still runs. The
+		/// hub's IsBusy reads it (FV: syncManager.JU, a bool beside BX's JU methods, which C#
+		/// cannot hold under one name); a guess from that caller's name: no file shows it.
+		/// </summary>
+		internal bool IsBusy
+		{
+			get
+			{
+				return this.backgroundTask != null && !this.backgroundTask.IsCompleted;
+			}
+		}
+
 		public EIN SyncState
 		{
 			get

@@ -112,10 +112,13 @@ namespace A
                 case RKQ.Integrated:
                     {
                         // Integrated messages are deleted on the phone only when the thread's
-                        // device flag is set, and with no callback.
+                        // device flag is set, and with no callback. That flag (the message
+                        // service's JU, a bool beside its JU methods) is taken to be
+                        // DefaultApplicationIsCurrent, whether this tool is the phone's default
+                        // SMS application (a guess: no file says which of SmsManager's bools).
                         if (NL != 0)
                         {
-                            if (Conversation.Manager.JU)
+                            if (Conversation.Manager.DefaultApplicationIsCurrent)
                             {
                                 return Sync(APW::MediaAction.remove, null, Handler, AsyncState);
                             }
