@@ -21,8 +21,10 @@ namespace ZALRELIN.Device.Android
 
         public void ResetState()
         {
-            // Clears the EV flag held by the base class.
-            base.EV = false;
+            // Clears the EV flag held by the base class: the task's cancel flag ZL (EV in the
+            // version this file was built against, a property beside YMN's EV methods; a guess,
+            // no file shows which of YMN's settable flags it is).
+            base.ZL = false;
         }
 
         public FV Device
