@@ -40,6 +40,7 @@ namespace ZALRELIN.Device.Android
 		private int _maxTimeoutIQspecified = 30000;
 
 		private readonly ZALRELIN.Device.Android.Protocols.PacketDispatcher _dispatcher;
+		private SocketChannel _channel;
 
 		public Connection()
 		{
@@ -1071,6 +1072,74 @@ namespace ZALRELIN.Device.Android
                 return _collector;
             }
         }
+
+		// The transfer channels the device file stream SyncStream (Protocols/AsyncTask) takes from
+		// the connection, written from its calls (see SocketChannel).
+
+		/// <summary>The connection's socket, which the command channel carries data over.</summary>
+		internal TcpClient Socket
+		{
+			get { return _tcp; }
+		}
+
+		/// <summary>The command channel: this connection's own socket.</summary>
+		public SocketChannel Channel
+		{
+			get
+			{
+				if (_channel == null)
+				{
+					_channel = new SocketChannel(this);
+				}
+				return _channel;
+			}
+		}
+
+		/// <summary>
+		/// A new data channel for one file: a port on the address this connection's socket uses on
+		/// this side (the loopback address while the connection is down), which the phone connects to.
+		/// </summary>
+		public SocketChannel DataChannel
+		{
+			get
+			{
+				TcpClient tcp = _tcp;
+				System.Net.IPAddress address = System.Net.IPAddress.Loopback;
+				if (tcp != null && tcp.Connected)
+				{
+					address = ((System.Net.IPEndPoint)tcp.Client.LocalEndPoint).Address;
+				}
+				return new SocketChannel(this, address);
+			}
+		}
+
+		/// <summary>
+		/// A channel handed back by its stream. The connection keeps none of the data channels it
+		/// hands out (the stream shuts its channel itself) and keeps its command channel, so it has
+		/// nothing to take back.
+		/// </summary>
+		public void ReleaseChannel(SocketChannel channel)
+		{
+		}
+
+		/// <summary>
+		/// Whether a file stream is opened with the one stream query (FileStreamQuery) rather than the
+		/// file queries ReceiveFileQuery or CreateFileQuery then SendFileQuery. No file sets it: it
+		/// stays off, as the hub's same switch for its port binds does (DeviceConnectionManager's
+		/// BindOption, the bind queries' newStreamMode, which nothing sets), and the file queries are
+		/// those the hub's own requests send (FileRequests.ReceiveFile/CreateFile/SendFile).
+		/// </summary>
+		public bool SupportsStreamQuery { get; set; }
+
+		/// <summary>
+		/// Whether the helper app reaches the phone's files itself, so that a transfer needs no root
+		/// session. No file says when it does not: the hub's own file copy (XO) always writes
+		/// through the helper app's stream, so it does.
+		/// </summary>
+		public bool HasDirectAccess
+		{
+			get { return true; }
+		}
 
 		public event NR PacketReceived;
 

@@ -1,4 +1,5 @@
 using DeviceConnection = ZALRELIN.Device.Android.Connection;
+using QueryTask = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using A;
 using System;
 using System.Drawing;
@@ -90,7 +91,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             }
             IQQuery query = new MMSFileStreamQuery(FileAction.initmms, size, partId);
             QueryTask task = connection.Channel.Send(new IQPacket(packetType, query), stream.OnResponse, callback, state);
-            if (task.Wait())
+            if (task.VB())
             {
                 // Marking the write as already requested makes Write send data straight away with
                 // no per-call request.
@@ -98,11 +99,11 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 return stream;
             }
             stream.Dispose();
-            if (task != null && task.Response != null)
+            if (task != null && task.ResponseSyncArgs != null)
             {
-                throw new SyncStreamException(TextHelper.Combine(StringTable.Get(6505), task.Response.ErrorText), task.Response.ErrorCode);
+                throw new SyncStreamException(ZJ.I(IJ.I(6505), task.ResponseSyncArgs.ErrorText), task.ResponseSyncArgs.ErrorCode);
             }
-            throw new SyncStreamException(StringTable.Get(6566));
+            throw new SyncStreamException(IJ.I(6566));
         }
 
         public static SyncStream Create(DeviceConnection connection, int partId)
@@ -147,8 +148,8 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 // The Device is given the local port of the data channel so that it knows where to
                 // stream.
                 query.port = stream.channel.Port;
-                QueryTask task = connection.Channel.Send(IQPacketType.get, query, stream.OnResponse, null, SyncState.None);
-                if (task.Wait(timeout))
+                QueryTask task = connection.Channel.Send(IQPacketType.get, query, stream.OnResponse, null, AJ.I);
+                if (task.VB(timeout))
                 {
                     return stream;
                 }
@@ -159,14 +160,14 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                     // disposed stream.
                     if (!((IAsyncResult)task).IsCompleted)
                     {
-                        task.Cancel();
+                        task.DL();
                     }
-                    if (task.Response != null)
+                    if (task.ResponseSyncArgs != null)
                     {
-                        throw new SyncStreamException(TextHelper.Combine(StringTable.Get(6623), task.Response.ErrorText), task.Response.ErrorCode);
+                        throw new SyncStreamException(ZJ.I(IJ.I(6623), task.ResponseSyncArgs.ErrorText), task.ResponseSyncArgs.ErrorCode);
                     }
                 }
-                throw new SyncStreamException(StringTable.Get(6678));
+                throw new SyncStreamException(IJ.I(6678));
             }
         }
 
@@ -185,7 +186,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             {
                 FileStreamQuery query = new FileStreamQuery(path, mode, stream.channel.Port, size);
                 task = connection.Channel.Send(new IQPacket(packetType, query), stream.OnResponse, callback, state);
-                if (task.Wait(timeout))
+                if (task.VB(timeout))
                 {
                     return stream;
                 }
@@ -195,7 +196,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 task = connection.Channel.Send(new IQPacket(packetType, new ReceiveFileQuery(path, stream.channel.Port)), null, null, state);
                 // The Device has to connect to the data channel before the reply wait; otherwise
                 // the stream fails.
-                if (stream.channel.WaitForConnection() && task.Wait(timeout))
+                if (stream.channel.WaitForConnection() && task.VB(timeout))
                 {
                     // The legacy transfer is one continuous push, so the stream is forced to
                     // sequential mode with the request already made.
@@ -208,12 +209,12 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             else
             {
                 task = connection.Channel.Send(new IQPacket(packetType, new CreateFileQuery(path, false)), null, null, state);
-                if (task.Wait(timeout))
+                if (task.VB(timeout))
                 {
                     // Legacy writes first create the file and then announce the size and port for
                     // the data.
                     task = connection.Channel.Send(new IQPacket(packetType, new SendFileQuery(path, size, stream.channel.Port)), stream.OnResponse, callback, state);
-                    if (stream.channel.WaitForConnection() && task.Wait(timeout))
+                    if (stream.channel.WaitForConnection() && task.VB(timeout))
                     {
                         stream.options |= FileOptions.SequentialScan;
                         stream.options &= ~FileOptions.RandomAccess;
@@ -227,10 +228,10 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             // that depends on the mode.
             string errorText = string.Empty;
             int errorCode = 0;
-            if (task != null && task.Response != null)
+            if (task != null && task.ResponseSyncArgs != null)
             {
-                errorText = task.Response.ErrorText;
-                errorCode = task.Response.ErrorCode;
+                errorText = task.ResponseSyncArgs.ErrorText;
+                errorCode = task.ResponseSyncArgs.ErrorCode;
             }
             throw CreateException(mode, path, errorCode, errorText);
         }
@@ -254,7 +255,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 default:
                     if (mode == FileStreamMode.create)
                     {
-                        exception = new DeviceFileCreateException(MessageBuilder.Join(string.Format(StringTable.Get(6729), path), Environment.NewLine, errorText), errorCode);
+                        exception = new DeviceFileCreateException(string.Concat(string.Format(IJ.I(6729), path), Environment.NewLine, errorText), errorCode);
                     }
                     else
                     {
@@ -277,12 +278,12 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 if (response != null)
                 {
                     length = response.length;
-                    // The reply only counts once the channel has 2 bytes within 1000 ms. Otherwise
-                    // the reply is turned into an error.
+                    // The reply only counts once the phone has connected to the channel, in up to
+                    // 2 waits of 1000 ms. Otherwise the reply is turned into an error.
                     if (!channel.WaitForData(2, 1000))
                     {
                         e.State = IQResponseType.error;
-                        e.ErrorText = StringTable.Get(5230);
+                        e.ErrorText = IJ.I(5230);
                         mode = default(FileStreamMode);
                     }
                 }
@@ -304,7 +305,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         {
             if (timeout < -1)
             {
-                throw new ArgumentOutOfRangeException(StringTable.Get(5293));
+                throw new ArgumentOutOfRangeException(IJ.I(5293));
             }
             base.Close();
         }
@@ -416,7 +417,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         {
             if (!CanSeek)
             {
-                throw new InvalidOperationException(StringTable.Get(5308));
+                throw new InvalidOperationException(IJ.I(5308));
             }
             long newPosition = position;
             switch (origin)
@@ -463,7 +464,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 else
                 {
                     available = 0;
-                    throw new TransferFailedException(string.Format(StringTable.Get(6847), count, available));
+                    throw new TransferFailedException(string.Format(IJ.I(6847), count, available));
                 }
             }
             return available;
@@ -571,7 +572,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 }
                 else
                 {
-                    throw new TransferFailedException(StringTable.Get(5365));
+                    throw new TransferFailedException(IJ.I(5365));
                 }
             }
         }
