@@ -5,6 +5,10 @@ using ZI = ZALRELIN.Device.Android.Protocols.AsyncTask.DataTask;
 using RI = ZALRELIN.Device.Android.Protocols.AsyncTask.FileSendTask;
 using II = ZALRELIN.Device.Android.Protocols.AsyncTask.FileRetrieveTask;
 using MI = ZALRELIN.Device.Android.Protocols.AsyncTask.MediaScanTask;
+// JI (WL, called by nothing) is the upload task that adds nothing to the upload: of the two
+// readable upload tasks left (FileScanTask, ThumbnailRetriveTask) the hub's packets hold no query
+// for FileScanTask's scan, so the hub's version cannot have created one. A reading, as no caller tells.
+using JI = ZALRELIN.Device.Android.Protocols.AsyncTask.ThumbnailRetriveTask;
 using ZALRELIN.Device.Android.Protocols.Packets;
 using System;
 
@@ -75,7 +79,7 @@ namespace A
         /// </summary>
         public System.IO.Stream QL(string path, AKN mode, System.IO.FileOptions options)
         {
-            return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.device.Client, path, mode, options, 60000, null, AJ.I);
+            return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.device.Client, path, (FileStreamMode)mode, options, 60000, null, AJ.I);
         }
 
         /// <summary>

@@ -255,14 +255,14 @@ namespace A
             {
                 // Prefers app data returned by the push task; without it the details come from
                 // decoding the pushed file itself.
-                if (pushTask.YV != null && pushTask.YV.item != null)
+                if (pushTask.Replay != null && pushTask.Replay.item != null)
                 {
-                    this.QT.Load(pushTask.YV.item, this);
+                    this.QT.Load(pushTask.Replay.item, this);
                     this.DH();
                 }
                 else
                 {
-                    using (Stream stream = ((II)pushTask).YV.HL(FileOptions.RandomAccess))
+                    using (Stream stream = ((II)pushTask).SourceFile.HL(FileOptions.RandomAccess))
                     {
                         this.QT.Load(stream);
                         this.DH();

@@ -217,9 +217,9 @@ namespace A
                 // was not dropped meanwhile.
                 if ((e.Result == PRN.Success) && (base.WY != RKQ.I))
                 {
-                    if ((mi.YV != null) && (mi.YV.mediascanner != null))
+                    if ((mi.Device != null) && (mi.Device.mediascanner != null))
                     {
-                        I(mi.YV.mediascanner);
+                        I(mi.Device.mediascanner);
                     }
                     DH();
                 }

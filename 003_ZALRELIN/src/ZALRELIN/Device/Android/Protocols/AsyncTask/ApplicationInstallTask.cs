@@ -1,5 +1,6 @@
 using AndroidConnectionManager = A.FV;
 using LocalFile = A.KDN;
+using IOTask = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using A;
 using ZALRELIN.Device.Android.Protocols.Packets;
 
@@ -42,30 +43,30 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// <summary>
         /// Cancels this task.
         /// </summary>
-        public override void Cancel()
+        public override void DL()
         {
             // The pending install query is cancelled first, so the Device stops installing before
             // this task is marked as cancelled.
             if (writetask != null)
             {
-                writetask.Cancel();
+                writetask.DL();
             }
-            base.Cancel();
+            base.DL();
         }
         /// <summary>
         /// Process the Transfer to or from the Device.
         /// </summary>
         /// <param name="state">Not Used.</param>
         /// <returns>true if the operation is successful.</returns>
-        protected override bool Process(object state)
+        protected override bool I(object state)
         {
             // The package must be uploaded before the install can be requested for the same remote
             // path.
-            bool result = base.Process(state);
+            bool result = base.I(state);
             if (result)
             {
-                writetask = InstallAppQuery.Create(Connection, IitRemotePath, location,
-                                                   this.ResponseEventHandler, null, SyncState.None);
+                writetask = DER.InstallApp(Connection, IitRemotePath, location,
+                                                   this.ResponseEventHandler, null, AJ.I);
                 // The wait result is not used, so the outcome comes from the upload together with
                 // Replay or ErrorCode.
                 NotifyWaitingOn(writetask);
@@ -88,8 +89,8 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                     break;
 
                 case IQResponseType.error:
-                    ErrorCode = e.ErrorCode;
-                    TransferError = e.ErrorText;
+                    TW = e.ErrorCode;
+                    WL = e.ErrorText;
                     NotifyComplete();
                     break;
             }

@@ -1,5 +1,8 @@
 using AndroidConnectionManager = A.FV;
 using TargetFile = A.GDN;
+using FileTask = A.NI;
+using CopyTask = A.YMN;
+using FileEntry = A.GUX;
 using A;
 using System;
 using System.Diagnostics;
@@ -8,6 +11,8 @@ using ZALRELIN.Device.Android.Protocols.Packets;
 
 namespace ZALRELIN.Device.Android.Protocols.AsyncTask
 {
+    using AndroidConnection = ZALRELIN.Device.Android.Connection;
+
     /// <summary>
     /// Receives a File from the Device into a local file.
     /// </summary>
@@ -38,7 +43,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                                      FileOptions.SequentialScan,
                                      20000,
                                      null,
-                                     SyncState.None);
+                                     AJ.I);
         }
 
         /// <summary>
@@ -46,7 +51,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// </summary>
         internal virtual Stream CreateSaveStream()
         {
-            return targetfile.OpenWrite(FileOptions.SequentialScan);
+            return targetfile.ZL(FileOptions.SequentialScan);
         }
 
         /// <summary>
@@ -54,17 +59,17 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// </summary>
         /// <param name="state">Not Used.</param>
         /// <returns>true if the operation is successful.</returns>
-        protected override bool Process(object state)
+        protected override bool I(object state)
         {
             AndroidConnection connection = Connection;
             // Without direct access, the root session receives the file. An empty remote path
             // skips that route and falls through to the direct read.
             if (DeviceContext.RootTransfer.Enabled && !connection.HasDirectAccess && !string.IsNullOrEmpty(remotepath))
             {
-                return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, remotepath, targetfile, true, null, SyncState.None), 1);
+                return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, remotepath, targetfile, true, null, AJ.I), 1);
             }
             bool result = false;
-            if (!IsCancelled && connection != null)
+            if (!ZL && connection != null)
             {
                 try
                 {
@@ -74,19 +79,19 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                     {
                         using (Stream saveStream = CreateSaveStream())
                         {
-                            CopyTask copy = StreamHelper.Copy(data, saveStream, 65536);
+                            CopyTask copy = QDN.cu(data, saveStream, 65536);
                             result = NotifyWaitingOn(copy, 1);
                         }
                     }
                 }
                 catch (TransferFailedException ex)
                 {
-                    if (!IsCancelled)
+                    if (!ZL)
                     {
-                        Exception = ex;
-                        ErrorCode = (int)ex.ErrorReason;
-                        TransferError = ex.Message;
-                        System.Diagnostics.Trace.WriteLine(TextHelper.Combine("Failed", TransferError));
+                        Error = ex;
+                        TW = (int)ex.ErrorReason;
+                        WL = ex.Message;
+                        System.Diagnostics.Trace.WriteLine(ZJ.I("Failed", WL));
                         // The completion is signalled here as well, as the task would otherwise
                         // remain waiting after the throw.
                         NotifyComplete();
@@ -94,10 +99,10 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 }
                 catch (Exception ex)
                 {
-                    if (!IsCancelled)
+                    if (!ZL)
                     {
-                        TransferError = ex.Message;
-                        System.Diagnostics.Trace.WriteLine(TextHelper.Combine("Failed", TransferError));
+                        WL = ex.Message;
+                        System.Diagnostics.Trace.WriteLine(ZJ.I("Failed", WL));
                         NotifyComplete();
                     }
                 }
@@ -107,10 +112,10 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                     // download is never kept.
                     if (!result)
                     {
-                        FileEntry entry = FileEntry.From(targetfile);
-                        if (entry != null && entry.Exists)
+                        FileEntry entry = targetfile as FileEntry;
+                        if (entry != null && entry.SL)
                         {
-                            entry.Delete();
+                            entry.IL();
                         }
                     }
                 }

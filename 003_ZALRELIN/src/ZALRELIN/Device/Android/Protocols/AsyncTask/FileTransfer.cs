@@ -1,5 +1,7 @@
 using AndroidConnectionManager = A.FV;
 using LocalFile = A.KDN;
+using StorageInfo = A.JTP;
+using FileTask = A.NI;
 using A;
 using System;
 using System.Diagnostics;
@@ -8,6 +10,8 @@ using ZALRELIN.Device.Android.Protocols.Packets;
 
 namespace ZALRELIN.Device.Android.Protocols.AsyncTask
 {
+    using AndroidConnection = ZALRELIN.Device.Android.Connection;
+
     /// <summary>
     /// Sends a local file to the Device over a data channel, despite the name. Subclasses reuse
     /// this upload and then query or install against the same remote path.
@@ -31,7 +35,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         {
             // The local file is the source here, so it is opened for reading even though the
             // method is named as a save stream.
-            return localfile.OpenRead(FileOptions.SequentialScan);
+            return localfile.HL(FileOptions.SequentialScan);
         }
 
         /// <summary>
@@ -51,7 +55,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                                      FileOptions.SequentialScan,
                                      size, 20000,
                                      null,
-                                     SyncState.None);
+                                     AJ.I);
 
         }
 
@@ -64,36 +68,36 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// </summary>
         /// <param name="state">Not Used.</param>
         /// <returns>true if the operation is successful.</returns>
-        protected override bool Process(object state)
+        protected override bool I(object state)
         {
             AndroidConnection connection = Connection;
-            StorageInfo externalCard = DeviceContext.Storage.ExternalCard;
+            StorageInfo externalCard = DeviceContext.Storage.QA;
             bool onExternalCard = false;
             // The root helper route for external cards only applies on Android 4.4 or later, when
             // the storage helper is in use and a mounted external card with a nonzero capacity is
             // known.
             if (!string.IsNullOrEmpty(remotepath)
-                && DeviceContext.Info.AndroidVersion.CompareTo(new Version(4, 4)) >= 0
+                && DeviceContext.Info.VH.CompareTo(new Version(4, 4)) >= 0
                 && DeviceContext.UsesStorageHelper
                 && externalCard != null
-                && externalCard.Capacity > 0L
-                && !string.IsNullOrEmpty(externalCard.MountPath))
+                && externalCard.I > 0L
+                && !string.IsNullOrEmpty(externalCard.WL))
             {
                 // This is a plain substring test, so the mount path may appear anywhere in the
                 // remote path.
-                onExternalCard = remotepath.Contains(externalCard.MountPath);
+                onExternalCard = remotepath.Contains(externalCard.WL);
             }
             // When root transfer is on, the upload is handed to the root session for paths on the
             // external card or when the connection has no direct access. The direct copy below is
             // then never run.
-            if (!IsCancelled && DeviceContext.RootTransfer.Enabled && (onExternalCard || !connection.HasDirectAccess))
+            if (!ZL && DeviceContext.RootTransfer.Enabled && (onExternalCard || !connection.HasDirectAccess))
             {
-                return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, localfile, remotepath, true, null, SyncState.None), 1);
+                return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, localfile, remotepath, true, null, AJ.I), 1);
             }
             // Counts one unit of progress for the copy. Subclasses add their own unit before
             // calling this method.
-            TotalProgress = 1;
-            if ((!IsCancelled) && connection != null)
+            TotalSteps = 1;
+            if ((!ZL) && connection != null)
             {
                 try
                 {
@@ -101,7 +105,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
 
                     using (Stream savesteam = CreateSaveStream())
                     {
-                        long totalSize = localfile.Size;
+                        long totalSize = localfile.JL;
                         // For a seekable source, only the bytes from the current position to the
                         // end are sent. For example, Length 1000 at Position 200 gives 800.
                         if (savesteam.CanSeek)
@@ -116,7 +120,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                             }
                             catch (Exception ex)
                             {
-                                ErrorReporter.Report("Can't Seek", ex); 
+                                JKN.Z("Can't Seek", ex); 
                             }
                         }
                         using (Stream stream = CreateStream(totalSize))
@@ -131,7 +135,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
 
                             // Copies the data in 64 KiB chunks and waits on the copy task as one
                             // progress unit.
-                            result = NotifyWaitingOn(StreamHelper.Copy(savesteam, stream,
+                            result = NotifyWaitingOn(QDN.cu(savesteam, stream,
                                                                        65536),
                                                      1);
                             // The task is closed while the remote stream is still open, before the
@@ -146,21 +150,21 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 {
                     // Failures after a cancel are not recorded, so a cancel is not reported as an
                     // error.
-                    if (!IsCancelled)
+                    if (!ZL)
                     {
-                        Exception = ex;
-                        ErrorCode = (int)ex.ErrorReason;
-                        TransferError = ex.Message;
-                        System.Diagnostics.Trace.WriteLine(TextHelper.Combine("Failed", TransferError));
+                        Error = ex;
+                        TW = (int)ex.ErrorReason;
+                        WL = ex.Message;
+                        System.Diagnostics.Trace.WriteLine(ZJ.I("Failed", WL));
                     }
                 }
                 catch (Exception ex)
                 {
-                    if (!IsCancelled)
+                    if (!ZL)
                     {
-                        Exception = ex;
-                        TransferError = ex.Message;
-                        System.Diagnostics.Trace.WriteLine(TextHelper.Combine("Failed", TransferError));
+                        Error = ex;
+                        WL = ex.Message;
+                        System.Diagnostics.Trace.WriteLine(ZJ.I("Failed", WL));
                     }
                 }
             }
@@ -224,7 +228,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                                      FileAction.mmspart,
                                      size, 100000, partId,
                                      null,
-                                     SyncState.None);
+                                     AJ.I);
 
         }
 

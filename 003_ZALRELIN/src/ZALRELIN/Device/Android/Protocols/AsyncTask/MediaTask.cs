@@ -27,16 +27,16 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// </summary>
         /// <param name="state">Not Used.</param>
         /// <returns>true if the operation is successful.</returns>
-        protected override bool Process(object state)
+        protected override bool I(object state)
         {
             // Adds a progress unit for the scan query on top of the upload's own unit.
-            TotalProgress = TotalProgress + 1;
-            bool result = base.Process(state);
+            TotalSteps = TotalSteps + 1;
+            bool result = base.I(state);
             if (result)
             {
                 // The media scan runs only after the file has been uploaded, using the same remote
                 // path.
-                result = WaitOnTask(MediaScanQuery.Create(Connection, IitRemotePath, this.ResponseEventHandler, SyncState.None));
+                result = WaitOnTask(MediaRequests.ScanMediaFile(Connection, IitRemotePath, this.ResponseEventHandler, AJ.I));
 
                 CloseTask();
             }
@@ -61,13 +61,13 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                     break;
                 // A cancel from the Device cancels this task as well.
                 case IQResponseType.cancelled:
-                    Cancel();
+                    DL();
                     break;
                 // An error reply records the code and text only. Completion is left to the waiting
                 // query.
                 case IQResponseType.error:
-                    ErrorCode = e.ErrorCode;
-                    TransferError = e.ErrorText;
+                    TW = e.ErrorCode;
+                    WL = e.ErrorText;
                     break;
                 case IQResponseType.timeout:
                     NotifyComplete();
@@ -111,11 +111,11 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
         /// </summary>
         /// <param name="state">Not Used.</param>
         /// <returns>true if the operation is successful.</returns>
-        protected override bool Process(object state)
+        protected override bool I(object state)
         {
             // Adds a progress unit for the directory scan after the upload.
-            TotalProgress = TotalProgress + 1;
-            bool result = base.Process(state);
+            TotalSteps = TotalSteps + 1;
+            bool result = base.I(state);
             if (result)
             {
                 // Runs the directory scan for the uploaded path with the default options.
