@@ -108,15 +108,15 @@ namespace ZALRELIN.Device.IOS.Protocols {
 			long fileSize;
 			byte[] buffer = new byte[65536];
 			int receiveLen;
-			// Each entry starts with a 76-byte cpio-style header whose numeric fields are octal
-			// text; a short read or a missing magic ends the loop and returns whatever succeed
-			// last held.
+			// Each entry starts with the 76-byte odc cpio header (magic "070707") whose numeric
+			// fields are octal text; a short read or a missing magic ends the loop and returns
+			// whatever succeed last held.
 			while (!ZL && (receiveLen = fromStream.Read(buffer, 0, 76)) >= 76) {
 				totalLength += receiveLen;
 				string bufferString = Encoding.UTF8.GetString(buffer, 0, 76);
 
 				string xx = bufferString.Substring(0, 6);
-				if (xx != "\x1\x0\x0\x0") {
+				if (xx != "070707") {
 					break;
 				}
 				// Bytes 59-64 give the name length including its terminator, so the name read
