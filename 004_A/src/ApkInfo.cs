@@ -377,9 +377,9 @@ namespace A
                 {
                     if (memoryStream != null)
                     {
-                        // GetBuffer returns the whole internal buffer, which can be longer than
-                        // the entry, so an icon may carry trailing zero bytes.
-                        byte[] buffer = memoryStream.GetBuffer();
+                        // ToArray gives the entry's bytes only (GetBuffer would give the whole
+                        // internal buffer, with trailing zero bytes past the icon).
+                        byte[] buffer = memoryStream.ToArray();
                         if (config.IsDefault())
                         {
                             this.AppIcon = buffer;

@@ -64,13 +64,16 @@ namespace Tests
         {
             var name = new byte[256];
             Encoding.Unicode.GetBytes("com.example.demo").CopyTo(name, 0);
-            byte[] types = Pool("string");
-            byte[] keys = Pool("app_name", "version");
+            byte[] types = Pool("string", "drawable");
+            byte[] keys = Pool("app_name", "version", "icon");
             byte[] spec = Chunk(0x202, new byte[] { 1, 0, 0, 0, 2, 0, 0, 0 }, Ints(0, 0));
             byte[] config = Ints(28, 0, 0, 0, 0, 0, 0);
             byte[] type = Chunk(0x201, Join(new byte[] { 1, 0, 0, 0 }, Ints(2, 20 + 28 + 8), config), Join(Ints(0, 16), Entry(0, 3, 0), Entry(1, 3, 1)));
-            byte[] package = Chunk(0x200, Join(Ints(0x7f), name, Ints(284, 1, 284 + types.Length, 2)), Join(types, keys, spec, type));
-            return Chunk(2, Ints(1), Join(Pool("Demo App", "1.2"), package));
+            // drawable/icon: the icon file's path in the APK.
+            byte[] iconSpec = Chunk(0x202, new byte[] { 2, 0, 0, 0, 1, 0, 0, 0 }, Ints(0));
+            byte[] iconType = Chunk(0x201, Join(new byte[] { 2, 0, 0, 0 }, Ints(1, 20 + 28 + 4), config), Join(Ints(0), Entry(2, 3, 2)));
+            byte[] package = Chunk(0x200, Join(Ints(0x7f), name, Ints(284, 2, 284 + types.Length, 3)), Join(types, keys, spec, type, iconSpec, iconType));
+            return Chunk(2, Ints(1), Join(Pool("Demo App", "1.2", "res/drawable/icon.png"), package));
         }
 
         private static byte[] Attribute(int ns, int name, int raw, byte type, int data)
@@ -90,15 +93,17 @@ namespace Tests
         private static byte[] Manifest()
         {
             byte[] pool = Pool("android", "http://schemas.android.com/apk/res/android", "manifest", "package", "versionCode",
-                "versionName", "com.example.demo", "application", "label");
+                "versionName", "com.example.demo", "application", "label", "icon");
             return Chunk(3, new byte[0], Join(pool,
                 Chunk(0x100, Ints(1, -1), Ints(0, 1)),
                 Element(2, Attribute(-1, 3, 6, 3, 6), Attribute(1, 4, -1, 16, 3), Attribute(1, 5, -1, 1, 0x7f010001)),
-                Element(7, Attribute(1, 8, -1, 1, 0x7f010000)),
+                Element(7, Attribute(1, 8, -1, 1, 0x7f010000), Attribute(1, 9, -1, 1, 0x7f020000)),
                 Chunk(0x103, Ints(1, -1), Ints(-1, 7)),
                 Chunk(0x103, Ints(1, -1), Ints(-1, 2)),
                 Chunk(0x101, Ints(1, -1), Ints(0, 1))));
         }
+
+        private static readonly byte[] Icon = { 0x89, 0x50, 0x4e, 0x47, 0x0d };
 
         private static MemoryStream Apk()
         {
@@ -106,7 +111,7 @@ namespace Tests
             using (var zip = new IQM(apk))
             {
                 zip.IsStreamOwner = false;
-                foreach (var file in new[] { Tuple.Create("AndroidManifest.xml", Manifest()), Tuple.Create("resources.arsc", Table()) })
+                foreach (var file in new[] { Tuple.Create("AndroidManifest.xml", Manifest()), Tuple.Create("resources.arsc", Table()), Tuple.Create("res/drawable/icon.png", Icon) })
                 {
                     zip.Z(new YLM(file.Item1));
                     zip.Write(file.Item2, 0, file.Item2.Length);
@@ -126,6 +131,17 @@ namespace Tests
                 Assert.Equal(3, info.VersionCode);
                 Assert.Equal("1.2", info.VersionName);
                 Assert.Equal("Demo App", info.getAppName(null, null));
+            }
+        }
+
+        // The icon the application names (@drawable/icon), read back from its file at its size.
+        [Fact]
+        public void TheIconIsReadBackAtItsSize()
+        {
+            using (var info = new ApkInfo(Apk()))
+            {
+                Assert.True(info.GetApkInfo());
+                Assert.Equal(Icon, info.AppIcon);
             }
         }
 
