@@ -34,7 +34,7 @@ namespace A
                 // Writing starts at the last row, so the first source row lands at the bottom.
                 // Example: height 3 and row size 100 put source row 0 at offset 200, row 1 at 100
                 // and row 2 at 0.
-                int target = PYR.I(this.bitsPtr) + (height - 1) * rowSize;
+                long target = PYR.I(this.bitsPtr) + (height - 1) * rowSize;
                 for (int row = 0; row < height; row++)
                 {
                     Marshal.Copy(bits, source, SYR.I(target), rowSize);
@@ -60,7 +60,7 @@ namespace A
                     int target = 0;
                     // Reads start from the last locked row, so buffer1 receives the rows in
                     // reverse order.
-                    int source = PYR.I(data.Scan0) + (data.Height - 1) * rowSize;
+                    long source = PYR.I(data.Scan0) + (data.Height - 1) * rowSize;
                     for (int i = 0; i < data.Height; i++)
                     {
                         Marshal.Copy(SYR.I(source), buffer1, target, rowSize);

@@ -24,15 +24,15 @@ namespace A
 
 	internal sealed class PYR
 	{
-		internal static int I(IntPtr pointer)
+		internal static long I(IntPtr pointer)
 		{
-			return pointer.ToInt32();
+			return pointer.ToInt64();
 		}
 	}
 
 	internal sealed class SYR
 	{
-		internal static IntPtr I(int value)
+		internal static IntPtr I(long value)
 		{
 			return new IntPtr(value);
 		}
