@@ -40,5 +40,18 @@ namespace Tests
                 Assert.Equal("Library/SMS/sms.db", check.ExecuteString("select relativePath from Files where fileID = '" + BackupService.GetBackupFileName("HomeDomain", "Library/SMS/sms.db") + "'"));
             }
         }
+
+        // A manifest not there before is made with the records and reported written.
+        [Fact]
+        public void ANewManifestIsReportedWritten()
+        {
+            File.Delete(path);
+            ManifestOptimizer task = new ManifestOptimizer(new VCX(path), new List<OCB> { OCB.I("Library/SMS/sms.db", "HomeDomain") }, false);
+            Assert.True(task.OB());
+            using (SQLiteHelper check = new SQLiteHelper(path))
+            {
+                Assert.Equal(1, check.ExecuteInt("select count(*) from Files"));
+            }
+        }
     }
 }

@@ -103,7 +103,8 @@ namespace AMDeviceNET.Data
                     }
                 }
                 // This overrides the copy result, so success depends only on whether the manifest
-                // exists afterwards.
+                // exists afterwards, read afresh (the facts read before it was written are kept).
+                this._ManifestDb.NL();
                 success = this._ManifestDb.SL;
                 JKN.I("Finished optimizing manifest database", MKN.Info);
             }
