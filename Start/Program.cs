@@ -243,16 +243,28 @@ namespace Start
 			try
 			{
 				// BFL's scan task (what BFL.Instance.I starts on a worker thread), run here on this
-				// thread, so that a failure reaches the report below instead of the worker.
+				// thread, so that a failure reaches the report below instead of the worker. The
+				// task's own error is reported, not the failure of the error log that follows it
+				// (026's task log reads its hidden table TAN); the backups are listed only when the
+				// scan made their list (Backups throws before).
 				YMN scan = new PFL(BFL.Instance, null, null);
-				scan.OB();
+				try
+				{
+					scan.OB();
+				}
+				catch (Exception) when (scan.Error != null)
+				{
+				}
 				if (scan.Error != null)
 				{
 					Report("BlackBerry backups (006): the scan", scan.Error);
 				}
-				foreach (YPW backup in BFL.Instance.Backups ?? new YPW[0])
+				else
 				{
-					Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					foreach (YPW backup in BFL.Instance.Backups)
+					{
+						Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					}
 				}
 			}
 			catch (Exception ex)
