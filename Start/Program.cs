@@ -18,7 +18,7 @@ namespace Start
 			ListDeviceNodes();
 			ListItunesBackups();
 			SymbianDeviceManager symbian = StartSymbianDevices();
-			StartMacUsbDevices();
+			Action stopMacUsbDevices = StartMacUsbDevices();
 			ListAndroidDevices();
 			Action stopIosDevices = StartIosDevices();
 			ListBackups();
@@ -27,6 +27,7 @@ namespace Start
 			{
 			}
 			StopSymbianDevices(symbian);
+			stopMacUsbDevices();
 			stopIosDevices();
 			Console.WriteLine("stopped");
 			return 0;
@@ -129,22 +130,25 @@ namespace Start
 		}
 
 		// USB devices on macOS (011): IOKit reports each USB device that attaches or detaches. The
-		// watcher is the Mac's, which the program tells from the system facts (JEN.OL).
-		private static void StartMacUsbDevices()
+		// watcher is the Mac's, which the program tells from the system facts (JEN.OL); stopped
+		// when the input closes.
+		private static Action StartMacUsbDevices()
 		{
 			try
 			{
 				if (!JEN.OL)
 				{
 					Console.WriteLine("macOS USB devices: not available: not a Mac");
-					return;
+					return () => { };
 				}
 				DeviceWatcher.DeviceChanged += OnMacUsbDevice;
 				DeviceWatcher.Start(null);
+				return () => DeviceWatcher.Stop();
 			}
 			catch (Exception ex)
 			{
 				Report("macOS USB devices", ex);
+				return () => { };
 			}
 		}
 
