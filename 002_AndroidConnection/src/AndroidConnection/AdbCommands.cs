@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using A;
 
 namespace ZALRELIN.Device.Connection
@@ -157,6 +158,13 @@ namespace ZALRELIN.Device.Connection
 			string output = null;
 			if (!RunShell(task, serial, "dumpsys package " + packageName, 20000, ref output))
 				return false;
+			return ParsePackageVersion(output, out versionName, out versionCode);
+		}
+
+		private static bool ParsePackageVersion(string output, out string versionName, out int versionCode)
+		{
+			versionName = null;
+			versionCode = 0;
 			foreach (string field in output.Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				if (versionName == null && field.StartsWith("versionName=", StringComparison.Ordinal))
@@ -165,6 +173,68 @@ namespace ZALRELIN.Device.Connection
 					int.TryParse(field.Substring("versionCode=".Length), out versionCode);
 			}
 			return versionName != null;
+		}
+
+		/// <summary>
+		/// Asks the device for the installed version of a package (the package manager's dump, as
+		/// TryGetPackageVersion); throws PackageCheckException when adb cannot ask it.
+		/// </summary>
+		private static bool QueryPackageVersion(GJN task, string serial, string packageName, out string versionName, out int versionCode)
+		{
+			string output = null;
+			if (!RunShell(task as YMN, serial, "dumpsys package " + packageName, 20000, ref output))
+				throw new PackageCheckException(string.Format("adb could not read the package {0} on the device {1}", packageName, serial));
+			return ParsePackageVersion(output, out versionName, out versionCode);
+		}
+
+		/// <summary>
+		/// Whether the package is on the device (BX's helper-app check, BW.I): Same when it is
+		/// installed (no APK is given to compare it with), NotInstalled when the package manager
+		/// names no version of it. PackageCheckException when adb cannot ask the device.
+		/// </summary>
+		public static PackageComparison CheckPackage(string packageName, string serial, GJN task)
+		{
+			string versionName;
+			int versionCode;
+			return QueryPackageVersion(task, serial, packageName, out versionName, out versionCode) ? PackageComparison.Same : PackageComparison.NotInstalled;
+		}
+
+		/// <summary>
+		/// Compares an APK on this computer with the installed package of its name (BX's check
+		/// of the helper app's APK, BW.Z): NotInstalled when the device has no such package, Same
+		/// when the versions are equal (the version codes when both have one, else the version
+		/// names), Different otherwise. PackageCheckException when the APK cannot be read or adb
+		/// cannot ask the device.
+		/// </summary>
+		public static PackageComparison CheckApk(string apkPath, string serial, GJN task)
+		{
+			string packageName, apkVersionName;
+			int apkVersionCode;
+			try
+			{
+				using (ApkInfo apk = new ApkInfo(apkPath))
+				{
+					if (!apk.GetManifestInfo())
+						throw new PackageCheckException(string.Format("{0} holds no Android manifest", apkPath));
+					packageName = apk.PackageName;
+					apkVersionName = apk.VersionName;
+					apkVersionCode = apk.VersionCode;
+				}
+			}
+			catch (PackageCheckException)
+			{
+				throw;
+			}
+			catch (Exception ex)
+			{
+				throw new PackageCheckException(string.Format("the APK {0} could not be read", apkPath), ex);
+			}
+			string versionName;
+			int versionCode;
+			if (!QueryPackageVersion(task, serial, packageName, out versionName, out versionCode))
+				return PackageComparison.NotInstalled;
+			bool same = apkVersionCode > 0 && versionCode > 0 ? apkVersionCode == versionCode : string.Equals(apkVersionName, versionName, StringComparison.Ordinal);
+			return same ? PackageComparison.Same : PackageComparison.Different;
 		}
 
 		public static bool TryGetSerialNumber(YMN task, string serial, int timeout, ref string serialNumber)
@@ -234,6 +304,100 @@ namespace ZALRELIN.Device.Connection
 		public static OJN CreateStateWatcher(YMN task, string serial, SyncCompletedHandler completed, object state)
 		{
 			return new StateWatcher(ToolPath(null), "get-state", serial, completed, state);
+		}
+
+		/// <summary>
+		/// adb's install of an APK on this computer (adb install), for BX's helper app and
+		/// AppInfo's install: the source's own file, or a copy of its content when it is no local
+		/// file.
+		/// </summary>
+		public static YMN CreateInstallTask(string serial, KDN apk, DIP location, LIP options, SyncCompletedHandler completed, object state)
+		{
+			return new InstallTask(ToolPath(null), serial, "install", apk, null, location, options, completed, state);
+		}
+
+		/// <summary>
+		/// The install of an APK already on the device, by its path there, through the device's
+		/// package manager (adb shell pm install): AppInfo moves an app so, reinstalling its own
+		/// APK (its source dir) at the new location.
+		/// </summary>
+		public static YMN CreateInstallTask(string serial, string devicePath, DIP location, LIP options, SyncCompletedHandler completed, object state)
+		{
+			return new InstallTask(ToolPath(null), serial, "shell pm install", null, devicePath, location, options, completed, state);
+		}
+
+		/// <summary>
+		/// The install as a process task: it reports the step IAN.Installing before adb runs (BX
+		/// adds its launch step then), and fails unless adb answers "Success" (adb and pm print
+		/// "Failure [REASON]", and older ones end with 0 all the same), with that answer as its
+		/// error text. The options: the location (DIP) Z the phone's memory (-f), DL the external
+		/// storage (-s); the flags (LIP) DL replace the installed app (-r), LL allow a lower
+		/// version (-d). No file says what the LIP flags mean: a guess from their use (an
+		/// update and a move both pass 3; 019's install adds DL for its "extra" flag).
+		/// </summary>
+		internal class InstallTask : OJN
+		{
+			private readonly string serial;
+			private readonly string command;
+			private readonly KDN apk;
+			private readonly string devicePath;
+
+			public InstallTask(string program, string serial, string command, KDN apk, string devicePath, DIP location, LIP options, SyncCompletedHandler completed, object state)
+				: base(new ProcessStartInfo(program), completed, state)
+			{
+				this.serial = serial;
+				this.apk = apk;
+				this.devicePath = devicePath;
+				StringBuilder text = new StringBuilder(command);
+				if ((options & LIP.DL) == LIP.DL)
+					text.Append(" -r");
+				if ((options & LIP.LL) == LIP.LL)
+					text.Append(" -d");
+				if (location == DIP.Z)
+					text.Append(" -f");
+				else if (location == DIP.DL)
+					text.Append(" -s");
+				this.command = text.ToString();
+			}
+
+			protected override bool I(object state)
+			{
+				string copy = null;
+				try
+				{
+					string path = devicePath;
+					if (apk != null)
+					{
+						path = apk.Z;
+						if (string.IsNullOrEmpty(path) || !File.Exists(path))
+						{
+							copy = path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".apk");
+							using (Stream source = apk.HL(FileOptions.SequentialScan))
+							using (Stream target = File.Create(copy))
+								source.CopyTo(target);
+						}
+					}
+					cp.Arguments = Arguments(string.Format("{0} \"{1}\"", command, path), serial);
+					// No file gives the step's text: the step's value names it.
+					WB(IAN.Installing.ToString(), IAN.Installing);
+					bool ok = base.I(state);
+					string answer = ((QL as string) ?? string.Empty) + (base.WL ?? string.Empty);
+					foreach (string line in answer.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						if (line.Trim().StartsWith("Success", StringComparison.Ordinal))
+							return ok;
+					}
+					answer = answer.Trim();
+					int failure = answer.IndexOf("Failure", StringComparison.Ordinal);
+					WL = failure >= 0 ? answer.Substring(failure) : answer;
+					return false;
+				}
+				finally
+				{
+					if (copy != null && File.Exists(copy))
+						File.Delete(copy);
+				}
+			}
 		}
 
 		/// <summary>
