@@ -7,5 +7,8 @@ namespace ZALRELIN.Device.Connection
 	{
 		ConnectionState,
 		AdbState,
+		// The last failed install of the helper app on the device (003's PGW.WL: error code and
+		// text); no other key has that meaning.
+		InstallError,
 	}
 }
