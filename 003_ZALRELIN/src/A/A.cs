@@ -1168,7 +1168,7 @@ namespace A
 			// Setup commands run only while the path from string 188 is missing on the device.
 			// Their results are ignored.
 			if (!lt.JW.XL(IJ.I (188))) {
-				command = string.Format(IJ.I (235), OZW.Z);
+				command = string.Format(IJ.I (235), ConfigurationFile.DataDirectory);
 				bool installed = BW.RunCommand (null, command, lt.AW.PY, ref output);
 				command = IJ.I (316);
 				bool started = BW.RunCommand (null, command, lt.AW.PY, ref output);

@@ -1,5 +1,7 @@
 using DM = ZALRELIN.Device.Android.Protocols.Packets.IQuerySyncResult;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
+using VW = ZALRELIN.Device.Connection.PackageComparison;
+using HL = ZALRELIN.Device.Connection.PackageCheckException;
 using OJ = A.ConnectorUpdateTask;
 using System;
 using System.Xml;
@@ -226,7 +228,7 @@ namespace A
 			YMN task;
 			if (source != null)
 			{
-				task = EW.I(((RUQ)this.device.VW).DB.PY, source, XW.Default, options, completed, state);
+				task = BW.CreateInstallTask(((RUQ)this.device.VW).DB.PY, source, DIP.I, options, completed, state);
 			}
 			else
 			{
@@ -298,7 +300,9 @@ namespace A
 
 		/// <summary>
 		/// Starts the background task at most once, and only when the settings value differs from
-		/// LJ.DL and the OZW.Z.Z.OL flag is set.
+		/// LJ.DL and the settings allow downloads (OZW.Z.Z.OL: Paths.DownloadProducts, a guess: no
+		/// file names this flag; that setting switches downloading on, and the task downloads the
+		/// newest helper app).
 		/// </summary>
 		public void JU()
 		{
@@ -306,7 +310,7 @@ namespace A
 			{
 				if (this.settings.Kind != LJ.DL)
 				{
-					if (OZW.Z.Z.OL)
+					if (ConfigurationFile.Default.Paths.DownloadProducts)
 					{
 						this.backgroundTask = new PJ(this.device, null, AJ.I);
 						this.backgroundTask.PL();
@@ -340,7 +344,7 @@ namespace A
 			{
 				try
 				{
-					VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, PZ.I);
+					VW result = BW.CheckPackage(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, null);
 
 					return !(result == VW.NotInstalled);
 				}
@@ -353,7 +357,7 @@ namespace A
 
 		public bool OS(GJN package)
 		{
-			VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, package);
+			VW result = BW.CheckPackage(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, package);
 
 			return result == VW.Same;
 		}
@@ -367,7 +371,7 @@ namespace A
 
 			try
 			{
-				VW result = BW.Z(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, package);
+				VW result = BW.CheckApk(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, package);
 
 				same = result == VW.Same;
 			}
@@ -380,7 +384,7 @@ namespace A
 
 		public XJN OS(SyncCompletedHandler completed, object state)
 		{
-			VW result = BW.I(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, PZ.I);
+			VW result = BW.CheckPackage(this.settings.PackageName, ((RUQ)this.device.VW).DB.PY, null);
 
 			XJN task = new VJN(result == VW.Same, string.Empty, completed, state);
 
@@ -393,7 +397,7 @@ namespace A
 
 			try
 			{
-				VW result = BW.Z(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, PZ.I);
+				VW result = BW.CheckApk(this.settings.ApkPath, ((RUQ)this.device.VW).DB.PY, null);
 
 				same = result == VW.Same;
 			}
