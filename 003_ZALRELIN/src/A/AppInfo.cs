@@ -1,5 +1,6 @@
 using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
 using II = ZALRELIN.Device.Android.Protocols.AsyncTask.FileRetrieveTask;
+using EW = ZALRELIN.Device.Connection.AdbCommands;
 
 namespace A
 {
@@ -90,7 +91,7 @@ namespace A
             // OnMoveCompleted is combined ahead of the caller's handler so the flags are cleared
             // and the app refreshed before the caller sees completion.
             func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-            return EW.I(((RUQ)this.device.Manager.VW).DB.PY, this.SourceDir, location, (NW)3, func, state);
+            return EW.CreateInstallTask(((RUQ)this.device.Manager.VW).DB.PY, this.SourceDir, location, (LIP)3, func, state);
         }
 
         private void OnMoveResponse(object sender, IQResponseEventArgs e)
@@ -130,7 +131,7 @@ namespace A
             {
                 SyncCompletedHandler func = new SyncCompletedHandler(this.OnInstallCompleted);
                 func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-                return EW.I(this.device.Manager.AW.PY, file, location, mode, func, state);
+                return EW.CreateInstallTask(this.device.Manager.AW.PY, file, location, mode, func, state);
             }
 
             string watchPath = this.GetInstallDirectory(this.device.Manager.LL);
