@@ -10,8 +10,8 @@ namespace A
 	/// App requests of the app service (IO) and its apps (AppInfo), over the built app requests
 	/// DER: the app's record, its icon, its move to the SD card, the running apps. AppInfo's
 	/// details and stop (WR.Z, WR.DL by package) send queries whose names are only in the hidden
-	/// table at no known offset, so they fail plainly; the paged app list (WR.Z by count) is not
-	/// written (its info type VJP is in no file).
+	/// table at no known offset, so they fail plainly; the paged app list (WR.Z by count, the app
+	/// list AO's first load) is DER's app info query by page.
 	/// </summary>
 	internal static class WR
 	{
@@ -39,6 +39,16 @@ namespace A
 			return client.MoveApp(packageName, responseHandler, completed, state);
 		}
 	
+		/// <summary>
+		/// The phone's apps in pages of count (AO's first load; each page goes to the response
+		/// handler, its progress to the page handler): the app info query that AO's other table
+		/// kind sends for its list, with the same read action and system flag.
+		/// </summary>
+		internal static IQuerySyncResult Z(UR client, int count, IQResponseEventHandler responseHandler, VJP progress, SyncCompletedHandler completed, object state)
+		{
+			return client.Query(new IQPacket(IQPacketType.get, new AppInfoQuery(MediaAction.read, count, true)), responseHandler, progress, completed, state);
+		}
+
 		/// <summary>The app's details (AppInfo.RequestDetails, its storage list's Reload, the hub's app list).</summary>
 		internal static IQuerySyncResult Z(UR client, string packageName, IQResponseEventHandler responseHandler, SyncCompletedHandler completed, object state)
 		{
