@@ -4,11 +4,9 @@ using System.Xml.Serialization;
 using System.IO;
 using ZALRELIN.Device.Android;
 using System.Diagnostics;
-using ZALRELIN.Utility;
-using ZALRELIN.Utility.Serialization;
+using Utility;
 using System.Collections.Generic;
 using AndroidDevice;
-using ZALRELIN.MobileDevice.Android.WMB;
 
 namespace AndroidDevice
 {
@@ -300,7 +298,7 @@ namespace AndroidDevice
                     textVersion = ser.Deserialize(reader) as TextVersion;
                 }
                 string curVserionCode = textVersion.Version;
-                string onlineVersionCode = Network.Instance.DownloadUrlContent(AndroidClientHelperConfigFile.Instance().ApkOnlineVersionUrl, 10000);//获取服务器上的版本号.
+                string onlineVersionCode = UYN.DownloadString(AndroidClientHelperConfigFile.Instance().ApkOnlineVersionUrl, 10000);//获取服务器上的版本号.
                 if (!string.IsNullOrEmpty(onlineVersionCode))
                 {
                     // Both strings must parse as System.Version, with two to four numeric parts,
@@ -328,7 +326,7 @@ namespace AndroidDevice
             string onlinefile = AndroidClientHelperConfigFile.Instance().ApkOnlineConfigFile;
             try
             {
-                SaveFileOperator optor = new SaveFileOperator(AndroidClientHelperConfigFile.Instance().ApkOnlineConfigFile, onlinefile, string.Empty, FileType.RecoveryConfigFile, null);
+                SaveFileOperator optor = new SaveFileOperator(localfile, onlinefile, string.Empty, FileType.RecoveryConfigFile, null);
                 downloadResult = optor.Save(true);
             }
             catch (Exception ex)
