@@ -38,6 +38,12 @@ namespace A
         // count (I = 0, Z = 1, DL = 2 ... GL = 1 << 18).
         Supported = 128, UpgradeOnly = 256, Android = 512, Application = 1024,
         PropertySummary = 2048, Audio = 4096, Attachments = 8192, ReadOnlyThirdParty = 16384,
-        GL = 262144
+        GL = 262144,
+        // 016's names: the scope of its iPod libraries (SLO gives IPOD; WWO starts from (KIN)3,
+        // the same value), and the flag WWO clears when a refresh fails and sets when it succeeds.
+        // The obfuscated I is a bit WWO clears with ~, so not None; the first name goes to the
+        // first flag declared, Task (a guess: no file reads it).
+        IPOD = All,
+        I = Task
     }
 }

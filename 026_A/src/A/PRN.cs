@@ -31,6 +31,11 @@ namespace A
         QA = Canceled,
         // 006's name for a cancelled list sync.
         PL = Canceled,
+        // 016's WWO names: BL for an upload, removal or job that ended well (set after the copy,
+        // tested before the track is written into the photo database), AL for one that was
+        // cancelled (its entry is taken out again and the state kept, not overwritten with BL).
+        BL = Succeeded,
+        AL = Canceled,
         TimedOut = 4,
         Changed = 5,
         Unchanged = 6
