@@ -128,6 +128,24 @@ namespace A
         }
 
         /// <summary>
+        /// Makes a new, empty artwork database in a new collection for a device generation (SLO's
+        /// and WWO's refresh, when the device has none; on true they write it out with
+        /// I(ACV, Stream)). Written from those callers: false for a null collection, as every form
+        /// here gives. Which member of the engine's collection (ACV, a COM interface whose members
+        /// are fixed by their order) makes the database no file shows: of its members no file
+        /// calls (I, Z, VL, GL) none takes the generation alone, so a collection the engine does
+        /// give fails plainly here.
+        /// </summary>
+        public static bool I(ACV collection, int generation)
+        {
+            if (null == collection)
+            {
+                return false;
+            }
+            throw new NotSupportedException("the artwork engine's member that makes a new database for device generation " + generation + " is in no file");
+        }
+
+        /// <summary>
         /// Returns the next anchor: the stored value plus one, or 101 when the stored value is
         /// zero; returns 0 for a null collection.
         /// </summary>
