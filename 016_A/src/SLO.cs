@@ -10,6 +10,7 @@ namespace A
     using System.Threading;
     using ERX = ZALRELIN.Serialization.NSArray;
     using FRX = ZALRELIN.Serialization.NSDictionary;
+    using DUV = A.StreamFileAbstraction;
     using Syromex.Multimedia.MetaTags;
 
     internal class SLO : PDO, ZUV, IDisposable
@@ -1180,7 +1181,7 @@ namespace A
                 {
                     double seekTime = 3.0;
                     image2 = info.GetThumbnail(filePath, new LTW(fileStream, filePath, false), 480, 240, FAR.FrameTypeJPEG, ref seekTime);
-                    using (Image image3 = PNR.I(image2))
+                    using (Image image3 = PNR.kr(PNR.I(PNR.I(image2))))
                     {
                         bitmap = new Bitmap(image3);
                     }

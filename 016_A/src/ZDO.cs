@@ -606,7 +606,9 @@ namespace A
                     {
                         string toolPath = System.IO.Path.Combine(ConfigurationFile.AppDirectory, UBO.I(10212));
                         string arguments = string.Format(UBO.I(10249), rootDirectory);
-                        XJN process = YBB.Z(arguments, toolPath);
+                        // YBB.Z: a process task of the tool, started (002's AdbCommands makes one of any program).
+                        OJN process = ZALRELIN.Device.Connection.AdbCommands.CreateProcessTask(toolPath, arguments, null, null);
+                        process.PL();
                         process.VB(5000);
                         if (System.IO.File.Exists(dbPath))
                         {
