@@ -9,9 +9,11 @@ namespace A
     /// 016's wrapper over the native iTunesDB/PhotoDB engine's database object YCV, written from
     /// its callers (the library SLO, the iPhone library WWO, the device library JWO): each call
     /// hands its arguments on to the engine and gives back what the engine answers, turning the
-    /// library's track records (BDO) into the engine's record (VCV) and back. The engine object is
-    /// created by FCV from iMobileDevice.dll with class GUIDs read from UBO; neither is on these
-    /// machines, so opening a database stops there.
+    /// library's track records (BDO) into the engine's record (VCV) and back. Where the members
+    /// SLO and WWO call on the engine object themselves (TL, HL, YL, EL, DW, KL) do a form's job,
+    /// the form is written over them; each other form hands on to one member of YCV. The engine
+    /// object is created by FCV from iMobileDevice.dll with class GUIDs read from UBO; neither is
+    /// on these machines, so opening a database stops there.
     /// </summary>
     internal static class VUV
     {
@@ -178,12 +180,7 @@ namespace A
         /// <summary>The track record at index; the engine's result, 0 on success.</summary>
         internal static int I(int index, YCV database, out VCV record)
         {
-            int result = database.GetTrack(index, out record);
-            if (record == null)
-            {
-                record = new VCV();
-            }
-            return result;
+            return database.GetTrack(index, out record);
         }
 
         /// <summary>
