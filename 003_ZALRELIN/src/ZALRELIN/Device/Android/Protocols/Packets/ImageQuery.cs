@@ -5,8 +5,8 @@ using System.Drawing.Text;
 
 using A;
 
-using ZALRELIN.Device.Android.Serialization;
-using ZALRELIN.Device.Android.Drawing;
+// The serializer is 023's PMX, through the IQ packet as for the built packets (the namespaces
+// ZALRELIN.Device.Android.Serialization and .Drawing this file imported are in no file).
 
 namespace ZALRELIN.Device.Android.Protocols.Packets
 {

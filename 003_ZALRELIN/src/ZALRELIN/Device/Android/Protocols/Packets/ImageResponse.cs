@@ -2,7 +2,8 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 using A;
-using ZALRELIN.Device.Android.Serialization;
+// The serializer is 023's PMX, through the IQ packet as for the built packets (the namespace
+// ZALRELIN.Device.Android.Serialization this file imported is in no file).
 
 namespace ZALRELIN.Device.Android.Protocols.Packets
 {
@@ -56,82 +57,8 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         public string mimetype;
     }
 
-    #region VideoResponse AudioResponse
-
-    /// <summary>
-    /// Like ImageNode, but with a duration and a thumbnail in place of an orientation.
-    /// </summary>
-    [XmlRoot("video")]
-    public class VideoNode
-    {
-
-        [XmlAttribute("id")]
-        public int id;
-
-        public string path;
-        public string name;
-
-        [DefaultValue(0)]
-        public long duration;
-        [DefaultValue(0)]
-        public long size;
-
-        public MediaFolderNode folder;
-
-        public string thumbnail;
-
-        [XmlElement("addtime"), DefaultValue(0)]
-        public long addtime;
-
-        [DefaultValue(0)]
-        public long lastmodified;
-
-        public string mimetype;
-    }
-
-    /// <summary>
-    /// 文件夹
-    /// </summary>
-    public class MediaFolderNode
-    {
-        public int id;
-        public string path;
-        public string name;
-
-        public int folderCount;
-        public int fileCount;
-    }
-
-    /// <summary>
-    /// Like VideoNode, with title, artist and album added and no thumbnail.
-    /// </summary>
-    [XmlRoot("audio")]
-    public class AudioNode
-    {
-        [XmlAttribute("id")]
-        public int id;
-
-        public string title;
-        public string path;
-        public string name;
-        [DefaultValue(0)]
-        public long duration;
-        [DefaultValue(0)]
-        public long size;
-
-        public MediaFolderNode folder;
-        public string artist;
-        public string album;
-
-        [XmlElement("addtime"), DefaultValue(0)]
-        public long addtime;
-
-        [DefaultValue(0)]
-        public long lastmodified;
-
-        public string mimetype;
-
-    }
-
-    #endregion
+    // VideoNode, MediaFolderNode and AudioNode, which this file repeated in another shape, are
+    // built once: VideoNode in VideoResponse.cs, AudioNode in AudioResponse.cs (the shapes the
+    // video and music services read), MediaFolderNode in VideoResponse.cs with this copy's
+    // members (path, folderCount, fileCount) added.
 }

@@ -67,5 +67,11 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
 
         [XmlText]
         public string name;
+
+        // The members of the copy ImageResponse.cs held (elements there), which no file reads.
+        public string path;
+
+        public int folderCount;
+        public int fileCount;
     }
 }
