@@ -39,6 +39,11 @@ namespace A
         PL = Failed,
         // The names 017's sync objects set: before any sync, once it failed.
         NotSynced = None,
-        Error = Failed
+        Error = Failed,
+        // The names 003's photo service (the readable ImageDataSource) sets: while its list or its
+        // changes are sent, once it failed.
+        Listing = Running,
+        Synchronizing = Running,
+        Fail = Failed
     }
 }
