@@ -37,6 +37,16 @@ namespace A
 		CalendarSync = 1048576,
 		DP = 2097152,
 		RP = 4194304,
-		RJP = 8388608
+		RJP = 8388608,
+		// The names 003's photo service (the readable ImageDataSource) gives its folders and
+		// photos: browsable, readable and insertable, with Renamable and Deletable, make the hub's
+		// item start value 391 (which name takes which of the three low bits no file tells: a
+		// guess); a folder or photo made on this computer and not yet on the phone, and one being
+		// written to the phone, are the video item's RP and RJP (IN sets and clears them alike).
+		Browsable = Visible,
+		Readable = Sortable,
+		Insertable = Editable,
+		Local = RP,
+		Writing = RJP
 	}
 }

@@ -21,5 +21,11 @@ namespace A {
 		// are forced to) and the call-log recordings its count reads.
 		Ringtones = 12,
 		CallLogs = 13,
+		// The folder kinds 003's photo service (the readable ImageDataSource) names: the phone's
+		// Pictures folder (the library, as 025 gives its Pictures folder), the camera's DCIM
+		// folders (their photos are camera photos) and a folder of no kind.
+		Pictures = Library,
+		Dcim = Camera,
+		UnknownCategory = None,
     }
 }

@@ -28,6 +28,9 @@ namespace A
         // its music (CategoryIQ) and cloud media (GX's BL).
         All = 8192,
         CategoryIQ = 16384,
-        BL = 32768
+        BL = 32768,
+        // 003's photo service's data type (the readable ImageDataType): the photo sync kind, as
+        // 005's and 025's photo services give.
+        Image = PhotoSync
     }
 }

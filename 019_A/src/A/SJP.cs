@@ -23,6 +23,11 @@ namespace A {
         Mobile = Z,
         // 003's message service: switch the default SMS application back to the one recorded
         // before (its other modes make this tool the default).
-        Restore = 5
+        Restore = 5,
+        // 003's photo service (the readable ImageDataSource): keep what is loaded, load when not
+        // loaded yet, clear (the hub's other services take I, Z, DL so).
+        Keep = I,
+        Refresh = Z,
+        Clear = DL
     }
 }

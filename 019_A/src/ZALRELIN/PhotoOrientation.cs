@@ -12,6 +12,9 @@ namespace ZALRELIN
 		Down   =180,
 		// The names 005 (Normal) and 007 (Ninety) use for the same values.
 		Normal  =Up,
-		Ninety  =Left
+		Ninety  =Left,
+		// 003's photo item keeps a rotation in degrees beside its orientation (the readable
+		// Rotation): none.
+		RotateNone =Up
 	}
 }}
