@@ -38,6 +38,9 @@ namespace A
         // count (I = 0, Z = 1, DL = 2 ... GL = 1 << 18).
         Supported = 128, UpgradeOnly = 256, Android = 512, Application = 1024,
         PropertySummary = 2048, Audio = 4096, Attachments = 8192, ReadOnlyThirdParty = 16384,
-        GL = 262144
+        GL = 262144,
+        // The scope 003's photo service gives (the readable RemoteProtocol.multimedia; new value,
+        // after GL).
+        multimedia = 524288
     }
 }

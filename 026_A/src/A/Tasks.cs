@@ -39,7 +39,9 @@ namespace A
         // pulls, its device is synced both ways, its lists are read and written, and the
         // contacts, music, messages, message threads and app storage lists and GX's gg.
         Pull = 2048, TwoWay = 4096, ReadWrite = 8192, Contacts = 16384, Music = 32768, Sms = 65536,
-        SmsThread = 131072, Application = 262144, gg = 524288 }
+        SmsThread = 131072, Application = 262144, gg = 524288,
+        // 003's photo service's device data kind (the readable DeviceDataType.Image; new value).
+        Image = 1048576 }
     public delegate Boolean YRN(YMN task);
 
     /// <summary>
