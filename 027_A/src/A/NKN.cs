@@ -16,6 +16,10 @@ namespace A
 
         public static string VL(string path) { return FilePath.ToSlash(path); }
 
+        // 003's photo list (PhotoFileCollection) tests the root of a path it is given, as the
+        // video and music lists do with GetPathRoot.
+        public static string LL(string path) { return FilePath.GetPathRoot(path); }
+
         public static string I(string path, string extension) { return FilePath.ChangeExtension(path, extension); }
 
         public static string Z(string path1, string path2) { return FilePath.Combine(path1, path2); }

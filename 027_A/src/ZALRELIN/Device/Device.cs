@@ -46,7 +46,9 @@ namespace ZALRELIN.Device
 
         Picture = Image,
         // 005's name for an item whose type is not known yet.
-        Invalid = Unknown
+        Invalid = Unknown,
+        // 003's photo service's name for a photo whose type is not known.
+        UnknownMediaType = Unknown
     }
 
     [Flags]
@@ -124,6 +126,12 @@ namespace ZALRELIN.Device
         
         AllVideo = Movie | Podcast | iTunesU | MusicVideo | TVShow | HomeVideos,
 
-        AllAudio = Music | Podcast | iTunesU | MusicVideo | AudioBook
+        AllAudio = Music | Podcast | iTunesU | MusicVideo | AudioBook,
+
+        // The names 003's photo service gives its photos: those of the Pictures folder (no
+        // category) and the others (camera photos).
+        UnknownCategory = Unknown,
+
+        PhoneCamera = CameraPhoto
     }
 }
