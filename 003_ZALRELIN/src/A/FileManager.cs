@@ -294,6 +294,47 @@ namespace A
 			}
 		}
 
+		// The phone's folders that the photo service (the readable ImageDataSource) and the music
+		// list DI take as defaults (QW.FU, QW.KU, QW.HU), written from those callers. Another
+		// version read them from the phone (its media information's MtpRootFolder and
+		// MediaRootFolder); no request here loads them.
+
+		/// <summary>
+		/// The Pictures folder: the path at which the photo list makes its Pictures category
+		/// (ngImageCategoryList.PicturesCategory, on the SD card), the one folder it takes for
+		/// that category. Its parts are read from the part's hidden table.
+		/// </summary>
+		public string PicturesFolder
+		{
+			get
+			{
+				return NKN.BL(SDCardStorage.WL, IJ.I(6280), IJ.I(6289));
+			}
+		}
+
+		/// <summary>
+		/// The folder new photo folders go under and the photo list's folder when the phone names
+		/// none: no file shows which it is.
+		/// </summary>
+		public string MediaRootFolder
+		{
+			get
+			{
+				throw new System.NotSupportedException("FileManager.MediaRootFolder: no file shows the phone's default photo folder (another version read it from the phone's media information, which no request here loads).");
+			}
+		}
+
+		/// <summary>
+		/// The folder a song added by its bare file name goes into: no file shows which it is.
+		/// </summary>
+		public string MusicFolder
+		{
+			get
+			{
+				throw new System.NotSupportedException("FileManager.MusicFolder: no file shows the phone's default music folder.");
+			}
+		}
+
 		// The contracts' members (MTP, HIN) that the hub and its services read under their
 		// obfuscated names: the storages in the order the class lists them (internal, SD card,
 		// USB), the storage change, the storage sync and the kind.
