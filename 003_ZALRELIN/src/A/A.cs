@@ -8,6 +8,7 @@ using OM = A.ScreenCaptureHelper;
 using XM = A.SmsManager;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using QN = ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream;
+using QI = ZALRELIN.Device.Android.ImageDataSource;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -147,7 +148,8 @@ namespace A
 			}
 			
 			if (contactService != null) {
-				contactService.JU ();
+				// The photo service's release JU() is ImageDataSource.Reset.
+				contactService.Reset ();
 			}
 			
 			if (messageService != null) {

@@ -1,3 +1,6 @@
+using VI = ZALRELIN.Device.Android.ngImageCategory;
+using PI = ZALRELIN.Device.Android.PhotoFile;
+
 namespace A
 {
     using ZALRELIN.Device.Android.Protocols.Packets;
@@ -19,15 +22,17 @@ namespace A
                 VI folder = (VI)YV;
                 if (folder != null)
                 {
-                    foreach (NAP node in folder.IG)
+                    // The folder's and photo's obfuscated names (IG, TL, AL, JU) are their readable
+                    // members: Photos, Path, FileName, the service Parent and its hub Device.
+                    foreach (NAP node in folder.Photos)
                     {
                         PI item = (PI)node;
-                        base.BB(MediaRequests.ScanMediaFile(folder.JU.JU.Client, item.TL, null, AJ.I));
-                        string newPath = KEN.DL(folder.TL, item.AL);
-                        if (base.BB(MediaRequests.ScanMediaFile(folder.JU.JU.Client, newPath, null, AJ.I)))
+                        base.BB(MediaRequests.ScanMediaFile(folder.Parent.Device.Client, item.Path, null, AJ.I));
+                        string newPath = KEN.DL(folder.Path, item.FileName);
+                        if (base.BB(MediaRequests.ScanMediaFile(folder.Parent.Device.Client, newPath, null, AJ.I)))
                         {
                             item.GG();
-                            item.TL = newPath;
+                            item.Path = newPath;
                             item.YG();
                             item.DH();
                         }

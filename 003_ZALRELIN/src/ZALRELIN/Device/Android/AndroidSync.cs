@@ -1,4 +1,17 @@
 using UR = ZALRELIN.Device.Android.Connection;
+using MI = ZALRELIN.Device.Android.Protocols.AsyncTask.MediaScanTask;
+// This file's readable names are the contracts' (019, 026, 010), joined as 002's connection names
+// are; their values carry this file's names (see the enums).
+using ItemFlags = A.BNP;
+using SyncStatus = A.EIN;
+using ImageCategoryType = A.HNP;
+using ChangeState = A.RKQ;
+using SyncResult = A.PRN;
+using SyncMode = A.SJP;
+using ImageDataType = A.NNP;
+using DeviceDataType = A.UIN;
+using RemoteProtocol = A.KIN;
+using Rotation = ZALRELIN.Device.PhotoOrientation;
 using A;
 using System;
 using System.Collections.Generic;
@@ -47,7 +60,7 @@ namespace ZALRELIN.Device.Android
             // Status is set before the request starts, so it reads Listing until OnListResult
             // reports otherwise.
             this._syncStatus = SyncStatus.Listing;
-            return OR.I(device.Client, pageSize, new IQResponseEventHandler(OnListResult), options, totalCompletedHandle, userToken);
+            return MediaRequests.GetPhotoInfo(device.Client, pageSize, new IQResponseEventHandler(OnListResult), options, totalCompletedHandle, userToken);
         }
 
         public XJN SyncChanges(SyncCompletedHandler totalCompletedHandle, SyncItemCompletedHandler itemCompletedHandle, object userToken)
@@ -211,13 +224,13 @@ namespace ZALRELIN.Device.Android
                     }
                     if (response.IsLastPage)
                     {
-                        // TY.I stands as the exempt category unless the list is empty, in which
-                        // case the default folder is created so at least one category always
-                        // remains.
-                        ngImageCategory PicturesImage = TY.I;
+                        // No category is exempt (null; TY.I, a null holder of another version)
+                        // unless the list is empty, in which case the default folder is created
+                        // so at least one category always remains.
+                        ngImageCategory PicturesImage = null;
                         if (_ResultList.Count == 0)
                         {
-                            string defaultPath = device.QW.KU;
+                            string defaultPath = device.QW.MediaRootFolder;
                             PicturesImage = _ResultList.GetImageCategory(defaultPath);
                             if (PicturesImage == null)
                             {
@@ -259,7 +272,7 @@ namespace ZALRELIN.Device.Android
         #region IDataSource命令
         public XJN SyncRemove(SyncCompletedHandler completedHandle, object userToken)
         {
-            return Connection.VL(new IQPacket(IQPacketType.set, new MediaIQQuery(IJ.I(6413), MediaAction.remove)), new IQResponseEventHandler(OnRemoveResult), completedHandle, userToken);
+            return Connection.Query(new IQPacket(IQPacketType.set, new MediaIQQuery(IJ.I(6413), MediaAction.remove)), new IQResponseEventHandler(OnRemoveResult), completedHandle, userToken);
         }
         void OnRemoveResult(object sender, IQResponseEventArgs e)
         {
@@ -387,6 +400,30 @@ namespace ZALRELIN.Device.Android
         }
 
         #endregion
+        #region XAP (019's photo service contract, as the hub hands it out), through the readable members
+
+        // The readable DeviceDataType, MediaDataType and Protocol stand for CIN.WL, XNP.TW and
+        // HIN.DL by their groups (Protocol beside SyncVersion, which HIN also holds; the media data
+        // type beside XNP's file types and image helper): a guess, as no caller reads them.
+        XJN HIN.I(SyncCompletedHandler handler, object state) { return SyncList(handler, state); }
+        KIN HIN.DL { get { return Protocol; } }
+        UIN CIN.WL { get { return DeviceDataType; } }
+        XJN FIN.LL(SyncCompletedHandler handler, object state) { return SyncChanges(handler, state); }
+        XJN DRN.LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, object state) { return SyncChanges(handler, itemHandler, state); }
+        XJN BJP.I(SyncCompletedHandler handler, object state) { return SyncList(handler, state); }
+        XJN BJP.I(int pageSize, VJP progress, SyncCompletedHandler handler, object state) { return SyncList(pageSize, progress, handler, state); }
+        // SW (clear the phone's photos), XW (from the phone) and NW (to the phone), as the message
+        // service SmsManager answers them.
+        XJN PJP.SW(SyncCompletedHandler handler, object state) { return SyncRemove(handler, state); }
+        XJN PJP.XW(SJP mode, SyncCompletedHandler handler, object state) { return SyncFromDevice(mode, handler, state); }
+        XJN PJP.NW(SJP mode, SyncCompletedHandler handler, object state) { return SyncToDevice(mode, handler, state); }
+        HJP PNP.LR { get { return StreamHelper; } }
+        int XAP.QR { get { return PhotoCount; } }
+        string[] XNP.JW { get { return LocalizedDataTypes; } }
+        JXP XNP.AW { get { return ImageHelper; } }
+        NNP XNP.TW { get { return MediaDataType; } }
+
+        #endregion
     }
     class ngImageCategory : XKQ<ngImageCategory.Wrapper>, RAP, ANP, JNP, RJP, IKQ, WRN, JJP
     {
@@ -406,11 +443,11 @@ namespace ZALRELIN.Device.Android
             // Pictures categories default to one device folder, every other type to another.
             if (type == ImageCategoryType.Pictures)
             {
-                defaultPath = parent.Device.QW.FU;
+                defaultPath = parent.Device.QW.PicturesFolder;
             }
             else
             {
-                defaultPath = parent.Device.QW.KU;
+                defaultPath = parent.Device.QW.MediaRootFolder;
             }
             this._parent = parent;
             _category = type;
@@ -441,7 +478,7 @@ namespace ZALRELIN.Device.Android
             // Folder id 3 or a path equal to the pictures folder makes this the non-renamable,
             // non-deletable Pictures category.
             if (this.QT.Id == 3 ||
-                String.Equals(relativeName, parent.Device.QW.FU, StringComparison.OrdinalIgnoreCase))
+                String.Equals(relativeName, parent.Device.QW.PicturesFolder, StringComparison.OrdinalIgnoreCase))
             {
                 _category = ImageCategoryType.Pictures;
                 _flags = ItemFlags.Browsable | ItemFlags.Readable | ItemFlags.Insertable;
@@ -481,7 +518,7 @@ namespace ZALRELIN.Device.Android
         }
         public JN CreateChangeWork(SyncItemCompletedHandler completedHandle, object userToken)
         {
-            JN operation = DY.I;
+            JN operation = null;
             switch (base.WY)
             {
                 case ChangeState.Deleted:
@@ -497,7 +534,9 @@ namespace ZALRELIN.Device.Android
                             DH();
                             if (completedHandle != null)
                             {
-                                completedHandle(this, new SyncItemCompletedEventArgs(userToken, this, SyncResult.Successful, 0, String.Empty, CallStatusCode.Success));
+                                // CallStatusCode.Success of another version: SRN.Delete, what the
+                                // music item (UN) reports for the same local removal.
+                                completedHandle(this, new SyncItemCompletedEventArgs(userToken, this, SyncResult.Successful, 0, String.Empty, SRN.Delete));
                             }
                         }
                     }
@@ -570,8 +609,8 @@ namespace ZALRELIN.Device.Android
             set
             {
                 // Path is rebuilt from the parent folder plus the new title, e.g. "DCIM/Old"
-                // renamed to "New" gives "DCIM/New", only when FH.I reports a difference.
-                if (FH.I(value, this.QT.Title))
+                // renamed to "New" gives "DCIM/New", only when the title differs.
+                if (value != this.QT.Title)
                 {
                     this.QT.Title = value;
                     this.QT.Path = NKN.Z(NKN.DL(this.QT.Path), value);
@@ -606,6 +645,14 @@ namespace ZALRELIN.Device.Android
         {
             get { return _photos; }
         }
+        #endregion
+        #region RAP (019's photo folder contract), through the readable members
+
+        string ANP.TL { get { return Path; } }
+        BNP JNP.GL { get { return Flags; } }
+        XJN JNP.FL(GDN target, Size size, SyncCompletedHandler handler, object state) { return ReadThumbnail(target, size, handler, state); }
+        XJN WRN.LL(SyncItemCompletedHandler handler, object state) { return Apply(handler, state); }
+
         #endregion
 
         public class Wrapper : NKQ
@@ -678,8 +725,8 @@ namespace ZALRELIN.Device.Android
                 this.QT.Extension = System.IO.Path.GetExtension(ReSendPhotoFileNode.path).TrimStart('.');
             }
             this.QT.FileSize = ReSendPhotoFileNode.size;
-            this.QT.AddTime = UM.DL(ReSendPhotoFileNode.addtime);
-            this.QT.LastModified = UM.DL(ReSendPhotoFileNode.lastmodified);
+            this.QT.AddTime = ConvertHelper.FromUnixTimestamp(ReSendPhotoFileNode.addtime);
+            this.QT.LastModified = ConvertHelper.FromUnixTimestamp(ReSendPhotoFileNode.lastmodified);
             if (_category.Category == ImageCategoryType.Pictures)
             {
                 this.QT.CategoryType = MediaCategoryType.UnknownCategory;
@@ -697,7 +744,7 @@ namespace ZALRELIN.Device.Android
         }
         public JN CreateChangeWork(SyncItemCompletedHandler completedHandle, object userToken)
         {
-            JN operation = DY.I;
+            JN operation = null;
             switch (base.WY)
             {
                 case ChangeState.Deleted:
@@ -713,7 +760,9 @@ namespace ZALRELIN.Device.Android
 
                         if (completedHandle != null)
                         {
-                            completedHandle(this, new SyncItemCompletedEventArgs(userToken, this, SyncResult.Successful, 0, String.Empty, CallStatusCode.Success));
+                            // CallStatusCode.Success of another version: SRN.Delete, what the
+                            // music item (UN) reports for the same local removal.
+                            completedHandle(this, new SyncItemCompletedEventArgs(userToken, this, SyncResult.Successful, 0, String.Empty, SRN.Delete));
                         }
                     }
                     break;
@@ -757,7 +806,7 @@ namespace ZALRELIN.Device.Android
                 // "DCIM/a.jpg" with name "b" gives "DCIM/b.jpg".
                 string extension = NKN.QL(this.QT.Path);
                 string newPath = NKN.Z(NKN.DL(this.QT.Path), NKN.I(this.QT.Name, extension));
-                if (FH.I(newPath, this.QT.Path))
+                if (newPath != this.QT.Path)
                 {//只在改变时，更改
                     base.GG();
                     this.QT.Path = newPath;
@@ -790,11 +839,11 @@ namespace ZALRELIN.Device.Android
                 if (base.WY != ChangeState.Unchanged)
                 {
                     // Device metadata is applied only when the scan result is present.
-                    if (work.YV != null)
+                    if (work.Device != null)
                     {
-                        if (work.YV.mediascanner != null)
+                        if (work.Device.mediascanner != null)
                         {
-                            Update(work.YV.mediascanner);
+                            Update(work.Device.mediascanner);
                         }
                     }
                     DH();
@@ -938,6 +987,41 @@ namespace ZALRELIN.Device.Android
             get { return this.QT.ImageSize; }
         }
 
+        #region NAP (019's photo contract), through the readable members
+
+        // CXP's names as the music item UN answers them: AL the file name, TL the path, HL the
+        // extension, ZL the MIME type.
+        string CXP.AL { get { return FileName; } }
+        string CXP.TL { get { return Path; } }
+        string CXP.HL { get { return Extension; } }
+        string CXP.ZL { get { return MimeType; } }
+        // No readable member holds a photo's storage (the node's storeMedia is not kept): the
+        // default storage, as the video item IN keeps it.
+        QNP CXP.JL { get { return QNP.Unknown; } }
+        BNP CXP.GL { get { return Flags; } }
+        Stream CXP.YL(AKN access, FileOptions options) { return OpenStream(access, options); }
+        XJN CXP.EL(GDN target, SyncCompletedHandler handler, object state) { return ReadData(target, handler, state); }
+        XJN CXP.KL(KDN source, SyncCompletedHandler handler, object state) { return WriteData(source, handler, state); }
+        XJN CXP.FL(GDN target, Size size, SyncCompletedHandler handler, object state) { return ReadThumbnail(target, size, handler, state); }
+        XJN CXP.UL(KDN source, SyncCompletedHandler handler, object state) { return WriteMetadata(source, handler, state); }
+        // FXP's names as UN answers them: DW the name, LW the media type, WW the size, QW the time
+        // added, BW the time last changed.
+        string FXP.DW { get { return Name; } set { Name = value; } }
+        MediaType FXP.LW { get { return MediaType; } }
+        long FXP.WW { get { return FileSize; } }
+        DateTime FXP.QW { get { return AddTime; } }
+        DateTime FXP.BW { get { return LastModified; } }
+        Size LNP.UN { get { return ImageSize; } }
+        MediaCategoryType UXP.DI { get { return MediaCategory; } }
+        PhotoOrientation NAP.VR { get { return Orientation; } }
+        // The two doubles in the order both are declared (NAP: PR, OR; here the thumbnail's width,
+        // height): a guess, as no caller reads them.
+        double NAP.PR { get { return ThumbnailWidth; } }
+        double NAP.OR { get { return ThumbnailHeight; } }
+        XJN WRN.LL(SyncItemCompletedHandler handler, object state) { return Apply(handler, state); }
+
+        #endregion
+
         public class PhotoCache : NKQ
         {
             /// <summary>
@@ -1008,9 +1092,10 @@ namespace ZALRELIN.Device.Android
                 FileName = NKN.I(node.path);
                 Extension = NKN.QL(node.path).TrimStart('.');
                 FileSize = node.size;
-                Orientation = node.orientation;
-                AddTime = UM.DL(node.addtime);
-                LastModified = UM.DL(node.lastmodified);
+                // The node's ImageOrientation and PhotoOrientation hold the same degrees.
+                Orientation = (PhotoOrientation)node.orientation;
+                AddTime = ConvertHelper.FromUnixTimestamp(node.addtime);
+                LastModified = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 MimeType = node.mimetype;
             }
 
@@ -1026,9 +1111,9 @@ namespace ZALRELIN.Device.Android
                     {
                         node.path = Path;
                         node.size = FileSize;
-                        node.orientation = Orientation;
-                        node.addtime = UM.I(AddTime);
-                        node.lastmodified = UM.I(LastModified);
+                        node.orientation = (ImageOrientation)Orientation;
+                        node.addtime = ConvertHelper.ToUnixMilliseconds(AddTime);
+                        node.lastmodified = ConvertHelper.ToUnixMilliseconds(LastModified);
                         node.mimetype = MimeType;
                     }
                     node.name = Name;
@@ -1050,9 +1135,9 @@ namespace ZALRELIN.Device.Android
         /// <summary>
         /// Each change to the photo list also notifies the category list through JU.
         /// </summary>
-        protected override void II(AKQ item)
+        protected override void OnBeforeDataChanged(AKQ item)
         {
-            base.II(item);
+            base.OnBeforeDataChanged(item);
 
             ((PKQ)this._parent.Parent.Categories).JU();
         }
@@ -1096,6 +1181,16 @@ namespace ZALRELIN.Device.Android
         NAP JAP.UQ(object nodeId)
         {
             return GetPhoto(nodeId);
+        }
+
+        NAP JAP.Z(string path)
+        {
+            return CreatePhoto(path);
+        }
+
+        NAP JAP.Z(string path, MediaType mime, DateTime addtime, DateTime fileAltTime)
+        {
+            return CreatePhoto(path, mime, addtime, fileAltTime);
         }
 
         void JAP.Clear()
@@ -1149,7 +1244,7 @@ namespace ZALRELIN.Device.Android
                 }
                 // The Pictures category is created on first access if missing, so this getter can
                 // change the list.
-                ngImageCategory pictures = new ngImageCategory(_parent, NKN.BL(_parent.Device.QW.QA.WL, IJ.I(6280), IJ.I(6289)), ImageCategoryType.Pictures, ItemFlags.Browsable | ItemFlags.Readable | ItemFlags.Insertable | ItemFlags.Renamable | ItemFlags.Deletable);
+                ngImageCategory pictures = new ngImageCategory(_parent, NKN.BL(_parent.Device.QW.SDCardStorage.WL, IJ.I(6280), IJ.I(6289)), ImageCategoryType.Pictures, ItemFlags.Browsable | ItemFlags.Readable | ItemFlags.Insertable | ItemFlags.Renamable | ItemFlags.Deletable);
                 base.ListAdd(pictures);
                 pictures.DH();
                 return pictures;
@@ -1204,6 +1299,11 @@ namespace ZALRELIN.Device.Android
         RAP MAP.UQ(string path)
         {
             return GetImageCategory(path);
+        }
+
+        RAP MAP.Z(string path, HNP type)
+        {
+            return CreateCategory(path, type);
         }
 
         void MAP.Clear()
