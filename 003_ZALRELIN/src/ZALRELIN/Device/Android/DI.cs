@@ -35,8 +35,10 @@ namespace ZALRELIN.Device.Android
                 }
             }
             string il = path;
-            string im = owner.JU.QW.HU;
-            // A bare file name goes into the device's default folder (owner.JU.QW.HU).
+            // KN.JU is the helper app's connection; the storage service is the hub's (KN.Device).
+            string im = owner.Device.QW.MusicFolder;
+            // A bare file name goes into the phone's default music folder (QW.HU, written as
+            // FileManager.MusicFolder).
             if (string.IsNullOrEmpty(NKN.DL(path)))
             {
                 il = NKN.Z(im, path);

@@ -58,18 +58,23 @@ namespace ZALRELIN.Device.Android
         }
 
         /// <summary>
-        /// Stores the cover locally first, then uploads it; CoverSyncCompleted runs before the
-        /// caller's handler because it was added to the delegate first.
+        /// Uploads the song's file to its path (the file service's media upload, whose scan result
+        /// refreshes the record); CoverSyncCompleted runs before the caller's handler because it
+        /// was added to the delegate first.
         /// </summary>
         public XJN KL(KDN image, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             // 修改图像
-            QT.Cover = ((EUX)image).JL;
+            // The source's length is the song's size, as the video and photo items take it before
+            // their upload (IN.KL, PhotoFile.WriteData); it stood assigned to the storage kind
+            // Cover (a QNP, which JL answers), which a length cannot be.
+            QT.Size = ((EUX)image).JL;
             flags |= BNP.CoverChanged;
 
             ZALRELIN.Device.SyncCompletedHandler callback = new ZALRELIN.Device.SyncCompletedHandler(CoverSyncCompleted);
             callback += completed;
-            XJN req = owner.JU.JW.DL(TL, image, callback, state);
+            // The file service is the hub's (KN.JU is the helper app's connection, KN.Device the hub).
+            XJN req = owner.Device.JW.DL(TL, image, callback, state);
             return req;
         }
 
@@ -85,11 +90,12 @@ namespace ZALRELIN.Device.Android
                 {
                     if (WY != RKQ.Unchanged)
                     {
-                        if (request.YV != null && request.YV.mediascanner != null)
+                        // The upload's scan reply is MediaScanTask.Device (MI.YV of another version).
+                        if (request.Device != null && request.Device.mediascanner != null)
                         {
                             // Applies the media scan result returned with the upload, such as the
                             // new id and tags, before marking the item unchanged.
-                            InnerUpdate(request.YV.mediascanner);
+                            InnerUpdate(request.Device.mediascanner);
                         }
                         DH();
                     }
@@ -99,7 +105,7 @@ namespace ZALRELIN.Device.Android
 
         public XJN FL(GDN image, Size size, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
-            return owner.JU.JW.BL(QT.ID, size, TL, image, LW, completed, state);
+            return owner.Device.JW.BL(QT.ID, size, TL, image, LW, completed, state);
         }
 
         public XJN UL(KDN image, ZALRELIN.Device.SyncCompletedHandler completed, object state)
@@ -109,12 +115,12 @@ namespace ZALRELIN.Device.Android
 
         public XJN EL(GDN image, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
-            return owner.JU.JW.Z(TL, image, completed, state);
+            return owner.Device.JW.Z(TL, image, completed, state);
         }
 
         public Stream YL(AKN access, FileOptions options)
         {
-            return owner.JU.JW.QL(TL, access, options);
+            return owner.Device.JW.QL(TL, access, options);
         }
 
         internal void InnerRefresh()
