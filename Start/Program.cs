@@ -18,7 +18,7 @@ namespace Start
 			ListDeviceNodes();
 			ListItunesBackups();
 			SymbianDeviceManager symbian = StartSymbianDevices();
-			StartMacUsbDevices();
+			Action stopMacUsbDevices = StartMacUsbDevices();
 			ListAndroidDevices();
 			Action stopIosDevices = StartIosDevices();
 			ListBackups();
@@ -27,6 +27,7 @@ namespace Start
 			{
 			}
 			StopSymbianDevices(symbian);
+			stopMacUsbDevices();
 			stopIosDevices();
 			Console.WriteLine("stopped");
 			return 0;
@@ -129,22 +130,25 @@ namespace Start
 		}
 
 		// USB devices on macOS (011): IOKit reports each USB device that attaches or detaches. The
-		// watcher is the Mac's, which the program tells from the system facts (JEN.OL).
-		private static void StartMacUsbDevices()
+		// watcher is the Mac's, which the program tells from the system facts (JEN.OL); stopped
+		// when the input closes.
+		private static Action StartMacUsbDevices()
 		{
 			try
 			{
 				if (!JEN.OL)
 				{
 					Console.WriteLine("macOS USB devices: not available: not a Mac");
-					return;
+					return () => { };
 				}
 				DeviceWatcher.DeviceChanged += OnMacUsbDevice;
 				DeviceWatcher.Start(null);
+				return () => DeviceWatcher.Stop();
 			}
 			catch (Exception ex)
 			{
 				Report("macOS USB devices", ex);
+				return () => { };
 			}
 		}
 
@@ -243,16 +247,28 @@ namespace Start
 			try
 			{
 				// BFL's scan task (what BFL.Instance.I starts on a worker thread), run here on this
-				// thread, so that a failure reaches the report below instead of the worker.
+				// thread, so that a failure reaches the report below instead of the worker. The
+				// task's own error is reported, not the failure of the error log that follows it
+				// (026's task log reads its hidden table TAN); the backups are listed only when the
+				// scan made their list (Backups throws before).
 				YMN scan = new PFL(BFL.Instance, null, null);
-				scan.OB();
+				try
+				{
+					scan.OB();
+				}
+				catch (Exception) when (scan.Error != null)
+				{
+				}
 				if (scan.Error != null)
 				{
 					Report("BlackBerry backups (006): the scan", scan.Error);
 				}
-				foreach (YPW backup in BFL.Instance.Backups ?? new YPW[0])
+				else
 				{
-					Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					foreach (YPW backup in BFL.Instance.Backups)
+					{
+						Console.WriteLine("BlackBerry backup: {0} ({1}), made {2}", backup.I, backup.Z, backup.DL);
+					}
 				}
 			}
 			catch (Exception ex)
