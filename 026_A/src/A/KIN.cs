@@ -44,6 +44,9 @@ namespace A
         // The obfuscated I is a bit WWO clears with ~, so not None; the first name goes to the
         // first flag declared, Task (a guess: no file reads it).
         IPOD = All,
-        I = Task
+        I = Task,
+        // The scope 003's photo service gives (the readable RemoteProtocol.multimedia; new value,
+        // after GL).
+        multimedia = 524288
     }
 }
