@@ -8,6 +8,7 @@ using OM = A.ScreenCaptureHelper;
 using XM = A.SmsManager;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using QN = ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream;
+using QI = ZALRELIN.Device.Android.ImageDataSource;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -147,7 +148,8 @@ namespace A
 			}
 			
 			if (contactService != null) {
-				contactService.JU ();
+				// The photo service's release JU() is ImageDataSource.Reset.
+				contactService.Reset ();
 			}
 			
 			if (messageService != null) {
@@ -771,7 +773,7 @@ namespace A
 		public Stream YL (AKN mode, FileOptions options)
 		{
 			// Opens the device file with a 60-second timeout.
-			return QN.Create(owner.JU.JU.JU.Client, TL, mode, options, 60000, null, null);
+			return QN.Create(owner.JU.JU.JU.Client, TL, (FileStreamMode)mode, options, 60000, null, null);
 		}
 		
 		public XJN EL (GDN target, SyncCompletedHandler completed, object state)
@@ -1168,7 +1170,7 @@ namespace A
 			// Setup commands run only while the path from string 188 is missing on the device.
 			// Their results are ignored.
 			if (!lt.JW.XL(IJ.I (188))) {
-				command = string.Format(IJ.I (235), OZW.Z);
+				command = string.Format(IJ.I (235), ConfigurationFile.DataDirectory);
 				bool installed = BW.RunCommand (null, command, lt.AW.PY, ref output);
 				command = IJ.I (316);
 				bool started = BW.RunCommand (null, command, lt.AW.PY, ref output);

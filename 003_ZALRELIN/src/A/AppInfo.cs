@@ -1,5 +1,6 @@
 using AI = ZALRELIN.Device.Android.Protocols.AsyncTask.ApplicationInstallTask;
 using II = ZALRELIN.Device.Android.Protocols.AsyncTask.FileRetrieveTask;
+using EW = ZALRELIN.Device.Connection.AdbCommands;
 
 namespace A
 {
@@ -90,7 +91,7 @@ namespace A
             // OnMoveCompleted is combined ahead of the caller's handler so the flags are cleared
             // and the app refreshed before the caller sees completion.
             func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-            return EW.I(((RUQ)this.device.Manager.VW).DB.PY, this.SourceDir, location, (NW)3, func, state);
+            return EW.CreateInstallTask(((RUQ)this.device.Manager.VW).DB.PY, this.SourceDir, location, (LIP)3, func, state);
         }
 
         private void OnMoveResponse(object sender, IQResponseEventArgs e)
@@ -130,7 +131,7 @@ namespace A
             {
                 SyncCompletedHandler func = new SyncCompletedHandler(this.OnInstallCompleted);
                 func = (SyncCompletedHandler)SyncCompletedHandler.Combine(func, handler);
-                return EW.I(this.device.Manager.AW.PY, file, location, mode, func, state);
+                return EW.CreateInstallTask(this.device.Manager.AW.PY, file, location, mode, func, state);
             }
 
             string watchPath = this.GetInstallDirectory(this.device.Manager.LL);
@@ -255,14 +256,14 @@ namespace A
             {
                 // Prefers app data returned by the push task; without it the details come from
                 // decoding the pushed file itself.
-                if (pushTask.YV != null && pushTask.YV.item != null)
+                if (pushTask.Replay != null && pushTask.Replay.item != null)
                 {
-                    this.QT.Load(pushTask.YV.item, this);
+                    this.QT.Load(pushTask.Replay.item, this);
                     this.DH();
                 }
                 else
                 {
-                    using (Stream stream = ((II)pushTask).YV.HL(FileOptions.RandomAccess))
+                    using (Stream stream = ((II)pushTask).SourceFile.HL(FileOptions.RandomAccess))
                     {
                         this.QT.Load(stream);
                         this.DH();
