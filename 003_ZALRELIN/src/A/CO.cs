@@ -642,10 +642,13 @@ namespace A
                 return null;
             }
 
+            /// <summary>
+            /// The packet is built when the request is sent, so an event sent after a new
+            /// calendar in one batch names the calendar's phone id (see Calendar.OnResponse).
+            /// </summary>
             private JN CreateRequest(MediaAction action, IQResponseEventHandler responseHandler, SyncItemCompletedHandler completed, object state)
             {
-                IQPacket packet = new IQPacket(IQPacketType.set, new CalendarEventQuery(action, ToNode(WY)));
-                return new TN(this, packet, responseHandler, completed, state);
+                return new ItemRequest(this, delegate { return new IQPacket(IQPacketType.set, new CalendarEventQuery(action, ToNode(WY))); }, responseHandler, completed, state);
             }
 
             /// <summary>
@@ -1171,6 +1174,26 @@ namespace A
                 public int Id;
                 public string Name;
                 public string Email;
+            }
+        }
+
+        /// <summary>
+        /// An item's request (TN) whose packet is built when it is sent, not when it is made, as
+        /// the other version's calendar store builds its packets (its PacketBuilder).
+        /// </summary>
+        private class ItemRequest : TN
+        {
+            private Func<IQPacket> build;
+
+            internal ItemRequest(IKQ item, Func<IQPacket> build, IQResponseEventHandler responseHandler, SyncItemCompletedHandler completed, object state)
+                : base(item, null, responseHandler, completed, state)
+            {
+                this.build = build;
+            }
+
+            public override IQPacket XL
+            {
+                get { return build(); }
             }
         }
 
