@@ -81,8 +81,8 @@ namespace A
         public XJN LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, Object state)
         {
             // Sync state stays Sync until AsyncCallback sees success; a failed queue leaves it at
-            // Sync.
-            SyncStateValue = EIN.Completed;
+            // Sync. That Sync is the upload running (Running), which only success moves on.
+            SyncStateValue = EIN.Running;
             // Sorting before GetChanges sends changed threads oldest first, with ties ordered by
             // id.
             ListSort(OnCompare);

@@ -97,7 +97,8 @@ namespace A
             SyncItemCompletedHandler itemHandler,
             Object state)
         {
-            SyncStateValue = EIN.Completed;
+            // The upload running (the Sync state, as NM's), until AsyncCallback sees success.
+            SyncStateValue = EIN.Running;
             // Oldest first, ties by id, so messages added offline reach the phone in the order
             // they were written.
             ListSort(Call);
