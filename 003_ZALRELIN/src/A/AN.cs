@@ -27,7 +27,7 @@ namespace A
             base.SL(sender, e);
             if (e.IsLastPage)
             {
-                this.YV(e.ToSyncItemCompletedEventArgs(base.Z, base.YV, action));
+                this.YV(e.ToSyncItemCompletedEventArgs(base.AsyncState, base.YV, action));
             }
         }
 

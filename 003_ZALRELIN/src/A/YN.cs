@@ -85,7 +85,7 @@ namespace A
                 if (base.ZL)
                 {
                     lastState = IQResponseType.cancelled;
-                    this.Complete(this, new IQResponseEventArgs(lastState, base.Z));
+                    this.Complete(this, new IQResponseEventArgs(lastState, base.AsyncState));
                 }
                 else if (nextIndex < tasks.Count)
                 {
@@ -100,7 +100,7 @@ namespace A
 
         private void Complete(object sender, IQResponseEventArgs e)
         {
-            SyncCompletedEventArgs args = e.ToSyncCompletedEventArgs(base.Z);
+            SyncCompletedEventArgs args = e.ToSyncCompletedEventArgs(base.AsyncState);
             this.IL(args);
             SyncCompletedHandler handler = this.completedHandler;
             if (handler != null)
@@ -142,7 +142,7 @@ namespace A
             {
                 // An empty chain still completes, on a pool thread, so the caller's handler never
                 // runs inside PL.
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.OnNoTasks), base.Z);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.OnNoTasks), base.AsyncState);
             }
         }
 
