@@ -42,6 +42,11 @@ namespace A
 		D = LL,
 		H = QL,
 		L = WL,
+		// The names 003's contact model gives them (Contact.cs, ContactApi.cs: its DataItemState):
+		// a contact or detail added, removed, updated.
+		Add = LL,
+		Remove = WL,
+		Update = QL,
 		// 003's message state (new value): a message merged into its thread, deleted on the phone
 		// only when the thread says so.
 		Integrated = 32,
