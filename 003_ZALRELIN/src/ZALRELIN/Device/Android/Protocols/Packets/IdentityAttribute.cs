@@ -4,10 +4,12 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
 {
     /// <summary>
     /// Marks the field that identifies a record in a packet (DataSubNode.id, ContactNode.nameid).
-    /// No file reads the mark; it is kept as the packets give it.
+    /// It is 023's key mark QMX (the serializer PMX's KeyAttribute) under the packets' name: PMX
+    /// writes a key field even where it equals the original, so a contact update written as its
+    /// changes against the original (Contact.WriteXml) still names the record.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-    public class IdentityAttribute : Attribute
+    public class IdentityAttribute : A.QMX
     {
     }
 }
