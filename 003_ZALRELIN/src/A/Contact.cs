@@ -12,8 +12,32 @@ namespace A
     using ZALRELIN.Device.Android;
     using ZALRELIN.Device.Android.Protocols;
     using ZALRELIN.Device.Android.Protocols.Packets;
+    // This contact model is another version's; its names are joined to what the hub's contact
+    // service and the contracts hold: the phone = the contact service GP (YP and DX call this
+    // class CS), its item base EditableItem<> = 010's XKQ<> (_item = QT, _original = QY, State =
+    // WY, AcceptChanges/RejectChanges/SetUpdated = DH/KG/CG), XDataItem = NKQ, DataItemState =
+    // RKQ, the IContact* contracts = 019's RRP and its lists, the sync handlers = JN/TN over the
+    // hub's connection, the type table ContactTypes.TranslateType = GP's label table WX.JU.
+    using AndroidPhone = A.GP;
+    using XDataItem = A.NKQ;
+    using DataItemState = A.RKQ;
+    using IContact = A.RRP;
+    using ISyncItem = A.WRN;
+    using ISyncHandler = A.XJN;
+    using PacketSyncHandler = A.JN;
+    using ItemSyncHandler = A.TN;
+    using PersistenceProvider = A.PMX;
+    using NotifyCollectionChangedEventArgs = A.HKQ;
+    using TextItemType = A.PRP;
+    using IContactGroupItemCollection = A.JRP;
+    using IContactTextNamelessItemCollection = A.HRP;
+    using IContactTypedTextItemCollection = A.ZRP;
+    using IContactAddressItemCollection = A.KRP;
+    using IContactOrganizationItemCollection = A.YRP;
+    using IContactNamelessItemCollection = A.GRP;
+    using IContactDateItemCollection = A.ERP;
 
-    partial class Contact : EditableItem<Contact.ContactNodeItem>, IContact, IContactXmlItem, ISyncItem
+    partial class Contact : XKQ<Contact.ContactNodeItem>, IContact, IContactXmlItem, ISyncItem
     {
         AndroidPhone android;
 
@@ -58,7 +82,7 @@ namespace A
         internal Contact(AndroidPhone android, ContactResponse.ContactNode children)
             : this(android)
         {
-            _item.Parse(android, children);
+            QT.Parse(android, children);
 
             // A missing list in the response leaves that collection empty. Its AcceptChanges call
             // is skipped, which does nothing harmful because nothing was added.
@@ -79,7 +103,7 @@ namespace A
 
                     // The result is not kept. The call is made only for the effect TranslateType
                     // has on the phone's type table for this label.
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Phone);
+                    android.UT.JU(item.name, TextItemType.Number);
                 }
                 _numbers.AcceptChanges();
             }
@@ -89,7 +113,7 @@ namespace A
                 {
                     _emails.Add(new ContactTextNamelessItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Email);
+                    android.UT.JU(item.name, TextItemType.Email);
                 }
                 _emails.AcceptChanges();
             }
@@ -99,7 +123,7 @@ namespace A
                 {
                     _ims.Add(new ContactTextItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Im);
+                    android.UT.JU(item.name, TextItemType.Im);
                 }
                 _ims.AcceptChanges();
             }
@@ -110,7 +134,7 @@ namespace A
                 {
                     _addresses.Add(new ContactAddressItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Address);
+                    android.UT.JU(item.name, TextItemType.Address);
                 }
                 _addresses.AcceptChanges();
             }
@@ -121,7 +145,7 @@ namespace A
                 {
                     _organizations.Add(new ContactOrganizationItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Organization);
+                    android.UT.JU(item.name, TextItemType.Organization);
                 }
                 _organizations.AcceptChanges();
             }
@@ -159,7 +183,7 @@ namespace A
                 {
                     _dates.Add(new ContactDateItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Date);
+                    android.UT.JU(item.name, TextItemType.Dates);
                 }
                 _dates.AcceptChanges();
             }
@@ -169,7 +193,7 @@ namespace A
                 {
                     _sips.Add(new ContactTextNamelessItem(item));
 
-                    android.ContactTypes.TranslateType(item.name, TextItemType.Sip);
+                    android.UT.JU(item.name, TextItemType.SipAddress);
                 }
                 _sips.AcceptChanges();
             }
@@ -182,15 +206,35 @@ namespace A
         /// </summary>
         void _items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add ||
-                e.Action == NotifyCollectionChangedAction.Remove ||
-                e.Action == NotifyCollectionChangedAction.Replace)
+            if (e.Action == MKQ.Insert ||
+                e.Action == MKQ.Delete ||
+                e.Action == MKQ.Update)
             {
-                if (State == DataItemState.Unchanged)
+                if (WY == DataItemState.Unchanged)
                 {
-                    SetUpdated();
+                    CG();
                 }
             }
+        }
+
+        /// <summary>
+        /// Hooks _items_CollectionChanged to each detail list's change event (010's DataChanged,
+        /// raised when an item is added, removed or its edit committed). Written from its callers,
+        /// the constructor and Clone.
+        /// </summary>
+        void AttachCollectionEvents()
+        {
+            _groups.DataChanged += _items_CollectionChanged;
+            _emails.DataChanged += _items_CollectionChanged;
+            _numbers.DataChanged += _items_CollectionChanged;
+            _ims.DataChanged += _items_CollectionChanged;
+            _addresses.DataChanged += _items_CollectionChanged;
+            _organizations.DataChanged += _items_CollectionChanged;
+            _websites.DataChanged += _items_CollectionChanged;
+            _nicknames.DataChanged += _items_CollectionChanged;
+            _notes.DataChanged += _items_CollectionChanged;
+            _dates.DataChanged += _items_CollectionChanged;
+            _sips.DataChanged += _items_CollectionChanged;
         }
 
         /// <summary>
@@ -200,7 +244,7 @@ namespace A
         public virtual object Clone()
         {
             var c = new Contact(android);
-            c._item = (ContactNodeItem)_item.Clone();
+            c.QT = (ContactNodeItem)QT.Clone();
             // The copied group collection is tied to this contact, not to the clone, so group name
             // lookups go through this contact's phone.
             c._groups = new ContactGroupItemCollection(this, _groups);
@@ -229,7 +273,7 @@ namespace A
             PacketSyncHandler handler = CreateSyncHandler(callback, userstate);
             if (handler != null)
             {
-                handler.SyncTask(android.Connection.TaskScheduler);
+                handler.PL(android.Client);
             }
             return handler;
         }
@@ -240,7 +284,7 @@ namespace A
         /// </summary>
         public PacketSyncHandler CreateSyncHandler(SyncItemCompletedHandler completedCallback, object userstate)
         {
-            switch (this.State)
+            switch (this.WY)
             {
                 case DataItemState.Add:
                     {
@@ -255,10 +299,10 @@ namespace A
                             return CreateRemoveHandler(null, completedCallback, userstate);
                         }
 
-                        this.AcceptChanges();
+                        this.DH();
                         if (completedCallback != null)
                         {
-                            completedCallback(this, new SyncItemCompletedEventArgs(userstate, this, SyncItemState.Completed, 0, string.Empty, SyncItemAction.Remove));
+                            completedCallback(this, new SyncItemCompletedEventArgs(userstate, this, PRN.Success, 0, string.Empty, SRN.Delete));
                         }
                         break;
                     }
@@ -335,7 +379,7 @@ namespace A
                 _nicknames.AcceptChanges();
                 _notes.AcceptChanges();
                 _dates.AcceptChanges();
-                AcceptChanges();
+                DH();
             }
             else
             {
@@ -350,7 +394,7 @@ namespace A
                 _nicknames.RejectChanges();
                 _notes.RejectChanges();
                 _dates.RejectChanges();
-                this.RejectChanges();
+                this.KG();
             }
         }
 
@@ -377,7 +421,7 @@ namespace A
                                 {
                                     child.icon = Phone.DefaultIcon;
                                 }
-                                this._item.Icon = child.icon;
+                                this.QT.Icon = child.icon;
                             }
 
                             SetSubID((DataSubNode[])child.groups, this._groups);
@@ -408,7 +452,7 @@ namespace A
                 _nicknames.AcceptChanges();
                 _notes.AcceptChanges();
                 _dates.AcceptChanges();
-                AcceptChanges();
+                DH();
             }
         }
 
@@ -437,10 +481,10 @@ namespace A
         public void WriteXml(XmlElement elem)
         {
             PersistenceProvider provider = new PersistenceProvider();
-            if (this.State == DataItemState.Update)
+            if (this.WY == DataItemState.Update)
             {
-                var changes = ContactItem(this._original);
-                var current = ContactItem(this._item);
+                var changes = ContactItem(this.QY);
+                var current = ContactItem(this.QT);
 
                 // When the icon data is the same before and after, the original icon name is set
                 // to the default icon.
@@ -449,22 +493,22 @@ namespace A
                     changes.icon = Phone.DefaultIcon;
                 }
 
-                provider.WriteNode(elem, typeof(ContactResponse.ContactNode), current, changes);
+                provider.SerializeAsChild(elem, typeof(ContactResponse.ContactNode), current, changes);
             }
-            else if (this.State == DataItemState.Remove)
+            else if (this.WY == DataItemState.Remove)
             {
-                var changes = ContactItem(this._item);
-                XmlElement group = provider.WriteNode(elem, changes);
+                var changes = ContactItem(this.QT);
+                XmlElement group = provider.SerializeAsChild(elem, changes);
             }
             else
             {
-                XmlElement group = provider.WriteNode(elem, ContactItem());
+                XmlElement group = provider.SerializeAsChild(elem, ContactItem());
             }
         }
 
         public ContactResponse.ContactNode ContactItem()
         {
-            return ContactItem(this._item);
+            return ContactItem(this.QT);
         }
 
         /// <summary>
@@ -474,7 +518,7 @@ namespace A
         /// </summary>
         public ContactResponse.ContactNode ContactItem(ContactNodeItem item)
         {
-            DataItemState dstate = this.State;
+            DataItemState dstate = this.WY;
 
             var node = item.Node(dstate);
 
@@ -483,7 +527,7 @@ namespace A
                 var groupsList = new List<ContactResponse.GroupItem>();
                 foreach (var subitem in _groups.GetSubChanges(dstate))
                 {
-                    groupsList.Add(subitem._item.Node(subitem.State));
+                    groupsList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (groupsList.Count > 0) node.groups = groupsList.ToArray();
             }
@@ -494,8 +538,8 @@ namespace A
                 {
                     // This sets the outgoing type label before Node copies it, so the label must
                     // be translated first.
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Phone);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Number);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.numbers = textList.ToArray();
             }
@@ -504,8 +548,8 @@ namespace A
                 var textList = new List<ContactResponse.TextItem>();
                 foreach (var subitem in _emails.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Email);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Email);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.emails = textList.ToArray();
             }
@@ -514,8 +558,8 @@ namespace A
                 var textList = new List<ContactResponse.TextItem>();
                 foreach (var subitem in _ims.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Im);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Im);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.ims = textList.ToArray();
             }
@@ -524,8 +568,8 @@ namespace A
                 var textList = new List<ContactResponse.AddressItem>();
                 foreach (var subitem in _addresses.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Address);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Address);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.addresses = textList.ToArray();
             }
@@ -534,8 +578,8 @@ namespace A
                 var textList = new List<ContactResponse.OrganizationItem>();
                 foreach (var subitem in _organizations.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Organization);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Organization);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.organizations = textList.ToArray();
             }
@@ -545,7 +589,7 @@ namespace A
                 foreach (var subitem in _websites.GetSubChanges(dstate))
                 {
                     // Websites are sent without a name, as bare values.
-                    textList.Add(subitem._item.NamelessNode(subitem.State));
+                    textList.Add(subitem.QT.NamelessNode(subitem.WY));
                 }
                 if (textList.Count > 0) node.websites = textList.ToArray();
             }
@@ -554,7 +598,7 @@ namespace A
                 var textList = new List<ContactResponse.NamelessItem>();
                 foreach (var subitem in _nicknames.GetSubChanges(dstate))
                 {
-                    textList.Add(subitem._item.Node(subitem.State));
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.nicknames = textList.ToArray();
             }
@@ -563,7 +607,7 @@ namespace A
                 var textList = new List<ContactResponse.NamelessItem>();
                 foreach (var subitem in _notes.GetSubChanges(dstate))
                 {
-                    textList.Add(subitem._item.Node(subitem.State));
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.notes = textList.ToArray();
             }
@@ -572,8 +616,8 @@ namespace A
                 var textList = new List<ContactResponse.TextItem>();
                 foreach (var subitem in _dates.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Date);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.Dates);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.dates = textList.ToArray();
             }
@@ -582,8 +626,8 @@ namespace A
                 var textList = new List<ContactResponse.TextItem>();
                 foreach (var subitem in _sips.GetSubChanges(dstate))
                 {
-                    android.ContactTypes.TranslateType(subitem, TextItemType.Sip);
-                    textList.Add(subitem._item.Node(subitem.State));
+                    android.UT.JU(subitem, TextItemType.SipAddress);
+                    textList.Add(subitem.QT.Node(subitem.WY));
                 }
                 if (textList.Count > 0) node.sip = textList.ToArray();
             }
@@ -598,122 +642,122 @@ namespace A
 
         public int ID
         {
-            get { return _item.ID; }
-            set { _item.ID = value; }
+            get { return QT.ID; }
+            set { QT.ID = value; }
         }
 
         public string AccountName
         {
-            get { return _item.AccountName; }
-            set { _item.AccountName = value; }
+            get { return QT.AccountName; }
+            set { QT.AccountName = value; }
         }
 
         public string AccountType
         {
-            get { return _item.AccountType; }
-            set { _item.AccountType = value; }
+            get { return QT.AccountType; }
+            set { QT.AccountType = value; }
         }
 
         public int NameID
         {
-            get { return _item.NameID; }
-            set { _item.NameID = value; }
+            get { return QT.NameID; }
+            set { QT.NameID = value; }
         }
 
         public string GivenName
         {
-            get { return _item.StructName.GivenName; }
-            set { _item.StructName.GivenName = value; }
+            get { return QT.StructName.GivenName; }
+            set { QT.StructName.GivenName = value; }
         }
 
         public string MiddleName
         {
-            get { return _item.StructName.MiddleName; }
-            set { _item.StructName.MiddleName = value; }
+            get { return QT.StructName.MiddleName; }
+            set { QT.StructName.MiddleName = value; }
         }
 
         public string FamilyName
         {
-            get { return _item.StructName.FamilyName; }
-            set { _item.StructName.FamilyName = value; }
+            get { return QT.StructName.FamilyName; }
+            set { QT.StructName.FamilyName = value; }
         }
 
         public string FullName
         {
-            get { return _item.StructName.FullName; }
-            set { _item.StructName.FullName = value; }
+            get { return QT.StructName.FullName; }
+            set { QT.StructName.FullName = value; }
         }
 
         public string Group
         {
-            get { return _item.Group; }
-            set { _item.Group = value; }
+            get { return QT.Group; }
+            set { QT.Group = value; }
         }
 
         public string Icon
         {
-            get { return _item.Icon; }
-            set { _item.Icon = value; }
+            get { return QT.Icon; }
+            set { QT.Icon = value; }
         }
 
         public byte[] IconData
         {
-            get { return _item.IconData; }
-            set { _item.IconData = value; }
+            get { return QT.IconData; }
+            set { QT.IconData = value; }
         }
 
         public string Ringtone
         {
-            get { return _item.Ringtone; }
-            set { _item.Ringtone = value; }
+            get { return QT.Ringtone; }
+            set { QT.Ringtone = value; }
         }
 
         public DateTime LastUpdatedTime
         {
-            get { return _item.LastUpdatedTime; }
-            set { _item.LastUpdatedTime = value; }
+            get { return QT.LastUpdatedTime; }
+            set { QT.LastUpdatedTime = value; }
         }
 
         public DateTime LastContactedTime
         {
-            get { return _item.LastContactedTime; }
-            set { _item.LastContactedTime = value; }
+            get { return QT.LastContactedTime; }
+            set { QT.LastContactedTime = value; }
         }
 
         public string Prefix
         {
-            get { return _item.StructName.Prefix; }
-            set { _item.StructName.Prefix = value; }
+            get { return QT.StructName.Prefix; }
+            set { QT.StructName.Prefix = value; }
         }
 
         public string Suffix
         {
-            get { return _item.StructName.Suffix; }
-            set { _item.StructName.Suffix = value; }
+            get { return QT.StructName.Suffix; }
+            set { QT.StructName.Suffix = value; }
         }
 
         public string PhoneticGivenName
         {
-            get { return _item.PhoneticGivenName; }
-            set { _item.PhoneticGivenName = value; }
+            get { return QT.PhoneticGivenName; }
+            set { QT.PhoneticGivenName = value; }
         }
 
         public string PhoneticFamilyName
         {
-            get { return _item.PhoneticFamilyName; }
-            set { _item.PhoneticFamilyName = value; }
+            get { return QT.PhoneticFamilyName; }
+            set { QT.PhoneticFamilyName = value; }
         }
 
         public string PhoneticMiddleName
         {
-            get { return _item.PhoneticMiddleName; }
-            set { _item.PhoneticMiddleName = value; }
+            get { return QT.PhoneticMiddleName; }
+            set { QT.PhoneticMiddleName = value; }
         }
 
         public bool Stared
         {
-            get { return _item.Stared; }
-            set { _item.Stared = value; }
+            get { return QT.Stared; }
+            set { QT.Stared = value; }
         }
 
         public IContactGroupItemCollection Groups
@@ -770,6 +814,54 @@ namespace A
         {
             get { return _sips; }
         }
+
+        #region RRP (019's contact contract) answered through the readable members
+
+        // RRP's members are this contact's in the order it declares them (given, middle, family and
+        // full name, group, icon data and icon, ringtone, the two times, prefix, suffix, the phonetic
+        // names, the star); 005's and 028's contacts put the same kinds of value at the same places
+        // except GV (their formal name) and FV/BW (their creation and change times), so GV = Group
+        // and FV/BW = LastUpdatedTime/LastContactedTime go by place (a guess). Its lists are the
+        // detail lists in the others' order, OO the numbers (the hub's message and call-log
+        // services look a number up there).
+        int XJP.NL { get { return ID; } }
+        string QRP.MV { get { return AccountName; } set { AccountName = value; } }
+        string QRP.JV { get { return AccountType; } set { AccountType = value; } }
+        string IContact.AV { get { return GivenName; } set { GivenName = value; } }
+        string IContact.TV { get { return MiddleName; } set { MiddleName = value; } }
+        string IContact.HV { get { return FamilyName; } set { FamilyName = value; } }
+        string IContact.ZV { get { return FullName; } set { FullName = value; } }
+        string IContact.GV { get { return Group; } set { Group = value; } }
+        byte[] IContact.EV { get { return IconData; } set { IconData = value; } }
+        string IContact.YV { get { return Icon; } set { Icon = value; } }
+        string IContact.KV { get { return Ringtone; } set { Ringtone = value; } }
+        DateTime IContact.FV { get { return LastUpdatedTime; } set { LastUpdatedTime = value; } }
+        DateTime IContact.BW { get { return LastContactedTime; } set { LastContactedTime = value; } }
+        string IContact.CV { get { return Prefix; } set { Prefix = value; } }
+        string IContact.UV { get { return Suffix; } set { Suffix = value; } }
+        string IContact.DO { get { return PhoneticGivenName; } set { PhoneticGivenName = value; } }
+        string IContact.LO { get { return PhoneticFamilyName; } set { PhoneticFamilyName = value; } }
+        string IContact.WO { get { return PhoneticMiddleName; } set { PhoneticMiddleName = value; } }
+        bool IContact.QO { get { return Stared; } set { Stared = value; } }
+        JRP IContact.BO { get { return Groups; } }
+        HRP IContact.OO { get { return Numbers; } }
+        HRP IContact.VO { get { return Emails; } }
+        ZRP IContact.PO { get { return Ims; } }
+        KRP IContact.SO { get { return Addresses; } }
+        YRP IContact.XO { get { return Organizations; } }
+        HRP IContact.NO { get { return Websites; } }
+        GRP IContact.IO { get { return Nicknames; } }
+        GRP IContact.RO { get { return Notes; } }
+        ERP IContact.MO { get { return Dates; } }
+        HRP IContact.JO { get { return Sips; } }
+
+        // WRN (ISyncItem): the contact's own sync.
+        XJN ISyncItem.LL(SyncItemCompletedHandler completed, object state)
+        {
+            return SaveEditAsync(completed, state);
+        }
+
+        #endregion
     }
 
     partial class Contact

@@ -5,10 +5,34 @@ namespace A
     using System.Collections.Generic;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols.Packets;
+    // The detail lists and items of another version's contact model, joined as in Contact.cs:
+    // EditableItem<> = XKQ<> (_item = QT, State = WY), XDataItem = NKQ, DataItemState = RKQ, the
+    // lists' contracts IUncheckList<>/IContactItemCollection<>/IContactTextItemCollection<> =
+    // 019's MRP<>/ARP<>/TRP<> (their Add/Find = Z/UQ), the items' = QMP, VMP, OMP, PMP, SMP, NMP,
+    // WMP (IEditableItem = IKQ, IDataItem = DMP, IContactItem = LMP: a name IB).
+    using XDataItem = A.NKQ;
+    using DataItemState = A.RKQ;
+    using IEditableItem = A.IKQ;
+    using IDataItem = A.DMP;
+    using IContactItem = A.LMP;
+    using IContactGroupItem = A.QMP;
+    using ITextItem = A.VMP;
+    using IContactTextItem = A.OMP;
+    using INamelessItem = A.PMP;
+    using IContactAddressItem = A.SMP;
+    using IContactOrganizationItem = A.NMP;
+    using IContactDateItem = A.WMP;
+    using IContactGroupItemCollection = A.JRP;
+    using IContactTextNamelessItemCollection = A.HRP;
+    using IContactTypedTextItemCollection = A.ZRP;
+    using IContactAddressItemCollection = A.KRP;
+    using IContactOrganizationItemCollection = A.YRP;
+    using IContactNamelessItemCollection = A.GRP;
+    using IContactDateItemCollection = A.ERP;
 
     partial class Contact
     {
-        internal partial class UncheckList<T, U> : DataItemList<T, U>, IUncheckList<U> where T : class, IEditableItem, U, new() where U : class, IDataItem
+        internal partial class UncheckList<T, U> : DataItemList<T, U>, MRP<U> where T : class, IEditableItem, U, new() where U : class, IDataItem
         {
             protected Contact contact;
 
@@ -24,7 +48,36 @@ namespace A
                 this.contact = contact;
             }
 
-            #region IUncheckList<U> 成员
+            /// <summary>
+            /// A copy of another detail list (Contact.Clone): each of its items cloned (the
+            /// contracts' items are cloneable) and held by this list. Written from its callers, as
+            /// Find(int) is; no file holds either.
+            /// </summary>
+            public UncheckList(IEnumerable<U> list) : base()
+            {
+                foreach (U item in list)
+                {
+                    this.ListAdd((T)item.Clone());
+                }
+            }
+
+            /// <summary>
+            /// The item whose id (XJP.NL) is the given one, or null: the lookup MRP.UQ and the
+            /// collections' SetID (a reply's old id) call.
+            /// </summary>
+            public T Find(int id)
+            {
+                foreach (T item in this.ToArray())
+                {
+                    if (item.NL == id)
+                    {
+                        return item;
+                    }
+                }
+                return null;
+            }
+
+            #region MRP<U> (IUncheckList<U>) 成员
 
             /// <summary>
             /// Creates an item with its default constructor, which gives it a random temporary ID,
@@ -37,17 +90,17 @@ namespace A
                 return item;
             }
 
-            U IUncheckList<U>.Add()
+            U MRP<U>.Z()
             {
                 return this.Add();
             }
 
-            U IUncheckList<U>.Find(int id)
+            U MRP<U>.UQ(int id)
             {
                 return this.Find(id);
             }
 
-            void IUncheckList<U>.RejectChanges()
+            void MRP<U>.RejectChanges()
             {
                 base.RejectChanges();
             }
@@ -55,7 +108,7 @@ namespace A
             #endregion
         }
 
-        internal class UncheckItemList<T, U> : UncheckList<T, U>, IContactItemCollection<U> where T : class, IEditableItem, U, new() where U : class, IContactItem
+        internal class UncheckItemList<T, U> : UncheckList<T, U>, ARP<U> where T : class, IEditableItem, U, new() where U : class, IContactItem
         {
             public UncheckItemList() { }
 
@@ -69,7 +122,7 @@ namespace A
             {
                 foreach (T item in this)
                 {
-                    string itemName = item.Name;
+                    string itemName = item.IB;
                     if (string.Equals(itemName, name))
                     {
                         return item;
@@ -78,12 +131,12 @@ namespace A
                 return null;
             }
 
-            #region IContactItemCollection<T> 成员
+            #region ARP<U> (IContactItemCollection<T>) 成员
 
             public U Add(string name)
             {
                 var item = base.Add();
-                item.Name = name;
+                item.IB = name;
                 return item;
             }
 
@@ -95,12 +148,12 @@ namespace A
                 return this.Add(name.ToString());
             }
 
-            U IContactItemCollection<U>.Add(string name)
+            U ARP<U>.Z(string name)
             {
                 return this.Add(name);
             }
 
-            U IContactItemCollection<U>.Add(int name)
+            U ARP<U>.Z(int name)
             {
                 return this.Add(name);
             }
@@ -118,7 +171,7 @@ namespace A
             public U Add(string name, string value)
             {
                 var item = Add(name);
-                item.Value = value;
+                item.KO = value;
                 return item;
             }
 
@@ -143,6 +196,11 @@ namespace A
                 ContactGroupItem item = new ContactGroupItem(this.contact, groupid);
                 this.Add(item);
                 return item;
+            }
+
+            QMP JRP.Z(int groupid)
+            {
+                return Add(groupid);
             }
 
             public bool Contains(int groupid)
@@ -171,7 +229,7 @@ namespace A
             }
         }
 
-        internal class ContactTextNamelessItemCollection : UncheckTextItemList<ContactTextNamelessItem, ITextItem>, IContactTextNamelessItemCollection, IContactTextItemCollection<ITextItem>, ISubCollection
+        internal class ContactTextNamelessItemCollection : UncheckTextItemList<ContactTextNamelessItem, ITextItem>, IContactTextNamelessItemCollection, TRP<ITextItem>, ISubCollection
         {
             public ContactTextNamelessItemCollection() { }
 
@@ -186,11 +244,11 @@ namespace A
                 }
             }
 
-            ITextItem IContactTextItemCollection<ITextItem>.Add(string name, string value) { return Add(name, value); }
-            ITextItem IContactTextItemCollection<ITextItem>.Add(int name, string value) { return Add(name, value); }
+            ITextItem TRP<ITextItem>.Z(string name, string value) { return Add(name, value); }
+            ITextItem TRP<ITextItem>.Z(int name, string value) { return Add(name, value); }
         }
 
-        internal class ContactTextItemCollection : UncheckTextItemList<ContactTextItem, IContactTextItem>, IContactTypedTextItemCollection, IContactTextItemCollection<IContactTextItem>, ISubCollection
+        internal class ContactTextItemCollection : UncheckTextItemList<ContactTextItem, IContactTextItem>, IContactTypedTextItemCollection, TRP<IContactTextItem>, ISubCollection
         {
             public ContactTextItemCollection() { }
 
@@ -205,12 +263,12 @@ namespace A
                 }
             }
 
-            IContactTextItem IContactTextItemCollection<IContactTextItem>.Add(string name, string value)
+            IContactTextItem TRP<IContactTextItem>.Z(string name, string value)
             {
                 return Add(name, value);
             }
 
-            IContactTextItem IContactTextItemCollection<IContactTextItem>.Add(int name, string value)
+            IContactTextItem TRP<IContactTextItem>.Z(int name, string value)
             {
                 return Add(name, value);
             }
@@ -243,6 +301,11 @@ namespace A
                 var item = new ContactNamelessItem(value);
                 base.Add(item);
                 return item;
+            }
+
+            PMP GRP.Z(string value)
+            {
+                return Add(value);
             }
 
             public void SetID(int oldid, int id)
@@ -317,20 +380,20 @@ namespace A
         /// A contact's membership in one phone group. Its name is looked up live from the phone's
         /// group list.
         /// </summary>
-        internal class ContactGroupItem : EditableItem<ContactGroupItem.ContactGroupNodeItem>, IContactGroupItem, ICloneable
+        internal class ContactGroupItem : XKQ<ContactGroupItem.ContactGroupNodeItem>, IContactGroupItem, ICloneable
         {
             Contact contact;
 
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public int GroupID
             {
-                get { return _item.GroupID; }
-                set { _item.GroupID = value; }
+                get { return QT.GroupID; }
+                set { QT.GroupID = value; }
             }
 
             public string Name
@@ -338,10 +401,10 @@ namespace A
                 get
                 {
                     // A group missing from the phone's list gives an empty name rather than null.
-                    var group = contact.Android.Groups.Find(this.GroupID);
+                    var group = contact.Android.BO.UQ(this.GroupID);
                     if (group != null)
                     {
-                        return group.Name;
+                        return group.IB;
                     }
                     return string.Empty;
                 }
@@ -356,21 +419,27 @@ namespace A
             internal ContactGroupItem(Contact contact, int groupid)
             {
                 this.contact = contact;
-                this._item.GroupID = groupid;
+                this.QT.GroupID = groupid;
             }
 
             internal ContactGroupItem(Contact contact, ContactResponse.GroupItem item)
             {
                 this.contact = contact;
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
+
+            // QMP (019's group membership) through the readable members: EO the group's id, IB its
+            // name.
+            int XJP.NL { get { return ID; } }
+            int IContactGroupItem.EO { get { return GroupID; } set { GroupID = value; } }
+            string IContactGroupItem.IB { get { return Name; } }
 
             public virtual object Clone()
             {
                 // The memberwise copy keeps the same contact reference, and only the node data
                 // gets its own copy.
                 var cgi = (ContactGroupItem)this.MemberwiseClone();
-                cgi._item = (ContactGroupNodeItem)_item.Clone();
+                cgi.QT = (ContactGroupNodeItem)QT.Clone();
                 return cgi;
             }
 
@@ -418,30 +487,30 @@ namespace A
             }
         }
 
-        internal class ContactTextNamelessItem : EditableItem<ContactTextNamelessItem.TextItem>, ITextItem, ICloneable
+        internal class ContactTextNamelessItem : XKQ<ContactTextNamelessItem.TextItem>, ITextItem, ICloneable
         {
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Name
             {
-                get { return _item.Name; }
-                set { _item.Name = value; }
+                get { return QT.Name; }
+                set { QT.Name = value; }
             }
 
             public string Value
             {
-                get { return _item.Value; }
-                set { _item.Value = value; }
+                get { return QT.Value; }
+                set { QT.Value = value; }
             }
 
             public int Primary
             {
-                get { return _item.Primary; }
-                set { _item.Primary = value; }
+                get { return QT.Primary; }
+                set { QT.Primary = value; }
             }
 
 
@@ -449,7 +518,7 @@ namespace A
 
             public ContactTextNamelessItem(ContactResponse.TextItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
 
             /// <summary>
@@ -468,10 +537,17 @@ namespace A
                 Value = value;
             }
 
+            // VMP (019's labelled value) through the readable members: IB the label, KO the value,
+            // FO the primary flag.
+            int XJP.NL { get { return ID; } }
+            string LMP.IB { get { return Name; } set { Name = value; } }
+            string ITextItem.KO { get { return Value; } set { Value = value; } }
+            int ITextItem.FO { get { return Primary; } set { Primary = value; } }
+
             public virtual object Clone()
             {
                 var cgi = (ContactTextNamelessItem)this.MemberwiseClone();
-                cgi._item = (TextItem)_item.Clone();
+                cgi.QT = (TextItem)QT.Clone();
                 return cgi;
             }
 
@@ -546,43 +622,43 @@ namespace A
             }
         }
 
-        internal class ContactTextItem : EditableItem<ContactTextItem.TextItem>, IContactTextItem, ICloneable
+        internal class ContactTextItem : XKQ<ContactTextItem.TextItem>, IContactTextItem, ICloneable
         {
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Name
             {
-                get { return _item.Name; }
-                set { _item.Name = value; }
+                get { return QT.Name; }
+                set { QT.Name = value; }
             }
 
             public string DefaultName
             {
-                get { return _item.DefaultName; }
-                set { _item.DefaultName = value; }
+                get { return QT.DefaultName; }
+                set { QT.DefaultName = value; }
             }
 
             public string Value
             {
-                get { return _item.Value; }
-                set { _item.Value = value; }
+                get { return QT.Value; }
+                set { QT.Value = value; }
             }
 
             public int Primary
             {
-                get { return _item.Primary; }
-                set { _item.Primary = value; }
+                get { return QT.Primary; }
+                set { QT.Primary = value; }
             }
 
             public ContactTextItem() { }
 
             public ContactTextItem(ContactResponse.TextItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
 
             public ContactTextItem(ContactResponse.NamelessItem item)
@@ -597,10 +673,19 @@ namespace A
                 Value = value;
             }
 
+            // OMP (019's messaging address) through the readable members; CO, the service the
+            // others' contacts keep beside the label, is the label the phone gave (DefaultName):
+            // the one member this item has beyond a labelled value (a guess).
+            int XJP.NL { get { return ID; } }
+            string LMP.IB { get { return Name; } set { Name = value; } }
+            string VMP.KO { get { return Value; } set { Value = value; } }
+            int VMP.FO { get { return Primary; } set { Primary = value; } }
+            string IContactTextItem.CO { get { return DefaultName; } set { DefaultName = value; } }
+
             public virtual object Clone()
             {
                 var cgi = (ContactTextItem)this.MemberwiseClone();
-                cgi._item = (TextItem)_item.Clone();
+                cgi.QT = (TextItem)QT.Clone();
                 return cgi;
             }
 
@@ -685,36 +770,40 @@ namespace A
             }
         }
 
-        internal class ContactNamelessItem : EditableItem<ContactNamelessItem.NamelessItem>, INamelessItem, ICloneable
+        internal class ContactNamelessItem : XKQ<ContactNamelessItem.NamelessItem>, INamelessItem, ICloneable
         {
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Value
             {
-                get { return _item.Value; }
-                set { _item.Value = value; }
+                get { return QT.Value; }
+                set { QT.Value = value; }
             }
 
             public ContactNamelessItem() { }
 
             public ContactNamelessItem(string value)
             {
-                this._item.Value = value;
+                this.QT.Value = value;
             }
 
             public ContactNamelessItem(ContactResponse.NamelessItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
+
+            // PMP (019's plain value) through the readable members.
+            int XJP.NL { get { return ID; } }
+            string INamelessItem.KO { get { return Value; } set { Value = value; } }
 
             public virtual object Clone()
             {
                 var cgi = (ContactNamelessItem)this.MemberwiseClone();
-                cgi._item = (NamelessItem)_item.Clone();
+                cgi.QT = (NamelessItem)QT.Clone();
                 return cgi;
             }
 
@@ -760,66 +849,66 @@ namespace A
             }
         }
 
-        internal class ContactAddressItem : EditableItem<ContactAddressItem.AddressItem>, IContactAddressItem, ICloneable
+        internal class ContactAddressItem : XKQ<ContactAddressItem.AddressItem>, IContactAddressItem, ICloneable
         {
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Name
             {
-                get { return _item.Name; }
-                set { _item.Name = value; }
+                get { return QT.Name; }
+                set { QT.Name = value; }
             }
 
             public string Address
             {
-                get { return _item.Address; }
-                set { _item.Address = value; }
+                get { return QT.Address; }
+                set { QT.Address = value; }
             }
 
             public string Country
             {
-                get { return _item.Country; }
-                set { _item.Country = value; }
+                get { return QT.Country; }
+                set { QT.Country = value; }
             }
 
             public string Province
             {
-                get { return _item.Province; }
-                set { _item.Province = value; }
+                get { return QT.Province; }
+                set { QT.Province = value; }
             }
 
             public string City
             {
-                get { return _item.City; }
-                set { _item.City = value; }
+                get { return QT.City; }
+                set { QT.City = value; }
             }
 
             public string Street
             {
-                get { return _item.Street; }
-                set { _item.Street = value; }
+                get { return QT.Street; }
+                set { QT.Street = value; }
             }
 
             public string PostCode
             {
-                get { return _item.PostCode; }
-                set { _item.PostCode = value; }
+                get { return QT.PostCode; }
+                set { QT.PostCode = value; }
             }
 
             public string PoBox
             {
-                get { return _item.PoBox; }
-                set { _item.PoBox = value; }
+                get { return QT.PoBox; }
+                set { QT.PoBox = value; }
             }
 
             public string NeighborHood
             {
-                get { return _item.NeighborHood; }
-                set { _item.NeighborHood = value; }
+                get { return QT.NeighborHood; }
+                set { QT.NeighborHood = value; }
             }
 
 
@@ -827,7 +916,7 @@ namespace A
 
             public ContactAddressItem(ContactResponse.AddressItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
 
             public ContactAddressItem(string name)
@@ -835,10 +924,24 @@ namespace A
                 Name = name;
             }
 
+            // SMP (019's postal address) through the readable members, as 005's, 007's and 028's
+            // addresses map it (LP country, WP province, BP city, VP street, UO address, OP postal
+            // code, PP PO box); SP, their extended data, is the phone's neighborhood.
+            int XJP.NL { get { return ID; } }
+            string LMP.IB { get { return Name; } set { Name = value; } }
+            string IContactAddressItem.LP { get { return Country; } set { Country = value; } }
+            string IContactAddressItem.WP { get { return Province; } set { Province = value; } }
+            string IContactAddressItem.BP { get { return City; } set { City = value; } }
+            string IContactAddressItem.VP { get { return Street; } set { Street = value; } }
+            string IContactAddressItem.UO { get { return Address; } set { Address = value; } }
+            string IContactAddressItem.OP { get { return PostCode; } set { PostCode = value; } }
+            string IContactAddressItem.PP { get { return PoBox; } set { PoBox = value; } }
+            string IContactAddressItem.SP { get { return NeighborHood; } set { NeighborHood = value; } }
+
             public virtual object Clone()
             {
                 var cgi = (ContactAddressItem)this.MemberwiseClone();
-                cgi._item = (AddressItem)_item.Clone();
+                cgi.QT = (AddressItem)QT.Clone();
                 return cgi;
             }
 
@@ -906,60 +1009,60 @@ namespace A
             }
         }
 
-        internal class ContactOrganizationItem : EditableItem<ContactOrganizationItem.OrganizationItem>, IContactOrganizationItem, ICloneable
+        internal class ContactOrganizationItem : XKQ<ContactOrganizationItem.OrganizationItem>, IContactOrganizationItem, ICloneable
         {
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Name
             {
-                get { return _item.Name; }
-                set { _item.Name = value; }
+                get { return QT.Name; }
+                set { QT.Name = value; }
             }
 
             public string Company
             {
-                get { return _item.Company; }
-                set { _item.Company = value; }
+                get { return QT.Company; }
+                set { QT.Company = value; }
             }
 
             public string Department
             {
-                get { return _item.Department; }
-                set { _item.Department = value; }
+                get { return QT.Department; }
+                set { QT.Department = value; }
             }
 
             public string JobDescription
             {
-                get { return _item.JobDescription; }
-                set { _item.JobDescription = value; }
+                get { return QT.JobDescription; }
+                set { QT.JobDescription = value; }
             }
 
             public string Title
             {
-                get { return _item.Title; }
-                set { _item.Title = value; }
+                get { return QT.Title; }
+                set { QT.Title = value; }
             }
 
             public string Symbol
             {
-                get { return _item.Symbol; }
-                set { _item.Symbol = value; }
+                get { return QT.Symbol; }
+                set { QT.Symbol = value; }
             }
 
             public string PhoneticName
             {
-                get { return _item.PhoneticName; }
-                set { _item.PhoneticName = value; }
+                get { return QT.PhoneticName; }
+                set { QT.PhoneticName = value; }
             }
 
             public string OfficeLocation
             {
-                get { return _item.OfficeLocation; }
-                set { _item.OfficeLocation = value; }
+                get { return QT.OfficeLocation; }
+                set { QT.OfficeLocation = value; }
             }
 
 
@@ -974,13 +1077,26 @@ namespace A
 
             public ContactOrganizationItem(ContactResponse.OrganizationItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
+
+            // NMP (019's organization) through the readable members, as 005's, 007's and 028's
+            // organizations map it (IP company, NP department, RP job, DW title, MP symbol, JP
+            // phonetic name, AP office location).
+            int XJP.NL { get { return ID; } }
+            string LMP.IB { get { return Name; } set { Name = value; } }
+            string IContactOrganizationItem.IP { get { return Company; } set { Company = value; } }
+            string IContactOrganizationItem.NP { get { return Department; } set { Department = value; } }
+            string IContactOrganizationItem.RP { get { return JobDescription; } set { JobDescription = value; } }
+            string IContactOrganizationItem.DW { get { return Title; } set { Title = value; } }
+            string IContactOrganizationItem.MP { get { return Symbol; } set { Symbol = value; } }
+            string IContactOrganizationItem.JP { get { return PhoneticName; } set { PhoneticName = value; } }
+            string IContactOrganizationItem.AP { get { return OfficeLocation; } set { OfficeLocation = value; } }
 
             public virtual object Clone()
             {
                 var cgi = (ContactOrganizationItem)this.MemberwiseClone();
-                cgi._item = (OrganizationItem)_item.Clone();
+                cgi.QT = (OrganizationItem)QT.Clone();
                 return cgi;
             }
 
@@ -1044,24 +1160,24 @@ namespace A
             }
         }
 
-        internal class ContactDateItem : EditableItem<ContactDateItem.DateItem>, IContactDateItem, ICloneable
+        internal class ContactDateItem : XKQ<ContactDateItem.DateItem>, IContactDateItem, ICloneable
         {
             public DateTime Value
             {
-                get { return _item.Value; }
-                set { _item.Value = value; }
+                get { return QT.Value; }
+                set { QT.Value = value; }
             }
 
             public int ID
             {
-                get { return _item.ID; }
-                set { _item.ID = value; }
+                get { return QT.ID; }
+                set { QT.ID = value; }
             }
 
             public string Name
             {
-                get { return _item.Name; }
-                set { _item.Name = value; }
+                get { return QT.Name; }
+                set { QT.Name = value; }
             }
 
             public ContactDateItem() { }
@@ -1074,18 +1190,28 @@ namespace A
 
             public ContactDateItem(ContactResponse.TextItem item)
             {
-                this._item.Parse(item);
+                this.QT.Parse(item);
             }
+
+            // WMP (019's dated value) through the readable members.
+            int XJP.NL { get { return ID; } }
+            string LMP.IB { get { return Name; } set { Name = value; } }
+            DateTime IContactDateItem.KO { get { return Value; } set { Value = value; } }
 
             public virtual object Clone()
             {
                 var cgi = (ContactDateItem)this.MemberwiseClone();
-                cgi._item = (DateItem)_item.Clone();
+                cgi.QT = (DateItem)QT.Clone();
                 return cgi;
             }
 
             public class DateItem : XDataItem
             {
+                // The format of a contact date as the phone sends and takes it (DateTimeFormat, in
+                // no file): the date alone, year-month-day, as Android's own contacts app keeps an
+                // event's start date (its documentation leaves the text free; a guess).
+                const string DateTimeFormat = "yyyy-MM-dd";
+
                 public int ID;
                 public string Name;
                 public DateTime Value;

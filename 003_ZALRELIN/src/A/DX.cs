@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Android.Protocols.Packets;
+// The contact CS is the contact model Contact (Contact.cs; its groups are its readable Groups).
+using CS = A.Contact;
 
 namespace A
 {
@@ -248,7 +250,7 @@ namespace A
 				{
 					contact = (CS)item;
 
-					foreach (QMP membership in contact.BO)
+					foreach (QMP membership in contact.Groups)
 					{
 						if (membership.EO == groupId)
 						{

@@ -4,6 +4,9 @@ namespace A {
     using System.Collections.Generic;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Android.Protocols.Packets;
+    // The contact CS is the contact model Contact (Contact.cs, ContactApi.cs; RRP answered through
+    // its readable members, which the calls below name).
+    using CS = A.Contact;
 
     internal class YP : DataItemList<CS, RRP>, SRP, ICollection<RRP>, IEnumerable<RRP>, System.Collections.IEnumerable, DRN, CIN, HIN, FIN {
         private GP owner;
@@ -70,7 +73,7 @@ namespace A {
                             }
                             // Memberships in groups missing from the lookup are skipped, not
                             // counted.
-                            foreach (QMP membership in contact.BO) {
+                            foreach (QMP membership in contact.Groups) {
                                 var group = this.owner.BO.JU(membership.EO);
                                 if (null != group) {
                                     group.ZP += 1;
@@ -97,7 +100,7 @@ namespace A {
             syncState = EIN.Running;
             var upload = new YN(device.Client, OnUploadCompleted, callback, state);
             foreach (var change in base.GetChanges()) {
-                upload.YV(change.JU(itemCallback, state));
+                upload.YV(change.CreateSyncHandler(itemCallback, state));
             }
             upload.PL();
 
@@ -119,7 +122,7 @@ namespace A {
         /// </summary>
         public RRP WV(string number) {
             foreach (CS contact in (IEnumerable<RRP>)this) {
-                foreach (VMP phone in contact.OO) {
+                foreach (VMP phone in contact.Numbers) {
                     if (CEN.WL(phone.KO, number, false)) {
                         return contact;
                     }
@@ -130,9 +133,9 @@ namespace A {
 
         public string JU(string number) {
             foreach (CS contact in (IEnumerable<RRP>)this) {
-                foreach (VMP phone in contact.OO) {
+                foreach (VMP phone in contact.Numbers) {
                     if (CEN.WL(phone.KO, number, false)) {
-                        return contact.ZV;
+                        return contact.FullName;
                     }
                 }
             }
@@ -150,7 +153,7 @@ namespace A {
             // An id of 0 never matches, so unsaved contacts are not returned.
             if (0 != id) {
                 foreach (CS contact in (IEnumerable<RRP>)this) {
-                    if (contact.NL == id) {
+                    if (contact.ID == id) {
                         return contact;
                     }
                 }
@@ -166,7 +169,7 @@ namespace A {
             var contact = new CS(owner);
             var random = new System.Random(lastId);
             lastId = random.Next();
-            contact.NL = lastId;
+            contact.ID = lastId;
             base.Add(contact);
             return contact;
         }

@@ -2,7 +2,9 @@ using A;
 using System.Xml;
 using System.Xml.Serialization;
 
-using ZALRELIN.Device.Android.Serialization;
+// The contact it writes (ContactBase, of another version's Serialization namespace, which no
+// file holds) is the contact model's XML contract: the contact writes itself (ToXml = WriteXml).
+using ContactBase = A.IContactXmlItem;
 
 namespace ZALRELIN.Device.Android.Protocols.Packets
 {
@@ -34,7 +36,7 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
         {
             base.Save(node);
             // Throws NullReferenceException when the query was built with a null item.
-            item.ToXml(node);
+            item.WriteXml(node);
         }
     }
 }
