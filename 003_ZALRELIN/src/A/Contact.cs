@@ -433,9 +433,8 @@ namespace A
                             SetSubID((DataSubNode[])child.nicknames, this._nicknames);
                             SetSubID((DataSubNode[])child.websites, this._websites);
                             SetSubID((DataSubNode[])child.notes, this._notes);
-                            // Dates get no new IDs here, unlike in the add handler, yet their
-                            // changes are still accepted below.
                             SetSubID((DataSubNode[])child.addresses, this._addresses);
+                            SetSubID((DataSubNode[])child.dates, this._dates);
 
                             break;
                         }
