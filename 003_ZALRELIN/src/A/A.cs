@@ -8,6 +8,7 @@ using OM = A.ScreenCaptureHelper;
 using XM = A.SmsManager;
 using BW = ZALRELIN.Device.Connection.AdbCommands;
 using QN = ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream;
+using QI = ZALRELIN.Device.Android.ImageDataSource;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -147,7 +148,8 @@ namespace A
 			}
 			
 			if (contactService != null) {
-				contactService.JU ();
+				// The photo service's release JU() is ImageDataSource.Reset.
+				contactService.Reset ();
 			}
 			
 			if (messageService != null) {
@@ -1168,7 +1170,7 @@ namespace A
 			// Setup commands run only while the path from string 188 is missing on the device.
 			// Their results are ignored.
 			if (!lt.JW.XL(IJ.I (188))) {
-				command = string.Format(IJ.I (235), OZW.Z);
+				command = string.Format(IJ.I (235), ConfigurationFile.DataDirectory);
 				bool installed = BW.RunCommand (null, command, lt.AW.PY, ref output);
 				command = IJ.I (316);
 				bool started = BW.RunCommand (null, command, lt.AW.PY, ref output);
