@@ -498,5 +498,45 @@ namespace A
 				this.location = value;
 			}
 		}
+		// The fields WWO's library reads from a row of the iPhone's item table into its track
+		// (WWO.5.cs, HLO's row readers), written from those callers; the row's item id, text tags,
+		// kind, video size, bit rate, album sort, album name and release date go to the members
+		// that already hold them (NL, WF, DI, UN, SK, TU, WI, UE).
+		public string Codec { get; set; }
+		public string ApertureValue { get; set; }
+		public int MediaType { get; set; }
+		public string CdDbDiscId { get; set; }
+		public string DiscNumber { get; set; }
+		public int GaplessResync { get; set; }
+		public int GaplessHeuristic { get; set; }
+		public string MediaUrl { get; set; }
+		public string RuleVersion { get; set; }
+		public string sampleRate { get; set; }
+		public int Unknown284 { get; set; }
+		public double Gain { get; set; }
+		public string Credits { get; set; }
+		public WDO MediaClass { get; set; }
+		public DateTime PurchaseHistoryRedownload_Params { get; set; }
+		public int PurchaseHistoryDownload_Param_Tail { get; set; }
+		public int RestrictedToLocalLibrary { get; set; }
+		public int EqPresetIndex { get; set; }
+		public int TrackType { get; set; }
+		public string SortTitle { get; set; }
+		public string Composer { get; set; }
+		public int ContentRating { get; set; }
+		public bool HasLyrics { get; set; }
+		public int FairPlaySongID { get; set; }
+		public int AlbumInfo { get; set; }
+		public int ArtistItemPid { get; set; }
+		public DateTime ReleaseDateHash { get; set; }
+		public string LocalPath { get; set; }
+		public DateTime FileModifiedAt { get; set; }
+		public int ExcludeFromShuffle { get; set; }
+		public DateTime LastAccessedAt { get; set; }
+		public int MarkRemoved { get; set; }
+		public int Hidden { get; set; }
+		public DateTime AlbumHash { get; set; }
+		public int ArtistHash { get; set; }
+		public int GenreHash { get; set; }
 	}
 }

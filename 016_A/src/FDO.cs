@@ -138,6 +138,12 @@ namespace A
 
         public int MediaKind { get; set; }
 
+        /// <summary>
+        /// Whether the playlist is an HTTP live stream (WWO's playlist readers set it from the
+        /// playlist row, false for a playlist file), written from those callers.
+        /// </summary>
+        public bool IsHls { get; set; }
+
         public bool IL
         {
             get { return this.isSelected; }
