@@ -101,12 +101,12 @@ namespace A
 			throw new ArgumentException(LVO.I(UBO.I(68695), sql));
 		}
 
-		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, string[] columns)
+		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, params string[] columns)
 		{
 			return QueryHelper.SelectRows(database, sql, (SQLiteParameter[])null, columns);
 		}
 
-		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, SQLiteParameter[] parameters, string[] columns)
+		public static List<Dictionary<string, object>> SelectRows(SQLiteHelper database, string sql, SQLiteParameter[] parameters, params string[] columns)
 		{
 			DataTable dataTable;
 			if (parameters != null)

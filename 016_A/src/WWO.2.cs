@@ -87,13 +87,13 @@ namespace A
 				"item_pid", "title", "parent_playlist_id", "show_pid", "position_order", "patron_id"
 			};
 
-			private List<ULO> updates = new List<ULO>();
+			private List<Operation> updates = new List<Operation>();
 
-			private List<DWO> pendingItems = new List<DWO>();
+			private List<ItemImageOperation> pendingItems = new List<ItemImageOperation>();
 
 			private List<long> itemIds = new List<long>();
 
-			private List<LWO> deletions = new List<LWO>();
+			private List<ItemListOperation> deletions = new List<ItemListOperation>();
 
 			private string[] networkColumns = new string[6]
 			{
@@ -109,19 +109,17 @@ namespace A
 
 			private static Converter<DeviceTrack, UDO> sortConverter;
 
-			private static Converter<YLO, UDO> yloSortConverter;
+			private static Converter<LongIdRecord, UDO> yloSortConverter;
 
-			private static Converter<GLO, UDO> gloSortConverter;
+			private static Converter<AlbumRecord, UDO> gloSortConverter;
 
-			private static Converter<FLO, UDO> floSortConverter;
+			private static Converter<IntIdRecord, UDO> floSortConverter;
 
-			private static Converter<KLO, UDO> kloSortConverter;
+			private static Converter<GenreRecord, UDO> kloSortConverter;
 
-			private static Converter<ELO, UDO> eloSortConverter;
+			private static Converter<RenumberedRecord, UDO> eloSortConverter;
 
 			private static Converter<DeviceTrack, UDO> secondarySortConverter;
-
-			public List<ULO> Updates => updates;
 
 			/// <summary>
 			/// Opens the databases before device and deviceIndex are assigned, so Open and the
@@ -143,7 +141,7 @@ namespace A
 			/// </summary>
 			public bool GetVersion(out int version, LDO kind)
 			{
-				string s = I(kind, ZLO.I, ZLO.Z, ZLO.DL);
+				string s = GetMediaKindClause(kind, ZLO.I, ZLO.Z, ZLO.DL);
 				version = 0;
 				if (!string.IsNullOrEmpty(s))
 				{
@@ -156,7 +154,7 @@ namespace A
 			{
 				try
 				{
-					return QWO.I(db, sql, column, Debug: true);
+					return QueryHelper.ExecuteInt32(db, sql, column, true);
 				}
 				catch (Exception ex)
 				{
@@ -170,11 +168,11 @@ namespace A
 				total = 0L;
 				try
 				{
-					string s = I(kind, ZLO.LL, ZLO.WL, ZLO.QL);
+					string s = GetMediaKindClause(kind, ZLO.LL, ZLO.WL, ZLO.QL);
 					if (!string.IsNullOrEmpty(s))
 					{
 						List<object> list = QueryObjects(libraryDb, s, "pid");
-						if (!LUV.I(progress, 10, 30))
+						if (!MediaFileHelper.CheckRandomly(progress, 10, 30))
 						{
 							return false;
 						}
@@ -186,12 +184,12 @@ namespace A
 						{
 							// Returning false here stops counting and reports the operation as
 							// cancelled, leaving total partial.
-							if (!GFV.I(progress, 30 + num * (i + 1)))
+							if (GFV.I(progress, 30 + num * (i + 1)))
 							{
 								return false;
 							}
 							string cmd = string.Format(ZLO.VL, (long)list[i]);
-							total += QWO.yl(dynamicDb, cmd, "album_pid", Debug: true);
+							total += QueryHelper.ExecuteInt64(dynamicDb, cmd, "album_pid", true);
 						}
 					}
 					if (progress != null)
@@ -211,7 +209,7 @@ namespace A
 			{
 				try
 				{
-					return QWO.I(db, sql, column);
+					return QueryHelper.SelectColumn(db, sql, column);
 				}
 				catch (Exception ex)
 				{
@@ -256,7 +254,7 @@ namespace A
 
 			public List<DeviceTrack> GetByKind(LDO kind)
 			{
-				string s = I(kind, ZLO.OL, ZLO.AL, ZLO.TL);
+				string s = GetMediaKindClause(kind, ZLO.OL, ZLO.AL, ZLO.TL);
 				return QueryItems(s);
 			}
 
@@ -332,7 +330,7 @@ namespace A
 				long num = 1L;
 				try
 				{
-					List<Dictionary<string, object>> list2 = QWO.I(libraryDb, sql, itemColumns);
+					List<Dictionary<string, object>> list2 = QueryHelper.SelectRows(libraryDb, sql, itemColumns);
 					foreach (Dictionary<string, object> item in list2)
 					{
 						try
@@ -340,7 +338,7 @@ namespace A
 							num = Convert.ToInt64(item["item_pid"]);
 							DeviceTrack uCV = ya(item);
 							string cmd = string.Format(ZLO.ZL, uCV.NL);
-							List<Dictionary<string, object>> list3 = QWO.I(dynamicDb, cmd, itemPlaylistColumns);
+							List<Dictionary<string, object>> list3 = QueryHelper.SelectRows(dynamicDb, cmd, itemPlaylistColumns);
 							// Zero matching rows is allowed and passes null on; more than one is
 							// treated as a bad row, which is logged and skipped without aborting
 							// the whole list.
@@ -352,7 +350,7 @@ namespace A
 								}
 							}
 							string cmd2 = string.Format(ZLO.YL, uCV.NL);
-							List<Dictionary<string, object>> list4 = QWO.I(extraDb, cmd2, albumColumns);
+							List<Dictionary<string, object>> list4 = QueryHelper.SelectRows(extraDb, cmd2, albumColumns);
 							if (list4.Count != 1)
 							{
 								if (list4.Count != 0)
@@ -474,12 +472,12 @@ namespace A
 				try
 				{
 					Stopwatch stopwatch = new Stopwatch();
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch);
 					// Artwork ids start at 100 when none exist yet, otherwise one past the current
 					// maximum: with a maximum of 150 the new item gets 151.
 					if (artwork != null)
 					{
-						List<object> list = QWO.I(libraryDb, ZLO.IP, "thumb_max_index");
+						List<object> list = QueryHelper.SelectColumn(libraryDb, ZLO.IP, "thumb_max_index");
 						int num = 0;
 						for (int i = 0; i < list.Count; i++)
 						{
@@ -498,36 +496,36 @@ namespace A
 							item.HU = num + 1;
 						}
 					}
-					LUV.I(stopwatch, "SongEntry initiating");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "SongEntry initiating");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					// The insert steps run in this order and any exception stops the sequence,
 					// leaving the earlier inserts in place while the method returns false.
 					BL(item);
-					LUV.I(stopwatch, "AddSong");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddSong");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					VL(item);
-					LUV.I(stopwatch, "AddSongExt");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddSongExt");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					OL(item);
-					LUV.I(stopwatch, "AddRelated");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddRelated");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					PL(item);
-					LUV.I(stopwatch, "AddPlaylist");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddPlaylist");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					XL(item);
-					LUV.I(stopwatch, "AddPlaylistItem");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddPlaylistItem");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					SL(item);
-					LUV.I(stopwatch, "AddPodcast");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddPodcast");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					NL(item);
-					LUV.I(stopwatch, "AddPatron");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddPatron");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					IL(item);
-					LUV.I(stopwatch, "AddMhsetCategory");
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch, "AddMhsetCategory");
+					MediaFileHelper.TraceElapsed(stopwatch);
 					AL(item);
-					LUV.I(stopwatch, "Add Bookmark");
+					MediaFileHelper.TraceElapsed(stopwatch, "Add Bookmark");
 					return true;
 				}
 				catch (Exception)
@@ -542,9 +540,9 @@ namespace A
 				if (uCV != null)
 				{
 					RemoveItem(uCV, links, artwork, artworkFiles, root);
-					deletions.Add(new LWO(progress)
+					deletions.Add(new ItemListOperation(progress)
 					{
-						I = 
+						Items = 
 						{
 							uCV
 						}
@@ -625,17 +623,17 @@ namespace A
 						switch (text)
 						{
 						default:
-							QWO.I(libraryDb, cmd, Debug: true);
+							QueryHelper.Execute(libraryDb, cmd, true);
 							break;
 						case "pl_ghost_data_library":
-							QWO.I(dynamicDb, cmd, Debug: true);
+							QueryHelper.Execute(dynamicDb, cmd, true);
 							break;
 						case "playlist_pl_ghost_data_entry":
-							QWO.I(extraDb, cmd, Debug: true);
+							QueryHelper.Execute(extraDb, cmd, true);
 							break;
 						}
 					}
-					QWO.I(libraryDb, ZLO.DS, Debug: true);
+					QueryHelper.Execute(libraryDb, ZLO.DS, true);
 					LL(0L);
 				}
 				catch (Exception)
@@ -646,7 +644,7 @@ namespace A
 			private int CountArtworkUsage(int artworkId)
 			{
 				string cmd = string.Format(ZLO.EW, artworkId);
-				int result = QWO.I(libraryDb, cmd, string.Empty, Debug: true);
+				int result = QueryHelper.ExecuteInt32(libraryDb, cmd, string.Empty, true);
 				return result;
 			}
 
@@ -661,8 +659,8 @@ namespace A
 				{
 					RemoveItem(item, links, artwork, artworkFiles, root);
 				}
-				LWO lWO = new LWO(progress);
-				lWO.I.AddRange(list);
+				ItemListOperation lWO = new ItemListOperation(progress);
+				lWO.Items.AddRange(list);
 				deletions.Add(lWO);
 				return true;
 			}
@@ -687,14 +685,14 @@ namespace A
 					// Counts how many rows share the old title and the new title; a count of 1 for
 					// the old title means this item was the only holder of its slot in the sort
 					// order.
-					int num = QWO.I(libraryDb, ZLO.LN, obj, "title_order", Debug: true);
-					int num2 = QWO.I(libraryDb, ZLO.LN, array3, "title_order", Debug: true);
+					int num = QueryHelper.ExecuteInt32(libraryDb, ZLO.LN, obj, "title_order", true);
+					int num2 = QueryHelper.ExecuteInt32(libraryDb, ZLO.LN, array3, "title_order", true);
 					// A new title nobody else uses needs a fresh slot, so the position is computed
 					// by sorting the candidates together with the new title.
 					if (num2 == 0)
 					{
 						string cmd = string.Format("SELECT sort_title,item_pid FROM item WHERE item.year={0} AND item.is_music_video=0", xLO.vd.NL);
-						List<Dictionary<string, object>> list = QWO.I(libraryDb, cmd, new string[] { "item_pid", "sort_title" });
+						List<Dictionary<string, object>> list = QueryHelper.SelectRows(libraryDb, cmd, new string[] { "item_pid", "sort_title" });
 						List<DeviceTrack> list2 = new List<DeviceTrack>();
 						foreach (Dictionary<string, object> item in list)
 						{
@@ -747,7 +745,7 @@ namespace A
 							{
 								text = string.Format(ZLO.NP, num3);
 							}
-							QWO.I(libraryDb, text, Debug: true);
+							QueryHelper.Execute(libraryDb, text, true);
 						}
 						SQLiteParameter[] array4 = new SQLiteParameter[4];
 						array4[0] = new SQLiteParameter("@title", xLO.vd.IB);
@@ -755,28 +753,28 @@ namespace A
 						array4[2] = new SQLiteParameter("@title", xLO.vd.IB);
 						array4[3] = new SQLiteParameter("@pid", xLO.vd.NL);
 						SQLiteParameter[] array5 = array4;
-						QWO.I(libraryDb, ZLO.QN, array5, Debug: true);
+						QueryHelper.Execute(libraryDb, ZLO.QN, array5, true);
 					}
 					else
 					{
 						SQLiteParameter[] array6 = new SQLiteParameter[1];
 						array6[0] = new SQLiteParameter("@title", xLO.vd.IB);
 						SQLiteParameter[] value = array6;
-						int num5 = QWO.I(libraryDb, ZLO.WN, value, "sort_album", Debug: false);
+						int num5 = QueryHelper.ExecuteInt32(libraryDb, ZLO.WN, value, "sort_album", false);
 						SQLiteParameter[] array7 = new SQLiteParameter[4];
 						array7[0] = new SQLiteParameter("@title", xLO.vd.IB);
 						array7[1] = new SQLiteParameter("@title_order", num5);
 						array7[2] = new SQLiteParameter("@title", xLO.vd.IB);
 						array7[3] = new SQLiteParameter("@pid", xLO.vd.NL);
 						SQLiteParameter[] value2 = array7;
-						QWO.I(libraryDb, ZLO.QN, value2, Debug: true);
+						QueryHelper.Execute(libraryDb, ZLO.QN, value2, true);
 						if (num == 1)
 						{
 							string cmd = string.Format(ZLO.AX, uCV.TitleOrder);
-							QWO.I(libraryDb, cmd, Debug: true);
+							QueryHelper.Execute(libraryDb, cmd, true);
 						}
 					}
-					updates.Add(new ULO(progress));
+					updates.Add(new Operation(progress));
 					return true;
 				}
 				progress.MW();

@@ -2,69 +2,46 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
-using A.S;
-using A.I;
-using A.BW;
-
-using A.I.A.PC;
-using A.AJ.RA;
-using A.AJ;
-using A.AJ.A.PB;
-using A.AJ.MM;
-using A.AJ.A.MM.QC;
-using A.BB;
-using A.S.IB;
-
 namespace A {
     internal partial class WWO : PDO, ZUV, IDisposable {
         #region Sql Command
         private partial class HLO {
             /// <summary>
-            /// The list of entries held by this helper; the shown methods read and write the
-            /// database directly rather than through it.
-            /// </summary>
-            public List<ULO> Entries { get; }
-
-            public List<long> EntryIds { get; }
-
-            public bool HasChanges { get; }
-
-            /// <summary>
             /// Looks up one album row. With a name it matches by name, otherwise by order; when
             /// secondName is given it is added as an extra match parameter. The query text and the
-            /// column set change with mc == 1, so both sides of each pair must stay in step.
+            /// column set change with deviceIndex == 1, so both sides of each pair must stay in step.
             /// </summary>
-            private WWO.GLO I(LDO kind, string name, int order, string secondName) {
+            private WWO.AlbumRecord I(LDO kind, string name, int order, string secondName) {
                 List<Dictionary<string, object>> rows = ZPO.I;
                 List<SQLiteParameter> parameters = new List<SQLiteParameter>();
                 parameters.Add(new SQLiteParameter(UBO.I(21074), (object) wu(kind)));
                 string sql = string.Empty;
                 if (string.IsNullOrEmpty(name)) {
                     if (string.IsNullOrEmpty(secondName)) {
-                        sql = mc == 1 ? WWO.ZLO.UQ : WWO.ZLO.BQ;
+                        sql = deviceIndex == 1 ? WWO.ZLO.UQ : WWO.ZLO.BQ;
                         parameters.Add(new SQLiteParameter(UBO.I(19781), (object) order));
                     } else {
-                        sql = mc == 1 ? WWO.ZLO.CQ : WWO.ZLO.WQ;
+                        sql = deviceIndex == 1 ? WWO.ZLO.CQ : WWO.ZLO.WQ;
                         parameters.Add(new SQLiteParameter(UBO.I(19781), (object) order));
                         parameters.Add(new SQLiteParameter(UBO.I(21690), (object) secondName));
                     }
                 } else {
                     if (string.IsNullOrEmpty(secondName)) {
-                        sql = mc == 1 ? WWO.ZLO.DB : WWO.ZLO.VQ;
+                        sql = deviceIndex == 1 ? WWO.ZLO.DB : WWO.ZLO.VQ;
                         parameters.Add(new SQLiteParameter(UBO.I(20539), (object) name));
                     } else {
-                        sql = mc == 1 ? WWO.ZLO.LB : WWO.ZLO.OQ;
+                        sql = deviceIndex == 1 ? WWO.ZLO.LB : WWO.ZLO.OQ;
                         parameters.Add(new SQLiteParameter(UBO.I(20539), (object) name));
                         parameters.Add(new SQLiteParameter(UBO.I(21690), (object) secondName));
                     }
                 }
                 // Only the first row is used when several match; when none match or the query
                 // returns null, the result is null.
-                rows = QWO.I
-                    (ly, sql, (SQLiteParameter []) parameters.ToArray(), mc == 1 ? mk : mj);
+                rows = QueryHelper.SelectRows
+                    (libraryDb, sql, (SQLiteParameter []) parameters.ToArray(), deviceIndex == 1 ? movieInfoColumnsShort : movieInfoColumnsFull);
                 if (rows != null) {
                     if (rows.Count > 0) {
-                        WWO.GLO result = xw(rows [0]);
+                        WWO.AlbumRecord result = xw(rows [0]);
                         return result;
                     }
                 }
@@ -76,8 +53,8 @@ namespace A {
             /// one. For example, a maximum of 700 gives 800. The count read first is not used.
             /// </summary>
             private int DL() {
-                int count = QWO.I(ly, WWO.ZLO.RQ, UBO.I(20804), true);
-                int maxOrder = QWO.I(ly, WWO.ZLO.IQ, UBO.I(20550), true);
+                int count = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.RQ, UBO.I(20804), true);
+                int maxOrder = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.IQ, UBO.I(20550), true);
                 return maxOrder + 100;
             }
 
@@ -100,21 +77,21 @@ namespace A {
             /// into the SQL text. The result is non-null only when exactly one row comes back; zero
             /// rows or several rows both give null.
             /// </summary>
-            private WWO.GLO xs(long id) {
+            private WWO.AlbumRecord xs(long id) {
                 List<Dictionary<string, object>> rows = ZPO.I;
                 if (id == 0L) {
-                    if (mc != 1) { rows = QWO.I(ly, WWO.ZLO.LQ, mj); } else {
-                        rows = QWO.I(ly, WWO.ZLO.FQ, mk);
+                    if (deviceIndex != 1) { rows = QueryHelper.SelectRows(libraryDb, WWO.ZLO.LQ, movieInfoColumnsFull); } else {
+                        rows = QueryHelper.SelectRows(libraryDb, WWO.ZLO.FQ, movieInfoColumnsShort);
                     }
                 } else {
-                    string format = mc == 1 ? WWO.ZLO.WB : WWO.ZLO.PQ;
+                    string format = deviceIndex == 1 ? WWO.ZLO.WB : WWO.ZLO.PQ;
                     string sql = string.Format(format, (object) id);
-                    rows = QWO.I
-                        (ly, sql, mc == 1 ? mk : mj);
+                    rows = QueryHelper.SelectRows
+                        (libraryDb, sql, deviceIndex == 1 ? movieInfoColumnsShort : movieInfoColumnsFull);
                 }
                 if (rows != null) {
                     if (rows.Count == 1) {
-                        WWO.GLO result = xw(rows [0]);
+                        WWO.AlbumRecord result = xw(rows [0]);
                         return result;
                     }
                 }
@@ -122,28 +99,28 @@ namespace A {
             }
 
             /// <summary>
-            /// Loads every album row, using the column set that matches mc. The result is an empty
+            /// Loads every album row, using the column set that matches deviceIndex. The result is an empty
             /// list, never null, when nothing is found.
             /// </summary>
-            private List<WWO.GLO> xh() {
-                string sql = mc == 1 ? WWO.ZLO.KQ : WWO.ZLO.UW;
-                SQLiteHelper connection = ly;
+            private List<WWO.AlbumRecord> xh() {
+                string sql = deviceIndex == 1 ? WWO.ZLO.KQ : WWO.ZLO.UW;
+                SQLiteHelper connection = libraryDb;
                 string query = sql;
                 string [] columns;
-                if (mc != 1) {
-                    columns = mj;
+                if (deviceIndex != 1) {
+                    columns = movieInfoColumnsFull;
                 } else {
-                    columns = mk;
+                    columns = movieInfoColumnsShort;
                 }
-                List<Dictionary<string, object>> rows = QWO.I
+                List<Dictionary<string, object>> rows = QueryHelper.SelectRows
                     (connection, query, columns);
-                List<WWO.GLO> list = new List<WWO.GLO>();
+                List<WWO.AlbumRecord> list = new List<WWO.AlbumRecord>();
                 if (rows != null && rows.Count != 0) {
                     Dictionary<string, object> row;
                     using (var enumerator = rows.GetEnumerator()) {
                         while (enumerator.MoveNext()) {
                             row = enumerator.Current;
-                            WWO.GLO item = xw(row);
+                            WWO.AlbumRecord item = xw(row);
                             list.Add(item);
                         }
                     }
@@ -154,50 +131,50 @@ namespace A {
             /// <summary>
             /// Builds an album record from one row. Columns that JPO.I flags fall back to -1 for
             /// the numeric ids, and to an empty string or 0 for the others. The two columns inside
-            /// the mc != 1 block are read only in that mode, since the other column set does not
+            /// the deviceIndex != 1 block are read only in that mode, since the other column set does not
             /// request them.
             /// </summary>
-            private WWO.GLO xw(Dictionary<string, object> row) {
-                WWO.GLO item = new WWO.GLO();
-                item.JU = Convert.ToInt32(row [UBO.I(20530)]);
-                item.HU = Convert.ToInt32(row [UBO.I(20781)]);
-                WWO.GLO target = item;
+            private WWO.AlbumRecord xw(Dictionary<string, object> row) {
+                WWO.AlbumRecord item = new WWO.AlbumRecord();
+                item.IntValue1 = Convert.ToInt32(row [UBO.I(20530)]);
+                item.IntValue4 = Convert.ToInt32(row [UBO.I(20781)]);
+                WWO.AlbumRecord target = item;
                 long value;
                 if (JPO.I(row [UBO.I(21699)]) != null) {
                     value = -1L;
                 } else {
                     value = Convert.ToInt64(row [UBO.I(21699)]);
                 }
-                target.AU = value;
+                target.LongValue2 = value;
                 item.ArtistOrder = JPO.I(row [UBO.I(21716)]) == null
                     ? Convert.ToInt64(row [UBO.I(21716)])
                     : -1L;
-                item.JU = Convert.ToInt64(row [UBO.I(21741)]);
-                item.JU = JPO.I(row [UBO.I(21760)]) == null
+                item.LongValue1 = Convert.ToInt64(row [UBO.I(21741)]);
+                item.Text = JPO.I(row [UBO.I(21760)]) == null
                     ? row [UBO.I(21760)].ToString ()
                     : string.Empty;
-                item.TU = Convert.ToInt32(row [UBO.I(21382)]) == 1;
-                item.AU = Convert.ToInt32(row [UBO.I(21363)]) == 1;
-                item.NL = Convert.ToInt64(row [UBO.I(14496)]);
-                item.JU = Convert.ToInt32(row [UBO.I(21342)]) == 1;
-                if (mc != 1) {
-                    item.HU = Convert.ToInt32(row [UBO.I(21777)]) == 1;
-                    item.ZU = Convert.ToInt32(row [UBO.I(18414)]);
+                item.Flag3 = Convert.ToInt32(row [UBO.I(21382)]) == 1;
+                item.Flag2 = Convert.ToInt32(row [UBO.I(21363)]) == 1;
+                item.Id = Convert.ToInt64(row [UBO.I(14496)]);
+                item.Flag1 = Convert.ToInt32(row [UBO.I(21342)]) == 1;
+                if (deviceIndex != 1) {
+                    item.Flag4 = Convert.ToInt32(row [UBO.I(21777)]) == 1;
+                    item.IntValue5 = Convert.ToInt32(row [UBO.I(18414)]);
                 }
-                item.IB = JPO.I(row [UBO.I(20379)]) == null
+                item.Name = JPO.I(row [UBO.I(20379)]) == null
                     ? row [UBO.I(20379)].ToString ()
                     : string.Empty;
                 item.SortName = JPO.I(row [UBO.I(21323)]) == null
                     ? row [UBO.I(21323)].ToString ()
                     : string.Empty;
-                item.TU = Convert.ToInt64(row [UBO.I(21302)]);
-                item.AU = JPO.I(row [UBO.I(21798)]) == null
+                item.LongValue3 = Convert.ToInt64(row [UBO.I(21302)]);
+                item.IntValue2 = JPO.I(row [UBO.I(21798)]) == null
                     ? Convert.ToInt32(row [UBO.I(21798)])
                     : 0;
-                item.TU = JPO.I(row [UBO.I(21825)]) == null
+                item.IntValue3 = JPO.I(row [UBO.I(21825)]) == null
                     ? Convert.ToInt32(row [UBO.I(21825)])
                     : 0;
-                item.GU = Convert.ToInt32(row [UBO.I(21846)]);
+                item.IntValue6 = Convert.ToInt32(row [UBO.I(21846)]);
                 return item;
             }
 
@@ -205,13 +182,13 @@ namespace A {
             /// Picks a new id. With high set it goes above the current maximum: 1000 is added, or
             /// only 1 once the maximum is within 1000 of long.MaxValue, so the addition never
             /// overflows. An empty table starts at 8888888888888888889. Without high it goes 2
-            /// below the current minimum, or uses the absolute value of LUV.I() when the table is
+            /// below the current minimum, or uses the absolute value of MediaFileHelper.NewRandomId() when the table is
             /// empty. The reference argument is not read.
             /// </summary>
             private long DL(bool high, long reference) {
                 long id = 0L;
                 if (high) {
-                    id = QWO.yl(ly, WWO.ZLO.NQ, UBO.I(21276), true);
+                    id = QueryHelper.ExecuteInt64(libraryDb, WWO.ZLO.NQ, UBO.I(21276), true);
                     if (id == 0L) {
                         id = 8888888888888888889L;
                     } else {
@@ -221,9 +198,9 @@ namespace A {
                             id++;
                     }
                 } else {
-                    id = QWO.yl(ly, WWO.ZLO.XQ, UBO.I(21289), true);
+                    id = QueryHelper.ExecuteInt64(libraryDb, WWO.ZLO.XQ, UBO.I(21289), true);
                     if (id == 0L) {
-                        id = Math.Abs(LUV.I());
+                        id = Math.Abs(MediaFileHelper.NewRandomId());
                     } else { id -= 2L; }
                 }
                 return id;
@@ -235,9 +212,9 @@ namespace A {
             /// </summary>
             public void OL(DeviceTrack track) {
                 WWO.HLO.MLO closure = new WWO.HLO.MLO();
-                WWO.FLO existing;
+                WWO.IntIdRecord existing;
                 string sql;
-                WWO.FLO extra;
+                WWO.IntIdRecord extra;
                 if (!string.IsNullOrEmpty(track.VirtualArtist)) {
                     // An existing artist is reused. Its album count goes up only when this album
                     // is not yet linked to it, so adding a second track from the same album does
@@ -245,33 +222,33 @@ namespace A {
                     existing = this.I(false, track.VirtualArtist);
                     if (existing != null) {
                         if (track.DI != LDO.OL) {
-                            track.TrackArtistId = existing.NL;
+                            track.TrackArtistId = existing.Id;
                         }
-                        track.TrackArtistOrder = (int) existing.JU;
-                        existing.TU |= track.DI == LDO.VL;
-                        existing.AU |= track.DI == LDO.DL;
-                        if (DL(existing.NL, track.AlbumId) == 0) { existing.AU += 1; }
+                        track.TrackArtistOrder = (int) existing.LongValue;
+                        existing.Flag3 |= track.DI == LDO.VL;
+                        existing.Flag2 |= track.DI == LDO.DL;
+                        if (DL(existing.Id, track.AlbumId) == 0) { existing.IntValue2 += 1; }
                         string format =
                             WWO.ZLO.YB;
                         object [] args = XOO.I(4);
-                        args [0] = (object) existing.AU;
-                        args [1] = (object) (existing.AU ? 1 : 0);
-                        args [2] = (object) (existing.TU ? 1 : 0);
-                        args [3] = (object) existing.NL;
+                        args [0] = (object) existing.IntValue2;
+                        args [1] = (object) (existing.Flag2 ? 1 : 0);
+                        args [2] = (object) (existing.Flag3 ? 1 : 0);
+                        args [3] = (object) existing.Id;
                         sql = string.Format
                             ( format,
                               args );
-                        QWO.I(ly, sql, false);
+                        QueryHelper.Execute(libraryDb, sql, false);
                         // For kind OL a separate row is added at the end, the track points to it
                         // instead of to the shared artist, and the method returns.
                         if (track.DI == LDO.OL) {
-                            extra = new WWO.FLO();
-                            extra.NL = WL() + 1;
-                            extra.JU = extra.NL;
-                            extra.HU = true;
-                            extra.IB = track.VirtualArtist;
+                            extra = new WWO.IntIdRecord();
+                            extra.Id = WL() + 1;
+                            extra.IntValue1 = extra.Id;
+                            extra.Flag4 = true;
+                            extra.Name = track.VirtualArtist;
                             extra.SortName = track.VirtualSortArtist;
-                            track.TrackArtistId = extra.NL;
+                            track.TrackArtistId = extra.Id;
                             this.I(extra);
                         }
                         return;
@@ -280,120 +257,120 @@ namespace A {
                 // Rows from the first query are pulled out here and written back further down with
                 // fresh ids placed after the new entry. The SQL at this step runs only when such
                 // rows exist.
-                List<WWO.FLO> pending = this.I(true, 0);
+                List<WWO.IntIdRecord> pending = this.I(true, 0);
                 if (pending.Count != 0) {
-                    QWO.I(ly, WWO.ZLO.RB, false);
+                    QueryHelper.Execute(libraryDb, WWO.ZLO.RB, false);
                 }
                 // The unknown-artist row is read before the SQL at this step runs, and it is
                 // written back further down with a new order.
-                WWO.FLO unknown = this.I(true, string.Empty);
-                closure.vh = new WWO.FLO();
+                WWO.IntIdRecord unknown = this.I(true, string.Empty);
+                closure.vh = new WWO.IntIdRecord();
                 if (unknown != null) {
-                    QWO.I(ly, WWO.ZLO.IB, false);
+                    QueryHelper.Execute(libraryDb, WWO.ZLO.IB, false);
                 }
                 if (string.IsNullOrEmpty(track.VirtualArtist)) {
                     bool created = false;
                     if (unknown != null) {
-                        track.TrackArtistId = unknown.NL;
+                        track.TrackArtistId = unknown.Id;
                         // A track without an artist goes into the unknown row, ordered 100 past
                         // the current last order.
                         track.TrackArtistOrder = LL() + 100;
-                        unknown.JU = unknown.NL;
-                        if (DL(unknown.NL, track.AlbumId) == 0) { unknown.AU += 1; }
-                        unknown.TU |= track.DI == LDO.VL;
-                        unknown.AU |= track.DI == LDO.DL;
-                        unknown.NewNameOrder = unknown.JU;
+                        unknown.IntValue1 = unknown.Id;
+                        if (DL(unknown.Id, track.AlbumId) == 0) { unknown.IntValue2 += 1; }
+                        unknown.Flag3 |= track.DI == LDO.VL;
+                        unknown.Flag2 |= track.DI == LDO.DL;
+                        unknown.NewNameOrder = unknown.LongValue;
                         this.I(unknown);
                     } else {
                         Z(closure.vh);
-                        unknown = new WWO.FLO();
-                        unknown.AU = 1;
-                        unknown.TU |= track.DI == LDO.VL;
+                        unknown = new WWO.IntIdRecord();
+                        unknown.IntValue2 = 1;
+                        unknown.Flag3 |= track.DI == LDO.VL;
                         // A new unknown row gets the order 4294967295, so it always sorts after
                         // every named artist.
-                        unknown.TU = 1;
-                        unknown.AU |= track.DI == LDO.DL;
-                        unknown.NL = closure.vh.NL + 1;
-                        unknown.JU = unknown.NL;
-                        unknown.JU = true;
-                        unknown.IB = UBO.I(21012);
+                        unknown.IntValue3 = 1;
+                        unknown.Flag2 |= track.DI == LDO.DL;
+                        unknown.Id = closure.vh.Id + 1;
+                        unknown.IntValue1 = unknown.Id;
+                        unknown.Flag1 = true;
+                        unknown.Name = UBO.I(21012);
                         unknown.SortName = UBO.I(21012);
-                        unknown.JU = 4294967295L;
+                        unknown.LongValue = 4294967295L;
                         unknown.NewNameOrder = 4294967295L;
-                        track.TrackArtistId = unknown.NL;
-                        track.TrackArtistOrder = (int) closure.vh.JU;
+                        track.TrackArtistId = unknown.Id;
+                        track.TrackArtistOrder = (int) closure.vh.LongValue;
                         this.I(closure.vh);
                         this.I(unknown);
                         created = true;
                     }
                     int nextId = WL();
-                    WWO.FLO item;
+                    WWO.IntIdRecord item;
                     using (var enumerator = pending.GetEnumerator()) {
                         while (enumerator.MoveNext()) {
                             item = enumerator.Current;
                             nextId++;
-                            item.NL = nextId;
-                            item.JU = nextId;
+                            item.Id = nextId;
+                            item.IntValue1 = nextId;
                             this.I(item);
                         }
                     }
                     if (created) {
                         string shiftSql = string.Format
-                            (WWO.ZLO.CB, unknown.NL - 1);
-                        QWO.I(ly, shiftSql, true);
+                            (WWO.ZLO.CB, unknown.Id - 1);
+                        QueryHelper.Execute(libraryDb, shiftSql, true);
                     }
                 } else {
-                    closure.vh.AU = 1;
-                    closure.vh.TU = 0;
-                    closure.vh.TU |= track.DI == LDO.VL;
-                    closure.vh.AU |= track.DI == LDO.DL;
-                    closure.vh.NL = WL() + 1;
-                    closure.vh.JU = false;
-                    closure.vh.IB = track.VirtualArtist;
+                    closure.vh.IntValue2 = 1;
+                    closure.vh.IntValue3 = 0;
+                    closure.vh.Flag3 |= track.DI == LDO.VL;
+                    closure.vh.Flag2 |= track.DI == LDO.DL;
+                    closure.vh.Id = WL() + 1;
+                    closure.vh.Flag1 = false;
+                    closure.vh.Name = track.VirtualArtist;
                     closure.vh.SortName = track.VirtualSortArtist;
-                    WWO.FLO placeholder;
+                    WWO.IntIdRecord placeholder;
                     if (track.DI == LDO.OL) {
-                        placeholder = new WWO.FLO();
-                        placeholder.NL = -1;
-                        placeholder.HU = true;
-                        placeholder.IB = track.VirtualArtist;
+                        placeholder = new WWO.IntIdRecord();
+                        placeholder.Id = -1;
+                        placeholder.Flag4 = true;
+                        placeholder.Name = track.VirtualArtist;
                         placeholder.SortName = track.VirtualSortArtist;
                         pending.Add(placeholder);
                     }
-                    List<WWO.FLO> artists = this.I(false, 0);
-                    List<WWO.FLO> source = artists;
-                    if (my == null) { my = new Converter<WWO.FLO, UDO>(yd); }
+                    List<WWO.IntIdRecord> artists = this.I(false, 0);
+                    List<WWO.IntIdRecord> source = artists;
+                    if (floSortConverter == null) { floSortConverter = new Converter<WWO.IntIdRecord, UDO>(yd); }
                     // The new artist is placed by sorting every existing artist together with it
                     // using DLO. Its position then gives its id (index + 1) and its order ((index
                     // + 1) * 100). For example, index 2 gives id 3 and order 300.
-                    List<UDO> sorted = source.ConvertAll<UDO> (my);
+                    List<UDO> sorted = source.ConvertAll<UDO> (floSortConverter);
                     sorted.Add(closure.vh);
                     sorted.Sort(new DLO());
                     int index = sorted.FindIndex(closure.I);
                     if (index != -1) {
-                        closure.vh.JU = index + 1;
-                        closure.vh.JU = (long) ((index + 1) * 100);
+                        closure.vh.IntValue1 = index + 1;
+                        closure.vh.LongValue = (long) ((index + 1) * 100);
                         closure.vh.NewNameOrder = (index + 1) * 100;
                     } else {
                         // The new entry was added to the list just before sorting, so it can be
                         // missing only if DLO or the match predicate fails to find it again.
                         throw new ArgumentException(UBO.I(21859));
                     }
-                    QWO.I
-                        (ly, string.Format(WWO.ZLO.HB, (closure.vh.JU) - 1), true);
+                    QueryHelper.Execute
+                        (libraryDb, string.Format(WWO.ZLO.HB, (closure.vh.IntValue1) - 1), true);
                     int total = sorted.Count * 100;
                     // The artists after the insertion point are each shifted by one id and get
                     // order (i + 1) * 100. isLast stays true only when nothing follows the new
                     // artist.
-                    artists.Insert(closure.vh.JU - 1, closure.vh);
+                    artists.Insert(closure.vh.IntValue1 - 1, closure.vh);
                     bool isLast = true;
                     int i;
-                    WWO.FLO artist;
+                    WWO.IntIdRecord artist;
                     for (i = 0; i < artists.Count; i++) {
                         artist = artists [i];
-                        if (i >= (closure.vh.JU - 1)) {
-                            if (i != (closure.vh.JU - 1)) {
-                                artist.JU = i + 1;
+                        if (i >= (closure.vh.IntValue1 - 1)) {
+                            if (i != (closure.vh.IntValue1 - 1)) {
+                                artist.IntValue1 = i + 1;
                                 artist.NewNameOrder = (i + 1) * 100;
                                 isLast = false;
                             }
@@ -401,25 +378,25 @@ namespace A {
                         }
                     }
                     if (track.DI != LDO.OL) {
-                        track.TrackArtistId = closure.vh.JU;
+                        track.TrackArtistId = closure.vh.IntValue1;
                     }
                     track.TrackArtistOrder = (int) closure.vh.NewNameOrder;
                     if (unknown != null) {
                         // Unknown stays last, with an order one past the count of named artists.
-                        unknown.JU = (total / 100) + 1;
-                        unknown.NewNameOrder = unknown.JU;
+                        unknown.IntValue1 = (total / 100) + 1;
+                        unknown.NewNameOrder = unknown.LongValue;
                         this.I(unknown);
                     }
-                    string updateSql = string.Format(WWO.ZLO.FB, closure.vh.JU);
-                    QWO.I(ly, updateSql, isLast);
+                    string updateSql = string.Format(WWO.ZLO.FB, closure.vh.IntValue1);
+                    QueryHelper.Execute(libraryDb, updateSql, isLast);
                     int lastId = WL();
-                    WWO.FLO pendingItem;
+                    WWO.IntIdRecord pendingItem;
                     using (var pendingEnumerator = pending.GetEnumerator()) {
                         while (pendingEnumerator.MoveNext()) {
                             pendingItem = pendingEnumerator.Current;
                             lastId++;
-                            pendingItem.NL = lastId;
-                            pendingItem.JU = lastId;
+                            pendingItem.Id = lastId;
+                            pendingItem.IntValue1 = lastId;
                             this.I(pendingItem);
                         }
                     }
@@ -434,35 +411,35 @@ namespace A {
             /// the query GB is used; this is the form used for the separate rows made for kind OL.
             /// An empty name or sort name is stored as BOO.I instead of an empty string.
             /// </summary>
-            public void I(WWO.FLO artist) {
+            public void I(WWO.IntIdRecord artist) {
                 List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-                parameters.Add(new SQLiteParameter(UBO.I(19839), artist.JU));
+                parameters.Add(new SQLiteParameter(UBO.I(19839), artist.IntValue1));
                 List<SQLiteParameter> list = parameters;
                 string nameKey = UBO.I(20539);
                 object nameValue;
-                if (string.IsNullOrEmpty(artist.IB)) {
+                if (string.IsNullOrEmpty(artist.Name)) {
                     nameValue = BOO.I;
                 } else {
-                    nameValue = artist.IB;
+                    nameValue = artist.Name;
                 }
                 list.Add(new SQLiteParameter(nameKey, nameValue));
-                if (!artist.HU) {
+                if (!artist.Flag4) {
                     parameters.Add(new SQLiteParameter(UBO.I(21153), artist.NewNameOrder));
                 }
                 parameters.Add(new SQLiteParameter(UBO.I(21176),
                                           !string.IsNullOrEmpty(artist.SortName)
                                               ? artist.SortName : BOO.I));
-                if (!artist.HU) {
-                    parameters.Add(new SQLiteParameter(UBO.I(21220), artist.AU ? 1 : 0));
-                    parameters.Add(new SQLiteParameter(UBO.I(21241), artist.TU ? 1 : 0));
-                    parameters.Add(new SQLiteParameter(UBO.I(21870), artist.TU));
-                    parameters.Add(new SQLiteParameter(UBO.I(21197), artist.JU ? 1 : 0));
-                    parameters.Add(new SQLiteParameter(UBO.I(21925), artist.AU));
+                if (!artist.Flag4) {
+                    parameters.Add(new SQLiteParameter(UBO.I(21220), artist.Flag2 ? 1 : 0));
+                    parameters.Add(new SQLiteParameter(UBO.I(21241), artist.Flag3 ? 1 : 0));
+                    parameters.Add(new SQLiteParameter(UBO.I(21870), artist.IntValue3));
+                    parameters.Add(new SQLiteParameter(UBO.I(21197), artist.Flag1 ? 1 : 0));
+                    parameters.Add(new SQLiteParameter(UBO.I(21925), artist.IntValue2));
                 }
-                string sql = !artist.HU
+                string sql = !artist.Flag4
                     ? WWO.ZLO.ZB
                     : WWO.ZLO.GB;
-                QWO.I(ly,
+                QueryHelper.Execute(libraryDb,
                       sql, (SQLiteParameter [])
                                   parameters.ToArray(), false);
             }
@@ -471,22 +448,22 @@ namespace A {
             /// An id of 0 picks one of two list queries depending on the flag. Any other id is
             /// formatted into TB. The result is an empty list, never null.
             /// </summary>
-            private List<WWO.FLO> I(bool flag, int id) {
-                List<WWO.FLO> list = new List<WWO.FLO>();
+            private List<WWO.IntIdRecord> I(bool flag, int id) {
+                List<WWO.IntIdRecord> list = new List<WWO.IntIdRecord>();
                 string sql = string.Empty;
                 if (id == 0) {
                     sql = !flag ? WWO.ZLO.VB : WWO.ZLO.XB;
                 } else {
                     sql = string.Format(WWO.ZLO.TB, id);
                 }
-                List<Dictionary<string, object>> rows = QWO.I(ly, sql, ml);
+                List<Dictionary<string, object>> rows = QueryHelper.SelectRows(libraryDb, sql, playlistColumns);
                 if (rows != null) {
                     if (rows.Count > 0) {
                         Dictionary<string, object> row;
                         using (var enumerator = rows.GetEnumerator()) {
                             while (enumerator.MoveNext()) {
                                 row = enumerator.Current;
-                                WWO.FLO item = xx(row);
+                                WWO.IntIdRecord item = xx(row);
                                 list.Add(item);
                             }
                         }
@@ -499,39 +476,39 @@ namespace A {
             /// Prepares the row that comes before a new unknown row: id one past the maximum, order
             /// 100 past the last order, and AVO.I used as both its name and its sort name.
             /// </summary>
-            private void Z(WWO.FLO artist) {
-                artist.AU = 0;
-                artist.TU = false;
-                artist.TU = 0;
-                artist.AU = false;
-                artist.NL = WL() + 1;
-                artist.JU = artist.NL;
-                artist.JU = false;
-                artist.IB = AVO.I;
+            private void Z(WWO.IntIdRecord artist) {
+                artist.IntValue2 = 0;
+                artist.Flag3 = false;
+                artist.IntValue3 = 0;
+                artist.Flag2 = false;
+                artist.Id = WL() + 1;
+                artist.IntValue1 = artist.Id;
+                artist.Flag1 = false;
+                artist.Name = AVO.I;
                 artist.SortName = AVO.I;
-                artist.JU = LL() + 100;
-                artist.NewNameOrder = artist.JU;
+                artist.LongValue = LL() + 100;
+                artist.NewNameOrder = artist.LongValue;
             }
 
             /// <summary>
             /// Returns the unknown row, or the artist matching the given name. The result is null
             /// unless exactly one row matches.
             /// </summary>
-            private WWO.FLO I(bool unknown, string name) {
+            private WWO.IntIdRecord I(bool unknown, string name) {
                 List<Dictionary<string, object>> rows = ZPO.I;
                 if (unknown) {
                     string sql = WWO.ZLO.PB;
-                    rows = QWO.I(ly, sql, ml);
+                    rows = QueryHelper.SelectRows(libraryDb, sql, playlistColumns);
                 } else {
                     List<SQLiteParameter> parameters =
                         new List<SQLiteParameter>();
                     parameters.Add(new SQLiteParameter(UBO.I(20539), name));
-                    rows = QWO.I(ly, WWO.ZLO.SB,
-                            (SQLiteParameter []) parameters.ToArray(), ml);
+                    rows = QueryHelper.SelectRows(libraryDb, WWO.ZLO.SB,
+                            (SQLiteParameter []) parameters.ToArray(), playlistColumns);
                 }
                 if (rows != null) {
                     if (rows.Count == 1) {
-                        WWO.FLO result = xx(rows [0]);
+                        WWO.IntIdRecord result = xx(rows [0]);
                         return result;
                     }
                 }
@@ -546,19 +523,19 @@ namespace A {
                 string sql = string.Format
                     (WWO.ZLO.NB, artistId, albumId);
                 int count =
-                    QWO.I(ly, sql, UBO.I(19635), true);
+                    QueryHelper.ExecuteInt32(libraryDb, sql, UBO.I(19635), true);
                 return count;
             }
 
-            private WWO.FLO xx(Dictionary<string, object> row) {
-                WWO.FLO item = new WWO.FLO();
-                item.AU = Convert.ToInt32(row [UBO.I(21950)]);
-                item.TU = Convert.ToInt32(row [UBO.I(21973)]) == 1;
-                item.TU = Convert.ToInt32(row [UBO.I(21984)]);
-                item.AU = Convert.ToInt32(row [UBO.I(21363)]) == 1;
-                item.NL = Convert.ToInt32(row [UBO.I(14496)]);
-                item.JU = Convert.ToInt32(row [UBO.I(21342)]) == 1;
-                item.IB = JPO.I(row [UBO.I(20379)]) == null
+            private WWO.IntIdRecord xx(Dictionary<string, object> row) {
+                WWO.IntIdRecord item = new WWO.IntIdRecord();
+                item.IntValue2 = Convert.ToInt32(row [UBO.I(21950)]);
+                item.Flag3 = Convert.ToInt32(row [UBO.I(21973)]) == 1;
+                item.IntValue3 = Convert.ToInt32(row [UBO.I(21984)]);
+                item.Flag2 = Convert.ToInt32(row [UBO.I(21363)]) == 1;
+                item.Id = Convert.ToInt32(row [UBO.I(14496)]);
+                item.Flag1 = Convert.ToInt32(row [UBO.I(21342)]) == 1;
+                item.Name = JPO.I(row [UBO.I(20379)]) == null
                     ? row [UBO.I(20379)].ToString ()
                     : string.Empty;
                 item.SortName = JPO.I(row [UBO.I(21323)]) == null
@@ -566,20 +543,20 @@ namespace A {
                     : string.Empty;
                 // HU is true when the column flagged by JPO.I is present, and that column is then
                 // read as 0.
-                item.HU = (JPO.I(row [UBO.I(21302)]) == null) ? false : true;
-                item.JU = JPO.I(row [UBO.I(21302)]) == null
+                item.Flag4 = (JPO.I(row [UBO.I(21302)]) == null) ? false : true;
+                item.LongValue = JPO.I(row [UBO.I(21302)]) == null
                     ? Convert.ToInt64(row [UBO.I(21302)]) : 0;
                 return item;
             }
 
             private int LL() {
-                int value = QWO.I(ly, WWO.ZLO.MB,
+                int value = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.MB,
                               UBO.I(20550), true);
                 return value;
             }
 
             private int WL() {
-                int value = QWO.I(ly, WWO.ZLO.JB,
+                int value = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.JB,
                               UBO.I(21276), true);
                 return value;
             }
@@ -590,9 +567,9 @@ namespace A {
             /// </summary>
             private void PL(DeviceTrack track) {
                 WWO.HLO.JLO closure = new WWO.HLO.JLO();
-                WWO.KLO unknown = ye(true, string.Empty);
-                if (unknown != null) { QWO.I(ly, WWO.ZLO.SV, false); }
-                closure.vi = new WWO.KLO();
+                WWO.GenreRecord unknown = ye(true, string.Empty);
+                if (unknown != null) { QueryHelper.Execute(libraryDb, WWO.ZLO.SV, false); }
+                closure.vi = new WWO.GenreRecord();
                 if (string.IsNullOrEmpty(track.QI)) {
                     if (unknown != null) {
                         // The artist and album counts change only for track kinds other than DL
@@ -602,85 +579,85 @@ namespace A {
                             int artistCount = 0;
                             int albumCount = 0;
                             DL
-                                (ref artistCount, ref albumCount, unknown.NL, track.AlbumId,
+                                (ref artistCount, ref albumCount, unknown.Id, track.AlbumId,
                                  track.AlbumArtistId);
-                            if (artistCount == 0) { unknown.JU += 1; }
-                            if (albumCount == 0) { unknown.AU += 1; }
+                            if (artistCount == 0) { unknown.IntValue1 += 1; }
+                            if (albumCount == 0) { unknown.IntValue2 += 1; }
                         }
                     } else {
-                        unknown = new WWO.KLO();
-                        unknown.AU = xp(track) ? 0 : 1;
-                        unknown.JU = xp(track) ? 0 : 1;
-                        unknown.JU = 4294967295L;
-                        unknown.NL = QL() + 1;
-                        unknown.JU = true;
-                        unknown.IB = UBO.I(22003);
+                        unknown = new WWO.GenreRecord();
+                        unknown.IntValue2 = xp(track) ? 0 : 1;
+                        unknown.IntValue1 = xp(track) ? 0 : 1;
+                        unknown.LongValue = 4294967295L;
+                        unknown.Id = QL() + 1;
+                        unknown.Flag1 = true;
+                        unknown.Name = UBO.I(22003);
                     }
-                    unknown.AU |= track.DI == LDO.DL;
-                    unknown.NewGenreOrder = unknown.JU;
-                    track.GenreId = unknown.NL;
+                    unknown.Flag2 |= track.DI == LDO.DL;
+                    unknown.NewGenreOrder = unknown.LongValue;
+                    track.GenreId = unknown.Id;
                     // The order for the unknown genre comes from its id, not from a sorted
                     // position.
-                    track.GenreOrder = unknown.NL * 100;
+                    track.GenreOrder = unknown.Id * 100;
                     Z(unknown);
                 } else {
-                    WWO.KLO existing = ye(false, track.QI);
+                    WWO.GenreRecord existing = ye(false, track.QI);
                     if (existing != null) {
-                        track.GenreId = existing.NL;
-                        track.GenreOrder = (int) existing.JU * 100;
+                        track.GenreId = existing.Id;
+                        track.GenreOrder = (int) existing.LongValue * 100;
                         if (!xp(track)) {
                             int artistCount = 0;
                             int albumCount = 0;
                             DL
-                                (ref artistCount, ref albumCount, existing.NL, track.AlbumId,
+                                (ref artistCount, ref albumCount, existing.Id, track.AlbumId,
                                  track.AlbumArtistId);
-                            if (artistCount == 0) { existing.JU += 1; }
-                            if (albumCount == 0) { existing.AU += 1; }
+                            if (artistCount == 0) { existing.IntValue1 += 1; }
+                            if (albumCount == 0) { existing.IntValue2 += 1; }
                             string sql = string.Format
-                                (WWO.ZLO.JV, existing.AU, existing.JU,
-                                 existing.NL);
-                            QWO.I(ly, sql, false);
+                                (WWO.ZLO.JV, existing.IntValue2, existing.IntValue1,
+                                 existing.Id);
+                            QueryHelper.Execute(libraryDb, sql, false);
                         }
                     } else {
-                        closure.vi.AU = xp(track) ? 0 : 1;
-                        closure.vi.JU = xp(track) ? 0 : 1;
-                        closure.vi.AU |= track.DI == LDO.DL;
-                        closure.vi.NL = QL() + 1;
-                        closure.vi.JU = false;
-                        closure.vi.IB = track.QI;
-                        closure.vi.SortName = closure.vi.IB;
-                        List<WWO.KLO> genres = this.I(false);
-                        List<WWO.KLO> source = genres;
-                        if (mz == null) { mz = new Converter<WWO.KLO, UDO>(yh); }
+                        closure.vi.IntValue2 = xp(track) ? 0 : 1;
+                        closure.vi.IntValue1 = xp(track) ? 0 : 1;
+                        closure.vi.Flag2 |= track.DI == LDO.DL;
+                        closure.vi.Id = QL() + 1;
+                        closure.vi.Flag1 = false;
+                        closure.vi.Name = track.QI;
+                        closure.vi.SortName = closure.vi.Name;
+                        List<WWO.GenreRecord> genres = this.I(false);
+                        List<WWO.GenreRecord> source = genres;
+                        if (kloSortConverter == null) { kloSortConverter = new Converter<WWO.GenreRecord, UDO>(yh); }
                         List<UDO> sorted =
-                            source.ConvertAll<UDO> (mz);
+                            source.ConvertAll<UDO> (kloSortConverter);
                         sorted.Add(closure.vi);
                         sorted.Sort(new DLO());
                         int index = sorted.FindIndex(closure.I);
                         if (index != -1) {
-                            closure.vi.JU = index + 1;
+                            closure.vi.LongValue = index + 1;
                             closure.vi.NewGenreOrder = index + 1;
                             track.GenreOrder = (index + 1) * 100;
-                            track.GenreId = closure.vi.NL;
+                            track.GenreId = closure.vi.Id;
                         } else {
                             throw new ArgumentException
                                 (UBO.I(22030));
                         }
                         string shiftSql =
-                            string.Format(WWO.ZLO.RV, closure.vi.JU);
+                            string.Format(WWO.ZLO.RV, closure.vi.LongValue);
                         string orderSql = string.Format
                             (WWO.ZLO.MV, closure.vi.NewGenreOrder * 100L);
                         // The order query runs before the id query, because it is keyed by the
                         // order value. Both receive true only when the new genre sorts last.
-                        QWO.I(ly, orderSql, index == (sorted.Count - 1));
-                        QWO.I(ly, shiftSql, index == (sorted.Count - 1));
+                        QueryHelper.Execute(libraryDb, orderSql, index == (sorted.Count - 1));
+                        QueryHelper.Execute(libraryDb, shiftSql, index == (sorted.Count - 1));
                         Z(closure.vi);
                     }
                     if (unknown != null) {
                         // The unknown genre moves to the id just past the current maximum, so it
                         // stays after the genre that was just added.
-                        unknown.NL = QL() + 1;
-                        unknown.NewGenreOrder = unknown.JU;
+                        unknown.Id = QL() + 1;
+                        unknown.NewGenreOrder = unknown.LongValue;
                         Z(unknown);
                     }
                 }
@@ -697,40 +674,40 @@ namespace A {
             /// Takes out one genre. Ids and orders above it are each lowered by one, except that
             /// the order 4294967295 is never changed, so the unknown genre keeps its fixed order.
             /// </summary>
-            private void I(WWO.KLO removed) {
-                List<WWO.KLO> genres = this.I(false);
-                QWO.I(ly, WWO.ZLO.PV, genres.Count > 1);
+            private void I(WWO.GenreRecord removed) {
+                List<WWO.GenreRecord> genres = this.I(false);
+                QueryHelper.Execute(libraryDb, WWO.ZLO.PV, genres.Count > 1);
                 int i;
-                WWO.KLO genre;
+                WWO.GenreRecord genre;
                 for (i = 0; i < genres.Count; i++) {
                     genre = genres [i];
-                    if (genre.NL > removed.NL) { genre.NL -= 1; }
-                    if (genre.JU > removed.JU) { if (genre.JU != 4294967295L) { genre.JU -= 1; } }
-                    genre.NewGenreOrder = genre.JU;
+                    if (genre.Id > removed.Id) { genre.Id -= 1; }
+                    if (genre.LongValue > removed.LongValue) { if (genre.LongValue != 4294967295L) { genre.LongValue -= 1; } }
+                    genre.NewGenreOrder = genre.LongValue;
                     Z(genre);
                 }
                 string orderSql = string.Format
-                    (WWO.ZLO.CX, removed.JU * 100L);
-                string idSql = string.Format(WWO.ZLO.UX, removed.NL);
-                QWO.I(ly, orderSql, true);
-                QWO.I(ly, idSql, true);
+                    (WWO.ZLO.CX, removed.LongValue * 100L);
+                string idSql = string.Format(WWO.ZLO.UX, removed.Id);
+                QueryHelper.Execute(libraryDb, orderSql, true);
+                QueryHelper.Execute(libraryDb, idSql, true);
             }
 
             /// <summary>
             /// Uses the query UB when the flag is false and DV when it is true. The result is an
             /// empty list, never null.
             /// </summary>
-            private List<WWO.KLO> I(bool flag) {
-                List<WWO.KLO> list = new List<WWO.KLO>();
+            private List<WWO.GenreRecord> I(bool flag) {
+                List<WWO.GenreRecord> list = new List<WWO.GenreRecord>();
                 string sql = !flag
                     ? WWO.ZLO.UB
                     : WWO.ZLO.DV;
                 List<Dictionary<string, object>> rows =
-                    QWO.I(ly, sql, mm);
+                    QueryHelper.SelectRows(libraryDb, sql, showColumns);
                 if (rows != null) {
                     if (rows.Count > 0) {
                         for (int i = 0; i < rows.Count; i++) {
-                            WWO.KLO item = xy(rows [i]);
+                            WWO.GenreRecord item = xy(rows [i]);
                             list.Add(item);
                         }
                     }
@@ -738,43 +715,43 @@ namespace A {
                 return list;
             }
 
-            private WWO.KLO xy(Dictionary<string, object> row) {
-                WWO.KLO item = new WWO.KLO();
-                item.AU = Convert.ToInt32(row [UBO.I(20804)]);
-                item.JU = Convert.ToInt32(row [UBO.I(20781)]);
-                item.JU = Convert.ToInt64(row [UBO.I(22041)]);
-                WWO.KLO target = item;
+            private WWO.GenreRecord xy(Dictionary<string, object> row) {
+                WWO.GenreRecord item = new WWO.GenreRecord();
+                item.IntValue2 = Convert.ToInt32(row [UBO.I(20804)]);
+                item.IntValue1 = Convert.ToInt32(row [UBO.I(20781)]);
+                item.LongValue = Convert.ToInt64(row [UBO.I(22041)]);
+                WWO.GenreRecord target = item;
                 int flag;
                 if (Convert.ToInt32(row [UBO.I(22064)]) == 1) {
                     flag = 1;
                 } else {
                     flag = 0;
                 }
-                target.AU = flag != 0;
-                item.NL = Convert.ToInt32(row [UBO.I(22083)]);
-                item.JU = Convert.ToInt32(row [UBO.I(21342)]) == 1;
-                item.IB = JPO.I(row [UBO.I(22088)]) == null
+                target.Flag2 = flag != 0;
+                item.Id = Convert.ToInt32(row [UBO.I(22083)]);
+                item.Flag1 = Convert.ToInt32(row [UBO.I(21342)]) == 1;
+                item.Name = JPO.I(row [UBO.I(22088)]) == null
                     ? row [UBO.I(22088)].ToString ()
                     : string.Empty;
-                item.SortName = item.IB;
+                item.SortName = item.Name;
                 return item;
             }
 
-            private WWO.KLO ye(bool unknown, string name) {
+            private WWO.GenreRecord ye(bool unknown, string name) {
                 List<Dictionary<string, object>> rows = ZPO.I;
                 if (unknown) {
                     string sql = WWO.ZLO.LV;
-                    rows = QWO.I(ly, sql, mm);
+                    rows = QueryHelper.SelectRows(libraryDb, sql, showColumns);
                 } else {
                     List<SQLiteParameter> parameters =
                         new List<SQLiteParameter>();
                     parameters.Add(new SQLiteParameter(UBO.I(22099), name));
-                    rows = QWO.I(ly, WWO.ZLO.WV,
-                            (SQLiteParameter []) parameters.ToArray(), mm);
+                    rows = QueryHelper.SelectRows(libraryDb, WWO.ZLO.WV,
+                            (SQLiteParameter []) parameters.ToArray(), showColumns);
                 }
                 if (rows != null) {
                     if (rows.Count == 1) {
-                        WWO.KLO result = xy(rows [0]);
+                        WWO.GenreRecord result = xy(rows [0]);
                         return result;
                     }
                 }
@@ -786,13 +763,13 @@ namespace A {
                 string artistSql = string.Format(WWO.ZLO.BV, genreId, albumArtistId);
                 string albumSql = string.Format
                     (WWO.ZLO.VV, genreId, albumId);
-                artistCount = QWO.I(ly, artistSql, UBO.I(19635), true);
-                albumCount = QWO.I(ly, albumSql, UBO.I(19635), true);
+                artistCount = QueryHelper.ExecuteInt32(libraryDb, artistSql, UBO.I(19635), true);
+                albumCount = QueryHelper.ExecuteInt32(libraryDb, albumSql, UBO.I(19635), true);
             }
 
             private List<int> xi() {
                 List<int> ids = new List<int>();
-                List<object> values = QWO.I(ly, WWO.ZLO.QV,
+                List<object> values = QueryHelper.SelectColumn(libraryDb, WWO.ZLO.QV,
                                        UBO.I(22112));
                 if (values != null) {
                     object value;
@@ -810,34 +787,34 @@ namespace A {
             }
 
             private int QL() {
-                int value = QWO.I(ly, WWO.ZLO.OV, UBO.I(20550), true);
+                int value = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.OV, UBO.I(20550), true);
                 return value;
             }
 
             /// <summary>
-            /// Writes one genre with parameters, picking the query that matches mc. The order bound
+            /// Writes one genre with parameters, picking the query that matches deviceIndex. The order bound
             /// here is NewGenreOrder, so callers must set it before calling.
             /// </summary>
-            private void Z(WWO.KLO genre) {
+            private void Z(WWO.GenreRecord genre) {
                 List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-                parameters.Add(new SQLiteParameter(UBO.I(19809), genre.NL));
-                parameters.Add(new SQLiteParameter(UBO.I(22099), genre.IB));
+                parameters.Add(new SQLiteParameter(UBO.I(19809), genre.Id));
+                parameters.Add(new SQLiteParameter(UBO.I(22099), genre.Name));
                 parameters.Add(new SQLiteParameter(UBO.I(19781),
                                           genre.NewGenreOrder));
                 List<SQLiteParameter> list = parameters;
                 string key = UBO.I(22129);
                 int flag;
-                if (genre.JU) {
+                if (genre.Flag1) {
                     flag = 1;
                 } else {
                     flag = 0;
                 }
                 list.Add(new SQLiteParameter(key, flag));
-                parameters.Add(new SQLiteParameter(UBO.I(22146), genre.AU ? 1 : 0));
-                parameters.Add(new SQLiteParameter(UBO.I(22165), genre.JU));
-                parameters.Add(new SQLiteParameter(UBO.I(22190), genre.AU));
-                QWO.I
-                    (ly, mc == 1 ? WWO.ZLO.NV : WWO.ZLO.XV,
+                parameters.Add(new SQLiteParameter(UBO.I(22146), genre.Flag2 ? 1 : 0));
+                parameters.Add(new SQLiteParameter(UBO.I(22165), genre.IntValue1));
+                parameters.Add(new SQLiteParameter(UBO.I(22190), genre.IntValue2));
+                QueryHelper.Execute
+                    (libraryDb, deviceIndex == 1 ? WWO.ZLO.NV : WWO.ZLO.XV,
                      (SQLiteParameter []) parameters.ToArray(),
                      false);
             }
@@ -851,12 +828,12 @@ namespace A {
                 int order = BL();
                 string sql = string.Format
                     (WWO.ZLO.HV, track.NL, id, order);
-                QWO.I(ly, sql, false);
+                QueryHelper.Execute(libraryDb, sql, false);
                 track.PhysicalOrder = order;
             }
 
             private int BL() {
-                int value = QWO.I(ly, WWO.ZLO.AV, UBO.I(20550), true);
+                int value = QueryHelper.ExecuteInt32(libraryDb, WWO.ZLO.AV, UBO.I(20550), true);
                 return value;
             }
             #endregion

@@ -12,57 +12,55 @@ namespace A
     {
         private partial class HLO
         {
-            public List<ULO> I { get; }
-
             private void XL(DeviceTrack track)
             {
-                ELO eLO = yf(native: true);
+                RenumberedRecord eLO = yf(native: true);
                 if (eLO != null)
                 {
-                    QWO.I(ly, ZLO.CV);
+                    QueryHelper.Execute(libraryDb, ZLO.CV, false);
                 }
                 if (string.IsNullOrEmpty(track.MK))
                 {
                     if (eLO == null)
                     {
-                        eLO = new ELO();
-                        eLO.NL = (VL() + 100) / 100;
-                        eLO.JU = true;
-                        eLO.IB = UBO.I(22213);
+                        eLO = new RenumberedRecord();
+                        eLO.Id = (VL() + 100) / 100;
+                        eLO.Flag1 = true;
+                        eLO.Name = UBO.I(22213);
                         eLO.SortName = UBO.I(22213);
                         eLO.NameOrder = 4294967295L;
                     }
-                    track.ComposerId = eLO.NL;
+                    track.ComposerId = eLO.Id;
                     track.ComposerOrder = VL() + 100;
-                    eLO.NewId = eLO.NL;
+                    eLO.NewId = eLO.Id;
                     eLO.NewNameOrder = eLO.NameOrder;
-                    eLO.AU |= track.DI == LDO.DL;
+                    eLO.Flag2 |= track.DI == LDO.DL;
                     SaveComposer(eLO);
                 }
                 else
                 {
-                    ELO eLO2 = yf(native: false, name: track.MK);
+                    RenumberedRecord eLO2 = yf(native: false, name: track.MK);
                     if (eLO2 != null)
                     {
-                        track.ComposerId = eLO2.NL;
+                        track.ComposerId = eLO2.Id;
                         track.ComposerOrder = (int)eLO2.NameOrder;
-                        if (!eLO2.AU && track.DI == LDO.DL)
+                        if (!eLO2.Flag2 && track.DI == LDO.DL)
                         {
-                            eLO2.AU = true;
-                            string value = string.Format(ZLO.BO, 1, eLO2.NL);
-                            QWO.I(ly, value);
+                            eLO2.Flag2 = true;
+                            string value = string.Format(ZLO.BO, 1, eLO2.Id);
+                            QueryHelper.Execute(libraryDb, value, false);
                         }
                     }
                     else
                     {
                         ALO aLO = new ALO();
-                        aLO.vj = new ELO();
-                        aLO.vj.AU = track.DI == LDO.DL;
-                        aLO.vj.NL = (VL() + 100) / 100;
-                        aLO.vj.JU = false;
-                        aLO.vj.IB = track.MK;
-                        aLO.vj.SortName = track.HU;
-                        List<ELO> list = xj();
+                        aLO.vj = new RenumberedRecord();
+                        aLO.vj.Flag2 = track.DI == LDO.DL;
+                        aLO.vj.Id = (VL() + 100) / 100;
+                        aLO.vj.Flag1 = false;
+                        aLO.vj.Name = track.MK;
+                        aLO.vj.SortName = track.ComposerSort;
+                        List<RenumberedRecord> list = xj();
                         List<UDO> list2 = list.ConvertAll<UDO>(composer => composer);
                         list2.Add(aLO.vj);
                         list2.Sort(new DLO());
@@ -70,7 +68,7 @@ namespace A
                         if (num != -1)
                         {
                             aLO.vj.NewId = num + 1;
-                            aLO.vj.NL = num + 1;
+                            aLO.vj.Id = num + 1;
                             aLO.vj.NameOrder = (num + 1) * 100;
                             aLO.vj.NewNameOrder = (num + 1) * 100;
                             track.ComposerId = aLO.vj.NewId;
@@ -80,15 +78,15 @@ namespace A
                         {
                             throw new ArgumentException(UBO.I(22246));
                         }
-                        QWO.I(ly, string.Format(ZLO.UV, aLO.vj.NL), makeThrow: true);
-                        list.Insert(aLO.vj.NL - 1, aLO.vj);
+                        QueryHelper.Execute(libraryDb, string.Format(ZLO.UV, aLO.vj.Id), true);
+                        list.Insert(aLO.vj.Id - 1, aLO.vj);
                         bool flag = true;
                         for (int i = 0; i < list.Count; i++)
                         {
-                            if (i >= aLO.vj.NL - 1)
+                            if (i >= aLO.vj.Id - 1)
                             {
-                                ELO eLO3 = list[i];
-                                if (i > aLO.vj.NL - 1)
+                                RenumberedRecord eLO3 = list[i];
+                                if (i > aLO.vj.Id - 1)
                                 {
                                     eLO3.NewId = i + 1;
                                     eLO3.NewNameOrder = (i + 1) * 100;
@@ -98,7 +96,7 @@ namespace A
                             }
                         }
                         string value2 = string.Format(ZLO.QO, aLO.vj.NewId);
-                        QWO.I(ly, value2, flag);
+                        QueryHelper.Execute(libraryDb, value2, flag);
                     }
                     if (eLO != null)
                     {
@@ -109,62 +107,62 @@ namespace A
                 }
             }
 
-            private void SaveComposer(ELO composer)
+            private void SaveComposer(RenumberedRecord composer)
             {
                 List<SQLiteParameter> list = new List<SQLiteParameter>();
                 list.Add(new SQLiteParameter(UBO.I(19809), composer.NewId));
-                list.Add(new SQLiteParameter(UBO.I(20539), composer.IB));
+                list.Add(new SQLiteParameter(UBO.I(20539), composer.Name));
                 list.Add(new SQLiteParameter(UBO.I(19781), composer.NewNameOrder));
                 list.Add(new SQLiteParameter(UBO.I(22261), composer.SortName));
-                list.Add(new SQLiteParameter(UBO.I(22129), composer.JU ? 1 : 0));
-                list.Add(new SQLiteParameter(UBO.I(22146), composer.AU ? 1 : 0));
-                QWO.I(ly, ZLO.LO, list.ToArray());
+                list.Add(new SQLiteParameter(UBO.I(22129), composer.Flag1 ? 1 : 0));
+                list.Add(new SQLiteParameter(UBO.I(22146), composer.Flag2 ? 1 : 0));
+                QueryHelper.Execute(libraryDb, ZLO.LO, list.ToArray(), false);
             }
 
-            private ELO yf(bool native, string name = "")
+            private RenumberedRecord yf(bool native, string name = "")
             {
                 List<Dictionary<string, object>> list = ZPO.I;
                 if (native)
                 {
                     string commandText = ZLO.EV;
-                    list = QWO.I(ly, commandText, mn);
+                    list = QueryHelper.SelectRows(libraryDb, commandText, showItemColumns);
                 }
                 else
                 {
                     List<SQLiteParameter> list2 = new List<SQLiteParameter>();
                     list2.Add(new SQLiteParameter(UBO.I(20539), name));
-                    list = QWO.I(ly, ZLO.YV, list2.ToArray(), mn);
+                    list = QueryHelper.SelectRows(libraryDb, ZLO.YV, list2.ToArray(), showItemColumns);
                 }
                 if (list == null || list.Count != 1)
                 {
                     return null;
                 }
-                ELO eLO = xz(list[0]);
+                RenumberedRecord eLO = xz(list[0]);
                 return eLO;
             }
 
-            private List<ELO> xj()
+            private List<RenumberedRecord> xj()
             {
-                List<Dictionary<string, object>> list = QWO.I(ly, ZLO.GV, mn);
-                List<ELO> list2 = new List<ELO>();
+                List<Dictionary<string, object>> list = QueryHelper.SelectRows(libraryDb, ZLO.GV, showItemColumns);
+                List<RenumberedRecord> list2 = new List<RenumberedRecord>();
                 if (list != null)
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        ELO item = xz(list[i]);
+                        RenumberedRecord item = xz(list[i]);
                         list2.Add(item);
                     }
                 }
                 return list2;
             }
 
-            private ELO xz(Dictionary<string, object> row)
+            private RenumberedRecord xz(Dictionary<string, object> row)
             {
-                ELO eLO = new ELO();
-                eLO.AU = (Convert.ToInt32(row[UBO.I(22064)]) == 1);
-                eLO.NL = Convert.ToInt32(row[UBO.I(14496)]);
-                eLO.JU = (Convert.ToInt32(row[UBO.I(21342)]) == 1);
-                eLO.IB = row[UBO.I(20379)].ToString();
+                RenumberedRecord eLO = new RenumberedRecord();
+                eLO.Flag2 = (Convert.ToInt32(row[UBO.I(22064)]) == 1);
+                eLO.Id = Convert.ToInt32(row[UBO.I(14496)]);
+                eLO.Flag1 = (Convert.ToInt32(row[UBO.I(21342)]) == 1);
+                eLO.Name = row[UBO.I(20379)].ToString();
                 eLO.NameOrder = Convert.ToInt64(row[UBO.I(21302)]);
                 eLO.SortName = row[UBO.I(21323)].ToString();
                 return eLO;
@@ -172,49 +170,49 @@ namespace A
 
             private int VL()
             {
-                int result = QWO.I(ly, ZLO.KV, UBO.I(20550), make0inexistence: true);
+                int result = QueryHelper.ExecuteInt32(libraryDb, ZLO.KV, UBO.I(20550), true);
                 return result;
             }
 
             private void NL(DeviceTrack track)
             {
                 string text = string.Empty;
-                if (track.JU == WUV.BL)
+                if (track.MediaKind == WUV.BL)
                 {
-                    text = string.Format(ZLO.VO, ((BDO)track).JU);
+                    text = string.Format(ZLO.VO, track.FileSize);
                 }
-                else if (track.JU == WUV.VL || track.JU == WUV.DL)
+                else if (track.MediaKind == WUV.VL || track.MediaKind == WUV.DL)
                 {
-                    text = string.Format(ZLO.SO, ((BDO)track).JU);
+                    text = string.Format(ZLO.SO, track.FileSize);
                 }
-                else if (track.JU == WUV.PL || track.JU == WUV.WL)
+                else if (track.MediaKind == WUV.PL || track.MediaKind == WUV.WL)
                 {
-                    text = string.Format(ZLO.OO, ((BDO)track).JU);
+                    text = string.Format(ZLO.OO, track.FileSize);
                 }
                 else
                 {
-                    if (track.JU != WUV.Z && track.JU != WUV.LL && track.JU != WUV.OL && track.JU != WUV.QL)
+                    if (track.MediaKind != WUV.Z && track.MediaKind != WUV.LL && track.MediaKind != WUV.OL && track.MediaKind != WUV.QL)
                     {
                         throw new ArgumentException(UBO.I(20567));
                     }
-                    text = string.Format(ZLO.PO, ((BDO)track).JU);
+                    text = string.Format(ZLO.PO, track.FileSize);
                 }
-                QWO.I(ly, text);
+                QueryHelper.Execute(libraryDb, text, false);
             }
 
             private void IL(DeviceTrack track)
             {
                 bool flag = true;
-                int num = QWO.I(ly, ZLO.XO, UBO.I(19635), make0inexistence: true);
-                if (QWO.I(ly, ZLO.I, UBO.I(19635), make0inexistence: true) == 0 || num != 0)
+                int num = QueryHelper.ExecuteInt32(libraryDb, ZLO.XO, UBO.I(19635), true);
+                if (QueryHelper.ExecuteInt32(libraryDb, ZLO.I, UBO.I(19635), true) == 0 || num != 0)
                 {
                     flag = false;
                 }
-                string fileKind = LUV.I(Path.GetExtension(track.TL), flag);
-                CLO cLO = FindLocationKind(fileKind);
+                string fileKind = MediaFileHelper.GetVideoKindName(Path.GetExtension(track.TL), flag);
+                IdNamePair cLO = FindLocationKind(fileKind);
                 if (cLO != null)
                 {
-                    track.LocationKindId = cLO.I;
+                    track.LocationKindId = cLO.Id;
                 }
                 else
                 {
@@ -223,51 +221,51 @@ namespace A
                     array[0] = new SQLiteParameter(UBO.I(19809), track.LocationKindId);
                     array[1] = new SQLiteParameter(UBO.I(21074), fileKind);
                     SQLiteParameter[] value = array;
-                    QWO.I(ly, ZLO.ZO, value);
+                    QueryHelper.Execute(libraryDb, ZLO.ZO, value, false);
                 }
                 JL(track);
-                string commandText = string.Format(ZLO.GO, track.NL, track.BaseLocationId, track.Location, track.HL, track.LocationKindId, ABO.OL(track.QW), ((BDO)track).JU);
-                QWO.I(lz, commandText);
+                string commandText = string.Format(ZLO.GO, track.NL, track.BaseLocationId, track.Location, track.FileTypeId, track.LocationKindId, ABO.OL(track.QW), track.FileSize);
+                QueryHelper.Execute(dynamicDb, commandText, false);
             }
 
             private void JL(DeviceTrack track)
             {
-                CLO cLO = FindLocationKind(string.Empty, native: false);
+                IdNamePair cLO = FindLocationKind(string.Empty, native: false);
                 if (cLO != null)
                 {
-                    track.BaseLocationId = cLO.I;
+                    track.BaseLocationId = cLO.Id;
                     return;
                 }
                 int num = yi(native: false);
                 string text = UBO.I(22274);
                 track.BaseLocationId = num;
                 string value = string.Format(ZLO.HO, num, text);
-                QWO.I(lz, value);
+                QueryHelper.Execute(dynamicDb, value, false);
             }
 
-            private CLO FindLocationKind(string kind, bool native = true)
+            private IdNamePair FindLocationKind(string kind, bool native = true)
             {
                 if (native)
                 {
                     SQLiteParameter[] array = HPO.I(1);
                     array[0] = new SQLiteParameter(UBO.I(21074), kind);
                     SQLiteParameter[] pPDO = array;
-                    List<Dictionary<string, object>> list = QWO.I(ly, ZLO.MO, pPDO, UBO.I(22083), UBO.I(20530));
+                    List<Dictionary<string, object>> list = QueryHelper.SelectRows(libraryDb, ZLO.MO, pPDO, UBO.I(22083), UBO.I(20530));
                     if (list != null && list.Count == 1)
                     {
                         int num = Convert.ToInt32(list[0][UBO.I(22083)]);
                         string text = list[0][UBO.I(20530)].ToString();
-                        return new CLO(num, text);
+                        return new IdNamePair(num, text);
                     }
                 }
                 else
                 {
-                    List<Dictionary<string, object>> list2 = QWO.I(lz, ZLO.AO, UBO.I(22083), UBO.I(22311));
+                    List<Dictionary<string, object>> list2 = QueryHelper.SelectRows(dynamicDb, ZLO.AO, UBO.I(22083), UBO.I(22311));
                     if (list2 != null && list2.Count == 1)
                     {
                         int num2 = Convert.ToInt32(list2[0][UBO.I(22083)]);
                         string text2 = list2[0][UBO.I(22311)].ToString();
-                        return new CLO(num2, text2);
+                        return new IdNamePair(num2, text2);
                     }
                 }
                 return null;
@@ -278,11 +276,11 @@ namespace A
                 int result = 0;
                 if (native)
                 {
-                    result = QWO.I(ly, ZLO.JO, UBO.I(22320), make0inexistence: true);
+                    result = QueryHelper.ExecuteInt32(libraryDb, ZLO.JO, UBO.I(22320), true);
                 }
                 else
                 {
-                    result = QWO.I(lz, ZLO.TO, UBO.I(22320), make0inexistence: true);
+                    result = QueryHelper.ExecuteInt32(dynamicDb, ZLO.TO, UBO.I(22320), true);
                 }
                 return result;
             }
@@ -293,7 +291,7 @@ namespace A
                 HL(track);
                 SQLiteParameter[] array = HPO.I(40);
                 array[0] = new SQLiteParameter(UBO.I(19839), track.NL);
-                array[1] = new SQLiteParameter(UBO.I(21074), (int)track.JU);
+                array[1] = new SQLiteParameter(UBO.I(21074), (int)track.MediaKind);
                 long num = ABO.OL(track.BW);
                 if (num < 0)
                 {
@@ -304,7 +302,7 @@ namespace A
                 int num2 = (track.DI == LDO.DL || track.DI == LDO.VL) ? 0 : 1;
                 array[4] = new SQLiteParameter(UBO.I(22369), num2);
                 array[5] = new SQLiteParameter(UBO.I(22392), num2);
-                array[6] = new SQLiteParameter(UBO.I(22423), track.TU);
+                array[6] = new SQLiteParameter(UBO.I(22423), track.StateCode);
                 array[7] = new SQLiteParameter(UBO.I(22452), track.HU);
                 array[8] = new SQLiteParameter(UBO.I(22473), track.FN);
                 array[9] = new SQLiteParameter(UBO.I(22490), track.XK);
@@ -321,10 +319,10 @@ namespace A
                 array[20] = new SQLiteParameter(UBO.I(22686), (!string.IsNullOrEmpty(track.RK)) ? track.RK : BOO.I);
                 array[21] = new SQLiteParameter(UBO.I(22711), (!string.IsNullOrEmpty(track.MK)) ? track.MK : BOO.I);
                 array[22] = new SQLiteParameter(UBO.I(22730), (!string.IsNullOrEmpty(track.SortName)) ? track.SortName : BOO.I);
-                array[23] = new SQLiteParameter(UBO.I(22751), (!string.IsNullOrEmpty(track.AU)) ? track.AU : BOO.I);
+                array[23] = new SQLiteParameter(UBO.I(22751), (!string.IsNullOrEmpty(track.ArtistSort)) ? track.ArtistSort : BOO.I);
                 array[24] = new SQLiteParameter(UBO.I(22774), (!string.IsNullOrEmpty(track.TU)) ? track.TU : BOO.I);
-                array[25] = new SQLiteParameter(UBO.I(22795), (!string.IsNullOrEmpty(track.JU)) ? track.JU : BOO.I);
-                array[26] = new SQLiteParameter(UBO.I(22828), (!string.IsNullOrEmpty(track.HU)) ? track.HU : BOO.I);
+                array[25] = new SQLiteParameter(UBO.I(22795), (!string.IsNullOrEmpty(track.AlbumArtistSort)) ? track.AlbumArtistSort : BOO.I);
+                array[26] = new SQLiteParameter(UBO.I(22828), (!string.IsNullOrEmpty(track.ComposerSort)) ? track.ComposerSort : BOO.I);
                 array[27] = new SQLiteParameter(UBO.I(22855), track.TitleOrder);
                 array[28] = new SQLiteParameter(UBO.I(22878), track.TrackArtistOrder);
                 array[29] = new SQLiteParameter(UBO.I(22903), track.AlbumOrder);
@@ -332,7 +330,7 @@ namespace A
                 array[31] = new SQLiteParameter(UBO.I(22949), track.ComposerOrder);
                 array[32] = new SQLiteParameter(UBO.I(22978), track.AlbumArtistOrder);
                 array[33] = new SQLiteParameter(UBO.I(23013), track.SeriesNameOrder);
-                array[34] = new SQLiteParameter(UBO.I(23038), (!string.IsNullOrEmpty(((BDO)track).JU)) ? ((BDO)track).JU : BOO.I);
+                array[34] = new SQLiteParameter(UBO.I(23038), (!string.IsNullOrEmpty(track.Comment)) ? track.Comment : BOO.I);
                 array[35] = new SQLiteParameter(UBO.I(23055), (!string.IsNullOrEmpty(track.Grouping)) ? track.Grouping : BOO.I);
                 array[36] = new SQLiteParameter(UBO.I(23074), (!string.IsNullOrEmpty(track.BT)) ? track.BT : BOO.I);
                 array[37] = new SQLiteParameter(UBO.I(23099), track.TrackArtistId);
@@ -343,33 +341,33 @@ namespace A
                     num3 = ABO.OL(DateTime.Now);
                 }
                 array[39] = new SQLiteParameter(UBO.I(23157), num3);
-                string commandText = string.Format(ZLO.EO, track.NL, track.ZU, track.SK, track.VK, track.JU, 0, 0, 0);
+                string commandText = string.Format(ZLO.EO, track.NL, track.FileKindCode, track.SK, track.VK, track.CalculatedSize, 0, 0, 0);
                 string commandText2 = string.Format(ZLO.KO, track.NL);
-                QWO.I(ly, ZLO.YO, array);
-                QWO.I(ly, commandText);
-                QWO.I(ma, commandText2);
+                QueryHelper.Execute(libraryDb, ZLO.YO, array, false);
+                QueryHelper.Execute(libraryDb, commandText, false);
+                QueryHelper.Execute(extraDb, commandText2, false);
                 if (track.LW == WDO.DL)
                 {
                     List<SQLiteParameter> list = new List<SQLiteParameter>();
                     list.Add(new SQLiteParameter(UBO.I(19809), track.NL));
                     list.Add(new SQLiteParameter(UBO.I(20539), (track.DI != LDO.OL) ? track.IB : track.LI));
-                    list.Add(new SQLiteParameter(UBO.I(23184), (track.DI != LDO.OL) ? BOO.I : track.AU));
-                    QWO.I(ly, ZLO.FO, list.ToArray());
+                    list.Add(new SQLiteParameter(UBO.I(23184), (track.DI != LDO.OL) ? BOO.I : track.ArtistSort));
+                    QueryHelper.Execute(libraryDb, ZLO.FO, list.ToArray(), false);
                 }
                 if (track.DI == LDO.WL || track.DI == LDO.BL)
                 {
                     string commandText3 = string.Format(ZLO.CO, track.NL, ABO.OL(track.UE));
-                    QWO.I(ly, commandText3);
+                    QueryHelper.Execute(libraryDb, commandText3, false);
                 }
                 string commandText4 = string.Format(ZLO.UO, track.NL, ABO.OL(track.IK), ABO.OL(track.UE));
-                QWO.I(ly, commandText4);
+                QueryHelper.Execute(libraryDb, commandText4, false);
                 TL(track);
             }
 
             private void TL(DeviceTrack track)
             {
                 List<string> list = new List<string>();
-                switch (track.JU)
+                switch (track.MediaKind)
                 {
                     case WUV.QL:
                         list.Add(UBO.I(23203));
@@ -409,16 +407,16 @@ namespace A
                 if (list.Count != 0)
                 {
                     value = LVO.I(value, string.Format(UBO.I(20979), track.NL));
-                    QWO.I(ly, value);
+                    QueryHelper.Execute(libraryDb, value, false);
                 }
             }
 
             private void HL(DeviceTrack track)
             {
-                int num = QWO.I(ly, ZLO.LP, UBO.I(23413), make0inexistence: true);
-                int num2 = QWO.I(ly, ZLO.WP, UBO.I(23436), make0inexistence: true);
-                int num3 = QWO.I(ly, ZLO.OP, UBO.I(23436), make0inexistence: true);
-                int num4 = QWO.I(ly, ZLO.BP, UBO.I(23436), make0inexistence: true);
+                int num = QueryHelper.ExecuteInt32(libraryDb, ZLO.LP, UBO.I(23413), true);
+                int num2 = QueryHelper.ExecuteInt32(libraryDb, ZLO.WP, UBO.I(23436), true);
+                int num3 = QueryHelper.ExecuteInt32(libraryDb, ZLO.OP, UBO.I(23436), true);
+                int num4 = QueryHelper.ExecuteInt32(libraryDb, ZLO.BP, UBO.I(23436), true);
                 if (track.DI != LDO.WL && track.DI != LDO.OL)
                 {
                     if (num != 0)
@@ -442,7 +440,7 @@ namespace A
                         list.Add(new SQLiteParameter(UBO.I(23465), track.GenreId));
                         list.Add(new SQLiteParameter(UBO.I(23474), track.Grouping));
                         list.Add(new SQLiteParameter(UBO.I(23487), track.AlbumId));
-                        int num5 = QWO.I(ly, ZLO.VP, list.ToArray(), UBO.I(23413), make0inexistence: true);
+                        int num5 = QueryHelper.ExecuteInt32(libraryDb, ZLO.VP, list.ToArray(), UBO.I(23413), true);
                         if (num5 != 0)
                         {
                             track.SeriesNameOrder = num5;
@@ -451,19 +449,19 @@ namespace A
                         {
                             track.SeriesNameOrder = num3 + 100;
                             string value = string.Format(ZLO.SP, num3);
-                            QWO.I(ly, value, makeThrow: true);
+                            QueryHelper.Execute(libraryDb, value, true);
                         }
                     }
                     else
                     {
-                        int num6 = QWO.I(ly, ZLO.PP, string.Empty, make0inexistence: true);
+                        int num6 = QueryHelper.ExecuteInt32(libraryDb, ZLO.PP, string.Empty, true);
                         if (num6 == 0)
                         {
                             num6 = ((num != 0) ? (num - 100) : 0);
                         }
                         track.SeriesNameOrder = num6 + 100;
                         string value2 = string.Format(ZLO.SP, num6);
-                        QWO.I(ly, value2, makeThrow: true);
+                        QueryHelper.Execute(libraryDb, value2, true);
                     }
                 }
                 else if (num2 != 0)
@@ -489,7 +487,7 @@ namespace A
                 TLO tLO = new TLO();
                 tLO.vk = track;
                 string selectSql = UBO.I(23496);
-                List<object> list = QWO.I(ly, selectSql, UBO.I(19745));
+                List<object> list = QueryHelper.SelectColumn(libraryDb, selectSql, UBO.I(19745));
                 List<DeviceTrack> list2 = new List<DeviceTrack>();
                 foreach (object item2 in list)
                 {
@@ -505,7 +503,7 @@ namespace A
                 {
                     tLO.vk.TitleOrder = (num + 1) * 100;
                     string sql = string.Format(ZLO.NP, tLO.vk.TitleOrder);
-                    QWO.I(ly, sql, makeThrow: true);
+                    QueryHelper.Execute(libraryDb, sql, true);
                     return;
                 }
                 throw new ArgumentException(UBO.I(23593));
@@ -513,14 +511,14 @@ namespace A
 
             private bool yg()
             {
-                if (ly == null && lz == null && ma == null)
+                if (libraryDb == null && dynamicDb == null && extraDb == null)
                 {
                     int num = 0;
-                    if (mu)
+                    if (isOpen)
                     {
                         return true;
                     }
-                    while (!mu)
+                    while (!isOpen)
                     {
                         Thread.Sleep(200);
                         num++;
@@ -529,9 +527,9 @@ namespace A
                             break;
                         }
                     }
-                    return mu;
+                    return isOpen;
                 }
-                return ly != null && lz != null && !ReferenceEquals(ma, TPO.I);
+                return libraryDb != null && dynamicDb != null && !ReferenceEquals(extraDb, TPO.I);
             }
 
             private string GetMediaKindClause(LDO kind, string baseClause, string kindFormat, string reserved)

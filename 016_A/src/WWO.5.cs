@@ -1,4 +1,4 @@
-using BV;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,43 +11,43 @@ namespace A
     {
         private partial class HLO
         {
-            public List<ULO> Items
+            public List<Operation> Items
             {
                 get
                 {
-                    return this.mo;
+                    return this.updates;
                 }
             }
 
-            public List<DWO> Groups
+            public List<ItemImageOperation> Groups
             {
                 get
                 {
-                    return this.mp;
+                    return this.pendingItems;
                 }
             }
 
-            public List<long> DL
+            public List<long> ModifiedPlaylistIds
             {
                 get
                 {
-                    return this.mq;
+                    return this.itemIds;
                 }
             }
 
-            public List<LWO> Entries
+            public List<ItemListOperation> Entries
             {
                 get
                 {
-                    return this.mr;
+                    return this.deletions;
                 }
             }
 
-            public bool WL
+            public bool IsOpen
             {
                 get
                 {
-                    return this.mu;
+                    return this.isOpen;
                 }
             }
 
@@ -56,27 +56,27 @@ namespace A
                 return item;
             }
 
-            private static UDO xv(YLO item)
+            private static UDO xv(LongIdRecord item)
             {
                 return item;
             }
 
-            private static UDO yc(GLO item)
+            private static UDO yc(AlbumRecord item)
             {
                 return item;
             }
 
-            private static UDO yd(FLO item)
+            private static UDO yd(IntIdRecord item)
             {
                 return item;
             }
 
-            private static UDO yh(KLO item)
+            private static UDO yh(GenreRecord item)
             {
                 return item;
             }
 
-            private static UDO yk(ELO item)
+            private static UDO yk(RenumberedRecord item)
             {
                 return item;
             }
@@ -91,7 +91,7 @@ namespace A
                 try
                 {
                     DeviceTrack track = new DeviceTrack();
-                    track.ItemPid = Convert.ToInt64(row["item_pid"]);
+                    track.NL = Convert.ToInt64(row["item_pid"]);
                     if (row["album_artist"] == DBNull.Value)
                     {
                         track.AlbumArtistId = -1L;
@@ -277,7 +277,7 @@ namespace A
                     }
                     // Must run after MediaKind is settled, since GL later compares KindText to
                     // decide whether to load video info.
-                    track.KindText = this.I(track.MediaKind);
+                    track.DI = this.I(track.MediaKind);
                     if (row["cddb_disc_id"] == DBNull.Value)
                     {
                         track.CdDbDiscId = string.Empty;
@@ -318,12 +318,12 @@ namespace A
                     {
                         track.sampleRate = row["sample_rate"].ToString();
                     }
-                    track.BitRate = Convert.ToInt32(row["bit_rate"]);
+                    track.SK = Convert.ToInt32(row["bit_rate"]);
                     track.Unknown284 = Convert.ToInt32(row["unk284"]);
                     track.Gain = Convert.ToDouble(row["volume_normalization_nominal_energy"]);
                     track.Credits = Convert.ToString(row["credits"]);
                     track.Grouping = Convert.ToString(row["work"]);
-                    track.LeafTags.Add(DSV.Grouping, track.Grouping);
+                    track.WF.Add(DSV.Grouping, track.Grouping);
                     track.GeniusId = ((row["itunes_genius_id"] == DBNull.Value) ? 0L : Convert.ToInt64(row["itunes_genius_id"]));
                     // Podcasts, kind VL and anything flagged by is_audiobook are classed as
                     // spoken; everything else counts as music.
@@ -331,7 +331,7 @@ namespace A
                     long releaseTime = (row["release_datetime"] == DBNull.Value) ? 0L : Convert.ToInt64(row["release_datetime"]);
                     // A zero or missing timestamp maps to DateTime.MinValue instead of being
                     // converted, so MinValue means "no date" throughout this record.
-                    track.ReleaseTime = ((releaseTime == 0L) ? DateTime.MinValue : ABO.VL(releaseTime));
+                    track.UE = ((releaseTime == 0L) ? DateTime.MinValue : ABO.VL(releaseTime));
                     long redownloadTime = (row["purchase_history_redownload_params"] == DBNull.Value) ? 0L : Convert.ToInt64(row["purchase_history_redownload_params"]);
                     track.PurchaseHistoryRedownload_Params = ((redownloadTime == 0L) ? DateTime.MinValue : ABO.VL(redownloadTime));
                     if (row["purchase_history_download_param_tail"] != DBNull.Value)
@@ -343,13 +343,13 @@ namespace A
                     track.TrackType = Convert.ToInt32(row["track_type"]);
                     track.SortName = ((row["sort_name"] == DBNull.Value) ? string.Empty : row["sort_name"].ToString());
                     track.SortTitle = ((row["sort_title"] == DBNull.Value) ? string.Empty : row["sort_title"].ToString());
-                    track.SortAlbum = ((row["sort_album"] == DBNull.Value) ? string.Empty : row["sort_album"].ToString());
+                    track.TU = ((row["sort_album"] == DBNull.Value) ? string.Empty : row["sort_album"].ToString());
                     // AlbumArtist is filled from album_artist_order, the same column that gives
                     // AlbumArtistOrder above, and Composer reuses the composer id column; both
                     // become the text form of those numbers.
                     track.AlbumArtist = ((row["album_artist_order"] == DBNull.Value) ? string.Empty : row["album_artist_order"].ToString());
                     track.Composer = ((row["composer"] == DBNull.Value) ? string.Empty : row["composer"].ToString());
-                    track.LeafTags.Add(DSV.EpisodeNumber, ((row["episode_number"] == DBNull.Value) ? string.Empty : row["episode_number"].ToString()));
+                    track.WF.Add(DSV.EpisodeNumber, ((row["episode_number"] == DBNull.Value) ? string.Empty : row["episode_number"].ToString()));
                     track.ContentRating = ((row["content_rating"] == DBNull.Value) ? 0 : Convert.ToInt32(row["content_rating"]));
                     int lyricsFlag = (row["lyrics_flag"] == DBNull.Value) ? 0 : Convert.ToInt32(row["lyrics_flag"]);
                     track.HasLyrics = (lyricsFlag == 1);
@@ -358,12 +358,12 @@ namespace A
                     int artworkCount = (row["artwork_count"] == DBNull.Value) ? (-1) : Convert.ToInt32(row["artwork_count"]);
                     if (artworkCount == -1)
                     {
-                        track.LeafTags.Add(DSV.Artwork, string.Empty);
+                        track.WF.Add(DSV.Artwork, string.Empty);
                     }
                     else
                     {
-                        string artwork = Convert.ToString(this.ly.I(string.Format(ZLO.SL, artworkCount)));
-                        track.LeafTags.Add(DSV.Artwork, artwork);
+                        string artwork = Convert.ToString(this.libraryDb.ExecuteScalar(string.Format(ZLO.SL, artworkCount)));
+                        track.WF.Add(DSV.Artwork, artwork);
                     }
                     track.FairPlaySongID = ((row["remote_id"] == DBNull.Value) ? 0 : Convert.ToInt32(row["remote_id"]));
                     // Lookups in GL depend on ItemPid, AlbumId and KindText, so it has to run
@@ -386,33 +386,33 @@ namespace A
             /// </summary>
             private void GL(DeviceTrack track)
             {
-                if (track.KindText == LDO.WL)
+                if (track.DI == LDO.WL)
                 {
-                    string videoInfo = Convert.ToString(this.ly.I(string.Format(ZLO.PL, track.ItemPid)));
-                    track.LeafTags.Add(DSV.VideoInfo, videoInfo);
+                    string videoInfo = Convert.ToString(this.libraryDb.ExecuteScalar(string.Format(ZLO.PL, track.NL)));
+                    track.WF.Add(DSV.VideoInfo, videoInfo);
                 }
-                track.AlbumTitle = Convert.ToString(this.ly.I(string.Format(ZLO.IL, track.AlbumId)));
-                track.AlbumInfo = QWO.I(this.ly, string.Format(ZLO.JL, track.AlbumId), string.Empty, true);
-                string sql = string.Format(ZLO.XL, track.ItemPid);
-                List<Dictionary<string, object>> infoRows = QWO.I(this.ly, sql, this.ms);
+                track.WI = Convert.ToString(this.libraryDb.ExecuteScalar(string.Format(ZLO.IL, track.AlbumId)));
+                track.AlbumInfo = QueryHelper.ExecuteInt32(this.libraryDb, string.Format(ZLO.JL, track.AlbumId), string.Empty, true);
+                string sql = string.Format(ZLO.XL, track.NL);
+                List<Dictionary<string, object>> infoRows = QueryHelper.SelectRows(this.libraryDb, sql, this.networkColumns);
                 if (infoRows != null && infoRows.Count == 1)
                 {
                     Dictionary<string, object> info = infoRows[0];
                     track.ArtistItemPid = ((info["artist_pid"] == DBNull.Value) ? 0 : Convert.ToInt32(info["artist_pid"]));
-                    track.LeafTags.Add(DSV.Genre, ((info["genre"] == DBNull.Value) ? string.Empty : info["genre"].ToString()));
-                    track.LeafTags.Add(DSV.SeasonNumber, ((info["season_number"] == DBNull.Value) ? string.Empty : info["season_number"].ToString()));
-                    track.LeafTags.Add(DSV.VideoQuality, ((info["video_quality_info"] == DBNull.Value) ? string.Empty : info["video_quality_info"].ToString()));
+                    track.WF.Add(DSV.Genre, ((info["genre"] == DBNull.Value) ? string.Empty : info["genre"].ToString()));
+                    track.WF.Add(DSV.SeasonNumber, ((info["season_number"] == DBNull.Value) ? string.Empty : info["season_number"].ToString()));
+                    track.WF.Add(DSV.VideoQuality, ((info["video_quality_info"] == DBNull.Value) ? string.Empty : info["video_quality_info"].ToString()));
                     int width = (info["item_width"] == DBNull.Value) ? 0 : Convert.ToInt32(info["item_width"]);
                     int height = (info["item_height"] == DBNull.Value) ? 0 : Convert.ToInt32(info["item_height"]);
                     // A missing width or height becomes 0, so an audio track gets Size(0, 0).
-                    track._Size = new Size(width, height);
+                    track.UN = new Size(width, height);
                 }
-                string detailSql = string.Format(ZLO.NL, track.ItemPid);
-                List<Dictionary<string, object>> detailRows = QWO.I(this.ly, detailSql, this.mt);
+                string detailSql = string.Format(ZLO.NL, track.NL);
+                List<Dictionary<string, object>> detailRows = QueryHelper.SelectRows(this.libraryDb, detailSql, this.textColumns);
                 if (detailRows != null && detailRows.Count == 1)
                 {
                     Dictionary<string, object> detail = detailRows[0];
-                    track.LeafTags.Add(DSV.TrackArtist, ((detail["track_artist_pid"] == DBNull.Value) ? string.Empty : detail["track_artist_pid"].ToString()));
+                    track.WF.Add(DSV.TrackArtist, ((detail["track_artist_pid"] == DBNull.Value) ? string.Empty : detail["track_artist_pid"].ToString()));
                     long releaseDateHash = (detail["release_date_md5"] == DBNull.Value) ? 0L : Convert.ToInt64(detail["release_date_md5"]);
                     // This column is read as an integer timestamp and turned into a date the same
                     // way as the other date columns; 0 maps to DateTime.MinValue.
@@ -433,7 +433,7 @@ namespace A
                     track.Location = locationRow["location"].ToString();
                     // Forward slashes from the device path are turned into the host separator so
                     // the result can be used with local file APIs.
-                    track.LocalPath = KEN.I(this.lx, localUrl, track.Location).Replace('/', Path.DirectorySeparatorChar);
+                    track.LocalPath = KEN.I(this.resourceDirectory, localUrl, track.Location).Replace('/', Path.DirectorySeparatorChar);
                     track.FileSize = ((locationRow["file_size"] == DBNull.Value) ? 0L : Convert.ToInt64(locationRow["file_size"]));
                     track.FileModifiedAt = ((locationRow["date_modified"] == DBNull.Value) ? DateTime.MinValue : ABO.VL(Convert.ToInt64(locationRow["date_modified"])));
                     track.LocationKindId = Convert.ToInt32(locationRow["location_kind_id"]);
@@ -446,7 +446,7 @@ namespace A
                     // makes Convert.ToInt64 throw.
                     track.LastAccessedAt = ABO.VL(lastAccessed);
                     track.MarkRemoved = Convert.ToInt32(statsRow["mark_removed"]);
-                    track.LeafTags.Add(DSV.LocationKind, Convert.ToString(this.ly.I(string.Format(ZLO.GL, track.LocationKindId))));
+                    track.WF.Add(DSV.LocationKind, Convert.ToString(this.libraryDb.ExecuteScalar(string.Format(ZLO.GL, track.LocationKindId))));
                     track.Hidden = ((statsRow["hidden"] == DBNull.Value) ? 0 : Convert.ToInt32(statsRow["hidden"]));
                     track.AlbumHash = ((statsRow["album_date"] == DBNull.Value) ? DateTime.MinValue : ABO.VL(Convert.ToInt64(statsRow["album_date"])));
                     track.ArtistHash = ((statsRow["artist_date"] == DBNull.Value) ? 0 : Convert.ToInt32(statsRow["artist_date"]));
@@ -521,7 +521,7 @@ namespace A
                 List<Dictionary<string, object>> result;
                 try
                 {
-                    result = QWO.I(this.ly, sql, this.mh);
+                    result = QueryHelper.SelectRows(this.libraryDb, sql, this.chapterColumns);
                 }
                 catch (Exception ex)
                 {
@@ -561,12 +561,12 @@ namespace A
                 FDO playlist = new FDO(itemPid, mediaUrl, sampleRate, createdAt, isContained, this.xe() == itemPid, Convert.ToInt32(row["media_type"]), hasVideo, false);
                 playlist.IsHls = ((row["video_hls"] != DBNull.Value && Convert.ToInt32(row["video_hls"]) == 1) ? true : false);
                 long modifiedValue = (row["date_modified"] == DBNull.Value) ? 0L : Convert.ToInt32(row["date_modified"]);
-                playlist.DateModified = ((modifiedValue != 0L) ? ABO.VL(modifiedValue) : DateTime.MinValue);
-                playlist.ContainerPid = Convert.ToInt64(row["container_pid"]);
+                playlist.WL = ((modifiedValue != 0L) ? ABO.VL(modifiedValue) : DateTime.MinValue);
+                playlist.NL = Convert.ToInt64(row["container_pid"]);
                 playlist.NameOrder = Convert.ToInt32(row["name_order"]);
                 playlist.MediaKind = Convert.ToInt32(row["media_kind"]);
-                playlist.PlaylistType = ((row["unk1527"] == DBNull.Value) ? BVO.I : APO.I(row["unk1527"]));
-                playlist.IsDatabasePlaylist = true;
+                playlist.QL = ((row["unk1527"] == DBNull.Value) ? BVO.I : APO.I(row["unk1527"]));
+                playlist.IL = true;
                 return playlist;
             }
 
@@ -577,7 +577,7 @@ namespace A
             private List<FDO> xm()
             {
                 List<FDO> playlists = new List<FDO>();
-                string path = Path.Combine(this.lx, this.md);
+                string path = Path.Combine(this.resourceDirectory, this.createBookmarkTableSql);
                 DirectoryInfo directoryInfo = new DirectoryInfo(path);
                 FileInfo[] files = directoryInfo.GetFiles("*.itdb", SearchOption.TopDirectoryOnly);
                 for (int i = 0; i < files.Length; i++)
@@ -602,7 +602,7 @@ namespace A
                 // named inside the device file.
                 xmlDocument.XmlResolver = null;
                 xmlDocument.Load(file.FullName);
-                FRX data = new FRX(xmlDocument);
+                FRX data = new VMX(xmlDocument.OuterXml).g_.ContentDict;
                 FDO result = HLO.I(file, data);
                 return result;
             }
@@ -614,9 +614,9 @@ namespace A
             private static FDO I(FileInfo file, FRX data)
             {
                 FDO playlist = new FDO(Convert.ToInt64(data["item_pid"]), data["name"].ToString(), string.Empty, file.CreationTimeUtc, false, false, 0, false, false);
-                playlist.DateModified = file.LastWriteTimeUtc;
-                playlist.ContainerPid = 0L;
-                playlist.Description = string.Empty;
+                playlist.WL = file.LastWriteTimeUtc;
+                playlist.NL = 0L;
+                playlist.DL = string.Empty;
                 playlist.IsHls = false;
                 playlist.MediaKind = -1;
                 // A missing or non-numeric name_order falls back to -1 rather than failing the
@@ -629,14 +629,247 @@ namespace A
                 {
                     playlist.NameOrder = -1;
                 }
-                playlist.IsDatabasePlaylist = false;
-                playlist.PlaylistType = QVO.I(10);
+                playlist.IL = false;
+                playlist.QL = QVO.I(10);
                 return playlist;
             }
         }
 
+        /// <summary>
+        /// The query texts WWO's library (HLO) runs, by the names its callers give them. The texts
+        /// are in the hidden string table UBO at offsets that no file gives (WWO.6.cs's
+        /// Sql1..Sql239 are another version's list, read by nothing, and do not match these names
+        /// one to one), so each reads UBO by its name and fails plainly there.
+        /// </summary>
         private partial class ZLO
         {
+            public static string I { get { return ZLO.Hidden("I"); } }
+            public static string Z { get { return ZLO.Hidden("Z"); } }
+            public static string DL { get { return ZLO.Hidden("DL"); } }
+            public static string LL { get { return ZLO.Hidden("LL"); } }
+            public static string WL { get { return ZLO.Hidden("WL"); } }
+            public static string QL { get { return ZLO.Hidden("QL"); } }
+            public static string VL { get { return ZLO.Hidden("VL"); } }
+            public static string OL { get { return ZLO.Hidden("OL"); } }
+            public static string AL { get { return ZLO.Hidden("AL"); } }
+            public static string TL { get { return ZLO.Hidden("TL"); } }
+            public static string HL { get { return ZLO.Hidden("HL"); } }
+            public static string ZL { get { return ZLO.Hidden("ZL"); } }
+            public static string GL { get { return ZLO.Hidden("GL"); } }
+            public static string YL { get { return ZLO.Hidden("YL"); } }
+            public static string KL { get { return ZLO.Hidden("KL"); } }
+            public static string FL { get { return ZLO.Hidden("FL"); } }
+            public static string SL { get { return ZLO.Hidden("SL"); } }
+            public static string NL { get { return ZLO.Hidden("NL"); } }
+            public static string IL { get { return ZLO.Hidden("IL"); } }
+            public static string JL { get { return ZLO.Hidden("JL"); } }
+            public static string XL { get { return ZLO.Hidden("XL"); } }
+            public static string PL { get { return ZLO.Hidden("PL"); } }
+            public static string DW { get { return ZLO.Hidden("DW"); } }
+            public static string LW { get { return ZLO.Hidden("LW"); } }
+            public static string WW { get { return ZLO.Hidden("WW"); } }
+            public static string QW { get { return ZLO.Hidden("QW"); } }
+            public static string BW { get { return ZLO.Hidden("BW"); } }
+            public static string OW { get { return ZLO.Hidden("OW"); } }
+            public static string AW { get { return ZLO.Hidden("AW"); } }
+            public static string GW { get { return ZLO.Hidden("GW"); } }
+            public static string YW { get { return ZLO.Hidden("YW"); } }
+            public static string KW { get { return ZLO.Hidden("KW"); } }
+            public static string EW { get { return ZLO.Hidden("EW"); } }
+            public static string UW { get { return ZLO.Hidden("UW"); } }
+            public static string SW { get { return ZLO.Hidden("SW"); } }
+            public static string NW { get { return ZLO.Hidden("NW"); } }
+            public static string IW { get { return ZLO.Hidden("IW"); } }
+            public static string JW { get { return ZLO.Hidden("JW"); } }
+            public static string MW { get { return ZLO.Hidden("MW"); } }
+            public static string RW { get { return ZLO.Hidden("RW"); } }
+            public static string XW { get { return ZLO.Hidden("XW"); } }
+            public static string PW { get { return ZLO.Hidden("PW"); } }
+            public static string LQ { get { return ZLO.Hidden("LQ"); } }
+            public static string WQ { get { return ZLO.Hidden("WQ"); } }
+            public static string BQ { get { return ZLO.Hidden("BQ"); } }
+            public static string VQ { get { return ZLO.Hidden("VQ"); } }
+            public static string OQ { get { return ZLO.Hidden("OQ"); } }
+            public static string AQ { get { return ZLO.Hidden("AQ"); } }
+            public static string TQ { get { return ZLO.Hidden("TQ"); } }
+            public static string ZQ { get { return ZLO.Hidden("ZQ"); } }
+            public static string GQ { get { return ZLO.Hidden("GQ"); } }
+            public static string YQ { get { return ZLO.Hidden("YQ"); } }
+            public static string KQ { get { return ZLO.Hidden("KQ"); } }
+            public static string FQ { get { return ZLO.Hidden("FQ"); } }
+            public static string UQ { get { return ZLO.Hidden("UQ"); } }
+            public static string CQ { get { return ZLO.Hidden("CQ"); } }
+            public static string SQ { get { return ZLO.Hidden("SQ"); } }
+            public static string NQ { get { return ZLO.Hidden("NQ"); } }
+            public static string IQ { get { return ZLO.Hidden("IQ"); } }
+            public static string JQ { get { return ZLO.Hidden("JQ"); } }
+            public static string MQ { get { return ZLO.Hidden("MQ"); } }
+            public static string RQ { get { return ZLO.Hidden("RQ"); } }
+            public static string XQ { get { return ZLO.Hidden("XQ"); } }
+            public static string PQ { get { return ZLO.Hidden("PQ"); } }
+            public static string DB { get { return ZLO.Hidden("DB"); } }
+            public static string LB { get { return ZLO.Hidden("LB"); } }
+            public static string WB { get { return ZLO.Hidden("WB"); } }
+            public static string QB { get { return ZLO.Hidden("QB"); } }
+            public static string BB { get { return ZLO.Hidden("BB"); } }
+            public static string VB { get { return ZLO.Hidden("VB"); } }
+            public static string TB { get { return ZLO.Hidden("TB"); } }
+            public static string HB { get { return ZLO.Hidden("HB"); } }
+            public static string ZB { get { return ZLO.Hidden("ZB"); } }
+            public static string GB { get { return ZLO.Hidden("GB"); } }
+            public static string YB { get { return ZLO.Hidden("YB"); } }
+            public static string KB { get { return ZLO.Hidden("KB"); } }
+            public static string EB { get { return ZLO.Hidden("EB"); } }
+            public static string FB { get { return ZLO.Hidden("FB"); } }
+            public static string UB { get { return ZLO.Hidden("UB"); } }
+            public static string CB { get { return ZLO.Hidden("CB"); } }
+            public static string SB { get { return ZLO.Hidden("SB"); } }
+            public static string NB { get { return ZLO.Hidden("NB"); } }
+            public static string IB { get { return ZLO.Hidden("IB"); } }
+            public static string JB { get { return ZLO.Hidden("JB"); } }
+            public static string MB { get { return ZLO.Hidden("MB"); } }
+            public static string RB { get { return ZLO.Hidden("RB"); } }
+            public static string XB { get { return ZLO.Hidden("XB"); } }
+            public static string PB { get { return ZLO.Hidden("PB"); } }
+            public static string DV { get { return ZLO.Hidden("DV"); } }
+            public static string LV { get { return ZLO.Hidden("LV"); } }
+            public static string WV { get { return ZLO.Hidden("WV"); } }
+            public static string QV { get { return ZLO.Hidden("QV"); } }
+            public static string BV { get { return ZLO.Hidden("BV"); } }
+            public static string VV { get { return ZLO.Hidden("VV"); } }
+            public static string OV { get { return ZLO.Hidden("OV"); } }
+            public static string AV { get { return ZLO.Hidden("AV"); } }
+            public static string TV { get { return ZLO.Hidden("TV"); } }
+            public static string HV { get { return ZLO.Hidden("HV"); } }
+            public static string ZV { get { return ZLO.Hidden("ZV"); } }
+            public static string GV { get { return ZLO.Hidden("GV"); } }
+            public static string YV { get { return ZLO.Hidden("YV"); } }
+            public static string KV { get { return ZLO.Hidden("KV"); } }
+            public static string EV { get { return ZLO.Hidden("EV"); } }
+            public static string UV { get { return ZLO.Hidden("UV"); } }
+            public static string CV { get { return ZLO.Hidden("CV"); } }
+            public static string SV { get { return ZLO.Hidden("SV"); } }
+            public static string NV { get { return ZLO.Hidden("NV"); } }
+            public static string JV { get { return ZLO.Hidden("JV"); } }
+            public static string MV { get { return ZLO.Hidden("MV"); } }
+            public static string RV { get { return ZLO.Hidden("RV"); } }
+            public static string XV { get { return ZLO.Hidden("XV"); } }
+            public static string PV { get { return ZLO.Hidden("PV"); } }
+            public static string LO { get { return ZLO.Hidden("LO"); } }
+            public static string WO { get { return ZLO.Hidden("WO"); } }
+            public static string QO { get { return ZLO.Hidden("QO"); } }
+            public static string BO { get { return ZLO.Hidden("BO"); } }
+            public static string VO { get { return ZLO.Hidden("VO"); } }
+            public static string OO { get { return ZLO.Hidden("OO"); } }
+            public static string AO { get { return ZLO.Hidden("AO"); } }
+            public static string TO { get { return ZLO.Hidden("TO"); } }
+            public static string HO { get { return ZLO.Hidden("HO"); } }
+            public static string ZO { get { return ZLO.Hidden("ZO"); } }
+            public static string GO { get { return ZLO.Hidden("GO"); } }
+            public static string YO { get { return ZLO.Hidden("YO"); } }
+            public static string KO { get { return ZLO.Hidden("KO"); } }
+            public static string EO { get { return ZLO.Hidden("EO"); } }
+            public static string FO { get { return ZLO.Hidden("FO"); } }
+            public static string UO { get { return ZLO.Hidden("UO"); } }
+            public static string CO { get { return ZLO.Hidden("CO"); } }
+            public static string SO { get { return ZLO.Hidden("SO"); } }
+            public static string NO { get { return ZLO.Hidden("NO"); } }
+            public static string IO { get { return ZLO.Hidden("IO"); } }
+            public static string JO { get { return ZLO.Hidden("JO"); } }
+            public static string MO { get { return ZLO.Hidden("MO"); } }
+            public static string XO { get { return ZLO.Hidden("XO"); } }
+            public static string PO { get { return ZLO.Hidden("PO"); } }
+            public static string DS { get { return ZLO.Hidden("DS"); } }
+            public static string LS { get { return ZLO.Hidden("LS"); } }
+            public static string WS { get { return ZLO.Hidden("WS"); } }
+            public static string QS { get { return ZLO.Hidden("QS"); } }
+            public static string BS { get { return ZLO.Hidden("BS"); } }
+            public static string VS { get { return ZLO.Hidden("VS"); } }
+            public static string OS { get { return ZLO.Hidden("OS"); } }
+            public static string AS { get { return ZLO.Hidden("AS"); } }
+            public static string TS { get { return ZLO.Hidden("TS"); } }
+            public static string HS { get { return ZLO.Hidden("HS"); } }
+            public static string ZS { get { return ZLO.Hidden("ZS"); } }
+            public static string GS { get { return ZLO.Hidden("GS"); } }
+            public static string YS { get { return ZLO.Hidden("YS"); } }
+            public static string KS { get { return ZLO.Hidden("KS"); } }
+            public static string ES { get { return ZLO.Hidden("ES"); } }
+            public static string FS { get { return ZLO.Hidden("FS"); } }
+            public static string US { get { return ZLO.Hidden("US"); } }
+            public static string CS { get { return ZLO.Hidden("CS"); } }
+            public static string SS { get { return ZLO.Hidden("SS"); } }
+            public static string NS { get { return ZLO.Hidden("NS"); } }
+            public static string IS { get { return ZLO.Hidden("IS"); } }
+            public static string JS { get { return ZLO.Hidden("JS"); } }
+            public static string MS { get { return ZLO.Hidden("MS"); } }
+            public static string RS { get { return ZLO.Hidden("RS"); } }
+            public static string XS { get { return ZLO.Hidden("XS"); } }
+            public static string PS { get { return ZLO.Hidden("PS"); } }
+            public static string LN { get { return ZLO.Hidden("LN"); } }
+            public static string WN { get { return ZLO.Hidden("WN"); } }
+            public static string QN { get { return ZLO.Hidden("QN"); } }
+            public static string BN { get { return ZLO.Hidden("BN"); } }
+            public static string VN { get { return ZLO.Hidden("VN"); } }
+            public static string ON { get { return ZLO.Hidden("ON"); } }
+            public static string NN { get { return ZLO.Hidden("NN"); } }
+            public static string IN { get { return ZLO.Hidden("IN"); } }
+            public static string MN { get { return ZLO.Hidden("MN"); } }
+            public static string RN { get { return ZLO.Hidden("RN"); } }
+            public static string XN { get { return ZLO.Hidden("XN"); } }
+            public static string PN { get { return ZLO.Hidden("PN"); } }
+            public static string DX { get { return ZLO.Hidden("DX"); } }
+            public static string LX { get { return ZLO.Hidden("LX"); } }
+            public static string WX { get { return ZLO.Hidden("WX"); } }
+            public static string QX { get { return ZLO.Hidden("QX"); } }
+            public static string BX { get { return ZLO.Hidden("BX"); } }
+            public static string VX { get { return ZLO.Hidden("VX"); } }
+            public static string OX { get { return ZLO.Hidden("OX"); } }
+            public static string AX { get { return ZLO.Hidden("AX"); } }
+            public static string TX { get { return ZLO.Hidden("TX"); } }
+            public static string HX { get { return ZLO.Hidden("HX"); } }
+            public static string ZX { get { return ZLO.Hidden("ZX"); } }
+            public static string GX { get { return ZLO.Hidden("GX"); } }
+            public static string YX { get { return ZLO.Hidden("YX"); } }
+            public static string KX { get { return ZLO.Hidden("KX"); } }
+            public static string EX { get { return ZLO.Hidden("EX"); } }
+            public static string FX { get { return ZLO.Hidden("FX"); } }
+            public static string UX { get { return ZLO.Hidden("UX"); } }
+            public static string CX { get { return ZLO.Hidden("CX"); } }
+            public static string SX { get { return ZLO.Hidden("SX"); } }
+            public static string NX { get { return ZLO.Hidden("NX"); } }
+            public static string IX { get { return ZLO.Hidden("IX"); } }
+            public static string JX { get { return ZLO.Hidden("JX"); } }
+            public static string MX { get { return ZLO.Hidden("MX"); } }
+            public static string RX { get { return ZLO.Hidden("RX"); } }
+            public static string XX { get { return ZLO.Hidden("XX"); } }
+            public static string PX { get { return ZLO.Hidden("PX"); } }
+            public static string LP { get { return ZLO.Hidden("LP"); } }
+            public static string WP { get { return ZLO.Hidden("WP"); } }
+            public static string BP { get { return ZLO.Hidden("BP"); } }
+            public static string VP { get { return ZLO.Hidden("VP"); } }
+            public static string OP { get { return ZLO.Hidden("OP"); } }
+            public static string AP { get { return ZLO.Hidden("AP"); } }
+            public static string TP { get { return ZLO.Hidden("TP"); } }
+            public static string HP { get { return ZLO.Hidden("HP"); } }
+            public static string ZP { get { return ZLO.Hidden("ZP"); } }
+            public static string GP { get { return ZLO.Hidden("GP"); } }
+            public static string YP { get { return ZLO.Hidden("YP"); } }
+            public static string EP { get { return ZLO.Hidden("EP"); } }
+            public static string FP { get { return ZLO.Hidden("FP"); } }
+            public static string UP { get { return ZLO.Hidden("UP"); } }
+            public static string CP { get { return ZLO.Hidden("CP"); } }
+            public static string SP { get { return ZLO.Hidden("SP"); } }
+            public static string NP { get { return ZLO.Hidden("NP"); } }
+            public static string IP { get { return ZLO.Hidden("IP"); } }
+            public static string JP { get { return ZLO.Hidden("JP"); } }
+            public static string MP { get { return ZLO.Hidden("MP"); } }
+            public static string RP { get { return ZLO.Hidden("RP"); } }
+            public static string PP { get { return ZLO.Hidden("PP"); } }
+
+            private static string Hidden(string name)
+            {
+                throw new NotSupportedException("hidden string table UBO: query text ZLO." + name + " (no file gives its offset)");
+            }
         }
     }
 }

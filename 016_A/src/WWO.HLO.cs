@@ -1,3 +1,7 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using ERX = ZALRELIN.Serialization.NSArray;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -8,37 +12,29 @@ using System.Xml;
 namespace A {
 	internal partial class WWO : PDO, ZUV, IDisposable {
 		private partial class HLO {
-			public List<WWO.ULO> PendingCallbacks {
-				get { return this.mo; }
-			}
-
-			public List<long> ModifiedPlaylistIds {
-				get { return this.mq; }
-			}
-
 			/// <summary>
-			/// Creates a playlist: with mc equal to 1 as rows in the database, otherwise as an XML
+			/// Creates a playlist: with deviceIndex equal to 1 as rows in the database, otherwise as an XML
 			/// plist file named from the id in upper-case hex.
 			/// </summary>
 			public FDO I(long id, string name, HFV callback) {
 				FDO playlist = new FDO(id, name, string.Empty, DateTime.Now, false, false, 0, false, false);
-				playlist.NL = false;
+				playlist.IsHls = false;
 				playlist.MediaKind = -1;
 				playlist.WL = DateTime.Now;
 				playlist.NL = 0L;
-				if (this.mc == 1) {
+				if (this.deviceIndex == 1) {
 					SQLiteParameter[] parameters = HPO.I(7);
 					parameters[0] = new SQLiteParameter(UBO.I(19839), playlist.I);
 					parameters[1] = new SQLiteParameter(UBO.I(19848), ABO.OL(playlist.LL));
 					parameters[2] = new SQLiteParameter(UBO.I(19871), ABO.OL(playlist.WL));
 					parameters[3] = new SQLiteParameter(UBO.I(19622), name);
 					parameters[4] = new SQLiteParameter(UBO.I(19898), playlist.OL);
-					parameters[5] = new SQLiteParameter(UBO.I(19917), playlist.NL);
+					parameters[5] = new SQLiteParameter(UBO.I(19917), playlist.IsHls);
 					parameters[6] = new SQLiteParameter(UBO.I(19936), playlist.NL);
-					QWO.I(this.ly, WWO.ZLO.ON, parameters, false);
+					QueryHelper.Execute(this.libraryDb, WWO.ZLO.ON, parameters, false);
 					string cmd = string.Format(WWO.ZLO.PN, playlist.I);
-					QWO.I(this.ma, cmd, false);
-					this.mo.Add(new WWO.ULO(callback));
+					QueryHelper.Execute(this.extraDb, cmd, false);
+					this.updates.Add(new WWO.Operation(callback));
 					return playlist;
 				}
 				StringBuilder stringBuilder = new StringBuilder();
@@ -51,9 +47,9 @@ namespace A {
 				XmlDocument template = new XmlDocument();
 				template.XmlResolver = MPO.I;
 				template.LoadXml(stringBuilder.ToString());
-				FRX plist = new FRX(template);
+				FRX plist = new VMX(template.OuterXml).g_.ContentDict;
 				plist.Add(UBO.I(20338), 0);
-				plist.I(UBO.I(20379), name);
+				plist[UBO.I(20379)] = name;
 				plist.Add(UBO.I(20388), id);
 				List<FDO> filePlaylists = this.xm();
 				// The new playlist's order is one more than the highest order among the existing
@@ -72,17 +68,17 @@ namespace A {
 				ERX items = new ERX();
 				plist.Add(UBO.I(20450), items);
 				plist.Add(UBO.I(20487), 0);
-				XmlDocument document = plist.I();
-				byte[] bytes = System.Text.Encoding.UTF8.GetBytes(document.InnerXml);
+				// The plist as XML text (FRX.I() of the files gave it as an XmlDocument).
+				byte[] bytes = new CRX(plist).ToBytes(DMX.Xml);
 				string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-				string path = Path.Combine(this.lv, LVO.I(fileName, UBO.I(17745)));
+				string path = Path.Combine(this.databaseDirectory, LVO.I(fileName, UBO.I(17745)));
 				// The id is recorded as modified before the file is written, so a failed write
 				// still leaves it listed.
-				this.mq.Add(playlist.I);
-				using (Stream stream = this.mb.DL(path)) {
+				this.itemIds.Add(playlist.I);
+				using (Stream stream = this.device.DL(path)) {
 					stream.Write(bytes, 0, (int)OVO.I(bytes));
 				}
-				this.mo.Add(new WWO.ULO(callback));
+				this.updates.Add(new WWO.Operation(callback));
 				return playlist;
 			}
 
@@ -121,8 +117,8 @@ namespace A {
 						}
 					}
 					string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-					string path = Path.Combine(this.lv, LVO.I(fileName, UBO.I(17745)));
-					if (this.mb.SL(path)) {
+					string path = Path.Combine(this.databaseDirectory, LVO.I(fileName, UBO.I(17745)));
+					if (this.device.SL(path)) {
 						FileInfo fileInfo = new FileInfo(path);
 						result = this.I(fileInfo);
 					} else {
@@ -143,35 +139,35 @@ namespace A {
 			public List<long> I(long id, LDO mediaType) {
 				FDO playlist = this.wv(id);
 				List<long> trackIds = new List<long>();
-				string filter = this.I(mediaType, string.Empty, WWO.ZLO.WW, WWO.ZLO.QW);
+				string filter = this.GetMediaKindClause(mediaType, string.Empty, WWO.ZLO.WW, WWO.ZLO.QW);
 				if (playlist.IL) {
 					string cmd = string.Format(WWO.ZLO.LW, id);
-					List<object> itemIds = wt(this.ly, cmd, UBO.I(14496));
+					List<object> itemIds = this.QueryObjects(this.libraryDb, cmd, UBO.I(14496));
 					foreach (object value in itemIds) {
 						long itemId = Convert.ToInt64(value);
 						string cmd2 = LVO.I(string.Format(WWO.ZLO.BW, itemId), filter);
-						int count = this.I(this.ly, cmd2, UBO.I(20530));
+						int count = this.QueryInt(this.libraryDb, cmd2, UBO.I(20530));
 						if (count != 0) {
 							trackIds.Add(itemId);
 						}
 					}
 				} else {
 					string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-					// This path is built from lx and md, while the other file operations build
-					// theirs from lv.
-					string path = Path.Combine(this.lx, MVO.I(this.md, fileName, UBO.I(17745)));
+					// This path is built from resourceDirectory and createBookmarkTableSql, while the other file operations build
+					// theirs from databaseDirectory.
+					string path = Path.Combine(this.resourceDirectory, MVO.I(this.createBookmarkTableSql, fileName, UBO.I(17745)));
 					FileInfo info = new FileInfo(path);
 					XmlDocument xmlDocument = new XmlDocument();
 					xmlDocument.XmlResolver = MPO.I;
 					xmlDocument.Load(info.FullName);
-					FRX plist = new FRX(xmlDocument);
+					FRX plist = new VMX(xmlDocument.OuterXml).g_.ContentDict;
 					if (plist.ContainsKey(UBO.I(20450))) {
 						if (GPO.I(plist[UBO.I(20450)]).Count > 0) {
 							ERX items = GPO.I(plist[UBO.I(20450)]);
 							for (int i = 0; i < items.Count; i++) {
 								long itemId = Convert.ToInt64(items[i]);
 								string cmd3 = LVO.I(string.Format(WWO.ZLO.BW, itemId), filter);
-								int count = this.I(this.ly, cmd3, UBO.I(20530));
+								int count = this.QueryInt(this.libraryDb, cmd3, UBO.I(20530));
 								if (count != 0) {
 									trackIds.Add(itemId);
 								}
@@ -183,7 +179,7 @@ namespace A {
 			}
 
 			private long xe() {
-				long result = QWO.yl(this.ly, WWO.ZLO.TV, UBO.I(14496), false);
+				long result = QueryHelper.ExecuteInt64(this.libraryDb, WWO.ZLO.TV, UBO.I(14496), false);
 				return result;
 			}
 
@@ -203,25 +199,25 @@ namespace A {
 					string cmd = string.Format(WWO.ZLO.XN, id);
 					string cmd2 = string.Format(WWO.ZLO.NN, id);
 					string cmd3 = string.Format(WWO.ZLO.IN, id);
-					QWO.I(this.ly, cmd, true);
-					QWO.I(this.ly, cmd2, false);
-					QWO.I(this.ma, cmd3, true);
+					QueryHelper.Execute(this.libraryDb, cmd, true);
+					QueryHelper.Execute(this.libraryDb, cmd2, false);
+					QueryHelper.Execute(this.extraDb, cmd3, true);
 					inDatabase = true;
 				} else {
 					inDatabase = false;
 					string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-					string path = Path.Combine(this.lv, LVO.I(fileName, UBO.I(17745)));
-                        // When the file is absent under lv, the result comes from mb.PL on the lx
+					string path = Path.Combine(this.databaseDirectory, LVO.I(fileName, UBO.I(17745)));
+                        // When the file is absent under databaseDirectory, the result comes from device.PL on the resourceDirectory
                         // path, and the id is not recorded as modified.
                         if (File.Exists(path))
                         {
                             File.Delete(path);
-                            this.mq.Add(id);
+                            this.itemIds.Add(id);
                         }
                         else
-                            deleted = this.mb.PL(Path.Combine(this.lx, MVO.I(this.md, fileName, UBO.I(17745))));
+                            deleted = this.device.PL(Path.Combine(this.resourceDirectory, MVO.I(this.createBookmarkTableSql, fileName, UBO.I(17745))));
 				}
-				this.PendingCallbacks.Add(new WWO.ULO(callback));
+				this.Items.Add(new WWO.Operation(callback));
 				return deleted;
 			}
 
@@ -236,7 +232,7 @@ namespace A {
 					SQLiteParameter[] parameters = HPO.I(2);
 					parameters[0] = new SQLiteParameter(UBO.I(20539), name);
 					parameters[1] = new SQLiteParameter(UBO.I(19809), id);
-					QWO.I(this.ly, WWO.ZLO.MN, parameters, false);
+					QueryHelper.Execute(this.libraryDb, WWO.ZLO.MN, parameters, false);
 					inDatabase = true;
 				} else {
 					// ww throws when the file is missing, so the null check here covers only a
@@ -250,12 +246,12 @@ namespace A {
 					if (plist.ContainsKey(UBO.I(20379))) {
 						plist[UBO.I(20379)] = name;
 					} else {
-						plist.I(UBO.I(20379), name);
+						plist[UBO.I(20379)] = name;
 					}
 					this.I(id, plist);
 					inDatabase = false;
 				}
-				this.PendingCallbacks.Add(new WWO.ULO(callback));
+				this.Items.Add(new WWO.Operation(callback));
 				return true;
 			}
 
@@ -270,14 +266,14 @@ namespace A {
 					string cmd = string.Format(WWO.ZLO.ZV, id);
 					// The track is appended after the highest position read here, so it lands at
 					// the end of the playlist.
-					int lastPosition = QWO.I(this.ly, cmd, UBO.I(20550), true);
+					int lastPosition = QueryHelper.ExecuteInt32(this.libraryDb, cmd, UBO.I(20550), true);
 					string cmd2 = string.Format(WWO.ZLO.HV, new object[]
 					{
 						trackId,
 						id,
 						lastPosition + 1
 					});
-					QWO.I(this.ly, cmd2, false);
+					QueryHelper.Execute(this.libraryDb, cmd2, false);
 					inDatabase = true;
 				} else {
 					FRX plist = this.ww(id);
@@ -297,7 +293,7 @@ namespace A {
 					this.I(id, plist);
 					inDatabase = false;
 				}
-				this.PendingCallbacks.Add(new WWO.ULO(callback));
+				this.Items.Add(new WWO.Operation(callback));
 				return true;
 			}
 
@@ -312,20 +308,20 @@ namespace A {
 					// The position is read before the row is deleted, because the delete removes
 					// the only record of where the track sat.
 					string cmd = string.Format(WWO.ZLO.WS, trackId, id);
-					string s = Convert.ToString(this.ly.I(cmd));
+					string s = Convert.ToString(this.libraryDb.ExecuteScalar(cmd));
 					string cmd2 = string.Format(WWO.ZLO.RN, id, trackId);
-					QWO.I(this.ly, cmd2, true);
+					QueryHelper.Execute(this.libraryDb, cmd2, true);
 					// A null or empty position means the track had no recorded place in the
 					// playlist, so the positions after it are left unchanged.
 					if (!string.IsNullOrEmpty(s)) {
 						int removedPosition = Convert.ToInt32(s);
 						string cmd3 = string.Format(WWO.ZLO.QS, id, removedPosition);
-						QWO.I(this.ly, cmd3, true);
+						QueryHelper.Execute(this.libraryDb, cmd3, true);
 					}
 					inDatabase = true;
 					// The callback is queued only after every statement has run; a failure part
 					// way leaves nothing queued for this call.
-					this.PendingCallbacks.Add(new WWO.ULO(callback));
+					this.Items.Add(new WWO.Operation(callback));
 					return true;
 				}
 				FRX plist = this.ww(id);
@@ -341,7 +337,7 @@ namespace A {
 					if (items.Contains(trackId)) {
 						items.Remove(trackId);
 						this.I(id, plist);
-						this.PendingCallbacks.Add(new WWO.ULO(callback));
+						this.Items.Add(new WWO.Operation(callback));
 						return true;
 					}
 				}
@@ -355,10 +351,10 @@ namespace A {
 			/// </summary>
 			private FRX ww(long id) {
 				string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-				string path = Path.Combine(this.lv, LVO.I(fileName, UBO.I(17745)));
+				string path = Path.Combine(this.databaseDirectory, LVO.I(fileName, UBO.I(17745)));
 				byte[] data = BVO.I;
-				if (this.mb.SL(path)) {
-					using (Stream stream = this.mb.Z(path, CUV.Z)) {
+				if (this.device.SL(path)) {
+					using (Stream stream = this.device.Z(path, CUV.Z)) {
 						data = new byte[stream.Length];
 						// A single Read may return fewer bytes than requested, and the count it
 						// returns is not checked.
@@ -371,7 +367,7 @@ namespace A {
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.XmlResolver = MPO.I;
 				xmlDocument.LoadXml(content);
-				FRX result = new FRX(xmlDocument);
+				FRX result = new VMX(xmlDocument.OuterXml).g_.ContentDict;
 				return result;
 			}
 
@@ -379,14 +375,14 @@ namespace A {
 			/// Writes the plist back and marks the id modified, at most once per id.
 			/// </summary>
 			private void I(long id, FRX plist) {
-				if (!this.mq.Contains(id)) {
-					this.mq.Add(id);
+				if (!this.itemIds.Contains(id)) {
+					this.itemIds.Add(id);
 				}
-				XmlDocument xmlDocument = plist.I();
-				byte[] bytes = Encoding.UTF8.GetBytes(xmlDocument.InnerXml);
+				// The plist as XML text (FRX.I() of the files gave it as an XmlDocument).
+				byte[] bytes = new CRX(plist).ToBytes(DMX.Xml);
 				string fileName = string.Format(UBO.I(17720), Convert.ToString(id, 16).ToUpper());
-				string path = Path.Combine(this.lv, LVO.I(fileName, UBO.I(17745)));
-				using (Stream stream = this.mb.DL(path)) {
+				string path = Path.Combine(this.databaseDirectory, LVO.I(fileName, UBO.I(17745)));
+				using (Stream stream = this.device.DL(path)) {
 					stream.Write(bytes, 0, (int)OVO.I(bytes));
 				}
 			}
@@ -401,49 +397,49 @@ namespace A {
 				string cmd7 = string.Format(WWO.ZLO.GP, track.NL);
 				string cmd8 = string.Format(WWO.ZLO.YP, track.NL);
 				string cmd9 = string.Empty;
-				if (track.JU == WUV.BL) {
-					cmd9 = string.Format(WWO.ZLO.EP, ((BDO)track).JU);
-				} else if (track.JU == WUV.VL || track.JU == WUV.DL) {
-					cmd9 = string.Format(WWO.ZLO.UP, ((BDO)track).JU);
-				} else if (track.JU == WUV.PL || track.JU == WUV.WL) {
-					cmd9 = string.Format(WWO.ZLO.FP, ((BDO)track).JU);
+				if (track.MediaKind == WUV.BL) {
+					cmd9 = string.Format(WWO.ZLO.EP, track.FileSize);
+				} else if (track.MediaKind == WUV.VL || track.MediaKind == WUV.DL) {
+					cmd9 = string.Format(WWO.ZLO.UP, track.FileSize);
+				} else if (track.MediaKind == WUV.PL || track.MediaKind == WUV.WL) {
+					cmd9 = string.Format(WWO.ZLO.FP, track.FileSize);
 				} else
 				{
 					// Types outside the listed groups throw before any of the delete commands run.
-					if (track.JU != WUV.Z && track.JU != WUV.LL && track.JU != WUV.OL && track.JU != WUV.QL)
+					if (track.MediaKind != WUV.Z && track.MediaKind != WUV.LL && track.MediaKind != WUV.OL && track.MediaKind != WUV.QL)
 					{
 						throw new ArgumentException(UBO.I(20567));
 					}
-					cmd9 = string.Format(WWO.ZLO.CP, ((BDO)track).JU);
+					cmd9 = string.Format(WWO.ZLO.CP, track.FileSize);
 				}
 				// The type-specific command runs first, then the general deletes, then commands on
 				// the other two connections.
-				QWO.I(this.ly, cmd9, false);
-				QWO.I(this.ly, cmd, false);
-				QWO.I(this.ly, cmd2, true);
-				QWO.I(this.ly, cmd3, true);
-				QWO.I(this.ly, cmd4, true);
-				QWO.I(this.ly, cmd6, true);
-				QWO.I(this.ly, cmd5, true);
-				QWO.I(this.lz, cmd7, false);
-				QWO.I(this.ma, cmd8, true);
+				QueryHelper.Execute(this.libraryDb, cmd9, false);
+				QueryHelper.Execute(this.libraryDb, cmd, false);
+				QueryHelper.Execute(this.libraryDb, cmd2, true);
+				QueryHelper.Execute(this.libraryDb, cmd3, true);
+				QueryHelper.Execute(this.libraryDb, cmd4, true);
+				QueryHelper.Execute(this.libraryDb, cmd6, true);
+				QueryHelper.Execute(this.libraryDb, cmd5, true);
+				QueryHelper.Execute(this.dynamicDb, cmd7, false);
+				QueryHelper.Execute(this.extraDb, cmd8, true);
 
 				string cmd10 = string.Format(WWO.ZLO.RX, track.TitleOrder);
 				// The title record is deleted only when no other row still uses this title order.
-				int existedTitle = QWO.I(this.ly, cmd10, string.Empty, true);
+				int existedTitle = QueryHelper.ExecuteInt32(this.libraryDb, cmd10, string.Empty, true);
 				if (existedTitle == 0)
 				{
 					string cmd11 = string.Format(WWO.ZLO.AX, track.TitleOrder);
-					QWO.I(this.ly, cmd11, true);
+					QueryHelper.Execute(this.libraryDb, cmd11, true);
 				}
 				// Series records are only checked when the series order is at least 100; smaller
 				// orders are skipped.
 				if (track.SeriesNameOrder >= 100)
 				{
-					int existedSeriesName = QWO.I(this.ly, string.Format(WWO.ZLO.MX, track.SeriesNameOrder), string.Empty, true);
+					int existedSeriesName = QueryHelper.ExecuteInt32(this.libraryDb, string.Format(WWO.ZLO.MX, track.SeriesNameOrder), string.Empty, true);
 					if (existedSeriesName == 0)
 					{
-						QWO.I(this.ly, string.Format(WWO.ZLO.JX, track.SeriesNameOrder), true);
+						QueryHelper.Execute(this.libraryDb, string.Format(WWO.ZLO.JX, track.SeriesNameOrder), true);
 					}
 				}
 			}
@@ -452,7 +448,7 @@ namespace A {
 				List<long> ids = new List<long>();
 				List<int> positions = new List<int>();
 				string cmd = string.Format(WWO.ZLO.LS, track.NL);
-				List<Dictionary<string, object>> rows = QWO.I(this.ly, cmd, new string[]
+				List<Dictionary<string, object>> rows = QueryHelper.SelectRows(this.libraryDb, cmd, new string[]
 				{
 					UBO.I(20628),
 					UBO.I(20655)
@@ -475,21 +471,21 @@ namespace A {
 				// state that included this track.
 				long currentId = this.xe();
 				string cmd2 = string.Format(WWO.ZLO.TP, track.NL);
-				QWO.I(this.ly, cmd2, true);
+				QueryHelper.Execute(this.libraryDb, cmd2, true);
 				int currentIndex = ids.IndexOf(currentId);
 				for (int i = 0; i < ids.Count; i++) {
 					// A position of -1 marks a row whose position value was null; no shift command
 					// is issued for those rows.
 					if (positions[i] != -1) {
 						string cmd3 = string.Format(WWO.ZLO.QS, ids[i], positions[i]);
-						QWO.I(this.ly, cmd3, true);
+						QueryHelper.Execute(this.libraryDb, cmd3, true);
 					}
 				}
 				// This assumes the value from xe() appears among the collected ids; when it does
 				// not, IndexOf returns -1 and indexing the positions list throws.
 				if (positions[currentIndex] != -1) {
 					string cmd4 = string.Format(WWO.ZLO.BS, positions[currentIndex]);
-					QWO.I(this.ly, cmd4, true);
+					QueryHelper.Execute(this.libraryDb, cmd4, true);
 				}
 			}
 
@@ -498,8 +494,8 @@ namespace A {
 			/// refreshes their counts.
 			/// </summary>
 			private void DL(DeviceTrack track) {
-				WWO.YLO albumArtist = this.wy(track.AlbumArtistId);
-				WWO.GLO album = this.wz(track.AlbumId);
+				WWO.LongIdRecord albumArtist = this.wy(track.AlbumArtistId);
+				WWO.AlbumRecord album = this.wz(track.AlbumId);
 				// When either record is missing, nothing is changed.
 				if (albumArtist == null || album == null) {
 					return;
@@ -515,9 +511,9 @@ namespace A {
 				int albumFifthValue = 0;
 				this.Z(ref albumFirstCount, ref albumSecondCount, ref albumThirdCount, ref albumTrackCount, ref albumFifthValue, track.AlbumId);
 				if (artistTrackCount == 0) {
-					this.I(albumArtist.NL, false);
+					this.I(albumArtist.Id, false);
 					if (!string.IsNullOrEmpty(albumArtist.SortName)) {
-						this.wx(albumArtist.JU);
+						this.wx(albumArtist.LongValue);
 					}
 				} else {
 					this.DL(artistFirstCount, artistSecondCount, track.AlbumArtistId);
@@ -525,21 +521,21 @@ namespace A {
 				if (albumTrackCount == 0) {
 					this.Z(track.AlbumId, false);
 					if (!string.IsNullOrEmpty(album.SortName)) {
-						this.Z(album.TU);
+						this.Z(album.LongValue3);
 					}
 					// When the album names a different artist, that artist is checked too and
 					// removed once it has no tracks.
-					if (album.AU != track.AlbumArtistId) {
-						WWO.YLO otherArtist = this.wy(album.AU);
+					if (album.LongValue2 != track.AlbumArtistId) {
+						WWO.LongIdRecord otherArtist = this.wy(album.LongValue2);
 						if (otherArtist != null) {
 							int otherFirstCount = 0;
 							int otherSecondCount = 0;
 							int otherTrackCount = 0;
-							this.I(ref otherFirstCount, ref otherSecondCount, ref otherTrackCount, album.AU);
+							this.I(ref otherFirstCount, ref otherSecondCount, ref otherTrackCount, album.LongValue2);
 							if (otherTrackCount == 0) {
-								this.I(album.AU, false);
+								this.I(album.LongValue2, false);
 								if (!string.IsNullOrEmpty(otherArtist.SortName)) {
-									this.wx(otherArtist.JU);
+									this.wx(otherArtist.LongValue);
 								}
 							}
 						}
@@ -551,17 +547,17 @@ namespace A {
 
 			private void I(long artistId, bool cleanUp) {
 				string cmd = string.Format(WWO.ZLO.NS, artistId);
-				QWO.I(this.ly, cmd, true);
+				QueryHelper.Execute(this.libraryDb, cmd, true);
 				if (cleanUp) {
-					QWO.I(this.ly, WWO.ZLO.RS, true);
+					QueryHelper.Execute(this.libraryDb, WWO.ZLO.RS, true);
 				}
 			}
 
 			private void Z(long albumId, bool cleanUp) {
 				string cmd = string.Format(WWO.ZLO.MS, albumId);
-				QWO.I(this.ly, cmd, true);
+				QueryHelper.Execute(this.libraryDb, cmd, true);
 				if (cleanUp) {
-					QWO.I(this.ly, WWO.ZLO.JS, true);
+					QueryHelper.Execute(this.libraryDb, WWO.ZLO.JS, true);
 				}
 			}
 
@@ -571,41 +567,41 @@ namespace A {
 			/// </summary>
 			private void wx(long sortId) {
 				string cmd = string.Format(WWO.ZLO.TX, sortId);
-				int count = QWO.I(this.ly, cmd, UBO.I(19635), true);
+				int count = QueryHelper.ExecuteInt32(this.libraryDb, cmd, UBO.I(19635), true);
 				if (count == 0) {
 					string cmd2 = string.Format(WWO.ZLO.HX, sortId);
 					string cmd3 = string.Format(WWO.ZLO.ZX, sortId);
 					string cmd4 = string.Format(WWO.ZLO.GX, sortId);
-					QWO.I(this.ly, cmd2, true);
-					QWO.I(this.ly, cmd3, true);
-					QWO.I(this.ly, cmd4, true);
+					QueryHelper.Execute(this.libraryDb, cmd2, true);
+					QueryHelper.Execute(this.libraryDb, cmd3, true);
+					QueryHelper.Execute(this.libraryDb, cmd4, true);
 				}
 			}
 
 			private void Z(long sortId) {
 				string cmd = string.Format(WWO.ZLO.YX, sortId);
-				int count = QWO.I(this.ly, cmd, UBO.I(19635), true);
+				int count = QueryHelper.ExecuteInt32(this.libraryDb, cmd, UBO.I(19635), true);
 				if (count == 0) {
 					string cmd2 = string.Format(WWO.ZLO.KX, sortId);
 					string cmd3 = string.Format(WWO.ZLO.EX, sortId);
 					string cmd4 = string.Format(WWO.ZLO.FX, sortId);
-					QWO.I(this.ly, cmd2, true);
+					QueryHelper.Execute(this.libraryDb, cmd2, true);
 					// These run in a different order from wx: the FX command comes before the EX
 					// command.
-					QWO.I(this.ly, cmd4, true);
-					QWO.I(this.ly, cmd3, true);
+					QueryHelper.Execute(this.libraryDb, cmd4, true);
+					QueryHelper.Execute(this.libraryDb, cmd3, true);
 				}
 			}
 
-			private void I(int firstCount, int secondCount, int thirdCount, int trackCount, int fifthValue, WWO.GLO album, DeviceTrack track, bool artistRemoved) {
+			private void I(int firstCount, int secondCount, int thirdCount, int trackCount, int fifthValue, WWO.AlbumRecord album, DeviceTrack track, bool artistRemoved) {
 				string cmd = string.Empty;
-				if (this.mc == 1) {
+				if (this.deviceIndex == 1) {
 					cmd = string.Format(WWO.ZLO.TS, new object[]
 					{
 						(firstCount == 0) ? 0 : 1,
 						(secondCount == 0) ? 0 : 1,
 						fifthValue,
-						album.NL
+						album.Id
 					});
 				} else {
 					cmd = string.Format(WWO.ZLO.AS, new object[]
@@ -615,15 +611,15 @@ namespace A {
 						fifthValue,
 						(thirdCount == 0) ? 0 : 1,
 						trackCount,
-						album.NL
+						album.Id
 					});
 				}
-				QWO.I(this.ly, cmd, true);
+				QueryHelper.Execute(this.libraryDb, cmd, true);
 				// When the removed track is the album's representative, the first remaining id
 				// replaces it; if none is found the GS command runs instead.
-				if (album.JU == track.NL) {
-					string cmd2 = string.Format(WWO.ZLO.ES, album.NL);
-					List<object> remainingIds = QWO.I(this.ly, cmd2, UBO.I(14496));
+				if (album.LongValue1 == track.NL) {
+					string cmd2 = string.Format(WWO.ZLO.ES, album.Id);
+					List<object> remainingIds = QueryHelper.SelectColumn(this.libraryDb, cmd2, UBO.I(14496));
 					long replacementId = 0L;
 					if (remainingIds != null) {
 						if (remainingIds.Count != 0) {
@@ -632,26 +628,26 @@ namespace A {
 					}
 					string cmd3 = string.Empty;
 					if (replacementId != 0L) {
-						cmd3 = string.Format(WWO.ZLO.ZS, replacementId, album.NL);
+						cmd3 = string.Format(WWO.ZLO.ZS, replacementId, album.Id);
 					} else {
-						cmd3 = string.Format(WWO.ZLO.GS, album.NL);
+						cmd3 = string.Format(WWO.ZLO.GS, album.Id);
 					}
-					QWO.I(this.ly, cmd3, false);
+					QueryHelper.Execute(this.libraryDb, cmd3, false);
 				}
-				WWO.YLO albumArtist = null;
-				if (track.AlbumArtistId != album.AU) {
-					albumArtist = this.wy(album.AU);
+				WWO.LongIdRecord albumArtist = null;
+				if (track.AlbumArtistId != album.LongValue2) {
+					albumArtist = this.wy(album.LongValue2);
 				}
 				// When the album's artist was just removed, or no longer exists, the album is
 				// given the first artist id from the YS query.
-				if ((artistRemoved && album.AU == track.AlbumArtistId) || (track.AlbumArtistId != album.AU && albumArtist == null)) {
-					string cmd4 = string.Format(WWO.ZLO.YS, album.NL);
-					List<object> artistIds = QWO.I(this.ly, cmd4, UBO.I(20684));
+				if ((artistRemoved && album.LongValue2 == track.AlbumArtistId) || (track.AlbumArtistId != album.LongValue2 && albumArtist == null)) {
+					string cmd4 = string.Format(WWO.ZLO.YS, album.Id);
+					List<object> artistIds = QueryHelper.SelectColumn(this.libraryDb, cmd4, UBO.I(20684));
 					if (artistIds != null && artistIds.Count != 0) {
 						long artistId = Convert.ToInt64(artistIds[0]);
-						long artistSortId = this.wy(artistId).JU;
-						string cmd5 = string.Format(WWO.ZLO.HS, artistId, artistSortId, album.NL);
-						QWO.I(this.ly, cmd5, false);
+						long artistSortId = this.wy(artistId).LongValue;
+						string cmd5 = string.Format(WWO.ZLO.HS, artistId, artistSortId, album.Id);
+						QueryHelper.Execute(this.libraryDb, cmd5, false);
 					}
 				}
 			}
@@ -659,15 +655,15 @@ namespace A {
 			private void DL(int firstCount, int secondCount, long artistId) {
 				// Counts are reduced to 0 or 1 flags before being written.
 				string cmd = string.Format(WWO.ZLO.IS, (firstCount <= 0) ? 0 : 1, (secondCount <= 0) ? 0 : 1, artistId);
-				QWO.I(this.ly, cmd, false);
+				QueryHelper.Execute(this.libraryDb, cmd, false);
 			}
 
-			private WWO.YLO wy(long artistId) {
+			private WWO.LongIdRecord wy(long artistId) {
 				string cmd = string.Format(WWO.ZLO.VS, artistId);
-				List<Dictionary<string, object>> rows = QWO.I(this.ly, cmd, this.mi);
+				List<Dictionary<string, object>> rows = QueryHelper.SelectRows(this.libraryDb, cmd, this.movieInfoColumns);
 				if (rows != null) {
 					if (rows.Count == 1) {
-						YLO result = this.I(rows[0]);
+						LongIdRecord result = this.I(rows[0]);
 						return result;
 					}
 				}
@@ -683,7 +679,7 @@ namespace A {
 				};
 				SQLiteParameter[] parameters = HPO.I(1);
 				parameters[0] = new SQLiteParameter(UBO.I(19809), artistId);
-				List<Dictionary<string, object>> rows = QWO.I(this.ly, WWO.ZLO.SS, parameters, fieldNames);
+				List<Dictionary<string, object>> rows = QueryHelper.SelectRows(this.libraryDb, WWO.ZLO.SS, parameters, fieldNames);
 				if (rows != null) {
 					if (rows.Count == 1) {
 						firstCount = Convert.ToInt32(rows[0][UBO.I(20705)]);
@@ -696,10 +692,10 @@ namespace A {
 				firstCount = (secondCount = (trackCount = 0));
 			}
 
-			private GLO wz(long albumId) {
-				string cmd = string.Format(this.mc == 1 ? WWO.ZLO.PS : WWO.ZLO.OS, albumId);
-				List<Dictionary<string, object>> rows = QWO.I(this.ly, cmd, this.mc == 1 ? this.mk : this.mj);
-				GLO result;
+			private AlbumRecord wz(long albumId) {
+				string cmd = string.Format(this.deviceIndex == 1 ? WWO.ZLO.PS : WWO.ZLO.OS, albumId);
+				List<Dictionary<string, object>> rows = QueryHelper.SelectRows(this.libraryDb, cmd, this.deviceIndex == 1 ? this.movieInfoColumnsShort : this.movieInfoColumnsFull);
+				AlbumRecord result;
 				if (rows != null) {
 					if (rows.Count == 1) {
 						result = this.xw(rows[0]);
@@ -720,7 +716,7 @@ namespace A {
 					UBO.I(20781),
 					UBO.I(20739)
 				};
-				List<Dictionary<string, object>> rows = QWO.I(this.ly, WWO.ZLO.XS, parameters, fieldNames);
+				List<Dictionary<string, object>> rows = QueryHelper.SelectRows(this.libraryDb, WWO.ZLO.XS, parameters, fieldNames);
 				if (rows != null) {
 					if (rows.Count == 1) {
 						firstCount = Convert.ToInt32(rows[0][UBO.I(20705)]);
@@ -736,7 +732,7 @@ namespace A {
 			}
 
 			private void LL(DeviceTrack track) {
-				WWO.FLO artist = this.I(track.TrackArtistId);
+				WWO.IntIdRecord artist = this.I(track.TrackArtistId);
 				if (track.DI == LDO.OL) {
 					int firstCount = 0;
 					int secondCount = 0;
@@ -745,18 +741,18 @@ namespace A {
 					this.I(ref firstCount, ref secondCount, ref thirdCount, ref trackCount, track.TrackArtistId);
 					if (trackCount == 0) {
 						this.I(track.TrackArtistId, false);
-						List<WWO.FLO> artists = this.I(true, track.TrackArtistId);
-						QWO.I(this.ly, string.Format(WWO.ZLO.HB, track.TrackArtistId), true);
+						List<WWO.IntIdRecord> artists = this.I(true, track.TrackArtistId);
+						QueryHelper.Execute(this.libraryDb, string.Format(WWO.ZLO.HB, track.TrackArtistId), true);
 						for (int i = 0; i < artists.Count; i++) {
-							WWO.FLO other = artists[i];
+							WWO.IntIdRecord other = artists[i];
 							// Every artist in this list is shifted down by one, with no check
 							// against the removed artist's number.
-							other.NL -= 1;
-							other.JU = other.NL;
+							other.Id -= 1;
+							other.IntValue1 = other.Id;
 							this.I(other);
 						}
-						string cmd = string.Format(WWO.ZLO.KB, artist.NL);
-						QWO.I(this.ly, cmd, true);
+						string cmd = string.Format(WWO.ZLO.KB, artist.Id);
+						QueryHelper.Execute(this.libraryDb, cmd, true);
 					}
 					int artistCount = this.LL();
 					// When the artist count plus 100 equals the track's artist order, the lookup
@@ -774,42 +770,113 @@ namespace A {
 				int remainingSecondCount = 0;
 				int remainingThirdCount = 0;
 				int remainingTrackCount = 0;
-				this.I(ref remainingFirstCount, ref remainingSecondCount, ref remainingThirdCount, ref remainingTrackCount, artist.NL);
+				this.I(ref remainingFirstCount, ref remainingSecondCount, ref remainingThirdCount, ref remainingTrackCount, artist.Id);
 				if (track.DI == LDO.OL) {
-					remainingTrackCount = QWO.I(this.ly, string.Format(WWO.ZLO.US, track.TrackArtistOrder), string.Empty, true);
+					remainingTrackCount = QueryHelper.ExecuteInt32(this.libraryDb, string.Format(WWO.ZLO.US, track.TrackArtistOrder), string.Empty, true);
 				}
 				if (remainingTrackCount == 0) {
 					// An artist whose JU is 4294967295 is removed with the cleanup step and skips
 					// the renumbering of the others.
-					if (artist.JU == 4294967295L) {
-						this.I(artist.NL, true);
+					if (artist.LongValue == 4294967295L) {
+						this.I(artist.Id, true);
 						return;
 					}
-					this.I(artist.NL, false);
-					List<WWO.FLO> artists = this.I(false, artist.NL);
-					QWO.I(this.ly, string.Format(WWO.ZLO.HB, artist.NL), true);
+					this.I(artist.Id, false);
+					List<WWO.IntIdRecord> artists = this.I(false, artist.Id);
+					QueryHelper.Execute(this.libraryDb, string.Format(WWO.ZLO.HB, artist.Id), true);
 					for (int i = 0; i < artists.Count; i++) {
-						WWO.FLO other = artists[i];
+						WWO.IntIdRecord other = artists[i];
 						// Only artists numbered above the removed one shift down by one, so the
 						// numbering stays contiguous; for example, removing 5 turns 6 and 7 into 5
 						// and 6.
-						if (other.NL > artist.NL) {
-							other.NL -= 1;
+						if (other.Id > artist.Id) {
+							other.Id -= 1;
 							// Entries holding 4294967295 keep that value rather than being shifted
 							// down by 100.
-							if (other.JU != 4294967295L) {
-								other.JU -= 100L;
+							if (other.LongValue != 4294967295L) {
+								other.LongValue -= 100L;
 							}
 						}
-						other.JU = other.NL;
-						other.NewNameOrder = other.JU;
+						other.IntValue1 = other.Id;
+						other.NewNameOrder = other.LongValue;
 						this.I(other);
 					}
-					string cmd2 = string.Format(WWO.ZLO.EB, artist.NL);
-					QWO.I(this.ly, cmd2, true);
+					string cmd2 = string.Format(WWO.ZLO.EB, artist.Id);
+					QueryHelper.Execute(this.libraryDb, cmd2, true);
 					return;
 				}
-				this.DL(remainingFirstCount, remainingSecondCount, remainingThirdCount, artist.NL);
+				this.DL(remainingFirstCount, remainingSecondCount, remainingThirdCount, artist.Id);
+			}
+
+			// The closures HLO's sorted inserts use (the compiler's display classes in the shipped
+			// build), written from their callers: each holds the record being placed (vd..vk) and
+			// I, the predicate List<UDO>.FindIndex finds it by after the list is sorted with DLO.
+
+			/// <summary>The new artist placed by OL (WWO.3.cs).</summary>
+			private sealed class MLO {
+				public IntIdRecord vh;
+
+				public bool I(UDO item) {
+					return item == this.vh;
+				}
+			}
+
+			/// <summary>The new genre placed by PL (WWO.3.cs).</summary>
+			private sealed class JLO {
+				public GenreRecord vi;
+
+				public bool I(UDO item) {
+					return item == this.vi;
+				}
+			}
+
+			/// <summary>The new composer placed by XL (WWO.4.cs).</summary>
+			private sealed class ALO {
+				public RenumberedRecord vj;
+
+				public bool I(UDO item) {
+					return item == this.vj;
+				}
+			}
+
+			/// <summary>The track whose title order ZL places (WWO.4.cs).</summary>
+			private sealed class TLO {
+				public DeviceTrack vk;
+
+				public bool I(UDO item) {
+					return item == this.vk;
+				}
+			}
+
+			/// <summary>
+			/// The renamed entry of UpdateTitle (WWO.2.cs). The list it searches holds a new track
+			/// carrying the entry's title as its sort name, not the entry itself, so the entry is
+			/// found by that name (guess: the list of UDO shows no other member to match on).
+			/// </summary>
+			private sealed class XLO {
+				public BDO vd;
+
+				public bool I(UDO item) {
+					return item.SortName == this.vd.IB;
+				}
+			}
+
+			/// <summary>The new album placed by VL (Dalrovan/IOSDevice/WWO.cs).</summary>
+			private sealed class RLO {
+				public AlbumRecord vg;
+
+				public bool I(UDO item) {
+					return item == this.vg;
+				}
+			}
+
+			/// <summary>The new album artist placed by BL (Dalrovan/IOSDevice/WWO.cs).</summary>
+			private sealed class ILO {
+				public LongIdRecord vf;
+
+				public bool I(UDO item) {
+					return item == this.vf;
+				}
 			}
 		}
 	}

@@ -97,7 +97,7 @@ namespace A
 			#region If the thread is cancled, exit.
 			if (progress != null)
 			{
-				if (!LUV.I(progress, 30, 50))
+				if (!MediaFileHelper.CheckRandomly(progress, 30, 50))
 				{
 					return false;
 				}
@@ -126,7 +126,7 @@ namespace A
 			{
 				library = new WWO.HLO(tempDir, dbFileNames, rootPath, fileSystem, GetGeneration(device));
 			}
-			library.xb();
+			library.Close();
 			//rebuild local temp directory.
 			try
 			{
@@ -268,7 +268,7 @@ namespace A
 			}
 
 
-			library.xk();
+			library.Open();
 
 			// A library with no playlist for which PL is true is treated as unusable, and the
 			// refresh stops here.
@@ -304,7 +304,7 @@ namespace A
 						photoDb = FVO.I;
 					}
 					loaded = ReadPhotoDatabase(out photoDb);
-					if (((int)JKN.I & 2) == 2)//to report debug info
+					if (((int)JKN.Level & 2) == 2)//to report debug info
 					{
 						DumpPhotoDatabase(UBO.I(17605));
 					}
@@ -445,15 +445,15 @@ namespace A
 					try
 					{
 						bool artworkChanged = false;
-						foreach (WWO.DWO upload in library.I)
+						foreach (WWO.ItemImageOperation upload in library.Groups)
 						{
-							DeviceTrack media = upload.I;
+							DeviceTrack media = upload.Item;
 							// Entries in state AL are only re-registered in the library from their
 							// current record. No file is copied for them.
-							if (upload.I.ZW == PRN.AL)
+							if (upload.State.ZW == PRN.AL)
 							{
 								media = RPO.I(SL(media.NL));
-								library.I(media, null, artworkDb,
+								library.RemoveItem(media, null, artworkDb,
 									artworkNames.ToArray(), localArtworkDir);
 							}
 							else
@@ -469,23 +469,23 @@ namespace A
 										bool created = fileSystem.BL(targetDir);
 									}
 									using (System.IO.Stream source =
-										upload.I.HL(System.IO.FileOptions.SequentialScan))
+										upload.Details.HL(System.IO.FileOptions.SequentialScan))
 									{
 										using (System.IO.Stream target =
 											fileSystem.Z(media.TL, CUV.LL))
 										{
 											PBO copier =
-												new PBO(source, target, upload.I, null, 1048576, false);
+												new PBO(source, target, upload.State, null, 1048576, false);
 											copier.I();//copy file to device
 										}
 									}
 								}
 								else
 								{
-									upload.I.IW(100);
-									upload.I.ZW = PRN.BL;
+									upload.State.IW(100);
+									upload.State.ZW = PRN.BL;
 								}
-								if (upload.I.ZW == PRN.BL)
+								if (upload.State.ZW == PRN.BL)
 								{
 									if (photoDb != null)
 									{
@@ -501,7 +501,7 @@ namespace A
 											media.TL.Replace(separator, '/');
 										// The pixel count is width times height, for example
 										// 640*480 = 307200. It is 0 when there is no bitmap.
-										int pixelCount = upload.I != null ? upload.I.Width * upload.I.Height : 0;
+										int pixelCount = upload.Image != null ? upload.Image.Width * upload.Image.Height : 0;
 										bool photoAdded =
 											VUV.I(photoDb, media,
 											media.DI,
@@ -509,7 +509,7 @@ namespace A
 										bool photoUpdated =
 											VUV.WL(photoDb, media.NL);
 									}
-									if (upload.I != null) { artworkChanged = true; }
+									if (upload.Image != null) { artworkChanged = true; }
 								}
 								else
 								{
@@ -519,11 +519,11 @@ namespace A
 									{
 										bool deleted = fileSystem.PL(media.TL);
 									}
-									library.I(media, null, artworkDb, artworkNames.ToArray(), localArtworkDir);
+									library.RemoveItem(media, null, artworkDb, artworkNames.ToArray(), localArtworkDir);
 								}
 							}
 						}
-						foreach (long thumbId in library.DL)
+						foreach (long thumbId in library.ModifiedPlaylistIds)
 						{
 							// The thumb file name uses the id in uppercase hex. For example, id
 							// 255 gives "FF".
@@ -564,11 +564,11 @@ namespace A
 						// data refreshed, so the artwork is built from the rebuilt library.
 						if (modified)
 						{
-							library.xb();//delete old database
+							library.Close();//delete old database
 							RebuildITunesDatabase();
-							library.xk();//update artwork database.
+							library.Open();//update artwork database.
 						}
-						if (artworkChanged || library.I.Count > 0)
+						if (artworkChanged || library.Entries.Count > 0)
 						{
 							using (System.IO.Stream artworkOut =
 								fileSystem.Z(System.IO.Path.Combine(localArtworkDir, UBO.I(13682)),
@@ -613,7 +613,7 @@ namespace A
 							}
 							artworkChanged = false;
 						}
-						if (modified || library.DL.Count != 0)
+						if (modified || library.ModifiedPlaylistIds.Count != 0)
 						{
 							System.Collections.Generic.List<FDO> albums =
 								VUV.vo(photoDb);
@@ -658,18 +658,18 @@ namespace A
 							}
 							modified = false;
 						}
-						foreach (WWO.DWO upload in library.I)
+						foreach (WWO.ItemImageOperation upload in library.Groups)
 						{
-							if (upload.I != null)
+							if (upload.Image != null)
 							{
-								upload.I.Dispose();
+								upload.Image.Dispose();
 							}
-							upload.I.ZW = PRN.BL;
-							upload.I.MW();
+							upload.State.ZW = PRN.BL;
+							upload.State.MW();
 						}
-						foreach (WWO.LWO removal in library.I)
+						foreach (WWO.ItemListOperation removal in library.Entries)
 						{
-							foreach (DeviceTrack media in removal.I)
+							foreach (DeviceTrack media in removal.Items)
 							{
 								if (fileSystem.SL(media.TL))
 								{
@@ -677,23 +677,23 @@ namespace A
 										fileSystem.PL(media.TL);
 								}
 							}
-							if (removal.I.ZW != PRN.AL)
+							if (removal.State.ZW != PRN.AL)
 							{
-								removal.I.ZW = PRN.BL;
+								removal.State.ZW = PRN.BL;
 							}
-							removal.I.MW();
+							removal.State.MW();
 						}
 
-						foreach (WWO.ULO task in
-							library.I)
+						foreach (WWO.Operation task in
+							library.Items)
 						{
-							task.I.ZW = PRN.BL;
-							task.I.MW();
+							task.State.ZW = PRN.BL;
+							task.State.MW();
 						}
-						library.I.Clear();
-						library.I.Clear();
-						library.DL.Clear();
-						library.I.Clear();
+						library.Groups.Clear();
+						library.Entries.Clear();
+						library.ModifiedPlaylistIds.Clear();
+						library.Items.Clear();
 
 					}
 					catch (System.Exception)
@@ -812,7 +812,7 @@ namespace A
 		/// <returns>Execute Code</returns>
 		public bool BL(out int count, LDO type)
 		{
-			return library.I(out count, type);
+			return library.GetVersion(out count, type);
 		}
 
 		/// <summary>
@@ -828,7 +828,7 @@ namespace A
 		public bool VL(out long maxId,
 			LDO type, HFV progress)
 		{
-			return library.I(out maxId, type, progress);
+			return library.CountItems(out maxId, type, progress);
 		}
 
 		/// <summary>
@@ -844,7 +844,7 @@ namespace A
 			try
 			{
 				return
-					library.I(type,
+					library.DeleteItems(type,
 					photoDb,
 					artworkDb, artworkNames.ToArray(),
 					localArtworkDir, progress);
@@ -876,12 +876,12 @@ namespace A
 			if ((kind & WDO.DL) == WDO.DL)
 			{
 				return
-					library.I(WDO.DL).ToArray();
+					library.GetByType(WDO.DL).ToArray();
 			}
 			if ((kind & WDO.Z) == WDO.Z)
 			{
 				return
-					library.I(WDO.Z).ToArray();
+					library.GetByType(WDO.Z).ToArray();
 			}
 
 			return null;
@@ -895,7 +895,7 @@ namespace A
 		public BDO[] PL(LDO type)
 		{
 			System.Collections.Generic.List<DeviceTrack> mediaList =
-				library.I(type);
+				library.GetByKind(type);
 			// The id and location caches are filled only on the first call that finds them empty.
 			// Later calls do not add items from other types.
 			if (mediaIds.Count == 0 ||
@@ -918,7 +918,7 @@ namespace A
 		/// <returns>file info </returns>
 		public BDO SL(long id)
 		{
-			return library.I(id);
+			return library.GetById(id);
 		}
 
 		/// <summary>
@@ -936,7 +936,7 @@ namespace A
 				bool photoAdded =
 					VUV.I(photoDb, media);
 				return
-					library.I(media, progress);
+					library.UpdateTitle(media, progress);
 			}
 			catch (System.Exception)
 			{
@@ -961,7 +961,7 @@ namespace A
 			try
 			{
 				return
-					library.I(id, photoDb,
+					library.DeleteItem(id, photoDb,
 					artworkDb, artworkNames.ToArray(), localArtworkDir,
 					progress);
 			}
@@ -989,7 +989,7 @@ namespace A
 		public bool IL(long id, GDN output, int width, int height, HFV progress)
 		{
 			//determine whether this id is correct.
-			DeviceTrack media = library.I(id);
+			DeviceTrack media = library.GetById(id);
 
 			// progress is dereferenced without a null check on every exit path here.
 			if (media == null)
@@ -1001,7 +1001,7 @@ namespace A
 			}
 
 			//check whether this file has artwork.
-			if (media.TU == 2)
+			if (media.StateCode == 2)
 			{
 				progress.MW();
 				if (!artworkLoaded)
@@ -1109,7 +1109,7 @@ namespace A
 			// already seen through PL or earlier calls, and it keeps looping while draws collide.
 			while (used)
 			{
-				id = LUV.I();
+				id = MediaFileHelper.NewRandomId();
 				used = mediaIds.Contains(id);
 			}
 			mediaIds.Add(id);
@@ -1174,7 +1174,7 @@ namespace A
 					}
 					System.Diagnostics.Stopwatch stopwatch =
 						new System.Diagnostics.Stopwatch();
-					LUV.I(stopwatch);
+					MediaFileHelper.TraceElapsed(stopwatch);
 					long length = stream.Length;
 					System.Drawing.Bitmap artwork;
 					DeviceTrack media = new DeviceTrack();
@@ -1207,7 +1207,7 @@ namespace A
 						}
 					}
 
-					library.I(media, artwork);
+					library.AddItem(media, artwork);
 					if (artwork != null)
 					{
 						bool artworkAdded = EDO.I(artworkNames.ToArray(),
@@ -1222,7 +1222,7 @@ namespace A
 					}
 					// The upload is only queued here. The file is copied when the outermost batch
 					// ends in DL().
-					library.I.Add(new WWO.DWO(media, source, artwork, progress));
+					library.Groups.Add(new WWO.ItemImageOperation(media, source, artwork, progress));
 					return true;
 				}
 			}
@@ -1297,7 +1297,7 @@ namespace A
 			long candidate = 0;
 			while (true)
 			{
-				candidate = LUV.I();
+				candidate = MediaFileHelper.NewRandomId();
 				if (!playlistIds.Contains(candidate))
 				{
 					playlistIds.Add(candidate);
@@ -1473,7 +1473,7 @@ namespace A
 		{
 			if (library != null)
 			{
-				library.xb();
+				library.Close();
 			}
 			if (photoDb != null)
 			{
@@ -1642,10 +1642,22 @@ namespace A
 				}
 				// Work is pending whenever any upload, removal, thumb or task queue is not empty.
 				// This blocks refresh.
-				return (library.I.Count > 0 ||
-					library.I.Count > 0 ||
-					library.DL.Count > 0 ||
-					library.I.Count > 0);
+				return (library.Groups.Count > 0 ||
+					library.Entries.Count > 0 ||
+					library.ModifiedPlaylistIds.Count > 0 ||
+					library.Items.Count > 0);
+			}
+		}
+
+		/// <summary>
+		/// The key the library's databases are written with (ZUV.XW), as SLO gives it: the device's
+		/// serial (ZDO.gt) in lower case.
+		/// </summary>
+		string ZUV.XW
+		{
+			get
+			{
+				return this.device.gt.ToLower();
 			}
 		}
 

@@ -1,3 +1,6 @@
+using CRX = ZALRELIN.Serialization.NSPropertyList;
+using DMX = ZALRELIN.Serialization.NSPropertyListFormat;
+using FRX = ZALRELIN.Serialization.NSDictionary;
 using System;
 using System.Data;
 using System.Linq;
@@ -15,34 +18,6 @@ namespace A
         private partial class HLO
         {
             /// <summary>
-            /// With mc == 1 the list is built by I(0, 0). Otherwise it is built by Z using the
-            /// ePYQPersonalInfo kind.
-            /// </summary>
-            public List<ULO> I
-            {
-                get
-                {
-                    ILO result = new ILO();
-                    if (mc == 1)
-                    {
-                        result = I(0L, 0L);
-                    }
-                    else
-                    {
-                        result = Z((int)ePYQ.ePYQPersonalInfo, 0L);
-                    }
-                    return result.L;
-                }
-            }
-
-            public List<long> DL
-            {
-                get { return mq; }
-            }
-
-            public bool WL { get; private set; }
-
-            /// <summary>
             /// Requires exactly one row. Zero rows or several rows throw ArgumentException.
             /// </summary>
             private void I(ref int hCount, ref int aCount, ref int dCount, ref int sCount, int id)
@@ -50,7 +25,7 @@ namespace A
                 SQLiteParameter[] parameters = new SQLiteParameter[] { new SQLiteParameter(UBO.I(19809), id) };
                 string[] order = new string[] { UBO.I(20705), UBO.I(20724), UBO.I(20739), UBO.I(20804) };
 
-                List<Dictionary<string, Object>> ret = QWO.I(ly, ZLO.CS, parameters, order);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, ZLO.CS, parameters, order);
                 if (ret != null && ret.Count == 1)
                 {
                     hCount = Convert.ToInt32(ret[0][UBO.I(20705)]);//hcount
@@ -64,16 +39,16 @@ namespace A
                 }
             }
 
-            private FLO I(int id)
+            private IntIdRecord I(int id)
             {
                 string sql = string.Format(ZLO.KS, id);
-                List<Dictionary<string, Object>> ret = QWO.I(ly, sql, ml);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, sql, playlistColumns);
 
                 if (ret != null)
                 {
                     if (ret.Count == 1)
                     {
-                        FLO pa = xx(ret[0]);
+                        IntIdRecord pa = xx(ret[0]);
                         return pa;
                     }
                 }
@@ -83,19 +58,19 @@ namespace A
             /// <summary>
             /// Ids below 100 never match, so no query is run for them.
             /// </summary>
-            private FLO xa(long id)
+            private IntIdRecord xa(long id)
             {
                 if (id < 100)
                 {
                     return null;
                 }
                 string sql = string.Format(ZLO.FS, id);
-                List<Dictionary<string, Object>> ret = QWO.I(ly, sql, ml);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, sql, playlistColumns);
                 if (ret != null)
                 {
                     if (ret.Count == 1)
                     {
-                        FLO pa = xx(ret[0]);
+                        IntIdRecord pa = xx(ret[0]);
                         return pa;
                     }
                 }
@@ -108,7 +83,7 @@ namespace A
             private void DL(int first, int second, int third, int id)
             {
                 string sql = string.Format(ZLO.DX, first > 0 ? 1 : 0, second > 0 ? 1 : 0, third, id);
-                QWO.I(ly, sql, false);
+                QueryHelper.Execute(libraryDb, sql, false);
             }
 
             /// <summary>
@@ -117,10 +92,10 @@ namespace A
             private void I(int id, bool reorder)
             {
                 string sql = string.Format(ZLO.LX, id);
-                QWO.I(ly, sql, false);
+                QueryHelper.Execute(libraryDb, sql, false);
                 if (reorder)
                 {
-                    QWO.I(ly, ZLO.WX, true);
+                    QueryHelper.Execute(libraryDb, ZLO.WX, true);
                 }
             }
 
@@ -133,63 +108,63 @@ namespace A
             {
                 // This code assumes the composer exists. If xt returns null, the next line throws
                 // NullReferenceException.
-                ELO composer = xt(track.ComposerId);
+                RenumberedRecord composer = xt(track.ComposerId);
 
                 int hCount = 0;
                 int sCount = 0;
-                Z(ref hCount, ref sCount, composer.NL);
+                Z(ref hCount, ref sCount, composer.Id);
 
                 if (sCount == 0)
                 {
-                    string sql = string.Format(ZLO.VX, composer.NL);
-                    QWO.I(ly, sql, false);
+                    string sql = string.Format(ZLO.VX, composer.Id);
+                    QueryHelper.Execute(libraryDb, sql, false);
                     if (composer.NameOrder != uint.MaxValue)
                     {
-                        List<ELO> ps = xj();
+                        List<RenumberedRecord> ps = xj();
 
-                        QWO.I(ly, string.Format(ZLO.UV, composer.NL), true);
+                        QueryHelper.Execute(libraryDb, string.Format(ZLO.UV, composer.Id), true);
                         for (int i = 0; i < ps.Count; i++)
                         {
-                            ELO p = ps[i];
+                            RenumberedRecord p = ps[i];
                             // Only composers above the removed id are shifted. This closes the gap
                             // so that ids stay contiguous.
-                            if (p.NL > composer.NL)
+                            if (p.Id > composer.Id)
                             {
-                                p.NL -= 1;
+                                p.Id -= 1;
                                 // uint.MaxValue marks an entry with no real order, so it is never
                                 // shifted.
                                 if (p.NameOrder != uint.MaxValue)
                                 {
                                     p.NameOrder -= 100;
                                 }
-                                p.NewId = p.NL;
+                                p.NewId = p.Id;
                                 p.NewNameOrder = p.NameOrder;
-                                this.I(p);
+                                this.SaveComposer(p);
                             }
                         }
 
-                        string reorderSql = string.Format(ZLO.WO, composer.NL);
-                        QWO.I(ly, reorderSql, true);
+                        string reorderSql = string.Format(ZLO.WO, composer.Id);
+                        QueryHelper.Execute(libraryDb, reorderSql, true);
                     }
                 }
                 else
                 {
-                    if (composer.AU && hCount == 0)
+                    if (composer.Flag2 && hCount == 0)
                     {
                         LL(hCount, track.ComposerId);
                     }
                 }
             }
 
-            private ELO xt(int id)
+            private RenumberedRecord xt(int id)
             {
                 string sql = string.Format(ZLO.OX, id);
-                List<Dictionary<string, Object>> ret = QWO.I(ly, sql, mn);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, sql, showItemColumns);
                 if (ret != null)
                 {
                     if (ret.Count == 1)
                     {
-                        ELO t = xz(ret[0]);
+                        RenumberedRecord t = xz(ret[0]);
                         return t;
                     }
                 }
@@ -204,7 +179,7 @@ namespace A
                 SQLiteParameter[] parameters = new SQLiteParameter[] { new SQLiteParameter(UBO.I(19809), id) };
                 string[] columns = new string[] { UBO.I(20705), UBO.I(20739) };
 
-                List<Dictionary<string, Object>> ret = QWO.I(ly, ZLO.QX, parameters, columns);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, ZLO.QX, parameters, columns);
                 if (ret != null && ret.Count == 1)
                 {
                     hCount = Convert.ToInt32(ret[0][UBO.I(20705)]);
@@ -219,7 +194,7 @@ namespace A
             private void LL(int count, int id)
             {
                 string sql = string.Format(ZLO.BX, count > 0 ? 1 : 0, id);
-                QWO.I(ly, sql, false);
+                QueryHelper.Execute(libraryDb, sql, false);
             }
 
             /// <summary>
@@ -228,7 +203,7 @@ namespace A
             /// </summary>
             private void QL(DeviceTrack track)
             {
-                KLO genre = xu(track.GenreId);
+                GenreRecord genre = xu(track.GenreId);
 
                 int hCount = 0;
                 int wCount = 0;
@@ -240,9 +215,9 @@ namespace A
                 if (sCount == 0)
                 {
                     string sql = string.Format(ZLO.IX, track.GenreId);
-                    QWO.I(ly, sql, false);
+                    QueryHelper.Execute(libraryDb, sql, false);
                     // A genre whose order is uint.MaxValue has no slot to release.
-                    if (genre.JU != uint.MaxValue)
+                    if (genre.LongValue != uint.MaxValue)
                     {
                         I(genre);
                     }
@@ -270,11 +245,11 @@ namespace A
                 List<Dictionary<string, Object>> ret = null;
                 if (first)
                 {
-                    ret = QWO.I(ly, ZLO.SX, parameters, order);
+                    ret = QueryHelper.SelectRows(libraryDb, ZLO.SX, parameters, order);
                 }
                 else
                 {
-                    ret = QWO.I(ly, ZLO.XX, parameters, order);
+                    ret = QueryHelper.SelectRows(libraryDb, ZLO.XX, parameters, order);
                 }
 
                 if (ret != null && ret.Count == 1)
@@ -290,16 +265,16 @@ namespace A
                 }
             }
 
-            private KLO xu(int id)
+            private GenreRecord xu(int id)
             {
                 string sql = string.Format(ZLO.PX, id);
-                List<Dictionary<string, Object>> ret = QWO.I(ly, sql, mm);
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, sql, showColumns);
 
                 if (ret != null)
                 {
                     if (ret.Count == 1)
                     {
-                        KLO l = xy(ret[0]);
+                        GenreRecord l = xy(ret[0]);
                         return l;
                     }
                 }
@@ -308,17 +283,17 @@ namespace A
             private void WL(int hCount, int wCount, int dCount, int id)
             {
                 string sql = string.Format(ZLO.NX, hCount > 0 ? 1 : 0, wCount, dCount, id);
-                QWO.I(ly, sql, false);
+                QueryHelper.Execute(libraryDb, sql, false);
             }
 
             /// <summary>
-            /// Removes itemId from the item lists in every matching playlist file in lv. An itemId
+            /// Removes itemId from the item lists in every matching playlist file in databaseDirectory. An itemId
             /// of 0 empties every list instead. Each playlist whose file is rewritten has its id
-            /// recorded once in mq.
+            /// recorded once in itemIds.
             /// </summary>
             private void LL(long itemId)
             {
-                DirectoryInfo dirinfo = new DirectoryInfo(lv);
+                DirectoryInfo dirinfo = new DirectoryInfo(databaseDirectory);
                 FileInfo[] files = dirinfo.GetFiles(UBO.I(17322), SearchOption.TopDirectoryOnly);
                 foreach (FileInfo file in files)
                 {
@@ -330,7 +305,7 @@ namespace A
                             doc.XmlResolver = MPO.I;
                             doc.Load(file.FullName);
 
-                            FRX itemoper = new FRX(doc);
+                            FRX itemoper = new VMX(doc.OuterXml).g_.ContentDict;
 
                             if (itemoper.ContainsKey(UBO.I(20388)))
                             {
@@ -338,7 +313,7 @@ namespace A
                                 {
                                     ArrayList pl = GPO.I(itemoper[UBO.I(20450)]);
                                     // Files with an empty list are left untouched and are not
-                                    // recorded in mq.
+                                    // recorded in itemIds.
                                     if (pl.Count > 0)
                                     {
                                         if (itemId == 0)
@@ -351,18 +326,18 @@ namespace A
                                             // rewritten and its playlist id is still recorded.
                                             pl.Remove(itemId);
                                         }
-                                        XmlDocument newDoc = itemoper.I();
-                                        byte[] bytes = Encoding.UTF8.GetBytes(newDoc.InnerXml);
+                                        // The plist as XML text (FRX.I() of the files gave it as an XmlDocument).
+                                        byte[] bytes = new CRX(itemoper).ToBytes(DMX.Xml);
 
-                                        using (Stream stream = mb.DL(file.FullName))
+                                        using (Stream stream = device.DL(file.FullName))
                                         {
                                             stream.Write(bytes, 0, bytes.Length);
                                         }
 
                                         long playlistId = Convert.ToInt64(itemoper[UBO.I(20388)]);
-                                        if (!mq.Contains(playlistId))
+                                        if (!itemIds.Contains(playlistId))
                                         {
-                                            mq.Add(playlistId);
+                                            itemIds.Add(playlistId);
                                         }
                                     }
                                 }
@@ -383,39 +358,39 @@ namespace A
                 ILO state = new ILO();
                 if (!string.IsNullOrEmpty(track.VirtualAlbumArtist))
                 {
-                    YLO existing = xn(track.VirtualAlbumArtist);
+                    LongIdRecord existing = xn(track.VirtualAlbumArtist);
                     if (existing != null)
                     {
-                        track.AlbumArtistId = existing.NL;
-                        track.RealAlbumArtistId = existing.NL;
-                        track.AlbumArtistOrder = (int)existing.JU;
+                        track.AlbumArtistId = existing.Id;
+                        track.RealAlbumArtistId = existing.Id;
+                        track.AlbumArtistOrder = (int)existing.LongValue;
 
                         // Each media-type flag is set at most once. The update is skipped if the
                         // flag is already set on the existing artist.
-                        string condition = string.Format(UBO.I(20979), existing.NL);
+                        string condition = string.Format(UBO.I(20979), existing.Id);
                         if (track.DI == LDO.DL)
                         {
-                            if (!existing.AU)
+                            if (!existing.Flag2)
                             {
                                 string sql = LVO.I(ZLO.GW, condition);
-                                QWO.I(ly, sql, false);
+                                QueryHelper.Execute(libraryDb, sql, false);
                             }
                         }
                         else if (track.DI == LDO.VL)
                         {
-                            if (!existing.TU)
+                            if (!existing.Flag3)
                             {
                                 string sql = LVO.I(ZLO.YW, condition);
-                                QWO.I(ly, sql, false);
+                                QueryHelper.Execute(libraryDb, sql, false);
                             }
                         }
                         return;
                     }
                 }
-                YLO defaultArtist = xn(AVO.I);
+                LongIdRecord defaultArtist = xn(AVO.I);
                 if (defaultArtist != null)
                 {
-                    QWO.I(ly, ZLO.IW, false);
+                    QueryHelper.Execute(libraryDb, ZLO.IW, false);
                 }
                 state.vf = null;
                 if (string.IsNullOrEmpty(track.VirtualAlbumArtist))
@@ -428,60 +403,60 @@ namespace A
                         if (!string.IsNullOrEmpty(track.WI))
                         {
                             state.vf = this.I(defaultArtist, state.vf, order);
-                            track.RealAlbumArtistId = state.vf.NL;
+                            track.RealAlbumArtistId = state.vf.Id;
                         }
                         else
                         {
-                            GLO album = this.I(track.DI, (string)null, order, ((BDO)track).AU);
+                            AlbumRecord album = this.I(track.DI, (string)null, order, ((BDO)track).AU);
                             if (album == null)
                             {
                                 state.vf = this.I(defaultArtist, state.vf, order);
-                                track.RealAlbumArtistId = state.vf.NL;
+                                track.RealAlbumArtistId = state.vf.Id;
                             }
                             else
                             {
-                                track.RealAlbumArtistId = album.AU;
+                                track.RealAlbumArtistId = album.LongValue2;
                             }
                         }
                     }
                     else
                     {
-                        state.vf = new YLO();
-                        state.vf.NL = Z(true, 0);
-                        state.vf.IB = AVO.I;
-                        state.vf.AU = false;
-                        state.vf.TU = false;
-                        state.vf.JU = false;
+                        state.vf = new LongIdRecord();
+                        state.vf.Id = Z(true, 0);
+                        state.vf.Name = AVO.I;
+                        state.vf.Flag2 = false;
+                        state.vf.Flag3 = false;
+                        state.vf.Flag1 = false;
                         state.vf.SortName = AVO.I;
-                        state.vf.JU = (uint)order;
+                        state.vf.LongValue = (uint)order;
 
-                        defaultArtist = new YLO();
+                        defaultArtist = new LongIdRecord();
 
-                        defaultArtist.IB = UBO.I(21012);
+                        defaultArtist.Name = UBO.I(21012);
                         defaultArtist.SortName = UBO.I(21012);
-                        defaultArtist.JU = uint.MaxValue;
-                        defaultArtist.JU = true;
+                        defaultArtist.LongValue = uint.MaxValue;
+                        defaultArtist.Flag1 = true;
                         // This entry's id sits directly above the new default-name artist id. xl()
                         // builds the same pair, with the default-name id one below.
-                        defaultArtist.NL = state.vf.NL + 1;
+                        defaultArtist.Id = state.vf.Id + 1;
 
-                        track.RealAlbumArtistId = state.vf.NL;
+                        track.RealAlbumArtistId = state.vf.Id;
                     }
 
-                    track.AlbumArtistId = defaultArtist.NL;
+                    track.AlbumArtistId = defaultArtist.Id;
                     track.AlbumArtistOrder = order;
                 }
                 else
                 {
-                    state.vf = new YLO();
-                    state.vf.IB = track.VirtualAlbumArtist;
+                    state.vf = new LongIdRecord();
+                    state.vf.Name = track.VirtualAlbumArtist;
                     state.vf.SortName = track.VirtualSortAlbumArtist;
-                    state.vf.NL = Z(false, defaultArtist == null ? 0 : defaultArtist.NL);
-                    state.vf.JU = false;
-                    state.vf.AU = track.DI == LDO.DL;
-                    state.vf.TU = track.DI == LDO.VL;
+                    state.vf.Id = Z(false, defaultArtist == null ? 0 : defaultArtist.Id);
+                    state.vf.Flag1 = false;
+                    state.vf.Flag2 = track.DI == LDO.DL;
+                    state.vf.Flag3 = track.DI == LDO.VL;
 
-                    List<YLO> ts = xf();
+                    List<LongIdRecord> ts = xf();
                     ts.Add(state.vf);
 
                     List<UDO> sorted = ts.ConvertAll(xv);
@@ -491,11 +466,11 @@ namespace A
                     int index = sorted.FindIndex(state.I);
                     if (index != -1)
                     {
-                        track.AlbumArtistId = state.vf.NL;
-                        track.RealAlbumArtistId = state.vf.NL;
+                        track.AlbumArtistId = state.vf.Id;
+                        track.RealAlbumArtistId = state.vf.Id;
                         track.AlbumArtistOrder = (index + 1) * 100;
 
-                        state.vf.JU = (uint)((index + 1) * 100);
+                        state.vf.LongValue = (uint)((index + 1) * 100);
                         state.vf.NewNameOrder = (index + 1) * 100;
                     }
                     else
@@ -503,7 +478,7 @@ namespace A
                         throw new ArgumentException(UBO.I(21041));
                     }
 
-                    // This runs before the row is written, so the queries in I(YLO) make room at
+                    // This runs before the row is written, so the queries in I(LongIdRecord) make room at
                     // the new order.
                     this.I(state.vf);
                 }
@@ -517,22 +492,22 @@ namespace A
                 {
                     // The media-type flags only accumulate here. Adding a track never clears a
                     // flag that was already set.
-                    defaultArtist.AU |= track.DI == LDO.DL;
-                    defaultArtist.TU |= track.DI == LDO.VL;
+                    defaultArtist.Flag2 |= track.DI == LDO.DL;
+                    defaultArtist.Flag3 |= track.DI == LDO.VL;
                     Z(defaultArtist);
                 }
             }
 
-            private YLO I(YLO parent, YLO artist, int order)
+            private LongIdRecord I(LongIdRecord parent, LongIdRecord artist, int order)
             {
-                artist = new YLO();
-                artist.NL = this.Z(false, parent.NL);
-                artist.IB = AVO.I;
-                artist.AU = false;
-                artist.TU = false;
-                artist.JU = (uint)order;
+                artist = new LongIdRecord();
+                artist.Id = this.Z(false, parent.Id);
+                artist.Name = AVO.I;
+                artist.Flag2 = false;
+                artist.Flag3 = false;
+                artist.LongValue = (uint)order;
                 artist.NewNameOrder = order;
-                artist.JU = false;
+                artist.Flag1 = false;
                 artist.SortName = AVO.I;
                 return artist;
             }
@@ -541,17 +516,17 @@ namespace A
             /// An artist with an empty name never has orders shifted for it. The three statements
             /// run in a fixed order, all formatted with this artist's order.
             /// </summary>
-            private void I(YLO artist)
+            private void I(LongIdRecord artist)
             {
-                if (!string.IsNullOrEmpty(artist.IB))
+                if (!string.IsNullOrEmpty(artist.Name))
                 {
-                    long order = artist.JU;
+                    long order = artist.LongValue;
                     string first = string.Format(ZLO.MW, order);
                     string second = string.Format(ZLO.JW, order);
                     string third = string.Format(ZLO.AW, order);
-                    QWO.I(ly, first, true);
-                    QWO.I(ly, second, true);
-                    QWO.I(ly, third, true);
+                    QueryHelper.Execute(libraryDb, first, true);
+                    QueryHelper.Execute(libraryDb, second, true);
+                    QueryHelper.Execute(libraryDb, third, true);
                 }
             }
 
@@ -559,32 +534,32 @@ namespace A
             /// The name and sort name fall back to BOO.I when they are empty. Booleans are stored
             /// as 1 or 0. The second parameter is always the constant 2.
             /// </summary>
-            private void Z(YLO artist)
+            private void Z(LongIdRecord artist)
             {
                 SQLiteParameter[] parameters = new SQLiteParameter[]{
-                    new SQLiteParameter(UBO.I(19839), artist.NL),
+                    new SQLiteParameter(UBO.I(19839), artist.Id),
                     new SQLiteParameter(UBO.I(21074), 2),
                     new SQLiteParameter(UBO.I(21085), string.Empty),
                     new SQLiteParameter(UBO.I(21116), string.Empty),
-                    new SQLiteParameter(UBO.I(20539), !string.IsNullOrEmpty(artist.IB)?artist.IB:BOO.I),
-                    new SQLiteParameter(UBO.I(21153),artist.JU),
+                    new SQLiteParameter(UBO.I(20539), !string.IsNullOrEmpty(artist.Name)?artist.Name:BOO.I),
+                    new SQLiteParameter(UBO.I(21153),artist.LongValue),
                     new SQLiteParameter(UBO.I(21176), !string.IsNullOrEmpty(artist.SortName)?artist.SortName:BOO.I),
-                    new SQLiteParameter(UBO.I(21197), artist.JU?1:0),
-                    new SQLiteParameter(UBO.I(21220), artist.AU?1:0),
-                    new SQLiteParameter(UBO.I(21241), artist.TU?1:0)
+                    new SQLiteParameter(UBO.I(21197), artist.Flag1?1:0),
+                    new SQLiteParameter(UBO.I(21220), artist.Flag2?1:0),
+                    new SQLiteParameter(UBO.I(21241), artist.Flag3?1:0)
                 };
-                QWO.I(ly, ZLO.KW, parameters, false);
+                QueryHelper.Execute(libraryDb, ZLO.KW, parameters, false);
             }
 
-            private List<YLO> xf()
+            private List<LongIdRecord> xf()
             {
-                List<YLO> artists = new List<YLO>();
-                List<Dictionary<string, Object>> ret = QWO.I(ly, ZLO.SW, mi);
+                List<LongIdRecord> artists = new List<LongIdRecord>();
+                List<Dictionary<string, Object>> ret = QueryHelper.SelectRows(libraryDb, ZLO.SW, movieInfoColumns);
                 if (ret != null)
                 {
                     foreach (Dictionary<string, Object> pDic in ret)
                     {
-                        YLO p = I(pDic);
+                        LongIdRecord p = I(pDic);
                         artists.Add(p);
                     }
                 }
@@ -601,7 +576,7 @@ namespace A
                 long id = 0;
                 if (top)
                 {
-                    id = QWO.yl(ly, ZLO.PW, UBO.I(21276), true);
+                    id = QueryHelper.ExecuteInt64(libraryDb, ZLO.PW, UBO.I(21276), true);
                     if (id == 0)
                     {
                         // Zero means the query found no top-range id yet, so the first top-range
@@ -619,12 +594,12 @@ namespace A
                 }
                 else
                 {
-                    id = QWO.yl(ly, ZLO.OW, UBO.I(21289), true);
+                    id = QueryHelper.ExecuteInt64(libraryDb, ZLO.OW, UBO.I(21289), true);
                     // Zero means the query returned no id, so the start value is the absolute
-                    // value of LUV.I().
+                    // value of MediaFileHelper.NewRandomId().
                     if (id == 0)
                     {
-                        id = Math.Abs(LUV.I());
+                        id = Math.Abs(MediaFileHelper.NewRandomId());
                     }
                     else if (id > -9223372036854775806)
                     {
@@ -638,19 +613,19 @@ namespace A
             /// A null or empty name looks up the entry selected by ZLO.XW. It returns null unless
             /// exactly one row matches.
             /// </summary>
-            private YLO xn(string name)
+            private LongIdRecord xn(string name)
             {
                 List<Dictionary<string, Object>> ret = ZPO.I;
                 if (string.IsNullOrEmpty(name))
                 {
                     string sql = ZLO.XW;
-                    ret = QWO.I(ly, sql, mi);
+                    ret = QueryHelper.SelectRows(libraryDb, sql, movieInfoColumns);
                 }
                 else
                 {
                     List<SQLiteParameter> px = new List<SQLiteParameter>();
                     px.Add(new SQLiteParameter(UBO.I(20539), name));
-                    ret = QWO.I(ly, ZLO.NW, px.ToArray(), mi);
+                    ret = QueryHelper.SelectRows(libraryDb, ZLO.NW, px.ToArray(), movieInfoColumns);
                 }
                 if (ret != null)
                 {
@@ -666,22 +641,22 @@ namespace A
             /// A null name or sort name becomes an empty string. The flag columns count as true
             /// only when the value is exactly 1.
             /// </summary>
-            private YLO I(Dictionary<string, Object> row)
+            private LongIdRecord I(Dictionary<string, Object> row)
             {
-                YLO artist = new YLO();
-                artist.NL = Convert.ToInt64(row[UBO.I(14496)]);                              //id
-                artist.IB = JPO.I(row[UBO.I(20379)]) == null ? row[UBO.I(20379)].ToString() : string.Empty; //name
-                artist.JU = Convert.ToInt64(row[UBO.I(21302)]);                              //order
+                LongIdRecord artist = new LongIdRecord();
+                artist.Id = Convert.ToInt64(row[UBO.I(14496)]);                              //id
+                artist.Name = JPO.I(row[UBO.I(20379)]) == null ? row[UBO.I(20379)].ToString() : string.Empty; //name
+                artist.LongValue = Convert.ToInt64(row[UBO.I(21302)]);                              //order
                 artist.SortName = JPO.I(row[UBO.I(21323)]) == null ? row[UBO.I(21323)].ToString() : string.Empty;   //sortname
-                artist.JU = (Convert.ToInt32(row[UBO.I(21342)]) == 1 ? 1 : 0) == 1;       //vc
-                artist.AU = (Convert.ToInt32(row[UBO.I(21363)]) == 1 ? 1 : 0) == 1;       //ac
-                artist.TU = (Convert.ToInt32(row[UBO.I(21382)]) == 1 ? 1 : 0) == 1;       //ec
+                artist.Flag1 = (Convert.ToInt32(row[UBO.I(21342)]) == 1 ? 1 : 0) == 1;       //vc
+                artist.Flag2 = (Convert.ToInt32(row[UBO.I(21363)]) == 1 ? 1 : 0) == 1;       //ac
+                artist.Flag3 = (Convert.ToInt32(row[UBO.I(21382)]) == 1 ? 1 : 0) == 1;       //ec
                 return artist;
             }
 
             private int xg()
             {
-                int order = QWO.I(ly, ZLO.RW, UBO.I(20550), true);
+                int order = QueryHelper.ExecuteInt32(libraryDb, ZLO.RW, UBO.I(20550), true);
                 return order;
             }
 
@@ -692,14 +667,14 @@ namespace A
             /// </summary>
             private void VL(DeviceTrack track)
             {
-                GLO defaultAlbum = xs(0);
+                AlbumRecord defaultAlbum = xs(0);
                 if (defaultAlbum != null)
                 {
-                    defaultAlbum.SortName = defaultAlbum.IB;
-                    QWO.I(ly, ZLO.SQ, false);
+                    defaultAlbum.SortName = defaultAlbum.Name;
+                    QueryHelper.Execute(libraryDb, ZLO.SQ, false);
                 }
 
-                GLO album = this.I(track.DI, track.WI, track.AlbumArtistOrder, ((BDO)track).AU);
+                AlbumRecord album = this.I(track.DI, track.WI, track.AlbumArtistOrder, ((BDO)track).AU);
                 // HU nonzero on the track forces a new album even when a matching one exists.
                 if (album != null && track.HU == 0)
                 {
@@ -707,23 +682,23 @@ namespace A
                     {
                         // This path expects the default album to exist. If it is null, this line
                         // throws.
-                        track.AlbumId = defaultAlbum.NL;
-                        track.AlbumOrder = defaultAlbum.TU;
-                        defaultAlbum.ZU += 1;
+                        track.AlbumId = defaultAlbum.Id;
+                        track.AlbumOrder = defaultAlbum.IntValue3;
+                        defaultAlbum.IntValue5 += 1;
                         // The artist count goes up only when this album has no track yet for this
                         // album artist.
-                        if (Z(defaultAlbum.NL, track.AlbumArtistId) == 0) { defaultAlbum.HU += 1; }
-                        defaultAlbum.HU |= track.DI == LDO.LL; defaultAlbum.AU |= track.DI == LDO.DL; defaultAlbum.TU |= track.DI == LDO.VL;
+                        if (Z(defaultAlbum.Id, track.AlbumArtistId) == 0) { defaultAlbum.IntValue4 += 1; }
+                        defaultAlbum.Flag4 |= track.DI == LDO.LL; defaultAlbum.Flag2 |= track.DI == LDO.DL; defaultAlbum.Flag3 |= track.DI == LDO.VL;
 
                         Z(defaultAlbum);
                     }
                     else
                     {
-                        track.AlbumId = album.NL;
-                        track.AlbumOrder = (int)album.TU;
-                        album.ZU += 1;
-                        if (Z(album.NL, track.AlbumArtistId) == 0) { album.HU += 1; }
-                        album.HU |= track.DI == LDO.LL; album.AU |= track.DI == LDO.DL; album.TU |= track.DI == LDO.VL;
+                        track.AlbumId = album.Id;
+                        track.AlbumOrder = (int)album.LongValue3;
+                        album.IntValue5 += 1;
+                        if (Z(album.Id, track.AlbumArtistId) == 0) { album.IntValue4 += 1; }
+                        album.Flag4 |= track.DI == LDO.LL; album.Flag2 |= track.DI == LDO.DL; album.Flag3 |= track.DI == LDO.VL;
 
                         if (defaultAlbum != null)
                         {
@@ -731,91 +706,91 @@ namespace A
                         }
 
                         string sql = string.Empty;
-                        // There are two schema variants, selected by mc. Only the mc != 1 variant
+                        // There are two schema variants, selected by deviceIndex. Only the deviceIndex != 1 variant
                         // stores the extra flag and the track count.
-                        if (mc != 1)
+                        if (deviceIndex != 1)
                         {
-                            sql = string.Format(ZLO.TQ, album.AU ? 1 : 0, album.TU ? 1 : 0, album.HU ? 1 : 0, album.ZU, album.HU, album.NL);
+                            sql = string.Format(ZLO.TQ, album.Flag2 ? 1 : 0, album.Flag3 ? 1 : 0, album.Flag4 ? 1 : 0, album.IntValue5, album.IntValue4, album.Id);
                         }
                         else
                         {
-                            sql = string.Format(ZLO.BB, album.AU ? 1 : 0, album.TU ? 1 : 0, album.HU, album.NL);
+                            sql = string.Format(ZLO.BB, album.Flag2 ? 1 : 0, album.Flag3 ? 1 : 0, album.IntValue4, album.Id);
                         }
-                        QWO.I(ly, sql, false);
+                        QueryHelper.Execute(libraryDb, sql, false);
                     }
                 }
                 else
                 {
                     RLO state = new RLO();
-                    state.vg = new GLO();
-                    state.vg.IB = !string.IsNullOrEmpty(track.WI) ? track.WI : AVO.I;
+                    state.vg = new AlbumRecord();
+                    state.vg.Name = !string.IsNullOrEmpty(track.WI) ? track.WI : AVO.I;
                     state.vg.SortName = !string.IsNullOrEmpty(track.TU) ? track.TU : AVO.I;
-                    state.vg.JU = wu(track.DI);
-                    state.vg.HU = string.IsNullOrEmpty(track.WI) ? 0 : 1;
-                    state.vg.AU = track.RealAlbumArtistId;
+                    state.vg.IntValue1 = wu(track.DI);
+                    state.vg.IntValue4 = string.IsNullOrEmpty(track.WI) ? 0 : 1;
+                    state.vg.LongValue2 = track.RealAlbumArtistId;
                     state.vg.ArtistOrder = track.AlbumArtistOrder;
-                    state.vg.JU = track.HU != 0 ? track.NL : 0;
-                    state.vg.JU = ((BDO)track).AU;
-                    state.vg.JU = false;
-                    state.vg.AU = state.vg.GU = 0;
-                    state.vg.ZU = string.IsNullOrEmpty(track.WI) ? 0 : 1;
-                    state.vg.HU |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.LL;
-                    state.vg.TU |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.VL;
-                    state.vg.AU |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.DL;
+                    state.vg.LongValue1 = track.HU != 0 ? track.NL : 0;
+                    state.vg.Text = ((BDO)track).AU;
+                    state.vg.Flag1 = false;
+                    state.vg.IntValue2 = state.vg.IntValue6 = 0;
+                    state.vg.IntValue5 = string.IsNullOrEmpty(track.WI) ? 0 : 1;
+                    state.vg.Flag4 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.LL;
+                    state.vg.Flag3 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.VL;
+                    state.vg.Flag2 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.DL;
                     if (string.IsNullOrEmpty(track.TU))
                     {
                         if (defaultAlbum == null)
                         {
-                            defaultAlbum = new GLO();
-                            defaultAlbum.JU = 2;
+                            defaultAlbum = new AlbumRecord();
+                            defaultAlbum.IntValue1 = 2;
                             if (xn(AVO.I) != null)
                             {
-                                defaultAlbum.AU = QWO.yl(ly, ZLO.MQ, UBO.I(21276), false);
+                                defaultAlbum.LongValue2 = QueryHelper.ExecuteInt64(libraryDb, ZLO.MQ, UBO.I(21276), false);
                             }
                             else
                             {
-                                defaultAlbum.AU = xl();
+                                defaultAlbum.LongValue2 = xl();
                             }
                             defaultAlbum.ArtistOrder = uint.MaxValue;
-                            defaultAlbum.JU = 0;
-                            defaultAlbum.JU = AVO.I;
-                            defaultAlbum.NL = DL(true, 0);
-                            defaultAlbum.JU = true;
-                            defaultAlbum.IB = UBO.I(21415);
+                            defaultAlbum.LongValue1 = 0;
+                            defaultAlbum.Text = AVO.I;
+                            defaultAlbum.Id = DL(true, 0);
+                            defaultAlbum.Flag1 = true;
+                            defaultAlbum.Name = UBO.I(21415);
                             defaultAlbum.SortName = UBO.I(21415);
-                            defaultAlbum.TU = uint.MaxValue;
-                            defaultAlbum.AU = defaultAlbum.GU = 0;
-                            defaultAlbum.ZU = 1;
-                            defaultAlbum.HU = 1;
+                            defaultAlbum.LongValue3 = uint.MaxValue;
+                            defaultAlbum.IntValue2 = defaultAlbum.IntValue6 = 0;
+                            defaultAlbum.IntValue5 = 1;
+                            defaultAlbum.IntValue4 = 1;
                         }
                         else
                         {
-                            defaultAlbum.ZU += 1;
+                            defaultAlbum.IntValue5 += 1;
                             if (!string.IsNullOrEmpty(track.VirtualAlbumArtist))
                             {
-                                defaultAlbum.HU += 1;
+                                defaultAlbum.IntValue4 += 1;
                             }
                         }
 
-                        state.vg.NL = DL(false, defaultAlbum.NL);
+                        state.vg.Id = DL(false, defaultAlbum.Id);
                         // The new album's order is taken before the default album's order is
                         // updated from it.
-                        state.vg.TU = DL();
-                        state.vg.NewNameOrder = state.vg.TU;
-                        state.vg.TU = 0;
-                        defaultAlbum.TU = (int)state.vg.TU;
-                        defaultAlbum.HU |= track.DI == LDO.LL; defaultAlbum.AU |= track.DI == LDO.DL; defaultAlbum.TU |= track.DI == LDO.VL;
+                        state.vg.LongValue3 = DL();
+                        state.vg.NewNameOrder = state.vg.LongValue3;
+                        state.vg.IntValue3 = 0;
+                        defaultAlbum.IntValue3 = (int)state.vg.LongValue3;
+                        defaultAlbum.Flag4 |= track.DI == LDO.LL; defaultAlbum.Flag2 |= track.DI == LDO.DL; defaultAlbum.Flag3 |= track.DI == LDO.VL;
 
-                        track.AlbumId = defaultAlbum.NL;
-                        track.AlbumOrder = defaultAlbum.TU;
+                        track.AlbumId = defaultAlbum.Id;
+                        track.AlbumOrder = defaultAlbum.IntValue3;
 
                         Z(state.vg);
                         Z(defaultAlbum);
                     }
                     else
                     {
-                        state.vg.NL = DL(false, defaultAlbum != null ? defaultAlbum.NL : 0);
-                        List<GLO> albums = xh();
+                        state.vg.Id = DL(false, defaultAlbum != null ? defaultAlbum.Id : 0);
+                        List<AlbumRecord> albums = xh();
                         albums.Add(state.vg);
                         List<UDO> sorted = albums.ConvertAll(yc);
                         sorted.Sort(new DLO());
@@ -824,16 +799,16 @@ namespace A
                         int index = sorted.FindIndex(state.I);
                         if (index != -1)
                         {
-                            state.vg.TU = (uint)((index + 1) * 100);
+                            state.vg.LongValue3 = (uint)((index + 1) * 100);
                             state.vg.NewNameOrder = (index + 1) * 100;
-                            state.vg.TU = (index + 1) * 100;
+                            state.vg.IntValue3 = (index + 1) * 100;
                         }
                         else
                         {
                             throw new ArgumentException(UBO.I(21442));
                         }
-                        track.AlbumId = state.vg.NL;
-                        track.AlbumOrder = state.vg.TU;
+                        track.AlbumId = state.vg.Id;
+                        track.AlbumOrder = state.vg.IntValue3;
 
                         if (defaultAlbum != null)
                         {
@@ -853,7 +828,7 @@ namespace A
             private int Z(long albumId, long artistId)
             {
                 string sql = string.Format(ZLO.AQ, albumId, artistId);
-                int count = QWO.I(ly, sql, UBO.I(19635), true);
+                int count = QueryHelper.ExecuteInt32(libraryDb, sql, UBO.I(19635), true);
                 return count;
             }
 
@@ -864,57 +839,57 @@ namespace A
             /// </summary>
             private long xl()
             {
-                YLO p = new YLO();
-                p.IB = UBO.I(21012);
+                LongIdRecord p = new LongIdRecord();
+                p.Name = UBO.I(21012);
                 p.SortName = UBO.I(21012);
 
-                p.JU = uint.MaxValue;
-                p.JU = true;
-                p.JU = true;
-                p.TU = false;
-                p.AU = false;
-                p.NL = Z(true, 0);
+                p.LongValue = uint.MaxValue;
+                p.Flag1 = true;
+                p.Flag1 = true;
+                p.Flag3 = false;
+                p.Flag2 = false;
+                p.Id = Z(true, 0);
 
-                YLO p1 = new YLO();
-                p1.TU = false;
-                p1.AU = false;
-                p1.NL = p.NL - 1;
-                p1.JU = false;
-                p1.IB = AVO.I;
-                p1.JU = (uint)(xg() + 100);
-                p1.NewNameOrder = p1.JU;
+                LongIdRecord p1 = new LongIdRecord();
+                p1.Flag3 = false;
+                p1.Flag2 = false;
+                p1.Id = p.Id - 1;
+                p1.Flag1 = false;
+                p1.Name = AVO.I;
+                p1.LongValue = (uint)(xg() + 100);
+                p1.NewNameOrder = p1.LongValue;
                 p1.SortName = AVO.I;
 
                 // The placeholder row is written before the default-name row.
                 Z(p1);
                 Z(p);
-                return p.NL;
+                return p.Id;
             }
             
             /// <summary>
             /// The first shift statement runs with a true flag only when the album has tracks.
             /// </summary>
-            private void I(GLO album)
+            private void I(AlbumRecord album)
             {
-                if (!string.IsNullOrEmpty(album.IB))
+                if (!string.IsNullOrEmpty(album.Name))
                 {
                     string first = string.Format(ZLO.ZQ, album.NewNameOrder);
                     string second = string.Format(ZLO.YQ, album.NewNameOrder);
                     string third = string.Format(ZLO.GQ, album.NewNameOrder);
-                    QWO.I(ly, first, album.ZU > 0);
-                    QWO.I(ly, second, true);
-                    QWO.I(ly, third, true);
+                    QueryHelper.Execute(libraryDb, first, album.IntValue5 > 0);
+                    QueryHelper.Execute(libraryDb, second, true);
+                    QueryHelper.Execute(libraryDb, third, true);
                 }
             }
 
             /// <summary>
             /// The array length must match the statement for the schema variant: 18 parameters for
-            /// mc != 1, and 16 otherwise.
+            /// deviceIndex != 1, and 16 otherwise.
             /// </summary>
-            private void Z(GLO album)
+            private void Z(AlbumRecord album)
             {
                 SQLiteParameter[] parameters;
-                if (mc != 1)
+                if (deviceIndex != 1)
                 {
                     parameters = new SQLiteParameter[18];
                 }
@@ -922,37 +897,37 @@ namespace A
                 {
                     parameters = new SQLiteParameter[16];
                 }
-                parameters[0] = new SQLiteParameter(UBO.I(19839), album.NL);
-                parameters[1] = new SQLiteParameter(UBO.I(21074), album.JU);
+                parameters[0] = new SQLiteParameter(UBO.I(19839), album.Id);
+                parameters[1] = new SQLiteParameter(UBO.I(21074), album.IntValue1);
                 parameters[2] = new SQLiteParameter(UBO.I(21085), string.Empty);
                 // An album with value 0 stores an empty string in place of a number.
-                if (album.JU == 0)
+                if (album.LongValue1 == 0)
                 {
                     parameters[3] = new SQLiteParameter(UBO.I(21455), string.Empty);
                 }
                 else
                 {
-                    parameters[3] = new SQLiteParameter(UBO.I(21455), album.JU);
+                    parameters[3] = new SQLiteParameter(UBO.I(21455), album.LongValue1);
                 }
-                parameters[4] = new SQLiteParameter(UBO.I(21490), album.AU);
-                parameters[5] = new SQLiteParameter(UBO.I(21513), album.GU);
-                parameters[6] = new SQLiteParameter(UBO.I(20539), !string.IsNullOrEmpty(album.IB)?album.IB:BOO.I);
-                parameters[7] = new SQLiteParameter(UBO.I(21153), album.TU);
-                parameters[8] = new SQLiteParameter(UBO.I(21538), !string.IsNullOrEmpty(album.JU)?album.JU:BOO.I);
-                parameters[9] = new SQLiteParameter(UBO.I(21197), album.JU ? 1 : 0);
-                parameters[10] = new SQLiteParameter(UBO.I(21220), album.AU ? 1 : 0);
-                parameters[11] = new SQLiteParameter(UBO.I(21241), album.TU ? 1 : 0);
-                parameters[12] = new SQLiteParameter(UBO.I(21557), album.TU);
+                parameters[4] = new SQLiteParameter(UBO.I(21490), album.LongValue2);
+                parameters[5] = new SQLiteParameter(UBO.I(21513), album.IntValue6);
+                parameters[6] = new SQLiteParameter(UBO.I(20539), !string.IsNullOrEmpty(album.Name)?album.Name:BOO.I);
+                parameters[7] = new SQLiteParameter(UBO.I(21153), album.LongValue3);
+                parameters[8] = new SQLiteParameter(UBO.I(21538), !string.IsNullOrEmpty(album.Text)?album.Text:BOO.I);
+                parameters[9] = new SQLiteParameter(UBO.I(21197), album.Flag1 ? 1 : 0);
+                parameters[10] = new SQLiteParameter(UBO.I(21220), album.Flag2 ? 1 : 0);
+                parameters[11] = new SQLiteParameter(UBO.I(21241), album.Flag3 ? 1 : 0);
+                parameters[12] = new SQLiteParameter(UBO.I(21557), album.IntValue3);
                 parameters[13] = new SQLiteParameter(UBO.I(21580), album.ArtistOrder);
                 parameters[14] = new SQLiteParameter(UBO.I(21176), !string.IsNullOrEmpty(album.SortName)?album.SortName:BOO.I);
-                parameters[15] = new SQLiteParameter(UBO.I(21607), album.HU);
+                parameters[15] = new SQLiteParameter(UBO.I(21607), album.IntValue4);
 
-                if (mc != 1)
+                if (deviceIndex != 1)
                 {
-                    parameters[16] = new SQLiteParameter(UBO.I(21644), album.HU ? 1 : 0);
-                    parameters[17] = new SQLiteParameter(UBO.I(21667), album.ZU);
+                    parameters[16] = new SQLiteParameter(UBO.I(21644), album.Flag4 ? 1 : 0);
+                    parameters[17] = new SQLiteParameter(UBO.I(21667), album.IntValue5);
                 }
-                QWO.I(ly, mc == 1 ? ZLO.QB : ZLO.JQ, parameters, false);
+                QueryHelper.Execute(libraryDb, deviceIndex == 1 ? ZLO.QB : ZLO.JQ, parameters, false);
             }
         }
     }
