@@ -17,6 +17,8 @@ namespace A
                 RenumberedRecord eLO = yf(native: true);
                 if (eLO != null)
                 {
+                    // This version's two-argument forms pass no flag; WWO.3.cs passes false for
+                    // the same statement (SV there), so QueryHelper is given false.
                     QueryHelper.Execute(libraryDb, ZLO.CV, false);
                 }
                 if (string.IsNullOrEmpty(track.MK))
@@ -177,6 +179,8 @@ namespace A
             private void NL(DeviceTrack track)
             {
                 string text = string.Empty;
+                // BDO's JU formatted here is taken for its number, FileSize (guess: CCV sets it from the
+                // stream's length; the string JU is the comment).
                 if (track.MediaKind == WUV.BL)
                 {
                     text = string.Format(ZLO.VO, track.FileSize);
@@ -224,6 +228,7 @@ namespace A
                     QueryHelper.Execute(libraryDb, ZLO.ZO, value, false);
                 }
                 JL(track);
+                // HL is FileTypeId (the extension as a number) and BDO's long JU the file size (guess).
                 string commandText = string.Format(ZLO.GO, track.NL, track.BaseLocationId, track.Location, track.FileTypeId, track.LocationKindId, ABO.OL(track.QW), track.FileSize);
                 QueryHelper.Execute(dynamicDb, commandText, false);
             }
@@ -302,6 +307,7 @@ namespace A
                 int num2 = (track.DI == LDO.DL || track.DI == LDO.VL) ? 0 : 1;
                 array[4] = new SQLiteParameter(UBO.I(22369), num2);
                 array[5] = new SQLiteParameter(UBO.I(22392), num2);
+                // The int TU (2 for no artwork, as WWO.IL reads it) is StateCode; HU the artwork id.
                 array[6] = new SQLiteParameter(UBO.I(22423), track.StateCode);
                 array[7] = new SQLiteParameter(UBO.I(22452), track.HU);
                 array[8] = new SQLiteParameter(UBO.I(22473), track.FN);
@@ -341,6 +347,9 @@ namespace A
                     num3 = ABO.OL(DateTime.Now);
                 }
                 array[39] = new SQLiteParameter(UBO.I(23157), num3);
+                // The track's FileKindCode (301/502/701, the audio format code) and CalculatedSize (duration
+                // times sample rate: the length in samples) stand for its ZU and JU here (guess from the
+                // columns this row holds: id, format, bit rate, sample rate, length and three zeros).
                 string commandText = string.Format(ZLO.EO, track.NL, track.FileKindCode, track.SK, track.VK, track.CalculatedSize, 0, 0, 0);
                 string commandText2 = string.Format(ZLO.KO, track.NL);
                 QueryHelper.Execute(libraryDb, ZLO.YO, array, false);

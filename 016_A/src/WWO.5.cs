@@ -615,6 +615,8 @@ namespace A
             {
                 FDO playlist = new FDO(Convert.ToInt64(data["item_pid"]), data["name"].ToString(), string.Empty, file.CreationTimeUtc, false, false, 0, false, false);
                 playlist.WL = file.LastWriteTimeUtc;
+                // ContainerPid is FDO.NL (guess: WWO.HLO.cs's twin of this code sets NL to 0L where this
+                // sets ContainerPid; FDO's XL, which the plan named, no twin sets).
                 playlist.NL = 0L;
                 playlist.DL = string.Empty;
                 playlist.IsHls = false;

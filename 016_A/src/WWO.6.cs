@@ -543,6 +543,12 @@ namespace A
 			public static string Sql239 = UBO.I(68577);
 		}
 
+		// WWO's callers name the records below GLO (AlbumRecord), YLO (LongIdRecord), KLO
+		// (GenreRecord), ELO (RenumberedRecord) and FLO (IntIdRecord): NL is Id and IB Name, and
+		// each other obfuscated name stands for the slot of the type it is used with, given in
+		// declaration order per type: JU, AU, TU, HU, ZU, GU (a reading of the obfuscator's order that
+		// fits every use; where a use does not force a type, the slot is taken from the key it is
+		// stored or read under).
 		/// <summary>
 		/// An in-memory row for an album entry. SortName and NewNameOrder are plain
 		/// auto-properties, so they carry no side effects when set.

@@ -142,6 +142,7 @@ namespace A {
 				string filter = this.GetMediaKindClause(mediaType, string.Empty, WWO.ZLO.WW, WWO.ZLO.QW);
 				if (playlist.IL) {
 					string cmd = string.Format(WWO.ZLO.LW, id);
+					// wt is HLO's own column query (QueryObjects: SelectColumn, its failure logged).
 					List<object> itemIds = this.QueryObjects(this.libraryDb, cmd, UBO.I(14496));
 					foreach (object value in itemIds) {
 						long itemId = Convert.ToInt64(value);

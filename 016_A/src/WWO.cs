@@ -568,6 +568,7 @@ namespace A
 							RebuildITunesDatabase();
 							library.Open();//update artwork database.
 						}
+						// The list that changes the artwork besides the uploads is taken for the removals (guess).
 						if (artworkChanged || library.Entries.Count > 0)
 						{
 							using (System.IO.Stream artworkOut =

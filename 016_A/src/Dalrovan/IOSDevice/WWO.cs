@@ -897,6 +897,10 @@ namespace A
                 {
                     parameters = new SQLiteParameter[16];
                 }
+                // Slots of the album record where the type does not show (guess): the item id under 21455
+                // is LongValue1 (the album's representative track, JU as a long), 21490 the artist id
+                // LongValue2, 21153 the order LongValue3 (the order key the artist rows use), 21557 and 21607
+                // the ints IntValue3 and IntValue4.
                 parameters[0] = new SQLiteParameter(UBO.I(19839), album.Id);
                 parameters[1] = new SQLiteParameter(UBO.I(21074), album.IntValue1);
                 parameters[2] = new SQLiteParameter(UBO.I(21085), string.Empty);
