@@ -41,7 +41,7 @@ namespace A
         public override XJN PL(UR connection, IQResponseEventHandler handler)
         {
             this.responseHandler = handler;
-            KW uninstallTask = new KW(this.deviceSerial, this.packageName, this.options, new SyncCompletedHandler(this.OnUninstallCompleted), base.Z);
+            KW uninstallTask = new KW(this.deviceSerial, this.packageName, this.options, new SyncCompletedHandler(this.OnUninstallCompleted), base.AsyncState);
             ((YMN)uninstallTask).PL();
             ((KMN)uninstallTask).UB += new ProgressChangedEventHandler(this.IW);
             this.task = uninstallTask;
@@ -90,7 +90,7 @@ namespace A
 
             if (this.responseHandler != null)
             {
-                this.responseHandler(sender, new IQResponseEventArgs(state, base.Z));
+                this.responseHandler(sender, new IQResponseEventArgs(state, base.AsyncState));
             }
             if (this.itemHandler != null)
             {
