@@ -81,8 +81,8 @@ namespace A
         public XJN LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, Object state)
         {
             // Sync state stays Sync until AsyncCallback sees success; a failed queue leaves it at
-            // Sync.
-            SyncStateValue = EIN.Completed;
+            // Sync. That Sync is the upload running (Running), which only success moves on.
+            SyncStateValue = EIN.Running;
             // Sorting before GetChanges sends changed threads oldest first, with ties ordered by
             // id.
             ListSort(OnCompare);
@@ -259,12 +259,12 @@ namespace A
 
 
         /// <summary>
-        /// Marks the shared WW collection through LK.I; conversations and messages share that
-        /// object with the device.
+        /// Marks the message count of the hub's statistics (WW.JU, a KM) unknown again, so it is
+        /// read anew; LK.I was the cast proxy to KM, whose WL is settable.
         /// </summary>
         internal void AU()
         {
-            LK.I(this.Device.Device.WW.JU).WL = true;
+            ((KM)this.Device.Device.WW.JU).WL = true;
         }
 
         public XJN MM(SyncCompletedHandler handler, Object state)
