@@ -19,7 +19,7 @@ namespace Start
 			ListItunesBackups();
 			SymbianDeviceManager symbian = StartSymbianDevices();
 			Action stopMacUsbDevices = StartMacUsbDevices();
-			ListAndroidDevices();
+			Action stopAndroidDevices = StartAndroidDevices();
 			Action stopIosDevices = StartIosDevices();
 			ListBackups();
 			Console.WriteLine("running; close standard input to stop");
@@ -28,6 +28,7 @@ namespace Start
 			}
 			StopSymbianDevices(symbian);
 			stopMacUsbDevices();
+			stopAndroidDevices();
 			stopIosDevices();
 			Console.WriteLine("stopped");
 			return 0;
@@ -157,11 +158,15 @@ namespace Start
 			Console.WriteLine("USB device {0}: {1} ({2}, vendor {3} product {4})", added ? "attached" : "detached", device.l, device.DL, device.r, device.s);
 		}
 
-		// Android (002): the adb connection factory lists the devices adb knows (each found device is
+		// Android (002, 003): the adb connection factory lists the devices adb knows (each found device is
 		// one a connection can be made for). adb is found through the settings (its tools folder and
-		// name), so where the settings cannot be loaded the list stops there.
-		private static void ListAndroidDevices()
+		// name), so where the settings cannot be loaded the list stops there. Each found device gets
+		// 003's data hub FV over its adb connection, started, and the connection is opened on a
+		// worker: the hub joins the device (the helper app) when the connection reports it online.
+		// The hubs are stopped and released when the input closes.
+		private static Action StartAndroidDevices()
 		{
+			List<FV> hubs = new List<FV>();
 			try
 			{
 				List<ZALRELIN.Device.Connection.Device> devices = new List<ZALRELIN.Device.Connection.Device>();
@@ -169,12 +174,33 @@ namespace Start
 				foreach (AndroidConnection.AdbWirelessDevice device in devices)
 				{
 					Console.WriteLine("Android device found: {0} ({1}, {2})", device.SerialNumber, device.TransportType, device.Kind);
+					try
+					{
+						AndroidConnection.IAdbConnection connection = (AndroidConnection.IAdbConnection)device.CreateConnection();
+						FV hub = new FV(connection);
+						hubs.Add(hub);
+						hub.I();
+						((YMN)((RUQ)connection).FL(FUQ.LL, IntPtr.Zero, SDB.Normal, null, null)).PL();
+						Console.WriteLine("Android device {0}: data hub started", device.SerialNumber);
+					}
+					catch (Exception ex)
+					{
+						Report("Android data hub " + device.SerialNumber, ex);
+					}
 				}
 			}
 			catch (Exception ex)
 			{
 				Report("Android devices (adb)", ex);
 			}
+			return () =>
+			{
+				foreach (FV hub in hubs)
+				{
+					hub.DL();
+					hub.Dispose();
+				}
+			};
 		}
 
 		// 001/014: the iOS device watcher (usbmuxd), started, its attach and detach events printed
