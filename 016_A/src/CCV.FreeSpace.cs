@@ -3,7 +3,7 @@ using System.IO;
 
 namespace A {
     // Moved out of MobileDeviceManagement.cs: the one member of CCV that takes the disk-mode iPod
-    // ZDO, which stays pending with it (016_A.props).
+    // ZDO.
     internal static partial class CCV
     {
         /// <summary>
