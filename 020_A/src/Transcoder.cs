@@ -771,7 +771,7 @@ namespace A
             {
                 // Opens the output location; OutputName is null when the multi-input constructor
                 // was used.
-                FYN.I(OutputName);
+                WDN.Z(new HDN(OutputName));
             }
         }
 
