@@ -89,7 +89,7 @@ namespace A
 			element.SetAttribute(TranscoderStringTable.Get(108), this.AddToITunes.ToString());
 			element.SetAttribute(TranscoderStringTable.Get(131), this.Merge.ToString());
 			element.SetAttribute(TranscoderStringTable.Get(142), this.MergedFilename);
-			XmlElement paramsElement = KKN.I(element, TranscoderStringTable.Get(171));
+			XmlElement paramsElement = KKN.Z(element, TranscoderStringTable.Get(171));
 			this.EncodeParams.Z(paramsElement);
 		}
 
