@@ -25,7 +25,7 @@ namespace A
             {
                 return null;
             }
-            return "@" + typeStruct.GetFullName(true, false);
+            return string.Concat("@", typeStruct.GetTypePool().c_, "/", typeStruct.Name);
         }
     }
 }
