@@ -772,8 +772,8 @@ namespace A
 		
 		public Stream YL (AKN mode, FileOptions options)
 		{
-			// Opens the device file with a 60-second timeout.
-			return QN.Create(owner.JU.JU.JU.Client, TL, (FileStreamMode)mode, options, 60000, null, null);
+			// Opens the device file with a 60-second timeout; a write opens as create.
+			return QN.Create(owner.JU.JU.JU.Client, TL, mode == AKN.Write ? FileStreamMode.create : (FileStreamMode)mode, options, 60000, null, null);
 		}
 		
 		public XJN EL (GDN target, SyncCompletedHandler completed, object state)

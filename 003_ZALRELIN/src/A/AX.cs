@@ -76,10 +76,11 @@ namespace A
 
         /// <summary>
         /// Opens a stream on the phone, waiting up to 60000 ms (one minute).
+        /// A write (create and truncate) opens as the helper app's create, as its uploads do.
         /// </summary>
         public System.IO.Stream QL(string path, AKN mode, System.IO.FileOptions options)
         {
-            return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.device.Client, path, (FileStreamMode)mode, options, 60000, null, AJ.I);
+            return ZALRELIN.Device.Android.Protocols.AsyncTask.SyncStream.Create(this.device.Client, path, mode == AKN.Write ? FileStreamMode.create : (FileStreamMode)mode, options, 60000, null, AJ.I);
         }
 
         /// <summary>
