@@ -75,14 +75,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Reboot_runs_the_engine_with_its_mode_and_GW_allows_a_target_only_while_open()
+		public void Reboot_runs_the_engine_with_its_mode_and_GW_allows_a_target_without_an_open_connection()
 		{
 			var connection = new FileConnection();
-			Assert.False(connection.GW(LDB.Recovery));
+			Assert.True(connection.GW(LDB.Recovery));   // as 002 and 014 ask it for a device they do not open
 			Assert.True(connection.QW(LDB.Recovery, null, null).VB(10000));
 			Assert.Equal(LDB.Recovery, connection.Rebooted);
-			connection.FL(FUQ.LL, IntPtr.Zero, SDB.I, null, null).VB(10000);
-			Assert.True(connection.GW(LDB.Recovery));
 		}
 	}
 }

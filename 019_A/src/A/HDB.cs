@@ -257,11 +257,12 @@ namespace A
         }
 
         /// <summary>
-        /// A reboot target can be reached now only through an open connection that supports it.
+        /// Whether the connection supports the reboot target; the engine's reboot (QW) does not
+        /// open first, so a device that cannot be opened (bootloader, recovery) is asked too.
         /// </summary>
         public bool GW(LDB mode)
         {
-            return opened && OB(mode);
+            return OB(mode);
         }
 
         bool LUQ.PL(GJN task, UOB option)
