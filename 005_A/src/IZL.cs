@@ -115,7 +115,7 @@ namespace A
 
         public XJN LL(SyncItemCompletedHandler completed, object state)
         {
-            KKQ update = new KKQ(new OMN((task, argument) => true), null, null, state, completed, this);
+            SyncItemTask update = new SyncItemTask(new OMN((task, argument) => true), null, null, state, completed, this);
             update.PL();
             return update;
         }

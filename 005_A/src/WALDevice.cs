@@ -553,7 +553,7 @@ namespace A
 
 		public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCallback, object state)
 		{
-			KKQ us = new KKQ(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this );
+			SyncItemTask us = new SyncItemTask(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this );
 			bool start = us.PL();
 
 			return us;
@@ -904,7 +904,7 @@ namespace A
 
 		public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCallback, Object state)
 		{
-			KKQ us = new KKQ(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this);
+			SyncItemTask us = new SyncItemTask(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this);
 			us.PL();
 
 			return us;
@@ -970,7 +970,7 @@ namespace A
 
 		public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCallback, Object state)
 		{
-			KKQ us = new KKQ(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this);
+			SyncItemTask us = new SyncItemTask(new OMN(AH), null, new ZALRELIN.Device.SyncCompletedHandler(OnSyncCompleted_Update), state, itemCallback, this);
 			bool start = us.PL();
 
 			return us;

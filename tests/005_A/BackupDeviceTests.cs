@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using A;
+using ZALRELIN.Device;
 using Xunit;
 
 namespace Tests
@@ -66,6 +68,42 @@ namespace Tests
 			finally
 			{
 				Directory.Delete(folder, true);
+			}
+		}
+
+		// Saves one item alone, as its list's caller does, and gives what its item handler reported.
+		static SyncItemCompletedEventArgs Save(WRN item)
+		{
+			SyncItemCompletedEventArgs reported = null;
+			using (var done = new ManualResetEvent(false))
+			{
+				item.LL((sender, e) => { reported = e; done.Set(); }, null);
+				Assert.True(done.WaitOne(10000));
+			}
+			return reported;
+		}
+
+		// A call added to a new backup's call log and saved alone, through 005's item base QAL:
+		// the item task reports the addition with the call, and the call is accepted.
+		[Fact]
+		public void A_call_saved_alone_reports_its_addition_and_is_accepted()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_.bak");
+			try
+			{
+				using (CRL device = (CRL)YRL.I(path, string.Empty, JML.Z))
+				{
+					FIP call = ((NML)device.KL).TB.Z("555-0101", DateTime.Now, TimeSpan.FromSeconds(30), CIP.CalllogIn);
+					SyncItemCompletedEventArgs reported = Save(call);
+					Assert.Equal(PRN.Success, reported.Result);
+					Assert.Equal(SRN.Add, reported.Action);
+					Assert.Same(call, reported.syncObject);
+					Assert.Equal(RKQ.Unchanged, call.WY);
+				}
+			}
+			finally
+			{
+				File.Delete(path);
 			}
 		}
 	}
