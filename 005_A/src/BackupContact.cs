@@ -115,7 +115,9 @@ namespace A
 
         public XJN LL(SyncItemCompletedHandler completed, object state)
         {
-            return new VJN(true, completed, state, this);
+            SyncItemTask update = new SyncItemTask(new OMN((task, argument) => true), null, null, state, completed, this);
+            update.PL();
+            return update;
         }
 
         /// <summary>A value of a contact: its record's id is the value's id.</summary>

@@ -59,7 +59,7 @@ namespace A
 
         public XJN LL(SyncItemCompletedHandler completed, object state)
         {
-            return new VJN(true, completed, state, this);
+            return new VJN(false, completed, state);
         }
     }
 }

@@ -106,5 +106,32 @@ namespace Tests
 				File.Delete(path);
 			}
 		}
+
+		// A contact and a group added to a new backup and each saved alone are reported added and
+		// accepted, as the backup's other items are.
+		[Fact]
+		public void A_contact_and_a_group_saved_alone_are_reported_added_and_accepted()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_.bak");
+			try
+			{
+				using (CRL device = (CRL)YRL.I(path, string.Empty, JML.Z))
+				{
+					RRP contact = ((AML)device.BW).EJ.Z("Ann", null, "Smith");
+					FRP group = ((AML)device.BW).BO.Z("Friends");
+					foreach (IKQ item in new IKQ[] { contact, group })
+					{
+						SyncItemCompletedEventArgs reported = Save((WRN)item);
+						Assert.Equal(SRN.Add, reported.Action);
+						Assert.Same(item, reported.syncObject);
+						Assert.Equal(RKQ.Unchanged, item.WY);
+					}
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }
