@@ -1597,7 +1597,7 @@ namespace A {
                                     break;
                                 }
                             case MediaType.Document: {
-                                    path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                                    path = (this.GetVideoDirectory());
                                     break;
                                 }
                             default: {
