@@ -7,7 +7,8 @@ namespace A
     /// <summary>
     /// A record of the device's media library (a track, a video, a photo): its id, its path,
     /// its media kind and flags, its numbers and dates, and its text tags in WF, read through
-    /// JU. The track record (DeviceTrack) adds its library ids, sort orders and video details.
+    /// JU (the title IB, album WI, artist LI, genre QI, description BT and the comment among
+    /// them). The track record (DeviceTrack) adds its library ids, sort orders and video details.
     /// Where the obfuscated files gave one short name to members of different types, the member
     /// takes a readable name: the file size (FileSize), the comment tag (Comment), and the sort
     /// tags of the track (ArtistSort, AlbumArtistSort, ComposerSort).
@@ -49,14 +50,34 @@ namespace A
         /// <summary>The artwork id.</summary>
         public int HU { get; set; }
         /// <summary>The title.</summary>
-        public string IB { get; set; }
-        public string WI { get; set; }
+        public string IB
+        {
+            get { return this.JU(DSV.Title); }
+            set { this.tags[DSV.Title] = value; }
+        }
+        public string WI
+        {
+            get { return this.JU(DSV.Album); }
+            set { this.tags[DSV.Album] = value; }
+        }
         public string TU { get; set; }
-        public string LI { get; set; }
+        public string LI
+        {
+            get { return this.JU(DSV.Artist); }
+            set { this.tags[DSV.Artist] = value; }
+        }
         public string RK { get; set; }
-        public string QI { get; set; }
+        public string QI
+        {
+            get { return this.JU(DSV.Genre); }
+            set { this.tags[DSV.Genre] = value; }
+        }
         public string MK { get; set; }
-        public string BT { get; set; }
+        public string BT
+        {
+            get { return this.JU(DSV.Description); }
+            set { this.tags[DSV.Description] = value; }
+        }
         /// <summary>The feed address of a podcast.</summary>
         public string AU { get; set; }
         public string ArtistSort { get; set; }
