@@ -461,7 +461,7 @@ namespace A
             record.I.aw = (byte)track.CK;
             record.I.ax = (byte)track.UK;
             record.bt = track.IB ?? string.Empty;
-            record.Z = track.TL ?? string.Empty;
+            record.Z = DevicePath(track.TL);
             record.DL = track.WI ?? string.Empty;
             record.LL = track.LI ?? string.Empty;
             record.WL = track.QI ?? string.Empty;
@@ -482,6 +482,19 @@ namespace A
         {
             long seconds = ABO.WL(date);
             return seconds == 0L ? 0L : seconds - 8L * 3600L;
+        }
+
+        // The path as the library keeps it, the form SLO.LoadTracks undoes: a path on the device's
+        // drive (ZDO.ZL is its root) as the marker, then the path from the root with ':'
+        // separators; any other path (WWO's photo paths, already device-relative) as it is.
+        private static string DevicePath(string path)
+        {
+            string root = Path.GetPathRoot(path ?? string.Empty);
+            if (root.Length <= 1)
+            {
+                return path ?? string.Empty;
+            }
+            return UBO.I(13459) + path.Substring(root.Length).Replace(Path.DirectorySeparatorChar, ':');
         }
 
         private static string Tag(BDO track, DSV key)
