@@ -9,8 +9,9 @@ namespace A
     /// which calls the job's work UW. The job reports its progress and outcome as a job result
     /// (HFV: ZW status, WL message, TW error code, IW progress, JW stop requested) and ends with
     /// MW, which passes through GW, where a job adds what it does on completion. EW and YW are
-    /// raised when its work starts and when it ends (the playlists open and close a library
-    /// transaction on them).
+    /// raised in KW before and after its work (the jobs' owners open and close a library
+    /// transaction on them, whose close ends the jobs the work queued), so a job that never runs
+    /// raises neither.
     /// </summary>
     internal abstract class EFV : YMN, YFV, HFV
     {
@@ -31,21 +32,28 @@ namespace A
         /// <summary>Raised when the job starts its work.</summary>
         public event EventHandler EW;
 
-        /// <summary>Raised once, when the job ends.</summary>
+        /// <summary>Raised when the job's work has run.</summary>
         public event EventHandler YW;
 
         /// <summary>The job's work.</summary>
         protected abstract void UW();
 
         /// <summary>
-        /// Runs the work; an exception ends the job as failed with its message.
+        /// Runs the work between EW and YW; an exception ends the job as failed with its message.
         /// </summary>
         public void KW()
         {
             try
             {
                 this.FW(EventArgs.Empty);
-                this.UW();
+                try
+                {
+                    this.UW();
+                }
+                finally
+                {
+                    this.CW(EventArgs.Empty);
+                }
             }
             catch (Exception ex)
             {
@@ -62,14 +70,13 @@ namespace A
             this.GW(EventArgs.Empty);
         }
 
-        /// <summary>Completion: raises YW and the task's completion with its status, once.</summary>
+        /// <summary>Completion: raises the task's completion with its status, once.</summary>
         protected virtual void GW(EventArgs e)
         {
             if (this.IsCompleted)
             {
                 return;
             }
-            this.CW(e);
             this.FV();
         }
 
@@ -83,7 +90,7 @@ namespace A
             }
         }
 
-        /// <summary>At the end, before the completion: raises YW.</summary>
+        /// <summary>After the work: raises YW.</summary>
         protected virtual void CW(EventArgs e)
         {
             EventHandler finished = this.YW;
