@@ -43,9 +43,10 @@ namespace A
             return stream;
         }
 
+        /// <summary>A file opened for writing (its callers write playlist files), as CUV.LL opens it.</summary>
         public Stream DL(string I)
         {
-            return this.Z(I, CUV.Z);
+            return this.Z(I, CUV.LL);
         }
 
         public string[] LL(string I)
