@@ -429,7 +429,7 @@ namespace A
         /// <summary>
         /// Makes sure a database exists. If the local one cannot be loaded, a new one is created
         /// and saved. On some model families a companion folder and file are also written on the
-        /// device. Returns the database's path in filePath.
+        /// device. Returns the name of its main playlist, the device's name, in filePath.
         /// </summary>
         public bool XW(out string filePath)
         {

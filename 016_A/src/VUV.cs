@@ -152,11 +152,17 @@ namespace A
             return database.WriteCompanionFiles(folder, model ?? string.Empty, serial ?? string.Empty, type) == 0;
         }
 
-        /// <summary>The path of the database the object holds; empty when the engine gives none.</summary>
+        /// <summary>
+        /// The name of the library's main playlist, the device's name (SLO's XW gives it as the
+        /// nickname, and its wg renames that playlist); empty when the engine gives none.
+        /// </summary>
         internal static string vp(YCV database)
         {
-            string path;
-            return database.GetPath(out path) == 0 && path != null ? path : string.Empty;
+            long id;
+            string name, description;
+            long created;
+            int hidden, smart, kind, editable, master;
+            return I(database, out id) && database.GetPlaylistInfo(id, out name, out description, out created, out hidden, out smart, out kind, out editable, out master) == 0 && name != null ? name : string.Empty;
         }
 
         /// <summary>Writes the database as text (UTF-8, as SLO reads its dump back) into stream.</summary>

@@ -96,9 +96,6 @@ namespace A
         /// <summary>1 in smart when the engine fills the playlist itself.</summary>
         int IsSmartPlaylist(long id, out int smart);
 
-        /// <summary>The path of the database the object holds.</summary>
-        int GetPath(out string path);
-
         /// <summary>The database as text, for the library's dump file.</summary>
         int Dump(out string text);
 
