@@ -48,7 +48,8 @@ namespace A
         /// <summary>
         /// A new engine database object, not yet holding a database (SLO and WWO load one into it
         /// with its DL); null when the engine gives none. Its creation stops at FCV on these
-        /// machines (UBO's class GUIDs, then iMobileDevice.dll).
+        /// machines (UBO's class GUIDs, then iMobileDevice.dll); an object the engine does give
+        /// WOO refuses plainly (YCV is no COM interface).
         /// </summary>
         internal static YCV I()
         {
