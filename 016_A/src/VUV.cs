@@ -48,7 +48,8 @@ namespace A
         /// <summary>
         /// A new engine database object, not yet holding a database (SLO and WWO load one into it
         /// with its DL); null when the engine gives none. Its creation stops at FCV on these
-        /// machines (UBO's class GUIDs, then iMobileDevice.dll).
+        /// machines (UBO's class GUIDs, then iMobileDevice.dll); an object the engine does give
+        /// WOO refuses plainly (YCV is no COM interface).
         /// </summary>
         internal static YCV I()
         {
@@ -152,11 +153,17 @@ namespace A
             return database.WriteCompanionFiles(folder, model ?? string.Empty, serial ?? string.Empty, type) == 0;
         }
 
-        /// <summary>The path of the database the object holds; empty when the engine gives none.</summary>
+        /// <summary>
+        /// The name of the library's main playlist, the device's name (SLO's XW gives it as the
+        /// nickname, and its wg renames that playlist); empty when the engine gives none.
+        /// </summary>
         internal static string vp(YCV database)
         {
-            string path;
-            return database.GetPath(out path) == 0 && path != null ? path : string.Empty;
+            long id;
+            string name, description;
+            long created;
+            int hidden, smart, kind, editable, master;
+            return I(database, out id) && database.GetPlaylistInfo(id, out name, out description, out created, out hidden, out smart, out kind, out editable, out master) == 0 && name != null ? name : string.Empty;
         }
 
         /// <summary>Writes the database as text (UTF-8, as SLO reads its dump back) into stream.</summary>
@@ -461,7 +468,7 @@ namespace A
             record.I.aw = (byte)track.CK;
             record.I.ax = (byte)track.UK;
             record.bt = track.IB ?? string.Empty;
-            record.Z = track.TL ?? string.Empty;
+            record.Z = DevicePath(track.TL);
             record.DL = track.WI ?? string.Empty;
             record.LL = track.LI ?? string.Empty;
             record.WL = track.QI ?? string.Empty;
@@ -482,6 +489,19 @@ namespace A
         {
             long seconds = ABO.WL(date);
             return seconds == 0L ? 0L : seconds - 8L * 3600L;
+        }
+
+        // The path as the library keeps it, the form SLO.LoadTracks undoes: a path on the device's
+        // drive (ZDO.ZL is its root) as the marker, then the path from the root with ':'
+        // separators; any other path (WWO's photo paths, already device-relative) as it is.
+        private static string DevicePath(string path)
+        {
+            string root = Path.GetPathRoot(path ?? string.Empty);
+            if (root.Length <= 1)
+            {
+                return path ?? string.Empty;
+            }
+            return UBO.I(13459) + path.Substring(root.Length).Replace(Path.DirectorySeparatorChar, ':');
         }
 
         private static string Tag(BDO track, DSV key)
