@@ -46,7 +46,7 @@ namespace AMDeviceNET.Data
                         {
                             using (FileStream dest = File.Create(m_NewFile))
                             {
-                                bool copied = this.BB(QDN.cs(src, dest));
+                                bool copied = this.NB(QDN.cs(src, dest));
                             }
                         }
                     }
@@ -99,7 +99,7 @@ namespace AMDeviceNET.Data
                         dest.SetLength(0);
                         dest.Position = 0;
 
-                        success = this.BB(QDN.cs(src, dest));
+                        success = this.NB(QDN.cs(src, dest));
                     }
                 }
                 // This overrides the copy result, so success depends only on whether the manifest

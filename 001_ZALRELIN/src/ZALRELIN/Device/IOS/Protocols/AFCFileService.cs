@@ -91,7 +91,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 							// Downloads copy in fixed 512 KiB chunks.
 							const int bufferSize = 1 << 19;
 							AsyncTask copyTask = QDN.cu(srcStream, destStream, bufferSize);
-							bResult = BB(copyTask);
+							bResult = NB(copyTask);
 						}
                     }
 					finally
@@ -156,7 +156,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 									bufferSize = Math.Max(bufferSize, Math.Min(1 << 21, (int)(srcPhoneLength / 20 / 4096) * 4096));
 								}
 								AsyncTask copyTask = QDN.cu(srcFile, destFile, bufferSize);
-								bResult = BB(copyTask, 1.0);
+								bResult = NB(copyTask, 1.0);
 							}
 						}
                     }
@@ -295,7 +295,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 					}
 					using (IOSFileStream dest = this.Create(newPath))
 					{
-						result = parentTask.BB(QDN.cs(src, dest));
+						result = parentTask.NB(QDN.cs(src, dest));
 					}
 				}
 

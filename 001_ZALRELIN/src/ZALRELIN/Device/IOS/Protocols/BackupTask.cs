@@ -162,7 +162,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // The erase task must succeed before any backup traffic starts. If it fails,
                 // OnWork returns false without opening the backup service.
                 EraseTask task = new EraseTask(device, null, null);
-                if (base.BB(task))
+                if (base.NB(task))
                 {
                     base.WB(base.FB, TaskStep.Download);
                     using (BackupService service = new BackupService(device))

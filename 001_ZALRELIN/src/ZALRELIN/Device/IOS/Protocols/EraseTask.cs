@@ -34,7 +34,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				if (string.IsNullOrEmpty(password)) {
 					return false;
 				}
-				result = BB(new BackupPasswordTask(device, password, string.Empty, null, null));
+				result = NB(new BackupPasswordTask(device, password, string.Empty, null, null));
 				if (result) {
 					break;
 				}

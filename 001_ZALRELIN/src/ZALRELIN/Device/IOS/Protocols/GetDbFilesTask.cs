@@ -25,7 +25,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 		protected override bool I(object workUserState) {
 			string outputPath = Path.Combine(Path.GetTempPath(), device.UDID);
 			GetUserDatabasesTask task = new GetUserDatabasesTask(device, AMDeviceResKey.UserDatabases, outputPath, null, null);
-			bool succeed = BB(task, string.Empty, default(TaskStep), 1d);
+			bool succeed = NB(task, string.Empty, default(TaskStep), 1d);
 			attachmentFiles = task.AttachmentFiles;
 			return succeed;
 		}

@@ -35,7 +35,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					try {
 						outputPath = PathUtility.Combine(outputPath, "UserDatabases");
 						FileRelayTask getSmsTask = new FileRelayTask(device, diskPath, includeFolders, fileCount, outputPath, null, null);
-						succeed = base.BB(getSmsTask, string.Empty, default(TaskStep), 1d);
+						succeed = base.NB(getSmsTask, string.Empty, default(TaskStep), 1d);
 						attachmentFiles = getSmsTask.AttachmentFiles;
 					} finally {
 						device.EndLockRes(resKey);
@@ -45,7 +45,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				device.BeginLockRes(resKey);
 				try {
 					UserDatabasesBackupTask backupTask = new UserDatabasesBackupTask(device, outputPath, AppleBackupOptions.None, null, null);
-					succeed = base.BB(backupTask, string.Empty, default(TaskStep), 1d);
+					succeed = base.NB(backupTask, string.Empty, default(TaskStep), 1d);
 					attachmentFiles = backupTask.AttachmentFiles;
 				} finally {
 					device.EndLockRes(resKey);

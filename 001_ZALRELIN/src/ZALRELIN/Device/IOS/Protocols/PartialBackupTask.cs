@@ -88,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                     IStreamStorage mbdbDest = this.storage.DW(fileName);
 
-                    ret = this.BB(new AddMBFileTask(mbdbDest, list, false));
+                    ret = this.NB(new AddMBFileTask(mbdbDest, list, false));
                 }
                 catch (Exception exp)
                 {
@@ -103,7 +103,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 IStreamStorage mbdbDest = this.storage.DW(fileName);
 
-                ret = this.BB(new CreateMBFileRecordTask(this.device, mbdbDest));
+                ret = this.NB(new CreateMBFileRecordTask(this.device, mbdbDest));
             }
 
             return ret;

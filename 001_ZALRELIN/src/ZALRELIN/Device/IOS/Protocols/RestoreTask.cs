@@ -88,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             bool success = false;
             GetDbFilesTask getdbFileTask = new GetDbFilesTask(device, null, null);
-            if (BB(getdbFileTask))
+            if (NB(getdbFileTask))
             {
                 success = OnWork1();
                 JKN.I($"Total Files = {totalFiles}", MKN.Info);
