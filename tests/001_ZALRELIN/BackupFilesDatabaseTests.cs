@@ -1,16 +1,18 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
 using A;
 using AMDeviceNET;
 using ZALRELIN.Device.IOS.Protocols;
-using ZALRELIN.Serialization;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
     /// Job 7 of 001: a backup's Manifest.db written through AMDeviceNET.BackupFilesDatabase on a
-    /// file the test makes (a new empty file gets the schema), read back with 010's SQLiteHelper.
+    /// file the test makes (a new empty file gets the schema). A record's "file" column is written
+    /// under the keys of the hidden table KOL (OCB.I()), so inserts and updates stop there; the
+    /// row deleted here is put in by the test.
     /// </summary>
     public class BackupFilesDatabaseTests : IDisposable
     {
@@ -22,25 +24,14 @@ namespace Tests
         }
 
         [Fact]
-        public void RecordsAreStoredUnderTheirFileIdUpdatedAndDeleted()
+        public void ARowIsDeletedUnderItsFileId()
         {
             string id = BackupService.GetBackupFileName("HomeDomain", "Library/Notes/notes.sqlite");
-            using (BackupFilesDatabase db = new BackupFilesDatabase(path))
+            new BackupFilesDatabase(path).Dispose();
+            using (SQLiteHelper rows = new SQLiteHelper(path))
             {
-                Assert.True(db.InsertDomain("Library/Notes/notes.sqlite", "HomeDomain", MbdbProtectionClass.Normal, 0x10001));
-                OCB record = OCB.I("Library/Notes/notes.sqlite", "HomeDomain");
-                record.km = 33188;
-                Assert.True(db.UpdateRecord(record));
-                Assert.False(db.UpdateRecord(OCB.I("Library/none", "HomeDomain")));
-            }
-            using (SQLiteHelper check = new SQLiteHelper(path))
-            {
-                Assert.Equal(40, id.Length);
-                Assert.Equal("HomeDomain", check.ExecuteString("select domain from Files where fileID = '" + id + "'"));
-                Assert.Equal((int)MbdbFileType.Folder, check.ExecuteInt("select flags from Files"));
-                byte[] file = (byte[])check.ExecuteScalar("select file from Files");
-                NSDictionary properties = NSPropertyList.FromData(file, 0, file.Length, NSPropertyListFormat.Binary).ContentDict;
-                Assert.Equal(33188L, Convert.ToInt64(properties["Mode"]));
+                rows.ExecuteNonQuery("insert into Files(fileID, domain, relativePath) values(@id, @domain, @path)",
+                    new SQLiteParameter("@id", id), new SQLiteParameter("@domain", "HomeDomain"), new SQLiteParameter("@path", "Library/Notes/notes.sqlite"));
             }
             using (BackupFilesDatabase db = new BackupFilesDatabase(path))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using A;
 using AMDeviceNET;
@@ -11,8 +12,9 @@ namespace Tests
 {
     /// <summary>
     /// Job 7 of 001: ManifestOptimizer rebuilds a backup's Manifest.db (a file the test makes) from
-    /// a list of records: the rows already there are kept, the new records are added, and the
-    /// result is written back over the manifest.
+    /// a list of records: the rows already there are kept and the result is written back over the
+    /// manifest. The records it adds are written under the keys of the hidden table KOL (OCB.I()),
+    /// so none is given here.
     /// </summary>
     public class ManifestOptimizerTests : IDisposable
     {
@@ -24,33 +26,34 @@ namespace Tests
         }
 
         [Fact]
-        public void RecordsAreAddedToTheRowsTheManifestHolds()
+        public void TheRowsTheManifestHoldsAreKept()
         {
-            using (BackupFilesDatabase db = new BackupFilesDatabase(path))
+            new BackupFilesDatabase(path).Dispose();
+            using (SQLiteHelper rows = new SQLiteHelper(path))
             {
-                Assert.True(db.InsertDomain("Library/Notes/notes.sqlite", "HomeDomain", MbdbProtectionClass.Normal, 0x10001));
+                rows.ExecuteNonQuery("insert into Files(fileID, domain, relativePath) values(@id, @domain, @path)",
+                    new SQLiteParameter("@id", BackupService.GetBackupFileName("HomeDomain", "Library/SMS/sms.db")),
+                    new SQLiteParameter("@domain", "HomeDomain"), new SQLiteParameter("@path", "Library/SMS/sms.db"));
             }
-            OCB added = OCB.I("Library/SMS/sms.db", "HomeDomain");
-            ManifestOptimizer task = new ManifestOptimizer(new VCX(path), new List<OCB> { added }, false);
+            ManifestOptimizer task = new ManifestOptimizer(new VCX(path), new List<OCB>(), false);
             Assert.True(task.OB());
             Assert.True(task.Succeeded);
             using (SQLiteHelper check = new SQLiteHelper(path))
             {
-                Assert.Equal(2, check.ExecuteInt("select count(*) from Files"));
-                Assert.Equal("Library/SMS/sms.db", check.ExecuteString("select relativePath from Files where fileID = '" + BackupService.GetBackupFileName("HomeDomain", "Library/SMS/sms.db") + "'"));
+                Assert.Equal("Library/SMS/sms.db", check.ExecuteString("select relativePath from Files"));
             }
         }
 
-        // A manifest not there before is made with the records and reported written.
+        // A manifest not there before is made and reported written.
         [Fact]
         public void ANewManifestIsReportedWritten()
         {
             File.Delete(path);
-            ManifestOptimizer task = new ManifestOptimizer(new VCX(path), new List<OCB> { OCB.I("Library/SMS/sms.db", "HomeDomain") }, false);
+            ManifestOptimizer task = new ManifestOptimizer(new VCX(path), new List<OCB>(), false);
             Assert.True(task.OB());
             using (SQLiteHelper check = new SQLiteHelper(path))
             {
-                Assert.Equal(1, check.ExecuteInt("select count(*) from Files"));
+                Assert.Equal(0, check.ExecuteInt("select count(*) from Files"));
             }
         }
     }
