@@ -7,10 +7,10 @@ namespace ZALRELIN.Device.IOS.Protocols {
 	/// The step BackupTask runs before it opens the backup service: the backup starts only when
 	/// this task succeeds. No file of the readable copy holds it; its twin in the obfuscated copy
 	/// (A.ZLL, which that copy's backup task CLL runs at the same place) shows what it does: while
-	/// the device encrypts its backups, it asks for the backup password (a step whose answer is
-	/// the password) and erases it, running the password change from it to none
-	/// (BackupPasswordTask, the obfuscated GLL); a failed change asks again. It fails when the step
-	/// is refused or answers no password.
+	/// the device encrypts its backups, it asks for the backup password (the twin's named step,
+	/// KOL.I(7100), whose answer is the password) and erases it, running the password change
+	/// from it to none (BackupPasswordTask, the obfuscated GLL); a failed change asks again. It
+	/// fails when the step is refused or answers no password.
 	/// </summary>
 	public class EraseTask : AsyncTask {
 		private readonly AMDevice device;
@@ -27,7 +27,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 					result = true;
 					break;
 				}
-				if (!WB(FB, IAN.I, string.Empty, false, out reply)) {
+				if (!WB(KOL.I(7100), IAN.I, string.Empty, false, out reply)) {
 					return false;
 				}
 				string password = reply as string;
