@@ -72,7 +72,7 @@ namespace A
 					}
 				}
 
-				ProcessStartInfo startInfo = new ProcessStartInfo(ConfigurationFile.Default.Paths.AppleDriverFile);
+				ProcessStartInfo startInfo = new ProcessStartInfo(ServiceProgram);
 				startInfo.UseShellExecute = false;
 				startInfo.CreateNoWindow = true;
 				startInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -107,6 +107,16 @@ namespace A
 			}
 
 			return result;
+		}
+
+		/// <summary>
+		/// The program StartService runs, a setting that the obfuscated name OZW.Z.Z.WW gives; no
+		/// file says which of the settings it is (the driver archive is not it), so it fails
+		/// plainly.
+		/// </summary>
+		private static string ServiceProgram
+		{
+			get { throw new NotSupportedException("no file says which setting names the device service's start program"); }
 		}
 
 		private static void OnServiceOutput(object sender, ZALRELIN.Device.AsyncTaskReadLineEventArgs e)
