@@ -33,6 +33,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Wireless_adb_connection_answers_its_adb_serial_through_the_connection_contract()
+		{
+			// made as AdbWirelessDevice.CreateConnection makes it; 003 reads ((RUQ)connection).DB.PY
+			var connection = new WirelessAdbConnection(new AndroidDeviceInfo("192.168.5.9:5555", "192.168.5.9:5555", "", "", "", "phone", ConnectionType.Adb, "", "", false));
+			Assert.Equal("192.168.5.9:5555", ((RUQ)connection).DB.PY);
+		}
+
+		[Fact]
 		public void Manual_connection_to_a_known_device_keeps_its_maker_and_takes_the_new_address()
 		{
 			var known = new AndroidDeviceInfo("usb-id", "SER123", "Maker", "key-7", "Model X", "my phone", ConnectionType.Adb, "4EE2", "18D1", false);

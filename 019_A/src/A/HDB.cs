@@ -38,14 +38,6 @@ namespace A
             get { return device; }
         }
 
-        /// <summary>
-        /// Only a connection on a device node (USB) has one; a file-backed connection gives null.
-        /// </summary>
-        DPB RUQ.DB
-        {
-            get { return device as DPB; }
-        }
-
         public GUQ NQ
         {
             get { return kind; }
