@@ -31,7 +31,7 @@ namespace A
 			sdCardStorage = new StorageDrive();
 			usbStorage = new StorageDrive();
 			connection = device.Client;
-			connection.Dispatcher.Register("IQ_MSG_BODY_KEY", new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(OnMessageBody));
+			connection.Dispatcher.Register(StorageInfoXPath, new ZALRELIN.Device.Android.Protocols.PacketReceivedHandler(OnMessageBody));
 		}
 
 		private void OnMessageBody(object sender, XmlElement body)
