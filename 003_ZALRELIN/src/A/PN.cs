@@ -12,6 +12,9 @@ namespace A
     /// </summary>
     internal class PN : UJP
     {
+        // The video extensions another version's video library (AndroidVideoLibrary) lists, its
+        // names (_3GP ... WMV) written in 016's form: lower case without the dot, as USP.I compares.
+        private static readonly string[] formats = new string[] { "3gp", "3gpp", "asf", "avi", "divx", "m4v", "mkv", "mov", "mp4", "mpg", "qt", "ts", "vob", "webm", "wmv" };
         private FV device;
         private RN folders;
         private EIN syncState;
@@ -147,12 +150,15 @@ namespace A
 
         public string[] JW
         {
-            get { return new string[0]; }
+            get { return formats; }
         }
 
+        /// <summary>
+        /// Video sized from the device's screen, as another version's video library does.
+        /// </summary>
         public JXP AW
         {
-            get { return null; }
+            get { return MNS.DL(device.AW.ScreenSize, MediaType.Video, HOB.Android); }
         }
 
         public NNP TW
