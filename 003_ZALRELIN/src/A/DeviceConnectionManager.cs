@@ -38,7 +38,8 @@ namespace A
 
 		/// <summary>
 		/// The helper app's connection over this device's adb connection, on the current profile's
-		/// port; its opening, closing and loss are reported to the handlers below.
+		/// port; its opening, closing and loss are reported to the handlers below. Its data channels
+		/// take the adb route (ForwardedDataChannel).
 		/// </summary>
 		public DeviceConnectionManager(TB portForwarder)
 		{
@@ -46,6 +47,7 @@ namespace A
 			_remotePort = ConnectorConstants.Port;
 			_clients = new List<QualifiedTcpClient>();
 			_connection = new UR();
+			_connection._manager = this;
 			_connection.Received += new EventHandler(this.OnConnectionOpened);
 			_connection.Closed += new EventHandler(this.OnConnectionClosed);
 			_connection.Disconnected += new EventHandler(this.OnConnectionLost);
@@ -345,6 +347,33 @@ namespace A
 				client.Disconnect();
 			}
 			_clients.Clear();
+		}
+
+		/// <summary>
+		/// Over adb the phone cannot reach this computer, so a file's data channel is a client on the
+		/// port forwarded to the phone's data port, bound when none is (asked at a port free here, as
+		/// the helper app's port is forwarded to the same number); the client is kept until removed
+		/// or closed. Null without adb: the phone connects to this computer.
+		/// </summary>
+		public ZALRELIN.Device.Android.SocketChannel ForwardedDataChannel()
+		{
+			if (!_portForwarder.UsesAdb)
+			{
+				return null;
+			}
+			if (_remoteDataPort == 0)
+			{
+				System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+				free.Start();
+				int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+				free.Stop();
+				this.BindDataPort(_connection, port, port);
+			}
+			QualifiedTcpClient client = new QualifiedTcpClient();
+			client.Hostname = ConnectorConstants.LocalHost;
+			client.PortNumber = _localDataPort;
+			_clients.Add(client);
+			return new ZALRELIN.Device.Android.SocketChannel(_connection, client, _remoteDataPort);
 		}
 
 		/// <summary>

@@ -41,6 +41,7 @@ namespace ZALRELIN.Device.Android
 
 		private readonly ZALRELIN.Device.Android.Protocols.PacketDispatcher _dispatcher;
 		private SocketChannel _channel;
+		internal DeviceConnectionManager _manager;
 
 		public Connection()
 		{
@@ -1096,13 +1097,20 @@ namespace ZALRELIN.Device.Android
 		}
 
 		/// <summary>
-		/// A new data channel for one file: a port on the address this connection's socket uses on
-		/// this side (the loopback address while the connection is down), which the phone connects to.
+		/// A new data channel for one file: over adb, a client on the port forwarded to the phone's
+		/// bound data port (its manager's route); else a port on the address this connection's socket
+		/// uses on this side (the loopback address while the connection is down), which the phone
+		/// connects to.
 		/// </summary>
 		public SocketChannel DataChannel
 		{
 			get
 			{
+				SocketChannel forwarded = _manager != null ? _manager.ForwardedDataChannel() : null;
+				if (forwarded != null)
+				{
+					return forwarded;
+				}
 				TcpClient tcp = _tcp;
 				System.Net.IPAddress address = System.Net.IPAddress.Loopback;
 				if (tcp != null && tcp.Connected)
@@ -1114,12 +1122,15 @@ namespace ZALRELIN.Device.Android
 		}
 
 		/// <summary>
-		/// A channel handed back by its stream. The connection keeps none of the data channels it
-		/// hands out (the stream shuts its channel itself) and keeps its command channel, so it has
-		/// nothing to take back.
+		/// A channel handed back by its stream, which shuts it itself: the manager forgets an adb data
+		/// channel's client; the connection keeps no other data channel and keeps its command channel.
 		/// </summary>
 		public void ReleaseChannel(SocketChannel channel)
 		{
+			if (_manager != null && channel.Forwarded != null)
+			{
+				_manager.RemoveClient(channel.Forwarded);
+			}
 		}
 
 		/// <summary>

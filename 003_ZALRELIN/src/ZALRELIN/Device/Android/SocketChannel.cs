@@ -1,5 +1,6 @@
 namespace ZALRELIN.Device.Android
 {
+	using A;
 	using System;
 	using System.IO;
 	using System.Net;
@@ -10,7 +11,8 @@ namespace ZALRELIN.Device.Android
 	/// A channel of the helper app's connection, written from its one user, the device file stream
 	/// SyncStream (Protocols/AsyncTask): the command channel (Connection.Channel), which is the
 	/// connection's own socket, and the data channels (Connection.DataChannel), each a port of the
-	/// computer that the phone connects back to for one file (the stream sends the phone its Port).
+	/// computer that the phone connects back to for one file (the stream sends the phone its Port),
+	/// or over adb a client (QualifiedTcpClient) on the port forwarded to the phone's bound data port.
 	/// Queries go over the connection whichever channel sends them (Send = Connection.Query). The
 	/// other version's stream (DeviceFileStream) opens the same kind of listening context, passes
 	/// its handle as the port and, once the phone has accepted the request, connects it with
@@ -21,6 +23,8 @@ namespace ZALRELIN.Device.Android
 	{
 		private readonly Connection connection;
 		private readonly bool command;
+		private readonly QualifiedTcpClient forwarded;
+		private readonly int phonePort;
 		private readonly object sync = new object();
 		private TcpListener listener;
 		private TcpClient client;
@@ -46,7 +50,18 @@ namespace ZALRELIN.Device.Android
 			listener.Start();
 		}
 
-		/// <summary>The port the phone connects to (for the command channel, the connection's port).</summary>
+		/// <summary>
+		/// A data channel over adb (DeviceConnectionManager.ForwardedDataChannel): the phone streams on
+		/// its bound data port (the Port it is sent), which the client reaches through adb's forward.
+		/// </summary>
+		internal SocketChannel(Connection connection, QualifiedTcpClient forwarded, int phonePort)
+		{
+			this.connection = connection;
+			this.forwarded = forwarded;
+			this.phonePort = phonePort;
+		}
+
+		/// <summary>The port the phone connects to (for the command channel, the connection's port; over adb, the phone's data port).</summary>
 		public int Port
 		{
 			get
@@ -54,6 +69,10 @@ namespace ZALRELIN.Device.Android
 				if (command)
 				{
 					return connection.PortNumber;
+				}
+				if (forwarded != null)
+				{
+					return phonePort;
 				}
 				TcpListener current = listener;
 				if (current != null)
@@ -81,6 +100,12 @@ namespace ZALRELIN.Device.Android
 				TcpClient accepted = client;
 				return accepted == null || accepted.Connected;
 			}
+		}
+
+		/// <summary>Over adb, the client that the connection's manager keeps for this channel (else null).</summary>
+		internal QualifiedTcpClient Forwarded
+		{
+			get { return forwarded; }
 		}
 
 		/// <summary>The socket the data goes over (null while the phone has not connected).</summary>
@@ -112,7 +137,7 @@ namespace ZALRELIN.Device.Android
 			return WaitForData(1, connection.MaxTimeoutIQSpecified);
 		}
 
-		/// <summary>Waits for the phone to connect: up to the given number of waits of the given milliseconds.</summary>
+		/// <summary>Waits for the phone to connect (over adb, connects to it): up to the given number of waits of the given milliseconds.</summary>
 		public bool WaitForData(int attempts, int timeout)
 		{
 			if (command)
@@ -135,6 +160,17 @@ namespace ZALRELIN.Device.Android
 			{
 				if (client != null)
 				{
+					return true;
+				}
+				if (forwarded != null)
+				{
+					// Over adb this side connects: one attempt a wait, as the other version's mConnect.
+					if (closed || !forwarded.Connect(1, timeout))
+					{
+						return false;
+					}
+					client = forwarded.TcpClient;
+					stream = forwarded.TcpStream;
 					return true;
 				}
 				TcpListener current = listener;
