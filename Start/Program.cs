@@ -162,7 +162,8 @@ namespace Start
 		// one a connection can be made for). adb is found through the settings (its tools folder and
 		// name), so where the settings cannot be loaded the list stops there. Each found device gets
 		// 003's data hub FV over its adb connection, started, and the connection is opened on a
-		// worker: the hub joins the device (the helper app) when the connection reports it online.
+		// worker with the action the hub joins on (FUQ.Removed): once open, the hub joins the device
+		// (the helper app) as a step of it.
 		// The hubs are stopped and released when the input closes.
 		private static Action StartAndroidDevices()
 		{
@@ -180,7 +181,7 @@ namespace Start
 						FV hub = new FV(connection);
 						hubs.Add(hub);
 						hub.I();
-						((YMN)((RUQ)connection).FL(FUQ.LL, IntPtr.Zero, SDB.Normal, null, null)).PL();
+						((YMN)((RUQ)connection).FL(FUQ.Removed, IntPtr.Zero, SDB.Normal, null, null)).PL();
 						Console.WriteLine("Android device {0}: data hub started", device.SerialNumber);
 					}
 					catch (Exception ex)

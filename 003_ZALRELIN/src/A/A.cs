@@ -49,7 +49,8 @@ namespace A
 		/// <summary>
 		/// The data hub of one Android device, over its adb connection: the helper app's connection
 		/// manager and the device information are made at once, the other services when first read;
-		/// the hub joins the device when the connection reports it online.
+		/// the hub joins the device as a step of the connection's action FUQ.Removed (019's engine hands
+		/// it the action's task).
 		/// </summary>
 		public FV (TB device)
 		{
@@ -88,14 +89,12 @@ namespace A
 		}
 
 		/// <summary>
-		/// The hub joins the device when its adb connection comes online (019's engine reports the
-		/// status Connected): through the helper app when the connection uses adb, at the device's
-		/// address otherwise. 019's status change carries no task to run the join as a step of, and
-		/// its status is not set by listeners, so the join runs as its own task.
+		/// Only Removed transitions are handled. The operation chosen depends on device.UsesAdb, and
+		/// its result replaces the state in args.
 		/// </summary>
 		private void OnConnectionStateChanged (object sender, QDB args)
 		{
-			if (args.I == YUQ.Connected) {
+			if (args.Action == FUQ.Removed) {
 				if (device.UsesAdb) {
 					HandleStateWithAgent (sender, args);
 				} else {
@@ -107,15 +106,17 @@ namespace A
 		private void HandleStateWithAgent (object sender, QDB args)
 		{
 			ON operation = new ON (this, device);
-			bool started = operation.PL ();
+			args.Task.NB (operation, null, default(IAN), 1d);
+			args.Result = operation.YV;
 			
-			LW.JU ();
+			syncManager.JU ();
 		}
 		
 		private void HandleStateWithoutAgent (object sender, QDB args)
 		{
 			DJ operation = new DJ (this, device);
-			bool started = operation.PL ();
+			bool completed = args.Task.NB (operation, null, default(IAN), 1d);
+			args.Result = operation.YV;
 		}
 		
 		private void OnStatusChanged(object sender, EventArgs e)

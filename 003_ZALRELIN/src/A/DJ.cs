@@ -4,8 +4,8 @@ namespace A
 {
 	/// <summary>
 	/// The hub's join to a device reached without adb (a manual connection), written from its
-	/// caller (FV's status handler): the helper app's connection is opened at the device's
-	/// address; YV is the status it leaves.
+	/// caller (FV's status handler, as a step of the connection's action): the helper app's
+	/// connection is opened at the device's address; YV is the status it leaves.
 	/// </summary>
 	internal class DJ : YMN
 	{

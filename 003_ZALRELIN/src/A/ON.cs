@@ -4,7 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The hub's join to a device that runs the helper app over adb, written from its caller
-	/// (FV's status handler runs it when the adb connection comes online): the helper app's port
+	/// (FV's status handler runs it as a step of the adb connection's action): the helper app's port
 	/// is forwarded and its connection opened for the device's adb serial, tried five times a
 	/// second apart, as the other version's DataConnectTask does; YV is the status it leaves.
 	/// </summary>

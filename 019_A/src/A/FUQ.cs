@@ -2,7 +2,7 @@ namespace A
 {
     /// <summary>
     /// The operation that a connection's FL runs (open LL, the backup's Z, a download sync), and
-    /// Removed, the change that a removed device reports.
+    /// Removed (the name 003's hub gives it), the action in whose task the hub joins its device.
     /// </summary>
     public enum FUQ
     {

@@ -150,9 +150,23 @@ namespace A
             return CUQ.KEN | CUQ.FEN | CUQ.MEN | CUQ.OEN;
         }
 
+        /// <summary>
+        /// Runs the action; once it has run, the status listeners (GQ) are told of it with the task
+        /// it runs in, so that each can run its own step as part of it, and the status they hand
+        /// back (QDB.Result) is the connection's.
+        /// </summary>
         public XJN FL(FUQ action, IntPtr window, SDB options, SyncCompletedHandler handler, object state)
         {
-            return new YMN(new OMN((task, arg) => JL(task, action, window, options)), null, handler, state);
+            return new YMN(new OMN((task, arg) =>
+            {
+                if (!JL(task, action, window, options))
+                    return false;
+                QDB args = new QDB(SQ, task, action);
+                OnStatusChanged(args);
+                if (args.Result != args.I)
+                    SQ = args.Result;
+                return true;
+            }), null, handler, state);
         }
 
         public XJN LW(SyncCompletedHandler handler, object state)

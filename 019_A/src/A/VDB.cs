@@ -9,19 +9,12 @@ namespace A
     /// </summary>
     public class VDB : QDB
     {
-        private readonly GJN task;
         private readonly bool cancelled;
 
         public VDB(GJN task, YUQ status, bool cancelled)
-            : base(status)
+            : base(status, task)
         {
-            this.task = task;
             this.cancelled = cancelled;
-        }
-
-        public GJN Task
-        {
-            get { return task; }
         }
 
         public bool Cancelled

@@ -15,5 +15,8 @@ namespace A
         void TB(int timeout);
         bool BB(XJN task, int waitMaxTime, double progressPercent);
         bool NB(XJN task, double percentAtEnd);
+        // Runs another task as a named step of this one (003's hub runs its join so, on the task
+        // that a connection's status change hands it).
+        bool NB(XJN task, string workName, IAN button, double percentAtEnd);
     }
 }
