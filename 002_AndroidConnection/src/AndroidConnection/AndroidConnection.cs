@@ -19,7 +19,9 @@ using UsbConnectionBase = A.NDB;
 using ConnectionState = A.CUQ;
 using ConnectionStatus = A.YUQ;
 using ConnectionNotification = A.EUQ;
-using StatusKind = A.EUQ;
+// The task's step kind (014 reports its steps with it); it has no waiting-for-device or
+// no-permissions step, so those report the plain step I.
+using StatusKind = A.IAN;
 using OpenMode = A.KUQ;
 using ConnectionKind = A.GUQ;
 using OpenOptions = A.SDB;
@@ -318,7 +320,7 @@ namespace AndroidConnection
 			if (mode == OpenMode.WaitForDevice)
 			{
 				WaitForDeviceTask waitTask = new WaitForDeviceTask(this);
-				return task.BB(waitTask, StringTable.Get(138), IAN.I, 1d);
+				return task.BB(waitTask, StringTable.Get(138), StatusKind.I, 1d);
 			}
 
 			// The serial is resolved before the state is polled, because AdbStateTask queries by
@@ -502,7 +504,7 @@ namespace AndroidConnection
 
 					if (connection.XQ != ConnectionNotification.WaitingForDevice)
 					{
-						SetStatus(StringTable.Get(138), StatusKind.WaitingForDevice);
+						SetStatus(StringTable.Get(138), StatusKind.I, ConnectionNotification.WaitingForDevice);
 					}
 
 					if (!restarted)
@@ -527,12 +529,12 @@ namespace AndroidConnection
 		}
 
 		/// <summary>
-		/// Shows the status as a step of the task and notes it as the connection's notice.
+		/// Shows the status as a step of the task, of its kind, and notes the connection's notice.
 		/// </summary>
-		private void SetStatus(string text, StatusKind kind)
+		private void SetStatus(string text, StatusKind kind, ConnectionNotification notice)
 		{
-			WB(text, IAN.I);
-			connection.XQ = kind;
+			WB(text, kind);
+			connection.XQ = notice;
 		}
 	} // WaitForDeviceTask
 
@@ -624,7 +626,7 @@ namespace AndroidConnection
 							if (connection.XQ != ConnectionNotification.Unauthorized)
 							{
 								usbConnection.SQ = ConnectionStatus.Unauthorized;
-								SetStatus(StringTable.Get(394), StatusKind.Unauthorized);
+								SetStatus(StringTable.Get(394), StatusKind.khn, ConnectionNotification.Unauthorized);
 							}
 							return false;
 						}
@@ -634,7 +636,7 @@ namespace AndroidConnection
 						if (connection.XQ != ConnectionNotification.NoPermissions)
 						{
 							AdbCommands.Reset(this);
-							SetStatus(StringTable.Get(415), StatusKind.NoPermissions);
+							SetStatus(StringTable.Get(415), StatusKind.I, ConnectionNotification.NoPermissions);
 						}
 						break;
 				}
@@ -645,7 +647,7 @@ namespace AndroidConnection
 				{
 					online = true;
 					connection.SQ = ConnectionStatus.Connected;
-					SetStatus(StringTable.Get(447), StatusKind.None);
+					SetStatus(StringTable.Get(447), StatusKind.connected, ConnectionNotification.None);
 					ReadDeviceProperties();
 					break;
 				}
@@ -789,7 +791,7 @@ namespace AndroidConnection
 					connection.SQ = ConnectionStatus.Unauthorized;
 					if (connection.XQ != ConnectionNotification.Unauthorized)
 					{
-						SetStatus(StringTable.Get(394), StatusKind.Unauthorized);
+						SetStatus(StringTable.Get(394), StatusKind.khn, ConnectionNotification.Unauthorized);
 						((KMN)e.Task).YB(false);
 					}
 					break;
@@ -804,7 +806,7 @@ namespace AndroidConnection
 						connection.SQ = ConnectionStatus.NoPermissions;
 						if (connection.XQ != ConnectionNotification.NoPermissions)
 						{
-							SetStatus(StringTable.Get(415), StatusKind.NoPermissions);
+							SetStatus(StringTable.Get(415), StatusKind.I, ConnectionNotification.NoPermissions);
 						}
 					}
 					break;
@@ -877,12 +879,12 @@ namespace AndroidConnection
 		private AndroidDeviceInfo Device { get { return (AndroidDeviceInfo)connection.DB; } }
 
 		/// <summary>
-		/// Shows the status as a step of the task and notes it as the connection's notice.
+		/// Shows the status as a step of the task, of its kind, and notes the connection's notice.
 		/// </summary>
-		private void SetStatus(string text, StatusKind kind)
+		private void SetStatus(string text, StatusKind kind, ConnectionNotification notice)
 		{
-			WB(text, IAN.I);
-			connection.XQ = kind;
+			WB(text, kind);
+			connection.XQ = notice;
 		}
 	} // AdbStateTask
 
