@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace MonoMac.Foundation
 {
-    /// <summary>Selects the constructor that makes no native object yet.</summary>
+    /// <summary>Selects the constructor that allocates the native object without initializing it.</summary>
     public sealed class NSObjectFlag
     {
         public static readonly NSObjectFlag Empty = new NSObjectFlag();
@@ -20,8 +20,10 @@ namespace MonoMac.Foundation
     {
         private IntPtr handle;
 
+        /// <summary>Allocates an instance of the object's class (ClassHandle); its init is the caller's.</summary>
         public NSObject(NSObjectFlag flag)
         {
+            handle = ObjCRuntime.Runtime.objc_msgSend(ClassHandle, ObjCRuntime.Selector.GetHandle("alloc"));
         }
 
         public NSObject(IntPtr handle)
@@ -34,14 +36,17 @@ namespace MonoMac.Foundation
             get { return handle; }
         }
 
-        /// <summary>The address of the (receiver, superclass) pair that objc_msgSendSuper takes.</summary>
+        /// <summary>
+        /// The address of the (receiver, class) pair that objc_msgSendSuper takes; the lookup starts
+        /// at the object's class itself, so only a managed subclass's overrides are skipped.
+        /// </summary>
         public IntPtr SuperHandle
         {
             get
             {
                 IntPtr pair = Marshal.AllocHGlobal(2 * IntPtr.Size);
                 Marshal.WriteIntPtr(pair, handle);
-                Marshal.WriteIntPtr(pair, IntPtr.Size, ObjCRuntime.Class.GetSuperclass(ClassHandle));
+                Marshal.WriteIntPtr(pair, IntPtr.Size, ClassHandle);
                 return pair;
             }
         }

@@ -23,11 +23,6 @@ namespace MonoMac.ObjCRuntime
         {
             return Runtime.objc_getClass(name);
         }
-
-        internal static IntPtr GetSuperclass(IntPtr cls)
-        {
-            return Runtime.class_getSuperclass(cls);
-        }
     }
 
     public static class Runtime
@@ -39,9 +34,6 @@ namespace MonoMac.ObjCRuntime
 
         [DllImport(ObjC)]
         internal static extern IntPtr objc_getClass(string name);
-
-        [DllImport(ObjC)]
-        internal static extern IntPtr class_getSuperclass(IntPtr cls);
 
         [DllImport(ObjC)]
         internal static extern IntPtr objc_msgSend(IntPtr receiver, IntPtr selector);
