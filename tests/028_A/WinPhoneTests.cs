@@ -89,6 +89,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void A_contact_saved_on_its_own_tells_its_handler_the_outcome()
+		{
+			RRP ann = WDI.I().BW.EJ.Z("Ann", "5550101", "ann@example.org");
+			ZALRELIN.Device.SyncItemCompletedEventArgs heard = null;
+			((WRN)ann).LL((sender, e) => heard = e, null);
+			Assert.Equal(PRN.Failed, heard?.Result);
+		}
+
+		[Fact]
 		public void The_contact_labels_are_the_fixed_table_known_by_id_and_kind()
 		{
 			BRP labels = WDI.I().BW.UT;

@@ -5,8 +5,7 @@ namespace A
 {
     /// <summary>
     /// Base for item helpers; LL returns a task that is built with a false flag: an item does not
-    /// sync on its own, and the item handler is not called (no task built with its outcome reports
-    /// items).
+    /// sync on its own, and the item handler hears that outcome.
     /// </summary>
     internal abstract class DWI<TItem> : XKQ<TItem> where TItem : class, ICloneable, new()
     {
@@ -16,7 +15,7 @@ namespace A
 
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler handler, object state)
         {
-            return new VJN(false, null, state);
+            return new VJN(false, handler, state);
         }
     }
 
