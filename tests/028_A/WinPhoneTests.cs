@@ -98,6 +98,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void A_label_added_is_kept_when_the_labels_are_saved()
+		{
+			BRP labels = WDI.I().BW.UT;
+			VRP pet = labels.Z(23, "Pet", "Pet", PRP.Number, ORP.User);
+			Assert.True(((FIN)labels).LL(null, null).VB());
+			Assert.Contains(pet, (System.Collections.Generic.IEnumerable<VRP>)labels);
+		}
+
+		[Fact]
 		public void The_contact_labels_are_the_fixed_table_known_by_id_and_kind()
 		{
 			BRP labels = WDI.I().BW.UT;

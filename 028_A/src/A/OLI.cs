@@ -35,7 +35,7 @@ namespace A
 
 		protected override bool PA (YMN request, object state)
 		{
-			return this.SA (request, state);
+			return true;
 		}
 
 		public RRP Z ()

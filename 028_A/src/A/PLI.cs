@@ -34,7 +34,7 @@ namespace A
 
 		protected override bool PA (YMN request, object state)
 		{
-			return this.SA (request, state);
+			return true;
 		}
 
 		/// <summary>

@@ -226,16 +226,16 @@ namespace A
         }
 
         /// <summary>
-        /// Loading the media is the download that I starts.
+        /// The write: as the upload NW returns null, nothing is written and the task fails.
         /// </summary>
         public XJN LL(ZALRELIN.Device.SyncCompletedHandler handler, ZALRELIN.Device.SyncItemCompletedHandler itemHandler, object state)
         {
-            return I(handler, state);
+            return new VJN(false, handler, state);
         }
 
         public XJN LL(ZALRELIN.Device.SyncCompletedHandler handler, object state)
         {
-            return I(handler, state);
+            return new VJN(false, handler, state);
         }
 
         public UIN WL { get { return UIN.I; } }

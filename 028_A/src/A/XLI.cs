@@ -26,7 +26,7 @@ namespace A
 
 		protected override bool PA (YMN request, object state)
 		{
-			return this.SA (request, state);
+			return true;
 		}
 
 		public VRP Z (int id, string key, string name, PRP kind, ORP source)
