@@ -159,7 +159,7 @@ namespace A
 
         public NNP TW
         {
-            get { return NNP.I; }
+            get { return NNP.MediaSync; }
         }
 
         protected bool DownloadChanges(YMN task, object state)
