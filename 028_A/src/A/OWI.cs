@@ -127,8 +127,8 @@ namespace A
 		string WNP.WI { get { throw Missing(); } set { throw Missing(); } }
 		string WNP.QI { get { throw Missing(); } set { throw Missing(); } }
 		int WNP.BI { get { throw Missing(); } set { throw Missing(); } }
-		string CXP.HL { get { throw Missing(); } }
-		string CXP.ZL { get { throw Missing(); } }
+		string CXP.HL { get { return this.QT.Extension; } }
+		string CXP.ZL { get { return this.QT.MimeType; } }
 		XJN CXP.FL(GDN I, System.Drawing.Size Z, ZALRELIN.Device.SyncCompletedHandler DL, object LL) { throw Missing(); }
 		XJN CXP.UL(KDN I, ZALRELIN.Device.SyncCompletedHandler Z, object DL) { throw Missing(); }
 		double IXVONO.FN { get { throw Missing(); } }
