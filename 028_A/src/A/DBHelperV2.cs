@@ -154,7 +154,7 @@ namespace A
 
         public bool EL(string path)
         {
-            throw new NotSupportedException();
+            return Directory.Exists(path);
         }
 
         public XJN BL(GDN target, string path, System.Drawing.Size size, ZALRELIN.Device.SyncCompletedHandler handler, object state)
