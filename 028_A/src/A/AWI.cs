@@ -3,8 +3,8 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// The phone's application list (WmRapiConnection.HL).
-	/// Written to fail plainly: no file shows how a Windows Phone's applications are read.
+	/// The phone's photo service (WmRapiConnection.HL, photos as in 005 and 003).
+	/// Written to fail plainly: no file shows how a Windows Phone's photos are read.
 	/// </summary>
 	internal class AWI : XAP
 	{
@@ -31,7 +31,7 @@ namespace A
 
 		private static Exception Missing ()
 		{
-			return new NotSupportedException ("AWI: no file shows how a Windows Phone's applications are read.");
+			return new NotSupportedException ("AWI: no file shows how a Windows Phone's photos are read.");
 		}
 	}
 }
