@@ -18,7 +18,7 @@ namespace Tests
 				TWN time = new TWN();
 				DateTime sent = new DateTime(2024, 3, 1, 10, 20, 30, DateTimeKind.Local);
 				NativeDataHelper.ToSystemTime(sent, ref time);
-				// Low nibble 1: the text is read; third nibble 2: the message was sent.
+				// Low nibble 1: the text is read; third nibble 2: the message waits in the outbox.
 				FWN record = new FWN { Z = 0x0201, DL = 10, al = text, ao = time };
 				OQN id = new OQN { Z = 4, DL = 42, LL = 3, bo = idBytes };
 
@@ -28,7 +28,7 @@ namespace Tests
 				Assert.Equal("Hello", message.DJ);
 				Assert.Equal(string.Empty, message.CM);
 				Assert.Equal(sent, message.WJ);
-				Assert.Equal(VTP.Sent, message.QJ);
+				Assert.Equal(VTP.Pending, message.QJ);
 				Assert.Equal(LTP.SMS, message.LJ);
 				Assert.Equal(4, message.BZ);
 				Assert.Equal(42, message.IU);

@@ -79,7 +79,7 @@ namespace A
 			{
 				case 2:
 				case 9:
-					this.QJ = VTP.Sent;
+					this.QJ = VTP.Pending;
 					break;
 				case 4:
 					this.PJ = false;
@@ -88,13 +88,13 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Draft;
+					this.QJ = VTP.Sent;
 					break;
 				case 7:
-					this.QJ = VTP.Pending;
+					this.QJ = VTP.Draft;
 					break;
 				case 12:
-					this.QJ = VTP.Sending;
+					this.QJ = VTP.Fail;
 					break;
 			}
 
@@ -139,7 +139,7 @@ namespace A
 			switch (AWN.GetThirdNibble(record.Z))
 			{
 				case 2:
-					this.QJ = VTP.Sent;
+					this.QJ = VTP.Pending;
 					break;
 				case 4:
 					this.PJ = false;
@@ -148,16 +148,16 @@ namespace A
 					this.PJ = true;
 					break;
 				case 6:
-					this.QJ = VTP.Draft;
-					break;
-				case 7:
-					this.QJ = VTP.Pending;
-					break;
-				case 9:
 					this.QJ = VTP.Sent;
 					break;
+				case 7:
+					this.QJ = VTP.Draft;
+					break;
+				case 9:
+					this.QJ = VTP.Pending;
+					break;
 				case 12:
-					this.QJ = VTP.Sending;
+					this.QJ = VTP.Fail;
 					break;
 			}
 
@@ -228,11 +228,11 @@ namespace A
 				case 4:
 					return VTP.InBox;
 				case 2:
-					return VTP.Pending;
-				case 3:
-					return VTP.Sent;
-				case 5:
 					return VTP.Draft;
+				case 3:
+					return VTP.Pending;
+				case 5:
+					return VTP.Sent;
 				default:
 					return VTP.InBox;
 			}
@@ -261,7 +261,7 @@ namespace A
 		{
 			((KMN)result).IW(0);
 
-			this.QJ = VTP.Sending;
+			this.QJ = VTP.Fail;
 
 			List<BON> folders;
 			LON reader = new LON(this.store.Owner.JU.VW.DB.PY, 4);
@@ -298,7 +298,7 @@ namespace A
 			this.DH();
 
 			((KMN)result).IW(100);
-			this.QJ = VTP.Sent;
+			this.QJ = VTP.Pending;
 			return true;
 		}
 
