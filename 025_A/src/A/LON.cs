@@ -7,8 +7,9 @@ namespace A
 {
 	/// <summary>
 	/// One of the phone's data stores, opened on the phone's serial number through the data-access
-	/// library (WQN.OpenCA, its kind as the callers number them: 1 contacts, 4 messages, 5 the third
-	/// store the storage counter reads) and closed when disposed (CloseCA). QL lists its folders, ny
+	/// library (WQN.OpenCA, its kind as the callers number them: 1 contacts, 4 text messages, 5 MMS,
+	/// as the readable MessageStore opens them) and closed when disposed (CloseCA); Open changes to
+	/// the store of another kind. QL lists its folders, ny
 	/// counts its items, DL receives a read's progress. As a contact store connection (WON) it adds
 	/// (LL), changes (DL) and deletes (Delete) a contact from its native record (JVN.JU) and tells
 	/// Written of each write; WL releases it unless BL keeps it open. A failed native call throws XON
@@ -19,11 +20,27 @@ namespace A
 	{
 		protected nint session;
 		private List<BON> folders = new List<BON>();
+		private string serialNumber;
+		private int kind;
 
 		public LON(string serialNumber, int kind)
 		{
-			int version = ConnApiNative.ApiVersion;
-			Check(WQN.OpenCA(serialNumber, ref version, kind, out session));
+			this.serialNumber = serialNumber;
+			Open(kind);
+		}
+
+		/// <summary>
+		/// Opens the store of the kind, closing the one open unless it is that kind.
+		/// </summary>
+		protected void Open(int kind)
+		{
+			if (kind != this.kind)
+			{
+				Dispose();
+				this.kind = kind;
+				int version = ConnApiNative.ApiVersion;
+				Check(WQN.OpenCA(serialNumber, ref version, kind, out session));
+			}
 		}
 
 		/// <summary>

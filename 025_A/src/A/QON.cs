@@ -6,21 +6,26 @@ using DevicesUtilities;
 namespace A
 {
 	/// <summary>
-	/// The phone's message store (LON of kind 4, as the storage counter and the message item open it)
-	/// for one kind of message: DL(first, count) reads that many messages from the first as items,
-	/// an MMS from its record with a payload (UWN), any other kind from its record with a text (FWN),
-	/// reporting its progress in the first half (0 to 50); DL(kind) sets the kind read next. No file
-	/// shows the library's record type numbers: 0 is passed.
+	/// The phone's message store for one kind of message, as the readable MessageStore.SetType opens
+	/// it: the texts are store 4, the MMS store 5, another kind names no store (0). DL(first, count)
+	/// reads that many messages from the first as items, an MMS from its record with a payload (UWN),
+	/// any other kind from its record with a text (FWN), reporting its progress in the first half (0
+	/// to 50); DL(kind) opens the store of the kind read next. No file shows the library's record
+	/// type numbers: 0 is passed.
 	/// </summary>
 	internal class QON : LON
 	{
-		private const int MessageStore = 4;
 		private LTP kind;
 
 		public QON(YMP device, LTP kind)
-			: base(device.VW.DB.PY, MessageStore)
+			: base(device.VW.DB.PY, Store(kind))
 		{
 			this.kind = kind;
+		}
+
+		private static int Store(LTP kind)
+		{
+			return kind == LTP.SMS ? 4 : kind == LTP.MMS ? 5 : 0;
 		}
 
 		public QON(KPN library, LTP kind)
@@ -30,6 +35,7 @@ namespace A
 
 		public new void DL(LTP kind)
 		{
+			Open(Store(kind));
 			this.kind = kind;
 		}
 
