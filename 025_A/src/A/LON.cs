@@ -13,8 +13,9 @@ namespace A
 	/// counts its items, DL receives a read's progress. As a contact store connection (WON) it adds
 	/// (LL), changes (DL) and deletes (Delete) a contact from its native record (JVN.JU) and tells
 	/// Written of each write; WL releases it unless BL keeps it open. A failed native call throws XON
-	/// with its result. No file shows the library's operation modes, filters, sort orders or record
-	/// type numbers: 0 is passed.
+	/// with its result. It passes what the readable twins (AliasNetworkAdapter, ItemStore,
+	/// MessageStore) pass: version 1 to open a store, record format 1 to write an item; no file
+	/// shows the library's operation modes, filters or sort orders: 0 is passed.
 	/// </summary>
 	internal class LON : IDisposable, WON
 	{
@@ -38,7 +39,7 @@ namespace A
 			{
 				Dispose();
 				this.kind = kind;
-				int version = ConnApiNative.ApiVersion;
+				int version = 1;
 				Check(WQN.OpenCA(serialNumber, ref version, kind, out session));
 			}
 		}
@@ -174,7 +175,7 @@ namespace A
 			EWN record = contact.JU();
 			try
 			{
-				return Run(item, status, delegate(nint operation, ref OQN id) { return WQN.WriteItem(operation, ref id, 0, 0, ref record); });
+				return Run(item, status, delegate(nint operation, ref OQN id) { return WQN.WriteItem(operation, ref id, 0, 1, ref record); });
 			}
 			finally
 			{

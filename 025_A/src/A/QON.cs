@@ -10,8 +10,8 @@ namespace A
 	/// it: the texts are store 4, the MMS store 5, another kind names no store (0). DL(first, count)
 	/// reads that many messages from the first as items, an MMS from its record with a payload (UWN),
 	/// any other kind from its record with a text (FWN), reporting its progress in the first half (0
-	/// to 50); DL(kind) opens the store of the kind read next. No file shows the library's record
-	/// type numbers: 0 is passed.
+	/// to 50); DL(kind) opens the store of the kind read next. A record is read in format 1 and freed
+	/// on the store with 1, as the readable MessageStore reads and frees it.
 	/// </summary>
 	internal class QON : LON
 	{
@@ -62,28 +62,28 @@ namespace A
 			{
 				UWN record = default(UWN);
 				record.I = Marshal.SizeOf(typeof(UWN));
-				Check(WQN.ReadItem(operation, ref id, 0, 0, ref record));
+				Check(WQN.ReadItem(operation, ref id, 0, 1, ref record));
 				try
 				{
 					return new GPN(record, id);
 				}
 				finally
 				{
-					WQN.FreeItemData(operation, 0, ref record);
+					WQN.FreeItemData(session, 1, ref record);
 				}
 			}
 			else
 			{
 				FWN record = default(FWN);
 				record.I = Marshal.SizeOf(typeof(FWN));
-				Check(WQN.ReadItem(operation, ref id, 0, 0, ref record));
+				Check(WQN.ReadItem(operation, ref id, 0, 1, ref record));
 				try
 				{
 					return new GPN(record, id);
 				}
 				finally
 				{
-					WQN.FreeItemData(operation, 0, ref record);
+					WQN.FreeItemData(session, 1, ref record);
 				}
 			}
 		}
