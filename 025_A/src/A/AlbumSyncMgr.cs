@@ -789,8 +789,8 @@ namespace A {
 			try {
 				( query as LON).DL = new CVN(task.IW);
 
-				// Fetches a single page (offset 0, count 50), so at most that many items are
-				// grouped; the query's own progress fills the first half.
+				// Reads every folder of the store; the query's own progress stays in the first
+				// half.
 				List < GPN > items = query.DL(0, 50);
 				(task as KMN).IW(50);
 
@@ -1038,8 +1038,8 @@ namespace A {
 			try {
 				QON query = new QON(this.group.Owner, LTP.SMS);
 				(query as LON).DL = new CVN(task.IW);
-				// The first page is read and then ignored; only the second page (offset 25, count
-				// 50) fills the list.
+				// The query keeps one list: the texts (progress from 0 over 25) and then the MMS
+				// (from 25 over 50) both fill it.
 				List<GPN> firstPage = query.DL(0, 25);
 				query.DL(LTP.MMS);
 				List<GPN> items = query.DL(25, 50);

@@ -9,13 +9,13 @@ namespace A
 	/// One of the phone's data stores, opened on the phone's serial number through the data-access
 	/// library (WQN.OpenCA, its kind as the callers number them: 1 contacts, 4 text messages, 5 MMS,
 	/// as the readable MessageStore opens them) and closed when disposed (CloseCA); Open changes to
-	/// the store of another kind. QL lists its folders, ny
-	/// counts its items, DL receives a read's progress. As a contact store connection (WON) it adds
-	/// (LL), changes (DL) and deletes (Delete) a contact from its native record (JVN.JU) and tells
-	/// Written of each write; WL releases it unless BL keeps it open. A failed native call throws XON
-	/// with its result. It passes what the readable twins (AliasNetworkAdapter, ItemStore,
-	/// MessageStore) pass: version 1 to open a store, record format 1 to write an item; no file
-	/// shows the library's operation modes, filters or sort orders: 0 is passed.
+	/// the store of another kind. QL lists its folders, ny counts its items, DL receives a read's
+	/// progress. As a contact store connection (WON) it adds (LL), changes (DL) and deletes (Delete)
+	/// a contact from its native record (JVN.JU) and tells Written of each write; WL releases it
+	/// unless BL keeps it open. A failed native call throws XON with its result. It passes what the
+	/// readable twins (AliasNetworkAdapter, ItemStore, MessageStore) pass: version 1 to open a store,
+	/// a folder's id to list its items on the store's handle, record format 1 to write an item; no
+	/// file shows the library's operation modes or sort orders: 0 is passed.
 	/// </summary>
 	internal class LON : IDisposable, WON
 	{
@@ -79,18 +79,53 @@ namespace A
 		/// </summary>
 		public void QL(int first, int count)
 		{
+			ReadTree(delegate(VQN root)
+			{
+				folders.Clear();
+				List<VQN> children = Children(root);
+				for (int index = first; index < children.Count && index < first + count; index++)
+				{
+					folders.Add(new BON(children[index].Z, children[index].DL));
+				}
+			});
+		}
+
+		/// <summary>
+		/// The number of items in the store's folders, as the readable AliasNetworkAdapter counts
+		/// them: the message stores (4, 5) leave their root folder's own items out.
+		/// </summary>
+		public int ny()
+		{
+			int count = 0;
+			ReadTree(delegate(VQN root) { count = Count(root); });
+			return count;
+		}
+
+		private int Count(VQN folder)
+		{
+			int count = 0;
+			foreach (VQN child in Children(folder))
+			{
+				count += Count(child);
+			}
+			if (!((kind == 4 || kind == 5) && folder.Z == 0))
+			{
+				ReadIds(folder.Z, delegate(nint operation, PQN list) { count += list.Z; });
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// Hands the store's folder tree (its root folder) to use, then frees it.
+		/// </summary>
+		protected void ReadTree(Action<VQN> use)
+		{
 			VQN info = default(VQN);
 			info.I = Marshal.SizeOf(typeof(VQN));
 			Check(WQN.GetFolderInfo(session, ref info));
 			try
 			{
-				folders.Clear();
-				int size = Marshal.SizeOf(typeof(VQN));
-				for (int index = first; index < info.LL && index < first + count; index++)
-				{
-					VQN folder = (VQN)Marshal.PtrToStructure(info.WL + index * size, typeof(VQN));
-					folders.Add(new BON(folder.Z, folder.DL));
-				}
+				use(info);
 			}
 			finally
 			{
@@ -99,39 +134,44 @@ namespace A
 		}
 
 		/// <summary>
-		/// The number of items in the store.
+		/// The subfolders of a folder of the tree.
 		/// </summary>
-		public int ny()
+		protected static List<VQN> Children(VQN folder)
 		{
-			int count = 0;
-			ReadIds(delegate(nint operation, PQN list) { count = list.Z; });
-			return count;
+			List<VQN> children = new List<VQN>();
+			int size = Marshal.SizeOf(typeof(VQN));
+			for (int index = 0; index < folder.LL; index++)
+			{
+				children.Add((VQN)Marshal.PtrToStructure(folder.WL + index * size, typeof(VQN)));
+			}
+			return children;
 		}
 
 		/// <summary>
-		/// Hands the store's item id list to use within one operation, then frees it.
+		/// Hands one folder's item id list, asked on the store's handle with the folder's id as the
+		/// readable AliasNetworkAdapter asks it, to use within one operation, then frees it.
 		/// </summary>
-		protected void ReadIds(Action<nint, PQN> use)
+		protected void ReadIds(int folder, Action<nint, PQN> use)
 		{
-			nint operation;
-			Check(WQN.BeginOperation(session, 0, out operation));
+			PQN list = default(PQN);
+			list.I = Marshal.SizeOf(typeof(PQN));
+			Check(WQN.GetIDList(session, folder, 0, ref list));
 			try
 			{
-				PQN list = default(PQN);
-				list.I = Marshal.SizeOf(typeof(PQN));
-				Check(WQN.GetIDList(operation, 0, 0, ref list));
+				nint operation;
+				Check(WQN.BeginOperation(session, 0, out operation));
 				try
 				{
 					use(operation, list);
 				}
 				finally
 				{
-					WQN.FreeIdListStructure(ref list);
+					WQN.EndOperation(operation);
 				}
 			}
 			finally
 			{
-				WQN.EndOperation(operation);
+				WQN.FreeIdListStructure(ref list);
 			}
 		}
 

@@ -7,15 +7,17 @@ namespace A
 {
 	/// <summary>
 	/// The phone's message store for one kind of message, as the readable MessageStore.SetType opens
-	/// it: the texts are store 4, the MMS store 5, another kind names no store (0). DL(first, count)
-	/// reads that many messages from the first as items, an MMS from its record with a payload (UWN),
-	/// any other kind from its record with a text (FWN), reporting its progress in the first half (0
-	/// to 50); DL(kind) opens the store of the kind read next. A record is read in format 1 and freed
-	/// on the store with 1, as the readable MessageStore reads and frees it.
+	/// it: the texts are store 4, the MMS store 5, another kind names no store (0). DL(start, range)
+	/// reads the messages of every folder of the store as items, an MMS from its record with a
+	/// payload (UWN), any other kind from its record with a text (FWN), into the one list it keeps
+	/// across calls and returns (MessageStore.GetMessages), reporting its progress over the range
+	/// from the start, halved; DL(kind) opens the store of the kind read next. A record is read in
+	/// format 1 and freed on the store with 1, as the readable MessageStore reads and frees it.
 	/// </summary>
 	internal class QON : LON
 	{
 		private LTP kind;
+		private List<GPN> items = new List<GPN>();
 
 		public QON(YMP device, LTP kind)
 			: base(device.VW.DB.PY, Store(kind))
@@ -39,21 +41,44 @@ namespace A
 			this.kind = kind;
 		}
 
-		public new List<GPN> DL(int first, int count)
+		public new List<GPN> DL(int start, int range)
 		{
-			List<GPN> items = new List<GPN>();
-			ReadIds(delegate(nint operation, PQN list)
+			ReadTree(delegate(VQN root) { Load(root, start, range); });
+			return items;
+		}
+
+		/// <summary>
+		/// Reads each subfolder over an even part of what the folder's own share leaves of the range,
+		/// then the folder's own messages, reporting (index * range / count + start) / 2 as they come,
+		/// as the readable AliasNetworkAdapter.LoadFolder and ReadFolder do.
+		/// </summary>
+		private void Load(VQN folder, int start, int range)
+		{
+			List<VQN> children = Children(folder);
+			int remaining = range - range / (children.Count + 1);
+			for (int index = 0; index < children.Count; index++)
+			{
+				int part = remaining / (children.Count - index);
+				remaining -= part;
+				Load(children[index], start, part);
+				start += part;
+			}
+			ReadIds(folder.Z, delegate(nint operation, PQN list)
 			{
 				int size = Marshal.SizeOf(typeof(OQN));
-				int last = Math.Min(list.Z, first + count);
-				for (int index = first; index < last; index++)
+				int last = 0;
+				for (int index = 0; index < list.Z; index++)
 				{
 					OQN id = (OQN)Marshal.PtrToStructure(list.DL + index * size, typeof(OQN));
 					items.Add(Read(operation, id));
-					Report((index - first + 1) * 50 / (last - first));
+					int progress = (index * range / list.Z + start) / 2;
+					if (progress != last)
+					{
+						Report(progress);
+						last = progress;
+					}
 				}
 			});
-			return items;
 		}
 
 		private GPN Read(nint operation, OQN id)

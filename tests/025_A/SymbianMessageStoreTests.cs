@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using A;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// 025_A's message store (QON) against the data-access library's stand-in (stubs/Symbian/daapi.c),
+	/// which keeps each phone's stores as files in a folder of its own in the folder SYMBIAN_STORES names.
+	/// </summary>
+	public class SymbianMessageStoreTests : IDisposable
+	{
+		const string Serial = "S60";
+		readonly string stores = Path.Combine(Path.GetTempPath(), "025-" + Guid.NewGuid().ToString("N"));
+		readonly YMP phone = (YMP)new Phone(typeof(YMP)).GetTransparentProxy();
+
+		/// <summary>A phone whose connection's device node has the serial number (VW.DB.PY).</summary>
+		class Phone : RealProxy
+		{
+			public Phone(Type type) : base(type) { }
+
+			public override IMessage Invoke(IMessage message)
+			{
+				IMethodCallMessage call = (IMethodCallMessage)message;
+				Type type = ((MethodInfo)call.MethodBase).ReturnType;
+				return new ReturnMessage(type == typeof(string) ? Serial : new Phone(type).GetTransparentProxy(), null, 0, call.LogicalCallContext, call);
+			}
+		}
+
+		public SymbianMessageStoreTests()
+		{
+			Directory.CreateDirectory(Path.Combine(stores, Serial));
+			Environment.SetEnvironmentVariable("SYMBIAN_STORES", stores);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(stores, true);
+		}
+
+		void Store(int kind, params string[] lines)
+		{
+			File.WriteAllLines(Path.Combine(stores, Serial, kind + ".txt"), lines);
+		}
+
+		[Fact]
+		public void Messages_of_every_folder_are_read_with_their_states()
+		{
+			// Third nibble 7: a draft; 6: sent.
+			Store(4, "folder\t2\t0\tDrafts", "folder\t5\t0\tSent",
+				"message\t2\t11\t0x0701\t2024-03-01 09:20:30\t\tSee you at noon",
+				"message\t5\t12\t0x0601\t2024-03-02 18:00:00\t\tOn my way");
+			using (QON store = new QON(phone, LTP.SMS))
+			{
+				List<GPN> messages = store.DL(0, 50);
+				Assert.Equal(new[] { "See you at noon", "On my way" }, messages.Select(message => message.DJ).ToArray());
+				Assert.Equal(new[] { 2, 5 }, messages.Select(message => message.BZ).ToArray());
+				Assert.Equal(new[] { VTP.Draft, VTP.Sent }, messages.Select(message => message.QJ).ToArray());
+			}
+		}
+	}
+}
