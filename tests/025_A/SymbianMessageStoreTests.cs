@@ -64,5 +64,26 @@ namespace Tests
 				Assert.Equal(new[] { VTP.Draft, VTP.Sent }, messages.Select(message => message.QJ).ToArray());
 			}
 		}
+
+		[Fact]
+		public void A_message_written_to_the_store_is_read_back()
+		{
+			Store(4, "folder\t2\t0\tDrafts");
+			GPN draft = new EPN(null, 0, string.Empty).IG.Z(LTP.SMS, string.Empty, "Back at six");
+			draft.BZ = 2;
+			using (QON store = new QON(phone, LTP.SMS))
+			{
+				Assert.True(store.LL(draft));
+			}
+			using (QON store = new QON(phone, LTP.SMS))
+			{
+				GPN message = Assert.Single(store.DL(0, 50));
+				Assert.Equal("Back at six", message.DJ);
+				Assert.Equal(2, message.BZ);
+				Assert.Equal(VTP.Draft, message.QJ);
+				// The record carries the time to the second.
+				Assert.Equal(draft.WJ.AddTicks(-draft.WJ.Ticks % TimeSpan.TicksPerSecond), message.WJ);
+			}
+		}
 	}
 }

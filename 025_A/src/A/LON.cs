@@ -223,13 +223,13 @@ namespace A
 			}
 		}
 
-		private delegate int ItemCall(nint operation, ref OQN id);
+		protected delegate int ItemCall(nint operation, ref OQN id);
 
 		/// <summary>
 		/// Runs one call on the item's id (its folder BZ, id IU and raw id bytes RU) within one
 		/// operation, commits it, and tells Written with the id as the store gave it back.
 		/// </summary>
-		private bool Run(VON item, DON status, ItemCall call)
+		protected bool Run(VON item, DON status, ItemCall call)
 		{
 			byte[] raw = item.RU ?? new byte[0];
 			OQN id = default(OQN);

@@ -114,11 +114,106 @@ namespace A
 		}
 
 		/// <summary>
-		/// Writing a message: no file shows how its native record is built from the item.
+		/// Writes a message as the readable MessageStore.WriteSms and WriteMms build it, in record
+		/// format 1: in its flags type 1 (the low nibble, which GPN reads for a text), encoding 64
+		/// (the high nibble, the one AWN setter that takes a value in place), priority 3 (the fourth
+		/// nibble, the setter left) and its status (the third nibble, which GPN reads: 5 read, 4
+		/// unread, or 2 outbox, 6 sent, 7 draft, 12 failed); its number (CM) as the one recipient; a
+		/// text in UTF-16 with its length in bytes and its time (the current one when it has none);
+		/// an MMS its payload when it has a text, and the current time.
 		/// </summary>
 		public bool LL(GPN item)
 		{
-			throw new NotSupportedException("how a message is written to the phone's store (its UWN/FWN record built from the item) is shown by no file");
+			int flags = 0;
+			AWN.SetLowNibble(ref flags, 1);
+			AWN.SetHighNibble(ref flags, 64);
+			AWN.SetFourthNibble(ref flags, 3);
+			int status = item.PJ ? 5 : 4;
+			switch (item.QJ)
+			{
+				case VTP.Pending:
+					status = 2;
+					break;
+				case VTP.Sent:
+					status = 6;
+					break;
+				case VTP.Draft:
+					status = 7;
+					break;
+				case VTP.Fail:
+					status = 12;
+					break;
+			}
+			AWN.SetThirdNibble(ref flags, status);
+			IntPtr names = string.IsNullOrEmpty(item.CM) ? IntPtr.Zero : NativeDataHelper.CreateStringArray(new string[] { item.CM });
+			IntPtr data = IntPtr.Zero;
+			try
+			{
+				if (kind == LTP.MMS)
+				{
+					UWN record = default(UWN);
+					record.I = Marshal.SizeOf(typeof(UWN));
+					record.Z = flags;
+					record.aq = (byte)(names == IntPtr.Zero ? 0 : 1);
+					record.ar = names;
+					if (!string.IsNullOrEmpty(item.DJ))
+					{
+						record.DL = item.MMSData.Length;
+						record.au = data = Marshal.AllocCoTaskMem(record.DL);
+						Marshal.Copy(item.MMSData, 0, data, record.DL);
+					}
+					NativeDataHelper.SetCurrentTime(ref record.at);
+					return Write(item, record);
+				}
+				FWN text = default(FWN);
+				text.I = Marshal.SizeOf(typeof(FWN));
+				text.Z = flags;
+				text.am = (byte)(names == IntPtr.Zero ? 0 : 1);
+				text.an = names;
+				if (!string.IsNullOrEmpty(item.DJ))
+				{
+					text.DL = item.DJ.Length * 2;
+					text.al = data = Marshal.StringToCoTaskMemUni(item.DJ);
+				}
+				if (item.WJ == DateTime.MinValue)
+				{
+					NativeDataHelper.SetCurrentTime(ref text.ao);
+				}
+				else
+				{
+					NativeDataHelper.ToSystemTime(item.WJ, ref text.ao);
+				}
+				return Write(item, text);
+			}
+			finally
+			{
+				if (data != IntPtr.Zero)
+				{
+					Marshal.FreeCoTaskMem(data);
+				}
+				if (names != IntPtr.Zero)
+				{
+					Marshal.FreeCoTaskMem(names);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes the record, copied into a buffer, on the message's id (the readable
+		/// AliasNetworkAdapter.Write(StoreEntry, object)).
+		/// </summary>
+		private bool Write(GPN item, object record)
+		{
+			IntPtr buffer = Marshal.AllocCoTaskMem(Marshal.SizeOf(record));
+			try
+			{
+				Marshal.StructureToPtr(record, buffer, false);
+				return Run(item, DON.I, delegate(nint operation, ref OQN id) { return WQN.WriteItem(operation, ref id, 0, 1, buffer); });
+			}
+			finally
+			{
+				Marshal.FreeCoTaskMem(buffer);
+			}
 		}
 	}
 }
