@@ -110,11 +110,18 @@ namespace A
 		}
 
 		/// <summary>
-		/// Reloads the entry's numbers (JJ, VQ): no file shows where the phone keeps them.
+		/// Fills the entry's contacts (JJ, VQ) from its numbers, as 003's conversation and 005's thread
+		/// fill theirs: each number with no name, since no contact list of the phone is read here.
 		/// </summary>
 		internal void JU()
 		{
-			throw new NotSupportedException("where the phone keeps a message entry's numbers is shown by no file");
+			BTP[] contacts = new BTP[this.QT.lw.Length];
+			for (nuint index = 0; index < BTPArrayLength.Of(contacts); index++)
+			{
+				BTPReset.Clear(ref contacts[index]);
+				contacts[index].I = this.QT.lw[index];
+			}
+			this.QT.lx = contacts;
 		}
 
 		public XJN I(ZALRELIN.Device.SyncCompletedHandler handler, object state)
