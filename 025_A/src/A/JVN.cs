@@ -604,6 +604,16 @@ I = random.Next();
 public override object Clone()
 {
 JBN copy = (JBN)base.Clone();
+// fw is 028's class IMP, not a value: the copy gets its own name parts, and the full name when one
+// was set apart from them, so that rejecting changes (KG) restores the names.
+copy.fw = new IMP();
+copy.fw.I = fw.I;
+copy.fw.Z = fw.Z;
+copy.fw.DL = fw.DL;
+if (copy.fw.BL != fw.BL)
+{
+copy.fw.BL = fw.BL;
+}
 return copy;
 }
 
