@@ -493,10 +493,11 @@ namespace A
 
         // The path as the library keeps it, the form SLO.LoadTracks undoes: a path on the device's
         // drive (ZDO.ZL is its root) as the marker, then the path from the root with ':'
-        // separators; any other path (WWO's photo paths, already device-relative) as it is.
+        // separators; any other path (WWO's photo paths, already device-relative) as it is, and
+        // a missing or empty one as empty.
         private static string DevicePath(string path)
         {
-            string root = Path.GetPathRoot(path ?? string.Empty);
+            string root = string.IsNullOrEmpty(path) ? string.Empty : Path.GetPathRoot(path);
             if (root.Length <= 1)
             {
                 return path ?? string.Empty;

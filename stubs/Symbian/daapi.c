@@ -10,10 +10,11 @@
  *   message  FOLDER-ID  ID  FLAGS  YYYY-MM-DD hh:mm:ss  NUMBERS  TEXT
  * FLAGS as the message record carries them (0x0501: a text, read), the time as the record carries
  * it (UTC), NUMBERS apart by ';' (empty for none), TEXT the text of a text message (a tab, a line
- * break and a backslash written \t, \n and \\) and the bytes of an MMS in hexadecimal. A store
- * answers its folder tree, the ids of a folder's items, and reads, writes and deletes its
- * messages; what is committed is written back to its file. Items of other stores (contacts) are
- * not kept: reading or writing one fails with E_NOTIMPL.
+ * break, a carriage return and a backslash written \t, \n, \r and \\) and the bytes of an MMS in
+ * hexadecimal; a line may be of any length. A store answers its folder tree, the ids of a
+ * folder's items, and reads, writes and deletes its messages; what is committed is written back to
+ * its file. Items of other stores (contacts) are not kept: reading or writing one fails with
+ * E_NOTIMPL.
  *
  * It checks what the twins pass (AliasNetworkAdapter, MessageStore): version 1 to open a store,
  * the id list asked on the store's handle, items read and written on an operation in record
@@ -91,8 +92,9 @@ static Store *Load(const char *path, int kind)
 	store->magic = STORE;
 	store->kind = kind;
 	store->path = strdup(path);
-	char line[65536];
-	while (fgets(line, sizeof line, file)) {
+	char *line = NULL;
+	size_t size = 0;
+	while (getline(&line, &size, file) != -1) {
 		line[strcspn(line, "\r\n")] = 0;
 		char *field[8] = { 0 };
 		int n = 0;
@@ -116,7 +118,7 @@ static Store *Load(const char *path, int kind)
 			} else {
 				char *out = (char *)(m.data = malloc(strlen(text) + 1));
 				for (; *text; text++)
-					*out++ = *text != '\\' || !text[1] ? *text : *++text == 't' ? '\t' : *text == 'n' ? '\n' : *text;
+					*out++ = *text != '\\' || !text[1] ? *text : *++text == 't' ? '\t' : *text == 'n' ? '\n' : *text == 'r' ? '\r' : *text;
 				*out = 0;
 				m.length = out - (char *)m.data;
 			}
@@ -124,6 +126,7 @@ static Store *Load(const char *path, int kind)
 			store->messages[store->nmessages++] = m;
 		}
 	}
+	free(line);
 	fclose(file);
 	return store;
 }
@@ -141,7 +144,7 @@ static int Save(Store *store)
 		for (int j = 0; j < m->length; j++) {
 			uint8_t c = m->data[j];
 			if (store->kind == 5) fprintf(file, "%02x", c);
-			else fputs(c == '\t' ? "\\t" : c == '\n' ? "\\n" : c == '\\' ? "\\\\" : (char[]) { c, 0 }, file);
+			else fputs(c == '\t' ? "\\t" : c == '\n' ? "\\n" : c == '\r' ? "\\r" : c == '\\' ? "\\\\" : (char[]) { c, 0 }, file);
 		}
 		fputc('\n', file);
 	}

@@ -69,7 +69,7 @@ namespace Tests
 		public void A_message_written_to_the_store_is_read_back()
 		{
 			Store(4, "folder\t2\t0\tDrafts");
-			GPN draft = new EPN(null, 0, string.Empty).IG.Z(LTP.SMS, string.Empty, "Back at six");
+			GPN draft = new EPN(null, 0, string.Empty).IG.Z(LTP.SMS, string.Empty, "Back at six\r\nor later");
 			draft.BZ = 2;
 			using (QON store = new QON(phone, LTP.SMS))
 			{
@@ -78,7 +78,7 @@ namespace Tests
 			using (QON store = new QON(phone, LTP.SMS))
 			{
 				GPN message = Assert.Single(store.DL(0, 50));
-				Assert.Equal("Back at six", message.DJ);
+				Assert.Equal("Back at six\r\nor later", message.DJ);
 				Assert.Equal(2, message.BZ);
 				Assert.Equal(VTP.Draft, message.QJ);
 				// The record carries the time to the second.

@@ -48,7 +48,8 @@ namespace A
 		
 		/// <summary>
 		/// The data hub of one Android device, over its adb connection: the helper app's connection
-		/// manager and the device information are made at once, the other services when first read;
+		/// manager, the sync manager (which registers its handler on the connection manager's
+		/// dispatcher) and the device information are made at once, the other services when first read;
 		/// the hub joins the device as a step of the connection's action FUQ.Removed (019's engine hands
 		/// it the action's task).
 		/// </summary>
@@ -56,6 +57,7 @@ namespace A
 		{
 			this.device = device;
 			connection = new PM (device);
+			syncManager = new BX (this);
 			deviceInfo = new OX (device, connection);
 			((RUQ)device).GQ += new WDB (OnConnectionStateChanged);
 		}
