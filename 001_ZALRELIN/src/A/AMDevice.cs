@@ -475,16 +475,19 @@ namespace A {
     }
 
     public void AcquireResources(AMDeviceResKey keys) {
+      List<object> toEnter = new List<object>();
       lock (syncRoot) {
         // Every caller enters the locks in enum declaration order, so callers with overlapping key
         // sets take them in the same order. The nested lock in GetResourceLock works because
         // Monitor locks are re-entrant. A member with value 0 matches any mask.
         foreach (AMDeviceResKey key in Enum.GetValues(typeof(AMDeviceResKey))) {
           if ((keys & key) == key) {
-            object resourceLock = this.GetResourceLock(key);
-            Monitor.Enter(resourceLock);
+            toEnter.Add(this.GetResourceLock(key));
           }
         }
+      }
+      foreach (object resourceLock in toEnter) {
+        Monitor.Enter(resourceLock);
       }
     }
 
