@@ -218,7 +218,7 @@ namespace A
                 // 虚拟化加载路径
                 Uri uri_0 = new Uri(OZW.Z.Z.EL);
 
-                path = string.Format("{0}{1}{2}", uri_0.Host, this.imageName.Replace("#", string.Empty));
+                path = string.Format("{0}{1}", uri_0.Host, this.imageName.Replace("#", string.Empty));
 
                 paths.Add(path);
             }
@@ -238,9 +238,12 @@ namespace A
                 if (ext.Contains("@"))
                 {
                     // Removes the first '#' only when the name contains '@'; IndexOf returns -1 if
-                    // there is none, and Remove then throws.
+                    // there is none, and ext is then left as is.
                     int index = ext.IndexOf('#');
-                    ext = ext.Remove(index, 1);
+                    if (index >= 0)
+                    {
+                        ext = ext.Remove(index, 1);
+                    }
 
                     path = NKN.Z(dir, ext);
                 }
