@@ -143,8 +143,9 @@ namespace A {
         if (!string.IsNullOrEmpty(iconPath)) {
           Uri uri = new Uri(LRC.Z.Z.QB);
 
+          string iconName = this.iconPath.Replace("DeviceIcons/", string.Empty);
           path = string.Format("{0}/assets/images/devices/{1}_large{2}",
-               uri.Host, this.iconPath.Replace("DeviceIcons/", string.Empty));
+               uri.Host, Path.ChangeExtension(iconName, null), Path.GetExtension(iconName));
           paths.Add(path);
         }
       }
@@ -446,7 +447,9 @@ namespace A {
               ILJ values = session.agj("com.apple.mobile.backup");
               if (values != null) {
                 string version = values.GB("FairPlayVersion", string.Empty);
-                fairPlayVersion = new Version(version);
+                if (!string.IsNullOrEmpty(version)) {
+                  fairPlayVersion = new Version(version);
+                }
               }
             }
           }
