@@ -1187,7 +1187,7 @@ namespace A
 
         private bool ReadMessages()
         {
-            bool result = true;
+            bool result = false;
             FRX message;
 
             while (base.KB == true && ((VOL)session).BL == true && session.QL(out message) == true && message != null)
@@ -1203,6 +1203,7 @@ namespace A
 
                 if (string.Equals(message.OL(KOL.I(6493), string.Empty), KOL.I(6506), System.StringComparison.OrdinalIgnoreCase) == true)
                 {
+                    result = true;
                     break;
                 }
 
