@@ -46,7 +46,7 @@ namespace A
 			bool retried = false;
 			FQL result = FQL.I;
 			// Exits without opening when the owner reports no connection, returning the last
-			// result (success before the first attempt).
+			// result (throws when no attempt was made).
 			while (((VOL)owner).BL)
 			{
 				handle = 0L;
@@ -91,6 +91,10 @@ namespace A
 				owner.WL();
 				bool reconnected = owner.DL();
 				retried = true;
+			}
+			if (result == FQL.I)
+			{
+				throw new DeviceInfoException("The file could not be opened because there is no connection.");
 			}
 			return result;
 		}
