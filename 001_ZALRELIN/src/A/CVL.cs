@@ -158,7 +158,7 @@ namespace A
             }
             else
             {
-                actual = -1;
+                throw new System.IO.IOException(status.ToString());
             }
             return actual;
         }
@@ -183,11 +183,15 @@ namespace A
             if (status == FQL.DeviceLink_Error_Success && actual > 0)
             {
                 position += actual;
-                long end = position + start;
+                long end = position;
                 if (end > length)
                 {
                     length = end;
                 }
+            }
+            if (status != FQL.DeviceLink_Error_Success || actual < count)
+            {
+                throw new System.IO.IOException(status.ToString());
             }
         }
 
@@ -211,7 +215,7 @@ namespace A
                     case System.IO.SeekOrigin.End:
                         long target = Math.Min(length, length + offset);
                         target = Math.Max(0L, target);
-                        position = target + start;
+                        position = target;
                         return target;
                 }
             }
@@ -271,7 +275,7 @@ namespace A
 
         public override long Position
         {
-            get { return position - start; }
+            get { return position; }
             set
             {
                 // Setting the current value skips the device seek.
