@@ -324,7 +324,7 @@ namespace A
                     (byte)value
                 };
             }
-            if (value as short? != null)
+            else if (value as short? != null)
             {
                 data = WKN.I((short)value);
             }
@@ -332,7 +332,7 @@ namespace A
             {
                 data = WKN.I((int)value);
             }
-            if (value as ushort? != null)
+            else if (value as ushort? != null)
             {
                 data = WKN.I((ushort)value);
             }
