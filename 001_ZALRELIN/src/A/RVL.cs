@@ -588,6 +588,7 @@ namespace A
 		{
 			if (!string.IsNullOrEmpty(I))
 			{
+				bool retried = false;
 				while (true)
 				{
 					FQL val2 = Service.I(I, out var Z2);
@@ -597,9 +598,14 @@ namespace A
 
 					switch (val2)
 					{
-						// Retryable codes reconnect and ask again, with no limit on attempts.
+						// Retryable codes reconnect and ask again, once.
 						case FQL.WL:
 						case FQL.QL:
+							if (retried)
+							{
+								return result;
+							}
+							retried = true;
 							WL();
 							DL();
 							break;
