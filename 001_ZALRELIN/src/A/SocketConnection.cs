@@ -116,7 +116,7 @@ namespace A
                     {
                         X509Certificate2Collection certificates = pairRecord.Certificates;
                         SslStream stream = new SslStream(this.networkStream, true, new RemoteCertificateValidationCallback(this.ValidateServerCertificate), new LocalCertificateSelectionCallback(this.SelectLocalCertificate));
-                        stream.AuthenticateAsClient(this.endPoint.ToString(), certificates, SslProtocols.Default, false);
+                        stream.AuthenticateAsClient((this.endPoint != null) ? this.endPoint.ToString() : string.Empty, certificates, SslProtocols.Default, false);
                         this.sslStream = stream;
                         JKN.I(KOL.I(31097), MKN.Debug);
                         return true;
@@ -266,6 +266,10 @@ namespace A
                     Stream z = this.ActiveStream;
                     if (z != null)
                     {
+                        if (this.socket != null)
+                        {
+                            this.socket.ReceiveTimeout = (timeout > 0) ? timeout : 0;
+                        }
                         int num2;
                         while ((num2 = z.Read(buffer, offset + num, Math.Min(chunk, count - num))) > 0)
                         {
@@ -305,6 +309,11 @@ namespace A
                             this.Close();
                             flag = false;
                             break;
+                    }
+                    // A wait that the caller bounded ran out: a failed receive, not a broken link.
+                    if (timeout > 0 && (socketException.SocketErrorCode == SocketError.TimedOut || socketException.SocketErrorCode == SocketError.WouldBlock))
+                    {
+                        flag = false;
                     }
                 }
                 num = -1;
