@@ -61,6 +61,10 @@ namespace A
             }
             set
             {
+                if (this.entry == null)
+                {
+                    this.LoadEntry();
+                }
                 this.entry.qw = value;
             }
         }
@@ -74,6 +78,10 @@ namespace A
             }
             set
             {
+                if (this.entry == null)
+                {
+                    this.LoadEntry();
+                }
                 this.entry.qx = value;
             }
         }
@@ -87,6 +95,10 @@ namespace A
             }
             set
             {
+                if (this.entry == null)
+                {
+                    this.LoadEntry();
+                }
                 this.entry.qy = value;
             }
         }
