@@ -275,11 +275,11 @@ namespace AMDeviceNET
         /// Initalize the SQL statements used.
         private void InitSQLStatements(Version dbVersion)
         {
-            // From major version 8 the id column is Z_ENT instead of asset.Z_PK. All other columns
-            // are the same.
+            // From major version 8 the select is built here; its columns are the same as
+            // SqlAssetSelect.
             if (dbVersion.Major >= 8)
             {
-                _sqlSelect = "select DISTINCT Z_ENT as id" +
+                _sqlSelect = "select DISTINCT asset.Z_PK as id" +
                     ", ZUUID as uid" +
                     ", ZKIND as kind, ZDIRECTORY as directory, ZFILENAME as filename" +
                     ", ZTHUMBNAILINDEX as thumbnailindex" +
