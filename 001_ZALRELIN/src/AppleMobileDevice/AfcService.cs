@@ -349,8 +349,8 @@ namespace AppleMobileDevice
         }
 
         /// <summary>
-        /// Reconnects and repeats the lookup for as long as it reports a lost or absent connection,
-        /// with no limit on attempts. Any other error counts as existing, unless it is not-found,
+        /// Reconnects and repeats the lookup for as long as it reports a lost or absent connection
+        /// and reconnecting succeeds. Any other error counts as existing, unless it is not-found,
         /// an invalid path, or the Empty info.
         /// </summary>
         public bool Exists(string strPath)
@@ -370,6 +370,10 @@ namespace AppleMobileDevice
                     }
                     Disconnect();
                     Connect();
+                    if (!IsConnected)
+                    {
+                        break;
+                    }
                 }
                 return bExists;
             }
@@ -732,6 +736,7 @@ namespace AppleMobileDevice
             protected override bool Execute(object objState)
             {
                 bool bSuccess = false;
+                bool bTargetOpened = false;
                 if (!Service.IsConnected)
                 {
                     Service.Connect();
@@ -749,6 +754,7 @@ namespace AppleMobileDevice
                             }
                             using (AfcFileStream objTarget = Service.OpenWrite(m_strDevicePath))
                             {
+                                bTargetOpened = true;
                                 // The buffer is 1 MiB by default. For a known length it grows to a
                                 // twentieth of the length, rounded down to a multiple of 4096 and
                                 // capped at 2 MiB. For example, 30000000 bytes gives 1500000, then
@@ -766,9 +772,10 @@ namespace AppleMobileDevice
                     }
                     finally
                     {
-                        // On any failure, including an exception, the device path is deleted so
-                        // that no partial upload remains.
-                        if (!bSuccess)
+                        // On any failure after the device file was opened for writing, including
+                        // an exception, the device path is deleted so that no partial upload
+                        // remains.
+                        if (!bSuccess && bTargetOpened)
                         {
                             RemovePartialFile(m_strDevicePath);
                         }
@@ -786,10 +793,31 @@ namespace AppleMobileDevice
         private class DeviceCopyTask : UploadTask
         {
             private string m_strSourcePath;
+            private string m_strDestinationPath;
 
             public DeviceCopyTask(AfcService objService, string strDevicePath, string strSourcePath, TaskCallback objCallback, object objState) : base(objService, strDevicePath, null, objCallback, objState)
             {
                 m_strSourcePath = strSourcePath;
+                m_strDestinationPath = strDevicePath;
+            }
+
+            protected override bool Execute(object objState)
+            {
+                bool bSuccess = false;
+                AfcFileEntry objEntry = Service.GetFileEntry(m_strSourcePath);
+                if (objEntry != null)
+                {
+                    using (AfcFileStream objSource = Service.OpenRead(m_strSourcePath))
+                    using (AfcFileStream objTarget = Service.OpenWrite(m_strDestinationPath))
+                    {
+                        bSuccess = RunSubTask(StreamCopier.Create(objSource, objTarget));
+                    }
+                    if (bSuccess)
+                    {
+                        Service.SetModifiedTime(m_strDestinationPath, objEntry.ModifiedTime);
+                    }
+                }
+                return bSuccess;
             }
         }
 
