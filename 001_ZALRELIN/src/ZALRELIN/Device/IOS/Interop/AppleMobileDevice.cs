@@ -175,11 +175,12 @@ namespace ZALRELIN.Device.IOS.Interop
 				try
 				{
 					var data = Registry.GetValue( "HKEY_LOCAL_MACHINE\\SOFTWARE\\Apple Computer, Inc.\\Apple Mobile Device Support\\Shared", "iTunesMobileDeviceDLL", null ) as string;
-					// A version is parsed only when the value is null or empty. In every other
-					// case the result is the 0.0 fallback.
-					if ( string.IsNullOrEmpty( data ) )
+					// The value is the DLL's path. Its file version is read only when the value is
+					// present. In every other case the result is the 0.0 fallback.
+					if ( !string.IsNullOrEmpty( data ) )
 					{
-						return new Version( data );
+						var version = FileVersionInfo.GetVersionInfo( data );
+						return new Version( version.ProductMajorPart, version.ProductMinorPart, version.ProductBuildPart, version.ProductPrivatePart );
 					}
 				}
 				catch ( Exception e )
