@@ -265,7 +265,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				{
 					if (bytes_recv >= Marshal.SizeOf(typeof(Int64)))
 					{
-						Int64 errorCode = LEBitConverter.ToInt64(buffer, 0);
+						Int64 errorCode = LEBitConverter.ToInt64(buffer, offset);
 						afcError = (AFCErrorCode)errorCode;
 					}
 				}
@@ -413,9 +413,9 @@ namespace ZALRELIN.Device.IOS.Protocols
 					afcError = Receive(out resultOp, out buffer, out bytes_recv);
 					if (AFCErrorCode.Success == afcError)
 					{
-						// buffer is null when the reply has no payload. GetString would then
-						// throw.
-						String result = Encoding.UTF8.GetString(buffer);
+						// buffer is null when the reply has no payload. GetString is then
+						// skipped and NOT_ENOUGH_DATA returned.
+						String result = buffer == null ? null : Encoding.UTF8.GetString(buffer);
 						if (!String.IsNullOrEmpty(result))
 						{
 							infoDict = new NSDictionary();
@@ -441,6 +441,10 @@ namespace ZALRELIN.Device.IOS.Protocols
 								}
 								i++;
 							}
+						}
+						else
+						{
+							afcError = AFCErrorCode.NOT_ENOUGH_DATA;
 						}
 					}
 				}
@@ -530,6 +534,8 @@ namespace ZALRELIN.Device.IOS.Protocols
 				if (AFCErrorCode.Success == afcError)
 				{
 					afcError = Receive();
+					if (AFCErrorCode.Success == afcError)
+						bytes_written = count;
 				}
 				return afcError;
 			}
@@ -747,7 +753,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
 		/// <summary>
 		/// The reply is NUL-separated names. Empty strings from the trailing NUL are kept in files.
-		/// files stays null when the reply is empty.
+		/// files stays null and NOT_ENOUGH_DATA is returned when the reply is empty.
 		/// </summary>
 		public AFCErrorCode ReadDirectory(String path, out String[] files)
 		{
@@ -764,7 +770,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 					afcError = Receive(out resultOp, out buffer, out bytes_recv);
 					if (AFCErrorCode.Success == afcError)
 					{
-						String result = Encoding.UTF8.GetString(buffer);
+						String result = buffer == null ? null : Encoding.UTF8.GetString(buffer);
 						if (!String.IsNullOrEmpty(result))
 						{
 							List<String> file_list = new List<String>();
@@ -774,6 +780,10 @@ namespace ZALRELIN.Device.IOS.Protocols
 								file_list.Add(f);
 							}
 							files = file_list.ToArray();
+						}
+						else
+						{
+							afcError = AFCErrorCode.NOT_ENOUGH_DATA;
 						}
 					}
 				}
