@@ -6,7 +6,8 @@ namespace ZALRELIN.Device.IOS.Protocols
 
     /// <summary>
     /// Wraps one path on the phone's AFC file service; file details are cached and reloaded by the
-    /// date and length getters, while Name, Extension and MimeType read the cache as it stands.
+    /// date and length getters, while Name, Extension and MimeType read the cache as it stands,
+    /// loading it only when it is still empty.
     /// </summary>
     public class AFCFileInfo : IFileInfo, IStreamSource, IStreamStorage, IFileSystemInfo, IFileInfoExists, IFileInfoName, IFileInfoDelete, IFileInfoLength
     {
@@ -44,14 +45,13 @@ namespace ZALRELIN.Device.IOS.Protocols
         }
 
         /// <summary>
-        /// Built from the cached name, so with the path-only constructor this needs a prior Length
-        /// or date read first.
+        /// Built from the cached name, which is loaded first if the cache is still empty.
         /// </summary>
         public string MimeType
         {
             get
             {
-                return MimeTypes.MimeTypeByFileName(fileInfo.Name);
+                return MimeTypes.MimeTypeByFileName(Name);
             }
         }
 
@@ -68,7 +68,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             get
             {
-                return Path.GetExtension(fileInfo.Name).TrimStart(new char[] { '.' });
+                return Path.GetExtension(Name).TrimStart(new char[] { '.' });
             }
         }
       
@@ -82,7 +82,14 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             // Setters change only the cached record; nothing is sent to the phone, and the next
             // getter reload overwrites the value.
-            set { fileInfo.createTime = value; }
+            set
+            {
+                if (fileInfo == null)
+                {
+                    LoadFileInfo();
+                }
+                fileInfo.createTime = value;
+            }
         }
 
         public DateTime LastWriteTime
@@ -92,7 +99,14 @@ namespace ZALRELIN.Device.IOS.Protocols
                 LoadFileInfo();
                 return fileInfo.modifyTime;
             }
-           set { fileInfo.modifyTime = value; }
+           set
+           {
+               if (fileInfo == null)
+               {
+                   LoadFileInfo();
+               }
+               fileInfo.modifyTime = value;
+           }
         }
 
         public DateTime LastAccessTime
@@ -102,7 +116,14 @@ namespace ZALRELIN.Device.IOS.Protocols
                 LoadFileInfo();
                 return fileInfo.accessTime;
             }
-           set { fileInfo.accessTime = value; }
+           set
+           {
+               if (fileInfo == null)
+               {
+                   LoadFileInfo();
+               }
+               fileInfo.accessTime = value;
+           }
         }
 
         public System.IO.FileAttributes Attributes
@@ -130,6 +151,10 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             get
             {
+                if (fileInfo == null)
+                {
+                    LoadFileInfo();
+                }
                 return fileInfo.Name;
             }
         }
