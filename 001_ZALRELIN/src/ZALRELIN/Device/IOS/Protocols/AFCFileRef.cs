@@ -57,7 +57,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         /// </summary>
         public AFCErrorCode Open()
         {
-            AFCErrorCode errorCode = AFCErrorCode.Success;
+            AFCErrorCode errorCode = AFCErrorCode.NotConnected;
             bool retried = false;
             while (true)
             {
