@@ -643,10 +643,13 @@ namespace ZALRELIN.Device.IOS.Protocols
 							{
 								string fileFullPath = FilePath.Combine(directory, item);
 								DevFileInfo fileInfo = this.GetFileInfo(fileFullPath);
-								if (fileInfo != null && (fileInfo.Type & fileType) != 0)
+								if (fileInfo != null)
 								{
 									fileInfo.Path = fileFullPath;
-									result.Add(fileInfo);
+									if ((fileInfo.Type & fileType) != 0)
+									{
+										result.Add(fileInfo);
+									}
 
 									//Auto explorer sub folders
 									if (recursive && fileInfo.Type == FileType.Folder)
