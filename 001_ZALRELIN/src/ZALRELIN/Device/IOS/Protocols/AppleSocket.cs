@@ -10,6 +10,7 @@ namespace ZALRELIN.Device.IOS.Protocols
     using System.Runtime.InteropServices;
     using System.Security.Authentication;
     using System.Security.Cryptography.X509Certificates;
+    using System.Threading;
     using ZALRELIN.Common;
     using ZALRELIN.Serialization;
 
@@ -121,7 +122,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                         SslStream  sslStream = new SslStream(_stream, true, new RemoteCertificateValidationCallback(ValidateServerCertificate), new LocalCertificateSelectionCallback(SelectLocalCertificate));
 
-                        sslStream.AuthenticateAsClient(_destEP.ToString(), certificates, SslProtocols.Default, false);
+                        sslStream.AuthenticateAsClient(_destEP != null ? _destEP.ToString() : string.Empty, certificates, SslProtocols.Default, false);
 
                         _memStream = sslStream;
 
@@ -288,6 +289,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     Stream stream = Stream;
                     if (stream != null)
                     {
+                        stream.ReadTimeout = timeout > 0 ? timeout : Timeout.Infinite;
                         while ((rval = stream.Read(buffer, offset + total, Math.Min(recvSize, count - total))) > 0)
                         {
                             total += rval;
@@ -340,6 +342,12 @@ namespace ZALRELIN.Device.IOS.Protocols
                                 bThrow = false;
                             }
                             break;
+                    }
+
+                    // A wait that the caller bounded ran out: a failed receive, not a broken link.
+                    if (timeout > 0 && (sosx.SocketErrorCode == SocketError.TimedOut || sosx.SocketErrorCode == SocketError.WouldBlock))
+                    {
+                        bThrow = false;
                     }
                 }
 
