@@ -931,7 +931,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         /// <summary>
         /// A reply counts only if its "Command" echoes the request name; anything else is
-        /// InvalidResponse. A non-empty "Error" gives Undefined, except
+        /// InvalidResponse. A non-empty "Error" is mapped through ErrorCodeDict, except
         /// "PairingDialogResponsePending", which is treated as success so pairing can go on while
         /// the user is asked on the device. Without "Error", a "ServiceError" string is mapped
         /// through ErrorCodeDict, and no error string at all means Success.
@@ -954,7 +954,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     }
                     else
                     {
-                        undefined = LockdownErrorCode.Undefined;
+                        undefined = GetErrorCodeFromString(serviceType);
                     }
                 }
                 else
