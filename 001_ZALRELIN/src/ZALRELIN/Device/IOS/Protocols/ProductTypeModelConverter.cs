@@ -242,7 +242,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                                                         // giving just "iPhone 4 (CDMA)". Because
                                                         // returnFormat is changed, simpleModel is also built
                                                         // with it.
-                                                        returnFormat = "{0}";
+                                                        returnFormat = "{1}";
                                                         returnValue = "iPhone 4 (CDMA)";
                                                     }
 
