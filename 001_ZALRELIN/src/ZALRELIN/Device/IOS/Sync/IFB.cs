@@ -789,7 +789,7 @@ namespace ZALRELIN.Device.IOS.Sync
 			MMK secondary = dispatcher.Expect(IGB.I(43746), true);
 			MMK failure = dispatcher.Expect(IGB.I(33007), false);
 			MMK[] operations = new MMK[] { secondary, primary, failure };
-			return new INK(operations, INK.HNK.All, failure, callback, state);
+			return new INK(operations, INK.HNK.Any, primary, callback, state);
 		}
 		/// <summary>
 		/// Returns null until a ready-for-sync message has supplied grappa, when disconnected, or
