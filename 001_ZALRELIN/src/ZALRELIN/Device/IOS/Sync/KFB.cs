@@ -183,10 +183,14 @@ namespace ZALRELIN.Device.IOS.Sync
 			}
 			int num;
 			HDB result = file.Z (buffer, offset, count, out num);
+			if (result != HDB.I)
+			{
+				throw new IOException();
+			}
 			if (result == HDB.I && num > 0)
 			{
 				position += (long)num;
-				long end = position + windowStart;
+				long end = position - windowStart;
 				if (end > streamLength)
 				{
 					streamLength = end;
@@ -204,8 +208,9 @@ namespace ZALRELIN.Device.IOS.Sync
 				switch (origin)
 				{
 				case System.IO.SeekOrigin.Begin:
-				case System.IO.SeekOrigin.Current:
 					offset += windowStart;
+					break;
+				case System.IO.SeekOrigin.Current:
 					break;
 				// This case only clamps into [0, streamLength] without seeking the device. For
 				// length 100: -30 gives 70, +10 gives 100, and -150 gives 0.
@@ -224,13 +229,9 @@ namespace ZALRELIN.Device.IOS.Sync
 				if (file.I (out current) == HDB.I)
 				{
 					position = current;
-					if (isWindowed)
-					{
-						position -= windowStart;
-					}
 				}
 			}
-			return position;
+			return Position;
 		}
 		/// <summary>
 		/// Ignored for a windowed stream.
