@@ -76,9 +76,15 @@ namespace ZALRELIN.Device.IOS.Sync
                 return _deviceLinkSession;
             }
 
-            // Assigning does not change ownership, so a session set here after the getter created
-            // one is still disposed on completion.
-            set { _deviceLinkSession = value; }
+            // Assigning releases a session the getter created and leaves the assigned one to its
+            // owner, so it is not disposed on completion.
+            set
+            {
+                if (_ownsSession && _deviceLinkSession != null && _deviceLinkSession != value)
+                    _deviceLinkSession.Dispose();
+                _ownsSession = false;
+                _deviceLinkSession = value;
+            }
         }
 
         /// <summary>
