@@ -786,7 +786,7 @@ namespace A
 	
 		public XJN KL (KDN source, SyncCompletedHandler completed, object state)
 		{
-			return new XO(owner.JU.JU.JU, source, TL, null, null);
+			return new XO(owner.JU.JU.JU, source, TL, completed, state);
 		}
 		
 		public XJN FL (GDN target, Size size, SyncCompletedHandler completed, object state)
