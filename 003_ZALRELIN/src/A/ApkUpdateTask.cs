@@ -69,7 +69,8 @@ namespace A
 			bool v = false;
 			if (serverApk.Load())
 			{
-				int x = serverApk.CompareTo(bundledApk);
+				ApkVersion current = (localApk.Exists && localApk.CompareTo(bundledApk) > 0) ? localApk : bundledApk;
+				int x = serverApk.CompareTo(current);
 				v = (x <= 0);
 				if (x > 0)
 				{
