@@ -100,7 +100,7 @@ namespace A
 			{
 				x = UYN.DownloadString(url, 10000);
 				string y;
-				if (x.IndexOf("{,:,.}") < 0)
+				if (x.IndexOfAny(new char[] { '{', ':', ',' }) < 0)
 				{
 					y = x;
 				}
