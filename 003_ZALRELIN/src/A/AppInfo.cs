@@ -491,15 +491,18 @@ namespace A
         public bool WaitForOperation(int timeout)
         {
             object syncRoot = this;
+            YMN handle;
             lock (syncRoot)
             {
-                if (this.waitHandle != null)
-                {
-                    return ((KMN)this.waitHandle).VB(timeout);
-                }
-
-                return true;
+                handle = this.waitHandle;
             }
+
+            if (handle != null)
+            {
+                return ((KMN)handle).VB(timeout);
+            }
+
+            return true;
         }
 
         private void ReleaseWait()
