@@ -187,6 +187,13 @@ namespace A
 
             public ContactGroupItemCollection(Contact contact, IEnumerable<IContactGroupItem> list) : base(contact, list) { }
 
+            public override ContactGroupItem Add()
+            {
+                ContactGroupItem item = new ContactGroupItem(this.contact, 0);
+                this.Add(item);
+                return item;
+            }
+
             /// <summary>
             /// Adds a group membership by group ID. Contains can be used first to avoid adding the
             /// same group twice.
