@@ -120,7 +120,7 @@ namespace A
 							char v = text[text.Length - 1];
 							if (v == 'S')
 							{
-								return TimeSpan.FromSeconds((double)int.Parse(text.Substring(1, text.Length - 2)));
+								return TimeSpan.FromSeconds(double.Parse(text.Substring(1, text.Length - 2), System.Globalization.NumberFormatInfo.InvariantInfo));
 							}
 							if (v == 'D')
 							{
