@@ -101,7 +101,7 @@ namespace A
                     }
                 }
                 // If this second request fails, the list keeps only the ZL items and syncState
-                // remains gi.
+                // is set to Failed.
                 XJN iqrequest2 = ((HIN)this.device.GL).I(null, userState);
                 if (request.BB(iqrequest2))
                 {
@@ -122,6 +122,7 @@ namespace A
                     return true;
                 }
                 Trace.WriteLine(IJ.I(4720));
+                this.syncState = EIN.Failed;
             }
             else
             {
