@@ -661,9 +661,9 @@ namespace A
                             SmsNode.pdu = new APW::SmsResponse.pdu();
                             SmsNode.pdu.sub = this.qf;
                             SmsNode.time = ConvertHelper.ToUnixSeconds(qh);
-                            // XG always creates the list, so when the message is loaded or
-                            // accessed the placeholder text part below is not used.
-                            if (Owner.AttachmentList != null)
+                            // When the list is missing or empty, the placeholder text part below
+                            // carries the body.
+                            if (Owner.AttachmentList != null && Owner.AttachmentList.Count > 0)
                             {
 
                                 Int32 i = 0;
