@@ -169,6 +169,7 @@ namespace A
 				long bufferLength = (long)Math.Abs(targetData.Stride) * info.height;
 				int screenDataLength = (int)Math.Min((long)info.size, bufferLength);
 				int totalScreenDataLength = 0;
+				int pendingLength = 0;
 
 				UnmanagedMemoryStream targetStream = new UnmanagedMemoryStream(
 					(byte*)targetData.Scan0.ToPointer(), screenDataLength, screenDataLength, FileAccess.ReadWrite);
@@ -186,15 +187,18 @@ namespace A
 				{
 					// Reads stop at the capped length, so any pixel data beyond it stays unread on
 					// the socket.
-					int receiveLength = socket.Receive(screenData, 0, Math.Min(screenData.Length, screenDataLength - totalScreenDataLength), SocketFlags.None);
+					int receiveLength = socket.Receive(screenData, pendingLength, Math.Min(screenData.Length - pendingLength, screenDataLength - totalScreenDataLength), SocketFlags.None);
 					totalScreenDataLength += receiveLength;
 					if (receiveLength > 0)
 					{
+						int availableLength = pendingLength + receiveLength;
+						int writeLength = availableLength;
 						if (screenFormat == PixelFormat.Format32bppArgb)
 						{
+							writeLength = availableLength - (availableLength % byteSize);
 							byte red, green, blue, alpha;
 							int i = 0;
-							while (i < receiveLength)
+							while (i < writeLength)
 							{
 								red = screenData[i + redOffset];
 								green = screenData[i + greenOffset];
@@ -223,13 +227,15 @@ namespace A
 								screenData[i + 2] = red;
 								screenData[i + 3] = alpha;
 
-								// This assumes each received chunk ends on a pixel boundary; the
-								// 8192-byte buffer is a multiple of 4.
+								// Only whole pixels are converted; a trailing partial pixel is kept
+								// at the start of the buffer and completed by the next read.
 								i += byteSize;
 							}
 						}
 
-						targetStream.Write(screenData, 0, receiveLength);
+						targetStream.Write(screenData, 0, writeLength);
+						pendingLength = availableLength - writeLength;
+						Buffer.BlockCopy(screenData, writeLength, screenData, 0, pendingLength);
 					}
 					else
 					{
