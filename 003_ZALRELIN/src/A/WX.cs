@@ -132,9 +132,9 @@ namespace A
 		}
 
 		/// <summary>
-		/// Resolves a free-text label name on an item. A known name rewrites the item to the
-		/// numeric id. An unknown one is added as a Custom label with id 0. Numeric or empty names
-		/// return null and leave the item as it is.
+		/// Resolves a free-text label name on an item. A known preset name rewrites the item to the
+		/// numeric id; a custom one keeps its text. An unknown one is added as a Custom label with
+		/// id 0. Numeric or empty names return null and leave the item as it is.
 		/// </summary>
 		public VRP JU(LMP item, PRP category)
 		{
@@ -150,7 +150,10 @@ namespace A
 
 					if (label != null)
 					{
-						item.IB = label.NL.ToString();
+						if ((label.YP & ORP.User) == 0)
+						{
+							item.IB = label.NL.ToString();
+						}
 					}
 					else
 					{
