@@ -31,6 +31,8 @@ namespace ZALRELIN.Device.Android
         FV device;
         ngImageCategoryList _ResultList;
         SyncStatus _syncStatus;
+        Dictionary<int, ngImageCategory> _folders = new Dictionary<int, ngImageCategory>();
+        Dictionary<string, PhotoFile> _photoFiles = new Dictionary<string, PhotoFile>();
 
         public ImageDataSource(FV parent)
         {
@@ -103,14 +105,13 @@ namespace ZALRELIN.Device.Android
             {
                 ImageResponse response = e.GetResponse<ImageResponse>();
 
-                // Both lookups are rebuilt per page, so on pages after the first they start empty;
-                // folder matching then falls back to the category list by path, and local photos
-                // are no longer reconciled.
-                Dictionary<int, ngImageCategory> _folders = new Dictionary<int, ngImageCategory>();
-                Dictionary<string, PhotoFile> _photoFiles = new Dictionary<string, PhotoFile>();
+                // Both lookups are kept across pages and rebuilt on the first page, so later pages
+                // can still match folders by id and reconcile local photos.
                 //首次查询
                 if (response.IsFirstPage)
                 {
+                    _folders.Clear();
+                    _photoFiles.Clear();
                     foreach (RAP item in (IEnumerable<RAP>)_ResultList)
                     {
                         ngImageCategory folder = (ngImageCategory)item;
@@ -211,6 +212,7 @@ namespace ZALRELIN.Device.Android
                             #endregion
                         }
                     }
+                }
 
                     // Local photos never seen on this first page are put back into their own
                     // categories; matched ones were also collected and are re-added here as well.
@@ -253,7 +255,6 @@ namespace ZALRELIN.Device.Android
                             }
                         }
                     }
-                }
 
                 // Status turns successful only on the last page, so SyncFromDevice with Refresh
                 // keeps relisting until a full pass has completed.
