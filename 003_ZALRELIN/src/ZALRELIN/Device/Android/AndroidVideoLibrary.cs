@@ -24,6 +24,8 @@ namespace ZALRELIN.Device.Android
         private AndroidDevice device;
         private AndroidMediaFolderCollection folders;
         private SyncState m_SyncState;
+        private Dictionary<int, AndroidMediaFolder> m_SyncNodes = new Dictionary<int, AndroidMediaFolder>();
+        private Dictionary<string, AndroidMediaItemInfo> m_SyncMediaItems = new Dictionary<string, AndroidMediaItemInfo>();
 
         public AndroidVideoLibrary(AndroidDevice device)
         {
@@ -88,10 +90,15 @@ namespace ZALRELIN.Device.Android
             if (e.State == IQResponseType.response)
             {
                 VideoResponse response = e.GetResponse<VideoResponse>();
-                // These maps are rebuilt for each page, so folders and cached items gathered on
-                // the first page are not seen on later pages.
-                Dictionary<int, AndroidMediaFolder> nodes = new Dictionary<int, AndroidMediaFolder>();
-                Dictionary<string, AndroidMediaItemInfo> mediaItems = new Dictionary<string, AndroidMediaItemInfo>();
+                // These maps are rebuilt on the first page and kept for the later pages of the
+                // same sync.
+                if (e.IsFirstPage)
+                {
+                    m_SyncNodes = new Dictionary<int, AndroidMediaFolder>();
+                    m_SyncMediaItems = new Dictionary<string, AndroidMediaItemInfo>();
+                }
+                Dictionary<int, AndroidMediaFolder> nodes = m_SyncNodes;
+                Dictionary<string, AndroidMediaItemInfo> mediaItems = m_SyncMediaItems;
                 // On the first page every item is taken out of its folder; cached ones are kept by
                 // lower-cased path so later pages can update them, and the rest are dropped.
                 if (e.IsFirstPage)
@@ -160,8 +167,9 @@ namespace ZALRELIN.Device.Android
                             }
                         }
                     }
-                    if (e.IsLastPage)
-                    {
+                }
+                if (e.IsLastPage)
+                {
                         // If no folders exist at all, an empty root folder is added so the library
                         // always has one folder to show.
                         string mediaRootFolder = device.MediaInfo.MediaRootFolder;
@@ -192,7 +200,6 @@ namespace ZALRELIN.Device.Android
                                 }
                             }
                         }
-                    }
                 }
 
                 //last Page
