@@ -111,13 +111,9 @@ namespace ZALRELIN.Device.Android
                                     if (base.UserState)
                                         break;
 
-                                    // A successful device load goes back to the top of the retry
-                                    // loop without raising retry; only a failed load falls through
-                                    // to the mode logging and authorization check.
-                                    if (base.WaitFor((IAsyncSyncOperation)device.Connection.BeginLoadDevice(null, null), 0d))
-                                    {
-                                        continue;
-                                    }
+                                    // The device load is awaited, and the pass then goes on to the
+                                    // mode logging and authorization check.
+                                    base.WaitFor((IAsyncSyncOperation)device.Connection.BeginLoadDevice(null, null), 0d);
 
                                     DataCollectorHelper.Append(cDataCollector, ConnectionDataCollectorKeys.Mode.ToString(), device.Connection.Mode);
                                     if (base.UserState)
