@@ -85,8 +85,9 @@ namespace ZALRELIN.Device.Android.Data
             else
             {
                 // The node is captured now by UTransfer; the pending transfer is held in mSendTask
-                // by the caller path and started later.
+                // and started later.
                 pTransfer = UTransfer(pEvent, pData);
+                mSendTask = pTransfer;
                 SynchronizationContext pContext = SynchronizationContext.Current;
                 if (pContext != null)
                 {
