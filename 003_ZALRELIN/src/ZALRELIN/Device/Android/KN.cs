@@ -220,6 +220,8 @@ namespace ZALRELIN.Device.Android
                         {
                             rd.InnerRefresh();
                             rd.InnerUpdate(item, br, bs, bt);
+                            am.Remove(item.path.ToLower());
+                            items.ListAdd(rd);
                         }
                         else
                         {
