@@ -480,7 +480,7 @@ namespace ZALRELIN.Device.Android.Models
                         if (byWorkingDayValue.Equals(rulesByDayValue))
                             item.repeat = EventRepeatType.everyWorkingDay;
                         else
-                            item.repeat = (rulesIntervalValue == null ? EventRepeatType.everyWeek : EventRepeatType.every2Week);
+                            item.repeat = (rulesIntervalValue == "2" ? EventRepeatType.every2Week : EventRepeatType.everyWeek);
                     }
                     else if (ByWInterval.Equals(rulesFreqValue))
                     {
