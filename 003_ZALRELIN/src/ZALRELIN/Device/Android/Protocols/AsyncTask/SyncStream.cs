@@ -56,11 +56,10 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             this.options = options & (FileOptions.RandomAccess | FileOptions.DeleteOnClose | FileOptions.SequentialScan);
             this.timeout = timeout;
             sequence = 0;
-            // This changes only the parameter, not the stored options, so a stream created without
-            // SequentialScan does not gain RandomAccess here.
+            // A stream created without SequentialScan gains RandomAccess in the stored options.
             if ((options & FileOptions.SequentialScan) != FileOptions.SequentialScan)
             {
-                options |= FileOptions.RandomAccess;
+                this.options |= FileOptions.RandomAccess;
             }
         }
 
@@ -193,7 +192,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             }
             else if (mode == FileStreamMode.read)
             {
-                task = connection.Channel.Send(new IQPacket(packetType, new ReceiveFileQuery(path, stream.channel.Port)), null, null, state);
+                task = connection.Channel.Send(new IQPacket(packetType, new ReceiveFileQuery(path, stream.channel.Port)), stream.OnResponse, null, state);
                 // The Device has to connect to the data channel before the reply wait; otherwise
                 // the stream fails.
                 if (stream.channel.WaitForConnection() && task.VB(timeout))
@@ -318,11 +317,14 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
                 // or release the channel again.
                 disposed = true;
                 SendClose();
-                // The channel is handed back to the connection before it is shut down and
-                // disposed.
-                connection.ReleaseChannel(channel);
-                channel.Shutdown();
-                channel.Dispose();
+                // A separate data channel is handed back to the connection before it is shut down
+                // and disposed. The shared command channel stays open.
+                if (!sharedChannel)
+                {
+                    connection.ReleaseChannel(channel);
+                    channel.Shutdown();
+                    channel.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
