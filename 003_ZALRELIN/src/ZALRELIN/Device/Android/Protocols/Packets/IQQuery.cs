@@ -54,8 +54,8 @@ namespace ZALRELIN.Device.Android.Protocols.Packets
                 if (total == 0 && pageIndex == 0)
                 {
                     // Pipe form, hex and read from the right by IQResponse: "|pageCount|pageSize",
-                    // or the bare size when there is no count.
-                    this.param = pageCount == 0 ? pageSize.ToString("x") : string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "|{0:x}|{1:x}", pageCount, pageSize);
+                    // with a count of 0 when there is no count.
+                    this.param = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "|{0:x}|{1:x}", pageCount, pageSize);
                 }
                 else
                 {
