@@ -229,17 +229,17 @@ namespace A
 
         /// <summary>
         /// Builds the qualifier string in a fixed order. For example, language "en", country "US"
-        /// and density 240 give "-en-rUS-hdpi", and mcc 310 gives "mcc310" with no leading dash.
+        /// and density 240 give "-en-rUS-hdpi", and mcc 310 gives "-mcc310".
         /// </summary>
         private string BuildQualifiers()
         {
             StringBuilder stringBuilder = new StringBuilder();
             if (this.mcc != 0)
             {
-                stringBuilder.Append("mcc").Append(string.Format("{0:D3}", this.mcc));
+                stringBuilder.Append("-mcc").Append(string.Format("{0:D3}", this.mcc));
                 if (this.mnc != 0)
                 {
-                    stringBuilder.Append("mnc").Append(this.mnc);
+                    stringBuilder.Append("-mnc").Append(this.mnc);
                 }
             }
             if (this.language[0] != '\0')
