@@ -48,8 +48,8 @@ namespace A
         public string GetFullName(bool ignorePkg, bool ignoreType)
         {
             string packagePart = (!ignorePkg) ? string.Concat(this.GetPackage().PackageName, ":") : string.Empty;
-            // A comma separates the type from the name, for example "pkg:string,app_name".
-            string typePart = (!ignoreType) ? string.Concat(this.GetTypePool().c_, ",") : string.Empty;
+            // A slash separates the type from the name, for example "pkg:string/app_name".
+            string typePart = (!ignoreType) ? string.Concat(this.GetTypePool().c_, "/") : string.Empty;
             return string.Concat(packagePart, typePart, this.Name);
         }
 
