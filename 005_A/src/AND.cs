@@ -38,6 +38,7 @@ namespace A
                     // DH is called after each track is added, so loaded tracks begin as unchanged
                     // rather than new.
                     music.DH();
+                    if ((long)music.NL > musics.lastId) musics.lastId = (long)music.NL;
                 }
             }
             return true;
@@ -75,7 +76,7 @@ namespace A
     {
         private const string MusicFolderName = "Music";
         private ZAL owner;
-        private long lastId;
+        internal long lastId;
 
         internal GAL(ZAL owner) { this.owner = owner; }
 
@@ -185,11 +186,13 @@ namespace A
                     var folder = new FAL(this, record);
                     folders.ListAdd(folder);
                     folder.DH();
+                    if ((long)folder.NL > folders.lastId) folders.lastId = (long)folder.NL;
                     foreach (var itemRecord in record.Items)
                     {
                         var photo = new UAL(folder, itemRecord);
                         folder.IG.ListAdd(photo);
                         photo.DH();
+                        if ((long)photo.NL > fc) fc = (long)photo.NL;
                     }
                 }
             }
@@ -245,7 +248,7 @@ namespace A
     internal class KAL : DEVICE.DataItemList<FAL, RAP>, MAP, System.Collections.ICollection, System.Collections.IEnumerable
     {
         private EAL owner;
-        private long lastId;
+        internal long lastId;
 
         public KAL(EAL owner) { this.owner = owner; }
 
@@ -383,9 +386,9 @@ namespace A
             var kind = change.I;
             if (kind == MKQ.Modified || kind == MKQ.Created || kind == MKQ.Removed)
             {
-                // An added, changed or removed photo calls CG on the folder only while the folder
-                // is in the Modified state.
-                if (folder.WY == RKQ.Modified) folder.CG();
+                // An added, changed or removed photo calls CG on the folder while the folder is
+                // unchanged, so it becomes modified.
+                if (folder.WY == RKQ.Unchanged) folder.CG();
             }
         }
 
