@@ -992,10 +992,16 @@ namespace BackupDevice
 
 		/// <summary>
 		/// Ids come from a counter that starts at zero for each list, so the first folder added
-		/// gets 1 and the next 2; folders loaded from storage do not advance it.
+		/// gets 1 and the next 2; it is first raised to the highest id already in the list.
 		/// </summary>
 		public AJP Add(object id, TJP type, string name)
 		{
+			foreach (AJP one in (IEnumerable<AJP>)this)
+			{
+				long used = Convert.ToInt64(((RJP)one).NL);
+				if (used > playlistFolderId)
+					playlistFolderId = used;
+			}
 			FavoriteFolder playlist = new FavoriteFolder(_Device);
 			playlist.DefaultFolderId = id;
 			playlist.DW = name;
@@ -1113,10 +1119,16 @@ namespace BackupDevice
 		}
 
 		/// <summary>
-		/// Item ids start at 1 for each folder and are not advanced by loaded items.
+		/// Item ids start at 1 for each folder and continue past the highest id already held.
 		/// </summary>
 		public GJP Add(object playlist, object media)
 		{
+			foreach (GJP one in (IEnumerable<GJP>)this)
+			{
+				long used = Convert.ToInt64(((RJP)one).NL);
+				if (used > playlistItemId)
+					playlistItemId = used;
+			}
 			FavoriteItem item = new FavoriteItem(_playlist);
 			item.NL = ++playlistItemId;
 			item.FolderId = playlist;
