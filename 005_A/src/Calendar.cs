@@ -54,6 +54,7 @@ namespace A
                     // Called after ListAdd so each item loaded from the file is marked as it
                     // stands once it is in the list.
                     c.DH();
+                    _calendarId = Math.Max(_calendarId, c.NL);
                 }
             }
 
@@ -61,9 +62,8 @@ namespace A
         }
 
         /// <summary>
-        /// Ids come from a counter that starts at zero on every instance and is not advanced by
-        /// loading. After a load of calendars with ids 1 and 2, the first new calendar also gets id
-        /// 1, and UQ then returns whichever comes first.
+        /// Ids come from a counter that loading advances past the highest loaded id. After a load
+        /// of calendars with ids 1 and 2, the first new calendar gets id 3.
         /// </summary>
         public XIP Z()
         {
@@ -148,6 +148,7 @@ namespace A
                 {
                     var c = new BML(_backup, record);
                     ListAdd(c);
+                    _eventId = Math.Max(_eventId, c.NL);
 
                     c.DH();
                 }
@@ -157,8 +158,8 @@ namespace A
         }
 
         /// <summary>
-        /// The event id counter is local and not seeded from loaded events, so new ids can repeat
-        /// ones read from the file.
+        /// The event id counter is local and advanced past the ids of loaded events, so new ids do
+        /// not repeat ones read from the file.
         /// </summary>
         public JIP Z()
         {
@@ -439,8 +440,8 @@ namespace A
         }
 
         /// <summary>
-        /// Copies every field from another event, id included. Reminders and attendees are appended
-        /// to the existing lists, not replaced, so copying twice duplicates them.
+        /// Copies every field from another event, id included. Reminders and attendees replace the
+        /// existing lists, so copying twice does not duplicate them.
         /// </summary>
         public void CQ(object I)
         {
@@ -472,17 +473,22 @@ namespace A
                 QT.RepeatCount = src.KT;
                 QT.Interval = src.NT;
 
-                if (src.VB != null)
+                var srcReminders = src.VB;
+                var srcAttendees = src.OB;
+                _reminders = new OML();
+                _attendees = new SML();
+
+                if (srcReminders != null)
                 {
-                    foreach (HIP m in src.VB)
+                    foreach (HIP m in srcReminders)
                     {
                         _reminders.Add(new VML(m.NL, m.PB));
                     }
                 }
 
-                if (src.OB != null)
+                if (srcAttendees != null)
                 {
-                    foreach (AIP d in src.OB)
+                    foreach (AIP d in srcAttendees)
                     {
                         _attendees.Add(new PML(d.NL, d.IB, d.RB));
                     }
