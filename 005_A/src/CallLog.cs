@@ -169,6 +169,7 @@ namespace A
 
                         RML c = new RML(_owner, record);
                         ListAdd(c);
+                        if (c.NL > _callogId) _callogId = c.NL;
 
                         c.DH();
                     }
