@@ -70,7 +70,10 @@ namespace A
                     if (SyncState == EIN.Synced)
                         return new VJN(true, onCompleted, state);
                     return I(onCompleted, state);
-                case SJP.Forced: return SW(onCompleted, state);
+                case SJP.Forced:
+                    var refresh = (YMN)SW(onCompleted, state);
+                    refresh.PL();
+                    return refresh;
                 default: throw new System.ArgumentOutOfRangeException(UZL.I(1));
             }
         }
