@@ -66,6 +66,10 @@ namespace A
                         base.ListAdd(app);
                         // DH runs only after the item has been added to the list.
                         app.DH();
+                        if (app.NL > lastId)
+                        {
+                            lastId = (int)app.NL;
+                        }
                     }
                 }
             }
@@ -81,8 +85,8 @@ namespace A
             MRL app = new MRL(owner, NKN.Z(owner.JU.QW.QA.WL, NKN.Z("Apps/", path)));
             
             this.Add(app);
-            // Ids are numbered from 1 per list instance and are not restored from loaded records,
-            // so numbering starts over after each load.
+            // Ids continue after the highest id held by the loaded records, so a new package
+            // does not reuse an id from a load.
             app.NL = ++lastId;
             return app;
         }
