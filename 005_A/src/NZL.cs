@@ -33,10 +33,9 @@ namespace A
         internal NZL(IZL thread, GHL record)
             : this(thread)
         {
-            // Replaces the blank record with the loaded one, then turns its stored time back into
-            // the in-memory form.
+            // Replaces the blank record with the loaded one, keeping its time in the stored form.
             this.QT = record;
-            this.QT.Time = ZZL.Z(record.Time);
+            this.QT.Time = record.Time;
             if (record.Attachments != null)
             {
                 YHL[] array = record.Attachments;
