@@ -8,14 +8,14 @@ namespace A
         private DTL playlist;
         private IXVONO kind;
         /// <summary>
-        /// Static, so ids for new playlist entries are shared by all playlists and are not restored
-        /// from loaded records.
+        /// Static, so ids for new playlist entries are shared by all playlists; loaded records raise
+        /// it to their ids.
         /// </summary>
         private static int lastId;
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private bool isChecked;
 
-        public LTL(DTL playlist, QZL record) { this.playlist = playlist; QT = record; }
+        public LTL(DTL playlist, QZL record) { this.playlist = playlist; QT = record; if (record.Id > lastId) lastId = (int)record.Id; }
 
         public LTL(DTL playlist, long mediaId)
         {
@@ -50,9 +50,9 @@ namespace A
             var kind = change.I;
             if (kind == MKQ.Modified || kind == MKQ.Created || kind == MKQ.Removed)
             {
-                // Changes to entries call CG on the playlist only while it is in the Modified
-                // state.
-                if (playlist.WY == RKQ.Modified) playlist.CG();
+                // Changes to entries call CG on the playlist while it is unchanged, so it
+                // becomes modified.
+                if (playlist.WY == RKQ.Unchanged) playlist.CG();
             }
         }
 
@@ -69,9 +69,8 @@ namespace A
             foreach (KJP entry in (IEnumerable<KJP>)this)
             {
                 var item = OKL.I(entry);
-                // Compares the int id with Equals, so a boxed long with the same number does not
-                // match.
-                if (item.NL.Equals(id)) return item;
+                // Compares both the int id and the boxed long id with Equals.
+                if (item.NL.Equals(id) || ((RJP)item).NL.Equals(id)) return item;
             }
             return null;
         }
@@ -120,6 +119,7 @@ namespace A
                 {
                     var playlist = new DTL(this, record);
                     ListAdd(playlist);
+                    if (playlist.NL > lastId) lastId = playlist.NL;
                     playlist.DH();
                     foreach (var itemRecord in record.Items)
                     {
@@ -142,9 +142,9 @@ namespace A
         }
 
         /// <summary>
-        /// The id must be a boxed int; any other type makes the cast throw.
+        /// The id may be a boxed int or the boxed long a playlist reports.
         /// </summary>
-        EJP YJP.UQ(object id) => UQ((int)id);
+        EJP YJP.UQ(object id) => UQ(System.Convert.ToInt32(id));
 
         public DTL UQ(int id)
         {
@@ -159,8 +159,8 @@ namespace A
         public EJP Z(string title)
         {
             var playlist = new DTL(this, title);
-            // The counter starts at zero for each instance and does not take loaded ids into
-            // account, so a new id can equal the id of a loaded playlist.
+            // The counter starts at zero for each instance and is raised to loaded ids when
+            // playlists are loaded.
             playlist.NL = ++lastId;
             Add(playlist);
             return playlist;
