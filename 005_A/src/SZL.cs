@@ -193,6 +193,7 @@ namespace A
                 {
                     ZHL record = threads[i];
                     IZL thread = new IZL(this.manager, record);
+                    this.lastId = Math.Max(this.lastId, thread.NL);
                     base.ListAdd(thread);
                     thread.DH();
                     GHL[] items = record.Items;
