@@ -245,7 +245,7 @@ namespace A
 				HRL file = Connection.hf(path);
 				if (mode == AKN.ReadOnlyNoTemp)
 				{
-					return file.WL();
+					return file.QL();
 				}
 				else
 				{
