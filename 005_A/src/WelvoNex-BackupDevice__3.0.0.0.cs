@@ -81,7 +81,7 @@ namespace A
 	        {
 		        letter = trimmedExtension[0];
 	        }
-	        string pattern = Path.ChangeExtension(file.Name, null) + "." + letter + new string('?', trimmedExtension.Length - 1);
+	        string pattern = Path.ChangeExtension(file.Name, null) + "." + letter + new string('?', trimmedExtension.Length > 0 ? trimmedExtension.Length - 1 : 2);
 	        return directory.GetFiles(pattern, SearchOption.TopDirectoryOnly);
         }
 
@@ -186,6 +186,7 @@ namespace A
 			        {
 				        existingFile.Delete();
 			        }
+			        mode = FileMode.Create;
 			        break;
 		        case FileMode.CreateNew:
 			        // CreateNew refuses to start when any file of the set, base or numbered, is
@@ -875,6 +876,7 @@ namespace A
         {
             this.password = password;
             this.mode = mode;
+            this.path = path;
             Open(path, mode);
         }
 
