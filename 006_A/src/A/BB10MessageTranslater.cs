@@ -20,7 +20,7 @@ namespace A
         private readonly string _mBackupFile;
         private readonly SQLHelper _mSqlHelper;
 
-        private readonly List<SmsRecord> _mSms;
+        private readonly List<SmsRecord> _mSms = new List<SmsRecord>();
 
         private readonly string _mSmsAttWork;
 
@@ -403,7 +403,7 @@ namespace A
                 {
                     var attName = Path.GetFileName(attachStr);
                     var attPath = attachStr.Replace("shared/camera/", string.Empty);
-                    attPath = attPath.Substring(0, attPath.IndexOf(@"\"));
+                    attPath = attPath.Substring(0, attPath.IndexOfAny(new[] { '/', '\\' }));
 
                     result = Path.Combine(_mWork, @"media");
                     result = Path.Combine(result, attPath);
