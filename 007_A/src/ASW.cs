@@ -156,7 +156,7 @@ namespace A
 
             // The extension is stored without its dot. For example, "a/b.mp3" gives "mp3", and a
             // path with no extension gives an empty string.
-            QT.DL = Path.GetExtension(source.DL).TrimStart('.');
+            QT.DL = (Path.GetExtension(source.DL) ?? String.Empty).TrimStart('.');
             QT.at = source.Z;
 
             QT.Z = Path.GetFileName(source.DL);
