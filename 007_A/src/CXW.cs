@@ -26,7 +26,6 @@ namespace A
 				UXW group = new UXW(this.device, record);
 				ListAdd(group);
 				group.DH();
-				return true;
 			}
 			return true;
 		}
@@ -43,7 +42,10 @@ namespace A
 		public FRP Z()
 		{
 			UXW group = new UXW(device);
-			// Ids come from this repository's own lastId counter, starting at 1.
+			// Ids come from this repository's own lastId counter, first raised to the highest id
+			// already in the list (loaded groups keep the ids they were read with).
+			foreach (FRP one in (IEnumerable<FRP>)this)
+				if (one.NL > lastId) lastId = one.NL;
 			group.NL = ++lastId;
 			Add(group);
 			return group;
