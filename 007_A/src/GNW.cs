@@ -76,7 +76,16 @@ namespace A
         private void LoadDatabase(Stream stream)
         {
             this.data = new byte[(int)stream.Length];
-            stream.Read(this.data, 0, (int)stream.Length);
+            int total = 0;
+            while (total < this.data.Length)
+            {
+                int read = stream.Read(this.data, total, this.data.Length - total);
+                if (read <= 0)
+                {
+                    break;
+                }
+                total += read;
+            }
             string header = Encoding.UTF8.GetString(this.data, 0, 37);
             string separator = Encoding.UTF8.GetString(this.data, 37, 1);
             this.data[38].ToString();
@@ -279,6 +288,7 @@ namespace A
                         }
                         catch
                         {
+                            break;
                         }
                         if (!string.IsNullOrEmpty(parser.BL.Number))
                         {
@@ -337,7 +347,7 @@ namespace A
                     this.owner.BW.BO.Add(groupItem);
                     groupItem.DH();
                 }
-                while (list.Count < expectedCount)
+                if (list.Count < expectedCount && !JEN.LL)
                 {
                     list.Clear();
                     ContactRecord[] records = this.DW<ContactRecord>();
@@ -467,6 +477,7 @@ namespace A
             string typeName = typeof(T).Name;
             Trace.WriteLine(CNW.I(1196));
             int position = this.offset;
+            IList<RNW> messages = new List<RNW>();
             while (position < this.data.Length - 1 && this.data.Length - position - 1 > 13)
             {
                 int length = 0;
@@ -479,7 +490,7 @@ namespace A
                     string voiceMailName = CNW.I(1376);
                     if (tableIndex >= 0)
                     {
-                        if (this.tableNames.IndexOf(callLogName) > 0 || this.tableNames.IndexOf(voiceMailName) > 0)
+                        if (this.tableNames.IndexOf(callLogName) >= 0 || this.tableNames.IndexOf(voiceMailName) >= 0)
                         {
                             handled = true;
                             int recordLength = this.ReadRecordLength(position + length);
@@ -588,7 +599,6 @@ namespace A
                         Buffer.BlockCopy(this.data, position, record, 0, length + recordLength);
                         length += recordLength;
                         this.currentTableName = messagesName;
-                        IList<RNW> messages = new List<RNW>();
                         VNW<RNW> parser = new INW<RNW>(this.currentTableName);
                         parser.QL(record, 0);
                         if (parser.BL != null)
@@ -598,87 +608,28 @@ namespace A
                                 messages.Add(parser.BL);
                             }
                         }
-                        if (messages.Count > 0)
-                        {
-                            Dictionary<long, MsgThreadRecord> threadsBySession = new Dictionary<long, MsgThreadRecord>();
-                            Dictionary<MsgThreadRecord, List<MsgItemRecord>> itemsByThread = new Dictionary<MsgThreadRecord, List<MsgItemRecord>>();
-                            foreach (RNW message in messages)
-                            {
-                                if (threadsBySession.ContainsKey(message.SessionId))
-                                {
-                                    itemsByThread[threadsBySession[message.SessionId]].Add(message.I);
-                                }
-                                else
-                                {
-                                    MsgThreadRecord thread = new MsgThreadRecord();
-                                    threadsBySession.Add(message.SessionId, thread);
-                                    itemsByThread.Add(thread, new List<MsgItemRecord>
-                                    {
-                                        message.I
-                                    });
-                                }
-                            }
-                            int threadId = 1;
-                            try
-                            {
-                                foreach (KeyValuePair<MsgThreadRecord, List<MsgItemRecord>> pair in itemsByThread)
-                                {
-                                    List<string> numbers = new List<string>();
-                                    List<MsgItemRecord> items = new List<MsgItemRecord>();
-                                    foreach (MsgItemRecord item in pair.Value)
-                                    {
-                                        if (!string.IsNullOrEmpty(item.Number))
-                                        {
-                                            string[] parts = item.Number.Split(new char[]
-                                            {
-                                                ','
-                                            });
-                                            for (int j = 0; j < parts.Length; j++)
-                                            {
-                                                string number = parts[j];
-                                                if (!numbers.Contains(number))
-                                                {
-                                                    numbers.Add(number);
-                                                }
-                                                items.Add(this.CopyMessage(item, number));
-                                            }
-                                        }
-                                        else
-                                        {
-                                            string unknownNumber = CNW.I(188);
-                                            numbers.Add(unknownNumber);
-                                            items.Add(this.CopyMessage(item, unknownNumber));
-                                        }
-                                    }
-                                    pair.Key.MessageCount = pair.Value.Count;
-                                    pair.Key.Numbers = numbers.ToArray();
-                                    pair.Key.Id = threadId++;
-                                    pair.Key.Items = items.ToArray();
-                                    pair.Key.AllRead = true;
-                                    pair.Key.UnReadCount = 0;
-                                    list.Add((object)pair.Key as T);
-                                }
-                            }
-                            catch (Exception ex)
-                            {
-                                Trace.WriteLine(ex);
-                            }
-                        }
                     }
                 }
                 else if (typeName == CNW.I(1355))
                 {
-                    int count = 0;
-                    YLM entry = this.FindTable(CNW.I(1465), out count);
-                    if (entry != null)
+                    string recordsName = CNW.I(1465);
+                    int recordsIndex = this.tableNames.IndexOf(recordsName);
+                    if (recordsIndex >= 0 && recordsIndex == tableIndex)
                     {
-                        this.LoadDatabase(this.archive.DL(entry));
-                        while (this.offset < this.data.Length - 1 && this.data.Length - this.offset - 1 > 13)
+                        handled = true;
+                        int recordLength = this.ReadRecordLength(position + length);
+                        if (recordLength < 0)
                         {
-                            VNW<JNW> parser = new MNW<JNW>(this.currentTableName);
-                            this.offset = parser.QL(this.data, this.offset);
-                            list.Add((object)parser.BL as T);
+                            break;
                         }
+                        length += 4;
+                        byte[] record = new byte[length + recordLength];
+                        Buffer.BlockCopy(this.data, position, record, 0, length + recordLength);
+                        length += recordLength;
+                        this.currentTableName = recordsName;
+                        VNW<JNW> parser = new MNW<JNW>(this.currentTableName);
+                        parser.QL(record, 0);
+                        list.Add((object)parser.BL as T);
                     }
                 }
                 if (!handled)
@@ -698,6 +649,72 @@ namespace A
                     }
                 }
                 position += length;
+            }
+            if (typeName == CNW.I(1324) && messages.Count > 0)
+            {
+                Dictionary<long, MsgThreadRecord> threadsBySession = new Dictionary<long, MsgThreadRecord>();
+                Dictionary<MsgThreadRecord, List<MsgItemRecord>> itemsByThread = new Dictionary<MsgThreadRecord, List<MsgItemRecord>>();
+                foreach (RNW message in messages)
+                {
+                    if (threadsBySession.ContainsKey(message.SessionId))
+                    {
+                        itemsByThread[threadsBySession[message.SessionId]].Add(message.I);
+                    }
+                    else
+                    {
+                        MsgThreadRecord thread = new MsgThreadRecord();
+                        threadsBySession.Add(message.SessionId, thread);
+                        itemsByThread.Add(thread, new List<MsgItemRecord>
+                        {
+                            message.I
+                        });
+                    }
+                }
+                int threadId = 1;
+                try
+                {
+                    foreach (KeyValuePair<MsgThreadRecord, List<MsgItemRecord>> pair in itemsByThread)
+                    {
+                        List<string> numbers = new List<string>();
+                        List<MsgItemRecord> items = new List<MsgItemRecord>();
+                        foreach (MsgItemRecord item in pair.Value)
+                        {
+                            if (!string.IsNullOrEmpty(item.Number))
+                            {
+                                string[] parts = item.Number.Split(new char[]
+                                {
+                                    ','
+                                });
+                                for (int j = 0; j < parts.Length; j++)
+                                {
+                                    string number = parts[j];
+                                    if (!numbers.Contains(number))
+                                    {
+                                        numbers.Add(number);
+                                    }
+                                    items.Add(this.CopyMessage(item, number));
+                                }
+                            }
+                            else
+                            {
+                                string unknownNumber = CNW.I(188);
+                                numbers.Add(unknownNumber);
+                                items.Add(this.CopyMessage(item, unknownNumber));
+                            }
+                        }
+                        pair.Key.MessageCount = pair.Value.Count;
+                        pair.Key.Numbers = numbers.ToArray();
+                        pair.Key.Id = threadId++;
+                        pair.Key.Items = items.ToArray();
+                        pair.Key.AllRead = true;
+                        pair.Key.UnReadCount = 0;
+                        list.Add((object)pair.Key as T);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(ex);
+                }
             }
             if (typeName.CompareTo(CNW.I(1260)) == 0)
             {
