@@ -39,11 +39,11 @@ namespace A
         }
 
         /// <summary>
-        /// id must be a boxed long. A boxed int throws InvalidCastException when unboxed.
+        /// id may be a boxed long or a boxed int.
         /// </summary>
         AJP HJP.UQ(object id)
         {
-            return UQ((long)id);
+            return UQ(Convert.ToInt64(id));
         }
 
         /// <summary>
