@@ -181,13 +181,13 @@ namespace A
                         continue;
                     }
                     String extension = Path.GetExtension(file.LocalPath);
-                    // The dot is removed before the lookup, so a name with no extension gives an
-                    // empty string and is skipped.
+                    // The dot is removed for the emptiness check, so a name with no extension gives
+                    // an empty string and is skipped.
                     String trimmedExtension = extension.Trim(new char[] { '.' });
 
                     if (!String.IsNullOrEmpty(trimmedExtension))
                     {
-                        if (this.supportedExtensions.Contains(trimmedExtension))
+                        if (this.supportedExtensions.Contains(extension))
                         {
                             // Grouping uses the device-side Path, but size and creation time come
                             // from LocalPath.
