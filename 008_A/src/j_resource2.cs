@@ -76,6 +76,7 @@ namespace A
 				// sought to this position first.
 				long num = YAW.I(this.innerStream, this.position, SeekOrigin.Begin);
 				this.innerStream.CopyTo(pstm, cb, pcbRead, pcbWritten);
+				this.position = YAW.I(this.innerStream, 0L, SeekOrigin.Current);
 			}
 			finally
 			{
