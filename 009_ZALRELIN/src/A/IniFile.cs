@@ -177,7 +177,7 @@ namespace A
                     {
                         if (_fileWatcher == null)
                         {
-                            _fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(_fileName), Path.GetFileName(_fileName));
+                            _fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(Path.GetFullPath(_fileName)), Path.GetFileName(_fileName));
                             _fileWatcher.Changed += new FileSystemEventHandler(this.RefreshCache);
                             _fileWatcher.EnableRaisingEvents = true;
                         }
@@ -191,7 +191,7 @@ namespace A
         /// </summary>
         private void SaveIni()
         {
-            if (_isCacheValid)
+            if (_isCacheValid || !File.Exists(_fileName))
             {
                 // Writing the file would raise Changed and mark the freshly written cache invalid,
                 // so raising events is paused during the write and restored afterwards to its
