@@ -1181,6 +1181,7 @@ namespace A {
                                 FileInfo[] legacyFiles = legacyDirectory.GetFiles(Templist.Get(2583));
                                 if (legacyFiles.Length > 0) {
                                     legacyFilesMoved = true;
+                                    Directory.CreateDirectory(backupDirectory);
                                     foreach (FileInfo legacyFile in legacyFiles) {
                                         try {
                                             // Files keep their names when moved into the new
@@ -1597,7 +1598,7 @@ namespace A {
                                     break;
                                 }
                             case MediaType.Document: {
-                                    path = (this.GetVideoDirectory());
+                                    path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                                     break;
                                 }
                             default: {
