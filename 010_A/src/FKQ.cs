@@ -298,7 +298,7 @@ namespace A
 			{
 				XmlAttributeAttribute xmlAttributeAttribute = (XmlAttributeAttribute)Attribute.GetCustomAttribute(memberInfo, typeof(XmlAttributeAttribute), true);
 				string text;
-				if (xmlAttributeAttribute != null)
+				if (xmlAttributeAttribute != null && !string.IsNullOrEmpty(xmlAttributeAttribute.AttributeName))
 				{
 					text = xmlAttributeAttribute.AttributeName;
 				}
