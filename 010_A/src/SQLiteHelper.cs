@@ -833,8 +833,8 @@ namespace A
 
         /// <summary>
         /// Runs the statements inside a new transaction and returns it uncommitted. The caller must
-        /// commit or roll back and dispose it. An exception leaves the transaction open with no
-        /// handle returned.
+        /// commit or roll back and dispose it. An exception rolls back and disposes the transaction
+        /// and is rethrown.
         /// </summary>
         public SQLiteTransaction ExecuteInTransaction(string[] sqls, SQLiteParameter[][] parameters)
         {
@@ -851,6 +851,8 @@ namespace A
                 }
 
                 SQLiteTransaction trans = this.connection.BeginTransaction();
+                try
+                {
                 for (int i = 0; i < sqls.Length; i++)
                 {
                     SQLiteCommand command;
@@ -863,6 +865,13 @@ namespace A
                         command = this.GetCommand(sqls[i], parameters[i]);
                     }
                     command.ExecuteNonQuery();
+                }
+                }
+                catch
+                {
+                    trans.Rollback();
+                    trans.Dispose();
+                    throw;
                 }
                 return trans;
             }
