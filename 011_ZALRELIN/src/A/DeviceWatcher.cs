@@ -148,8 +148,12 @@ namespace A
         public static NQB.LQB GetDevice (string path)
         {
             NQB.LQB device;
+            bool cached;
 
-            if (!devicesByPath.TryGetValue (path, out device))
+            lock (devicesByPath)
+                cached = devicesByPath.TryGetValue (path, out device);
+
+            if (!cached)
             {
                 IOObject service = NQB.cs (path);
 
@@ -215,8 +219,11 @@ namespace A
                         }
                     }
 
-                    devicesByPath [path] = device;
-                    pathsByHandle [service.DangerousGetHandle ()] = device.l;
+                    lock (devicesByPath)
+                    {
+                        devicesByPath [path] = device;
+                        pathsByHandle [service.DangerousGetHandle ()] = device.l;
+                    }
 
                     return device;
                 }
@@ -248,7 +255,12 @@ namespace A
                 IntPtr handle = service.DangerousGetHandle ();
                 string path;
 
-                if (pathsByHandle.TryGetValue (handle, out path))
+                bool known;
+
+                lock (devicesByPath)
+                    known = pathsByHandle.TryGetValue (handle, out path);
+
+                if (known)
                 {
                     NQB.LQB device = DeviceWatcher.GetDevice (path);
 
@@ -263,7 +275,10 @@ namespace A
                         }
                     }
 
-                    bool removed = pathsByHandle.Remove (handle);
+                    bool removed;
+
+                    lock (devicesByPath)
+                        removed = pathsByHandle.Remove (handle);
                 }
             }
         }
