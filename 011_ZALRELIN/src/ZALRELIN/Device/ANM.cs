@@ -30,6 +30,9 @@ namespace ZALRELIN.Device
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface IProcessRunner2 : IProcessRunner
     {
+        new bool Run(int handle, string fileName, string arguments, string workingDirectory, int timeout, bool wait, out int exitCode, out long elapsed);
+        new void Cancel(int handle);
+
         /// <summary>
         /// This Run overload adds mode and processId and takes the next vtable slot after the
         /// inherited members.
