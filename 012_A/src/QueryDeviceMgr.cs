@@ -662,7 +662,7 @@ namespace A
 		/// <summary>
 		/// Rebuilds the list, reusing existing nodes by device id so that their state survives. If
 		/// enumeration returns null, it retries after re-locating the root's path and gives up when
-		/// the root cannot be found.
+		/// the root cannot be found or its path does not change.
 		/// </summary>
 		public void Refresh()
 		{
@@ -708,7 +708,8 @@ namespace A
 						}
 						break;
 					}
-					if (!_rootDevice.UpdatePath())
+					string previousId = _rootDevice.DeviceId;
+					if (!_rootDevice.UpdatePath() || string.Equals(previousId, _rootDevice.DeviceId))
 					{
 						break;
 					}
