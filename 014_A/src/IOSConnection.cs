@@ -83,7 +83,7 @@ namespace A
                         break;
                 }
             }
-            if (((WOB)info).GY != ZOB.none)
+            if ((object)usbDevice != null && ((WOB)info).GY != ZOB.none)
             {
                 ulong deviceId;
                 string deviceName;
