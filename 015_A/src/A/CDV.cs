@@ -121,6 +121,10 @@ namespace A
                         {
                             rt = CalendarEventRepeatType.Working_day;
                         }
+                        else
+                        {
+                            rt = CalendarEventRepeatType.Weekly;
+                        }
                     }
                     else
                     {
@@ -159,6 +163,7 @@ namespace A
                 case CalendarEventRepeatType.Daily:
                     frequency = 1;
                     break;
+                case CalendarEventRepeatType.Working_day:
                 case CalendarEventRepeatType.Weekly:
                 case CalendarEventRepeatType.Work_day_Weekly:
                     frequency = 2;
