@@ -737,7 +737,7 @@ namespace A
                     state.vg.Flag4 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.LL;
                     state.vg.Flag3 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.VL;
                     state.vg.Flag2 |= string.IsNullOrEmpty(track.WI) ? false : track.DI == LDO.DL;
-                    if (string.IsNullOrEmpty(track.TU))
+                    if (string.IsNullOrEmpty(track.WI))
                     {
                         if (defaultAlbum == null)
                         {
