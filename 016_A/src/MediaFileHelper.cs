@@ -31,9 +31,13 @@ namespace A
 				{
 					char c = text3[i];
 					// Each character's code is appended as hex without padding, so the digit
-					// string can grow past 16 digits. Convert.ToInt64 then throws an
-					// OverflowException for long extensions.
+					// string can grow past 16 digits. Only the first 16 digits are converted
+					// for long extensions.
 					text2 = LVO.I(text2, Convert.ToString((int)c, 16));
+				}
+				if (text2.Length > 16)
+				{
+					text2 = text2.Substring(0, 16);
 				}
 				long num = Convert.ToInt64(text2, 16);
 				return num;
