@@ -158,13 +158,13 @@ namespace Melrono.MediaDevices.iPod
             }
 
             /// <summary>
-            /// The branch depends on the parent playlist's change state, not on this item's own
+            /// The branch depends on this item's own change state, not on the parent playlist's
             /// state.
             /// </summary>
             protected override void UW()
             {
                 PDO db = this.playlist.Db;
-                switch (this.playlist.WY)
+                switch (this.item.WY)
                 {
                     case RKQ.Added:
                         AddTrack(db, this);
