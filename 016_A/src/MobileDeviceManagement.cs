@@ -492,7 +492,7 @@ namespace A {
         /// <summary>
         /// Maps the requested kind plus the detected flags to a media kind. Kinds VL, DL and QL
         /// throw when their required flag is missing. Kinds WL and BL pick a video variant only
-        /// when the flags are exactly WDO.DL. Kinds SL and LL give WUV.DL. Unknown kinds throw.
+        /// when the video flag WDO.DL is set. Kinds SL and LL give WUV.DL. Unknown kinds throw.
         /// </summary>
         private static WUV GetMediaKind(LDO kind, WDO flags)
         {
@@ -513,13 +513,13 @@ namespace A {
                     }
                     throw new ArgumentException(kind.ToString() + flags.ToString());
                 case LDO.WL:
-                    if (WDO.DL == flags)
+                    if (WDO.DL == (flags & WDO.DL))
                     {
                         return WUV.WL;
                     }
                     return WUV.LL;
                 case LDO.BL:
-                    if (WDO.DL == flags)
+                    if (WDO.DL == (flags & WDO.DL))
                     {
                         return WUV.PL;
                     }
