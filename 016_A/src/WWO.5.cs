@@ -441,10 +441,10 @@ namespace A
                 if (statsRow != null)
                 {
                     track.ExcludeFromShuffle = Convert.ToInt32(statsRow["exclude_from_shuffle"]);
-                    long lastAccessed = Convert.ToInt64(statsRow["last_accessed_date"]);
-                    // Unlike the other dates, last_accessed_date has no DBNull check; a null value
-                    // makes Convert.ToInt64 throw.
-                    track.LastAccessedAt = ABO.VL(lastAccessed);
+                    long lastAccessed = (statsRow["last_accessed_date"] == DBNull.Value) ? 0L : Convert.ToInt64(statsRow["last_accessed_date"]);
+                    // Like the other dates, a missing or zero last_accessed_date maps to
+                    // DateTime.MinValue.
+                    track.LastAccessedAt = ((lastAccessed == 0L) ? DateTime.MinValue : ABO.VL(lastAccessed));
                     track.MarkRemoved = Convert.ToInt32(statsRow["mark_removed"]);
                     track.WF.Add(DSV.LocationKind, Convert.ToString(this.libraryDb.ExecuteScalar(string.Format(ZLO.GL, track.LocationKindId))));
                     track.Hidden = ((statsRow["hidden"] == DBNull.Value) ? 0 : Convert.ToInt32(statsRow["hidden"]));
