@@ -482,9 +482,9 @@ namespace A {
 						QueryHelper.Execute(this.libraryDb, cmd3, true);
 					}
 				}
-				// This assumes the value from xe() appears among the collected ids; when it does
-				// not, IndexOf returns -1 and indexing the positions list throws.
-				if (positions[currentIndex] != -1) {
+				// When the value from xe() does not appear among the collected ids, IndexOf
+				// returns -1 and no BS command is issued.
+				if (currentIndex != -1 && positions[currentIndex] != -1) {
 					string cmd4 = string.Format(WWO.ZLO.BS, positions[currentIndex]);
 					QueryHelper.Execute(this.libraryDb, cmd4, true);
 				}
