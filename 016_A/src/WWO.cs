@@ -699,9 +699,8 @@ namespace A
 					}
 					catch (System.Exception)
 					{
-						// Any failure in the write-back is swallowed. Callers cannot tell a failed
-						// upload from a successful one.
-						return;
+						// Any failure in the write-back is passed on to the caller.
+						throw;
 					}
 					finally
 					{
@@ -1016,7 +1015,7 @@ namespace A
 			if (!artworkLoaded)//load artwork database file.
 			{
 				ACV database = IPO.I;
-				LoadArtworkDatabase(ref database);
+				LoadArtworkDatabase(ref artworkDb);
 				if (!artworkLoaded)
 				{
 					progress.MW();
@@ -1336,7 +1335,7 @@ namespace A
 			finally
 			{
 				// Adding a playlist forces a database rebuild only on generation 1 devices.
-				modified = (GetGeneration(device) == 1) ? true : false;
+				modified = (GetGeneration(device) == 1) ? true : modified;
 				DL();
 			}
 		}
