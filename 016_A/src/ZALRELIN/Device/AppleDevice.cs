@@ -467,6 +467,9 @@ namespace ZALRELIN.Device
                 catch
                 {
                     base.Result = TaskResult.Failed;
+                    _device._syncState = DeviceSyncState.Failed;
+                    Complete();
+                    return;
                 }
                 // The version rises on every completed load, letting readers notice the track list
                 // was replaced.
