@@ -57,7 +57,8 @@ namespace ZALRELIN.Device
         public IAsyncHandle Commit(WCD.SyncItemCompletedHandler itemCompleted, object state)
         {
             AsyncOperation operation = CreateCommitTask(itemCompleted, state);
-            Library.AsyncManager.Enqueue((IAsyncTask)operation);
+            if (operation != _commit)
+                Library.AsyncManager.Enqueue((IAsyncTask)operation);
             return operation;
         }
 
@@ -507,8 +508,8 @@ namespace ZALRELIN.Device
                         }
                         _action = SyncItemAction.Removed;
                         break;
-                    // With a non-zero id this returns without ending the session begun above and
-                    // without setting the action.
+                    // A track with id 0 has no device record to update, but the item is still
+                    // reported updated.
                     case ItemState.Modified:
                         if (_track.Id != 0L)
                         {
@@ -517,7 +518,6 @@ namespace ZALRELIN.Device
                                 base.ErrorMessage = StringData.Get(69331);
                                 base.Result = TaskResult.Failed;
                             }
-                            return;
                         }
                         _action = SyncItemAction.Updated;
                         break;
