@@ -62,7 +62,7 @@ namespace ZALRELIN.XPhone
 
 				// FileMode.Open throws if the file does not exist; the catch below turns that into
 				// a false result.
-				using (Stream _sourceStream = new FileStream(a_filePath, FileMode.Open))
+				using (Stream _sourceStream = new FileStream(a_filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					TraceLog.Write("\tCopy data to buffer...", LogDetailLevel.HEADING);
 
@@ -1027,8 +1027,11 @@ namespace ZALRELIN.XPhone
 			if (callback != null)
 			{
 				// Callers that were throttled are queued and told when the running sync completes;
-				// they all get that sync's result.
-				SyncCompleted += callback;
+				// they all get that sync's result. With no sync running they get the last result.
+				if (ProcessingContinuousSyncRequest || m_start == null)
+					SyncCompleted += callback;
+				else
+					callback(m_start, new SyncCompletedEventArgs(state, m_start.Result, 0, m_start.ErrorMessage));
 			}
 			// If no sync has started yet this is null.
 			return m_start; // Return last sync result
