@@ -808,15 +808,16 @@ namespace A
         {
             WriteLog(UBO.I(10978), MKN.Info);
             // 获得参数 ********************
-            if (string.IsNullOrEmpty(this.rootDirectory))
+            if (string.IsNullOrEmpty(this.rootDirectory) || this.internalDatabase == null)
             {
-                InitDevice(this.device);
+                if (string.IsNullOrEmpty(this.rootDirectory))
+                    InitDevice(this.device);
                 if (string.IsNullOrEmpty(this.rootDirectory))
                 {
                     WriteLog(UBO.I(11037), MKN.Info);
                     return false;
                 }
-                // This check runs only on the first call, when initialization happens. Later calls
+                // This check runs until the internal database has been created. Later calls
                 // return true without checking again.
                 string EXtraStr = System.IO.Path.Combine(this.rootDirectory, UBO.I(9877), UBO.I(11142));
                 if (!System.IO.Directory.Exists(EXtraStr))
