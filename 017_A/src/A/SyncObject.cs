@@ -807,10 +807,9 @@ namespace A
 																}
 												}
 												// Reached also when the pattern searches find
-												// nothing. An entry with an empty name then resolves
-												// to the backup folder itself, or throws in the
-												// hashed layout.
-												matcher.pattern=JL(entry.I);
+												// nothing. An entry with an empty name then gives
+												// null in either layout.
+												matcher.pattern=string.IsNullOrEmpty(entry.I) ? string.Empty : JL(entry.I);
 												if (File.Exists(matcher.pattern))
 												{
 																return matcher.pattern;
