@@ -87,8 +87,8 @@ namespace A
             m_outputMedia = outputMedia;
             m_inNOut = inNOut;
             // Hands this task to the shared static registration. The constructor ignores the
-            // result and does not build an output name, so OutputName stays null for this
-            // constructor.
+            // result and takes the output name from the supplied output media.
+            m_outputName = outputMedia != null ? SDN.cx(outputMedia) : null;
             bool registered = s_registration.LL(this);
         }
 
@@ -769,8 +769,7 @@ namespace A
             // open output folder.
             if (m_inNOut.OpenFolderOnComplete)
             {
-                // Opens the output location; OutputName is null when the multi-input constructor
-                // was used.
+                // Opens the output location and selects the output file.
                 WDN.Z(new HDN(OutputName));
             }
         }
