@@ -269,6 +269,7 @@ namespace NetHelper
 				{
 					base.TW = (int)response.StatusCode;
 					base.WL = (response.StatusDescription);
+					response.Close();
 				}
 				else
 				{
