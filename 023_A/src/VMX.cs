@@ -157,7 +157,7 @@ namespace A {
                 break;
             default:
                 ret = false;
-                if (item.IsEmpty) {
+                if (!item.IsEmpty) {
                     xml.Skip();
                 }
                 break;
@@ -234,7 +234,7 @@ namespace A {
                         }
                     }
                 }
-                return double.Parse(text, System.Globalization.NumberStyles.Number, System.Globalization.NumberFormatInfo.InvariantInfo);
+                return double.Parse(text, System.Globalization.NumberStyles.Number | System.Globalization.NumberStyles.AllowExponent, System.Globalization.NumberFormatInfo.InvariantInfo);
             }
             return 0;
         }
