@@ -22,7 +22,11 @@ namespace A
         {
             // When JEN.LL is false, nothing touches the shell and an empty string is returned.
             if (JEN.LL)
-                return GetEntry(entry).TypeName;
+            {
+                XCX item = GetEntry(entry);
+                if (item != null)
+                    return item.TypeName;
+            }
             return string.Empty;
         }
 
@@ -34,7 +38,11 @@ namespace A
         {
             // When JEN.LL is false, the result is null rather than an icon.
             if (JEN.LL)
-                return GetEntry(entry).GetIcon(size, overlay, cached);
+            {
+                XCX item = GetEntry(entry);
+                if (item != null)
+                    return item.GetIcon(size, overlay, cached);
+            }
             return null;
         }
 
