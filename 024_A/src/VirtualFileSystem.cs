@@ -961,6 +961,10 @@ namespace A
 
             // create the local backing file stream
             // can dispose temp files since file will be on disk in the page file
+            if (this.mBackingStream != null)
+            {
+                this.mBackingStream.Dispose();
+            }
             this.mBackingStream = File.Create(tempFile, VUX.Granularity, FileOptions.DeleteOnClose);            
             File.SetAttributes(tempFile, FileAttributes.Hidden | FileAttributes.Temporary | FileAttributes.SparseFile);
             // The raw handle is borrowed from mBackingStream. It stays valid only while that
@@ -1467,7 +1471,11 @@ namespace A
         public override void SetLength(long value)
         {
            
-            CheckDisposed();
+            // A stream built with no handle and no capacity starts unmapped and is sized here.
+            if (mLength > 0 || mFileHandle != VUX.InvalidHandle)
+            {
+                CheckDisposed();
+            }
 
             // Changing the length tears down the views and the mapping and builds a new mapping of
             // the new size. Data in an anonymous mapping is not carried over.
