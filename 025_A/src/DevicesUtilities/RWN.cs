@@ -256,11 +256,17 @@ namespace DevicesUtilities
 				bool succeeded = false;
 
 				IW(10);
-				// If SyncCore throws, OnSyncCompleted is skipped and the state stays Syncing.
-				succeeded = owner.SyncCore();
+				// If SyncCore throws, OnSyncCompleted still runs and reports the sync as failed.
+				try
+				{
+					succeeded = owner.SyncCore();
+				}
+				finally
+				{
         
-				// 4. Notify the result
-				owner.OnSyncCompleted(succeeded, AsyncState);
+					// 4. Notify the result
+					owner.OnSyncCompleted(succeeded, AsyncState);
+				}
 
 				return succeeded;
 			}
