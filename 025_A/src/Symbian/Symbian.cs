@@ -671,12 +671,19 @@ namespace Symbian
             return task;
         }
         /// <summary>
-        /// This handler state is set to SYNCHRONIZED regardless of the task result. The contact
-        /// list keeps its own state.
+        /// This handler state is set to SYNCHRONIZED when the task succeeds and FAILED otherwise.
+        /// The contact list keeps its own state.
         /// </summary>
         private void OnReadCompleted(object sender, SyncCompletedEventArgs e)
         {
-            _syncState = SyncState.SYNCHRONIZED;
+            if (e.Result == SyncResultCode.SUCCESS)
+            {
+                _syncState = SyncState.SYNCHRONIZED;
+            }
+            else
+            {
+                _syncState = SyncState.FAILED;
+            }
             _syncVersion++;
         }
         /// <summary>
@@ -698,7 +705,7 @@ namespace Symbian
         }
         /// <summary>
         /// Connect either creates a session or closes the existing one, then opens it. It runs
-        /// under the same lock as Cancel and Disconnect.
+        /// under the same lock as Disconnect.
         /// </summary>
         public bool Connect()
         {
@@ -718,17 +725,14 @@ namespace Symbian
             }
         }
         /// <summary>
-        /// Abort runs under the lock so it cannot race with Connect replacing the session.
+        /// Abort runs outside the lock so it can interrupt a Connect that is blocked in Open.
         /// </summary>
         public void Cancel()
         {
-            lock (this)
+            SymbianSession session = _session;
+            if (session != null)
             {
-                SymbianSession session = _session;
-                if (session != null)
-                {
-                    session.Abort();
-                }
+                session.Abort();
             }
         }
         public AsyncResult Disconnect()
@@ -940,6 +944,7 @@ namespace Symbian
             // The list is emptied before connecting, so a failed rewrite leaves it empty rather
             // than holding stale entries.
             base.ListClear();
+            bool written = false;
             try
             {
                 // Connect closes any session that is already open and then opens it again, so the
@@ -991,7 +996,8 @@ namespace Symbian
                 // the contacts.
                 base.ListClear();
                 // Disconnect calls MarkFailed on the handler whenever a session exists. That sets
-                // the contact list's state to FAILED, and the return value below reflects it.
+                // the contact list's state to FAILED, so the write result is taken before it.
+                written = _syncState == SyncState.SYNCHRONIZED;
                 _handler.Disconnect(null, null);
             }
             catch (Exception ex)
@@ -999,7 +1005,7 @@ namespace Symbian
                 _syncState = SyncState.FAILED;
                 throw new ArgumentException(ex.Message);
             }
-            return _syncState == SyncState.SYNCHRONIZED;
+            return written;
         }
         /// <summary>
         /// Reads the whole book into the list. It reports progress and on failure records FAILED
