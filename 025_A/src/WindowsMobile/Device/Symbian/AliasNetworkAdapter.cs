@@ -434,9 +434,11 @@ namespace WindowsMobile.Device.Symbian
                 }
                 NotifyModified();
                 bool closed = Disconnect();
+                NativeMethods.FreeFolderTree(ref _entries);
+                LoadFolderTree();
             }
-            // The id is looked up by name in the folder tree held since Init, even when the
-            // session could not begin.
+            // The id is looked up by name in the folder tree, reloaded after the change; when the
+            // session could not begin, the tree held until then is searched.
             entry.ItemId = FindFolderId(name);
             return entry.ItemId;
         }
