@@ -160,9 +160,13 @@ namespace WindowsMobile.Device.Symbian
                     {
                         NativeHelper.ToSystemTime(message.Time, ref native.Time);
                     }
-                    // The result is ignored, so the method returns true even when the native write
-                    // fails; only exceptions are reported, wrapped as ProcessException.
+                    // A failed native write returns false; exceptions are reported, wrapped as
+                    // ProcessException.
                     bool written = Write(message, native);
+                    if (!written)
+                    {
+                        return false;
+                    }
                 }
                 finally
                 {
@@ -204,9 +208,8 @@ namespace WindowsMobile.Device.Symbian
                         recipients[0] = message.Recipient;
                         native.Recipients = NativeHelper.AllocStringArray(recipients);
                     }
-                    // The check is on Body but the data comes from MMSData, so a non-empty body
-                    // with a null MMSData throws, which is reported as ProcessException.
-                    if (message.Body.Length > 0)
+                    // The MMS data is copied only when MMSData holds bytes.
+                    if (message.MMSData != null && message.MMSData.Length > 0)
                     {
                         native.DataLength = message.MMSData.Length;
                         native.Data = Marshal.AllocCoTaskMem(native.DataLength);
@@ -240,6 +243,10 @@ namespace WindowsMobile.Device.Symbian
                     // MMS always takes the current time; message.Time is not used.
                     NativeHelper.SetCurrentTime(ref native.Time);
                     bool written = Write(message, native);
+                    if (!written)
+                    {
+                        return false;
+                    }
                 }
                 finally
                 {
