@@ -143,20 +143,24 @@ namespace WindowsMobile.Device.Symbian
                 _manager = manager;
                 _portName = portName;
                 _deviceId = deviceId;
-                // Subscribes to a static event and never unsubscribes, so each request stays
-                // referenced for the life of the process.
+                // Subscribes to a static event; the handler is removed once the request finishes.
                 SymbianConnectionManager.TransferCompleted += new TransferCompletedHandler(OnTransferCompleted);
             }
 
             private void OnTransferCompleted(object sender, TransferCompletedEventArgs e)
             {
-                // Only successful transfers for this device, compared without regard to case,
-                // complete the request; failures leave it waiting.
-                if (e.Succeeded)
+                // Transfers for this device, compared without regard to case, complete the
+                // request on success and fail it otherwise.
+                if (string.Equals(e.DeviceId, _deviceId, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (string.Equals(e.DeviceId, _deviceId, StringComparison.OrdinalIgnoreCase))
+                    SymbianConnectionManager.TransferCompleted -= new TransferCompletedHandler(OnTransferCompleted);
+                    if (e.Succeeded)
                     {
                         base.Complete();
+                    }
+                    else
+                    {
+                        base.Fail();
                     }
                 }
             }
@@ -169,6 +173,7 @@ namespace WindowsMobile.Device.Symbian
                 {
                     return true;
                 }
+                SymbianConnectionManager.TransferCompleted -= new TransferCompletedHandler(OnTransferCompleted);
                 return base.Fail();
             }
         }
