@@ -135,9 +135,10 @@ namespace ZALRELIN_Device
             if (StreamRead())
             {
                 int countAmt = count;
-                if (position + count > (length))
+                long readable = Math.Min(length, fi.Length);
+                if (position + count > (readable))
                 {
-                    countAmt = (int)(length - position);
+                    countAmt = (int)(readable - position);
                 }
 
                 if (countAmt > 0)
@@ -175,6 +176,7 @@ namespace ZALRELIN_Device
             // Writes go into the memory buffer; position can go past length.
             if (CanWrite)
             {
+                if (internalMemoryStream == null) StreamWrite();
                 internalMemoryStream.Position = position;
                 internalMemoryStream.Write(buffer, offset, count);
                 position += count;
