@@ -473,7 +473,7 @@ namespace A {
         public SyncCompletedEventArgs YV(Boolean timedOut) {
             JJN status;
             status = ((this.canceled == true) 
-                        ? JJN.DL
+                        ? JJN.WL
                         : ((timedOut == true) 
                             ? JJN.LL
                             : this.Status));
