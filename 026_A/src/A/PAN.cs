@@ -39,15 +39,14 @@ namespace A
 		{
 			// Calls to Z and DL must be paired; processing restarts only when the count is back to
 			// zero.
-			suspendCount++;
+			Interlocked.Increment(ref suspendCount);
 		}
 		/// <summary>
 		/// Возобновляет запуск обработки очереди.
 		/// </summary>
 		public bool DL()
 		{
-			suspendCount--;
-			if (suspendCount == 0)
+			if (Interlocked.Decrement(ref suspendCount) == 0)
 				return BL(false);
 			return false;
 		}
@@ -192,6 +191,8 @@ namespace A
 				// Reset in finally so a task that throws does not block the queue for good.
 				lock (syncRoot)
 					running = false;
+				// A task added after the queue was seen empty is picked up here.
+				BL(false);
 			}
 		}
 		/// <summary>
