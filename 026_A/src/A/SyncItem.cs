@@ -19,7 +19,7 @@ namespace A
         /// <param name="data">用户自定义数据</param>
         public SyncItem(bool allowDispose, object data)
         {
-            this.data = allowDispose;
+            this.data = data;
             Succeeded = allowDispose;
             this.y = data;
         }
@@ -43,7 +43,7 @@ namespace A
         public SyncItem(bool allowDispose, string url, SyncCompletedHandler syncCompleted, object data)
             : base(syncCompleted, data)
         {
-            this.data = allowDispose;
+            this.data = data;
             Succeeded = allowDispose;
             this.bf = url;
         }
