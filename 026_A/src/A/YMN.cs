@@ -32,7 +32,7 @@ namespace A {
         public YMN(String name, OMN work, Object state) : this(name, work, state, null, YAN.I) {
         }
 
-        public YMN(String name, OMN work, Object state, ZALRELIN.Device.SyncCompletedHandler completed, Object userValue) : base(completed, userValue) {
+        public YMN(String name, OMN work, Object state, ZALRELIN.Device.SyncCompletedHandler completed, Object userValue) : base(name, completed, userValue) {
             workCallback = work;
             aa = state;
         }
@@ -480,20 +480,31 @@ namespace A {
             try {
                 // A task not yet started, or only scheduled, is run here; an already started task
                 // is only waited on.
-                if (CB == MJN.I || CB == MJN.Z) {
-                    sequenceTask = sequence;
-                    TJN u = FindScheduler(sequence);
-                    // A task held by a scheduler other than the one of the sequence is handed to
-                    // its own scheduler and awaited, which avoids running it twice.
-                    if (scheduler != null && scheduler != u) {
-                        CB = MJN.Z;
-                        scheduler.BL(true);
-                        return VB();
+                TJN handOff = null;
+                Boolean runHere = false;
+                lock (AW) {
+                    if (CB == MJN.I || CB == MJN.Z) {
+                        sequenceTask = sequence;
+                        TJN u = FindScheduler(sequence);
+                        // A task held by a scheduler other than the one of the sequence is handed to
+                        // its own scheduler and awaited, which avoids running it twice.
+                        if (scheduler != null && scheduler != u) {
+                            CB = MJN.Z;
+                            handOff = scheduler;
+                        }
+                        else {
+                            CB = MJN.DL;
+                            runHere = true;
+                        }
                     }
-                    return RunNow();
                 }
-                else
+                if (handOff != null) {
+                    handOff.BL(true);
                     return VB();
+                }
+                if (runHere)
+                    return RunNow();
+                return VB();
             }
             finally {
                 // The sequence is only valid during this call and is always cleared afterwards.
