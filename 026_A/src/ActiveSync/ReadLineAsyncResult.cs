@@ -19,8 +19,10 @@ namespace ActiveSync {
             if (collectOutput) {
                 ReadLineAsyncResult child = e.Task as ReadLineAsyncResult;
                 if (child != null) {
-                    // Child output is appended with no separator, so its first line joins the last
-                    // line already collected.
+                    // Child output starts on a new line after the last line already collected.
+                    if (output.Length > 0 && child.output.Length > 0) {
+                        output.AppendLine();
+                    }
                     output.Append(child.output.ToString());
                 }
             }
