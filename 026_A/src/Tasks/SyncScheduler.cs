@@ -352,7 +352,9 @@ namespace Tasks {
                         removed = true;
                     }
                 }
-                pending = remaining;
+                while (remaining.Count > 0) {
+                    pending.Enqueue (remaining.Dequeue ());
+                }
             }
             return removed;
         }
