@@ -25,7 +25,7 @@ namespace A
 				{
 					if ( path1[path1.Length - 1] == Path.DirectorySeparatorChar )
 					{
-						bool result2 = string.Compare(path1, 0, path2, 0, path2.Length) == 0;
+						bool result2 = string.Compare(path1, 0, path2, 0, path2.Length, StringComparison.CurrentCultureIgnoreCase) == 0;
 						return result2;
 					}
 				}
@@ -33,7 +33,7 @@ namespace A
 				{
 					if ( num == -1 && path2[path2.Length - 1] == Path.DirectorySeparatorChar )
 					{
-						bool result2 = string.Compare(path1, 0, path2, 0, path1.Length) == 0;
+						bool result2 = string.Compare(path1, 0, path2, 0, path1.Length, StringComparison.CurrentCultureIgnoreCase) == 0;
 						return result2;
 					}
 				}
