@@ -615,7 +615,7 @@ namespace A
                 }
                 else
                 {
-                    int tmpPos = skipWildPrefix(b, 0);
+                    int tmpPos = skipWildPrefix(a, 0);
                     if (tmpPos >= 0)
                     {
                         forwardIndexA = tmpPos;
@@ -688,7 +688,7 @@ namespace A
                 }
 
                 if ((trunkPrefixOmittedB && forwardIndexB <= ib) ||
-                        !checkSeparatorLeft(b, forwardIndexA, ib))
+                        !checkSeparatorLeft(b, forwardIndexB, ib))
                 {
                     if (acceptInvalidCCCPrefix)
                     {
