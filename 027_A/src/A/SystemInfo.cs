@@ -147,7 +147,10 @@ namespace A
 			OperatingSystem os = Environment.OSVersion;
 			if ( IsWindows )
 			{
-				SystemInfo.TryGetNativeVersion(out os);
+				if ( !SystemInfo.TryGetNativeVersion(out os) )
+				{
+					os = Environment.OSVersion;
+				}
 			}
 			// Platforms other than Win32Windows and Win32NT, and Win32Windows minors other than 0,
 			// 10 and 90, leave version unchanged.
