@@ -45,6 +45,9 @@ public static class CommandLine {
 
 		for ( i = StartIndex; i < Arguments.Length; i++ ) {
 			string s = Arguments[i];
+			if ( String.IsNullOrEmpty( s ) ) {
+				continue;
+			}
 			// The prefix may be any char in SwitchList. The text after the prefix is trimmed
 			// before comparing.
 			if ( ls.IndexOf( s[0] ) >= 0 ) {
