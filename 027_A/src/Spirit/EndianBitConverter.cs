@@ -340,7 +340,7 @@ public static class EndianBitConverter {
 		n += n >>  8;
 		n += n >> 16;
 		// After the folds, only the low 6 bits hold the total, since 32 needs 6 bits.
-		return n & 0x0000003F;
+		return 32 - ( n & 0x0000003F );
 	}
 
 	[HideFromCallStack]
@@ -360,7 +360,7 @@ public static class EndianBitConverter {
 		n = ( n + ( n >>  4 ) ) & 0x0F0F0F0F;
 		n += n >>  8;
 		n += n >> 16;
-		return n & 0x0000003F;
+		return 32u - ( n & 0x0000003F );
 	}
 }
 }
