@@ -47,6 +47,7 @@ namespace A
 		public XJN SW (ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
 			YMN request = new YMN (new OMN (RunReset), null, handler, state);
+			request.PL ();
 			return request;
 		}
 
