@@ -180,6 +180,10 @@ namespace A
                         // A zero-length field consumes only its 3 header bytes and does not
                         // advance index past them.
                         nrecord += 3;
+                        if (nrecord >= this.Z)
+                        {
+                            break;
+                        }
                     }
                 }
                 messageRecord.I.Number = messageRecord.I.Number.TrimEnd(',');
