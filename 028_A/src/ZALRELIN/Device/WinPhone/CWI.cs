@@ -128,6 +128,7 @@ namespace ZALRELIN.Device.WinPhone
                 {
                     MessageThread thread = new MessageThread(module, rec);
                     this.ListAdd(thread);
+                    if (thread.ItemId > itemIdBuffer) { itemIdBuffer = thread.ItemId; }
                     // Messages are added after this call. MessageList.OnItemsChanged reports a
                     // change to the thread whenever the thread is Fresh at the moment a message is
                     // added.
