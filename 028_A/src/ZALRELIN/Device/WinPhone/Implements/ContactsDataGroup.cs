@@ -48,6 +48,8 @@ namespace ZALRELIN.Device.WinPhone.Implements
                         {
                             WinPhoneContact contact = new WinPhoneContact(Device, r);
                             ListAdd(contact);
+                            if (contact.Id > maxId)
+                                maxId = contact.Id;
                             contact.SyncItemCompleted();
                         }
                     }
@@ -75,8 +77,8 @@ namespace ZALRELIN.Device.WinPhone.Implements
         {
             WinPhoneContact contact = new WinPhoneContact(Device);
             // Ids come from a counter starting at 0, so the first added contact gets 1. The
-            // counter is not raised by loaded records, so a new id can equal the id of a loaded
-            // contact.
+            // counter is raised to the highest id of the loaded records, so a new id follows
+            // them.
             contact.Id = maxId += 1;
             Add(contact);
             return contact;
