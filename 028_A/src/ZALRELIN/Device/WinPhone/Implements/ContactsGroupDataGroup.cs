@@ -30,6 +30,7 @@ namespace ZALRELIN.Device.WinPhone.Implements
                 foreach (ContactGroupRecord r in rs)
                 {
                     WinPhoneContactGroup group = new WinPhoneContactGroup(Device, r);
+                    if (group.Id > maxId) maxId = group.Id;
                     ListAdd(group);
                     group.SyncItemCompleted();
                 }
@@ -49,8 +50,7 @@ namespace ZALRELIN.Device.WinPhone.Implements
         public IContactGroup Add()
         {
             WinPhoneContactGroup group = new WinPhoneContactGroup(Device);
-            // Ids count up from 1 and ignore the ids of loaded groups, so a new group can share an
-            // id with a loaded one.
+            // Ids count up from the highest id seen among loaded and added groups.
             group.Id = maxId += 1;
             Add(group);
             return group;
