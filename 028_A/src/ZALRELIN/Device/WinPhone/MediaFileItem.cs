@@ -158,7 +158,7 @@ namespace ZALRELIN.Device.WinPhone
         {
             bool done = false;
             IStreamTarget target = (IStreamTarget)state;
-            uint bufferSize = 0u;
+            uint bufferSize = 271360u;
             Stream input = ThumbnailProvider.Default;
             if (input != null)
             {
@@ -198,6 +198,7 @@ namespace ZALRELIN.Device.WinPhone
         public ISyncJob DownloadThumbnail(IStreamTarget target, System.Drawing.Size size, SyncCompletedHandler callback, object args)
         {
             SyncTask task = new SyncTask(new SyncTaskProc(DoDownloadThumbnail), target, callback, args);
+            task.Start();
             return task;
         }
 
