@@ -48,16 +48,19 @@ namespace ZALRELIN.Device.WinPhone
                     bool findBindAddress = false;
                     string bindFolder = System.IO.Path.GetFileName(bindAddress);
                     string root = bindAddress;
-                    // The root prefix takes the first storage's path length, so storages with
-                    // paths of other lengths compare against a cut of the wrong size.
-                    if (bindAddress.Length > firstStorage.FullPath.Length)
-                        root = bindAddress.Substring(0, firstStorage.FullPath.Length);
+                    // The root prefix takes each storage's path length in turn, so every storage
+                    // compares against a cut of its own size.
                     foreach (MtpStorage storage in owner.Device.Connection.Storages)
+                    {
+                        root = bindAddress;
+                        if (bindAddress.Length > storage.FullPath.Length)
+                            root = bindAddress.Substring(0, storage.FullPath.Length);
                         if (string.Compare(root, storage.FullPath) == 0)
                         {
                             findBindAddress = true;
                             break;
                         }
+                    }
 
                     // Addresses outside every storage keep only their last folder name, placed
                     // under the first storage.
@@ -73,9 +76,13 @@ namespace ZALRELIN.Device.WinPhone
                     }
                 }
 
-                folder = new MediaFolder(owner, bindAddress, category);
-                Add(folder);
-                AcceptChanges();
+                folder = (MediaFolder)Find(bindAddress);
+                if (folder == null)
+                {
+                    folder = new MediaFolder(owner, bindAddress, category);
+                    Add(folder);
+                    AcceptChanges();
+                }
             }
 
             return folder;
