@@ -41,8 +41,8 @@ namespace ZALRELIN.Device.WinPhone
         }
 
         /// <summary>
-        /// When no display name is given, a contact lookup by the bound address is tried, but the
-        /// result only touches locals and never reaches the record.
+        /// When no display name is given, a contact lookup by the bound address is tried, and the
+        /// resulting name is stored in the record.
         /// </summary>
         internal MessageThread(WinPhoneDevice owner, int id,
             string bindAddress, int messageCount, string displayName, string snippet, DateTime time,
@@ -53,6 +53,7 @@ namespace ZALRELIN.Device.WinPhone
             this.messages = new MessageItemList(this);
             this.record.Id = id;
             this.record.Snippet = snippet;
+            this.record.MessageCount = messageCount;
             this.record.Time = Util.DateTimeConv.ConverToUtc(time);
 
             string name = displayName;
@@ -65,7 +66,6 @@ namespace ZALRELIN.Device.WinPhone
                     ContactRecord contact = owner.Device.Database.ContactDB.QueryByMobile(bindAddress);
                     if (contact != null)
                     {
-                        messageCount = contact.Id;
                         name = contact.Name;
                     }
                 }
@@ -74,6 +74,7 @@ namespace ZALRELIN.Device.WinPhone
             // A thread built this way holds exactly one number, even when bindAddress is null or
             // empty.
             this.record.Numbers = new string[] { bindAddress };
+            this.record.DisplayName = name;
         }
 
         /// <summary>
