@@ -90,6 +90,11 @@ namespace ZALRELIN.Device.WinPhone
                         cardStorage.Available = true;
                         cardStorage.Update(StorageType.SG_SDCARD, capacity, freeSpace, storage.FullPath);
                     }
+                    else
+                    {
+                        cardStorage.Available = false;
+                        cardStorage.Update(StorageType.SG_SDCARD, 0, 0, string.Empty);
+                    }
 
                     result = true;
                 }
@@ -137,9 +142,8 @@ namespace ZALRELIN.Device.WinPhone
         /// </summary>
         public int SyncVersion
         {
-            // Reading this property also increments the version, so every read returns a new
-            // value.
-            get { return syncVersion++; }
+            // The version changes only when a sync attempt runs.
+            get { return syncVersion; }
         }
 
         #endregion
