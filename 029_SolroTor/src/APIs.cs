@@ -136,6 +136,12 @@ namespace SolroTor
             FiUtility.SafeRelease(_target);
             _target = null;
             FreeContext();
+            IDisposable ctx = _ctx as IDisposable;
+            if (ctx != null)
+                ctx.Dispose();
+            _ctx = null;
+            _info = null;
+            _editor = null;
 
 			base.OnDisposing(disposing);
         }
