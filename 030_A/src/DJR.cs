@@ -157,8 +157,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// Builds and runs the conversion graph from the sources added so far. Settings must have
-		/// been read at least once before this, because m_rc is only created there.
+		/// Builds and runs the conversion graph from the sources added so far. m_rc is created
+		/// through Settings when it has not been read yet.
 		/// </summary>
 		private int Run()
 		{
@@ -170,7 +170,7 @@ namespace A
 			int streamCount = -1;
 			int videoIndex = -1;
 			int audioIndex = -1;
-			NHR profile = m_rc.m_profile;
+			NHR profile = Settings.m_profile;
 			// The profile flags say video or audio should be skipped. A source without a default
 			// stream of that kind turns the flag on for all later sources too.
 			bool noVideo = profile.fr;
@@ -312,8 +312,9 @@ namespace A
 					Marshal.ReleaseComObject(audioRenderer);
 			}
 			graph.VL();
-			// Clears the last progress time so that the new run reports from the start.
+			// Clears the last progress time and percentage so that the new run reports from the start.
 			m_rt = -1;
+			m_sn = 0;
 			return graph.JL();
 		}
 		
