@@ -46,6 +46,7 @@ namespace ZALRELIN.Device.Android
         private LI artists;
         private WN iconCategories;
         private EIN syncState;
+        private Dictionary<string, UN> am = new Dictionary<string, UN>();
 
         /// <summary>
         /// All collections are created here and never replaced, so callers may keep references to
@@ -174,11 +175,11 @@ namespace ZALRELIN.Device.Android
             if (e.State == IQResponseType.response)
             {
                 // Holds the items flagged UnAvail that existed before the first page, keyed by
-                // lower-cased path, so a reread can reuse them instead of creating duplicates.
-                Dictionary<string, UN> am = new Dictionary<string, UN>();
-
+                // lower-cased path and kept across the pages of one reread, so a reread can reuse
+                // them instead of creating duplicates.
                 if (e.IsFirstPage)
                 {
+                    am.Clear();
                     // Walks backwards because each item is removed while iterating by index.
                     for (int i = items.Count - 1; i >= 0; i--)
                     {
@@ -221,7 +222,11 @@ namespace ZALRELIN.Device.Android
                             rd.InnerRefresh();
                             rd.InnerUpdate(item, br, bs, bt);
                             am.Remove(item.path.ToLower());
-                            items.ListAdd(rd);
+                            // On a later page the item is already back in the list.
+                            if (e.IsFirstPage)
+                            {
+                                items.ListAdd(rd);
+                            }
                         }
                         else
                         {
