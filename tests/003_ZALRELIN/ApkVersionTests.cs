@@ -42,5 +42,33 @@ namespace Tests
 				server.Join();
 			}
 		}
+
+		[Fact]
+		public void A_server_version_given_in_a_json_reply_is_read_from_its_version_field()
+		{
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			string url = "http://127.0.0.1:" + port + "/version/";
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add(url);
+				listener.Start();
+				var server = new Thread(() =>
+				{
+					var context = listener.GetContext();
+					byte[] body = Encoding.UTF8.GetBytes("{\"version\": \"2.1.0\"}");
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				});
+				server.Start();
+
+				ApkVersion serverApk = ApkVersion.FromUrl(url);
+				Assert.True(serverApk.Load());
+				Assert.Equal("2.1.0", serverApk.VersionName);
+				server.Join();
+			}
+		}
 	}
 }
