@@ -106,5 +106,12 @@ namespace Tests
 			Assert.Equal(RKQ.Modified, meeting.WY);
 			Assert.Same(meeting, Assert.Single(((CO.EventList)calendars.KQ).GetChanges()));
 		}
+
+		[Fact]
+		public void Event_duration_of_a_fraction_of_seconds_is_read_back_as_written()
+		{
+			TimeSpan duration = TimeSpan.FromSeconds(90.5);
+			Assert.Equal(duration, ConvertHelper.ParseDuration(ConvertHelper.FormatDuration(duration)));
+		}
 	}
 }
