@@ -83,5 +83,13 @@ namespace Tests
 			Assert.Equal("ann@x.y", back.attendees[0].email);
 			Assert.Equal(15L, back.reminders[0].minutes);
 		}
+
+		[Fact]
+		public void Query_for_pages_of_more_than_255_items_is_read_back_with_its_page_size()
+		{
+			var query = new IQQuery("audio", 300);
+			var reply = new IQResponse("audio") { param = query.param };
+			Assert.Equal(300, reply.PageSize);
+		}
 	}
 }
