@@ -447,6 +447,7 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
                         this.Error(webException);
                         break;
                 }
+                response.Close();
             }
 
             return null;
