@@ -120,7 +120,7 @@ namespace A
 		/// nibble, the setter left) and its status (the third nibble, which GPN reads: 5 read, 4
 		/// unread, or 2 outbox, 6 sent, 7 draft, 12 failed); its number (CM) as the one recipient; a
 		/// text in UTF-16 with its length in bytes and its time (the current one when it has none);
-		/// an MMS its payload when it has a text, and the current time.
+		/// an MMS its payload when it has one, and the current time.
 		/// </summary>
 		public bool LL(GPN item)
 		{
@@ -156,7 +156,7 @@ namespace A
 					record.Z = flags;
 					record.aq = (byte)(names == IntPtr.Zero ? 0 : 1);
 					record.ar = names;
-					if (!string.IsNullOrEmpty(item.DJ))
+					if (item.MMSData != null && item.MMSData.Length > 0)
 					{
 						record.DL = item.MMSData.Length;
 						record.au = data = Marshal.AllocCoTaskMem(record.DL);
