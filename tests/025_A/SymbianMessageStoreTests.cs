@@ -85,5 +85,22 @@ namespace Tests
 				Assert.Equal(draft.WJ.AddTicks(-draft.WJ.Ticks % TimeSpan.TicksPerSecond), message.WJ);
 			}
 		}
+
+		[Fact]
+		public void An_mms_without_text_is_written_with_its_payload()
+		{
+			Store(5, "folder\t2\t0\tDrafts");
+			GPN mms = new EPN(null, 0, string.Empty).IG.Z(LTP.MMS, string.Empty, string.Empty);
+			mms.BZ = 2;
+			mms.MMSData = new byte[] { 1, 2, 3 };
+			using (QON store = new QON(phone, LTP.MMS))
+			{
+				Assert.True(store.LL(mms));
+			}
+			using (QON store = new QON(phone, LTP.MMS))
+			{
+				Assert.Equal(new byte[] { 1, 2, 3 }, Assert.Single(store.DL(0, 50)).MMSData);
+			}
+		}
 	}
 }
