@@ -136,5 +136,16 @@ namespace Tests
             Assert.Equal(JJN.DL, status);
             Assert.True(new VJN(true, null, null).VB(10000));
         }
+
+        [Fact]
+        public void ChildRunInAnUnnamedStepIsReportedByItsName()
+        {
+            List<string> steps = new List<string>();
+            YMN child = new YMN("copy", (t, s) => true, null);
+            YMN parent = new YMN("parent", (t, s) => t.NB(child), null);
+            parent.StepChanged += (s, e) => steps.Add(e.Name);
+            Assert.True(parent.OB());
+            Assert.Contains("copy", steps);
+        }
     }
 }
