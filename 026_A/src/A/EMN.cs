@@ -57,7 +57,7 @@ namespace A {
         /// nothing.
         /// </summary>
         public void Z() {
-            this.suspendCount++;
+            Interlocked.Increment(ref this.suspendCount);
         }
         
         /// <summary>
@@ -65,8 +65,7 @@ namespace A {
         /// to zero.
         /// </summary>
         public Boolean DL() {
-            this.suspendCount--;
-            if ((this.suspendCount == 0)) {
+            if ((Interlocked.Decrement(ref this.suspendCount) == 0)) {
                 return this.BL(false);
             }
             return false;
