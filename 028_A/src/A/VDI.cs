@@ -22,6 +22,7 @@ namespace A
 		public XJN SW (ZALRELIN.Device.SyncCompletedHandler handler, object state)
 		{
 			YMN request = new YMN (new OMN (ResetCallLogs), null, handler, state);
+			request.PL ();
 			return request;
 		}
 
