@@ -130,11 +130,12 @@ namespace A
         }
 
         /// <summary>
-        /// The refresh operation is only created here, never started; the caller has to start it.
+        /// The refresh operation is started here, as the sync operation is in I.
         /// </summary>
         public XJN SW(ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
             YMN operation = new YMN(new OMN(ApplyRefresh), null, completed, state);
+            operation.PL();
             return operation;
         }
 
@@ -159,7 +160,7 @@ namespace A
 
         /// <summary>
         /// SJP.I completes at once with success. SJP.Z syncs only if the object is not already
-        /// synced. SJP.DL returns the unstarted refresh operation. Any other mode throws.
+        /// synced. SJP.DL returns the started refresh operation. Any other mode throws.
         /// </summary>
         public XJN XW(SJP mode, ZALRELIN.Device.SyncCompletedHandler completed, object state)
         {
