@@ -27,6 +27,8 @@ namespace A
 				foreach (ContactRecord record in records) {
 					VLI contact = new VLI (this.owner, record);
 					base.ListAdd (contact);
+					if (contact.NL > this.lastId)
+						this.lastId = contact.NL;
 					contact.DH ();
 				}
 			}
