@@ -26,6 +26,8 @@ namespace A
 				foreach (ContactGroupRecord record in records) {
 					GroupEntry group = new GroupEntry (this.owner, record);
 					base.ListAdd (group);
+					if (group.NL > this.lastId)
+						this.lastId = group.NL;
 					group.DH ();
 				}
 			}
@@ -38,7 +40,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Ids count up from 1 and ignore the ids of loaded groups.
+		/// Ids count up from the highest id seen among loaded and added groups.
 		/// </summary>
 		public FRP Z ()
 		{
