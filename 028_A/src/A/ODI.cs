@@ -32,6 +32,8 @@ namespace A
 					ZALRELIN.Device.WinPhone.Serialization.CalllogRecord record = records[i];
 					PDI entry = new PDI (this.owner, record);
 					base.ListAdd (entry);
+					if (entry.NL > this.lastId)
+						this.lastId = entry.NL;
 					// Called after the entry joins the list.
 					entry.DH ();
 				}
@@ -42,8 +44,7 @@ namespace A
 		public FIP Z (string number, System.DateTime time, System.TimeSpan duration, CIP callType)
 		{
 			PDI entry = new PDI (this.owner, number, time, duration, callType);
-			// Ids start at 1 and grow per call; lastId ignores ids of synced records, so clashes
-			// with them are possible.
+			// Ids grow per call from the highest id of the synced records.
 			entry.NL = ++this.lastId;
 			this.Add (entry);
 			return entry;
