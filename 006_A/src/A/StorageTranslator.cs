@@ -61,7 +61,7 @@ namespace A
 
         public int SyncVersion
         {
-            get { return _mSyncVersion++; }
+            get { return _mSyncVersion; }
         }
     }
 
