@@ -78,6 +78,12 @@ namespace Tests
         }
 
         [Fact]
+        public void PathsDifferingInCaseAndOneTrailingSeparatorAreTheSame()
+        {
+            Assert.True(PathUtility.IsSamePath("/tmp/Dir/", "/tmp/dir"));
+        }
+
+        [Fact]
         public void PathHelpers()
         {
             Assert.True(PathUtility.IsSamePath("/tmp/a/", "/tmp/a"));
