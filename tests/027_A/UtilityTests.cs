@@ -84,6 +84,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ZeroBitsAreCountedAsZeros()
+        {
+            Assert.Equal(31, Spirit.EndianBitConverter.CountZerosInt32(1));
+            Assert.Equal(32u, Spirit.EndianBitConverter.CountZerosInt32(0u));
+        }
+
+        [Fact]
         public void PathHelpers()
         {
             Assert.True(PathUtility.IsSamePath("/tmp/a/", "/tmp/a"));
