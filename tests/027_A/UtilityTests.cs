@@ -91,6 +91,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEmptyArgumentIsSkippedWhenASwitchIsLookedUp()
+        {
+            string value;
+            Assert.True(Braromex.Control.Utility.CommandLine.HasSwitch(new[] { "", "-v", "x" }, 0, "v", out value));
+            Assert.Equal("x", value);
+        }
+
+        [Fact]
         public void PathHelpers()
         {
             Assert.True(PathUtility.IsSamePath("/tmp/a/", "/tmp/a"));
