@@ -54,6 +54,69 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AWriteReportsItsBytesAndAnEmptyInfoReplyIsAnError()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
+                Assert.True(socket.Connect());
+                AFCClient afc = new AFCClient(socket);
+                using (NetworkStream device = accepted.Result.GetStream())
+                {
+                    Task served = Task.Run(() =>
+                    {
+                        byte[] header = Read(device, 40);
+                        Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
+                        Reply(device, AFCOperation.STATUS, BitConverter.ToInt64(header, 24), BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
+                        long id;
+                        ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
+                        Reply(device, AFCOperation.DATA, id, new byte[0], new byte[0]);
+                    });
+
+                    int written;
+                    Assert.Equal(AFCErrorCode.Success, afc.FileWrite(7, new byte[] { 1, 2, 3 }, 0, 3, out written));
+                    Assert.Equal(3, written);
+                    NSDictionary info;
+                    Assert.NotEqual(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
+                    Assert.Null(info);
+                    served.Wait();
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void AReceiveWithATimeoutFailsWhenNothingComes()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                Assert.True(socket.Connect());
+                using (accepted.Result)
+                {
+                    byte[] packet;
+                    Task<bool> received = Task.Run(() => socket.ReceivePacket(out packet, 200));
+                    Assert.True(received.Wait(10000));
+                    Assert.False(received.Result);
+                }
+            }
+            finally
+            {
+                socket.Close();
+                listener.Stop();
+            }
+        }
+
         // An AFC packet: the header (magic "CFA6LPAA", whole length, header-and-payload length,
         // packet number, operation; each 8 bytes little-endian), the payload, then the data.
         private static string ReadRequest(Stream device, AFCOperation expected, out long id)
