@@ -897,15 +897,15 @@ namespace A
                 string error = response.GetString("Error");
                 if (!string.IsNullOrEmpty(error))
                 {
-                    // A DeviceLocked error is reported as Success. Every other error text becomes
-                    // Unknown.
+                    // A DeviceLocked error is reported as Success. Every other error text is
+                    // mapped through errorCodes.
                     if (WXL.Matches(error, "DeviceLocked"))
                     {
                         result = MBL.Success;
                     }
                     else
                     {
-                        result = MBL.Unknown;
+                        result = RBL.ErrorFromString(error);
                     }
                 }
                 else
