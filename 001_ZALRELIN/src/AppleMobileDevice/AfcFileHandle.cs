@@ -54,13 +54,13 @@ namespace AppleMobileDevice
         /// <summary>
         /// Opens the file and maps failures to typed exceptions. After a connection-type error it
         /// reconnects and retries once, and a second such error throws. If the service is not
-        /// connected on entry, the loop never runs and Success is returned without opening
-        /// anything, so check IsValid.
+        /// connected on entry, the loop never runs and ServiceNotConnected is returned without
+        /// opening anything.
         /// </summary>
         public AfcError Open()
         {
             bool bReconnected = false;
-            AfcError hr = AfcError.Success;
+            AfcError hr = AfcError.ServiceNotConnected;
 
             while (this.m_objAfcService.IsConnected)
             {
