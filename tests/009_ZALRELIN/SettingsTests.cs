@@ -34,5 +34,21 @@ namespace Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ASettingsFileNamedWithoutAFolderIsRead()
+        {
+            string file = Guid.NewGuid().ToString("N") + ".ini";
+            File.WriteAllLines(file, new[] { "[Device]", "ProductId=818" });
+            try
+            {
+                using (var settings = new KHW(file))
+                    Assert.Equal(818, settings.LL("Device", "ProductId", 1));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
