@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
+using System.Xml.Serialization;
 using A;
 using Xunit;
 
@@ -68,6 +69,19 @@ namespace Tests
                 Assert.Equal("none", table.Rows[0].GetString("name", "none"));
             }
             Assert.Equal(string.Empty, db.ExecuteString("SELECT name FROM item"));
+        }
+
+        public class MarkedRow
+        {
+            [XmlAttribute]
+            public string name;
+        }
+
+        [Fact]
+        public void AMemberMarkedAsXmlAttributeWithoutANameIsFilledFromItsColumn()
+        {
+            db.ExecuteNonQuery("INSERT INTO item (name) VALUES ('a')");
+            Assert.Equal("a", Assert.Single(db.ExecuteList<MarkedRow>("SELECT name FROM item")).name);
         }
     }
 }
