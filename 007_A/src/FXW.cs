@@ -30,6 +30,7 @@ namespace A
 					KXW contact = new KXW(device, record);
 					ListAdd(contact);
 					contact.DH();
+					if (contact.NL > lastId) lastId = contact.NL;
 				}
 			}
 			ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord[] groupRecords = device.JU.JW.DW<ZALRELIN.Device.WinPhone.Serialization.ContactGroupRecord>();
@@ -60,7 +61,7 @@ namespace A
 		public KXW Z()
 		{
 			KXW contact = new KXW(device);
-			// New ids come from lastId, so the first contact made here gets 1, the next 2.
+			// New ids come from lastId, which loading raises to the highest loaded id.
 			contact.NL = ++lastId;
 			Add(contact);
 			return contact;
