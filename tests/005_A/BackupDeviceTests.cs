@@ -133,5 +133,57 @@ namespace Tests
 				File.Delete(path);
 			}
 		}
+
+		// A call added after the call log was loaded from the backup gets a new id, not the id of
+		// a loaded call, and lookup by the loaded id still finds the loaded call.
+		[Fact]
+		public void A_call_added_after_a_load_gets_an_id_of_its_own()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_.bak");
+			try
+			{
+				using (CRL device = (CRL)YRL.I(path, string.Empty, JML.Z))
+				{
+					KIP calls = ((NML)device.KL).TB;
+					calls.Z("555-0101", DateTime.Now, TimeSpan.FromSeconds(30), CIP.CalllogIn);
+					Assert.True(((FIN)calls).LL(null, null).VB());
+				}
+				using (CRL device = (CRL)YRL.I(path, string.Empty, JML.DL))
+				{
+					KIP calls = ((NML)device.KL).TB;
+					Assert.True(((HIN)calls).I(null, null).VB());
+					FIP loaded = calls[0];
+					FIP added = calls.Z("555-0102", DateTime.Now, TimeSpan.FromSeconds(10), CIP.CalllogOut);
+					Assert.NotEqual(loaded.NL, added.NL);
+					Assert.Same(loaded, calls.UQ(loaded.NL));
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		// A store on 005's sync base HAL whose load counts its runs.
+		sealed class CountingStore : HAL
+		{
+			internal int loads;
+			protected override bool VZ(YMN task, object state) { loads++; return true; }
+			protected override bool SA(YMN task, object state) { return true; }
+			protected override bool PA(YMN task, object state) { return true; }
+		}
+
+		// A forced sync of a backup store reloads it and reports its completion.
+		[Fact]
+		public void A_forced_sync_reloads_the_store_and_reports_completion()
+		{
+			var store = new CountingStore();
+			using (var done = new ManualResetEvent(false))
+			{
+				store.XW(SJP.Forced, (sender, e) => done.Set(), null);
+				Assert.True(done.WaitOne(5000));
+			}
+			Assert.Equal(1, store.loads);
+		}
 	}
 }
