@@ -157,6 +157,20 @@ namespace Tests
             Assert.False(backing.CanRead);
         }
 
+        // A view reads on after the bytes it copied, not from where the copy started.
+        [Fact]
+        public unsafe void AViewReadsOnAfterWhatItCopied()
+        {
+            var entry = new TAW(new STW(new MemoryStream(Data(1000)), true), "shared.bin", true);
+            IStream view = entry.LL(0);
+            var copied = new MemoryStream();
+            long read = 0, wrote = 0;
+            view.CopyTo(new STW(copied), 100, (IntPtr)(&read), (IntPtr)(&wrote));
+            Assert.Equal(Data(1000).Take(100), copied.ToArray());
+            Assert.Equal(Data(1000).Skip(100).Take(10), ReadCom(view, 10));
+            XJW.I(entry);
+        }
+
         [Fact]
         public void DirectoryEntriesWriteAndReadFilesByName()
         {
