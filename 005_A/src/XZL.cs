@@ -62,7 +62,10 @@ namespace A
         public NZL Z()
         {
             NZL message = new NZL(this.thread);
-            // Local ids start at 1 and only go up; a removed id is never reused.
+            // Local ids go on from the highest id in the list (loaded messages keep theirs) and only
+            // go up; a removed id is never reused.
+            foreach (NZL one in this)
+                if (one.NL > this.lastId) this.lastId = one.NL;
             message.NL = ++this.lastId;
             base.Add(message);
             return message;
