@@ -31,6 +31,8 @@ namespace A
         public RZL Z(string path, string name, string title, DEVICE.MediaType type)
         {
             RZL attachment = new RZL(message, path);
+            foreach (RZL one in this)
+                if (one.QT.Id > lastId) lastId = one.QT.Id;
             attachment.QT.Id = ++lastId;
             if (!string.IsNullOrEmpty(name))
                 attachment.QT.FileName = name;
