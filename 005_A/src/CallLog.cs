@@ -23,6 +23,7 @@ namespace A
         public XJN SW(ZALRELIN.Device.SyncCompletedHandler I, object Z)
         {
             YMN sync = new YMN(new OMN(ResetCallLogs), null, I, Z);
+            sync.PL();
             return sync;
         }
 
