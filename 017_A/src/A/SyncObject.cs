@@ -373,11 +373,12 @@ namespace A
 								}
 								
 								/// <summary>
-								/// The job is created but not started; the caller must start it.
+								/// The job is started here, as the mobile sync is in I.
 								/// </summary>
 								public XJN SW(ZALRELIN.Device.SyncCompletedHandler handler, object state)
 								{
 												YMN thread=new YMN(new OMN(RunLocalSync),null,handler,state);
+												thread.PL();
 												return thread;
 								}
 								/// <summary>
