@@ -547,19 +547,22 @@ namespace A
         /// </summary>
         public void LockResources(AMDeviceResKey keys)
         {
+            List<object> toEnter = new List<object>();
             lock (this.syncRoot)
             {
                 foreach (AMDeviceResKey key in Enum.GetValues(typeof(AMDeviceResKey)))
                 {
                     if ((keys & key) == key)
                     {
-                        object resourceLock = this.GetResourceLock(key);
-                        // Monitor.Enter is called while syncRoot is held, so a thread waiting here
-                        // blocks every other call that needs syncRoot, including the unlock that
-                        // would free it.
-                        System.Threading.Monitor.Enter(resourceLock);
+                        toEnter.Add(this.GetResourceLock(key));
                     }
                 }
+            }
+            // The monitors are entered after syncRoot is released, so a thread waiting here does
+            // not block the unlock that would free it.
+            foreach (object resourceLock in toEnter)
+            {
+                System.Threading.Monitor.Enter(resourceLock);
             }
         }
 
