@@ -487,17 +487,22 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             // keys is a flag set. Every enum member wholly contained in it is locked, in the order
             // Enum.GetValues returns, so callers with overlapping sets take their locks in the
-            // same order. Each Monitor.Enter stays held after Alpha_locker is released.
+            // same order. The locks are entered after Alpha_locker is released, so a caller that
+            // waits here does not block the EndLockRes that would free the lock.
+            List<object> locks = new List<object>();
             lock (Alpha_locker)
             {
                 foreach (AMDeviceResKey key in Enum.GetValues(typeof(AMDeviceResKey)))
                 {
                     if ((keys & key) == key)
                     {
-                        object o = GetResLock(key);
-                        Monitor.Enter(o);
+                        locks.Add(GetResLock(key));
                     }
                 }
+            }
+            foreach (object o in locks)
+            {
+                Monitor.Enter(o);
             }
         }
 
