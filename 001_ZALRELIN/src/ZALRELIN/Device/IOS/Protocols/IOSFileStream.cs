@@ -111,8 +111,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             else
             {
-                // A device error is reported as -1 rather than thrown.
-                bytesRead = -1;
+                throw new IOException(status.ToString());
             }
 
             return bytesRead;
@@ -136,11 +135,13 @@ namespace ZALRELIN.Device.IOS.Protocols
             if (status == AFCErrorCode.Success && bytesWritten > 0)
             {
                 positionInStream += bytesWritten;
-                long endPosition = positionInStream + virtualOriginPosition;
+                long endPosition = positionInStream;
 
                 if (endPosition > fileLength)
                     fileLength = endPosition;
             }
+            if (status != AFCErrorCode.Success || bytesWritten < count)
+                throw new IOException(status.ToString());
         }
 
         public override long Seek(long offset, SeekOrigin origin)
@@ -152,10 +153,8 @@ namespace ZALRELIN.Device.IOS.Protocols
             {
                 switch (origin)
                 {
-                    // Begin and Current offsets get the window origin added before the device
-                    // seek.
+                    // Begin offsets get the window origin added before the device seek.
                     case SeekOrigin.Begin:
-                    case SeekOrigin.Current:
                         offset += virtualOriginPosition;
                         break;
 
@@ -165,7 +164,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         // 50.
                         long newPos = Math.Min(fileLength, fileLength + offset);
                         newPos = Math.Max(0, newPos);
-                        positionInStream = newPos + virtualOriginPosition;
+                        positionInStream = newPos;
                         return newPos;
                 }
             }
@@ -241,7 +240,7 @@ namespace ZALRELIN.Device.IOS.Protocols
         {
             get
             {
-                return positionInStream - virtualOriginPosition;
+                return positionInStream;
             }
             set
             {
