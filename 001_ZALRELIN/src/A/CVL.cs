@@ -201,7 +201,7 @@ namespace A
             {
                 throw new ObjectDisposedException(file.I);
             }
-            // In a window, Begin and Current are shifted by start. End is resolved inside the
+            // In a window, Begin is shifted by start. End is resolved inside the
             // window without a device call and clamped to 0..length. For example, with length 100,
             // offset -30 gives 70 and offset +20 gives 100.
             if (bounded)
@@ -209,7 +209,6 @@ namespace A
                 switch (origin)
                 {
                     case System.IO.SeekOrigin.Begin:
-                    case System.IO.SeekOrigin.Current:
                         offset += start;
                         break;
                     case System.IO.SeekOrigin.End:
