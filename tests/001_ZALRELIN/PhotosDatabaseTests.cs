@@ -62,5 +62,26 @@ namespace Tests
                 ((IDisposable)photos).Dispose();
             }
         }
+
+        [Fact]
+        public void EachAssetOfAnIOS8DatabaseKeepsItsOwnId()
+        {
+            Type type = typeof(SQLiteHelper).Assembly.GetType("AMDeviceNET.Photos_sqlite", true);
+            object photos = Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.Instance, null, new object[] { new Version(8, 1), path }, null);
+            try
+            {
+                // GetMetadata runs this query; its rows are then filled through the hidden table,
+                // so the query is run here as it is.
+                string sql = (string)type.GetField("_sqlMetadataIOS8", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(photos);
+                using (SQLiteHelper db = new SQLiteHelper(path))
+                {
+                    Assert.Equal(new long[] { 1, 2 }, db.ExecuteDataTable(sql).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt64(r["id"])).OrderBy(i => i).ToArray());
+                }
+            }
+            finally
+            {
+                ((IDisposable)photos).Dispose();
+            }
+        }
     }
 }
