@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
 using ZALRELIN.Device.IOS;
 using ZALRELIN.Device.IOS.Protocols;
 using Xunit;
@@ -42,6 +43,26 @@ namespace Tests
             Assert.True((bool)receive.Invoke(task, new object[] { archive }));
             Assert.Equal("the rows", File.ReadAllText(Path.Combine(dest, "SMS", "sms.db")));
             Assert.Equal("a draft", File.ReadAllText(Path.Combine(dest, "SMS", "Drafts", "draft.plist")));
+        }
+
+        [Fact]
+        public void AResourceLockWaitedForOnAnotherThreadIsReleasedByItsHolder()
+        {
+            // GetUserDatabasesTask holds the relay's resource (BeginLockRes .. EndLockRes) while
+            // another task may ask for the same one.
+            AMDevice device = (AMDevice)FormatterServices.GetUninitializedObject(typeof(AMDevice));
+            typeof(AMDevice).GetField("Alpha_locker", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(device, new object());
+            ManualResetEventSlim held = new ManualResetEventSlim(), release = new ManualResetEventSlim();
+            ManualResetEventSlim released = new ManualResetEventSlim(), second = new ManualResetEventSlim();
+            Thread holder = new Thread(() => { device.BeginLockRes(AMDeviceResKey.SMS); held.Set(); release.Wait(); device.EndLockRes(AMDeviceResKey.SMS); released.Set(); }) { IsBackground = true };
+            Thread waiter = new Thread(() => { device.BeginLockRes(AMDeviceResKey.SMS); device.EndLockRes(AMDeviceResKey.SMS); second.Set(); }) { IsBackground = true };
+            holder.Start();
+            Assert.True(held.Wait(5000));
+            waiter.Start();
+            Thread.Sleep(200);
+            release.Set();
+            Assert.True(released.Wait(5000));
+            Assert.True(second.Wait(5000));
         }
 
         // An odc cpio entry: magic, dev, ino, mode, uid, gid, nlink, rdev, mtime, name size, data
