@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading.Tasks;
 using ZALRELIN.Device.IOS.Protocols;
@@ -84,6 +86,44 @@ namespace Tests
                     Assert.NotEqual(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
                     Assert.Null(info);
                     served.Wait();
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void AFileStreamThrowsWhenTheDeviceFailsARead()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
+                Assert.True(socket.Connect());
+                // The service as started: its socket, its client and its lock.
+                AFCFileService service = (AFCFileService)FormatterServices.GetUninitializedObject(typeof(AFCFileService));
+                BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+                typeof(Service).GetField("socket", field).SetValue(service, socket);
+                typeof(Service).GetField("started", field).SetValue(service, true);
+                typeof(AFCFileService).GetField("mStubLock", field).SetValue(service, new object());
+                typeof(AFCFileService).GetField("mClient", field).SetValue(service, new AFCClient(socket));
+                using (NetworkStream device = accepted.Result.GetStream())
+                {
+                    Task served = Task.Run(() =>
+                    {
+                        long id;
+                        ReadRequest(device, AFCOperation.FILE_OPEN, out id);
+                        Reply(device, AFCOperation.FILE_OPEN_RES, id, BitConverter.GetBytes(7L), new byte[0]);
+                        ReadRequest(device, AFCOperation.FILE_READ, out id);
+                        Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.ReadError), new byte[0]);
+                    });
+                    IOSFileStream stream = service.Open("/DCIM/a.jpg", AFCFileMode.Truncate);
+                    Assert.Throws<IOException>(() => stream.Read(new byte[16], 0, 16));
+                    Assert.True(served.Wait(5000));
                 }
             }
             finally
