@@ -825,6 +825,8 @@ namespace A
 
             set
             {
+                if (info == null)
+                    BW();
                 info.qs = value;
             }
         }
@@ -839,6 +841,8 @@ namespace A
 
             set
             {
+                if (info == null)
+                    BW();
                 info.qt = value;
             }
         }
@@ -853,6 +857,8 @@ namespace A
 
             set
             {
+                if (info == null)
+                    BW();
                 info.qu = value;
             }
         }
