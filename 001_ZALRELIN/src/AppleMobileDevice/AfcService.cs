@@ -510,10 +510,13 @@ namespace AppleMobileDevice
                         {
                             string strFullPath = UnixPath.Combine(strPath, strName);
                             AfcFileEntry objEntry = GetFileEntry(strFullPath);
-                            if (objEntry != null && (objEntry.Type & objFilter) != 0)
+                            if (objEntry != null)
                             {
                                 objEntry.FullPath = strFullPath;
-                                lstResult.Add(objEntry);
+                                if ((objEntry.Type & objFilter) != 0)
+                                {
+                                    lstResult.Add(objEntry);
+                                }
                                 // Children are added right after their parent, so the result is in
                                 // depth-first order.
                                 if (bRecursive && objEntry.Type == AfcFileType.Directory)
