@@ -522,7 +522,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				bool bResult = false;
 				// Read and write errors are treated as a broken connection. The service is
 				// restarted and the query retried, and the loop repeats for as long as those
-				// errors keep coming back.
+				// errors keep coming back and the restart succeeds.
 				while (true)
 				{
 					retCode = this.Client.GetFileInfo(path, out info);
@@ -534,7 +534,10 @@ namespace ZALRELIN.Device.IOS.Protocols
 						case AFCErrorCode.ReadError:
 						case AFCErrorCode.WriteError:
 							Stop();
-							Start();
+							if (!Start())
+							{
+								break;
+							}
 							continue;
 						default:
 							break;
