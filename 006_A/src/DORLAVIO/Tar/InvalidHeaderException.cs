@@ -2,6 +2,7 @@ namespace DORLAVIO.Tar
 {
     using System;
     using System.Runtime.Serialization;
+    using ICSharpCode.SharpZipLib.Tar;
 
     /// <summary>
     /// Thrown when a tar header cannot be parsed.
