@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace A
 {
@@ -284,7 +285,7 @@ namespace A
         {
             this.Open(true);
 
-            return zipFile.DL(name, JLM.I);
+            return zipFile.DL(name, CompressionMethod.Deflated);
         }
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace A
         {
             this.Open(true);
 
-            zipFile.DL(input, name, JLM.I);
+            zipFile.DL(input, name, CompressionMethod.Deflated);
         }
 
         /// <summary>

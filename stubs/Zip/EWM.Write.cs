@@ -11,17 +11,17 @@ namespace A
         /// A stream for a new entry of that name: what is written to it is added to the archive,
         /// compressed by the method, when the stream is closed.
         /// </summary>
-        public Stream DL(string name, JLM method)
+        public Stream DL(string name, CompressionMethod method)
         {
-            return new EntryWriter(this, name, (CompressionMethod)method);
+            return new EntryWriter(this, name, method);
         }
 
         /// <summary>Adds an entry of that name holding what the input stream holds from here on.</summary>
-        public void DL(Stream input, string name, JLM method)
+        public void DL(Stream input, string name, CompressionMethod method)
         {
             MemoryStream data = new MemoryStream();
             input.CopyTo(data);
-            this.Add(new EntrySource(data.ToArray()), name, (CompressionMethod)method);
+            this.Add(new EntrySource(data.ToArray()), name, method);
         }
 
         private sealed class EntrySource : IStaticDataSource
