@@ -4,6 +4,7 @@ namespace A
     using System.ComponentModel;
     using System.IO;
     using System.IO.Compression;
+    using ICSharpCode.SharpZipLib.Checksum;
 
     using A;
 
@@ -32,7 +33,7 @@ namespace A
                 Directory.CreateDirectory(path);
             }
 
-            WDM crc = new WDM();
+            Crc32 crc = new Crc32();
             using (IQM I2 = new IQM(File.Create(Z)))
             {
                 I2.Z(6);
@@ -134,7 +135,7 @@ namespace A
                 Directory.CreateDirectory(path);
             }
 
-            WDM crc = new WDM();
+            Crc32 crc = new Crc32();
             IQM s = new IQM(File.Create(Z));
             s.Z(6);
 
@@ -149,7 +150,7 @@ namespace A
             s.Close();
         }
 
-        private static void AddDirectory(string rootDirectory, string directoryPath, WDM crc, IQM zipStream)
+        private static void AddDirectory(string rootDirectory, string directoryPath, Crc32 crc, IQM zipStream)
         {
             System.IO.DirectoryInfo directoryInfo = new DirectoryInfo(directoryPath);
             FileSystemInfo[] files = directoryInfo.GetFileSystemInfos();
@@ -167,7 +168,7 @@ namespace A
             }
         }
 
-        private static void AddFile(string filePath, WDM crc, IQM zipStream)
+        private static void AddFile(string filePath, Crc32 crc, IQM zipStream)
         {
             try
             {
@@ -181,10 +182,10 @@ namespace A
                 item.LL = fsSource.Length;
                 fsSource.Close();
 
-                crc.Z();
-                crc.DL(sourceBytes);
+                crc.Reset();
+                crc.Update(sourceBytes);
 
-                item.QL = crc.I;
+                item.QL = crc.Value;
                 zipStream.Z(item);
 
                 zipStream.Write(sourceBytes, 0, sourceBytes.Length);
@@ -194,7 +195,7 @@ namespace A
             }
         }
 
-        private static void AddRelativeFile(string rootDirectory, string filePath, WDM crc, IQM zipStream)
+        private static void AddRelativeFile(string rootDirectory, string filePath, Crc32 crc, IQM zipStream)
         {
             // Read source file.
             FileStream fsSource = File.OpenRead(filePath);
@@ -206,9 +207,9 @@ namespace A
             item.LL = fsSource.Length;
             fsSource.Close();
 
-            crc.Z();
-            crc.DL(sourceBytes);
-            item.QL = crc.I;
+            crc.Reset();
+            crc.Update(sourceBytes);
+            item.QL = crc.Value;
             zipStream.Z(item);
             zipStream.Write(sourceBytes, 0, sourceBytes.Length);
         }
