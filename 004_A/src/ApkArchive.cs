@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace A
 {
@@ -30,10 +31,10 @@ namespace A
                 XQM zipInputStream = new XQM(this.stream);
                 // The zip reader must not close the shared stream when it is finished.
                 zipInputStream.IsStreamOwner = false;
-                YLM entry;
+                ZipEntry entry;
                 while ((entry = zipInputStream.Z()) != null)
                 {
-                    if (fileName.Equals(entry.I, StringComparison.CurrentCultureIgnoreCase))
+                    if (fileName.Equals(entry.Name, StringComparison.CurrentCultureIgnoreCase))
                     {
                         result = true;
                         zipInputStream.DL();
@@ -59,10 +60,10 @@ namespace A
             this.stream.Position = 0L;
             XQM zipInputStream = new XQM(this.stream);
             zipInputStream.IsStreamOwner = false;
-            YLM entry;
+            ZipEntry entry;
             while ((entry = zipInputStream.Z()) != null)
             {
-                if (zipEntryName.Equals(entry.I, StringComparison.CurrentCultureIgnoreCase))
+                if (zipEntryName.Equals(entry.Name, StringComparison.CurrentCultureIgnoreCase))
                 {
                     memoryStream = new MemoryStream();
                     try

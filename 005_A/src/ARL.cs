@@ -215,22 +215,22 @@ namespace A
             }
         }
 
-        internal YLM[] hb()
+        internal ZipEntry[] hb()
         {
             this.Open(false);
 
-            List<YLM> entries = new List<YLM>();
+            List<ZipEntry> entries = new List<ZipEntry>();
 
             foreach (object item in zipFile)
             {
-                YLM entry = (YLM)item;
+                ZipEntry entry = (ZipEntry)item;
                 entries.Add(entry);
             }
 
             return entries.ToArray();
         }
 
-        internal YLM QL(string name)
+        internal ZipEntry QL(string name)
         {
             this.Open(false);
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace A
 {
@@ -18,15 +19,15 @@ namespace A
         /// </summary>
         /// <param name="package">该文件所属的备份文件包。</param>
         /// <param name="entry">文件在压缩包内的文件项。</param>
-        internal HRL(ARL package, YLM entry)
+        internal HRL(ARL package, ZipEntry entry)
             : base()
         {
             this.package = package;
-            FullName = entry.I;
+            FullName = entry.Name;
             Name = NKN.I(FullName);
             Extension = NKN.QL(FullName);
             CreationTime = entry.DateTime;
-            Length = entry.LL;
+            Length = entry.Size;
             // Level is the number of slashes in the full entry name. Example: "Apps/x/y.apk" is
             // level 2.
             level = CountSeparators(FullName);
@@ -48,10 +49,10 @@ namespace A
             level = CountSeparators(FullName);
             // The entry is looked up once here. The length is -1 when there is no such entry, and
             // it is not updated after a later write.
-            YLM entry = package.QL(name);
+            ZipEntry entry = package.QL(name);
             if (null != entry)
             {
-                Length = entry.LL;
+                Length = entry.Size;
             }
             else
             {
@@ -146,11 +147,11 @@ namespace A
                 string fullName = this.FullName;
                 // Only file entries are compared, ignoring case, with every entry scanned on each
                 // call.
-                foreach (YLM entry in package.hb())
+                foreach (ZipEntry entry in package.hb())
                 {
-                    if (entry.PL)
+                    if (entry.IsFile)
                     {
-                        if (string.Equals(entry.I, fullName, StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(entry.Name, fullName, StringComparison.CurrentCultureIgnoreCase))
                         {
                             return true;
                         }

@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.Zip;
 namespace A {
 
 
@@ -7,7 +8,7 @@ namespace A {
         /// <summary>
         /// A null array throws NullReferenceException rather than returning zero.
         /// </summary>
-        internal static nuint I(YLM[] items) {
+        internal static nuint I(ZipEntry[] items) {
 
             return ((uint)(items.Length));
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using ICSharpCode.SharpZipLib.Zip;
 using A;
 
 namespace A
@@ -40,19 +41,19 @@ namespace A
         /// </summary>
         /// <param name="package">该目录所属的备份文件包。</param>
         /// <param name="entry">压缩包内的目录项。</param>
-        internal TRL(ARL package, YLM entry)
+        internal TRL(ARL package, ZipEntry entry)
         {
             this.package = package;
             if (null != entry)
             {
                 // Folder entries end with '/', and the trailing slash is trimmed for the name. The
                 // level counts slashes in the untrimmed name, so "a/b/" has level 2.
-                FullName = entry.I.TrimEnd('/');
+                FullName = entry.Name.TrimEnd('/');
                 Name = NKN.I(FullName);
                 Extension = NKN.QL(FullName);
                 CreationTime = entry.DateTime;
-                entryName = entry.I;
-                level = CountSeparators(entry.I);
+                entryName = entry.Name;
+                level = CountSeparators(entry.Name);
             }
         }
 
@@ -97,14 +98,14 @@ namespace A
         {
             List<TRL> directories = new List<TRL>();
 
-            foreach (YLM entry in package.hb())
+            foreach (ZipEntry entry in package.hb())
             {
-                if (!entry.PL)
+                if (!entry.IsFile)
                 {
                     // The trailing slash of a folder entry is left out of the count, so a child
                     // folder compares equal to this level. Example: under "a/" (level 1), the
                     // entry "a/b/" has 2 slashes, giving 1, which matches.
-                    int entryLevel = CountSeparators(entry.I) - 1;
+                    int entryLevel = CountSeparators(entry.Name) - 1;
                     if (SearchOption.TopDirectoryOnly == option)
                     {
                         if (entryLevel == level)
@@ -112,7 +113,7 @@ namespace A
                             // The prefix match ignores case and uses the current culture. The
                             // level check comes first, so only direct children are returned with
                             // TopDirectoryOnly.
-                            if (entry.I.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
+                            if (entry.Name.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 directories.Add(new TRL(package, entry));
                             }
@@ -122,7 +123,7 @@ namespace A
                     {
                         if (entryLevel >= level)
                         {
-                            if (entry.I.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
+                            if (entry.Name.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 directories.Add(new TRL(package, entry));
                             }
@@ -141,18 +142,18 @@ namespace A
         public HRL[] hh(SearchOption option)
         {
             List<HRL> files = new List<HRL>();
-            foreach (YLM entry in package.hb())
+            foreach (ZipEntry entry in package.hb())
             {
-                if (entry.PL)
+                if (entry.IsFile)
                 {
                     // A file entry has no trailing slash, so its raw slash count is its level.
                     // Example: "a/x" has 1 slash, which matches the folder "a/" at level 1.
-                    int entryLevel = CountSeparators(entry.I);
+                    int entryLevel = CountSeparators(entry.Name);
                     if (SearchOption.TopDirectoryOnly == option)
                     {
                         if (entryLevel == level)
                         {
-                            if (entry.I.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
+                            if (entry.Name.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 files.Add(new HRL(package, entry));
                             }
@@ -162,7 +163,7 @@ namespace A
                     {
                         if (entryLevel >= level)
                         {
-                            if (entry.I.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
+                            if (entry.Name.StartsWith(entryName, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 files.Add(new HRL(package, entry));
                             }
@@ -262,11 +263,11 @@ namespace A
                 // with '/' added back.
                 string directoryName = FullName + "/";
 
-                foreach (YLM entry in package.hb())
+                foreach (ZipEntry entry in package.hb())
                 {
-                    if (!entry.PL)
+                    if (!entry.IsFile)
                     {
-                        if (string.Equals(entry.I, directoryName, StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(entry.Name, directoryName, StringComparison.CurrentCultureIgnoreCase))
                         {
                             return true;
                         }

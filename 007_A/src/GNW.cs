@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 using System.Net;
 using System.Text;
 using System.Xml;
@@ -18,7 +19,7 @@ namespace A
             this.currentTableName = string.Empty;
             this.tableNames = new List<string>();
             this.tableInfos = new List<YNW>();
-            this.archiveEntries = new List<YLM>();
+            this.archiveEntries = new List<ZipEntry>();
             this.contactGroups = new List<ContactGroupRecord>();
             this.syncRoot = new object();
             this.owner = owner;
@@ -41,26 +42,26 @@ namespace A
                 this.archive = new EWM(this.backupPath);
                 foreach (object obj in this.archive)
                 {
-                    YLM entry = (YLM)obj;
+                    ZipEntry entry = (ZipEntry)obj;
                     this.archiveEntries.Add(entry);
                     if (JEN.LL)
                     {
-                        if (entry.I == CNW.I(750))
+                        if (entry.Name == CNW.I(750))
                         {
                             this.LoadSchema(this.archive.DL(entry));
                         }
-                        else if (entry.I == CNW.I(775))
+                        else if (entry.Name == CNW.I(775))
                         {
                             this.ReadText(this.archive.DL(entry));
                         }
                     }
                     else
                     {
-                        if (entry.I == CNW.I(790))
+                        if (entry.Name == CNW.I(790))
                         {
                             this.LoadSchema(this.archive.DL(entry));
                         }
-                        else if (entry.I == CNW.I(833))
+                        else if (entry.Name == CNW.I(833))
                         {
                             this.LoadDatabase(this.archive.DL(entry));
                         }
@@ -227,7 +228,7 @@ namespace A
             }
         }
 
-        private YLM FindTable(string description, out int dataCount)
+        private ZipEntry FindTable(string description, out int dataCount)
         {
             string entryName = string.Empty;
             dataCount = 0;
@@ -240,11 +241,11 @@ namespace A
                     break;
                 }
             }
-            YLM result = null;
+            ZipEntry result = null;
             entryName = string.Format(CNW.I(1175), entryName);
-            foreach (YLM entry in this.archiveEntries)
+            foreach (ZipEntry entry in this.archiveEntries)
             {
-                if (entry.I == entryName)
+                if (entry.Name == entryName)
                 {
                     result = entry;
                     break;
@@ -261,7 +262,7 @@ namespace A
             if (typeName == CNW.I(1233))
             {
                 int count;
-                YLM entry = this.FindTable(CNW.I(220), out count);
+                ZipEntry entry = this.FindTable(CNW.I(220), out count);
                 if (entry != null)
                 {
                     this.LoadDatabase(this.archive.DL(entry));
@@ -300,7 +301,7 @@ namespace A
             else if (typeName == CNW.I(1260))
             {
                 int expectedCount;
-                YLM entry = this.FindTable(CNW.I(1403), out expectedCount);
+                ZipEntry entry = this.FindTable(CNW.I(1403), out expectedCount);
                 if (entry != null)
                 {
                     this.LoadDatabase(this.archive.DL(entry));
@@ -369,7 +370,7 @@ namespace A
             {
                 int count;
                 IList<RNW> messages = new List<RNW>();
-                YLM entry = this.FindTable(CNW.I(1440), out count);
+                ZipEntry entry = this.FindTable(CNW.I(1440), out count);
                 if (entry != null)
                 {
                     this.LoadDatabase(this.archive.DL(entry));
@@ -455,7 +456,7 @@ namespace A
             else if (typeName == CNW.I(1355))
             {
                 int count;
-                YLM entry = this.FindTable(CNW.I(1465), out count);
+                ZipEntry entry = this.FindTable(CNW.I(1465), out count);
                 if (entry != null)
                 {
                     this.LoadDatabase(this.archive.DL(entry));
@@ -838,7 +839,7 @@ namespace A
 
         private byte[] data;
 
-        private List<YLM> archiveEntries;
+        private List<ZipEntry> archiveEntries;
 
         private EWM archive;
 

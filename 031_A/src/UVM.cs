@@ -5,6 +5,7 @@ namespace A
     using System.IO;
     using System.IO.Compression;
     using ICSharpCode.SharpZipLib.Checksum;
+    using ICSharpCode.SharpZipLib.Zip;
 
     using A;
 
@@ -87,7 +88,7 @@ namespace A
             }
 
             IQM compress = new IQM(Z);
-            YLM item = new YLM(DL);
+            ZipEntry item = new ZipEntry(DL);
             compress.Z(item);
             compress.Z(LL);
 
@@ -177,15 +178,15 @@ namespace A
                 byte[] sourceBytes = new byte[fsSource.Length];
                 int length = fsSource.Read(sourceBytes, 0, sourceBytes.Length);
 
-                YLM item = new YLM(Path.GetFileName(filePath));
+                ZipEntry item = new ZipEntry(Path.GetFileName(filePath));
                 item.DateTime = System.DateTime.Now;
-                item.LL = fsSource.Length;
+                item.Size = fsSource.Length;
                 fsSource.Close();
 
                 crc.Reset();
                 crc.Update(sourceBytes);
 
-                item.QL = crc.Value;
+                item.Crc = crc.Value;
                 zipStream.Z(item);
 
                 zipStream.Write(sourceBytes, 0, sourceBytes.Length);
@@ -202,14 +203,14 @@ namespace A
             byte[] sourceBytes = new byte[fsSource.Length];
             int length = fsSource.Read(sourceBytes, 0, sourceBytes.Length);
 
-            YLM item = new YLM(filePath.Replace(rootDirectory, string.Empty));
+            ZipEntry item = new ZipEntry(filePath.Replace(rootDirectory, string.Empty));
             item.DateTime = DateTime.Now;
-            item.LL = fsSource.Length;
+            item.Size = fsSource.Length;
             fsSource.Close();
 
             crc.Reset();
             crc.Update(sourceBytes);
-            item.QL = crc.Value;
+            item.Crc = crc.Value;
             zipStream.Z(item);
             zipStream.Write(sourceBytes, 0, sourceBytes.Length);
         }
@@ -244,17 +245,17 @@ namespace A
             using (Stream stream = File.OpenRead(I))
             {
                 XQM inflater = new XQM(stream);
-                YLM entity;
+                ZipEntry entity;
                 byte[] buffer = new byte[2048];
                 while ((entity = inflater.Z()) != null)
                 {
-                    if (Z.Equals(entity.I, StringComparison.InvariantCultureIgnoreCase))
+                    if (Z.Equals(entity.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        if (entity.PL)
+                        if (entity.IsFile)
                         {
-                            string target = UVM.GetEntryPath(DL, entity.I);
-                            string dir = UVM.GetEntryPath(DL, NKN.DL(entity.I));
-                            string file = NKN.I(entity.I);
+                            string target = UVM.GetEntryPath(DL, entity.Name);
+                            string dir = UVM.GetEntryPath(DL, NKN.DL(entity.Name));
+                            string file = NKN.I(entity.Name);
                             if (!Directory.Exists(dir))
                             {
                                 Directory.CreateDirectory(dir);
@@ -304,13 +305,13 @@ namespace A
             using (Stream stream = File.OpenRead(I))
             {
                 XQM inflater = new XQM(stream);
-                YLM entity;
+                ZipEntry entity;
                 byte[] buff = new byte[2048];
                 while ((entity = inflater.Z()) != null)
                 {
-                    if (Z.Equals(Path.GetFileName(entity.I), StringComparison.InvariantCultureIgnoreCase))
+                    if (Z.Equals(Path.GetFileName(entity.Name), StringComparison.InvariantCultureIgnoreCase))
                     {
-                        if (entity.PL)
+                        if (entity.IsFile)
                         {
                             using (MemoryStream ms = new MemoryStream(10000))
                             {
@@ -366,11 +367,11 @@ namespace A
             {
                 input.LL = DL;
 
-                foreach (YLM entry in input)
+                foreach (ZipEntry entry in input)
                 {
-                    if (entry.OL)
+                    if (entry.IsDirectory)
                     {
-                        var dir = new DirectoryInfo(UVM.GetEntryPath(Z, entry.I));
+                        var dir = new DirectoryInfo(UVM.GetEntryPath(Z, entry.Name));
                         if (!dir.Exists)
                         {
                             dir.Create();
@@ -378,7 +379,7 @@ namespace A
                     }
                     else
                     {
-                        var file = new FileInfo(UVM.GetEntryPath(Z, entry.I));
+                        var file = new FileInfo(UVM.GetEntryPath(Z, entry.Name));
                         if (!file.Directory.Exists)
                         {
                             file.Directory.Create();
@@ -450,18 +451,18 @@ namespace A
             {
                 input.LL = LL;
 
-                foreach (YLM entry in input)
+                foreach (ZipEntry entry in input)
                 {
-                    if (!entry.PL)
+                    if (!entry.IsFile)
                     {
                         continue;
                     }
 
-                    if (UVM.ContainsName(entry.I, Z))
+                    if (UVM.ContainsName(entry.Name, Z))
                     {
                         using (var readStream = input.DL(entry))
                         {
-                            var fileName = Path.GetFileName(entry.I);
+                            var fileName = Path.GetFileName(entry.Name);
                             QDN.I(readStream, Path.Combine(DL, fileName), 81920);
                         }
                     }
@@ -557,18 +558,18 @@ namespace A
                         }
 
                         double totalLength = 0;
-                        foreach (YLM current in zipInstance)
+                        foreach (ZipEntry current in zipInstance)
                         {
-                            totalLength += current.LL;
+                            totalLength += current.Size;
                         }
 
-                        foreach (YLM current in zipInstance)
+                        foreach (ZipEntry current in zipInstance)
                         {
                             using (var readStream = zipInstance.DL(current))
                             {
-                                var path = current.I;
+                                var path = current.Name;
 
-                                if (current.OL)
+                                if (current.IsDirectory)
                                 {
                                     TCX.I(this.target, path);
                                     continue;
@@ -576,9 +577,9 @@ namespace A
 
                                 using (var writeStream = TCX.I(this.target, path, FileOptions.SequentialScan))
                                 {
-                                    if (current.LL > 0)
+                                    if (current.Size > 0)
                                     {
-                                        successed = this.NB((XJN)QDN.cu(readStream, writeStream, 81920), string.Empty, default(IAN), (double)(current.LL / totalLength));
+                                        successed = this.NB((XJN)QDN.cu(readStream, writeStream, 81920), string.Empty, default(IAN), (double)(current.Size / totalLength));
 
                                         if (!successed)
                                         {

@@ -31,19 +31,18 @@ namespace A
             get { return this.IsUpdating; }
         }
 
-        public new IEnumerator<YLM> GetEnumerator()
+        public new IEnumerator<ZipEntry> GetEnumerator()
         {
             for (int index = 0; index < this.Count; index++)
             {
-                yield return new YLM(this[index]);
+                yield return this[index];
             }
         }
 
         /// <summary>The entry of that name, or null.</summary>
-        public YLM DL(string name)
+        public ZipEntry DL(string name)
         {
-            ZipEntry entry = this.GetEntry(name);
-            return entry == null ? null : new YLM(entry);
+            return this.GetEntry(name);
         }
 
         /// <summary>Index of the entry of that name, or -1.</summary>
@@ -53,9 +52,9 @@ namespace A
         }
 
         /// <summary>Stream of an entry's uncompressed data; its Length is the entry's size.</summary>
-        public Stream DL(YLM entry)
+        public Stream DL(ZipEntry entry)
         {
-            return new EntryStream(this.GetInputStream(entry.Entry), entry.Entry.Size);
+            return new EntryStream(this.GetInputStream(entry), entry.Size);
         }
 
         /// <summary>Stream of the uncompressed data of the entry at that index; its Length is the entry's size.</summary>

@@ -19,9 +19,9 @@ namespace A
         }
 
         /// <summary>Starts a new entry; the data written next belongs to it.</summary>
-        public void Z(YLM entry)
+        public void Z(ZipEntry entry)
         {
-            this.PutNextEntry(entry.Entry);
+            this.PutNextEntry(entry);
         }
 
         /// <summary>Ends the last entry and writes the central directory.</summary>

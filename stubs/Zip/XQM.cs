@@ -13,10 +13,9 @@ namespace A
         }
 
         /// <summary>Moves to the next entry; null at the end.</summary>
-        public YLM Z()
+        public ZipEntry Z()
         {
-            ZipEntry entry = this.GetNextEntry();
-            return entry == null ? null : new YLM(entry);
+            return this.GetNextEntry();
         }
 
         /// <summary>Closes the reader (and the stream under it when it owns it).</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 using A;
 using Xunit;
 
@@ -113,7 +114,7 @@ namespace Tests
                 zip.IsStreamOwner = false;
                 foreach (var file in new[] { Tuple.Create("AndroidManifest.xml", Manifest()), Tuple.Create("resources.arsc", Table()), Tuple.Create("res/drawable/icon.png", Icon) })
                 {
-                    zip.Z(new YLM(file.Item1));
+                    zip.Z(new ZipEntry(file.Item1));
                     zip.Write(file.Item2, 0, file.Item2.Length);
                 }
                 zip.I();

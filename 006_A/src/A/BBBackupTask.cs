@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
 using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -625,9 +626,9 @@ namespace A
 	}
 	internal sealed class NOW
 	{
-		internal static YLM I(object I)
+		internal static ZipEntry I(object I)
 		{
-			return (YLM)I;
+			return (ZipEntry)I;
 		}
 	}
 	internal sealed class NPW

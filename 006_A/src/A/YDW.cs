@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 using System.Text;
 using System.Xml;
 
@@ -44,9 +45,9 @@ namespace A
             EWM archive = new EWM(path);
             try
             {
-                foreach (YLM entry in archive)
+                foreach (ZipEntry entry in archive)
                 {
-                    if (!entry.I.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                    if (!entry.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                     {
                         continue;
                     }
@@ -93,18 +94,18 @@ namespace A
                 EWM archive = new EWM(backup.Z);
                 try
                 {
-                    foreach (YLM entry in archive)
+                    foreach (ZipEntry entry in archive)
                     {
                         if (this.cancelled)
                         {
                             message = "cancelled";
                             return 2;
                         }
-                        if (!entry.PL)
+                        if (!entry.IsFile)
                         {
                             continue;
                         }
-                        string target = Path.Combine(targetPath, entry.I);
+                        string target = Path.Combine(targetPath, entry.Name);
                         Directory.CreateDirectory(Path.GetDirectoryName(target));
                         using (Stream input = archive.DL(entry))
                         using (Stream output = File.Create(target))
