@@ -35,9 +35,9 @@ namespace A
             }
 
             Crc32 crc = new Crc32();
-            using (IQM I2 = new IQM(File.Create(Z)))
+            using (ZipOutputStream I2 = new ZipOutputStream(File.Create(Z)))
             {
-                I2.Z(6);
+                I2.SetLevel(6);
                 foreach (string filePath in I)
                 {
                     if (!File.Exists(filePath))
@@ -48,7 +48,7 @@ namespace A
                     UVM.AddFile(filePath, crc, I2);
                 }
 
-                I2.I();
+                I2.Finish();
                 I2.Close();
             }
         }
@@ -87,10 +87,10 @@ namespace A
             {
             }
 
-            IQM compress = new IQM(Z);
+            ZipOutputStream compress = new ZipOutputStream(Z);
             ZipEntry item = new ZipEntry(DL);
-            compress.Z(item);
-            compress.Z(LL);
+            compress.PutNextEntry(item);
+            compress.SetLevel(LL);
 
             byte[] sourceBytes = new byte[1024];
             long tempLength = 0;
@@ -114,7 +114,7 @@ namespace A
                 }
             }
 
-            compress.I();
+            compress.Finish();
             compress.Close();
         }
 
@@ -137,8 +137,8 @@ namespace A
             }
 
             Crc32 crc = new Crc32();
-            IQM s = new IQM(File.Create(Z));
-            s.Z(6);
+            ZipOutputStream s = new ZipOutputStream(File.Create(Z));
+            s.SetLevel(6);
 
             char directorySeparatorChar = Path.DirectorySeparatorChar;
             I = I.Replace('/', directorySeparatorChar).TrimEnd(new char[] { directorySeparatorChar });
@@ -147,11 +147,11 @@ namespace A
             int index = I.LastIndexOf(directorySeparatorChar);
             string directory = I.Substring(0, index + 1);
             UVM.AddDirectory(directory, I, crc, s);
-            s.I();
+            s.Finish();
             s.Close();
         }
 
-        private static void AddDirectory(string rootDirectory, string directoryPath, Crc32 crc, IQM zipStream)
+        private static void AddDirectory(string rootDirectory, string directoryPath, Crc32 crc, ZipOutputStream zipStream)
         {
             System.IO.DirectoryInfo directoryInfo = new DirectoryInfo(directoryPath);
             FileSystemInfo[] files = directoryInfo.GetFileSystemInfos();
@@ -169,7 +169,7 @@ namespace A
             }
         }
 
-        private static void AddFile(string filePath, Crc32 crc, IQM zipStream)
+        private static void AddFile(string filePath, Crc32 crc, ZipOutputStream zipStream)
         {
             try
             {
@@ -187,7 +187,7 @@ namespace A
                 crc.Update(sourceBytes);
 
                 item.Crc = crc.Value;
-                zipStream.Z(item);
+                zipStream.PutNextEntry(item);
 
                 zipStream.Write(sourceBytes, 0, sourceBytes.Length);
             }
@@ -196,7 +196,7 @@ namespace A
             }
         }
 
-        private static void AddRelativeFile(string rootDirectory, string filePath, Crc32 crc, IQM zipStream)
+        private static void AddRelativeFile(string rootDirectory, string filePath, Crc32 crc, ZipOutputStream zipStream)
         {
             // Read source file.
             FileStream fsSource = File.OpenRead(filePath);
@@ -211,7 +211,7 @@ namespace A
             crc.Reset();
             crc.Update(sourceBytes);
             item.Crc = crc.Value;
-            zipStream.Z(item);
+            zipStream.PutNextEntry(item);
             zipStream.Write(sourceBytes, 0, sourceBytes.Length);
         }
 

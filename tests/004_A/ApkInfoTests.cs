@@ -109,15 +109,15 @@ namespace Tests
         private static MemoryStream Apk()
         {
             var apk = new MemoryStream();
-            using (var zip = new IQM(apk))
+            using (var zip = new ZipOutputStream(apk))
             {
                 zip.IsStreamOwner = false;
                 foreach (var file in new[] { Tuple.Create("AndroidManifest.xml", Manifest()), Tuple.Create("resources.arsc", Table()), Tuple.Create("res/drawable/icon.png", Icon) })
                 {
-                    zip.Z(new ZipEntry(file.Item1));
+                    zip.PutNextEntry(new ZipEntry(file.Item1));
                     zip.Write(file.Item2, 0, file.Item2.Length);
                 }
-                zip.I();
+                zip.Finish();
             }
             return apk;
         }
