@@ -28,16 +28,16 @@ namespace A
             try
             {
                 this.stream.Position = 0L;
-                XQM zipInputStream = new XQM(this.stream);
+                ZipInputStream zipInputStream = new ZipInputStream(this.stream);
                 // The zip reader must not close the shared stream when it is finished.
                 zipInputStream.IsStreamOwner = false;
                 ZipEntry entry;
-                while ((entry = zipInputStream.Z()) != null)
+                while ((entry = zipInputStream.GetNextEntry()) != null)
                 {
                     if (fileName.Equals(entry.Name, StringComparison.CurrentCultureIgnoreCase))
                     {
                         result = true;
-                        zipInputStream.DL();
+                        zipInputStream.Close();
                         break;
                     }
                 }
@@ -58,10 +58,10 @@ namespace A
         {
             MemoryStream memoryStream = null;
             this.stream.Position = 0L;
-            XQM zipInputStream = new XQM(this.stream);
+            ZipInputStream zipInputStream = new ZipInputStream(this.stream);
             zipInputStream.IsStreamOwner = false;
             ZipEntry entry;
-            while ((entry = zipInputStream.Z()) != null)
+            while ((entry = zipInputStream.GetNextEntry()) != null)
             {
                 if (zipEntryName.Equals(entry.Name, StringComparison.CurrentCultureIgnoreCase))
                 {
@@ -85,7 +85,7 @@ namespace A
                     finally
                     {
                         memoryStream.Position = 0L;
-                        zipInputStream.DL();
+                        zipInputStream.Close();
                     }
                     break;
                 }

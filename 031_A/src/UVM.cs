@@ -244,10 +244,10 @@ namespace A
 
             using (Stream stream = File.OpenRead(I))
             {
-                XQM inflater = new XQM(stream);
+                ZipInputStream inflater = new ZipInputStream(stream);
                 ZipEntry entity;
                 byte[] buffer = new byte[2048];
-                while ((entity = inflater.Z()) != null)
+                while ((entity = inflater.GetNextEntry()) != null)
                 {
                     if (Z.Equals(entity.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -304,10 +304,10 @@ namespace A
             byte[] buffer = null;
             using (Stream stream = File.OpenRead(I))
             {
-                XQM inflater = new XQM(stream);
+                ZipInputStream inflater = new ZipInputStream(stream);
                 ZipEntry entity;
                 byte[] buff = new byte[2048];
-                while ((entity = inflater.Z()) != null)
+                while ((entity = inflater.GetNextEntry()) != null)
                 {
                     if (Z.Equals(Path.GetFileName(entity.Name), StringComparison.InvariantCultureIgnoreCase))
                     {
