@@ -158,12 +158,12 @@ namespace A
                         // creates a new archive object.
                         zipFile = null;
 
-                        if (zip.BL)
+                        if (zip.IsUpdating)
                         {
-                            zip.WL();
+                            zip.CommitUpdate();
                         }
 
-                        zip.DL();
+                        zip.Close();
                     }
                     catch (Exception ex)
                     {
@@ -199,7 +199,7 @@ namespace A
 
                 Stream stream = new GRL(this.FullName, mode, access, share, maxLength);
                 zipFile = new EWM(stream);
-                zipFile.LL = password;
+                zipFile.Password = password;
             }
 
             // The password attempt count (tryCount) has no counterpart in the zip library that
@@ -208,7 +208,7 @@ namespace A
             // Write mode is entered only once and stays on until the archive is closed.
             if (forWrite)
             {
-                if (!zipFile.BL)
+                if (!zipFile.IsUpdating)
                 {
                     zipFile.BeginUpdate();
                 }
@@ -234,7 +234,7 @@ namespace A
         {
             this.Open(false);
 
-            return zipFile.DL(name);
+            return zipFile.GetEntry(name);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace A
 
             // The second argument is true, which presumably makes the lookup ignore case, matching
             // the case-insensitive existence checks elsewhere.
-            int index = zipFile.DL(name, true);
+            int index = zipFile.FindEntry(name, true);
             if (index >= 0)
             {
                 return zipFile.DL(index);
@@ -308,7 +308,7 @@ namespace A
         {
             this.Open(true);
 
-            zipFile.VL(name);
+            zipFile.AddDirectory(name);
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace A
         public bool IsOpened
         {
             // True only when the archive is open and in write mode.
-            get { return (null != zipFile && zipFile.BL); }
+            get { return (null != zipFile && zipFile.IsUpdating); }
         }
 
         /// <summary>

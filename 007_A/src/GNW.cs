@@ -779,7 +779,7 @@ namespace A
         {
             if (this.archive != null)
             {
-                this.archive.DL();
+                this.archive.Close();
                 this.archive = null;
             }
         }

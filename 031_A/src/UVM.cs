@@ -365,7 +365,7 @@ namespace A
             bool successed = false;
             using (EWM input = new EWM(I))
             {
-                input.LL = DL;
+                input.Password = DL;
 
                 foreach (ZipEntry entry in input)
                 {
@@ -449,7 +449,7 @@ namespace A
         {
             using (EWM input = new EWM(I))
             {
-                input.LL = LL;
+                input.Password = LL;
 
                 foreach (ZipEntry entry in input)
                 {
@@ -479,7 +479,7 @@ namespace A
         public static Stream I(Stream I, string Z)
         {
             var zipInputStream = new EWM(I);
-            int index = zipInputStream.DL(Z, true);
+            int index = zipInputStream.FindEntry(Z, true);
 
             if (index >= 0)
             {
@@ -551,7 +551,7 @@ namespace A
                 {
                     using (EWM zipInstance = new EWM(source))
                     {
-                        zipInstance.LL = this.password;
+                        zipInstance.Password = this.password;
                         if (!this.target.SL)
                         {
                             this.target.ZL();

@@ -68,7 +68,7 @@ namespace A
             }
             finally
             {
-                archive.DL();
+                archive.Close();
             }
         }
 
@@ -120,7 +120,7 @@ namespace A
                 }
                 finally
                 {
-                    archive.DL();
+                    archive.Close();
                 }
                 return 0;
             }
