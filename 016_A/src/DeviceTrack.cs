@@ -499,7 +499,7 @@ namespace A
 			}
 		}
 		// The fields WWO's library reads from a row of the iPhone's item table into its track
-		// (WWO.5.cs, HLO's row readers), written from those callers; the row's item id, text tags,
+		// (WWO.HLO.Operations.cs, HLO's row readers), written from those callers; the row's item id, text tags,
 		// kind, video size, bit rate, album sort, album name and release date go to the members
 		// that already hold them (NL, WF, DI, UN, SK, TU, WI, UE).
 		public string Codec { get; set; }

@@ -10,7 +10,7 @@ namespace A
         DL = 2,
         LL = 4,
         WL = 8,
-        // WWO.5's readable names for a track's class: Music the audio kind (Z, as JWO maps it to
+        // WWO.HLO.Operations's readable names for a track's class: Music the audio kind (Z, as JWO maps it to
         // MediaType.Audio), Spoken (podcasts, audiobooks) the one value no file gives a meaning,
         // WL (a guess from the five values: none, music, video, picture, spoken).
         Music = Z,

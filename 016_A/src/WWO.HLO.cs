@@ -813,7 +813,7 @@ namespace A {
 			// build), written from their callers: each holds the record being placed (vd..vk) and
 			// I, the predicate List<UDO>.FindIndex finds it by after the list is sorted with DLO.
 
-			/// <summary>The new artist placed by OL (WWO.3.cs).</summary>
+			/// <summary>The new artist placed by OL (WWO.HLO.AlbumsArtistsGenres.cs).</summary>
 			private sealed class MLO {
 				public IntIdRecord vh;
 
@@ -822,7 +822,7 @@ namespace A {
 				}
 			}
 
-			/// <summary>The new genre placed by PL (WWO.3.cs).</summary>
+			/// <summary>The new genre placed by PL (WWO.HLO.AlbumsArtistsGenres.cs).</summary>
 			private sealed class JLO {
 				public GenreRecord vi;
 
@@ -831,7 +831,7 @@ namespace A {
 				}
 			}
 
-			/// <summary>The new composer placed by XL (WWO.4.cs).</summary>
+			/// <summary>The new composer placed by XL (WWO.HLO.TrackDetails.cs).</summary>
 			private sealed class ALO {
 				public RenumberedRecord vj;
 
@@ -840,7 +840,7 @@ namespace A {
 				}
 			}
 
-			/// <summary>The track whose title order ZL places (WWO.4.cs).</summary>
+			/// <summary>The track whose title order ZL places (WWO.HLO.TrackDetails.cs).</summary>
 			private sealed class TLO {
 				public DeviceTrack vk;
 
@@ -850,7 +850,7 @@ namespace A {
 			}
 
 			/// <summary>
-			/// The renamed entry of UpdateTitle (WWO.2.cs). The list it searches holds a new track
+			/// The renamed entry of UpdateTitle (WWO.HLO.Tracks.cs). The list it searches holds a new track
 			/// carrying the entry's title as its sort name, not the entry itself, so the entry is
 			/// found by that name (guess: the list of UDO shows no other member to match on).
 			/// </summary>

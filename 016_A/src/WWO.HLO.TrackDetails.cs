@@ -17,7 +17,7 @@ namespace A
                 RenumberedRecord eLO = yf(native: true);
                 if (eLO != null)
                 {
-                    // This version's two-argument forms pass no flag; WWO.3.cs passes false for
+                    // This version's two-argument forms pass no flag; WWO.HLO.AlbumsArtistsGenres.cs passes false for
                     // the same statement (SV there), so QueryHelper is given false.
                     QueryHelper.Execute(libraryDb, ZLO.CV, false);
                 }

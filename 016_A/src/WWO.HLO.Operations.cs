@@ -639,7 +639,7 @@ namespace A
 
         /// <summary>
         /// The query texts WWO's library (HLO) runs, by the names its callers give them. The texts
-        /// are in the hidden string table UBO at offsets that no file gives (WWO.6.cs's
+        /// are in the hidden string table UBO at offsets that no file gives (WWO.QueriesAndRecords.cs's
         /// Sql1..Sql239 are another version's list, read by nothing, and do not match these names
         /// one to one), so each reads UBO by its name and fails plainly there.
         /// </summary>
