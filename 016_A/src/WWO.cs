@@ -66,7 +66,7 @@ namespace A
 			}
 			catch (System.Exception ex)
 			{
-				JKN.I(ex.Message, (MKN)16);
+				JKN.I(ex.Message, MKN.Error);
 			}
 		}
 		#endregion
@@ -146,7 +146,7 @@ namespace A
 			}
 			catch (System.Exception ex)
 			{
-				JKN.I(ex.Message, (MKN)16);
+				JKN.I(ex.Message, MKN.Error);
 			}
 
 			int fileIndex = 0;
@@ -174,7 +174,7 @@ namespace A
 						(HFV)new ZFV()))
 					{
 						JKN.I(LVO.I(UBO.I(17220),
-							fileName), (MKN)16);
+							fileName), MKN.Error);
 					}
 				}
 				else
@@ -207,7 +207,7 @@ namespace A
 						(HFV)new ZFV()))
 						{
 							JKN.I(UBO.I(17356),
-								(MKN)16);
+								MKN.Error);
 						}
 					}
 				}
@@ -261,7 +261,7 @@ namespace A
 						(HFV)new ZFV()))
 					{
 						JKN.I(UBO.I(17454),
-							(MKN)16);
+							MKN.Error);
 					}
 				}
 				LoadArtworkDatabase(ref artworkDb);
@@ -296,7 +296,7 @@ namespace A
 					localPhotoDbPath,
 					(HFV)new ZFV()))
 					{
-						JKN.I(UBO.I(17556), (MKN)16);
+						JKN.I(UBO.I(17556), MKN.Error);
 					}
 					if (photoDb != null)
 					{
@@ -996,7 +996,7 @@ namespace A
 			{
 				progress.MW();
 				JKN.I(UBO.I(17866),
-					(MKN)16);
+					MKN.Error);
 				return false;
 			}
 
@@ -1007,7 +1007,7 @@ namespace A
 				if (!artworkLoaded)
 				{
 					JKN.I(UBO.I(17883),
-						(MKN)16);
+						MKN.Error);
 				}
 				return false;
 			}
@@ -1022,7 +1022,7 @@ namespace A
 					if (!artworkLoaded)
 					{
 						JKN.I(UBO.I(17906),
-							(MKN)16);
+							MKN.Error);
 					}
 					return false;
 				}
@@ -1089,7 +1089,7 @@ namespace A
 			}
 			catch (System.Exception ex)
 			{
-				JKN.I(ex.Message, (MKN)16);
+				JKN.I(ex.Message, MKN.Error);
 				return false;
 			}
 		}
@@ -1132,13 +1132,13 @@ namespace A
 			string sourcePath, KDN source, LDO type, HFV progress)
 		{
 			JKN.I(LVO.I(UBO.I(17931), fileName),
-				(MKN)4);
+				MKN.Warning);
 
             // The device check runs before Z(), so an early return here opens no batch.
             if (!CCV.I(device))
             {
                 string errorText = UBO.I(14918);
-                JKN.I(errorText, (MKN)16);
+                JKN.I(errorText, MKN.Error);
                 progress.WL = errorText;
                 progress.TW = -36;
                 progress.ZW = PRN.Z;
@@ -1541,7 +1541,7 @@ namespace A
 			else
 			{
 				JKN.I(UBO.I(18058),
-					(MKN)16);
+					MKN.Error);
 			}
 		}
 
@@ -1588,7 +1588,7 @@ namespace A
 			{
 				JKN.I(JVO.I(UBO.I(18104),
 					ex),
-					(MKN)16);
+					MKN.Error);
 				success = false;
 			}
 			return success;

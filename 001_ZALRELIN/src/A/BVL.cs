@@ -87,7 +87,7 @@ namespace A
 				{
 					throw new DeviceInfoException(KOL.I(41339));
 				}
-				JKN.I(KOL.I(41272), (MKN)16);
+				JKN.I(KOL.I(41272), MKN.Error);
 				owner.WL();
 				bool reconnected = owner.DL();
 				retried = true;

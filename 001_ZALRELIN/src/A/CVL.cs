@@ -303,7 +303,7 @@ namespace A
 
         public DOL(JVL info, string serviceName) : base(info, serviceName)
         {
-            if (JKN.I((MKN)2))
+            if (JKN.I(MKN.Debug))
             {
                 VL = true;
             }

@@ -33,7 +33,7 @@ namespace A
         {
             this.infoV = info;
             dispatcher = new FVL.YVL(this);
-            if (JKN.I((MKN)2))
+            if (JKN.I(MKN.Debug))
             {
                 base.VL = true;
             }
@@ -668,7 +668,7 @@ namespace A
                     // disconnect are dropped silently.
                     if (((VOL)session).BL)
                     {
-                        JKN.I(OPL.I(KOL.I(42910), ex.ToString()), (MKN)16);
+                        JKN.I(OPL.I(KOL.I(42910), ex.ToString()), MKN.Error);
                     }
                 }
                 // The session is torn down when the loop ends. running is cleared last so that a

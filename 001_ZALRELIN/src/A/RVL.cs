@@ -715,7 +715,7 @@ namespace A
 			else
 			{
 				// A failed listing is logged and returns an empty array, never null.
-				JKN.I(string.Format(KOL.I(41810), I, (int)val), (MKN)16);
+				JKN.I(string.Format(KOL.I(41810), I, (int)val), MKN.Error);
 			}
 			return list.ToArray();
 		}
@@ -775,7 +775,7 @@ namespace A
 			}
 			else
 			{
-				JKN.I(string.Format(KOL.I(41810), Z, (int)val), (MKN)16);
+				JKN.I(string.Format(KOL.I(41810), Z, (int)val), MKN.Error);
 			}
 			return list.ToArray();
 		}

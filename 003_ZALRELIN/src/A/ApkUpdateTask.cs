@@ -92,7 +92,7 @@ namespace A
 			downloaded = e.IsSuccessCompleted;
 			if (downloaded)
 			{
-				JKN.I(string.Format("新版本已下载——v{0}", serverApk.VersionName), (MKN)1);
+				JKN.I(string.Format("新版本已下载——v{0}", serverApk.VersionName), MKN.Info);
 				bool by = ApplyDownloadedApk();
 			}
 		}

@@ -48,7 +48,7 @@ namespace A
 			{
 				if (profile.LocalApk.VersionCode > y)
 				{
-					JKN.I(string.Format("手机端依赖检测结果为{0}小于电脑端{1}需要更新", y, profile.LocalApk.VersionCode), (MKN)1);
+					JKN.I(string.Format("手机端依赖检测结果为{0}小于电脑端{1}需要更新", y, profile.LocalApk.VersionCode), MKN.Info);
 					if (x.VW.UsesAdb)
 					{
 						bool by = false;
