@@ -407,7 +407,7 @@ namespace A
 		{
 			if (progress != null)
 			{
-				progress.ZW = (PRN)1;
+				progress.ZW = PRN.Success;
 				progress.TW = (int)error;
 				progress.WL = message;
 				if (progress.TW != 0)

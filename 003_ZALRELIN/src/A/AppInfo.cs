@@ -42,7 +42,7 @@ namespace A
             // Flag 8 marks an app known only from a local package file; it is cleared when an
             // install completes or through ClearLocalFlag, and while set an uninstall removes the
             // entry without contacting the phone.
-            this.operationFlags = (BNP)8;
+            this.operationFlags = BNP.New;
         }
 
         /// <summary>
@@ -73,8 +73,8 @@ namespace A
         {
             // Flags 16 and 64 stay set until the move response or move completion clears them, so
             // callers can see a move in progress.
-            this.operationFlags |= (BNP)16;
-            this.operationFlags |= (BNP)64;
+            this.operationFlags |= BNP.Uploading;
+            this.operationFlags |= BNP.Synchronizing;
             VXP workQueue = this.device.Manager.LW;
             bool hasRootQueue = this.device.Manager.AW.HasRoot && workQueue != null && workQueue.SS;
             // The device protocol path is used when the VW link is unavailable, when a root work
@@ -123,7 +123,7 @@ namespace A
             // The size is taken from the local file up front so the app shows a size before the
             // device reports its own.
             this.QT.Size = ((EUX)file).JL;
-            this.operationFlags |= (BNP)16;
+            this.operationFlags |= BNP.Uploading;
             this.installFile = file;
             // With the VW link available the package is handed to EW directly; otherwise it is
             // first pushed into an install directory on the phone.
@@ -166,7 +166,7 @@ namespace A
             this.operationFlags &= (BNP)~64;
             // Result 1 is success; the refresh is waited on synchronously so the new location is
             // loaded before later handlers run.
-            if (e.Result == (PRN)1)
+            if (e.Result == PRN.Success)
             {
                 XJN refreshTask = this.Refresh(null, AJ.I);
                 refreshTask.VB();
@@ -179,7 +179,7 @@ namespace A
             // not leave the app marked busy.
             this.operationFlags &= (BNP)~8;
             this.operationFlags &= (BNP)~16;
-            if (e.Result == (PRN)1)
+            if (e.Result == PRN.Success)
             {
                 if (base.JU)
                 {
@@ -252,7 +252,7 @@ namespace A
             AI pushTask = (AI)sender;
             this.operationFlags &= (BNP)~8;
             this.operationFlags &= (BNP)~16;
-            if (e.Result == (PRN)1)
+            if (e.Result == PRN.Success)
             {
                 // Prefers app data returned by the push task; without it the details come from
                 // decoding the pushed file itself.
@@ -432,7 +432,7 @@ namespace A
             }
             else
             {
-                if ((this.operationFlags & (BNP)8) == (BNP)8)
+                if ((this.operationFlags & BNP.New) == BNP.New)
                 {
                     this.DH();
                     result = null;
@@ -446,7 +446,7 @@ namespace A
                     if (!this.device.Manager.VW.UsesAdb || hasRootQueue || this.IsSystem)
                     {
                         IQPacket packet = new IQPacket(IQPacketType.@set, new AppInfoQuery(MediaAction.@remove, this.PackageName));
-                        result = new AN(packet, new IQResponseEventHandler(this.OnUninstallResponse), handler, state, this, (SRN)2);
+                        result = new AN(packet, new IQResponseEventHandler(this.OnUninstallResponse), handler, state, this, SRN.Update);
                     }
                     else
                     {
@@ -693,29 +693,29 @@ namespace A
             {
                 if (value)
                 {
-                    this.QT.AppFlags |= (UNP)32;
+                    this.QT.AppFlags |= UNP.IsBoot;
                 }
                 else
                 {
-                    UNP appFlags = (UNP)0;
+                    UNP appFlags = UNP.None;
                     if (this.IsSystem)
                     {
-                        appFlags |= (UNP)2;
+                        appFlags |= UNP.IsSystem;
                     }
 
                     if (this.IsProtected)
                     {
-                        appFlags |= (UNP)4;
+                        appFlags |= UNP.IsDaemon;
                     }
 
                     if (this.IsRunning)
                     {
-                        appFlags |= (UNP)8;
+                        appFlags |= UNP.IsRunning;
                     }
 
                     if (this.IsFixedLocation)
                     {
-                        appFlags |= (UNP)16;
+                        appFlags |= UNP.CanntMove;
                     }
 
                     this.QT.AppFlags = appFlags;
@@ -769,16 +769,16 @@ namespace A
                 {
                     if (location != (DIP)2)
                     {
-                        result = (QNP)0;
+                        result = QNP.Unknown;
                     }
                     else
                     {
-                        result = (QNP)2;
+                        result = QNP.SDCard;
                     }
                 }
                 else
                 {
-                    result = (QNP)1;
+                    result = QNP.Memory;
                 }
                 return result;
             }
@@ -927,7 +927,7 @@ namespace A
                 try
                 {
                     // Flags are reset first so bits from an earlier load do not linger.
-                    this.AppFlags = (UNP)0;
+                    this.AppFlags = UNP.None;
                     this.Name = node.appname;
                     this.PackageName = node.packagename;
                     this.DataDir = string.Format(IJ.I(740), node.packagename);
@@ -970,32 +970,32 @@ namespace A
                     // node.
                     if (string.Equals(this.PackageName, IJ.I(915), StringComparison.OrdinalIgnoreCase))
                     {
-                        this.AppFlags |= (UNP)4;
+                        this.AppFlags |= UNP.IsDaemon;
                     }
                     else if (string.Equals(this.PackageName, IJ.I(964), StringComparison.OrdinalIgnoreCase))
                     {
-                        this.AppFlags |= (UNP)4;
+                        this.AppFlags |= UNP.IsDaemon;
                     }
 
                     if (node.issystem != 0)
                     {
-                        this.AppFlags |= (UNP)2;
+                        this.AppFlags |= UNP.IsSystem;
                     }
 
                     if (node.isrunning != 0)
                     {
-                        this.AppFlags |= (UNP)8;
+                        this.AppFlags |= UNP.IsRunning;
                     }
 
                     // The node's iscanmove of 0 sets fixed location (flag 16).
                     if (node.iscanmove == 0)
                     {
-                        this.AppFlags |= (UNP)16;
+                        this.AppFlags |= UNP.CanntMove;
                     }
 
                     if (node.isbootapp != 0)
                     {
-                        this.AppFlags |= (UNP)32;
+                        this.AppFlags |= UNP.IsBoot;
                     }
 
                     this.IsExternal = (node.isextstorage != 0);

@@ -34,7 +34,7 @@ namespace A
             this.options = options;
             this.app = app;
             // Kind 2 matches the item kind used by the packet-based uninstall path.
-            this.itemKind = (SRN)2;
+            this.itemKind = SRN.Update;
             this.itemHandler = handler;
         }
 
@@ -73,14 +73,14 @@ namespace A
             // other result to error.
             switch (e.Result)
             {
-                case (PRN)1:
+                case PRN.Success:
                     this.app.DH();
                     state = IQResponseType.response;
                     break;
-                case (PRN)3:
+                case PRN.Canceled:
                     state = IQResponseType.timeout;
                     break;
-                case (PRN)4:
+                case PRN.TimedOut:
                     state = IQResponseType.cancelled;
                     break;
                 default:

@@ -38,7 +38,7 @@ namespace A
 			}
 			bool v = false;
 			FV x = manager.Device;
-			if (manager.SyncState != (EIN)2)
+			if (manager.SyncState != EIN.Running)
 			{
 				bool rr = NB(manager.I(null, AJ.I));
 			}

@@ -233,17 +233,17 @@ namespace A
 
 		public static PRN ToResponseState(IQResponseType type)
 		{
-			PRN v = (PRN)0;
+			PRN v = PRN.Unknown;
 			switch (type)
 			{
 			case IQResponseType.response:
-				v = (PRN)1;
+				v = PRN.Success;
 				break;
 			case IQResponseType.error:
-				v = (PRN)2;
+				v = PRN.Failed;
 				break;
 			case IQResponseType.timeout:
-				v = (PRN)3;
+				v = PRN.Canceled;
 				break;
 			}
 			return v;

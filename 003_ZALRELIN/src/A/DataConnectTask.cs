@@ -54,7 +54,7 @@ namespace A
 						if (BB(device.QW.I((SyncCompletedHandler)null, AJ.I), 20000))
 						{
 							device.Client.pn = new DR(device.LW.JU);
-							connectState = (YUQ)4;
+							connectState = YUQ.Connected;
 							WB("MTP.B0024", (IAN)200);
 							return true;
 						}

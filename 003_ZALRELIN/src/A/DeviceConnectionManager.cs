@@ -307,7 +307,7 @@ namespace A
 		/// </summary>
 		public bool Connect(GJN owner, string host)
 		{
-			return this.Connect(owner, host, (GUQ)2, null);
+			return this.Connect(owner, host, GUQ.Wireless, null);
 		}
 
 		/// <summary>

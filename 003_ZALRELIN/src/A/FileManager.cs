@@ -57,7 +57,7 @@ namespace A
 				default:
 					if ((int)mountState == 0)
 					{
-						newState = (ATP)1;
+						newState = ATP.Available;
 					}
 					break;
 				}
@@ -114,13 +114,13 @@ namespace A
 
 		internal void Reset()
 		{
-			syncState = (EIN)0;
+			syncState = EIN.None;
 			syncVersion++;
 		}
 
 		public XJN SyncStorageInfo(SyncCompletedHandler handler, object state)
 		{
-			syncState = (EIN)1;
+			syncState = EIN.Pending;
 			return PR.I(connection, new IQResponseEventHandler(OnStorageInfoResponse), handler, state);
 		}
 
@@ -149,41 +149,41 @@ namespace A
 					}
 					else
 					{
-						sdCardState = (ATP)1;
+						sdCardState = ATP.Available;
 					}
-					internalStorage.VL((QNP)1, v.storageinfo.memtotal, v.storageinfo.memavailable, "/sdcard", sdCardState, false);
+					internalStorage.VL(QNP.Memory, v.storageinfo.memtotal, v.storageinfo.memavailable, "/sdcard", sdCardState, false);
 					StorageDrive x = new StorageDrive();
 					if (v.storageinfo.pathcanwrite)
 					{
 						if (v.storageinfo.sdextpathcanwrite)
 						{
-							x.VL((QNP)3, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+							x.VL(QNP.BuiltinCard, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
 							sdCardStorage = x;
 							//外置总储存
-							usbStorage.VL((QNP)2, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+							usbStorage.VL(QNP.SDCard, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
 						}
 						else
 						{
-							x.VL((QNP)3, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+							x.VL(QNP.BuiltinCard, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
 							sdCardStorage = x;
 							if (!string.IsNullOrEmpty(v.storageinfo.sdextpath))
 							{
-								usbStorage.VL((QNP)2, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+								usbStorage.VL(QNP.SDCard, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
 							}
 						}
 					}
 					else if (v.storageinfo.sdextpathcanwrite)
 					{
-						x.VL((QNP)3, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
+						x.VL(QNP.BuiltinCard, v.storageinfo.sdexttotal, v.storageinfo.sdextavail, v.storageinfo.sdextpath, sdCardState, v.storageinfo.sdextpathcanwrite);
 						sdCardStorage = x;
 						if (!string.IsNullOrEmpty(v.storageinfo.path))
 						{
-							usbStorage.VL((QNP)2, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
+							usbStorage.VL(QNP.SDCard, v.storageinfo.sdtotal, v.storageinfo.sdavailable, v.storageinfo.path, sdCardState, v.storageinfo.pathcanwrite);
 						}
 					}
 					else
 					{
-						sdCardStorage = new StorageDrive((QNP)3, internalStorage);
+						sdCardStorage = new StorageDrive(QNP.BuiltinCard, internalStorage);
 						sdCardStorage.WL = "/mnt/sdcard";
 						sdCardStorage.BL = true;
 						sdCardStorage.QL = (ATP)2;
@@ -191,11 +191,11 @@ namespace A
 					textPrefix = LXP.cs(this);
 				}
 				syncVersion++;
-				syncState = (EIN)2;
+				syncState = EIN.Running;
 			}
 			else
 			{
-				syncState = (EIN)4;
+				syncState = EIN.Cancelled;
 			}
 		}
 
@@ -220,12 +220,12 @@ namespace A
 
 		public bool EnsureSynced()
 		{
-			if (syncState != (EIN)2)
+			if (syncState != EIN.Running)
 			{
 				XJN v = SyncStorageInfo(null, AJ.I);
 				bool y = v.VB();
 			}
-			return syncState == (EIN)2;
+			return syncState == EIN.Running;
 		}
 
 		public JTP SelectStorage(long size)
@@ -263,7 +263,7 @@ namespace A
 		{
 			get
 			{
-				return (KIN)1;
+				return KIN.Task;
 			}
 		}
 

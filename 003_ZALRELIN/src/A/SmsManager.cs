@@ -418,7 +418,7 @@ namespace A
 		/// </summary>
 		public JXP MediaFormat
 		{
-			get { return MNS.DL(_androidDevice.AW.ScreenSize, (MediaType)2, (HOB)2); }
+			get { return MNS.DL(_androidDevice.AW.ScreenSize, (MediaType)2, HOB.iOS); }
 		}
 
 		NNP XNP.TW

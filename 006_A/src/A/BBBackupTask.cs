@@ -70,7 +70,7 @@ namespace A
 				// WL starts empty rather than null, so readers of ZL never get null from a fresh
 				// record.
 				WL = string.Empty;
-				ox = (QNP)4;
+				ox = QNP.Local;
 				oy = (ZALRELIN.Device.MediaType)1;
 				oz = (ZALRELIN.Device.MediaCategoryType)2;
 			}

@@ -32,7 +32,7 @@ namespace ZALRELIN_Device
         public OAP Z(string path)
         {
             // Uses media category 1 as the default.
-            return Z(path, (MediaCategoryType)1);
+            return Z(path, MediaCategoryType.Music);
         }
 
         public OAP Z(string path, string devicePath)

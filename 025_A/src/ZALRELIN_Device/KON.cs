@@ -187,7 +187,7 @@ namespace ZALRELIN_Device
 
         public KIN DL
         {
-            get { return (KIN)1; }
+            get { return KIN.Task; }
         }
 
         public String[] JW

@@ -370,7 +370,7 @@ namespace ZALRELIN.Device.WinPhone
 
         public PhotoOrientation Orientation
         {
-            get { return (PhotoOrientation)0; }
+            get { return PhotoOrientation.Up; }
         }
 
         public FileKind Kind
@@ -410,9 +410,9 @@ namespace ZALRELIN.Device.WinPhone
             {
                 if (MediaType == (ZALRELIN.Device.MediaType)2)
                 {
-                    return (MediaCategoryType)16;
+                    return MediaCategoryType.CameraVideo;
                 }
-                return (MediaCategoryType)8;
+                return MediaCategoryType.CameraPhoto;
             }
         }
 
@@ -447,7 +447,7 @@ namespace ZALRELIN.Device.WinPhone
             public DateTime AddedTime;
             public FileKind Kind;
             public DateTime ModifiedTime = DateTime.MinValue;
-            public PhotoOrientation Orientation = (PhotoOrientation)90;
+            public PhotoOrientation Orientation = PhotoOrientation.Left;
             public StoreMediumType StoreMedium = StoreMediumType.Phone;
             public ZALRELIN.Device.MediaType MediaType = (ZALRELIN.Device.MediaType)4;
             public string MimeType = string.Empty;
