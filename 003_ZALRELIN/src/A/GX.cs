@@ -89,7 +89,7 @@ namespace A
                 // request fails.
                 this.items.ListClear();
             }
-            // A failed first request sets gl and returns false.
+            // A failed first request sets Failed and returns false.
             if (request.BB(iqrequest))
             {
                 lock (this.items.SyncRoot)
