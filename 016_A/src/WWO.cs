@@ -1014,7 +1014,6 @@ namespace A
 
 			if (!artworkLoaded)//load artwork database file.
 			{
-				ACV database = IPO.I;
 				LoadArtworkDatabase(ref artworkDb);
 				if (!artworkLoaded)
 				{
