@@ -66,7 +66,7 @@ namespace A
             sync.YV(_memos.JU(null, GSN.Code));
             sync.YV(_photos.JU(null, GSN.Code));
 
-            bool started = sync.PL();
+            sync.PL();
 
             return sync;
         }

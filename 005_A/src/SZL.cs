@@ -131,7 +131,7 @@ namespace A
             }
             this.loadState = EIN.Executing;
             YMN operation = new YMN(new OMN(this.LoadMessages), null, completed, state);
-            bool started = operation.PL();
+            operation.PL();
             return operation;
         }
 

@@ -489,7 +489,7 @@ namespace A
             }
             set
             {
-	            long newPosition = Seek(value, SeekOrigin.Begin);
+	            Seek(value, SeekOrigin.Begin);
             }
         }
         /// <summary>
@@ -1102,7 +1102,7 @@ namespace A
                     decrypted.Write(array3, 0, count);
                     num2 += inputBlockSize;
                 }
-                int num3 = input.Read(array4, 0, (int)(input.Length - num2));
+                input.Read(array4, 0, (int)(input.Length - num2));
                 byte[] array5 = cryptoTransform.TransformFinalBlock(array4, 0, (int)(input.Length - num2));
                 decrypted.Write(array5, 0, array5.Length);
                 stream = decrypted;
@@ -1143,7 +1143,7 @@ namespace A
                 return memoryStream.ToArray();
             }
             byte[] array7 = new byte[input.Length - input.Position];
-            int num6 = input.Read(array7, 0, array7.Length);
+            input.Read(array7, 0, array7.Length);
             return array7;
         }
     }
@@ -1541,10 +1541,10 @@ namespace A
         {
             accounts.ListClear();
             accounts.SyncState = EIN.Z;
-            int accountsResult = accounts.JU();
+            accounts.JU();
             entries.ListClear();
             entries.SyncState = EIN.Z;
-            int entriesResult = entries.JU();
+            entries.JU();
             syncState = EIN.Z;
             return new VJN(true, handler, state);
         }

@@ -38,7 +38,7 @@ namespace A
         {
             appList.ListClear();
             appList.SyncState = EIN.I;
-            int count = appList.JU();
+            appList.JU();
 
             return new VJN(true, callback, userState);
         }

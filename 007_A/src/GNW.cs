@@ -87,11 +87,11 @@ namespace A
                 }
                 total += read;
             }
-            string header = Encoding.UTF8.GetString(this.data, 0, 37);
-            string separator = Encoding.UTF8.GetString(this.data, 37, 1);
+            Encoding.UTF8.GetString(this.data, 0, 37);
+            Encoding.UTF8.GetString(this.data, 37, 1);
             this.data[38].ToString();
             short tableCount = IPAddress.NetworkToHostOrder(BitConverter.ToInt16(this.data, 39));
-            string separator2 = Encoding.UTF8.GetString(this.data, 41, 1);
+            Encoding.UTF8.GetString(this.data, 41, 1);
             this.offset = 42;
             for (int i = 0; i < (int)tableCount; i++)
             {
@@ -109,7 +109,7 @@ namespace A
         {
             byte[] buffer = new byte[(int)stream.Length];
             int read = stream.Read(buffer, 0, buffer.Length);
-            string text = Encoding.UTF8.GetString(buffer);
+            Encoding.UTF8.GetString(buffer);
             stream.Flush();
             stream.Close();
         }
@@ -507,7 +507,7 @@ namespace A
                             {
                                 this.currentTableName = callLogName;
                                 VNW<CalllogRecord> parser = new ONW<CalllogRecord>(this.currentTableName);
-                                int end = parser.QL(record, 0);
+                                parser.QL(record, 0);
                                 if (!string.IsNullOrEmpty(parser.BL.Number))
                                 {
                                     list.Add((object)parser.BL as T);

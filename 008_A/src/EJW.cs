@@ -24,7 +24,7 @@ namespace A
         /// </summary>
         public void Z(KJW factory)
         {
-            bool removed = this.items.Remove(factory);
+            this.items.Remove(factory);
         }
 
         // Properties

@@ -135,7 +135,7 @@ namespace A
                 str.Read(iv, 0, 8);
                 des.IV = iv;
                 byte[] key = QHW.I(8);
-                int keyRead = str.Read(key, 0, 8);
+                str.Read(key, 0, 8);
                 bool emptyKey = true;
                 for (int j = 0; j < (int)NHW.I(key); j++)
                 {
@@ -223,7 +223,7 @@ namespace A
                 return result.ToArray();
             }
             byte[] remaining = QHW.I(checked((int)unchecked(str.Length - str.Position)));
-            int count = str.Read(remaining, 0, (int)NHW.I(remaining));
+            str.Read(remaining, 0, (int)NHW.I(remaining));
             return remaining;
         }
     }

@@ -61,7 +61,7 @@ namespace A
         public int Z(bool increment)
         {
             int num = 0;
-            int num2 = YJW.Z(increment);
+            YJW.Z(increment);
             return num;
         }
 

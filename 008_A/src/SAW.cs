@@ -29,7 +29,7 @@ namespace A
                 }
                 if (this.ownsStream)
                 {
-                    int refCount = Marshal.ReleaseComObject(this.stream);
+                    Marshal.ReleaseComObject(this.stream);
                     // After release the stream becomes the sentinel, so CanRead and CanWrite
                     // report false.
                     this.stream = WHW.I;
@@ -76,7 +76,7 @@ namespace A
                     // preserved afterwards.
                     long current = this.stream.NL(0L, System.IO.SeekOrigin.Current);
                     result = this.stream.NL(0L, System.IO.SeekOrigin.End);
-                    long restored = this.stream.NL(current, System.IO.SeekOrigin.Begin);
+                    this.stream.NL(current, System.IO.SeekOrigin.Begin);
                 }
                 return result;
             }

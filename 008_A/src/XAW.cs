@@ -25,7 +25,7 @@ namespace A
                 }
                 if (this.ownsStream)
                 {
-                    int refCount = Marshal.ReleaseComObject(this.stream);
+                    Marshal.ReleaseComObject(this.stream);
                     this.stream = BHW.I;
                 }
             }
@@ -70,7 +70,7 @@ namespace A
                     // not move the stream.
                     long current = this.Seek(0L, System.IO.SeekOrigin.Current);
                     result = this.Seek(0L, System.IO.SeekOrigin.End);
-                    long restored = this.Seek(current, System.IO.SeekOrigin.Begin);
+                    this.Seek(current, System.IO.SeekOrigin.Begin);
                 }
                 return result;
             }

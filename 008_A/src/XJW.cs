@@ -50,7 +50,7 @@ namespace A
                         {
                             // FinalReleaseComObject drops every runtime reference at once, so the
                             // object must not be used afterwards.
-                            int num = Marshal.FinalReleaseComObject(comObject);
+                            Marshal.FinalReleaseComObject(comObject);
                         }
                     }
                     catch

@@ -89,7 +89,7 @@ namespace A
 			// is DES-encrypted, 0x8 means it is deflated.
 			for (i = 0x1; i < 4; i++)
 			{
-				int b = stream.ReadByte();
+				stream.ReadByte();
 			}
 			ushort mark = (ushort)stream.ReadByte();
 			mark = (ushort)~mark;
@@ -102,12 +102,12 @@ namespace A
 				byte[] iv;
 				iv = new byte[0x8];
 				// The IV and then the key follow the flag byte, in that order, 8 bytes each.
-				int ir = stream.Read(iv, 0, 0x8);
+				stream.Read(iv, 0, 0x8);
 				sp.IV = iv;
 
 				byte[] key;
 				key = new byte[0x8];
-				int rk = stream.Read(key, 0, 0x8);
+				stream.Read(key, 0, 0x8);
 				bool isNullKey = true;
 				foreach (byte kb in key)
 				{

@@ -282,7 +282,7 @@ namespace A
         /// </summary>
         public override bool WL(GJN task, bool force)
         {
-            bool baseResult = base.WL(task, force);
+            base.WL(task, force);
             return EnsureDriver(task, false);
         }
 
@@ -307,7 +307,7 @@ namespace A
             }
             if (!loaded)
             {
-                bool alternateRestarted = RestartAlternateDriver(task);
+                RestartAlternateDriver(task);
                 loaded = TBL.StartService(task, out serviceRestarted);
                 if (loaded)
                 {
@@ -348,12 +348,12 @@ namespace A
             {
                 return false;
             }
-            bool prepared = base.PB(task, -1);
+            base.PB(task, -1);
             if (((XJN)task).ZL)
             {
                 return false;
             }
-            bool driverLoaded = EnsureDriver(task, false);
+            EnsureDriver(task, false);
             if (((XJN)task).ZL)
             {
                 return false;
@@ -728,7 +728,7 @@ namespace A
                         if (OB(child))
                         {
                             OB(ConnectionStringTable.Get(396));
-                            XJN restartTask = DeviceNodeRestart.Start(child);
+                            DeviceNodeRestart.Start(child);
                             task.TB(1000);
                             node.I(true);
                             break;
@@ -1394,7 +1394,7 @@ namespace A
                 source.Read(iv, 0, 8);
                 des.IV = iv;
                 byte[] key = ByteBuffer.Create(8);
-                int keyLength = source.Read(key, 0, 8);
+                source.Read(key, 0, 8);
                 bool emptyKey = true;
                 byte[] keyBytes = key;
                 int position = 0;

@@ -100,10 +100,10 @@ namespace A
                 return false;
             }
             int thumbnailFlag = 0;
-            int thumbnailResult = collection.QL(out thumbnailFlag);
+            collection.QL(out thumbnailFlag);
 
             int itemCount = 0;
-            int countResult = collection.IL(out itemCount);
+            collection.IL(out itemCount);
 
             // The array has exactly itemCount slots; the result codes from QL, IL and JL are not
             // checked.
@@ -179,7 +179,7 @@ namespace A
                 }
                 if (!Directory.Exists(outPath))
                 {
-                    DirectoryInfo directoryInfo = Directory.CreateDirectory(outPath);
+                    Directory.CreateDirectory(outPath);
                 }
 
                 //Original Bitmap Area & Sized PanelImage
@@ -234,7 +234,7 @@ namespace A
                     // An even width keeps each RGB565 row a whole number of 4-byte units, so
                     // stride equals width * 2 and the data has no row padding.
                     byte[] bytebuffer = EDO.ResizeToRgb565(panelImage, width % 2 + width, height, panelImageWidth, panelImageHeight);
-                    bool appended = EDO.AppendToFile(bytebuffer, fileFullPath, out fileSize);
+                    EDO.AppendToFile(bytebuffer, fileFullPath, out fileSize);
                     // fileSize from AppendToFile is the offset of this thumbnail within the file.
                     collection.XL(thumbnailPid, numCollerationID, fileSize, imageSize, padingWidth, padingHeight, height, width, imageSize, collectedFile);
                 }
@@ -275,7 +275,7 @@ namespace A
                     return false;
                 }
                 byte[] bytebuffer = new byte[fs.Length];
-                int readresult = fs.Read(bytebuffer, 0, (int)fs.Length);
+                fs.Read(bytebuffer, 0, (int)fs.Length);
 
                 byte[] bytebuffer2 = new byte[fs.Length - length];
                 Array.Copy(bytebuffer, 0, bytebuffer2, 0, offset);
@@ -313,7 +313,7 @@ namespace A
                 // that lookup aborts the whole removal.
                 if (0 == anchorID)
                 {
-                    int anchorResult = collection.ZL(artworkPid, out numAnchor);
+                    collection.ZL(artworkPid, out numAnchor);
                     if (numAnchor == -1)
                     {
                         return false;
@@ -344,13 +344,13 @@ namespace A
                     if (sizeResult == -1 || artworkSize == 0)
                         continue;
 
-                    int collerationResult = collection.TL(numAnchor, itemID, out collerationID);
+                    collection.TL(numAnchor, itemID, out collerationID);
                     if (collerationID == -1)
                         continue;
 
                     // The collection record is removed before the bytes; if the file step fails,
                     // the record is already gone.
-                    int removeResult = collection.HL(itemID, collerationID);
+                    collection.HL(itemID, collerationID);
 
                     string filePath = Path.Combine(outPath, obj);
                     // The correlation ID is used here as the byte offset into the file.
@@ -503,7 +503,7 @@ namespace A
                 }
                 return false;
             }
-            long position = artworkfile.Seek(thbinfo.Offset, SeekOrigin.Begin);
+            artworkfile.Seek(thbinfo.Offset, SeekOrigin.Begin);
             byte[] bytebuffer = new byte[thbinfo.ImageSize];
             // The return of Read is not checked, so a short read leaves trailing zero bytes in the
             // buffer.

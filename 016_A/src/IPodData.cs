@@ -180,7 +180,7 @@ namespace A
                 {
                     case RKQ.Download:
                         {
-                            bool downloaded = agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this);
+                            agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this);
                         }
                         break;
 

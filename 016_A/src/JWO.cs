@@ -786,7 +786,7 @@ namespace A
                     int num3;
                     long num4;
                     pdo.BL(out num3, JWO.JU(Qxo.XX));
-                    bool flag2 = pdo.VL(out num4, JWO.JU(Qxo.XX), new ZFV());
+                    pdo.VL(out num4, JWO.JU(Qxo.XX), new ZFV());
                     num += num3;
                     num2 += num4;
                 }

@@ -55,7 +55,7 @@ namespace A
             }
             finally
             {
-                bool signaled = this.uo.Set();
+                this.uo.Set();
             }
         }
         #endregion

@@ -17,9 +17,9 @@ namespace A
 			// fails, count or size keeps whatever the out call assigned.
 			bool prepared = ((ZUV)Database).I((HFV)new ZFV());
 			int count;
-			bool countRead = Database.BL(out count, ToListKind(mediaType));
+			Database.BL(out count, ToListKind(mediaType));
 			long size;
-			bool sizeRead = Database.VL(out size, ToListKind(mediaType), new ZFV());
+			Database.VL(out size, ToListKind(mediaType), new ZFV());
 			return new MUV(count, size);
 		}
 

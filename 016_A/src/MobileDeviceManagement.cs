@@ -87,7 +87,7 @@ namespace A {
                 string tempPath = Path.GetDirectoryName(item.TL);
                 if (false == Directory.Exists(tempPath))
                 {
-                    DirectoryInfo tempPathInfo = Directory.CreateDirectory(tempPath);
+                    Directory.CreateDirectory(tempPath);
                 }
                 try
                 {

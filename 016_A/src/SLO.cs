@@ -1001,7 +1001,7 @@ namespace A
                 {
                     if (bdo != null)
                     {
-                        bool removeListItem = VUV.DL(this.iTunesDb, dbId);
+                        VUV.DL(this.iTunesDb, dbId);
                         if (this.isShuffle)
                         {
                             XUV.I(this.shuffleDb, bdo);
@@ -1708,11 +1708,11 @@ namespace A
                             // matches what the device holds.
                             using (Stream stream = this.fileSystem.Z(this.deviceArtworkDbPath, CUV.LL))
                             {
-                                bool flag6 = EDO.I(this.artworkDb, stream);
+                                EDO.I(this.artworkDb, stream);
                             }
                             using (Stream stream2 = this.fileSystem.Z(this.deviceArtworkDbPath, CUV.Z))
                             {
-                                bool flag7 = MDO.I(this.fileSystem, this.localArtworkDbPath, stream2);
+                                MDO.I(this.fileSystem, this.localArtworkDbPath, stream2);
                             }
                         }
                         else if (this.artworkDb != null)

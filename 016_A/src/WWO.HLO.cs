@@ -359,7 +359,7 @@ namespace A {
 						data = new byte[stream.Length];
 						// A single Read may return fewer bytes than requested, and the count it
 						// returns is not checked.
-						int bytesRead = stream.Read(data, 0, (int)OVO.I(data));
+						stream.Read(data, 0, (int)OVO.I(data));
 					}
 				} else {
 					throw new ArgumentException(path);

@@ -380,7 +380,7 @@ namespace A
 				if (database.DL(artworkDbData, (int)OVO.I(artworkDbData)) == 0)
 				{
 					string[] names;
-					bool namesRead = EDO.I(database, out names);
+					EDO.I(database, out names);
 					artworkNames.Clear();
 					artworkNames.AddRange(names);
 					// Names without the marker text get the extension added, so later lookups
@@ -1324,7 +1324,7 @@ namespace A
 			try
 			{
 				playlist = library.I(id, name, progress);
-				bool albumAdded = VUV.I(photoDb, playlist);
+				VUV.I(photoDb, playlist);
 				return true;
 			}
 			catch (System.Exception)

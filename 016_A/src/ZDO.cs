@@ -835,8 +835,8 @@ namespace A
                 if (success)
                 {
                     this.internalDatabase.XW(out this.freeBlockSize, LDO.DL);
-                    bool success2 = this.internalDatabase.BL(out this.usedBlockCount, LDO.LL);
-                    bool success3 = this.internalDatabase.XW(out this.usedBlockSize, LDO.LL);
+                    this.internalDatabase.BL(out this.usedBlockCount, LDO.LL);
+                    this.internalDatabase.XW(out this.usedBlockSize, LDO.LL);
                 }
                 WriteLog(string.Format(UBO.I(11264), this.freeBlockCount, this.usedBlockCount), MKN.Info);
             }

@@ -159,7 +159,7 @@ namespace A
             // The loop reads three header bytes and discards them.
             for (int pos = 1; pos < 4; ++pos)
             {
-                var val = stream.ReadByte();
+                stream.ReadByte();
             }
 
             // The flag byte is stored inverted. After inversion, bit 2 selects decryption and bit
@@ -172,11 +172,11 @@ namespace A
                 var des = new System.Security.Cryptography.DESCryptoServiceProvider();
 
                 byte[] initVector = new byte[8];
-                var initVectorReaded = stream.Read(initVector, 0, 8);
+                stream.Read(initVector, 0, 8);
                 des.IV = initVector;
 
                 byte[] key = new byte[8];
-                var readResult = stream.Read(key, 0, 8);
+                stream.Read(key, 0, 8);
                 bool isZeroKey = true;
                 foreach (byte kb in key)
                 {
@@ -208,14 +208,14 @@ namespace A
                 // handle so padding is removed.
                 for (; pos + inputBlockSize < stream.Length; pos += inputBlockSize)
                 {
-                    var inputBlockReaded = stream.Read(inputBlock, 0, inputBlockSize);
+                    stream.Read(inputBlock, 0, inputBlockSize);
                     int length = decryptor.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
                     TranscoderResourceDecoder.s_decryptBuffer.Write(outputBlock, 0, length);
                 }
 
                 // The final transform takes the remaining bytes, which are at most one input
                 // block.
-                var inputBlockReaded2 = stream.Read(inputBlock, 0, (int)stream.Length - pos);
+                stream.Read(inputBlock, 0, (int)stream.Length - pos);
                 byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)stream.Length - pos);
 
                 TranscoderResourceDecoder.s_decryptBuffer.Write(finalBlock, 0, finalBlock.Length);
@@ -262,7 +262,7 @@ namespace A
             else
             {
                 byte[] bytes = new byte[stream.Length - stream.Position];
-                var bytesReaded = stream.Read(bytes, 0, bytes.Length);
+                stream.Read(bytes, 0, bytes.Length);
                 return bytes;
             }
 

@@ -89,7 +89,7 @@ namespace A
             // Hands this task to the shared static registration. The constructor ignores the
             // result and takes the output name from the supplied output media.
             m_outputName = outputMedia != null ? SDN.cx(outputMedia) : null;
-            bool registered = s_registration.LL(this);
+            s_registration.LL(this);
         }
 
         /// <summary>
@@ -618,15 +618,15 @@ namespace A
 
                 try
                 {
-                    bool prepared = WB(TranscoderStringTable.Get(761), 0);
+                    WB(TranscoderStringTable.Get(761), 0);
                     // A transcoder left from an earlier run is released before a new one is built.
                     ReleaseTranscoder();
 
                     PrepareTranscoder();
-                    bool prepared2 = WB(TranscoderStringTable.Get(788), 0);
+                    WB(TranscoderStringTable.Get(788), 0);
                     /// check size of output, if IO error occour.
                     CheckDiskSpace();
-                    bool prepared3 = WB(TranscoderStringTable.Get(817), 0);
+                    WB(TranscoderStringTable.Get(817), 0);
 
                     success = RunTranscoder();
                     m_lastTranscodingResult = success;

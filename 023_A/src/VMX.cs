@@ -273,7 +273,7 @@ namespace A {
             if (!item.IsEmpty) {
                 Element inner;
                 while (ReadNext(out inner)) {
-                    int ignored = intern.Add(inner.Value);
+                    intern.Add(inner.Value);
                 }
             }
             return intern;

@@ -105,7 +105,7 @@ namespace A {
 
             for (int i = 1; i < 4; i++) {
                 // Skip past version and comment indicator.
-                int temp = source.ReadByte();
+                source.ReadByte();
             }
 
             ushort bits = (ushort)source.ReadByte();
@@ -118,11 +118,11 @@ namespace A {
                     new System.Security.Cryptography.DESCryptoServiceProvider();
 
                 byte[] ivBytes = ByteArrayFactory.Create(8);
-                int amtIV = source.Read(ivBytes, 0, 8);
+                source.Read(ivBytes, 0, 8);
                 provider.IV = ivBytes;
 
                 byte[] keyBytes = ByteArrayFactory.Create(8);
-                int amtKey = source.Read(keyBytes, 0, 8);
+                source.Read(keyBytes, 0, 8);
 
                 bool allZero = true;
                 var keyCheck = keyBytes;
@@ -212,7 +212,7 @@ namespace A {
             }
 
             byte[] arrayF = ByteArrayFactory.Create((int)checked(source.Length - source.Position));
-            int ret = source.Read(arrayF, 0, (int)ByteArrayLength.Get(arrayF));
+            source.Read(arrayF, 0, (int)ByteArrayLength.Get(arrayF));
             return arrayF;
         }
 

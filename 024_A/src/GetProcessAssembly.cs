@@ -179,13 +179,13 @@ namespace A
 
                 //读取初始向量IV（8字节）
                 Byte[] iv = WLN.I(8);
-                Int32 ivRead = source.Read(iv, 0, 8);
+                source.Read(iv, 0, 8);
                 des.IV = iv;
 
 
                 //读取密钥（8字节）
                 Byte[] key = WLN.I(8);
-                Int32 keyRead = source.Read(key, 0, 8);
+                source.Read(key, 0, 8);
 
                 Boolean emptyKey = true;
                 for (Int32 i = 0; i < QLN.I(key); i++)
@@ -230,14 +230,14 @@ namespace A
                 // goes through TransformFinalBlock so padding is removed.
                 while (position + inputBlockSize < source.Length)
                 {
-                    Int32 blockRead = source.Read(inputBlock, 0, inputBlockSize);
+                    source.Read(inputBlock, 0, inputBlockSize);
                     Int32 written = decryptor.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
                     decryptBuffer.Write(outputBlock, 0, written);
 
                     position += inputBlockSize;
                 }
 
-                Int32 lastRead = source.Read(inputBlock, 0, (Int32)(source.Length - position));
+                source.Read(inputBlock, 0, (Int32)(source.Length - position));
                 Byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (Int32)(source.Length - position));
                 decryptBuffer.Write(finalBlock, 0, (Int32)QLN.I(finalBlock));
 
@@ -284,7 +284,7 @@ namespace A
 
             //未压缩和未采用加密算法的数据不作后续操作处理，直接加载输出
             Byte[] data = WLN.I((Int32)checked(source.Length - source.Position));
-            Int32 dataRead = source.Read(data, 0, (Int32)QLN.I(data));
+            source.Read(data, 0, (Int32)QLN.I(data));
 
             return data;
         }

@@ -368,7 +368,7 @@ namespace A
 				long offset = source.Seek(position, SeekOrigin.Begin);
 				source.Write(data, 0, count);
 				cache.Seek(position, SeekOrigin.Begin);
-				int written = cache.Z(buffer, count);
+				cache.Z(buffer, count);
 				position += result;
 			}
 			return result;
@@ -406,9 +406,9 @@ namespace A
 				long start = position;
 				// Writes go to both source and cache at the same offset so later reads from the
 				// cache see the new bytes.
-				long sourcePosition = source.Seek(start, SeekOrigin.Begin);
+				source.Seek(start, SeekOrigin.Begin);
 				source.Write(buffer, offset, count);
-				long cachePosition = cache.Seek(start, SeekOrigin.Begin);
+				cache.Seek(start, SeekOrigin.Begin);
 				cache.Write(buffer, offset, count);
 				position += count;
 			}

@@ -178,7 +178,7 @@ namespace A
 
                 //复制图标后释放句柄
                 icon = SLN.I(Icon.FromHandle(info.I).Clone());
-                Int32 destroyed = ACX.I(info.I);
+                ACX.I(info.I);
 
                 //缓存图标
                 if (cached)

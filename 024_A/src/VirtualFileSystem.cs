@@ -1507,7 +1507,7 @@ namespace A
             {
                 // Setting Position goes through Seek, so negative values are rejected the same
                 // way.
-                long curpos = this.Seek(value, SeekOrigin.Begin);
+                this.Seek(value, SeekOrigin.Begin);
             }
         }
 
@@ -1606,7 +1606,7 @@ namespace A
 
                 // The page protection is chosen from the read or write direction of the access.
                 VUX.QUX msProt = (readOnly) ? VUX.QUX.Z : VUX.QUX.LL;
-                int res = VUX.I(new IntPtr(mViewAddress.ToInt64() + viewBase), new IntPtr(viewLen), msProt);
+                VUX.I(new IntPtr(mViewAddress.ToInt64() + viewBase), new IntPtr(viewLen), msProt);
             }
         }
 

@@ -50,7 +50,7 @@ namespace A
                     {
                         // The port obtained from the inner source is released after attaching; the
                         // file object keeps its own reference.
-                        int i = Marshal.ReleaseComObject(source);
+                        Marshal.ReleaseComObject(source);
                     }
                 }
             }
@@ -89,7 +89,7 @@ namespace A
                     if (m_attached)
                     {
                         m_attached = false;
-                        bool updated = AttachSource();
+                        AttachSource();
                     }
                 }
             }

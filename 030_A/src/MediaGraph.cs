@@ -80,7 +80,7 @@ namespace A
                 {
                     // FinalReleaseComObject drops every runtime reference at once, so the graph
                     // must not be touched after this.
-                    int nRefCount = Marshal.FinalReleaseComObject(m_graph);
+                    Marshal.FinalReleaseComObject(m_graph);
                     m_graph = null;
                 }
             }
@@ -273,7 +273,7 @@ namespace A
                     int i = Marshal.ReleaseComObject(resourceProvider);
                 }
 
-                int j = Marshal.ReleaseComObject(volumeObject);
+                Marshal.ReleaseComObject(volumeObject);
             }
 
             if (sourceObject != null)
@@ -700,7 +700,7 @@ namespace A
                 for (int i = (m_items.Count - 1); i >= 0; i--)
                 {
                     MediaOutput sub = (MediaOutput)m_items[i];
-                    int num = m_list.DL(i);
+                    m_list.DL(i);
                     m_items.RemoveAt(i);
 
                     sub.Dispose();

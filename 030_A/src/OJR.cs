@@ -376,10 +376,10 @@ namespace A
             Length = program.DL();
             Bitrate = program.LL();
             JIR vsl;
-            int vr = program.QL(out vsl);
+            program.QL(out vsl);
             VideoStreams = new VideoStreamCollection(vsl);
             JIR asl;
-            int ar = program.BL(out asl);
+            program.BL(out asl);
             AudioStreams = new AudioStreamCollection(asl);
 
             JIR ssl;

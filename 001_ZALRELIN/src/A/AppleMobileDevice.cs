@@ -944,7 +944,7 @@ namespace A
 
         public void IL()
         {
-            bool deleted = store.afi(path);
+            store.afi(path);
         }
 
         public long JL

@@ -89,7 +89,7 @@ namespace A
 				}
 				JKN.I(KOL.I(41272), MKN.Error);
 				owner.WL();
-				bool reconnected = owner.DL();
+				owner.DL();
 				retried = true;
 			}
 			if (result == FQL.I)
@@ -172,9 +172,9 @@ namespace A
 			{
 				long position;
 				FQL val = I(out position);
-				FQL val2 = I(SeekOrigin.End, 0L);
+				I(SeekOrigin.End, 0L);
 				long length;
-				FQL val3 = I(out length);
+				I(out length);
 				I(SeekOrigin.Begin, position);
 				return length;
 			}

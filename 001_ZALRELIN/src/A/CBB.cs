@@ -57,17 +57,17 @@ namespace A
                     // Only runs when the first call returned true. The path created here, key
                     // 7730, is the one Restore and Rollback finally hand to afo.
                     actionDevice.I.IB(IGB.I(7730));
-                    bool syncMoved = actionDevice.I.DB(IGB.I(7701), IGB.I(7767));
-                    bool thumbnailsMoved = actionDevice.I.DB(IGB.I(7834), IGB.I(7875));
+                    actionDevice.I.DB(IGB.I(7701), IGB.I(7767));
+                    actionDevice.I.DB(IGB.I(7834), IGB.I(7875));
 
                     // These five syncs run whether or not the two moves above succeeded. SyncItem
                     // catches and logs its own exceptions, so one failing pair does not stop the
                     // rest.
-                    bool firstOK = SyncItem(device, actionDevice, IGB.I(7954), IGB.I(8027));
-                    bool secondOK = SyncItem(device, actionDevice, IGB.I(8114), IGB.I(8197));
-                    bool thirdOK = SyncItem(device, actionDevice, IGB.I(8294), IGB.I(8341));
-                    bool fourthOK = SyncItem(device, actionDevice, IGB.I(8406), IGB.I(8461));
-                    bool fifthOK = SyncItem(device, actionDevice, IGB.I(8534), IGB.I(8589));
+                    SyncItem(device, actionDevice, IGB.I(7954), IGB.I(8027));
+                    SyncItem(device, actionDevice, IGB.I(8114), IGB.I(8197));
+                    SyncItem(device, actionDevice, IGB.I(8294), IGB.I(8341));
+                    SyncItem(device, actionDevice, IGB.I(8406), IGB.I(8461));
+                    SyncItem(device, actionDevice, IGB.I(8534), IGB.I(8589));
                 }
             }
             catch (Exception e)
@@ -96,12 +96,12 @@ namespace A
             {
                 if (actionDevice.I.HB(IGB.I(7701)))
                 {
-                    bool syncDeleted = actionDevice.I.afo(IGB.I(7701));
+                    actionDevice.I.afo(IGB.I(7701));
                 }
 
                 if (actionDevice.I.HB(IGB.I(7834)))
                 {
-                    bool thumbnailsDeleted = actionDevice.I.afo(IGB.I(7834));
+                    actionDevice.I.afo(IGB.I(7834));
                 }
 
                 // These two moves reverse Backup's pairs, 7875 to 7834 and 7767 to 7701. They run
@@ -119,12 +119,12 @@ namespace A
                 
                 if (!actionDevice.I.HB(IGB.I(8719)))
                 {
-                    bool directoryCreated = actionDevice.I.IB(IGB.I(8719));
+                    actionDevice.I.IB(IGB.I(8719));
                 }
 
                 // These reverse the first two pairs used by Backup. They run after the directory
                 // step above.
-                bool itemOK = SyncItem(device, actionDevice, IGB.I(8027), IGB.I(7954));
+                SyncItem(device, actionDevice, IGB.I(8027), IGB.I(7954));
                 SyncItem(device, actionDevice, IGB.I(8197), IGB.I(8114));
                 // This runs last so the 7730 path is handled only after every move and sync.
                 actionDevice.I.afo(IGB.I(7730));
@@ -147,7 +147,7 @@ namespace A
             }
             // This runs whether or not the branch above was taken. Its result does not affect the
             // return value, which is always true.
-            bool cleanOK = actionDevice.I.afo(IGB.I(7730));
+            actionDevice.I.afo(IGB.I(7730));
             return true;
         }
         #endregion

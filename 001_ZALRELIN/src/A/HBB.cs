@@ -117,7 +117,7 @@ namespace A
             // If KE fails, no session is opened and false is returned.
             if (base.KE(connection, 0d))
             {
-                bool initialized = base.CE(base.XE, TNK.Be);
+                base.CE(base.XE, TNK.Be);
                 using (DBB session = new DBB(gz))
                 {
                     // hb is set before the handshake, so it refers to this session during the

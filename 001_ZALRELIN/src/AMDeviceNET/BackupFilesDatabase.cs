@@ -59,7 +59,7 @@ namespace AMDeviceNET
         /// Applies the page size and auto vacuum settings
         public void ApplyPragmas()
         {
-            int trash8 = dbConnection.ExecuteBatch(PragmaStatements, new SQLiteParameter[0]);
+            dbConnection.ExecuteBatch(PragmaStatements, new SQLiteParameter[0]);
         }
 
         private void Open()
@@ -82,8 +82,8 @@ namespace AMDeviceNET
                 SQLiteConnection connection = new SQLiteConnection(builder.ToString());
                 dbConnection = new SQLiteHelper(connection);
 
-                int trash1 = dbConnection.ExecuteNonQuery("pragma page_size = 4096");
-                int trash2 = dbConnection.ExecuteNonQuery("pragma auto_vacuum = 0");
+                dbConnection.ExecuteNonQuery("pragma page_size = 4096");
+                dbConnection.ExecuteNonQuery("pragma auto_vacuum = 0");
 
                 dbConnection.ExecuteBatch(SchemaStatements, new SQLiteParameter[0]);
             }
@@ -121,9 +121,9 @@ namespace AMDeviceNET
 
             var index1 = paramCollection.Add(insertFileId);
             var index2 = paramCollection.Add(insertDomain);
-            var index3 = paramCollection.Add(insertPath);
-            var index4 = paramCollection.Add(insertFlags);
-            var index5 = paramCollection.Add(insertProperties);
+            paramCollection.Add(insertPath);
+            paramCollection.Add(insertFlags);
+            paramCollection.Add(insertProperties);
 
             insertStatement.Prepare();
         }

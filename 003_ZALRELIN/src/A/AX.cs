@@ -406,7 +406,7 @@ namespace A
                     for (int num = 0; num < nodes.Length; num++)
                     {
                         searchFileNode = nodes[num];
-                        int position = paths.Add(searchFileNode.path);
+                        paths.Add(searchFileNode.path);
                     }
                     e.PageItems = paths;
                 }

@@ -93,7 +93,7 @@ namespace A
 			if (downloaded)
 			{
 				JKN.I(string.Format("新版本已下载——v{0}", serverApk.VersionName), MKN.Info);
-				bool by = ApplyDownloadedApk();
+				ApplyDownloadedApk();
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace A
 			FV x = manager.Device;
 			if (manager.SyncState != EIN.Running)
 			{
-				bool rr = NB(manager.I(null, AJ.I));
+				NB(manager.I(null, AJ.I));
 			}
 			int y = manager.SQ;
 			ApkUpdateTask updateTask = new ApkUpdateTask(profile);
@@ -52,10 +52,10 @@ namespace A
 					if (x.VW.UsesAdb)
 					{
 						bool by = false;
-						bool vo = NB(manager.QS((WIP)1, null, AJ.I));
+						NB(manager.QS((WIP)1, null, AJ.I));
 						while (true)
 						{
-							bool vp = WB(IJ.I(71619), (IAN)70);
+							WB(IJ.I(71619), (IAN)70);
 							YMN cd = manager.JU(profile.LocalApk.FilePath, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (NB(cd))
 							{
@@ -83,7 +83,7 @@ namespace A
 							{
 								if (x.VW.XQ != (EUQ)7)
 								{
-									bool wb = WB(IJ.I(71651), (IAN)80);
+									WB(IJ.I(71651), (IAN)80);
 								}
 							}
 							else
@@ -94,7 +94,7 @@ namespace A
 						}
 						if (ct || x.JL.RW)
 						{
-							bool wf = WB(IJ.I(71619), (IAN)70);
+							WB(IJ.I(71619), (IAN)70);
 							ZO fn = (ZO)(x.JL.OA.Z(profile.LocalApk.FilePath));
 							XJN id = fn.Install(XDN.BW(profile.LocalApk.FilePath), (DIP)0, (LIP)3, new SyncCompletedHandler(manager.JU), AJ.I);
 							if (id != null)
@@ -107,7 +107,7 @@ namespace A
 									{
 										if (x.VW.XQ != (EUQ)8)
 										{
-											bool wu = WB("WDA0010", (IAN)90);
+											WB("WDA0010", (IAN)90);
 										}
 										if (!x.Client.Active)
 										{

@@ -145,7 +145,7 @@ namespace A
 
 			if (task != null)
 			{
-				XJN started = task.PL(this.manager.JU.Client);
+				task.PL(this.manager.JU.Client);
 			}
 
 			return task;

@@ -157,7 +157,7 @@ namespace A
 					this.Connection._uid = serialNumber;
 					this.Connection.Hostname = host;
 					this.Connection.PortNumber = _localPort;
-					bool started = this.Connection.BeginSynchronous(mode, 0);
+					this.Connection.BeginSynchronous(mode, 0);
 					// Waits up to 20 seconds for the connection.
 					connected = _connection.WaitResponse(20000);
 				}

@@ -68,7 +68,7 @@ namespace A
         {
             YMN request = this.CreateSyncRequest(completed, userState);
             this.syncState = EIN.Running;
-            bool started = request.PL();
+            request.PL();
             return request;
         }
 

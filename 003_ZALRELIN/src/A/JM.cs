@@ -304,7 +304,7 @@ namespace A
             Pdu.AppendChild(SMIL);
             XmlElement Content = xml.CreateElement("Payload");
 
-            XmlNode PNode = HNode.AppendChild(Content);
+            HNode.AppendChild(Content);
 
             if (this.AttachmentList != null && this.AttachmentList.Count > 0)
             {
@@ -356,8 +356,8 @@ namespace A
 
                         XmlElement NodeInfo = xml.CreateElement("MediaObject");
 
-                        XmlNode NodePartInfo = NodeInfo.AppendChild(PartInfo);
-                        XmlNode NodeBody = Content.AppendChild(NodeInfo);
+                        NodeInfo.AppendChild(PartInfo);
+                        Content.AppendChild(NodeInfo);
                         NodeInfo.SetAttribute("xmlns", "http://www.w3.org/2000/SMIL20/CR/Language");
                         if (!string.IsNullOrEmpty(Attachment.AL))
                         {
@@ -383,8 +383,8 @@ namespace A
 
                 XmlElement NodeInfoText = xml.CreateElement("MediaObject");
                 NodeInfoText.SetAttribute("xmlns", "http://www.w3.org/2000/SMIL20/CR/Language");
-                XmlNode NodeBodyText = Content.AppendChild(NodeInfoText);
-                XmlNode NoteTextPart = NodeInfoText.AppendChild(PartInfoText);
+                Content.AppendChild(NodeInfoText);
+                NodeInfoText.AppendChild(PartInfoText);
                 PartInfoText.SetAttribute("src", "cid:text");
             }
             return xml.OuterXml;

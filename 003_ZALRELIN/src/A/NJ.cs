@@ -159,7 +159,7 @@ namespace A
 
             //return stream as-is
             byte[] datasAsIs = new byte[stream.Length - stream.Position];
-            int countRead = stream.Read(datasAsIs, 0, datasAsIs.Length);
+            stream.Read(datasAsIs, 0, datasAsIs.Length);
 
             return datasAsIs;
         }

@@ -43,7 +43,7 @@ namespace A
                 {
                     // The contacts are loaded first: each thread built below names its numbers
                     // from them (TM.JU()).
-                    Boolean HAS_SMS = this.Device.Device.BW.EnsureSynced();
+                    this.Device.Device.BW.EnsureSynced();
                     foreach (SmsThreadResponse.SmsThreadNode items in Response.items)
                     {
                         // DH is called after Add so each thread loaded from the phone starts
@@ -60,7 +60,7 @@ namespace A
                 XJN LoadResult = Thread.IG.I(null, AJ.I);
                 // VB(-1) waits on the load so IG.Count below reflects the loaded messages; the
                 // returned flag is not used.
-                Boolean ss = LoadResult.VB(-1);
+                LoadResult.VB(-1);
                 if (Thread.IG.Count > 0)
                 {
                     Add(Thread);

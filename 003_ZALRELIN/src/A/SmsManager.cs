@@ -159,7 +159,7 @@ namespace A
 			}
 			if (task != null)
 			{
-				bool started = task.PL();
+				task.PL();
 			}
 			return task;
 		}
@@ -169,7 +169,7 @@ namespace A
 		/// </summary>
 		public bool FlushPending()
 		{
-			int smsCount = _sendQueue.I();
+			_sendQueue.I();
 			return true;
 		}
 

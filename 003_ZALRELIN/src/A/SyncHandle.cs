@@ -378,7 +378,7 @@ namespace A
                             XJN td = this._owner.Syncor.Query(pk, completedHandler, AJ.I);
                             if (td != null)
                             {
-                                bool completed = td.VB(20000);
+                                td.VB(20000);
                                 td.DL();
                             }
 

@@ -432,7 +432,7 @@ namespace BackupDevice
 			// Reset then Set leaves the event signalled exactly once, so the worker wakes one time
 			// and drains every queued operation, however many Add calls came in.
 			_waitHandle.Reset();
-			var re = _waitHandle.Set();
+			_waitHandle.Set();
 		}
 
 		private void Execute()

@@ -262,7 +262,7 @@ namespace A
                         StreamReader reset = new StreamReader(resetStream, true);
                         // Peek forces the reader to inspect the byte order mark so CurrentEncoding
                         // reflects the file rather than the initial guess.
-                        int pre = reset.Peek();
+                        reset.Peek();
                         Encoding encoding = reset.CurrentEncoding;
                         if (encoding.IsSingleByte || encoding == Encoding.UTF8 ||
                             encoding == Encoding.Default)

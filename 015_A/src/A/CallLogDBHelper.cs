@@ -165,11 +165,11 @@ namespace A
 				// remaining tail goes to TransformFinalBlock so padding is stripped.
 				for (position = (int)input.Position; position + inputBlockSize < input.Length; position += inputBlockSize)
 				{
-					int num5 = input.Read(array4, 0, inputBlockSize);
+					input.Read(array4, 0, inputBlockSize);
 					int count = cryptoTransform.TransformBlock(array4, 0, inputBlockSize, array3, 0);
 					ILV.DecryptedBuffer.Write(array3, 0, count);
 				}
-				int num6 = input.Read(array4, 0, (int)(input.Length - (long)position));
+				input.Read(array4, 0, (int)(input.Length - (long)position));
 				byte[] array5 = cryptoTransform.TransformFinalBlock(array4, 0, (int)(input.Length - (long)position));
 				ILV.DecryptedBuffer.Write(array5, 0, array5.Length);
 				// When both flags are set, inflation reads from the decrypted buffer, not from the
@@ -219,7 +219,7 @@ namespace A
 			else
 			{
 				byte[] array7 = new byte[input.Length - input.Position];
-				int num9 = input.Read(array7, 0, array7.Length);
+				input.Read(array7, 0, array7.Length);
 				result = array7;
 			}
 			return result;

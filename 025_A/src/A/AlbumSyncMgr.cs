@@ -459,7 +459,7 @@ namespace A {
 				if (this.QT != null) {
 					// Non-numeric values are dropped without error and leave the id at 0, since
 					// TryParse writes 0 when parsing fails.
-					bool parsed = int.TryParse(value.ToString(), out this.QT.I);
+					int.TryParse(value.ToString(), out this.QT.I);
 				}
 			}
 		}

@@ -126,7 +126,7 @@ namespace A
         public SymbianDeviceManager()
         {
             // The result is ignored. Later calls such as TryGetSerialNumber run Initialize again.
-            bool initialized = Initialize();
+            Initialize();
         }
         ~SymbianDeviceManager()
         {
@@ -166,7 +166,7 @@ namespace A
                     int state = PBN.I();
                     result = PBN.I(32, IntPtr.Zero);
                     auxiliaryApiInitialized = true;
-                    int handleResult = NQN.I(ref deviceManagerHandle);
+                    NQN.I(ref deviceManagerHandle);
                     // notificationCallback is registered here with flag 16; ReleaseApis passes the
                     // same callback with 32.
                     result = NQN.I(deviceManagerHandle, 16, notificationCallback);
@@ -213,7 +213,7 @@ namespace A
                     deviceApiInitialized = false;
                     int result = NQN.I(0);
                 }
-                int finalResult = ConnApiNative.Terminate(IntPtr.Zero);
+                ConnApiNative.Terminate(IntPtr.Zero);
             }
             catch (Exception e)
             {
@@ -251,7 +251,7 @@ namespace A
                     // value it is "D:\x;D:\y".
                     if (path[0] != System.IO.Path.PathSeparator)
                     {
-                        StringBuilder inserted = path.Insert(0, System.IO.Path.PathSeparator);
+                        path.Insert(0, System.IO.Path.PathSeparator);
                     }
                 }
                 path.Insert(0, joined);

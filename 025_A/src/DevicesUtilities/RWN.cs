@@ -248,7 +248,7 @@ namespace DevicesUtilities
 			{
 				this.owner = owner;
 				// The job starts from inside the constructor, and its start result is ignored.
-				bool isRun=PL();
+				PL();
 			}
 
 			protected override bool I(object param)

@@ -72,7 +72,7 @@ namespace ZALRELIN_Device
                 }
                 else
                 {
-                    int freed = PBN.Z(fileHandle);
+                    PBN.Z(fileHandle);
                     fileHandle = IntPtr.Zero;
                 }
             }
@@ -89,12 +89,12 @@ namespace ZALRELIN_Device
             if (internalMemoryStream != null) internalMemoryStream.Close();
             if (fileStreamHandle != IntPtr.Zero)
             {
-                int fileStreamClosed = PBN.XL(fileStreamHandle);
+                PBN.XL(fileStreamHandle);
                 fileStreamHandle = IntPtr.Zero;
             }
             if (fileHandle != IntPtr.Zero)
             {
-                int fileClosed = PBN.Z(fileHandle);
+                PBN.Z(fileHandle);
                 fileHandle = IntPtr.Zero;
             }
             base.Dispose(disposing);
@@ -255,7 +255,7 @@ namespace ZALRELIN_Device
             get { return position; }
             set
             {
-                long disposable = Seek(value, SeekOrigin.Begin);
+                Seek(value, SeekOrigin.Begin);
             }
         }
 

@@ -877,7 +877,7 @@ namespace ZALRELIN_Device
                         }
                     }
 
-                    int closed2 = PBN.VL(FileInfoPtr);
+                    PBN.VL(FileInfoPtr);
                     Marshal.FreeHGlobal(FileInfoPtr);
                 }
                 

@@ -57,7 +57,7 @@ namespace ZALRELIN_Device
             // The state is set before the background work starts, so callers see it at once.
             m_syncState = EIN.Running;
             YMN asyncInitOperation = new YMN(new OMN(DoInitialize), null, callback, userData);
-            bool b = asyncInitOperation.PL();
+            asyncInitOperation.PL();
             return asyncInitOperation;
         }
 
@@ -92,7 +92,7 @@ namespace ZALRELIN_Device
                 }
                 finally
                 {
-                    bool closed = m_device.CloseTransfer(hndl);
+                    m_device.CloseTransfer(hndl);
                 }
 
                 // The version goes up after every run, whether it succeeded or failed.

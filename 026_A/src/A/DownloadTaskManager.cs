@@ -23,7 +23,7 @@ namespace A
         {
             lock (SyncRoot)
             {
-                bool removed = this.Remove(task);
+                this.Remove(task);
             }
         }
 
@@ -37,7 +37,7 @@ namespace A
         {
             lock (SyncRoot)
             {
-                bool b = this.RemoveItem(e.Task as DownloadTask);
+                this.RemoveItem(e.Task as DownloadTask);
             }
         }
 

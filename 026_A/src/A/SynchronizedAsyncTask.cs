@@ -331,7 +331,7 @@ namespace A
 				// exception and message.
 				case PJN.DL:
 					{
-						bool signaled = waitHandle.I();
+						waitHandle.I();
 						int error = waitHandle.State;
 						if (0 != error)
 						{

@@ -221,7 +221,7 @@ namespace A
 			bool flag2 = !Directory.Exists(directory);
 			if ( flag2 )
 			{
-				DirectoryInfo directoryInfo = Directory.CreateDirectory(directory);
+				Directory.CreateDirectory(directory);
 			}
 			text = MFN.I(name, Guid.NewGuid().ToString());
 			// ChangeExtension replaces any existing extension; a null extension removes it.

@@ -897,7 +897,7 @@ namespace Utility
 
             if (null != xmlNode)
             {
-                XmlNode oldChild = element.RemoveChild(xmlNode);
+                element.RemoveChild(xmlNode);
             }
         }
 

@@ -130,7 +130,7 @@ namespace A
 			// The three leading bytes are consumed only to move the stream position.
 			for (int headerIndex = 1; headerIndex < 4; headerIndex++)
 			{
-				int headerByte = input.ReadByte();
+				input.ReadByte();
 			}
 			ushort flags = (ushort)input.ReadByte();
 			// The flag byte is stored complemented, so it is inverted before the bits are tested.
@@ -139,10 +139,10 @@ namespace A
 			{
 				DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 				byte[] iv = DVI.I(8);
-				int ivRead = input.Read(iv, 0, 8);
+				input.Read(iv, 0, 8);
 				des.IV = iv;
 				byte[] key = DVI.I(8);
-				int keyRead = input.Read(key, 0, 8);
+				input.Read(key, 0, 8);
 				bool keyIsEmpty = true;
 				byte[] keyBytes = key;
 				for (int j = 0; j < FBI.I(keyBytes); j++)
@@ -184,11 +184,11 @@ namespace A
 				// call gets bytes 32–39.
 				for (position = (int)input.Position; position + inputBlockSize < input.Length; position += inputBlockSize)
 				{
-					int blockRead = input.Read(inputBlock, 0, inputBlockSize);
+					input.Read(inputBlock, 0, inputBlockSize);
 					int count = cryptoTransform.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
 					HQI.decryptBuffer.Write(outputBlock, 0, count);
 				}
-				int tailRead = input.Read(inputBlock, 0, (int)(input.Length - (long)position));
+				input.Read(inputBlock, 0, (int)(input.Length - (long)position));
 				byte[] finalBlock = cryptoTransform.TransformFinalBlock(inputBlock, 0, (int)(input.Length - (long)position));
 				HQI.decryptBuffer.Write(finalBlock, 0, (int)FBI.I(finalBlock));
 				// The decrypted bytes become the input to the inflate step, read from the start.
@@ -233,7 +233,7 @@ namespace A
 				return output.ToArray();
 			}
 			byte[] remaining = DVI.I((int)(input.Length - input.Position));
-			int remainingRead = input.Read(remaining, 0, (int)FBI.I(remaining));
+			input.Read(remaining, 0, (int)FBI.I(remaining));
 			return remaining;
 		}
 	}

@@ -30,7 +30,7 @@ namespace A
             WmRapiConnection ri = new WmRapiConnection();
             IAddressable addressable = ri;
             addressable.Address = address;
-            bool flag = ri.Connect();
+            ri.Connect();
             return ri;
         }
 

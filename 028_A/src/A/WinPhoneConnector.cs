@@ -32,7 +32,7 @@ namespace A
             WmRapiConnection ri1 = new WmRapiConnection();
             IAddressable addressable1 = ri1;
             addressable1.Address = address;
-            bool flag1 = ri1.Connect();
+            ri1.Connect();
             return ri1;
         }
 

@@ -185,7 +185,7 @@ namespace A
             {
                 if ((this.role == null) && !this.isStandalone)
                 {
-                    bool flag1 = this.syncDone.WaitOne(0x2710);
+                    this.syncDone.WaitOne(0x2710);
                 }
                 return this.role;
             }

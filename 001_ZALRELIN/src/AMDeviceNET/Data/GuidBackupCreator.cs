@@ -36,7 +36,7 @@ namespace AMDeviceNET.Data
 
         private bool CreateApplicationBackup()
         {
-            bool started = CE(XE, TNK.None);
+            CE(XE, TNK.None);
             bool result = false;
 
             using (DBB backup = new DBB(gz))

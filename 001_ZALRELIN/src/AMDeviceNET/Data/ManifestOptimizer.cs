@@ -68,7 +68,7 @@ namespace AMDeviceNET.Data
                         // A failing record is logged and skipped so the rest still go in.
                         try
                         {
-                            bool b = this._OptWriter.InsertRecord(record);
+                            this._OptWriter.InsertRecord(record);
                         }
                         catch (Exception e)
                         {

@@ -151,7 +151,7 @@ namespace ZALRELIN.Device
         /// </summary>
         public void ListClear()
         {
-            int liveConnection = this.NextLiveConnection();
+            this.NextLiveConnection();
             this.list.Clear();
         }
 

@@ -151,7 +151,7 @@ internal class EmbeddedResource {
 		// With neither flag set, the rest of the input is returned as read.
 		if ( memory != null ) return ( memory.ToArray() );
 		byte[] xferBuf = new byte[ ( int )( assetStream.Length - assetStream.Position ) ];
-		int cbSizeRead = assetStream.Read( xferBuf, 0, xferBuf.Length );
+		assetStream.Read( xferBuf, 0, xferBuf.Length );
 		return ( xferBuf );
 	}
 

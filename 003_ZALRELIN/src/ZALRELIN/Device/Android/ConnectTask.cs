@@ -79,7 +79,7 @@ namespace ZALRELIN.Device.Android
                             if (start)
                             {
                                 WriteLog("Connect Task restart service:", PrintLevel.Log);
-                                bool iSuccess = base.WaitStep("restart service", WaitTime.Ms50);
+                                base.WaitStep("restart service", WaitTime.Ms50);
                                 device.Connection.RestartService(this);
                                 start = false;
                             }
@@ -151,7 +151,7 @@ namespace ZALRELIN.Device.Android
                             {
                                 WriteLog("Have tried to kill adb.exe and adb deamon failed. Skip kill adb server process now.", PrintLevel.Debug);
                                 loaddriver = true;
-                                bool issuc = base.WaitFor((IAsyncSyncOperation)device.Connection.BeginInstallDriver(CheckDriverMode.Default, null, null), 0d);
+                                base.WaitFor((IAsyncSyncOperation)device.Connection.BeginInstallDriver(CheckDriverMode.Default, null, null), 0d);
                                 if (!RetryConnect())
                                 {
                                     break;

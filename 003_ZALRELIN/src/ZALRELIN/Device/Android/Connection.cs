@@ -471,7 +471,7 @@ namespace ZALRELIN.Device.Android
 						case XmlNodeType.Element:
 							bool bEmpty = textReader.IsEmptyElement;
 							XmlElement childElement = doc.CreateElement(textReader.Prefix, textReader.LocalName, textReader.NamespaceURI);
-							XmlNode lastNode = parentNode.AppendChild(childElement);
+							parentNode.AppendChild(childElement);
 							// loop through the attributes
 							if (textReader.AttributeCount > 0)
 							{
@@ -516,15 +516,15 @@ namespace ZALRELIN.Device.Android
 							break;
 						case XmlNodeType.Comment:
 							XmlComment commentNode = doc.CreateComment(textReader.Value);
-							XmlNode lastComment = parentNode.AppendChild(commentNode);
+							parentNode.AppendChild(commentNode);
 							break;
 						case XmlNodeType.Whitespace:
 							XmlWhitespace whiteSpace = doc.CreateWhitespace(textReader.Value);
-							XmlNode lastWhiteSpace = parentNode.AppendChild(whiteSpace);
+							parentNode.AppendChild(whiteSpace);
 							break;
 						case XmlNodeType.SignificantWhitespace:
 							XmlSignificantWhitespace whiteSpaceSignificant = doc.CreateSignificantWhitespace(textReader.Value);
-							XmlNode whiteSpaceSignificantLast = parentNode.AppendChild(whiteSpaceSignificant);
+							parentNode.AppendChild(whiteSpaceSignificant);
 							break;
 					}
 					// Advancing happens at the end so the element the caller was positioned on is
@@ -678,7 +678,7 @@ namespace ZALRELIN.Device.Android
 						// The wait is shortened by the time the previous pass took, so with the
 						// 30000 ms default and a 4000 ms send the next idle wake-up comes after
 						// 26000 ms; Math.Max keeps a long send from giving a negative timeout.
-						bool bSignaled = _evWr.WaitOne(Math.Max(0,_maxTimeoutIQspecified - iDelta), false);
+						_evWr.WaitOne(Math.Max(0,_maxTimeoutIQspecified - iDelta), false);
 						if (!Active)
 						{
 							break;

@@ -117,7 +117,7 @@ namespace ZALRELIN.Configuration.Internal
 			// Skips three leading bytes; the fourth byte is the flags byte.
 			for (int index = 1; index < 4; index++)
 			{
-				int skipped = input.ReadByte();
+				input.ReadByte();
 			}
 			ushort flags = (ushort)input.ReadByte();
 			// Flags are stored inverted. For example, a stored 0xF5 inverts to 0x0A, which sets
@@ -131,7 +131,7 @@ namespace ZALRELIN.Configuration.Internal
 				input.Read(iv, 0, 8);
 				des.IV = iv;
 				byte[] key = ByteArrayFactory.Create(8);
-				int keyRead = input.Read(key, 0, 8);
+				input.Read(key, 0, 8);
 				// An all-zero key in the stream means the executing assembly's public key token is
 				// used as the key.
 				bool keyIsEmpty = true;
@@ -179,7 +179,7 @@ namespace ZALRELIN.Configuration.Internal
 					DecryptedStream.Write(outputBlock, 0, written);
 					position += inputBlockSize;
 				}
-				int lastRead = input.Read(inputBlock, 0, (int)(input.Length - position));
+				input.Read(inputBlock, 0, (int)(input.Length - position));
 				byte[] finalBlock = decryptor.TransformFinalBlock(inputBlock, 0, (int)(input.Length - position));
 				DecryptedStream.Write(finalBlock, 0, (int)ByteArrayLength.Get(finalBlock));
 				// Inflation, when enabled, reads the decrypted bytes instead of the raw input.

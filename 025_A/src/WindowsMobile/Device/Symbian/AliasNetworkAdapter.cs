@@ -71,7 +71,7 @@ namespace WindowsMobile.Device.Symbian
                 // on a freed session.
                 bool result = Disconnect();
                 Unregister(_iNetwork);
-                int r = NativeMethods.FreeFolderTree(ref _entries);
+                NativeMethods.FreeFolderTree(ref _entries);
                 CloseSession(_iNetwork);
                 // Dropping the delegate here is why Init has to recreate it before it registers
                 // again.

@@ -73,7 +73,7 @@ namespace WindowsMobile.Device.Symbian
             // OperationMode.Bi once the device answers; otherwise e.Result is left unchanged.
             for (int t = 0; t < 30; ++t)
             {
-                bool res = buffer.SendCommand(RSN.I(3928), XFlowSpeed.SPEED_DEVICE_UNREACHABLE);
+                buffer.SendCommand(RSN.I(3928), XFlowSpeed.SPEED_DEVICE_UNREACHABLE);
                 // Another asynchronous request is still running, so this attempt waits for the
                 // next round.
                 if (!((DeviceRequest)buffer).IsProcessingAsyncRequest)

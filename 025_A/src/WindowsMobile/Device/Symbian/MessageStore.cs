@@ -51,7 +51,7 @@ namespace WindowsMobile.Device.Symbian
             try
             {
                 Trace.WriteLine(RSN.I(3596));
-                bool loaded = Load(start, range);
+                Load(start, range);
                 Trace.WriteLine(RSN.I(3681));
             }
             catch (Exception ex)

@@ -78,7 +78,7 @@ namespace WindowsMobile.Device.Symbian
                     {
                         _connectionManager = new SymbianConnectionManager();
                     }
-                    bool forAnonymousVoid = SymbianConnectionManager.Initialize();
+                    SymbianConnectionManager.Initialize();
                 }
                 catch (Exception ex)
                 {

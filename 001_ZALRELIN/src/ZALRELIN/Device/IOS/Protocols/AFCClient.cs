@@ -370,7 +370,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				// separators.
 				byte[] data = new byte[bytes_0 + bytes_1];
 				Encoding.UTF8.GetBytes(pathfrom, 0, pathfrom.Length, data, 0);
-				int encode_byteCount = Encoding.UTF8.GetBytes(pathto, 0, pathto.Length, data, bytes_0);
+				Encoding.UTF8.GetBytes(pathto, 0, pathto.Length, data, bytes_0);
 				AFCErrorCode afcError = SendOperation(AFCOperation.RENAME_PATH, data, 0, bytes_0 + bytes_1, null, 0, 0);
 				if (AFCErrorCode.Success == afcError)
 				{
@@ -466,7 +466,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 				// Zero-filled, so the byte after the path is its terminator.
 				byte[] data = new byte[type_bytes + pathByteCount];
 				LEBitConverter.GetBytes((UInt64)fileMode, data, 0, type_bytes);
-				int encoding = Encoding.UTF8.GetBytes(path, 0, path.Length, data, type_bytes);
+				Encoding.UTF8.GetBytes(path, 0, path.Length, data, type_bytes);
 				AFCErrorCode afcError = SendOperation(AFCOperation.FILE_OPEN, data, 0, type_bytes + pathByteCount, null, 0, 0);
 				if (AFCErrorCode.Success == afcError)
 				{

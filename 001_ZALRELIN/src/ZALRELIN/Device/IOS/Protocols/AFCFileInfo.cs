@@ -174,7 +174,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         public void Delete()
         {
-            bool rs = afcService.DeleteFile(filePath);
+            afcService.DeleteFile(filePath);
         }
 
         public long Length

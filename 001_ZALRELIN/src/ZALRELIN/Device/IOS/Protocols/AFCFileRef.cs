@@ -88,7 +88,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                     // The service is stopped before it is restarted, then the loop tries the open
                     // again on the new connection.
                     service.Stop();
-                    bool retry_connect = service.Start();
+                    service.Start();
                     retried = true;
                 }
                 else if (errorCode == AFCErrorCode.NotFound)

@@ -175,7 +175,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
 			void DeleteFile(string filePath)
             {
-				bool bSuccess = FileService.DeleteFile(filePath);
+				FileService.DeleteFile(filePath);
             }
 		}
 
@@ -678,7 +678,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
 		public void AddReceiveTask(AsyncTask task)
 		{
-			bool bAddsuccess = taskSendFileScheduler.QL(task);
+			taskSendFileScheduler.QL(task);
 		}
 
 		public void AddSendTask(AsyncTask task)

@@ -36,15 +36,15 @@ namespace ZALRELIN.Device.IOS.Protocols
                 {
                     // The parent folder must exist first, or the two renames below have nowhere to
                     // land.
-                    bool isCreatePhotoLibraryMGBAKDirectory = device.FileService.CreateDirectory("PhotoLibrary_MGBAK");
+                    device.FileService.CreateDirectory("PhotoLibrary_MGBAK");
 
-                    bool isRenamePhotoDataSync = device.FileService.Rename(DIR_PhotoData_Sync, DIR_PhotoLibrary_MGBAK_Sync);
-                    bool isRenamePhotoDataThumb = device.FileService.Rename(DIR_PhotoData_Thumbnails, DIR_PhotoLibrary_MGBAK_Thumbnails);
+                    device.FileService.Rename(DIR_PhotoData_Sync, DIR_PhotoLibrary_MGBAK_Sync);
+                    device.FileService.Rename(DIR_PhotoData_Thumbnails, DIR_PhotoLibrary_MGBAK_Thumbnails);
 
                     // 复制到原目录【PhotoLibrary_MGBAK】
-                    bool isCopyPhotoAlbums = CopyContentsToDir(parentTask, device, PhotoFolderKeys.PhotoAlbumDirectory, PhotoFolderKeys.PhotoAlbumDirectory_MGBAK);
+                    CopyContentsToDir(parentTask, device, PhotoFolderKeys.PhotoAlbumDirectory, PhotoFolderKeys.PhotoAlbumDirectory_MGBAK);
                     bool isCopyMetadata = CopyContentsToDir(parentTask, device, PhotoFolderKeys.Metadata, PhotoFolderKeys.Metadata_MGBAK);
-                    bool isCopyThumbnails = CopyContentsToDir(parentTask, device, PhotoFolderKeys.Thumbnails, PhotoFolderKeys.Thumbnails_MGBAK);
+                    CopyContentsToDir(parentTask, device, PhotoFolderKeys.Thumbnails, PhotoFolderKeys.Thumbnails_MGBAK);
 
                     // [备份AMP缩略图]
                     CopyContentsToDir(parentTask, device, PhotoFolderKeys.APMAlbumStreams, PhotoFolderKeys.APMAlbumStreams_MGBAK);
@@ -80,10 +80,10 @@ namespace ZALRELIN.Device.IOS.Protocols
                     device.FileService.DeleteDirectory(DIR_PhotoData_Sync);
                 if (device.FileService.DirectoryExists(DIR_PhotoData_Thumbnails))
                 {
-                    bool isDelete = device.FileService.DeleteDirectory(DIR_PhotoData_Thumbnails);
+                    device.FileService.DeleteDirectory(DIR_PhotoData_Thumbnails);
                 }
 
-                bool isTempReanme = device.FileService.Rename(DIR_PhotoLibrary_MGBAK_Thumbnails, DIR_PhotoData_Thumbnails);
+                device.FileService.Rename(DIR_PhotoLibrary_MGBAK_Thumbnails, DIR_PhotoData_Thumbnails);
                 // The result follows the Sync rename and the three copies after it; the thumbnail
                 // rename and later copies do not count.
                 rs = device.FileService.Rename(DIR_PhotoLibrary_MGBAK_Sync, DIR_PhotoData_Sync);
@@ -95,14 +95,14 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // existing target.
                 if (!device.FileService.DirectoryExists(PhotoFolderKeys.APMAlbum))
                 {
-                    bool b = device.FileService.CreateDirectory(PhotoFolderKeys.APMAlbum);
+                    device.FileService.CreateDirectory(PhotoFolderKeys.APMAlbum);
                 }
 
                 CopyContentsToDir(parentTask, device, PhotoFolderKeys.PhotoAlbumDirectory_MGBAK, PhotoFolderKeys.PhotoAlbumDirectory);
                 bool isCopyMetadata = CopyContentsToDir(parentTask, device, PhotoFolderKeys.Metadata_MGBAK, PhotoFolderKeys.Metadata);
 
                 // The temporary parent is removed last, after every copy has read from it.
-                bool isDeleteTemp = device.FileService.DeleteDirectory("PhotoLibrary_MGBAK");
+                device.FileService.DeleteDirectory("PhotoLibrary_MGBAK");
             }
             return rs;
         }

@@ -61,7 +61,7 @@ namespace ZALRELIN.Device.IOS.Protocols {
 
 			// Registers with the device scheduler under the FileRelay key; the result is not
 			// checked.
-			bool r = device.AddTask(AMDeviceSchedulerKey.FileRelay, this);
+			device.AddTask(AMDeviceSchedulerKey.FileRelay, this);
 		}
 
 		/// <summary>

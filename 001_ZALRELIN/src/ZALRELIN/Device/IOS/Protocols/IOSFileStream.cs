@@ -53,7 +53,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
                         // Moves the device cursor to the window origin so the first read or write
                         // begins there.
-                        var newPosition = Seek(0, SeekOrigin.Begin);
+                        Seek(0, SeekOrigin.Begin);
                     }
                     else
                     {
@@ -247,7 +247,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                 // Assigning the current value issues no device seek.
                 if (value != Position)
                 {
-                    var actual = this.Seek(value, SeekOrigin.Begin);
+                    this.Seek(value, SeekOrigin.Begin);
                 }
             }
         }

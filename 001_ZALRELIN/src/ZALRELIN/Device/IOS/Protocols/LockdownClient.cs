@@ -292,7 +292,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                         }
                         else
                         {
-                            LockdownErrorCode code2 = this.Close();
+                            this.Close();
                             success = LockdownErrorCode.Mux;
                         }
                     }

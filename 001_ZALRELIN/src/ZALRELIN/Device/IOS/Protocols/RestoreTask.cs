@@ -100,7 +100,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 
         private bool OnWork2()
         {           
-            bool continueTask = WB(this.FB, TaskStep.ReceivingFiles);
+            WB(this.FB, TaskStep.ReceivingFiles);
             bool success = false;
             using (BackupService service = new BackupService(device))
             {

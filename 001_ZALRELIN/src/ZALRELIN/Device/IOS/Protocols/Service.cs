@@ -185,7 +185,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 			// started again here.
 			if (!Started && id != null)
 			{
-				bool isSuccess = InternalStart();
+				InternalStart();
 			}
 
 			return started;

@@ -125,7 +125,7 @@ namespace ZALRELIN.Device.IOS.Protocols
 						// session is not restarted. The reconnect result is discarded, and
 						// InvalidPairRecord is returned with Started still false.
 						Stop();
-						LockdownErrorCode f = client.AutoConnect();
+						client.AutoConnect();
 
 						return LockdownErrorCode.InvalidPairRecord;
 					}

@@ -494,7 +494,7 @@ namespace ZALRELIN.Device.Android.Models
                     }
 
                     // A missing or bad INTERVAL leaves interval at 0 through TryParse.
-                    bool IsInttry = int.TryParse(rulesIntervalValue, out item.interval);
+                    int.TryParse(rulesIntervalValue, out item.interval);
                 }
                 catch (Exception ex)
                 {

@@ -140,14 +140,14 @@ namespace Microsoft.WindowsMobile.PocketOutlook.DeviceManagement.Internal
 
                 // Read IV
                 byte[] iv = new byte[8];
-                int ivRead = encryptedData.Read(iv, 0, 8);
+                encryptedData.Read(iv, 0, 8);
                 header.IV = iv;
 
                 // Read DES key.  If this is our signature, it will be the reserved area
                 // from the data header.  Otherwise, it will be garbage but encryptedData 
                 // won't be mangled because this is a separate array read.
                 byte[] desKey = new byte[8];
-                int desKeyRead = encryptedData.Read(desKey, 0, 8);
+                encryptedData.Read(desKey, 0, 8);
                 bool isOurSignature = true;
                 foreach (byte b in desKey)
                 {
@@ -194,7 +194,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook.DeviceManagement.Internal
                         sDecryptionSourcePerm.Write(outBuf, 0, outLen);
                     }
                     // Finish off the read
-                    int finallen = encryptedData.Read(inBuf, 0, (int)(encryptedData.Length - blockStart));
+                    encryptedData.Read(inBuf, 0, (int)(encryptedData.Length - blockStart));
                     byte[] final = ct.TransformFinalBlock(inBuf, 0, (int)(encryptedData.Length - blockStart));
                     sDecryptionSourcePerm.Write(final, 0, final.Length);
                     
@@ -243,7 +243,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook.DeviceManagement.Internal
                 return decryptionResult.ToArray();
 
             byte[] outData = new byte[encryptedData.Length - encryptedData.Position];
-            int cBytesRead = encryptedData.Read(outData, 0, outData.Length);
+            encryptedData.Read(outData, 0, outData.Length);
         
             return outData;
         }
