@@ -14,37 +14,29 @@ namespace Tests
 		[Fact]
 		public void A_server_version_read_from_its_address_compares_above_an_older_bundled_one()
 		{
-			var free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			string url = "http://127.0.0.1:" + port + "/version/";
-			using (var listener = new HttpListener())
+			ApkVersion bundled = ApkVersion.FromUrl(null);
+			bundled.SetVersion("2.0.5", 0);
+			ServeOnce("2.1.0", serverApk =>
 			{
-				listener.Prefixes.Add(url);
-				listener.Start();
-				var server = new Thread(() =>
-				{
-					var context = listener.GetContext();
-					byte[] body = Encoding.UTF8.GetBytes("2.1.0");
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
-				});
-				server.Start();
-
-				ApkVersion serverApk = ApkVersion.FromUrl(url);
-				ApkVersion bundled = ApkVersion.FromUrl(null);
-				bundled.SetVersion("2.0.5", 0);
-
 				Assert.True(serverApk.Load());
 				Assert.Equal("2.1.0", serverApk.VersionName);
 				Assert.True(serverApk.CompareTo(bundled) > 0);
-				server.Join();
-			}
+			});
 		}
 
 		[Fact]
 		public void A_server_version_given_in_a_json_reply_is_read_from_its_version_field()
+		{
+			ServeOnce("{\"version\": \"2.1.0\"}", serverApk =>
+			{
+				Assert.True(serverApk.Load());
+				Assert.Equal("2.1.0", serverApk.VersionName);
+			});
+		}
+
+		// Answers one request on a free loopback port with the reply, while the check runs on the
+		// ApkVersion made from that address.
+		private static void ServeOnce(string reply, System.Action<ApkVersion> check)
 		{
 			var free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
@@ -58,15 +50,13 @@ namespace Tests
 				var server = new Thread(() =>
 				{
 					var context = listener.GetContext();
-					byte[] body = Encoding.UTF8.GetBytes("{\"version\": \"2.1.0\"}");
+					byte[] body = Encoding.UTF8.GetBytes(reply);
 					context.Response.OutputStream.Write(body, 0, body.Length);
 					context.Response.Close();
 				});
 				server.Start();
 
-				ApkVersion serverApk = ApkVersion.FromUrl(url);
-				Assert.True(serverApk.Load());
-				Assert.Equal("2.1.0", serverApk.VersionName);
+				check(ApkVersion.FromUrl(url));
 				server.Join();
 			}
 		}
