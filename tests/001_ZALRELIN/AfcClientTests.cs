@@ -22,88 +22,59 @@ namespace Tests
         [Fact]
         public void ReadsFileInformationAndReportsAStatusError()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
+            Connected((socket, device) =>
             {
-                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
-                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
-                Assert.True(socket.Connect());
                 AFCClient afc = new AFCClient(socket);
-                using (NetworkStream device = accepted.Result.GetStream())
+                Task<string> served = Task.Run(() =>
                 {
-                    Task<string> served = Task.Run(() =>
-                    {
-                        long id;
-                        string path = ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
-                        Reply(device, AFCOperation.DATA, id, new byte[0], Encoding.UTF8.GetBytes("st_size\u00005\u0000st_ifmt\u0000S_IFREG\u0000"));
-                        string removed = ReadRequest(device, AFCOperation.REMOVE_PATH, out id);
-                        Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.NotFound), new byte[0]);
-                        return path + "|" + removed;
-                    });
+                    long id;
+                    string path = ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
+                    Reply(device, AFCOperation.DATA, id, new byte[0], Encoding.UTF8.GetBytes("st_size\u00005\u0000st_ifmt\u0000S_IFREG\u0000"));
+                    string removed = ReadRequest(device, AFCOperation.REMOVE_PATH, out id);
+                    Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.NotFound), new byte[0]);
+                    return path + "|" + removed;
+                });
 
-                    NSDictionary info;
-                    Assert.Equal(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
-                    Assert.Equal("5", info["st_size"]);
-                    Assert.Equal("S_IFREG", info["st_ifmt"]);
-                    Assert.Equal(AFCErrorCode.NotFound, afc.RemovePath("/missing"));
-                    Assert.Equal("/DCIM/a.jpg|/missing", served.Result);
-                }
-            }
-            finally
-            {
-                listener.Stop();
-            }
+                NSDictionary info;
+                Assert.Equal(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
+                Assert.Equal("5", info["st_size"]);
+                Assert.Equal("S_IFREG", info["st_ifmt"]);
+                Assert.Equal(AFCErrorCode.NotFound, afc.RemovePath("/missing"));
+                Assert.Equal("/DCIM/a.jpg|/missing", served.Result);
+            });
         }
 
         [Fact]
         public void AWriteReportsItsBytesAndAnEmptyInfoReplyIsAnError()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
+            Connected((socket, device) =>
             {
-                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
-                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
-                Assert.True(socket.Connect());
                 AFCClient afc = new AFCClient(socket);
-                using (NetworkStream device = accepted.Result.GetStream())
+                Task served = Task.Run(() =>
                 {
-                    Task served = Task.Run(() =>
-                    {
-                        byte[] header = Read(device, 40);
-                        Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
-                        Reply(device, AFCOperation.STATUS, BitConverter.ToInt64(header, 24), BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
-                        long id;
-                        ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
-                        Reply(device, AFCOperation.DATA, id, new byte[0], new byte[0]);
-                    });
+                    byte[] header = Read(device, 40);
+                    Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
+                    Reply(device, AFCOperation.STATUS, BitConverter.ToInt64(header, 24), BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
+                    long id;
+                    ReadRequest(device, AFCOperation.GET_FILE_INFO, out id);
+                    Reply(device, AFCOperation.DATA, id, new byte[0], new byte[0]);
+                });
 
-                    int written;
-                    Assert.Equal(AFCErrorCode.Success, afc.FileWrite(7, new byte[] { 1, 2, 3 }, 0, 3, out written));
-                    Assert.Equal(3, written);
-                    NSDictionary info;
-                    Assert.NotEqual(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
-                    Assert.Null(info);
-                    served.Wait();
-                }
-            }
-            finally
-            {
-                listener.Stop();
-            }
+                int written;
+                Assert.Equal(AFCErrorCode.Success, afc.FileWrite(7, new byte[] { 1, 2, 3 }, 0, 3, out written));
+                Assert.Equal(3, written);
+                NSDictionary info;
+                Assert.NotEqual(AFCErrorCode.Success, afc.GetFileInfo("/DCIM/a.jpg", out info));
+                Assert.Null(info);
+                served.Wait();
+            });
         }
 
         [Fact]
         public void AFileStreamThrowsWhenTheDeviceFailsARead()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
+            Connected((socket, device) =>
             {
-                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
-                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
-                Assert.True(socket.Connect());
                 // The service as started: its socket, its client and its lock.
                 AFCFileService service = (AFCFileService)FormatterServices.GetUninitializedObject(typeof(AFCFileService));
                 BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -111,25 +82,18 @@ namespace Tests
                 typeof(Service).GetField("started", field).SetValue(service, true);
                 typeof(AFCFileService).GetField("mStubLock", field).SetValue(service, new object());
                 typeof(AFCFileService).GetField("mClient", field).SetValue(service, new AFCClient(socket));
-                using (NetworkStream device = accepted.Result.GetStream())
+                Task served = Task.Run(() =>
                 {
-                    Task served = Task.Run(() =>
-                    {
-                        long id;
-                        ReadRequest(device, AFCOperation.FILE_OPEN, out id);
-                        Reply(device, AFCOperation.FILE_OPEN_RES, id, BitConverter.GetBytes(7L), new byte[0]);
-                        ReadRequest(device, AFCOperation.FILE_READ, out id);
-                        Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.ReadError), new byte[0]);
-                    });
-                    IOSFileStream stream = service.Open("/DCIM/a.jpg", AFCFileMode.Truncate);
-                    Assert.Throws<IOException>(() => stream.Read(new byte[16], 0, 16));
-                    Assert.True(served.Wait(5000));
-                }
-            }
-            finally
-            {
-                listener.Stop();
-            }
+                    long id;
+                    ReadRequest(device, AFCOperation.FILE_OPEN, out id);
+                    Reply(device, AFCOperation.FILE_OPEN_RES, id, BitConverter.GetBytes(7L), new byte[0]);
+                    ReadRequest(device, AFCOperation.FILE_READ, out id);
+                    Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.ReadError), new byte[0]);
+                });
+                IOSFileStream stream = service.Open("/DCIM/a.jpg", AFCFileMode.Truncate);
+                Assert.Throws<IOException>(() => stream.Read(new byte[16], 0, 16));
+                Assert.True(served.Wait(5000));
+            });
         }
 
         [Fact]
@@ -153,6 +117,28 @@ namespace Tests
             finally
             {
                 socket.Close();
+                listener.Stop();
+            }
+        }
+
+        // A loopback socket standing for the device's AFC service: the client's AppleSocket,
+        // connected, and the device's end of the link.
+        private static void Connected(Action<AppleSocket, NetworkStream> run)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                AppleSocket socket = new AppleSocket(listener.LocalEndpoint);
+                Assert.True(socket.Connect());
+                using (NetworkStream device = accepted.Result.GetStream())
+                {
+                    run(socket, device);
+                }
+            }
+            finally
+            {
                 listener.Stop();
             }
         }
