@@ -159,13 +159,14 @@ namespace ZALRELIN.Device.IOS.Protocols
                         break;
 
                     case SeekOrigin.End:
-                        // End seeks are computed here and clamped to 0..Length without moving the
-                        // device cursor. With Length 50, offset -10 gives 40 and offset +5 gives
-                        // 50.
+                        // End seeks are clamped to 0..Length and then made from the window origin,
+                        // so the device cursor lands there too. With Length 50, offset -10 gives
+                        // 40 and offset +5 gives 50.
                         long newPos = Math.Min(fileLength, fileLength + offset);
                         newPos = Math.Max(0, newPos);
-                        positionInStream = newPos;
-                        return newPos;
+                        offset = newPos + virtualOriginPosition;
+                        origin = SeekOrigin.Begin;
+                        break;
                 }
             }
 
