@@ -75,13 +75,7 @@ namespace Tests
         {
             Connected((socket, device) =>
             {
-                // The service as started: its socket, its client and its lock.
-                AFCFileService service = (AFCFileService)FormatterServices.GetUninitializedObject(typeof(AFCFileService));
-                BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
-                typeof(Service).GetField("socket", field).SetValue(service, socket);
-                typeof(Service).GetField("started", field).SetValue(service, true);
-                typeof(AFCFileService).GetField("mStubLock", field).SetValue(service, new object());
-                typeof(AFCFileService).GetField("mClient", field).SetValue(service, new AFCClient(socket));
+                AFCFileService service = Started(socket);
                 Task served = Task.Run(() =>
                 {
                     long id;
@@ -92,6 +86,51 @@ namespace Tests
                 });
                 IOSFileStream stream = service.Open("/DCIM/a.jpg", AFCFileMode.Truncate);
                 Assert.Throws<IOException>(() => stream.Read(new byte[16], 0, 16));
+                Assert.True(served.Wait(5000));
+            });
+        }
+
+        [Fact]
+        public void AWindowReadsFromWhereASeekFromItsEndLands()
+        {
+            Connected((socket, device) =>
+            {
+                AFCFileService service = Started(socket);
+                // The device's side: a 40-byte file holding the bytes 0 to 39, with its cursor.
+                Task served = Task.Run(() =>
+                {
+                    long cursor = 0;
+                    for (AFCOperation op = AFCOperation.INVALID; op != AFCOperation.FILE_CLOSE;)
+                    {
+                        byte[] header = Read(device, 40);
+                        long id = BitConverter.ToInt64(header, 24);
+                        byte[] payload = Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
+                        op = (AFCOperation)BitConverter.ToUInt64(header, 32);
+                        if (op == AFCOperation.FILE_SEEK)
+                        {
+                            long[] origins = { 0, cursor, 40 };
+                            cursor = origins[BitConverter.ToInt64(payload, 8)] + BitConverter.ToInt64(payload, 16);
+                        }
+                        if (op == AFCOperation.FILE_READ)
+                        {
+                            byte[] data = new byte[Math.Min(BitConverter.ToInt64(payload, 8), 40 - cursor)];
+                            for (int i = 0; i < data.Length; i++)
+                                data[i] = (byte)cursor++;
+                            Reply(device, AFCOperation.DATA, id, new byte[0], data);
+                        }
+                        else if (op == AFCOperation.FILE_OPEN || op == AFCOperation.FILE_TELL)
+                            Reply(device, op + 1, id, BitConverter.GetBytes(op == AFCOperation.FILE_OPEN ? 7L : cursor), new byte[0]);
+                        else
+                            Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
+                    }
+                });
+                // The window is the file's bytes 10 to 29; 5 before its end is byte 25.
+                IOSFileStream stream = service.Open("/f", AFCFileMode.ReadOnly, 10, 20);
+                Assert.Equal(15, stream.Seek(-5, SeekOrigin.End));
+                byte[] buffer = new byte[8];
+                Assert.Equal(5, stream.Read(buffer, 0, 8));
+                Assert.Equal(new byte[] { 25, 26, 27, 28, 29, 0, 0, 0 }, buffer);
+                stream.Close();
                 Assert.True(served.Wait(5000));
             });
         }
@@ -119,6 +158,18 @@ namespace Tests
                 socket.Close();
                 listener.Stop();
             }
+        }
+
+        // The AFC file service as started on the socket: its socket, its client and its lock.
+        private static AFCFileService Started(AppleSocket socket)
+        {
+            AFCFileService service = (AFCFileService)FormatterServices.GetUninitializedObject(typeof(AFCFileService));
+            BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(Service).GetField("socket", field).SetValue(service, socket);
+            typeof(Service).GetField("started", field).SetValue(service, true);
+            typeof(AFCFileService).GetField("mStubLock", field).SetValue(service, new object());
+            typeof(AFCFileService).GetField("mClient", field).SetValue(service, new AFCClient(socket));
+            return service;
         }
 
         // A loopback socket standing for the device's AFC service: the client's AppleSocket,
