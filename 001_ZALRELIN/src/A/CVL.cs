@@ -201,9 +201,9 @@ namespace A
             {
                 throw new ObjectDisposedException(file.I);
             }
-            // In a window, Begin is shifted by start. End is resolved inside the
-            // window without a device call and clamped to 0..length. For example, with length 100,
-            // offset -30 gives 70 and offset +20 gives 100.
+            // In a window, Begin is shifted by start. End is clamped to 0..length inside the
+            // window and then sought from start. For example, with length 100, offset -30 gives 70
+            // and offset +20 gives 100.
             if (bounded)
             {
                 switch (origin)
@@ -214,8 +214,9 @@ namespace A
                     case System.IO.SeekOrigin.End:
                         long target = Math.Min(length, length + offset);
                         target = Math.Max(0L, target);
-                        position = target;
-                        return target;
+                        offset = target + start;
+                        origin = System.IO.SeekOrigin.Begin;
+                        break;
                 }
             }
             // The position is read back from the device after the seek. In a window it is
