@@ -212,14 +212,15 @@ namespace ZALRELIN.Device.IOS.Sync
 					break;
 				case System.IO.SeekOrigin.Current:
 					break;
-				// This case only clamps into [0, streamLength] without seeking the device. For
-				// length 100: -30 gives 70, +10 gives 100, and -150 gives 0.
+				// This case clamps into [0, streamLength] and then seeks the device from the window
+				// start. For length 100: -30 gives 70, +10 gives 100, and -150 gives 0.
 				case System.IO.SeekOrigin.End:
 				{
 					long num = System.Math.Min (streamLength, streamLength + offset);
 					num = System.Math.Max (0L, num);
-					position = num + windowStart;
-					return num;
+					offset = num + windowStart;
+					origin = System.IO.SeekOrigin.Begin;
+					break;
 				}
 				}
 			}
