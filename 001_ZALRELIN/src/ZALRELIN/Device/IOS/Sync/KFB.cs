@@ -132,8 +132,8 @@ namespace ZALRELIN.Device.IOS.Sync
 			}
 		}
 		/// <summary>
-		/// Returns -1, not 0, when the device read fails. In a window, count is cut to the bytes
-		/// left, and 0 is returned at the window end.
+		/// Throws when the device read fails. In a window, count is cut to the bytes left, and 0 is
+		/// returned at the window end.
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
@@ -160,7 +160,7 @@ namespace ZALRELIN.Device.IOS.Sync
 			}
 			else
 			{
-				num = -1;
+				throw new IOException(result.ToString());
 			}
 			return num;
 		}
