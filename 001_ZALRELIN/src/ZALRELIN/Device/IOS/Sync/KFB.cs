@@ -183,7 +183,7 @@ namespace ZALRELIN.Device.IOS.Sync
 			}
 			int num;
 			HDB result = file.Z (buffer, offset, count, out num);
-			if (result != HDB.I)
+			if (result != HDB.I || num < count)
 			{
 				throw new IOException();
 			}
