@@ -440,12 +440,9 @@ namespace A
 
         public byte[] afz(byte[] bytes)
         {
-            if (!base.BL)
+            if (!base.BL || grappa == null || bytes == null)
             {
-                if (grappa != null && bytes != null)
-                {
-                    return null;
-                }
+                return null;
             }
             return syncClient.I(grappa, grappa.Length, bytes, bytes.Length);
         }
