@@ -34,6 +34,7 @@ namespace AMDeviceNET.Data
                 // GetTempFileName creates a zero-byte file, which BackupFilesDatabase treats as
                 // new unless the manifest is copied in below.
                 string m_NewFile = Path.GetTempFileName();
+                bool copied = true;
 
                 if (this._ManifestDb.SL)
                 {
@@ -46,10 +47,16 @@ namespace AMDeviceNET.Data
                         {
                             using (FileStream dest = File.Create(m_NewFile))
                             {
-                                bool copied = this.NB(QDN.cs(src, dest));
+                                copied = this.NB(QDN.cs(src, dest));
                             }
                         }
                     }
+                }
+                // A copy that fails or is cancelled leaves the manifest as it is.
+                if (!copied)
+                {
+                    File.Delete(m_NewFile);
+                    return false;
                 }
 
                 // Create a new database
