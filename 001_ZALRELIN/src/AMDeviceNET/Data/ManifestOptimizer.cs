@@ -109,10 +109,10 @@ namespace AMDeviceNET.Data
                         success = this.NB(QDN.cs(src, dest));
                     }
                 }
-                // This overrides the copy result, so success depends only on whether the manifest
-                // exists afterwards, read afresh (the facts read before it was written are kept).
+                // Success needs the copy back and the manifest existing afterwards, read afresh
+                // (the facts read before it was written are kept).
                 this._ManifestDb.NL();
-                success = this._ManifestDb.SL;
+                success = success && this._ManifestDb.SL;
                 JKN.I("Finished optimizing manifest database", MKN.Info);
             }
             catch (Exception e)
