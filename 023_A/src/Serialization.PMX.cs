@@ -290,7 +290,7 @@ namespace A
 			}
 			else if( ( !type.IsNested && type.IsValueType ) || type.IsPrimitive || type == typeof(string) )	//For value type members.
 			{
-				ret	= ele.InnerText;
+				ret	= Convert.ChangeType( ele.InnerText, type );
 			}
 			else
 			{
