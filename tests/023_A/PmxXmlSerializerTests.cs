@@ -21,6 +21,12 @@ namespace Tests
         public bool Enabled { get; set; }
     }
 
+    public class PmxCounts
+    {
+        [XmlElement("Count")]
+        public int[] Counts;
+    }
+
     public class PmxXmlSerializerTests
     {
         [Fact]
@@ -42,6 +48,19 @@ namespace Tests
             Assert.Equal("x7", back.Id);
             Assert.Equal(PmxShade.Dark, back.Shade);
             Assert.True(back.Enabled);
+        }
+
+        [Fact]
+        public void IntArrayIsWrittenToXmlAndReadBack()
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("Counts");
+            doc.AppendChild(root);
+            PMX pmx = new PMX();
+            pmx.Serialize(root, new PmxCounts { Counts = new[] { 3, 5 } });
+
+            PmxCounts back = (PmxCounts)pmx.Deserialize(root, typeof(PmxCounts));
+            Assert.Equal(new[] { 3, 5 }, back.Counts);
         }
     }
 }
