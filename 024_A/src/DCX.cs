@@ -7,7 +7,7 @@ namespace A
 {
     /// <summary>
     /// Background task that copies a COM stream into a .NET stream and reports progress in whole
-    /// percent. The completed and state arguments given to the constructor are not stored here.
+    /// percent. The completed handler given to the constructor is called with its state at the end.
     /// </summary>
     public class DCX : YMN
     {
@@ -20,6 +20,7 @@ namespace A
         public DCX(IStream stream, Stream destination, Int32 bufferSize) : this(stream, destination, bufferSize, null, LLN.I) { }
 
         public DCX(IStream stream, Stream destination, Int32 bufferSize, IAsyncTaskCompletedEventHandler completed, Object state)
+            : base(completed == null ? null : new SyncCompletedHandler(completed), state)
         {
             b = stream;
             c = destination;
