@@ -101,5 +101,17 @@ namespace Tests
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", QDN.Z(new MemoryStream(abc), false));
             Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", QDN.I(new MemoryStream(abc), true));
         }
+
+        // The copy task of a COM stream reports its end to the handler given, with the state given.
+        [Fact]
+        public void ComStreamCopyTaskReportsItsEndWithItsState()
+        {
+            object state = null;
+            MemoryStream copied = new MemoryStream();
+            YMN task = UFX.I(new STW(new MemoryStream(Data(5000))), copied, 4096, (s, e) => state = e.UserState, "mine");
+            Assert.True(task.OB());
+            Assert.Equal(Data(5000), copied.ToArray());
+            Assert.Equal("mine", state);
+        }
     }
 }
