@@ -68,6 +68,9 @@ namespace ZALRELIN.Device.IOS.Protocols {
 				using (Session session = device.NewSession) {
 					bool value = true;
 					object obj = session.GetValueObject(string.Empty, "ActivationPreflightUpdatesAvailable");
+					if (obj is bool) {
+						value = (bool)obj;
+					}
 					status3 = session.SetValue(string.Empty, "ActivationPreflightUpdatesAvailable", value);
 				}
 				if (device.Info.ProductVersion.Major >= 7) {
