@@ -34,6 +34,7 @@ namespace AMDeviceNET.Data
                 // GetTempFileName creates a zero-byte file, which BackupFilesDatabase treats as
                 // new unless the manifest is copied in below.
                 string m_NewFile = Path.GetTempFileName();
+                bool copied = true;
 
                 if (this._ManifestDb.SL)
                 {
@@ -46,10 +47,16 @@ namespace AMDeviceNET.Data
                         {
                             using (FileStream dest = File.Create(m_NewFile))
                             {
-                                bool copied = this.NB(QDN.cs(src, dest));
+                                copied = this.NB(QDN.cs(src, dest));
                             }
                         }
                     }
+                }
+                // A copy that fails or is cancelled leaves the manifest as it is.
+                if (!copied)
+                {
+                    File.Delete(m_NewFile);
+                    return false;
                 }
 
                 // Create a new database
@@ -102,10 +109,10 @@ namespace AMDeviceNET.Data
                         success = this.NB(QDN.cs(src, dest));
                     }
                 }
-                // This overrides the copy result, so success depends only on whether the manifest
-                // exists afterwards, read afresh (the facts read before it was written are kept).
+                // Success needs the copy back and the manifest existing afterwards, read afresh
+                // (the facts read before it was written are kept).
                 this._ManifestDb.NL();
-                success = this._ManifestDb.SL;
+                success = success && this._ManifestDb.SL;
                 JKN.I("Finished optimizing manifest database", MKN.Info);
             }
             catch (Exception e)
