@@ -134,8 +134,8 @@ namespace A
 			v.usbConnectResultAction = y.GetString("conn_result_usb_action", v.usbConnectResultAction);
 			v.apkFileName = y.GetString("apk_file_name", v.apkFileName);
 			v.allowResumeService = y.GetBool("allow_resume_service", v.allowResumeService);
-			v.bundledApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.RedistDirectory, v.serviceName);
-			v.localApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.DownloadDirectory, v.serviceName);
+			v.bundledApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.RedistDirectory, v.apkFileName);
+			v.localApkPath = System.IO.Path.Combine(ConfigurationFile.Default.Paths.DownloadDirectory, v.apkFileName);
 			return v;
 		}
 		#endregion
