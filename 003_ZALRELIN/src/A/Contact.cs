@@ -258,9 +258,7 @@ namespace A
             c._notes = new ContactNamelessItemCollection(_notes);
             c._dates = new ContactDateItemCollection(_dates);
             c._sips = new ContactTextNamelessItemCollection(_sips);
-            // The call runs on this instance, so events are hooked to this contact's collections,
-            // not to the copy's.
-            AttachCollectionEvents();
+            c.AttachCollectionEvents();
             return c;
         }
 
