@@ -108,6 +108,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Contact_copy_taken_by_the_phone_is_modified_by_a_new_email()
+		{
+			var contacts = new ZALRELIN.Device.DataItemList<Contact, RRP>();
+			var copy = (Contact)new Contact(null).Clone();
+			contacts.Add(copy);
+			copy.DH();
+			Assert.Equal(RKQ.Unchanged, copy.WY);
+
+			copy.Emails.Z("home", "a@b.c");
+			Assert.Equal(RKQ.Modified, copy.WY);
+		}
+
+		[Fact]
 		public void Event_duration_of_a_fraction_of_seconds_is_read_back_as_written()
 		{
 			TimeSpan duration = TimeSpan.FromSeconds(90.5);
