@@ -29,8 +29,10 @@ namespace ZALRELIN.Device.Android
         public static AsyncRequest SetAppState(this DataConnection connection, int mtpId, bool startOrStop, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
             // mtpId goes in as the page size with the system flag set, so it is encoded into the
-            // query's param. Stop uses the read action.
-            Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(startOrStop ? MediaAction.bootapp : MediaAction.read, mtpId, true));
+            // query's param. No request here names the stop action, so a stop fails plainly.
+            if (!startOrStop)
+                throw new System.NotSupportedException("The app stop action is unknown (no request here names it).");
+            Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(MediaAction.bootapp, mtpId, true));
             return connection.Query(packet, callback, completed, userState);
         }
         /// <summary>
@@ -38,7 +40,7 @@ namespace ZALRELIN.Device.Android
         /// </summary>
         public static AsyncRequest GetAppIsStart(this DataConnection connection, int mtpId, IQResponseEventHandler callback, SyncCompletedHandler completed, object userState)
         {
-            // Same query as SetAppState with startOrStop false.
+            // The read action with the system flag, as the paged app list (WR.Z) sends.
             Packets.IQPacket packet = new Packets.IQPacket(Packets.IQPacketType.get, new AppInfoQuery(MediaAction.read, mtpId, true));
             return connection.Query(packet, callback, completed, userState);
         }
