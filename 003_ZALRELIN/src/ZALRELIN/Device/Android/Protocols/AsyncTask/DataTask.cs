@@ -64,7 +64,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             AndroidConnection connection = Connection;
             // Without direct access, the root session receives the file. An empty remote path
             // skips that route and falls through to the direct read.
-            if (DeviceContext.RootTransfer.Enabled && !connection.HasDirectAccess && !string.IsNullOrEmpty(remotepath))
+            if (DeviceContext.RootTransfer.Enabled && connection != null && !connection.HasDirectAccess && !string.IsNullOrEmpty(remotepath))
             {
                 return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, remotepath, targetfile, true, null, AJ.I), 1);
             }
