@@ -90,7 +90,7 @@ namespace ZALRELIN.Device.Android.Protocols.AsyncTask
             // When root transfer is on, the upload is handed to the root session for paths on the
             // external card or when the connection has no direct access. The direct copy below is
             // then never run.
-            if (!ZL && DeviceContext.RootTransfer.Enabled && (onExternalCard || !connection.HasDirectAccess))
+            if (!ZL && DeviceContext.RootTransfer.Enabled && (onExternalCard || (connection != null && !connection.HasDirectAccess)))
             {
                 return NotifyWaitingOn(TransferRootTask.Create(((RootTransferService)DeviceContext.RootTransfer).Session.Connection, localfile, remotepath, true, null, AJ.I), 1);
             }
