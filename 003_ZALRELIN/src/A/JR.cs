@@ -241,21 +241,21 @@ namespace A {
         }
 
         /// <summary>
-        /// Raises the HasEnded subscribers synchronously, with no marshalling through
+        /// Raises the Stopped subscribers synchronously, with no marshalling through
         /// SynchronizeObject.
         /// </summary>
         protected virtual void OnStopped(EventArgs e) {
-            EventHandler handler = this.hasEndedHandler;
+            EventHandler handler = this.stoppedHandler;
             if (handler != null) {
                 handler(this, e);
             }
         }
 
         /// <summary>
-        /// Raises the Stopped subscribers, marshalled to SynchronizeObject when one is set.
+        /// Raises the HasEnded subscribers, marshalled to SynchronizeObject when one is set.
         /// </summary>
         protected virtual void OnEnded(EventArgs e) {
-            EventHandler handler = this.stoppedHandler;
+            EventHandler handler = this.hasEndedHandler;
             if (handler != null) {
                 if (this.synchronizeObject != null) {
                     this.synchronizeObject.BeginInvoke(handler, new object[] { this, e });
