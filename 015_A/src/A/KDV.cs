@@ -251,9 +251,8 @@ namespace A
                         long locationId = InsertLocation(itemId, calendarEvent);
                         if (locationId > 0)
                         {
-                            // Runs only after the occurrences for this item are written, because
-                            // it updates the OccurrenceCache rows just inserted.
-                            Database.ExecuteNonQuery(string.Format("update OccurrenceCache set event_alarm_id={0} where day={1}", locationId, itemId));
+                            // Links the item to its location row, which InsertCalendarItem left at 0.
+                            Database.ExecuteNonQuery("update CalendarItem set location_id=@location_id where ROWID=@item_id", new SQLiteParameter[] { new SQLiteParameter("@location_id", locationId), new SQLiteParameter("@item_id", itemId) });
                         }
                     }
                 }
