@@ -70,7 +70,7 @@ namespace ZALRELIN.Device
 
         private static IxvonoAsyncResult ElevateRunHelper(ProcessStartInfo info)
         {
-            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater)
+            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsAdministrator)
             {
                 info.Verb = NotifyService.ELEVATE_NAME;
             }
