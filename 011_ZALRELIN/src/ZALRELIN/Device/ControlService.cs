@@ -203,7 +203,7 @@ namespace ZALRELIN.Device
             needPost = false;
             try
             {
-                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater;
+                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsAdministrator;
                 using (ServiceController driverHost = new ServiceController(serviceName))
                 {
                     switch (driverHost.Status)
@@ -268,7 +268,7 @@ namespace ZALRELIN.Device
             needPost = false;
             try
             {
-                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater;
+                bool hasParent = SystemInfo.IsVistaOrLater && !SystemInfo.IsAdministrator;
                 using (ServiceController driverHost = new ServiceController(serviceName))
                 {
                     // A service that is already Stopped matches no case and returns a completed
