@@ -440,5 +440,20 @@ namespace A
             // ApkInfo.AppIconList.
             return this.GetQualifiers().Equals(string.Empty) ? "DEFAULT" : this.GetQualifiers();
         }
+
+        /// <summary>
+        /// Two configurations are equal when their qualifier text is, so equal chunks share one
+        /// ResConfig and key.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            ResConfigFlags other = obj as ResConfigFlags;
+            return other != null && this.qualifiers.Equals(other.qualifiers);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.qualifiers.GetHashCode();
+        }
     }
 }

@@ -31,8 +31,8 @@ namespace A
         }
 
         /// <summary>
-        /// ResConfigFlags does not override Equals, so this new instance never matches an existing
-        /// key and the method returns false.
+        /// ResConfigFlags compares by qualifier text, so this matches a key of the default
+        /// configuration.
         /// </summary>
         public bool HasDefaultKey()
         {
