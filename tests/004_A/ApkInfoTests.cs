@@ -157,5 +157,14 @@ namespace Tests
                 Assert.Equal(3, info.VersionCode);
             }
         }
+
+        // Two type chunks read with the same configuration (here "-en-hdpi") get one shared config.
+        [Fact]
+        public void EqualConfigurationsShareOneConfig()
+        {
+            var package = new PackageDesc(null, 0x7f, "com.example.demo");
+            Func<ResConfigFlags> flags = () => new ResConfigFlags(0, 0, new[] { 'e', 'n' }, new char[2], 0, 0, 240, 0, 0, 0, 0, 0, 0, 0, 0, false);
+            Assert.Same(package.GetConfig(flags()), package.GetConfig(flags()));
+        }
     }
 }
