@@ -54,12 +54,12 @@ namespace PELVEVIK
 
         /// <summary>
         /// Queues the operation from JU; when JU returns null the null is passed back and nothing
-        /// is queued.
+        /// is queued, and a pending upload, which KL has queued already, is passed back unqueued.
         /// </summary>
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler completed, object userState)
         {
             YFV operation = JU(completed, userState);
-            if (operation != null)
+            if (operation != null && operation != pendingUpload)
             {
                 ((DeviceTask)MediaLibrary).Secondary.LL((RBO)operation);
             }
