@@ -120,8 +120,9 @@ namespace A
 		}
 		public XJN LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, object state)
 		{
-			// Every pending track change becomes one item of the batch; the batch start and end
-			// events open and close the device session around them.
+			// Every pending track change becomes one item of the batch, but for an upload that KL
+			// has queued already; the batch start and end events open and close the device session
+			// around them.
 			KFV XfvSpl = CreateChangeSync(handler, itemHandler, state);
 			secondary.LL(XfvSpl);
 			return XfvSpl;
@@ -136,7 +137,11 @@ namespace A
 			for (int index = 0; index < changedItems.Length; index++)
 			{
 				changedItem = changedItems[index];
-				Xfv.YV(changedItem.JU(itemHandler, state));
+				YFV job = changedItem.JU(itemHandler, state);
+				if ((changedItem.GL & BNP.Uploading) != BNP.Uploading)
+				{
+					Xfv.YV(job);
+				}
 			}
 			return Xfv;
 		}
