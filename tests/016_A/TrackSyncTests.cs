@@ -11,16 +11,14 @@ namespace Tests
 {
     public class TrackSyncTests
     {
-        // The jobs waiting in a worker queue that is not started.
-        private static object[] Queued(IBO queue)
+        // A private field: the worker queue's jobs (a queue not started keeps them), a batch's jobs.
+        private static object Field(object owner, string name)
         {
-            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            object worker = typeof(IBO).GetField("worker", flags).GetValue(queue);
-            return ((Queue)worker.GetType().GetField("queue", flags).GetValue(worker)).ToArray();
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         // A track's sync (LL) while its upload (KL) is still pending hands back that upload, which
-        // stays queued once.
+        // stays queued once; the library's sync of its changes (JWO.LL) runs no second copy of it.
         [Fact]
         public void ASyncWhileTheUploadIsPendingQueuesNoSecondRun()
         {
@@ -31,11 +29,16 @@ namespace Tests
                 IBO secondary = new IBO(ApartmentState.MTA, false, null);
                 JWO library = new JWO(null, new IBO(ApartmentState.MTA, false, null), secondary);
                 iPodTrack track = new iPodTrack(file, MediaCategoryType.Audio);
+                iPodTrack other = new iPodTrack(file, MediaCategoryType.Audio);
                 ((AWO)library.KS).Add(track);
+                ((AWO)library.KS).Add(other);
                 XJN upload = track.KL(new HDN(file), null, null);
+                XJN otherUpload = other.KL(new HDN(file), null, null);
 
                 Assert.Same(upload, track.LL(null, null));
-                Assert.Equal(new object[] { upload }, Queued(secondary));
+                XJN batch = library.LL(null, null);
+                Assert.Empty((IList)Field(batch, "jobs"));
+                Assert.Equal(new object[] { upload, otherUpload, batch }, ((Queue)Field(Field(secondary, "worker"), "queue")).ToArray());
             }
             finally
             {
