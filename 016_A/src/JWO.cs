@@ -234,9 +234,9 @@ namespace A
 		}
 
         /// <summary>
-        /// AU is not the full inverse of this mapping. Movie, Video and iTunesU all map to LDO.LL,
-        /// which AU maps back to Movie, and AU maps LDO.SL to iTunesU. Any category not listed here
-        /// throws InvalidCastException.
+        /// AU is not the full inverse of this mapping. Movie and Video both map to LDO.LL, which AU
+        /// maps back to Movie; iTunesU maps to LDO.SL, which AU maps back to iTunesU. Any category
+        /// not listed here throws InvalidCastException.
         /// </summary>
         public static LDO JU(MediaCategoryType category)
 		{
@@ -259,7 +259,7 @@ namespace A
 				case MediaCategoryType.TVShow:
 					return LDO.OL;
 				case MediaCategoryType.iTunesU:
-					return LDO.LL;
+					return LDO.SL;
 			}
 			throw new InvalidCastException();
 		}
