@@ -8,8 +8,8 @@ namespace Tests
     public class LibraryKindTests
     {
         // The device library (JWO) files a track under the section of its category and reads the
-        // category back from the section; movies, videos and iTunes U share one section, which
-        // reads back as movies, and a category the library has no section for is refused.
+        // category back from the section; movies and videos share one section, which reads back
+        // as movies, iTunes U has its own, and a category the library has no section for is refused.
         [Fact]
         public void ACategoryIsFiledUnderItsSectionAndReadBackFromIt()
         {
@@ -18,7 +18,7 @@ namespace Tests
             Assert.Equal(MediaCategoryType.Playlist, JWO.AU(JWO.JU(MediaCategoryType.Playlist)));
             Assert.Equal(MediaCategoryType.Unknown, JWO.AU(JWO.JU(MediaCategoryType.Unknown)));
             Assert.Equal(MediaCategoryType.Movie, JWO.AU(JWO.JU(MediaCategoryType.Video)));
-            Assert.Equal(MediaCategoryType.Movie, JWO.AU(JWO.JU(MediaCategoryType.iTunesU)));
+            Assert.Equal(MediaCategoryType.iTunesU, JWO.AU(JWO.JU(MediaCategoryType.iTunesU)));
             Assert.Throws<InvalidCastException>(() => JWO.JU(MediaCategoryType.Photo));
         }
     }
