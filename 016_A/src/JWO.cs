@@ -580,8 +580,9 @@ namespace A
 						Dictionary<long, iPodTrack> dictionary = new Dictionary<long, iPodTrack>();
 						Dictionary<long, iPodTrack> dictionary2 = new Dictionary<long, iPodTrack>();
 						// Tracks flagged New or Uploading are set aside by id before the
-						// list is cleared, so device entries with the same id are skipped and the
-						// held objects are re-added afterwards. Dictionary.Add throws on a
+						// list is cleared (a new track whose upload is queued once, as New), so
+						// device entries with the same id are skipped and the held objects are
+						// re-added afterwards. Dictionary.Add throws on a
 						// duplicate id, which lands in the outer catch and leaves the state
 						// NOTREADY.
 						for (int i = owner.tracks.Count - 1; i >= 0; i--)
@@ -591,7 +592,7 @@ namespace A
 							{
 								dictionary.Add(item.NL, item);
 							}
-							if ((item.GL & BNP.Uploading) == BNP.Uploading)
+							else if ((item.GL & BNP.Uploading) == BNP.Uploading)
 							{
 								dictionary2.Add(item.NL, item);
 							}
