@@ -120,8 +120,9 @@ namespace A
 		}
 		public XJN LL(SyncCompletedHandler handler, SyncItemCompletedHandler itemHandler, object state)
 		{
-			// Every pending track change becomes one item of the batch; the batch start and end
-			// events open and close the device session around them.
+			// Every pending track change becomes one item of the batch, but for an upload that KL
+			// has queued already; the batch start and end events open and close the device session
+			// around them.
 			KFV XfvSpl = CreateChangeSync(handler, itemHandler, state);
 			secondary.LL(XfvSpl);
 			return XfvSpl;
@@ -136,7 +137,11 @@ namespace A
 			for (int index = 0; index < changedItems.Length; index++)
 			{
 				changedItem = changedItems[index];
-				Xfv.YV(changedItem.JU(itemHandler, state));
+				YFV job = changedItem.JU(itemHandler, state);
+				if ((changedItem.GL & BNP.Uploading) != BNP.Uploading)
+				{
+					Xfv.YV(job);
+				}
 			}
 			return Xfv;
 		}
@@ -229,9 +234,9 @@ namespace A
 		}
 
         /// <summary>
-        /// AU is not the full inverse of this mapping. Movie, Video and iTunesU all map to LDO.LL,
-        /// which AU maps back to Movie, and AU maps LDO.SL to iTunesU. Any category not listed here
-        /// throws InvalidCastException.
+        /// AU is not the full inverse of this mapping. Movie and Video both map to LDO.LL, which AU
+        /// maps back to Movie; iTunesU maps to LDO.SL, which AU maps back to iTunesU. Any category
+        /// not listed here throws InvalidCastException.
         /// </summary>
         public static LDO JU(MediaCategoryType category)
 		{
@@ -254,7 +259,7 @@ namespace A
 				case MediaCategoryType.TVShow:
 					return LDO.OL;
 				case MediaCategoryType.iTunesU:
-					return LDO.LL;
+					return LDO.SL;
 			}
 			throw new InvalidCastException();
 		}
@@ -575,8 +580,9 @@ namespace A
 						Dictionary<long, iPodTrack> dictionary = new Dictionary<long, iPodTrack>();
 						Dictionary<long, iPodTrack> dictionary2 = new Dictionary<long, iPodTrack>();
 						// Tracks flagged New or Uploading are set aside by id before the
-						// list is cleared, so device entries with the same id are skipped and the
-						// held objects are re-added afterwards. Dictionary.Add throws on a
+						// list is cleared (a new track whose upload is queued once, as New), so
+						// device entries with the same id are skipped and the held objects are
+						// re-added afterwards. Dictionary.Add throws on a
 						// duplicate id, which lands in the outer catch and leaves the state
 						// NOTREADY.
 						for (int i = owner.tracks.Count - 1; i >= 0; i--)
@@ -586,7 +592,7 @@ namespace A
 							{
 								dictionary.Add(item.NL, item);
 							}
-							if ((item.GL & BNP.Uploading) == BNP.Uploading)
+							else if ((item.GL & BNP.Uploading) == BNP.Uploading)
 							{
 								dictionary2.Add(item.NL, item);
 							}
