@@ -438,9 +438,8 @@ namespace A
                 }
                 else
                 {
-                    // With no end date, lastDate is MinValue, so the do-while writes exactly one
-                    // occurrence.
-                    lastDate = DateTime.MinValue;
+                    // With no end date, the repeat runs on until the two-year cap below.
+                    lastDate = DateTime.MaxValue;
                 }
                 // The cap keeps open-ended or far-off repeats from producing unbounded rows; for
                 // example, a daily event with a distant end writes about 730 rows.
