@@ -405,6 +405,7 @@ namespace PELVEVIK
                             {
                                 WL = UBO.I(69331);
                                 ZW = PRN.Failed;
+                                MW();
                             }
                         }
                         else
