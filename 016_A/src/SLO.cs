@@ -1822,6 +1822,9 @@ namespace A
         {
             long id = item.I;
             bool flag = false;
+            // The members are read before the playlist is emptied, so the default kind refills
+            // it with them.
+            long[] numArray = this.YL(id, LDO.Z);
             if (VUV.I(this.iTunesDb, id))
             {
                 long num2;
@@ -1871,7 +1874,6 @@ namespace A
                     default:
                         {
                             long tid;
-                            long[] numArray = this.YL(id, LDO.Z);
                             int num6 = 0;
                             while (num6 < numArray.Length)
                             {
