@@ -372,12 +372,7 @@ namespace ZALRELIN.XPhone
 				m_outer.m_appSize = new QueueSize(m_apps.Count + m_appData.Count + m_documents.Count + m_books.Count + m_other.Count, m_apps.Size + m_appData.Size + m_documents.Size + m_books.Size + m_other.Size);
 				// System total is free plus used system space, e.g. 1000 + 3000 bytes gives 4000.
 				m_outer.m_systemSize = new QueueSize(m_systemFree.Count + m_systemUsed.Count, m_systemFree.Size + m_systemUsed.Size);
-				// The other sizes are the entries as read; no entry is read for the reserved size, so
-				// it stays 0/0.
 				m_outer.m_totalSize = m_total;
-				m_outer.m_usedSize = m_systemUsed;
-				m_outer.m_freeSize = m_systemFree;
-				m_outer.m_reservedSize = m_unused;
 				m_outer.m_audioSize = m_music;
 				m_outer.m_photoSize = m_photos;
 				m_outer.m_videoSize = m_videos;
