@@ -360,7 +360,6 @@ namespace A
         /// <returns></returns>
         public MBL StartService(string service, string handle, object connection)
         {
-            connection = null;
             MBL result = this.ConnectDevice();
 
             if (result == MBL.Z)
