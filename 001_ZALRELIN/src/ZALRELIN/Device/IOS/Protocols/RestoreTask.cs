@@ -612,7 +612,6 @@ namespace ZALRELIN.Device.IOS.Protocols
                             break;
                         }
                     case (byte)StreamType.End:
-                        success = true;
                         hasCompleted = true;
                         break;
                     case (byte)StreamType.RemoteError:
