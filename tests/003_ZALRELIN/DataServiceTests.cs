@@ -63,6 +63,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Video_refreshed_from_a_node_of_folder_3_is_a_camera_video()
+		{
+			var reply = (VideoResponse)Reply(
+				"<query><video id='8'><name>Trip</name><path>/sdcard/DCIM/trip.mp4</path></video></query>", typeof(VideoResponse));
+			var video = new IN(new XN(new PN(null), "/sdcard/DCIM", HNP.Library, BNP.DP), reply.items[0]);
+			reply.items[0].folder = new MediaFolderNode { id = 3 };
+			video.I(reply.items[0]);
+			Assert.Equal(ZALRELIN.Device.MediaCategoryType.CameraVideo, video.DI);
+		}
+
+		[Fact]
 		public void Call_from_the_reply_takes_its_number_time_duration_and_kind()
 		{
 			var reply = (CallLogResponse)Reply(

@@ -394,8 +394,7 @@ namespace A
                 jh = node.size;
                 if (node.folder != null)
                 {
-                    // Folder id 3 sets category CameraVideo, but the last line resets the category to Movie in every
-                    // case.
+                    // Folder id 3 sets category CameraVideo; any other folder keeps Movie.
                     switch (node.folder.id)
                     {
                         case 3:
@@ -409,7 +408,6 @@ namespace A
                 ji = ConvertHelper.FromUnixTimestamp(node.addtime);
                 jj = ConvertHelper.FromUnixTimestamp(node.lastmodified);
                 WL = node.mimetype;
-                jo = ZALRELIN.Device.MediaCategoryType.Movie;
             }
 
             /// <summary>
