@@ -357,7 +357,7 @@ namespace ZALRELIN.Device
         /// <returns></returns>
         public static IxvonoAsyncResult RunCommand(string cmdParam)
         {
-            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsVistaOrLater)
+            if (SystemInfo.IsVistaOrLater && !SystemInfo.IsAdministrator)
             {
                 return RunCallback(cmdParam);
             }
