@@ -102,5 +102,18 @@ namespace Tests
 				Assert.Equal(new byte[] { 1, 2, 3 }, Assert.Single(store.DL(0, 50)).MMSData);
 			}
 		}
+
+		[Fact]
+		public void A_group_counts_its_items_afresh_on_each_reload()
+		{
+			Store(4, "folder\t2\t0\tDrafts", "message\t2\t11\t0x0701\t2024-03-01 09:20:30\t\tHi");
+			Store(5, "folder\t2\t0\tDrafts");
+			// Not the default group, so only the items with no number (id 0's) are loaded.
+			EPN group = new EPN(new KPN(phone), 0, string.Empty);
+			Assert.True(group.IG.TU(new YMN(), null));
+			Assert.True(group.IG.TU(new YMN(), null));
+			Assert.Equal(1, group.XJ);
+			Assert.Equal(1, group.NJ);
+		}
 	}
 }

@@ -1110,11 +1110,11 @@ namespace A {
 
 				this.group.GG();
 				this.group.QT.Z = base.Count;
+				this.group.QT.DL = 0;
 
 				foreach (GPN item in this) {
 					if (!item.PJ) {
-						// Adds to the existing count without resetting it first, so each reload
-						// increases the stored value.
+						// Counts the items whose PJ flag is not set, afresh on each reload.
 						this.group.QT.DL++;
 					}
 				}
