@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
 using A;
 using Xunit;
 
@@ -114,6 +115,22 @@ namespace Tests
 			Assert.True(group.IG.TU(new YMN(), null));
 			Assert.Equal(1, group.XJ);
 			Assert.Equal(1, group.NJ);
+		}
+
+		[Fact]
+		public void The_storage_counter_counts_the_mms_afresh_on_each_run()
+		{
+			// The contact and text stores are counted first.
+			Store(1); Store(4);
+			Store(5, "folder\t2\t0\tDrafts", "message\t2\t21\t0x0701\t2024-03-01 09:20:30\t\t0102");
+			FPN counter = new FPN(phone);
+			for (int run = 0; run < 2; run++)
+				using (ManualResetEvent done = new ManualResetEvent(false))
+				{
+					counter.I((sender, e) => done.Set(), null);
+					Assert.True(done.WaitOne(10000));
+				}
+			Assert.Equal(1, counter.FJ.Z);
 		}
 	}
 }

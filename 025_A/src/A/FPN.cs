@@ -110,9 +110,7 @@ namespace A
 
 					using (LON thirdReader = new LON(path, 5))
 					{
-						// Unlike the first two folder counters, this count adds to the previous
-						// value instead of replacing it.
-						this.thirdFolderCounter.Z += thirdReader.ny(); 
+						this.thirdFolderCounter.Z = thirdReader.ny(); 
 					}
 
 					// Only the counts are zeroed here. The size totals added through CPN.QL(long)
