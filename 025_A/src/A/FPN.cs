@@ -113,11 +113,10 @@ namespace A
 						this.thirdFolderCounter.Z = thirdReader.ny(); 
 					}
 
-					// Only the counts are zeroed here. The size totals added through CPN.QL(long)
-					// are not reset.
-					this.firstKindCounter.Z = 0;
-					this.secondKindCounter.Z = 0;
-					this.thirdKindCounter.Z = 0;
+					// The kind counters start afresh, their counts and their size totals alike.
+					this.firstKindCounter = new CPN();
+					this.secondKindCounter = new CPN();
+					this.thirdKindCounter = new CPN();
 
 					this.I(RSN.GetString(4224));
 
