@@ -605,6 +605,7 @@ namespace ZALRELIN_Device
             returnValue = PBN.I(hDrive, eFlags, ref iterator, path);
             if (returnValue < 0)
             {
+                PBN.Z(hDrive);
                 throw new XON(returnValue);
             }
 
