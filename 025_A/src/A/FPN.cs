@@ -110,16 +110,13 @@ namespace A
 
 					using (LON thirdReader = new LON(path, 5))
 					{
-						// Unlike the first two folder counters, this count adds to the previous
-						// value instead of replacing it.
-						this.thirdFolderCounter.Z += thirdReader.ny(); 
+						this.thirdFolderCounter.Z = thirdReader.ny(); 
 					}
 
-					// Only the counts are zeroed here. The size totals added through CPN.QL(long)
-					// are not reset.
-					this.firstKindCounter.Z = 0;
-					this.secondKindCounter.Z = 0;
-					this.thirdKindCounter.Z = 0;
+					// The kind counters start afresh, their counts and their size totals alike.
+					this.firstKindCounter = new CPN();
+					this.secondKindCounter = new CPN();
+					this.thirdKindCounter = new CPN();
 
 					this.I(RSN.GetString(4224));
 
