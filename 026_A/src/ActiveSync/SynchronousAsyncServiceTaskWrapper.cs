@@ -69,9 +69,12 @@ namespace ActiveSync {
                 // needs this wrapper's lock.
                 InteropAsyncResult task = service(startMode, selectStrategy, onCompleted, userState);
                 if( task != null ) {
-                    // The completion handler is attached before the task is started, so a task
-                    // that finishes at once still clears activeTask.
+                    // The completion handler is attached and the fields are set before the task is
+                    // started, so a task that finishes at once still clears activeTask, and its
+                    // completed state is not overwritten with Syncing.
                     task.Completed += new SyncCompletedHandler(OnTaskCompleted);
+                    activeTask = task;
+                    syncState = SyncStates.Syncing;
                     // A queued task is started whatever the start mode; a task that has not
                     // started is started only in Immediate mode.
                     if( (startMode == SyncStartMode.Immediate && task.RunState == TaskRunState.NotStarted) || task.RunState == TaskRunState.Queued ) {
@@ -80,8 +83,6 @@ namespace ActiveSync {
                             startable.Start();
                         }
                     }
-                    activeTask = task;
-                    syncState = SyncStates.Syncing;
                 }
                 return task;
             }
