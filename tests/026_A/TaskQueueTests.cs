@@ -147,5 +147,15 @@ namespace Tests
             Assert.True(parent.OB());
             Assert.Contains("copy", steps);
         }
+
+        [Fact]
+        public void CanceledCompletionIsCopiedWithAnotherUserState()
+        {
+            SyncCompletedEventArgs e = new SyncCompletedEventArgs(null, null, PRN.Canceled, 0, "stopped", null, 100, "partial");
+            SyncCompletedEventArgs copy = e.WithUserState("other");
+            Assert.Equal("other", copy.UserState);
+            Assert.Equal(PRN.Canceled, copy.Result);
+            Assert.Equal("partial", copy.ResultInternal);
+        }
     }
 }

@@ -70,9 +70,9 @@ namespace ZALRELIN.Device {
 
         /// <summary>Copy of these arguments with another user state.</summary>
         public SyncCompletedEventArgs WithUserState(object userState) {
-            // Uses the status constructor, so the copy loses the progress percentage, and
-            // SyncResult is passed back in as the result value.
-            return new SyncCompletedEventArgs(Task, userState, syncObject, SyncResult, Status, ErrorCode, ErrorText, Error);
+            // Uses the status constructor, so the copy loses the progress percentage; the stored
+            // result value is passed back in, which SyncResult would throw for on a failure.
+            return new SyncCompletedEventArgs(Task, userState, syncObject, ResultInternal, Status, ErrorCode, ErrorText, Error);
         }
 
         /// <summary>
