@@ -157,5 +157,16 @@ namespace Tests
             Assert.Equal(PRN.Canceled, copy.Result);
             Assert.Equal("partial", copy.ResultInternal);
         }
+
+        [Fact]
+        public void FailedCompletionIsWrappedAsAnItemCompletion()
+        {
+            SyncCompletedEventArgs e = new SyncCompletedEventArgs(null, null, PRN.Failed, 5, "lost", new System.IO.IOException("lost"), 100, "partial");
+            SyncItemCompletedEventArgs item = new SyncItemCompletedEventArgs(e, SRN.Update);
+            Assert.Equal(SRN.Update, item.Action);
+            Assert.Equal(PRN.Failed, item.Result);
+            Assert.Equal(5, item.ErrorCode);
+            Assert.Equal("partial", item.ResultInternal);
+        }
     }
 }

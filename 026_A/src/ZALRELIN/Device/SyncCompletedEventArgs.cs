@@ -120,7 +120,7 @@ namespace ZALRELIN.Device {
         }
 
         public SyncItemCompletedEventArgs(SyncCompletedEventArgs e, SRN action)
-            : base(e.Task, e.UserState, e.syncObject, e.SyncResult, e.Status, e.ErrorCode, e.ErrorText, e.Error) {
+            : base(e.Task, e.UserState, e.syncObject, e.ResultInternal, e.Status, e.ErrorCode, e.ErrorText, e.Error) {
             this.action = action;
         }
 
