@@ -124,6 +124,15 @@ namespace A
 					Bitness = TEN.I;
 					break;
 				}
+				// A 32-bit process may run on 64-bit Windows: the native system info gives the
+				// system's own processor architecture.
+				if ( Bitness == TEN.DL )
+				{
+					GEN info = default(GEN);
+					GetNativeSystemInfo(ref info);
+					if ( info.ProcessorArchitecture == (ushort)Utility.CpuArchitecture.Amd64 || info.ProcessorArchitecture == (ushort)Utility.CpuArchitecture.IA64 )
+						Bitness = TEN.LL;
+				}
 				IsPointerSizeMismatch = (Bitness == TEN.LL) && Marshal.SizeOf(typeof(IntPtr)) <= 4;
 			}
 		}
