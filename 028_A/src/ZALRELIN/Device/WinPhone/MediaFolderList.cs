@@ -70,7 +70,7 @@ namespace ZALRELIN.Device.WinPhone
                     {
                         // This comparison is case-sensitive, unlike Find.
                         if (string.Compare(@"Unnamed", bindFolder) == 0)
-                            bindAddress = root + @"\Sent Items" + bindFolder;
+                            bindAddress = root + @"\Sent Items\" + bindFolder;
                         else
                             bindAddress = root + @"\" + bindFolder;
                     }
