@@ -511,7 +511,7 @@ namespace A
 					name	= memType.Name;
 				XmlElement	child	= ele.OwnerDocument.CreateElement( name );
 				XmlNode		nnode	= ele.AppendChild( child );
-				this.Serialize( child, mem );
+				this.ArraySerialize( child, info, memType, mem );
 			}
 		}
 

@@ -27,6 +27,12 @@ namespace Tests
         public int[] Counts;
     }
 
+    public class PmxNames
+    {
+        public string[] Names;
+        public int[] Sizes;
+    }
+
     public class PmxXmlSerializerTests
     {
         [Fact]
@@ -61,6 +67,18 @@ namespace Tests
 
             PmxCounts back = (PmxCounts)pmx.Deserialize(root, typeof(PmxCounts));
             Assert.Equal(new[] { 3, 5 }, back.Counts);
+        }
+
+        [Fact]
+        public void ArraysWithoutElementNameAreWrittenToXmlAndReadBack()
+        {
+            XmlElement root = new XmlDocument().CreateElement("Names");
+            PMX pmx = new PMX();
+            pmx.Serialize(root, new PmxNames { Names = new[] { "ann", "bob" }, Sizes = new[] { 3, 5 } });
+            Assert.Equal("ann", root["Names"]["String"].InnerText);
+            PmxNames back = (PmxNames)pmx.Deserialize(root, typeof(PmxNames));
+            Assert.Equal(new[] { "ann", "bob" }, back.Names);
+            Assert.Equal(new[] { 3, 5 }, back.Sizes);
         }
     }
 }
