@@ -58,14 +58,14 @@ namespace A
                 if (data.Stride > 0)
                 {
                     int target = 0;
-                    // Reads start from the last locked row, so buffer1 receives the rows in
-                    // reverse order.
-                    long source = PYR.I(data.Scan0) + (data.Height - 1) * rowSize;
+                    // Reads start from the first locked row, so buffer1 keeps the top-down order
+                    // that the constructor turns bottom-up.
+                    long source = PYR.I(data.Scan0);
                     for (int i = 0; i < data.Height; i++)
                     {
                         Marshal.Copy(SYR.I(source), buffer1, target, rowSize);
                         target += rowSize;
-                        source -= rowSize;
+                        source += rowSize;
                     }
                 }
                 // The stride passed is always positive, so the constructor's row copy always runs.

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using A;
 using Xunit;
@@ -69,6 +71,20 @@ namespace Tests
             Assert.Equal("fr", text.Language);
             Assert.Equal(KHR.Z, new SubtitleStreamInfo(new EngineStream { Kind = YHR.WL }).SubPicType);
             Assert.Equal(KHR.Z, new SubtitleStreamInfo(new EngineStream { Kind = YHR.DL }).SubPicType);
+        }
+
+        [Fact]
+        public void ImageBuffersFromBitmapsHoldTheBottomRowFirst()
+        {
+            using (Bitmap bitmap = new Bitmap(1, 2, PixelFormat.Format32bppArgb))
+            {
+                bitmap.SetPixel(0, 0, Color.Red);
+                bitmap.SetPixel(0, 1, Color.Blue);
+                HMR buffer = new VNR(1, 1, PixelFormat.Format32bppArgb, 4, new byte[4]).FromBitmap(bitmap);
+                byte[] rows = new byte[8];
+                Marshal.Copy(buffer.DW(), rows, 0, 8);
+                Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 255 }, rows);
+            }
         }
     }
 }
