@@ -161,7 +161,7 @@ namespace A
             {
                 if (m_source != null)
                     XJW.I(m_source);
-                else if (m_sound != null)
+                if (m_sound != null)
                     XJW.I(m_sound);
             }
 

@@ -1,7 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using A;
 using Xunit;
 
@@ -38,6 +41,47 @@ namespace Tests
             IntPtr memory = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(T)));
             Marshal.StructureToPtr(format, memory, false);
             return memory;
+        }
+
+        // An engine graph that answers its duration and records the play range it is given.
+        private class EngineGraph : DIR
+        {
+            public string Range;
+            public void I(NMR port) { }
+            public void Z(NMR port) { }
+            public double DL() { return 60.0; }
+            public void LL(double start, double stop) { Range = start + "-" + stop; }
+            public void WL(SIR callback, IntPtr parameter) { }
+            public LIR QL() { return null; }
+            public void VL() { }
+            public void OL() { }
+            public void PL(bool wait) { }
+            public void SL(bool wait) { }
+            public void XL(double position, bool fast) { }
+            public void NL() { }
+            public void HL(BIR rate, string direction) { }
+            public void TL(bool mute) { }
+        }
+
+        private class Source : BJR, VJR, IDisposable
+        {
+            public bool Released;
+            public NMR PL { get { return null; } }
+            public NMR SL { get { return null; } }
+            public void Dispose() { Released = true; }
+        }
+
+        // A media graph over the engine graph, as its constructor leaves it, in the given state.
+        private static MediaGraph Graph(EngineGraph engine, XAR state, Source video, Source sound)
+        {
+            MediaGraph graph = (MediaGraph)FormatterServices.GetUninitializedObject(typeof(MediaGraph));
+            BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(MediaGraph).GetField("m_graph", field).SetValue(graph, engine);
+            typeof(MediaGraph).GetField("m_events", field).SetValue(graph, new EventHandlerList());
+            typeof(MediaGraph).GetField("m_state", field).SetValue(graph, state);
+            typeof(MediaGraph).GetField("m_source", field).SetValue(graph, video);
+            typeof(MediaGraph).GetField("m_sound", field).SetValue(graph, sound);
+            return graph;
         }
 
         [Fact]
@@ -85,6 +129,15 @@ namespace Tests
                 Marshal.Copy(buffer.DW(), rows, 0, 8);
                 Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 255 }, rows);
             }
+        }
+
+        [Fact]
+        public void ClosingReleasesSeparateVideoAndSoundSources()
+        {
+            Source video = new Source(), sound = new Source();
+            Graph(new EngineGraph(), XAR.Z, video, sound).Close();
+            Assert.True(video.Released);
+            Assert.True(sound.Released);
         }
     }
 }
