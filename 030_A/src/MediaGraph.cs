@@ -336,17 +336,17 @@ namespace A
                 else if (m_state == XAR.Z || m_state == XAR.WL)
                 {
                     // A stop of zero or less means "to the end". The end comes from the graph
-                    // duration, at least 1 s past start, e.g. duration 60, start 10 gives 50. With
-                    // no duration it falls back to the known stop.
+                    // duration, at least 1 s past start, e.g. duration 60, start 10 gives 60. With
+                    // no duration it falls back to the known stop. Any known end is set on the graph.
                     if (stop <= 0)
                     {
                         double d = m_graph.DL();
                         if (d > 0.0)
-                            stop = Math.Max((d - start), 1.0);
+                            stop = Math.Max(d, start + 1.0);
                         else
                             stop = m_stop;
                     }
-                    else
+                    if (stop > 0)
                         m_graph.LL(start, stop);
 
                     m_start = start;

@@ -139,5 +139,15 @@ namespace Tests
             Assert.True(video.Released);
             Assert.True(sound.Released);
         }
+
+        [Fact]
+        public void PlayingFromAStartToTheEndSetsThatRangeOnTheGraph()
+        {
+            EngineGraph engine = new EngineGraph();
+            MediaGraph graph = Graph(engine, XAR.WL, null, null);
+            graph.Play(10.0, 0.0);
+            Assert.Equal("10-60", engine.Range);
+            Assert.Equal(XAR.DL, graph.State);
+        }
     }
 }
