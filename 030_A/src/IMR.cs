@@ -17,8 +17,8 @@ namespace A
             IntPtr iUnknownForObject = source.DL();
             if (BYR.I(iUnknownForObject, IntPtr.Zero))
             {
-                // AddRef balances the reference taken over by the runtime wrapper. The wrapper is
-                // released afterwards unless JEN.LL is set.
+                // The pointer is held by one more reference while its runtime wrapper is read,
+                // and let go after. The wrapper is released afterwards unless JEN.LL is set.
                 Marshal.AddRef(iUnknownForObject);
                 ZMR z = JYR.I(Marshal.GetObjectForIUnknown(iUnknownForObject));
                 if (z != null)
@@ -29,6 +29,7 @@ namespace A
                 {
                     Marshal.ReleaseComObject(z);
                 }
+                Marshal.Release(iUnknownForObject);
             }
             return result;
         }
