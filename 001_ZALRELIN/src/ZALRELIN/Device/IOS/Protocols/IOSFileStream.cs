@@ -64,9 +64,11 @@ namespace ZALRELIN.Device.IOS.Protocols
                 }
                 catch (Exception ex)
                 {
-                    // The handle is released and nulled so Close does not dispose it again.
+                    // The handle is released and nulled, and the failure goes on to the caller, as a
+                    // failed open does.
                     file.Dispose();
                     file = null;
+                    throw;
                 }
             }
         }
