@@ -113,6 +113,7 @@ namespace ZALRELIN.Device.IOS.Sync
 				{
 					file.Dispose();
 					file = null;
+					throw;
 				}
 			}
 		}
