@@ -53,6 +53,7 @@ namespace ZALRELIN.Device.IOS.Protocols
             }
             catch (Exception ex)
             {
+                rs = false;
                 JKN.I("PhotoLibrary failed to do rename  to MGBAK directory.", ex);
             }
             return rs;
