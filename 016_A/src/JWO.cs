@@ -561,12 +561,12 @@ namespace A
 					return;
 				}
 				CFV progress = new CFV(this, 2);
-				// If pdo.I fails, the task completes and the state becomes NOTREADY without
+				// If pdo.I fails, the state becomes NOTREADY and then the task completes, without
 				// touching the track list.
 				if (!((ZUV)pdo).I(progress))
 				{
-					MW();
 					owner.syncState = EIN.Failed;
+					MW();
 					return;
 				}
 				// pdo.WL is paired with pdo.QL in the finally block, so QL runs on success, on
