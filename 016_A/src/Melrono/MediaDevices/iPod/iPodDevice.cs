@@ -231,8 +231,8 @@ namespace Melrono.MediaDevices.iPod
                     this.device.playlists.ListClear();
                     if (!((ZUV) db).I(subTasks))
                     {
-                        subTasks.YV();
                         this.device.syncState = EIN.Off;
+                        subTasks.YV();
                         return;
                     }
                     BDO[] tracks = db.PL(WDO.DL);
