@@ -208,14 +208,14 @@ namespace PELVEVIK
                     return;
                 }
                 owner.syncState = EIN.Syncing;
+                List<Playlist> added = new List<Playlist>();
+                Dictionary<long, Playlist> deleted = new Dictionary<long, Playlist>();
                 try
                 {
                     if (database != null)
                     {
                         database.WL();
                     }
-                    List<Playlist> added = new List<Playlist>();
-                    Dictionary<long, Playlist> deleted = new Dictionary<long, Playlist>();
                     // New and pending-delete playlists are collected before ListClear, because
                     // after the clear they can no longer be found.
                     for (int index = owner.Count - 1; index >= 0; index--)
@@ -235,7 +235,7 @@ namespace PELVEVIK
                     }
                     owner.ListClear();
                     // Cancelling at any check returns early and leaves the list cleared or partly
-                    // rebuilt. The finally block still runs QL.
+                    // rebuilt; the finally block still adds the kept playlists back and runs QL.
                     if (GFV.I(progress, 20))
                     {
                         progress.YV();
@@ -284,6 +284,11 @@ namespace PELVEVIK
                             playlist.DH();
                         }
                     }
+                    ZW = PRN.Succeeded;
+                    owner.syncState = EIN.Synced;
+                }
+                finally
+                {
                     foreach (Playlist playlist in added)
                     {
                         owner.ListAdd(playlist);
@@ -292,11 +297,6 @@ namespace PELVEVIK
                     {
                         owner.ListAdd(pair.Value);
                     }
-                    ZW = PRN.Succeeded;
-                    owner.syncState = EIN.Synced;
-                }
-                finally
-                {
                     if (database != null)
                     {
                         database.QL();
