@@ -287,6 +287,12 @@ namespace PELVEVIK
                     ZW = PRN.Succeeded;
                     owner.syncState = EIN.Synced;
                 }
+                catch
+                {
+                    // The finally block completes the refresh, so a failure must be set here.
+                    ZW = PRN.Failed;
+                    throw;
+                }
                 finally
                 {
                     foreach (Playlist playlist in added)
