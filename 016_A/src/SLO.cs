@@ -975,6 +975,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(14589), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
