@@ -555,21 +555,26 @@ namespace ZALRELIN.Device
                         // 25, 50, 75 and reaching 100 is left to completion.
                         double step = 100.0 / nativeTracks.Length;
                         int percent = 0;
+                        int audioCount = 0;
                         for (int i = 0; i < nativeTracks.Length; i++)
                         {
                             if (nativeTracks[i].MediaKind == MediaKind.Audio)
                             {
-                                // Only the first audio deletion gets this task as callback and so
-                                // finishes the task; the rest run without notice.
+                                audioCount++;
+                            }
+                        }
+                        ProgressTracker deletions = new ProgressTracker(this, audioCount);
+                        for (int i = 0; i < nativeTracks.Length; i++)
+                        {
+                            if (nativeTracks[i].MediaKind == MediaKind.Audio)
+                            {
+                                // Every audio deletion reports to one tracker with a part for
+                                // each, so the last of them to finish finishes the task.
                                 if (_pending == null)
                                 {
                                     _pending = nativeTracks[i];
-                                    connection.DeleteTrack(nativeTracks[i].Id, this);
                                 }
-                                else
-                                {
-                                    connection.DeleteTrack(nativeTracks[i].Id, AsyncCallbacks.None);
-                                }
+                                connection.DeleteTrack(nativeTracks[i].Id, (IProgressContext)deletions);
                             }
                             percent = (int)(i * step);
                             if (percent <= 100)
