@@ -26,20 +26,19 @@ namespace A
             // Four bytes beyond the pixel data are allocated.
             this.bitsPtr = Marshal.AllocCoTaskMem((int)XYR.I(bits) + 4);
             int rowSize = Math.Abs(stride);
-            // Rows are copied only for a positive stride; otherwise the native buffer is left
-            // uncopied.
-            if (stride > 0)
+            // A positive stride marks top-down rows, a negative one rows already bottom-up.
+            if (stride != 0)
             {
                 int source = 0;
-                // Writing starts at the last row, so the first source row lands at the bottom.
-                // Example: height 3 and row size 100 put source row 0 at offset 200, row 1 at 100
-                // and row 2 at 0.
-                long target = PYR.I(this.bitsPtr) + (height - 1) * rowSize;
+                // For a positive stride writing starts at the last row, so the first source row
+                // lands at the bottom. Example: height 3 and row size 100 put source row 0 at
+                // offset 200, row 1 at 100 and row 2 at 0. A negative stride keeps the row order.
+                long target = PYR.I(this.bitsPtr) + (stride > 0 ? (height - 1) * rowSize : 0);
                 for (int row = 0; row < height; row++)
                 {
                     Marshal.Copy(bits, source, SYR.I(target), rowSize);
                     source += rowSize;
-                    target -= rowSize;
+                    target -= stride;
                 }
             }
         }

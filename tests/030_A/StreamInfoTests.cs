@@ -128,6 +128,9 @@ namespace Tests
                 byte[] rows = new byte[8];
                 Marshal.Copy(buffer.DW(), rows, 0, 8);
                 Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 255 }, rows);
+                // Read back from the native buffer (bottom-up, so a negative stride) into a new one.
+                Marshal.Copy(((HMR)PNR.I(buffer).I()).DW(), rows, 0, 8);
+                Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 255 }, rows);
             }
         }
 
