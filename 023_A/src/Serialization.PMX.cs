@@ -78,7 +78,7 @@ namespace A
 			{
 				Type		type;
 				type	= this.GetType( info );
-				if( type.IsArray )	//for serialized object stored as array type member.
+				if( type.IsArray && type != typeof(byte[]) )	//for serialized object stored as array type member; a byte array is written as base64 text.
 				{
 					this.SoloDeserialize( ele, parent, info, type );
 					continue;
@@ -263,7 +263,7 @@ namespace A
 			{
 				ret	= ele.InnerText;
 			}
-			else if( type.IsPrimitive || type == typeof(string) )
+			else if( type.IsPrimitive || type == typeof(string) || type == typeof(byte[]) )
 			{
 				ret	= ele.InnerText;
 			}

@@ -33,6 +33,11 @@ namespace Tests
         public int[] Sizes;
     }
 
+    public class PmxBlob
+    {
+        public byte[] Data;
+    }
+
     public class PmxXmlSerializerTests
     {
         [Fact]
@@ -79,6 +84,16 @@ namespace Tests
             PmxNames back = (PmxNames)pmx.Deserialize(root, typeof(PmxNames));
             Assert.Equal(new[] { "ann", "bob" }, back.Names);
             Assert.Equal(new[] { 3, 5 }, back.Sizes);
+        }
+
+        [Fact]
+        public void ByteArrayIsWrittenAsBase64AndReadBack()
+        {
+            XmlElement root = new XmlDocument().CreateElement("Blob");
+            PMX pmx = new PMX();
+            pmx.Serialize(root, new PmxBlob { Data = new byte[] { 1, 2, 250 } });
+            Assert.Equal("AQL6", root["Data"].InnerText);
+            Assert.Equal(new byte[] { 1, 2, 250 }, ((PmxBlob)pmx.Deserialize(root, typeof(PmxBlob))).Data);
         }
     }
 }
