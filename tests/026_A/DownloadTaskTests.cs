@@ -37,6 +37,12 @@ namespace Tests
                 while (listener.IsListening)
                 {
                     HttpListenerContext c = listener.GetContext();
+                    if (c.Request.Url.AbsolutePath == "/moved")
+                    {
+                        c.Response.Redirect(root + "files/other.bin");
+                        c.Response.Close();
+                        continue;
+                    }
                     c.Response.ContentType = "application/octet-stream";
                     if (disposition != null)
                         c.Response.AddHeader("Content-Disposition", disposition);
@@ -70,6 +76,14 @@ namespace Tests
             DownloadTask task = new DownloadTask(dir, string.Empty, root + "get", null, BJN.Z, null);
             Assert.True(task.OB());
             Assert.Equal(Body, File.ReadAllBytes(Path.Combine(dir, "report.txt")));
+        }
+
+        [Fact]
+        public void RedirectedDownloadKeepsTheGivenFileName()
+        {
+            DownloadTask task = new DownloadTask(dir, "mine.bin", root + "moved", null, BJN.Z, null);
+            Assert.True(task.OB());
+            Assert.Equal(Body, File.ReadAllBytes(Path.Combine(dir, "mine.bin")));
         }
 
         [Fact]

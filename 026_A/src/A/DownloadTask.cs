@@ -194,8 +194,9 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
                             {
                                 if (string.Compare(responseUri.ToString(), url, true) != 0)
                                 {
-                                    string tempFileName = string.Empty;
+                                    string tempFileName = this.fileName;
                                     this.ProcessResource(responseUri, tempFileName);
+                                    this.ExtractFileInfo(httpResponse);
                                 }
                             }
                         }
