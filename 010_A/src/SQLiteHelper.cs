@@ -529,14 +529,13 @@ namespace A
 
             try
             {
-                // Errors are logged and reported as 0 rows changed, so callers cannot tell a
-                // failure from a no-op.
+                // Errors are logged and reported as -1, as ExecuteBatch reports them.
                 return adapter.Update(table);
             }
             catch (Exception ex)
             {
                 JKN.Z(UKQ.I(625), ex);
-                return 0;
+                return -1;
             }
         }
 
@@ -555,7 +554,7 @@ namespace A
             catch (Exception ex)
             {
                 JKN.Z(UKQ.I(684), ex);
-                return 0;
+                return -1;
             }
         }
 
@@ -598,7 +597,7 @@ namespace A
             catch (Exception e)
             {
                 JKN.Z(UKQ.I(684), e);
-                return 0;
+                return -1;
             }
         }
 
