@@ -47,9 +47,9 @@ namespace A
         protected override bool PA(YMN task, object state)
         {
             var list = new STL();
-            // AcceptChanges runs before the records are read and again only when the write
-            // succeeds.
-            musics.AcceptChanges();
+            // Deleted tracks are accepted (taken out) before the records are read; the other
+            // changes are accepted only when the write succeeds.
+            musics.AcceptChanges(RKQ.Deleted);
             list.Musics = musics.GetRecords<XTL>();
             // The save result depends only on whether the list file was written.
             var saved = device.JW.FL(UZL.I(1178), list);
