@@ -209,12 +209,12 @@ namespace A
             {
                 var folder = LKL.I(item);
                 var record = folder.QT;
-                folder.IG.AcceptChanges();
+                folder.IG.AcceptChanges(RKQ.Deleted);
                 record.Items = folder.IG.GetRecords<FHL>();
             }
             var saved = device.JW.FL(UZL.I(1261), list);
-            // Only the folder list is accepted here; photo lists were already accepted in the
-            // loop, even if the write then fails.
+            // Only deleted photos were accepted in the loop; accepting the folders (FAL.DH)
+            // accepts their photos too, and only when the write succeeds.
             if (saved)
             {
                 folders.AcceptChanges();
