@@ -47,9 +47,9 @@ namespace A
         protected override bool PA(YMN task, object state)
         {
             var list = new STL();
-            // AcceptChanges runs before the records are read and again only when the write
-            // succeeds.
-            musics.AcceptChanges();
+            // Deleted tracks are accepted (taken out) before the records are read; the other
+            // changes are accepted only when the write succeeds.
+            musics.AcceptChanges(RKQ.Deleted);
             list.Musics = musics.GetRecords<XTL>();
             // The save result depends only on whether the list file was written.
             var saved = device.JW.FL(UZL.I(1178), list);
@@ -209,12 +209,12 @@ namespace A
             {
                 var folder = LKL.I(item);
                 var record = folder.QT;
-                folder.IG.AcceptChanges();
+                folder.IG.AcceptChanges(RKQ.Deleted);
                 record.Items = folder.IG.GetRecords<FHL>();
             }
             var saved = device.JW.FL(UZL.I(1261), list);
-            // Only the folder list is accepted here; photo lists were already accepted in the
-            // loop, even if the write then fails.
+            // Only deleted photos were accepted in the loop; accepting the folders (FAL.DH)
+            // accepts their photos too, and only when the write succeeds.
             if (saved)
             {
                 folders.AcceptChanges();
