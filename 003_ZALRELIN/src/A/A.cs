@@ -1013,8 +1013,8 @@ namespace A
 		
 		static object syncLock = new object();
 		/// <summary>
-		/// Polls every 500 ms until the application list reports Completed. Nothing bounds the
-		/// wait, so this never returns if that state never arrives.
+		/// Polls every 500 ms until the application list reports Completed, or Failed, which
+		/// fails this operation. Nothing bounds the wait, so this never returns if neither arrives.
 		/// </summary>
 		protected override bool I(object state)
 		{
@@ -1049,6 +1049,11 @@ namespace A
 					}
 					items.SyncState = EIN.Completed;
 					result = true;
+					break;
+				}
+				
+				if (((HIN)device.JL.OA).SyncState == EIN.Failed) {
+					items.SyncState = EIN.Failed;
 					break;
 				}
 				
