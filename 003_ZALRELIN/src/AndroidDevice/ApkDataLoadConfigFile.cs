@@ -164,7 +164,7 @@ namespace AndroidDevice
                 }
                 if (string.IsNullOrEmpty(config.Version))
                 {
-                    result = config;
+                    result = result ?? config;
                     continue;
                 }
                 System.Version configVersion;
