@@ -418,14 +418,12 @@ namespace A
                 // special value.
                 if (string.IsNullOrEmpty(root) || root.ToLower().Equals(UBO.I(9483)))//驱动器根目录为空
                 {
-                    string rootStr = string.Empty;
                     foreach (System.IO.DriveInfo di in drives)//获得目录下是否有相应文件
                     {
                         if (di.IsReady)
                         {
                             if (di.DriveType == System.IO.DriveType.Removable)
                             {
-                                rootStr = di.Name;
                                 bool isIpod = IsDeviceDrive(di.Name, productTag);
                                 if (isIpod)
                                 {
@@ -435,11 +433,9 @@ namespace A
                             }
                         }
                     }
-                    // If no drive matches, the last ready removable drive seen is used as a
-                    // fallback. If there is none, the result is empty and the caller aborts.
+                    // If no drive matches, the result is empty and the caller aborts.
                     if (string.IsNullOrEmpty(dbvalue))
                     {
-                        dbvalue = rootStr;
                         WriteLog(UBO.I(9490), MKN.Debug);
                     }
                 }
@@ -464,8 +460,7 @@ namespace A
                     {
                         gt = ReadTagValue(dbPath, UBO.I(9668), UBO.I(8481));
                     }
-                    // The working folders are created on whichever drive was chosen, even when it
-                    // is only the fallback drive.
+                    // The working folders are created on the drive found or given.
                     CreateDeviceDirectories(dbvalue);
                 }
                 WriteLog(UBO.I(9693) + dbvalue, MKN.Debug);
