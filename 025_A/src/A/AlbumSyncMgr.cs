@@ -1075,8 +1075,9 @@ namespace A {
 		internal bool TU(YMN task, object state) {
 			base.ListClear();
 
+			QON query = null;
 			try {
-				QON query = new QON(this.group.Owner, LTP.SMS);
+				query = new QON(this.group.Owner, LTP.SMS);
 				(query as LON).DL = new CVN(task.IW);
 				List<GPN> firstPage = query.DL(0, 25);
 				query.DL(LTP.MMS);
@@ -1126,6 +1127,10 @@ namespace A {
 			}
 			catch {
 				this.syncState = EIN.Failed;
+			} finally {
+				if (query != null) {
+					query.Dispose();
+				}
 			}
 
 			return this.syncState == EIN.Completed;
