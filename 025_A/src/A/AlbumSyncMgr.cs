@@ -1035,8 +1035,9 @@ namespace A {
 		internal bool AU(YMN task, object state) {
 			base.ListClear();
 
+			QON query = null;
 			try {
-				QON query = new QON(this.group.Owner, LTP.SMS);
+				query = new QON(this.group.Owner, LTP.SMS);
 				(query as LON).DL = new CVN(task.IW);
 				// The query keeps one list: the texts (progress from 0 over 25) and then the MMS
 				// (from 25 over 50) both fill it.
@@ -1067,6 +1068,10 @@ namespace A {
 			}
 			catch {
 				this.syncState = EIN.Failed;
+			} finally {
+				if (query != null) {
+					query.Dispose();
+				}
 			}
 
 			return this.syncState == EIN.Completed;
