@@ -135,7 +135,7 @@ namespace A
 
 		/// <summary>
 		/// The handle is released even when the walk throws or the handle is zero. Exceptions are
-		/// traced and not rethrown, and a zero handle leaves syncState unchanged.
+		/// traced and rethrown, so the run fails, and a zero handle leaves syncState unchanged.
 		/// </summary>
 		public void I(string path)
 		{
@@ -153,6 +153,7 @@ namespace A
 			{
 				System.Diagnostics.Trace.WriteLine(ex.Message);
 				System.Diagnostics.Trace.WriteLine(ex.StackTrace);
+				throw;
 			}
 			finally
 			{
