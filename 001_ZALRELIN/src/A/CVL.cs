@@ -109,6 +109,7 @@ namespace A
                 {
                     file.Dispose();
                     file = VRL.I;
+                    throw;
                 }
             }
         }
