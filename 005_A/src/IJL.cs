@@ -43,10 +43,12 @@ namespace A
 
         protected override bool PA(YMN operation, object state)
         {
-            base.AcceptChanges();
+            base.AcceptChanges(RKQ.Deleted);
             ETL list = new ETL();
             list.Contacts = base.GetRecords<OHL>();
-            return owner.JU.JW.FL(ContactsFile, list);
+            bool saved = owner.JU.JW.FL(ContactsFile, list);
+            if (saved) base.AcceptChanges();
+            return saved;
         }
 
         public RRP Z()

@@ -33,13 +33,14 @@ namespace A
             VTL[] records;
             BTL list;
 
-            // Changes are accepted before the records are taken, so the saved list holds the
-            // current items.
-            base.AcceptChanges();
+            // Deleted items are accepted (taken out) before the records are taken; the other
+            // changes are accepted once the list is written.
+            base.AcceptChanges(RKQ.Deleted);
             records = base.GetRecords<VTL>();
             list = new BTL();
             list.Applications = records;
             owner.JU.JW.FL("Apps.list", list);
+            base.AcceptChanges();
             this.ep = EIN.I;
 
             return true;

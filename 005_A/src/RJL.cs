@@ -43,10 +43,12 @@ namespace A
 
         protected override bool PA(YMN operation, object state)
         {
-            base.AcceptChanges();
+            base.AcceptChanges(RKQ.Deleted);
             GTL list = new GTL();
             list.Groups = base.GetRecords<SHL>();
-            return owner.JU.JW.FL(GroupsFile, list);
+            bool saved = owner.JU.JW.FL(GroupsFile, list);
+            if (saved) base.AcceptChanges();
+            return saved;
         }
 
         public FRP Z()
