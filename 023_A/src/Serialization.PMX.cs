@@ -128,7 +128,7 @@ namespace A
 			}
 		}
 		/// <summary>
-		/// Convert an Xml enum name into the enum value of the type.
+		/// Convert an Xml enum name (the member's own name where it has no XmlEnum) into the enum value of the type.
 		/// </summary>
 		public object	Deserialize( Type type, object parent )
 		{
@@ -138,9 +138,8 @@ namespace A
 			{
 				XmlEnumAttribute	xea;
 				xea	= Attribute.GetCustomAttribute( field2, typeof(XmlEnumAttribute), true ) as XmlEnumAttribute;
-				if( xea != null )
-					if( string.Compare( xea.Name, parent.ToString(), true ) == 0 )
-						return type.InvokeMember( field2.Name, BindingFlags.GetField, null, parent, null );
+				if( string.Compare( xea != null ? xea.Name : field2.Name, parent.ToString(), true ) == 0 )
+					return type.InvokeMember( field2.Name, BindingFlags.GetField, null, parent, null );
 			}
 			return parent;
 		}
