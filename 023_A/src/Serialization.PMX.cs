@@ -250,7 +250,7 @@ namespace A
 		private object		Deserialize( XmlElement ele, MemberInfo info, Type type )
 		{
 			object		ret	= null;
-			if( type.IsNested )
+			if( type.IsNested && !type.IsEnum )
 			{
 				ret	= this.Deserialize( ele, type );
 			}
@@ -446,7 +446,7 @@ namespace A
 
 		private void		ArraySerialize( XmlElement ele, MemberInfo info, Type type, object obj )
 		{
-			if( !type.IsNested && ( type.IsPrimitive || obj is string || type.IsValueType ) )
+			if( ( !type.IsNested || type.IsEnum ) && ( type.IsPrimitive || obj is string || type.IsValueType ) )
 			{
 				ele.InnerText	= obj.ToString();
 			}
@@ -798,7 +798,7 @@ namespace A
 
 		private void		ArraySerialize( XmlElement ele, MemberInfo info, Type type, object obj, object def )
 		{
-			if( type.IsNested || !( type.IsPrimitive || obj is string || type.IsValueType ) )
+			if( ( type.IsNested && !type.IsEnum ) || !( type.IsPrimitive || obj is string || type.IsValueType ) )
 			{
 				if( obj is IEnumerable )
 				{

@@ -38,6 +38,18 @@ namespace Tests
         public byte[] Data;
     }
 
+    public enum PmxSize { Small, Large }
+
+    public class PmxEnums
+    {
+        public enum Tone { [XmlEnum("soft")] Soft, [XmlEnum("loud")] Loud }
+        public enum Level { Low, High }
+
+        public PmxSize Size;
+        public Tone Volume;
+        public Level Grade;
+    }
+
     public class PmxXmlSerializerTests
     {
         [Fact]
@@ -94,6 +106,22 @@ namespace Tests
             pmx.Serialize(root, new PmxBlob { Data = new byte[] { 1, 2, 250 } });
             Assert.Equal("AQL6", root["Data"].InnerText);
             Assert.Equal(new byte[] { 1, 2, 250 }, ((PmxBlob)pmx.Deserialize(root, typeof(PmxBlob))).Data);
+        }
+
+        [Fact]
+        public void EnumsWithoutXmlEnumOrDeclaredInAClassAreReadBack()
+        {
+            XmlElement root = new XmlDocument().CreateElement("Enums");
+            PMX pmx = new PMX();
+            pmx.Serialize(root, new PmxEnums { Size = PmxSize.Large, Volume = PmxEnums.Tone.Loud, Grade = PmxEnums.Level.High });
+            Assert.Equal("High", root["Grade"].InnerXml);
+            PmxEnums back = (PmxEnums)pmx.Deserialize(root, typeof(PmxEnums));
+            Assert.Equal(PmxSize.Large, back.Size);
+            Assert.Equal(PmxEnums.Tone.Loud, back.Volume);
+            Assert.Equal(PmxEnums.Level.High, back.Grade);
+            XmlElement changed = new XmlDocument().CreateElement("Enums");
+            pmx.Serialize(changed, typeof(PmxEnums), new PmxEnums { Grade = PmxEnums.Level.High }, new PmxEnums());
+            Assert.Equal("High", changed["Grade"].InnerXml);
         }
     }
 }
