@@ -369,7 +369,7 @@ namespace A
 			XmlArrayItemAttribute	att	= Attribute.GetCustomAttribute( info, typeof(XmlArrayItemAttribute), true ) as XmlArrayItemAttribute;
 			if( att != null )
 			{
-				MethodInfo	mi	= type.GetMethod( "Add", new Type[]{ typeof(object) } );
+				MethodInfo	mi	= type.GetMethod( "Add", new Type[]{ type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object) } );
 				if( mi != null )
 				{
 					string		refname		= att.ElementName;
@@ -391,7 +391,7 @@ namespace A
 							{
 								XmlElement	child;
 								child	= node as XmlElement;
-								object		obj	= this.Deserialize( child, refType );
+								object		obj	= this.ItemDeserialize( child, refType );
 								mi.Invoke( array, new object[]{ obj } );
 							}
 					}
