@@ -373,7 +373,7 @@ namespace A
 				if( mi != null )
 				{
 					string		refname		= att.ElementName;
-					Type		refType		= att.Type;
+					Type		refType		= att.Type ?? mi.GetParameters()[0].ParameterType;
 
 					foreach( XmlNode node in ele.ChildNodes )
 					{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using A;
@@ -48,6 +49,12 @@ namespace Tests
         public PmxSize Size;
         public Tone Volume;
         public Level Grade;
+    }
+
+    public class PmxLists
+    {
+        [XmlArrayItem("item")]
+        public List<string> Names;
     }
 
     public class PmxXmlSerializerTests
@@ -122,6 +129,16 @@ namespace Tests
             XmlElement changed = new XmlDocument().CreateElement("Enums");
             pmx.Serialize(changed, typeof(PmxEnums), new PmxEnums { Grade = PmxEnums.Level.High }, new PmxEnums());
             Assert.Equal("High", changed["Grade"].InnerXml);
+        }
+
+        [Fact]
+        public void ListsWithItemNamesAreReadBack()
+        {
+            XmlElement root = new XmlDocument().CreateElement("Lists");
+            PMX pmx = new PMX();
+            pmx.Serialize(root, new PmxLists { Names = new List<string> { "ann", "bob" } });
+            PmxLists back = (PmxLists)pmx.Deserialize(root, typeof(PmxLists));
+            Assert.Equal(new[] { "ann", "bob" }, back.Names);
         }
     }
 }
