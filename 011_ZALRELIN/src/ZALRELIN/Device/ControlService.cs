@@ -92,7 +92,7 @@ namespace ZALRELIN.Device
         public static IxvonoAsyncResult StartDriveService(string driverName, DriverControlMode mode)
         {
             ProcessStartInfo info = new ProcessStartInfo(IXVONODevice.ConfigSettings.SERVICE_HELPER_PATH);
-            info.Arguments = string.Format("-S {0})", mode.ToString(), driverName);
+            info.Arguments = string.Format("-M {0} -S {1}", mode.ToString(), driverName);
             return RunDeviceHelper(info);
         }
 
