@@ -422,9 +422,10 @@ namespace A
         /// <param name="fast">True - 快速移动，False - 精确移动。快速移动可能移动到离该时间点最近的关键帧处，精确移动可能移动花费较多的时间</param>
         public void SeekPercent(double rate, bool fast)
         {
-            // Uses the same graph call as Seek, so rate is handed to the graph unchanged.
+            // The percentage of the graph's duration is turned into seconds, which Seek's graph
+            // call takes: 50 of a 60 s source seeks to 30 s.
             if (m_graph != null)
-                m_graph.XL(rate, fast);
+                m_graph.XL(m_graph.DL() * rate / 100.0, fast);
         }
         /// <summary>
         /// 快进

@@ -43,10 +43,12 @@ namespace Tests
             return memory;
         }
 
-        // An engine graph that answers its duration and records the play range it is given.
+        // An engine graph that answers its duration and records the play range and the seek
+        // position it is given.
         private class EngineGraph : DIR
         {
             public string Range;
+            public double Position = -1.0;
             public void I(NMR port) { }
             public void Z(NMR port) { }
             public double DL() { return 60.0; }
@@ -57,7 +59,7 @@ namespace Tests
             public void OL() { }
             public void PL(bool wait) { }
             public void SL(bool wait) { }
-            public void XL(double position, bool fast) { }
+            public void XL(double position, bool fast) { Position = position; }
             public void NL() { }
             public void HL(BIR rate, string direction) { }
             public void TL(bool mute) { }
@@ -151,6 +153,14 @@ namespace Tests
             graph.Play(10.0, 0.0);
             Assert.Equal("10-60", engine.Range);
             Assert.Equal(XAR.DL, graph.State);
+        }
+
+        [Fact]
+        public void SeekingToAPercentageSeeksToThatShareOfTheDuration()
+        {
+            EngineGraph engine = new EngineGraph();
+            Graph(engine, XAR.DL, null, null).SeekPercent(50.0, true);
+            Assert.Equal(30.0, engine.Position);
         }
     }
 }
