@@ -121,7 +121,7 @@ namespace A
 					else if (!BB(task))
 						Succeeded = false;
 				}
-				catch (Exception ex) { Trace.WriteLine(FTN.I(TAN.I(757), ex.ToString())); }
+				catch (Exception ex) { Succeeded = false; Trace.WriteLine(FTN.I(TAN.I(757), ex.ToString())); }
 				// Also counted when the task threw, so progress keeps moving past a failed task.
 				completedCount++;
 				if (completedCount > totalCount)
