@@ -96,5 +96,15 @@ namespace Tests
             Assert.Equal(Body, File.ReadAllBytes(task.LocalFilePathName));
             Assert.Equal("old", File.ReadAllText(Path.Combine(dir, "report.txt")));
         }
+
+        [Fact]
+        public void DownloadToAFolderGivenRelativelyIsSaved()
+        {
+            Uri here = new Uri(Environment.CurrentDirectory + Path.DirectorySeparatorChar);
+            string relative = Uri.UnescapeDataString(here.MakeRelativeUri(new Uri(dir + Path.DirectorySeparatorChar)).OriginalString);
+            DownloadTask task = new DownloadTask(relative, "data.bin", root + "files/data.bin", null, BJN.Z, null);
+            Assert.True(task.OB());
+            Assert.Equal(Body, File.ReadAllBytes(Path.Combine(dir, "data.bin")));
+        }
     }
 }

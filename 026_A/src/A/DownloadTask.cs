@@ -709,7 +709,9 @@ public class DownloadTask : YMN,FJN,NJN ,IAsyncTaskEvents
         }
         catch (Exception)
         {
-            return false;
+            // A root DriveInfo cannot read (a network share's, or none for a relative path)
+            // leaves the free space unknown, not short.
+            return true;
         }
 
         return true;
