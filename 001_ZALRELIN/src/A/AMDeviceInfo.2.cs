@@ -549,10 +549,13 @@ namespace A
                             {
                                 string version = file.OL("ProductVersion", string.Empty);
 
-                                // An empty or malformed version string throws here; the value is
-                                // cached only after a successful parse, and a missing file leaves
-                                // it null.
-                                this.systemVersion = new Version(version);
+                                // A malformed version string throws here; the value is cached only
+                                // after a successful parse, and a missing file or version entry
+                                // leaves it null.
+                                if (!string.IsNullOrEmpty(version))
+                                {
+                                    this.systemVersion = new Version(version);
+                                }
                             }
                         }
                     }
