@@ -844,6 +844,7 @@ namespace A
                 if (info == null)
                     BW();
                 info.qt = value;
+                store.QL(path, value);
             }
         }
 

@@ -80,8 +80,9 @@ namespace ZALRELIN.Device.IOS.Protocols
                 LoadFileInfo();
                 return fileInfo.createTime;
             }
-            // Setters change only the cached record; nothing is sent to the phone, and the next
-            // getter reload overwrites the value.
+            // The creation and access time setters change only the cached record; nothing is sent
+            // to the phone, and the next getter reload overwrites the value. The phone stores only
+            // the last write time, which LastWriteTime's setter sends.
             set
             {
                 if (fileInfo == null)
@@ -106,6 +107,7 @@ namespace ZALRELIN.Device.IOS.Protocols
                    LoadFileInfo();
                }
                fileInfo.modifyTime = value;
+               afcService.SetFileModifyTime(filePath, value);
            }
         }
 
