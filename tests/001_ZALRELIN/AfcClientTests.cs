@@ -96,34 +96,11 @@ namespace Tests
             Connected((socket, device) =>
             {
                 AFCFileService service = Started(socket);
-                // The device's side: a 40-byte file holding the bytes 0 to 39, with its cursor.
-                Task served = Task.Run(() =>
-                {
-                    long cursor = 0;
-                    for (AFCOperation op = AFCOperation.INVALID; op != AFCOperation.FILE_CLOSE;)
-                    {
-                        byte[] header = Read(device, 40);
-                        long id = BitConverter.ToInt64(header, 24);
-                        byte[] payload = Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
-                        op = (AFCOperation)BitConverter.ToUInt64(header, 32);
-                        if (op == AFCOperation.FILE_SEEK)
-                        {
-                            long[] origins = { 0, cursor, 40 };
-                            cursor = origins[BitConverter.ToInt64(payload, 8)] + BitConverter.ToInt64(payload, 16);
-                        }
-                        if (op == AFCOperation.FILE_READ)
-                        {
-                            byte[] data = new byte[Math.Min(BitConverter.ToInt64(payload, 8), 40 - cursor)];
-                            for (int i = 0; i < data.Length; i++)
-                                data[i] = (byte)cursor++;
-                            Reply(device, AFCOperation.DATA, id, new byte[0], data);
-                        }
-                        else if (op == AFCOperation.FILE_OPEN || op == AFCOperation.FILE_TELL)
-                            Reply(device, op + 1, id, BitConverter.GetBytes(op == AFCOperation.FILE_OPEN ? 7L : cursor), new byte[0]);
-                        else
-                            Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
-                    }
-                });
+                // The device's side: a 40-byte file holding the bytes 0 to 39.
+                byte[] file = new byte[40];
+                for (int i = 0; i < file.Length; i++)
+                    file[i] = (byte)i;
+                Task served = Served(device, file);
                 // The window is the file's bytes 10 to 29; 5 before its end is byte 25.
                 IOSFileStream stream = service.Open("/f", AFCFileMode.ReadOnly, 10, 20);
                 Assert.Equal(15, stream.Seek(-5, SeekOrigin.End));
@@ -132,6 +109,27 @@ namespace Tests
                 Assert.Equal(new byte[] { 25, 26, 27, 28, 29, 0, 0, 0 }, buffer);
                 stream.Close();
                 Assert.True(served.Wait(5000));
+            });
+        }
+
+        [Fact]
+        public void AWindowSeeksFromItsCursorAndAWriteAtItsEndKeepsItsLength()
+        {
+            Connected((socket, device) =>
+            {
+                AFCFileService service = Started(socket);
+                // The device's side: a 40-byte file of zeros, which the write changes.
+                byte[] file = new byte[40];
+                Task served = Served(device, file);
+                // The window is the file's bytes 10 to 29; 15 on from its start is byte 25.
+                IOSFileStream stream = service.Open("/f", AFCFileMode.ReadWrite, 10, 20);
+                Assert.Equal(15, stream.Seek(15, SeekOrigin.Current));
+                stream.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                Assert.Equal(18, stream.Position);
+                Assert.Equal(20, stream.Length);
+                stream.Close();
+                Assert.True(served.Wait(5000));
+                Assert.Equal(new byte[] { 0, 1, 2, 3, 0 }, new ArraySegment<byte>(file, 24, 5));
             });
         }
 
@@ -170,6 +168,44 @@ namespace Tests
             typeof(AFCFileService).GetField("mStubLock", field).SetValue(service, new object());
             typeof(AFCFileService).GetField("mClient", field).SetValue(service, new AFCClient(socket));
             return service;
+        }
+
+        // The device's side of an open file, until it is closed: the file's bytes, its cursor,
+        // and the opens, seeks, tells, reads and writes on them.
+        private static Task Served(Stream device, byte[] file)
+        {
+            return Task.Run(() =>
+            {
+                long cursor = 0;
+                for (AFCOperation op = AFCOperation.INVALID; op != AFCOperation.FILE_CLOSE;)
+                {
+                    byte[] header = Read(device, 40);
+                    long id = BitConverter.ToInt64(header, 24);
+                    byte[] payload = Read(device, (int)(BitConverter.ToInt64(header, 8) - 40));
+                    op = (AFCOperation)BitConverter.ToUInt64(header, 32);
+                    if (op == AFCOperation.FILE_SEEK)
+                    {
+                        long[] origins = { 0, cursor, file.Length };
+                        cursor = origins[BitConverter.ToInt64(payload, 8)] + BitConverter.ToInt64(payload, 16);
+                    }
+                    if (op == AFCOperation.FILE_WRITE)
+                    {
+                        Array.Copy(payload, 8, file, cursor, payload.Length - 8);
+                        cursor += payload.Length - 8;
+                    }
+                    if (op == AFCOperation.FILE_READ)
+                    {
+                        byte[] data = new byte[Math.Min(BitConverter.ToInt64(payload, 8), file.Length - cursor)];
+                        Array.Copy(file, cursor, data, 0, data.Length);
+                        cursor += data.Length;
+                        Reply(device, AFCOperation.DATA, id, new byte[0], data);
+                    }
+                    else if (op == AFCOperation.FILE_OPEN || op == AFCOperation.FILE_TELL)
+                        Reply(device, op + 1, id, BitConverter.GetBytes(op == AFCOperation.FILE_OPEN ? 7L : cursor), new byte[0]);
+                    else
+                        Reply(device, AFCOperation.STATUS, id, BitConverter.GetBytes((long)AFCErrorCode.Success), new byte[0]);
+                }
+            });
         }
 
         // A loopback socket standing for the device's AFC service: the client's AppleSocket,
