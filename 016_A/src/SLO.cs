@@ -2278,6 +2278,9 @@ namespace A
                 jobResult.MW();
                 return true;
             }
+            jobResult.ZW = PRN.Failed;
+            jobResult.WL = UBO.I(16541);
+            jobResult.MW();
             return flag;
         }
 
