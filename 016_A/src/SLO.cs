@@ -1720,6 +1720,7 @@ namespace A
                         else if (this.artworkDb != null)
                         {
                             int num3 = Marshal.ReleaseComObject(this.artworkDb);
+                            this.artworkDb = null;
                         }
                     }
                     if (this.fileSystem.SL(this.localArtworkDbPath))
