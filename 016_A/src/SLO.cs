@@ -1904,6 +1904,9 @@ namespace A
                 this.transactionDepth--;
                 if ((this.transactionDepth == 0) && this.LL)
                 {
+                    // Set once the queued job results are completed; a flush that completes none
+                    // (no database loaded, a failed save, an exception) completes them as failed.
+                    bool completed = false;
                     try
                     {
                         // Each copy starts as Succeeded. The copy stage itself can then leave it
@@ -1974,9 +1977,9 @@ namespace A
                                 }
                             }
                             bool flag3 = true;
-                            // Job results are completed only when the save succeeds. If
-                            // SaveDatabase fails, no queued result gets MW(), but the finally
-                            // block still clears both queues.
+                            // Job results are completed here only when the save succeeds. If
+                            // SaveDatabase fails, the finally block completes them as failed
+                            // before it clears both queues.
                             if (this.SaveDatabase(this.iTunesDb))
                             {
                                 // In batch mode the copy to the device is put off until BW() is
@@ -1998,6 +2001,7 @@ namespace A
                                     llo.JobResult.ZW = !flag3 ? PRN.Failed : llo.JobResult.ZW;
                                     llo.JobResult.MW();
                                 }
+                                completed = true;
                                 JKN.I(UBO.I(16170), MKN.Info);
                             }
                         }
@@ -2010,6 +2014,19 @@ namespace A
                     }
                     finally
                     {
+                        if (!completed)
+                        {
+                            foreach (LLO llo in this.pendingJobs)
+                            {
+                                llo.JobResult.ZW = PRN.Failed;
+                                llo.JobResult.MW();
+                            }
+                            foreach (LLO llo in this.pendingCopies)
+                            {
+                                llo.JobResult.ZW = PRN.Failed;
+                                llo.JobResult.MW();
+                            }
+                        }
                         this.pendingJobs.Clear();
                         foreach (QLO qlo in this.pendingCopies)
                         {
