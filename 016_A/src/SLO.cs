@@ -877,6 +877,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(14503), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1399,6 +1401,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15219), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 playlist = null;
                 return false;
             }
@@ -1422,6 +1426,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15282), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1444,6 +1450,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15351), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1469,6 +1477,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15416), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1491,6 +1501,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15493), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -2190,6 +2202,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15219), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 playlist = null;
                 return false;
             }
