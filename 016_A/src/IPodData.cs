@@ -336,7 +336,10 @@ namespace A
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCompleted, object state)
         {
             YFV task = this.GetImportTask(itemCompleted, state);
-            ((DeviceTask)this.JU).Secondary.LL((RBO)task);
+            if (task != this.importTask)
+            {
+                ((DeviceTask)this.JU).Secondary.LL((RBO)task);
+            }
             return task;
 
         }
