@@ -180,7 +180,11 @@ namespace A
                 {
                     case RKQ.Download:
                         {
-                            agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this);
+                            if (!agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this))
+                            {
+                                base.ZW = PRN.Failure;
+                                this.MW();
+                            }
                         }
                         break;
 
@@ -211,6 +215,7 @@ namespace A
                                 {
                                     base.WL = UBO.I(69331);
                                     base.ZW = PRN.Failure;
+                                    this.MW();
                                 }
                             }
                             this.result = SRN.Added;
