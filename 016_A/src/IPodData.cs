@@ -180,7 +180,11 @@ namespace A
                 {
                     case RKQ.Download:
                         {
-                            agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this);
+                            if (!agent.TL(item.NL, item.DW, item.AL, item.TL, source, JWO.JU(item.DI), this))
+                            {
+                                base.ZW = PRN.Failure;
+                                this.MW();
+                            }
                         }
                         break;
 
@@ -211,6 +215,7 @@ namespace A
                                 {
                                     base.WL = UBO.I(69331);
                                     base.ZW = PRN.Failure;
+                                    this.MW();
                                 }
                             }
                             this.result = SRN.Added;
@@ -336,7 +341,10 @@ namespace A
         public XJN LL(ZALRELIN.Device.SyncItemCompletedHandler itemCompleted, object state)
         {
             YFV task = this.GetImportTask(itemCompleted, state);
-            ((DeviceTask)this.JU).Secondary.LL((RBO)task);
+            if (task != this.importTask)
+            {
+                ((DeviceTask)this.JU).Secondary.LL((RBO)task);
+            }
             return task;
 
         }

@@ -877,6 +877,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(14503), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1399,6 +1401,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15219), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 playlist = null;
                 return false;
             }
@@ -1422,6 +1426,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15282), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1444,6 +1450,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15351), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1469,6 +1477,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15416), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1491,6 +1501,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15493), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 return false;
             }
             finally
@@ -1720,6 +1732,7 @@ namespace A
                         else if (this.artworkDb != null)
                         {
                             int num3 = Marshal.ReleaseComObject(this.artworkDb);
+                            this.artworkDb = null;
                         }
                     }
                     if (this.fileSystem.SL(this.localArtworkDbPath))
@@ -1903,6 +1916,9 @@ namespace A
                 this.transactionDepth--;
                 if ((this.transactionDepth == 0) && this.LL)
                 {
+                    // Set once the queued job results are completed; a flush that completes none
+                    // (no database loaded, a failed save, an exception) completes them as failed.
+                    bool completed = false;
                     try
                     {
                         // Each copy starts as Succeeded. The copy stage itself can then leave it
@@ -1973,9 +1989,9 @@ namespace A
                                 }
                             }
                             bool flag3 = true;
-                            // Job results are completed only when the save succeeds. If
-                            // SaveDatabase fails, no queued result gets MW(), but the finally
-                            // block still clears both queues.
+                            // Job results are completed here only when the save succeeds. If
+                            // SaveDatabase fails, the finally block completes them as failed
+                            // before it clears both queues.
                             if (this.SaveDatabase(this.iTunesDb))
                             {
                                 // In batch mode the copy to the device is put off until BW() is
@@ -1997,6 +2013,7 @@ namespace A
                                     llo.JobResult.ZW = !flag3 ? PRN.Failed : llo.JobResult.ZW;
                                     llo.JobResult.MW();
                                 }
+                                completed = true;
                                 JKN.I(UBO.I(16170), MKN.Info);
                             }
                         }
@@ -2009,6 +2026,19 @@ namespace A
                     }
                     finally
                     {
+                        if (!completed)
+                        {
+                            foreach (LLO llo in this.pendingJobs)
+                            {
+                                llo.JobResult.ZW = PRN.Failed;
+                                llo.JobResult.MW();
+                            }
+                            foreach (LLO llo in this.pendingCopies)
+                            {
+                                llo.JobResult.ZW = PRN.Failed;
+                                llo.JobResult.MW();
+                            }
+                        }
                         this.pendingJobs.Clear();
                         foreach (QLO qlo in this.pendingCopies)
                         {
@@ -2172,6 +2202,8 @@ namespace A
             catch (Exception exception)
             {
                 JKN.I(LVO.I(UBO.I(15219), exception.Message), MKN.Error);
+                jobResult.ZW = PRN.Failed;
+                jobResult.MW();
                 playlist = null;
                 return false;
             }
@@ -2278,6 +2310,9 @@ namespace A
                 jobResult.MW();
                 return true;
             }
+            jobResult.ZW = PRN.Failed;
+            jobResult.WL = UBO.I(16541);
+            jobResult.MW();
             return flag;
         }
 
